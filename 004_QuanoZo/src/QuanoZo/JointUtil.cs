@@ -1,0 +1,9 @@
+namespace QuanoZo
+{
+    /// <summary>
+    /// Holder class for joint helpers.
+    /// </summary>
+    public class JointUtil
+    {
+    }
+}

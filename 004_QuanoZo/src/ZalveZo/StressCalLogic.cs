@@ -1,0 +1,12 @@
+namespace ZalveZo
+{
+    /// <summary>
+    /// Holds no state or behavior here.
+    /// </summary>
+    public class StressCalLogic
+    {
+        public StressCalLogic()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CheckForUpdatesLib
+{
+    public class InstallPackArray
+    {
+        public InstallPack[] products { get; set; }
+    }
+}

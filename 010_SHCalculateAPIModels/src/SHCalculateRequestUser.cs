@@ -1,0 +1,11 @@
+namespace SHCalculateAPIModels
+{
+    public class SHCalculateRequestUser
+    {
+        /// <summary>
+        /// A string here, unlike the Guid userId in SHCalculateAPIModel.
+        /// </summary>
+        public string userId { get; set; }
+        public string userLng { get; set; }
+    }
+}

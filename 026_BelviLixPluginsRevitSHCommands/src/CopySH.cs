@@ -1,0 +1,190 @@
+using Autodesk.Revit.DB;
+using ZalveZo;
+using AldaZa;
+using BrabeRex;
+using AlveVia;
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace BelviLix.Plugins.Revit.SH.Commands
+{
+	[Autodesk.Revit.Attributes.Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
+	public class CopySH : Autodesk.Revit.UI.IExternalCommand
+	{
+		/// <summary>
+		/// Copies in a loop, one transaction per pass, until the copy command returns false or a
+		/// pass does not commit. After each committed pass, copies without a valid family symbol
+		/// are removed.
+		/// </summary>
+		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
+		{
+			Autodesk.Revit.DB.Document document = revit.Application.ActiveUIDocument.Document;
+			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			SHCopyCommand sHCopyCommand = new SHCopyCommand();
+			try
+			{
+				// An Init failure here ends with a dialog and Succeeded, not Failed as in the
+				// other commands.
+				if (!PluginInit.Init(revit))
+				{
+					MessageBox.Show("S&H initialize failed", sHResourceManager.GetString("UI_WaringTitle"));
+					return Autodesk.Revit.UI.Result.Succeeded;
+				}
+			}
+			catch (Exception)
+			{
+				MessageBox.Show("S&H initialize failed");
+				return Autodesk.Revit.UI.Result.Succeeded;
+			}
+			ISHInteraction iSHInteraction = AlveVia.SHInteractionManager.GetInstance().SHInteraction;
+			// The cast yields null for any other interaction type. The transaction hand-off below
+			// is then skipped and the copy command works without it.
+			DrareRex.RevitSHInteration revitSHInteration = iSHInteraction as DrareRex.RevitSHInteration;
+			bool flag = true;
+			while (flag)
+			{
+				using (Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(document, sHResourceManager.GetString("TRANSACTION_CopySH")))
+				{
+					try
+					{
+						transaction.Start();
+						if (revitSHInteration != null)
+						{
+							revitSHInteration.SetTranstion(transaction);
+							// The interaction layer receives this command's open transaction and
+							// is told not to commit it itself, because Commit below owns it.
+							revitSHInteration.SetNeedCommited(false);
+						}
+						flag = sHCopyCommand.execute();
+						// False means the user ended copying. The loop exits inside the using
+						// block, so the started transaction is disposed without Commit, which
+						// rolls back anything left open in that pass.
+						if (!flag)
+						{
+							break;
+						}
+						SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
+						Autodesk.Revit.DB.TransactionStatus transactionStatus = transaction.Commit();
+						if (transactionStatus == TransactionStatus.Committed)
+						{
+							flag = true;
+						}
+						else if (transactionStatus == TransactionStatus.RolledBack)
+						{
+							flag = false;
+							List<string> copiedSHIds = sHCopyCommand.getCopiedSHIds();
+							SHInstanceDB dB = SHInstanceDB.GetDB();
+							foreach (string item in copiedSHIds)
+							{
+								iSHInteraction.deleteSHRelatedDataInTransaction(item);
+								// The instance database is keyed by the document's hash code, so
+								// the same hash must be used wherever it is read, as at line 525.
+								dB.RemoveSHInstance(document.GetHashCode(), item);
+							}
+						}
+						else
+						{
+							flag = false;
+							// For any other status the database is rebuilt from the model rather
+							// than patched id by id.
+							iSHInteraction.SyncSHInstanceDB();
+						}
+					}
+					catch (SHNoGenericLicenseException ex)
+					{
+						// Each exit path rolls back and detaches the transaction from the
+						// interaction layer, so the interaction never keeps a reference to a
+						// disposed transaction.
+						transaction.RollBack();
+						if (revitSHInteration != null)
+						{
+							revitSHInteration.SetNeedCommited(false);
+							revitSHInteration.SetTranstion(null);
+						}
+						MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+						return Autodesk.Revit.UI.Result.Succeeded;
+					}
+					catch (SHLicenseException)
+					{
+						transaction.RollBack();
+						if (revitSHInteration != null)
+						{
+							revitSHInteration.SetNeedCommited(false);
+							revitSHInteration.SetTranstion(null);
+						}
+						return Autodesk.Revit.UI.Result.Succeeded;
+					}
+					catch (Exception ex2)
+					{
+						SHTelemetrySettings.CurrentCommandName = SHCommandName.None;
+						transaction.RollBack();
+						if (revitSHInteration != null)
+						{
+							revitSHInteration.SetNeedCommited(false);
+							revitSHInteration.SetTranstion(null);
+						}
+						MessageBox.Show(ex2.Message, sHResourceManager.GetString("UI_WaringTitle"));
+						return Autodesk.Revit.UI.Result.Succeeded;
+					}
+				}
+				try
+				{
+					// Symbol checks run after Commit, outside the using block, so they see the
+					// committed copies. Deletions here rely on the interaction layer and not on
+					// this transaction.
+					if (flag)
+					{
+						List<string> copiedSHIds2 = sHCopyCommand.getCopiedSHIds();
+						List<string> list = new List<string>();
+						foreach (string item2 in copiedSHIds2)
+						{
+							SHInstance instance = null;
+							iSHInteraction.getSHInstance(item2, ref instance, true);
+							// Assembly parts are skipped. A standalone copy whose family symbol
+							// cannot be updated is collected for removal.
+							if (instance != null && !instance.IsAssemblyPart() && !SHEditLogic.updateSHFamilySymbol(instance))
+							{
+								list.Add(instance.InstanceID);
+							}
+						}
+						if (list.Count > 0)
+						{
+							MessageBox.Show(sHResourceManager.GetString("Warning_CopySHNoValidSymbol"), sHResourceManager.GetString("UI_WaringTitle"));
+							Dictionary<string, SHInstance> allSHInDocument = SHInstanceDB.GetDB().GetAllSHInDocument(document.GetHashCode());
+							foreach (string item3 in list)
+							{
+								// Only ids still present in the document database are deleted, so
+								// an id already removed, such as a part removed with its parent,
+								// is not deleted twice.
+								if (allSHInDocument.ContainsKey(item3))
+								{
+									iSHInteraction.deleteSHInTransaction(item3, true);
+								}
+							}
+						}
+					}
+				}
+				catch (Exception ex3)
+				{
+					MessageBox.Show(ex3.Message, sHResourceManager.GetString("UI_WaringTitle"));
+					if (revitSHInteration != null)
+					{
+						revitSHInteration.SetNeedCommited(false);
+						revitSHInteration.SetTranstion(null);
+					}
+					return Autodesk.Revit.UI.Result.Succeeded;
+				}
+			}
+			// Reached only when the loop ends normally, so a copy session is reported once, not
+			// once per pass.
+			TelemetryUtil.SendModifySHInformation( SHCommandName.CopySH, CommandId.CopySH);
+			if (revitSHInteration != null)
+			{
+				revitSHInteration.SetNeedCommited(false);
+				revitSHInteration.SetTranstion(null);
+			}
+			return Autodesk.Revit.UI.Result.Succeeded;
+		}
+	}
+}

@@ -1,0 +1,60 @@
+using System;
+using AldaZa;
+using BrabeRex;
+
+namespace BelviLix.Plugins.Revit.SH.Commands
+{
+	[Autodesk.Revit.Attributes.Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
+	public class DeleteSH : Autodesk.Revit.UI.IExternalCommand
+	{
+		/// <summary>
+		/// Unlike the other commands, the transaction starts before Init, so Init and the delete
+		/// command both run inside it.
+		/// </summary>
+		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
+		{
+			Autodesk.Revit.DB.Document document = revit.Application.ActiveUIDocument.Document;
+			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			SHDeleteCommand sHDeleteCommand = new SHDeleteCommand();
+			using (Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(document, sHResourceManager.GetString("TRANSACTION_DeleteSH")))
+			{
+				try
+				{
+					transaction.Start();
+					if (!PluginInit.Init(revit))
+					{
+						throw new Exception("S&H initialize failed");
+					}
+					sHDeleteCommand.execute();
+					SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
+					transaction.Commit();
+				}
+				catch (SHNoGenericLicenseException ex)
+				{
+					System.Windows.Forms.MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+					return Autodesk.Revit.UI.Result.Succeeded;
+				}
+				catch (SHLicenseException)
+				{
+					return Autodesk.Revit.UI.Result.Succeeded;
+				}
+				catch (SHActiveViewException)
+				{
+					System.Windows.Forms.MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+					return Autodesk.Revit.UI.Result.Succeeded;
+				}
+				catch (Exception ex2)
+				{
+					SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
+					transaction.RollBack();
+					message = ex2.Message;
+					return Autodesk.Revit.UI.Result.Failed;
+				}
+			}
+			// Telemetry is skipped on every exception path because those paths return inside the
+			// using block.
+			TelemetryUtil.SendModifySHInformation( SHCommandName.DeleteSH, CommandId.DeleteSH);
+			return Autodesk.Revit.UI.Result.Succeeded;
+		}
+	}
+}

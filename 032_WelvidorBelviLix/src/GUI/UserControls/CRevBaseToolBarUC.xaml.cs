@@ -1,0 +1,17 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows;
+using System.Windows.Controls;
+using Welvidor.BelviLix.GUI.ViewModel;
+
+namespace Welvidor.BelviLix.GUI.UserControls
+{
+    /// <summary>
+    /// Empty base for toolbar user controls; it adds nothing to UserControl.
+    /// </summary>
+    public class CRevBaseToolBarUC : UserControl
+    {
+        public CRevBaseToolBarUC()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using Welvidor.BelviLix.DataInterface.Interfaces;
+using Welvidor.BelviLixAPI;
+using Welvidor.WPFAPI.Utils;
+using Welvidor.WPFAPI.Views.Utils;
+
+namespace Welvidor.BelviLix.GUI.Views
+{
+    public partial class SheetSetManager : WindowBase
+    {
+        public SheetSetManager()
+        {
+            // Named fields such as sheetData stay null until this call assigns them.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Welvidor.BelviLix.Log;
+using Welvidor.WPFAPI.Mvvm;
+
+namespace Welvidor.BelviLix.ViewModels
+{
+    /// <summary>
+    /// None means the dialog was closed without choosing a button.
+    /// </summary>
+    public enum CRevYesNoAllDlgVMResult
+    {
+        None,
+        Yes,
+        YesToAll,
+        No,
+        NoToAll
+    }
+}

@@ -1,0 +1,11 @@
+namespace Welvidor.BelviLix.ViewModels
+{
+    /// <summary>
+    /// Starts at 1, so a default zero matches no group.
+    /// </summary>
+    public enum ProductAttachmentToolGroup
+    {
+        HostManage = 1,
+        Apply = 2,
+    }
+}

@@ -1,0 +1,32 @@
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
+using Welvidor.BelviLix.Common;
+using Welvidor.BelviLix.Core;
+using Welvidor.BelviLix.Options;
+using Welvidor.BelviLix.ResourceManager;
+using Welvidor.BelviLix.Validation;
+using Welvidor.BelviLix.ViewModels;
+using Welvidor.RevitAPI;
+using Welvidor.RevitCommonUtils;
+using Welvidor.RevitCommonUtils.Core;
+using Welvidor.WPFAPI;
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// Places sprinkler design areas, only in floor or ceiling plans that have a work plane.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [ARevDatasetDemand(true)]
+    [ARevValidViewType(ViewType.FloorPlan, ViewType.CeilingPlan)]
+    [ARevViewWorkPlane(true)]
+    [Journaling(JournalingMode.NoCommandData)]
+    [CommandId(CommandId.CmdIdSprinklerDesignArea)]
+    public class CExtAddSprinklerDesignArea : CExtAddProduct
+    {
+        private protected override void finishCommand()
+        {
+        }
+    }
+}

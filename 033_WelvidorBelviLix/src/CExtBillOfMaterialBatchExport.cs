@@ -1,0 +1,29 @@
+using System.Runtime.CompilerServices;
+using System.Windows.Threading;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.BillOfMaterial;
+using Welvidor.BelviLix.Command;
+using Welvidor.BelviLix.Command.Batch;
+using Welvidor.BelviLix.Export.Common;
+using Welvidor.BelviLix.Features.Common;
+using Welvidor.BelviLix.Resources;
+using Welvidor.BelviLix.Utility;
+using Welvidor.RevitCommonUtils;
+
+namespace Welvidor.BelviLix;
+
+/// <summary>
+/// Batch export of the bill of material; it has the same dataset demand, categories and content id
+/// as the interactive command.
+/// </summary>
+[CommandId(CommandId.BATCH_BILLOFMATERIAL_EXPORT)]
+[ARevDatasetDemand(true)]
+[Journaling(JournalingMode.NoCommandData)]
+[Transaction(TransactionMode.Manual)]
+[ARevVirtualDbCategories(BuiltInCategory.OST_PipeCurves, BuiltInCategory.OST_PipeFitting)]
+[ARevVirtualDbContentId(VirtualDataContentId.BOM)]
+public class CExtBillOfMaterialBatchExport : CExtBaseCommand
+{
+}

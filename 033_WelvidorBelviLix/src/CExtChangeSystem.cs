@@ -1,0 +1,23 @@
+using System;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
+
+namespace Welvidor.BelviLix
+{
+	public abstract class CExtChangeSystem : CExtBaseCommand
+	{
+		protected int getClassificationOfSystemTypeQpd(int systemTypeId)
+		{
+			int num = NativeModule.mapSectypeIdToClassificationId(systemTypeId);
+			// System type 50 is given classification 1 when the native mapping returns 0.
+			if (num == 0 && systemTypeId == 50)
+			{
+				num = 1;
+			}
+			GC.KeepAlive(this);
+			return num;
+		}
+	}
+}

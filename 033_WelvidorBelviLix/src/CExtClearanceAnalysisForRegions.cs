@@ -1,0 +1,20 @@
+using Welvidor.BelviLix.ClearanceAnalysis;
+using Welvidor.BelviLix.Resources;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Welvidor.BelviLix.Command;
+
+namespace Welvidor.BelviLix;
+
+/// <summary>
+/// Runs clearance analysis by region with the shared clearance content.
+/// </summary>
+[CommandId(CommandId.CLEARANCE_ANALYSIS_FOR_REGIONS)]
+[ARevDatasetDemand(false)]
+[Journaling(JournalingMode.NoCommandData)]
+[Transaction(TransactionMode.Manual)]
+[ARevVirtualDbContentId(VirtualDataContentId.CLEARANCE_ANALYSIS)]
+[ARevIgnoreViewChecking(false)]
+public class CExtClearanceAnalysisForRegions : CExtBaseCommand
+{
+}

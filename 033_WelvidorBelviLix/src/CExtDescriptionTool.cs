@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.ExtensibleStorage;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
+using Welvidor.BelviLix.Log;
+using Welvidor.BelviLix.RevUtility;
+using Welvidor.BelviLix.Services;
+using Welvidor.BelviLix.Tracking;
+using Welvidor.BelviLix.ViewModels;
+using Element = Autodesk.Revit.DB.Element;
+
+namespace Welvidor.BelviLix
+{
+	[JournalingAttribute(JournalingMode.NoCommandData)]
+	[TransactionAttribute(TransactionMode.Manual)]
+	[ARevIgnoreViewCheckingAttribute(true)]
+	[ARevDatasetDemandAttribute(false)]
+	[CommandIdAttribute(CommandId.DescriptionTool)]
+	public class CExtDescriptionTool : CExtProjectProductBase
+	{
+		private protected CRevDescription m_descriptions;
+
+		private protected static string m_VmId;
+
+		private protected override CRevProjectProductItemFactory projectProductItemFactory
+		{
+			get
+			{
+				// Each get creates a new factory, and each new factory resets the shared
+				// description provider.
+				CRevProjectProductItemFactory result = new CRevDscProjectProductItemFactory(m_document);
+				return result;
+			}
+		}
+
+		private protected override string transactionName
+		{
+			get
+			{
+				string result = CRevString.localStr(32002, "Description tool");
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		private protected IList<CRevProjectItem> products
+		{
+			get
+			{
+				IList<CRevProjectItem> list = m_products;
+				return list;
+			}
+		}
+
+		private protected CRevDescription descriptions
+		{
+			get
+			{
+				CRevDescription result = m_descriptions;
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// Ends the shared descriptions view model when the command finishes.
+		/// </summary>
+		private protected override void finishCommand()
+		{
+			CRevDescriptionsManageVM.instance.finish();
+			GC.KeepAlive(this);
+		}
+
+		static CExtDescriptionTool()
+		{
+			Guid guid = Guid.NewGuid();
+			m_VmId = guid.ToString();
+		}
+	}
+}

@@ -1,0 +1,27 @@
+namespace Welvidor.BelviLix
+{
+    using Autodesk.Revit.Attributes;
+    using Welvidor;
+    using Welvidor.BelviLix.Command;
+    using Welvidor.BelviLix.Features.Ventilation;
+    using System;
+
+    /// <summary>
+    /// Opens diversity factors for the active application; the result of Do is returned as the
+    /// command result.
+    /// </summary>
+    [CommandId(0x7e1), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
+    public class CExtDiversityFactors : CExtBaseCommand
+    {
+        private protected override bool performCommandTasks()
+        {
+            DiversityFactor factor = null;
+            factor = new DiversityFactor(m_uiApplication);
+            bool result;
+            bool flag = factor.Do();
+            System.GC.KeepAlive(this);
+            result = flag;
+            return result;
+        }
+    }
+}

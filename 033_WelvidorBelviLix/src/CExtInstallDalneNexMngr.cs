@@ -1,0 +1,23 @@
+using Autodesk.Revit;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.Attributes;
+
+using Welvidor.BelviLix.RevitLog;
+using Welvidor.BelviLix.Common;
+using Welvidor;
+using Welvidor.RevitCommonUtils;
+
+
+namespace Welvidor.BelviLix
+{
+  /// <summary>
+  /// Performs the DalneNex manager installation command.
+  /// </summary>
+  [Transaction(TransactionMode.Manual)]
+  [Journaling(JournalingMode.NoCommandData)]
+  [ARevIgnoreViewChecking(true)] 
+  public class CExtInstallDalneNexMngr : IExternalCommand
+  {
+  }
+}

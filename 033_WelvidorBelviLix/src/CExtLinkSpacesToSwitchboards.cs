@@ -1,0 +1,26 @@
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
+using Welvidor.BelviLix.GUI;
+using Welvidor.BelviLix.ViewModels;
+using Welvidor.WPFAPI.Utils;
+using Welvidor.WPFAPI.ViewModels;
+using Welvidor.WPFAPI.Views.Controls;
+using System.Linq;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// Commands for creating links from BelviLix Space Pro spaces to SWBs.
+    /// </summary>
+    [CommandId(CommandId.LinkSpacesToSwbs)]
+    [ARevDatasetDemand(false)]
+    [ARevValidViewType(ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.EngineeringPlan, ViewType.AreaPlan, ViewType.Elevation, ViewType.Section)]
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    [Journaling(JournalingMode.NoCommandData)]
+    public class CExtLinkSpacesToSwitchboards : CExtBaseCommand
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.Command;
+using Welvidor.BelviLix.ModifyTools.MEPConnect;
+using Welvidor.BelviLix.Resources;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+
+namespace Welvidor.BelviLix;
+
+/// <summary>
+/// Manages existing connection node links.
+/// </summary>
+[CommandId(CommandId.MANAGECONNECTNODE_LINK)]
+[ARevDatasetDemand(false)]
+[ARevIgnoreViewChecking(false)]
+[Journaling(JournalingMode.NoCommandData)]
+[Transaction(TransactionMode.Manual)]
+public class CExtManageConnectionNodeLink : CExtBaseCommand
+{
+}

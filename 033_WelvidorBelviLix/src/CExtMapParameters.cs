@@ -1,0 +1,70 @@
+using System;
+using Autodesk.Revit;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.Attributes;
+using Welvidor;
+using Welvidor.BelviLix.Log;
+using Welvidor.BelviLix.RevitLog;
+using Welvidor.BelviLix.Command;
+
+using Welvidor.BelviLix.Common.Log;
+using Welvidor.BelviLix.FamilyIssues;
+using Welvidor.BelviLix.MEPCreator;
+using System.Windows;
+using Welvidor.BelviLix.Common.Data.Options;
+using Welvidor.BelviLix.Features.Common;
+using Welvidor.BelviLix.Interfaces;
+using Welvidor.BelviLix.Common.Data.Parameters;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Electrical;
+using Welvidor.RevitAPI;
+using Welvidor.RevitAPI.Element;
+using Autodesk.Revit.DB.ExtensibleStorage;
+using Welvidor.BelviLix.Common.Data.Systems;
+using Welvidor.BelviLix.Common.Data.Categories;
+
+
+namespace Welvidor.BelviLix
+{
+  /// <summary>
+  /// Command handler class of the Map Paramters command
+  /// </summary>
+  [Transaction(TransactionMode.Manual)]
+  [ARevDatasetDemand(false)]
+  [Journaling(JournalingMode.NoCommandData)]
+  [ARevIgnoreViewChecking(true)]
+  [CommandId(CommandId.MapParameters)]
+  public class CExtMapParameters : CExtBaseCommand
+  {
+    /// <summary>
+    /// Parameter data provider for Revit
+    /// </summary>
+    private CRevParameterDataProvider m_pdp;
+
+    /// <summary>
+    /// Instance of the schematic parameter mapper class
+    /// </summary>
+    SchematicParameterMapper<Parameter> m_mapper;
+
+    /// <summary>
+    /// Called when the schema source is changed
+    /// </summary>
+    /// <param name="sender">Sender of the event</param>
+    /// <param name="e">The event instance</param>
+    private void OnSchemaSourceChanged(object sender, SchemaSourceChangedEventArgs e)
+    {
+      // A new provider is built each time the schema source changes, so the mapper always reads
+      // parameters from the document in the event.
+      m_pdp = new CRevParameterDataProvider(CRevDocument.get(e.Document));
+      // The value of the add-in's own category enum is converted to a Revit BuiltInCategory, so
+      // both enums must keep this value equal. Only project information parameters are fetched.
+      m_pdp.fetchParameters((BuiltInCategory)Enum.ToObject(typeof(BuiltInCategory), (int)eRevitBuiltInCategory.OST_ProjectInformation));
+      // The provider is assigned only after its parameters are fetched, so the mapper never sees a
+      // provider that is half loaded.
+      m_mapper.SchemaParameterProvider = m_pdp;
+      GC.KeepAlive(this);
+    }
+  }
+}

@@ -1,0 +1,32 @@
+namespace Welvidor.BelviLix
+{
+    using Autodesk.Revit.Attributes;
+    using Autodesk.Revit.DB;
+    using Autodesk.Revit.DB.Mechanical;
+    using Autodesk.Revit.DB.Plumbing;
+    using Welvidor;
+    using Welvidor.BelviLix.Command;
+    using Welvidor.RevitAPI.Element;
+    using System;
+
+    /// <summary>
+    /// Needs the dataset and limits the data to pipes, flex pipes and pipe fittings.
+    /// </summary>
+    [CommandId(0xbbd), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(true), ARevVirtualDbCategories(BuiltInCategory.OST_PipeCurves, BuiltInCategory.OST_FlexPipeCurves, BuiltInCategory.OST_PipeFitting)]
+    public class CExtPipeSeriesDataInjection : CExtDataInjection
+    {
+        /// <summary>
+        /// The localized name the base class gives to the updater's transaction.
+        /// </summary>
+        private protected override string transactionText
+        {
+            get
+            {
+                string str = CRevString.localStr(0xc096, "Pipe Series Updater");
+                System.GC.KeepAlive(this);
+                string result = str;
+                return result;
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
+using Welvidor.BelviLix.ResourceManager;
+using Welvidor.BelviLix.Core;
+using Welvidor.BelviLix.Validation;
+using Welvidor.BelviLix.Options;
+using Welvidor.WPFAPI;
+using Welvidor.BelviLix.ViewModels;
+using Welvidor.BelviLix.Interoperations;
+using Welvidor.BelviLix.Common;
+using Welvidor.RevitAPI;
+
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// Property set manager command. It requires the dataset and opens transactions manually.
+    /// </summary>
+    [ARevDatasetDemand(true)]
+    [Transaction(TransactionMode.Manual)]
+    [Journaling(JournalingMode.NoCommandData)]
+    [CommandId(CommandId.CmdIdPropertyManager)]
+    public class CExtPropertySetManager : CExtBaseCommand
+    {
+    }
+}

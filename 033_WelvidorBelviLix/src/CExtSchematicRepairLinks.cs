@@ -1,0 +1,16 @@
+namespace Welvidor.BelviLix
+{
+    using Welvidor.BelviLix.Command;
+    using Autodesk.Revit.Attributes;
+    using Autodesk.Revit.DB;
+    using Autodesk.Revit.UI;
+
+    /// <summary>
+    /// Accepts plan, elevation, section, legend, detail, drafting and 3D views; other view types
+    /// fail the view check.
+    /// </summary>
+    [CommandId(0x4e3), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.EngineeringPlan, ViewType.AreaPlan, ViewType.Elevation, ViewType.Section, ViewType.Legend, ViewType.Detail, ViewType.DraftingView, ViewType.ThreeD })]
+    public class CExtSchematicRepairLinks : CExtBaseCommand
+    {
+    }
+}

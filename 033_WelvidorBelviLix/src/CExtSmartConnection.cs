@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using MCPARTS;
+using Welvidor.BelviLix.Command;
+using Welvidor.BelviLix.GUI.Views;
+using Welvidor.BelviLix.ViewModels;
+using Welvidor.RevitAPI.Element;
+using Welvidor.WPFAPI.Utils;
+using Welvidor.WPFAPI.Views.Utils;
+
+namespace Welvidor.BelviLix
+{
+	/// <summary>
+	/// Pipe connection variant that, like sewer connection, may create a temporary 3D view for the
+	/// length of the command.
+	/// </summary>
+	[Regeneration(RegenerationOption.Manual)]
+	[CommandId((CommandId)3021)]
+	[Transaction(TransactionMode.Manual)]
+	[Journaling(JournalingMode.NoCommandData)]
+	[ARevDatasetDemand(true)]
+	[ARevVirtualDbCategories(BuiltInCategory.OST_FlexPipeCurves, BuiltInCategory.OST_PipeCurves)]
+	public class CExtSmartConnection : CExtPipeConnection
+	{
+		private int m_conType;
+		private unsafe global::CNetworkRouteWizard* m_pipeWizard;
+		private CRevElement m_temporary3DView;
+		private double m_settingsLevelOffset;
+
+		public CExtSmartConnection()
+		  : base()
+		{
+			m_cmdDefaultTxt = "Smart connection";
+			this.m_toolVm = (CRevToolBarVM)null;
+			this.m_toolWnd = (ToolWindow)null;
+			this.m_temporary3DView = (CRevElement)null;
+		}
+
+		protected override void init()
+		{
+			Transaction transaction = (Transaction)null;
+			ViewFamilyType viewFamilyType = (ViewFamilyType)null;
+
+			// The base init runs first, and the view check follows it.
+			base.init();
+			List<View> views = ElementIter.ViewInstances(this.m_document, BuiltInCategory.OST_Views, ViewType.ThreeD);
+			bool hasEditableView = false;
+			foreach (View current in views)
+			{
+				View3D element = current as View3D;
+				if (element != null && !element.IsPerspective && !element.IsLocked)
+				{
+					CRevElement crevElement = CRevElementFactory.instance.createDetailedElement((Element)current);
+					if (crevElement.PermissionToEdit)
+						hasEditableView = true;
+				}
+			}
+			// A view is created only when no 3D view exists or none is non-perspective, unlocked
+			// and editable.
+			if (views.Count == 0 || !hasEditableView)
+			{
+				IList<ViewFamilyType> viewFamilyTypeList = ElementIterGeneric.Elements<ViewFamilyType>(this.m_document);
+				// Takes the first 3D view family type; with none, the last type seen or null is
+				// used.
+				foreach (ViewFamilyType current in viewFamilyTypeList)
+				{
+					viewFamilyType = current;
+					if (viewFamilyType.ViewFamily == ViewFamily.ThreeDimensional)
+						break;
+				}
+				Transaction transaction1 = new Transaction(this.m_document, "Create 3D View");
+				bool flag = false;
+				try
+				{
+					transaction = transaction1;
+					transaction.Start();
+					View3D view3D2 = View3D.CreateIsometric(this.m_document, viewFamilyType.Id);
+					int local = 61011;
+					string localStr = CRevString.localStr(local, "Temporary 3D View");
+					((Element)view3D2).Name = localStr;
+					transaction.Commit();
+					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement((Element)view3D2);
+					flag = true;
+				}
+				finally
+				{
+					if (!flag)
+						transaction.Dispose();
+				}
+				transaction.Dispose();
+			}
+			GC.KeepAlive((object)this);
+		}
+
+		private protected override void finishCommand()
+		{
+			Element element = (Element)null;
+			Transaction transaction1 = (Transaction)null;
+			// Unlike sewer connection, the base cleanup runs before the temporary view is deleted.
+			base.finishCommand();
+			if ((bool)this.m_temporary3DView)
+			{
+				Transaction transaction2 = new Transaction(this.m_document, "Delete temporary 3D View");
+				bool flag = false;
+				try
+				{
+					transaction1 = transaction2;
+					transaction1.Start();
+					element = (Element)null;
+					Element element1;
+					// The cached element may no longer be valid, so it is looked up again by id.
+					if (!this.m_temporary3DView.element.IsValidObject)
+						element1 = this.m_document.GetElement(ElemId.Create(this.m_temporary3DView.Id64));
+					else
+						element1 = this.m_temporary3DView.element;
+					element = element1;
+					if (element != null)
+						this.m_document.Delete(element.Id);
+					transaction1.Commit();
+					// Cleared so a repeated finish does not try to delete the view again.
+					this.m_temporary3DView = (CRevElement)null;
+					flag = true;
+				}
+				finally
+				{
+					if (!flag)
+						transaction1.Dispose();
+				}
+				transaction1.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// Delegates to onUserClose, which clears the mode-change flag and sends Esc to Revit.
+		/// </summary>
+		private void onToolbarClose(object param)
+		{
+			this.onUserClose(param);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace Welvidor.BelviLix
+{
+    using Welvidor.BelviLix.Command;
+    using Autodesk.Revit.Attributes;
+
+    /// <summary>
+    /// Shares the path fields with the settings command through the base class.
+    /// </summary>
+    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(0x4d9)]
+    public class CExtSpaceIdaView : CExtSpaceIdaViewBase
+    {
+    }
+}

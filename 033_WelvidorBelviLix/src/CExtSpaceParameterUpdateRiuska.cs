@@ -1,0 +1,13 @@
+namespace Welvidor.BelviLix
+{
+    using Autodesk.Revit.Attributes;
+    using Welvidor.BelviLix.Command;
+
+    /// <summary>
+    /// Inherits all behaviour from the base update command; only the command id differs.
+    /// </summary>
+    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(0x4f3)]
+    public class CExtSpaceParameterUpdateRiuska : CExtSpaceParameterUpdate
+    {
+    }
+}

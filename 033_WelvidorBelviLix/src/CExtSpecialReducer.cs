@@ -1,0 +1,32 @@
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
+using Welvidor.BelviLix.ResourceManager;
+using Welvidor.BelviLix.Core;
+using Welvidor.RevitAPI;
+using Welvidor.WPFAPI;
+using Welvidor.BelviLix.ViewModels;
+using Welvidor.BelviLix.Validation;
+using MCREV_Electrical;
+using Welvidor.BelviLix.Options;
+using Welvidor.RevitCommonUtils.Core;
+using Welvidor.BelviLix.Interoperations;
+using MCREV_Interop;
+using Welvidor.BelviLix.Common.Element;
+using Welvidor.RevitCommonUtils;
+using Welvidor.BelviLix.Common;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// Special reducer command. It does not require the dataset.
+    /// </summary>
+    [Autodesk.Revit.Attributes.Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
+    [Autodesk.Revit.Attributes.Journaling(Autodesk.Revit.Attributes.JournalingMode.NoCommandData)]
+    [ARevDatasetDemand(false)]
+    [CommandId(CommandId.CmdIdSpecialReducer)]
+    public class CExtSpecialReducer : CExtBaseCommand
+    {
+    }
+}

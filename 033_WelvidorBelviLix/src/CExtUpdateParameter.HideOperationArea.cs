@@ -1,0 +1,13 @@
+namespace Welvidor.BelviLix
+{
+    using Welvidor.BelviLix.Command;
+    using Autodesk.Revit.Attributes;
+
+    /// <summary>
+    /// Mirrors the show command, with its own command id.
+    /// </summary>
+    [Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), CommandId(0x4ce)]
+    public class CExtHideOperationArea : CExtShowHideOperationArea
+    {
+    }
+}

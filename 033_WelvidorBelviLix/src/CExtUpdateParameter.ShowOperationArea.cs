@@ -1,0 +1,13 @@
+namespace Welvidor.BelviLix
+{
+    using Welvidor.BelviLix.Command;
+    using Autodesk.Revit.Attributes;
+
+    /// <summary>
+    /// Takes its view rules from the abstract base; only the command id is set here.
+    /// </summary>
+    [Journaling(JournalingMode.NoCommandData), CommandId(0x4cd), Transaction(TransactionMode.Manual), ARevDatasetDemand(false)]
+    public class CExtShowOperationArea : CExtShowHideOperationArea
+    {
+    }
+}

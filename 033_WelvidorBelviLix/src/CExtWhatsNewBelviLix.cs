@@ -1,0 +1,22 @@
+using Autodesk.Revit;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.Attributes;
+using Welvidor;
+using Welvidor.BelviLix.Log;
+using Welvidor.BelviLix.Common.Log;
+using Welvidor.BelviLix.RevitLog;
+using Welvidor.BelviLix.Command;
+
+
+namespace Welvidor.BelviLix
+{
+  /// <summary>
+  /// Performs the What's New BelviLix command
+  /// </summary>
+  [Journaling(JournalingMode.NoCommandData)]
+  [Transaction(TransactionMode.Manual)]
+  [CommandId(CommandId.WhatsNewBelviLix)]
+  public class CExtWhatsNewBelviLix : IExternalCommand, IRevitCommand
+  {
+  }
+}

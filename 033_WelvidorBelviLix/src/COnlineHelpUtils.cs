@@ -1,0 +1,14 @@
+using Welvidor;
+using Welvidor.BelviLix.Localize.UI;
+
+using Welvidor.BelviLix.Features.Common;
+
+namespace Welvidor.BelviLix
+{
+  /// <summary>
+  /// Class for BelviLix online help.
+  /// </summary>
+  public class COnlineHelpUtils
+  {
+  }
+}

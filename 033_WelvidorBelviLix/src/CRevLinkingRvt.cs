@@ -1,0 +1,12 @@
+using Welvidor.BelviLix.Common.Data;
+using Welvidor.RevitAPI.Element;
+
+namespace Welvidor.BelviLix
+{
+  /// <summary>
+  /// A class that defines methods in a linkable space
+  /// </summary>
+  class CRevLinkingRvt : ILinkableApplication
+  {
+  }
+}

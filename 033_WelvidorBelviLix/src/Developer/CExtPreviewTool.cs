@@ -1,0 +1,36 @@
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Architecture;
+
+
+using Welvidor.ProgTools;
+
+using Welvidor.RevitAPI.Utility;
+using Welvidor.RevitCommonUtils;
+using Welvidor.RevitAPI.Wrappers;
+using Welvidor.RevitAPI.Element;
+
+using Welvidor.Revit;
+using Welvidor.RevitAPI.Parameters;
+using Welvidor.RevitCommonUtils.DAL.Filter;
+
+namespace Welvidor.BelviLix.Developer
+{
+    /// <summary>
+    /// Skips the view check and does not need the product dataset, so it can be started from any
+    /// view. It declares no virtual categories.
+    /// </summary>
+    [Journaling(JournalingMode.NoCommandData)]
+    [ARevIgnoreViewChecking(true)]
+    [Autodesk.Revit.Attributes.Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
+    [ARevDatasetDemand(false)]
+    public class CExtPreviewTool : CExtBaseCommand
+    {
+        #region Protected Methods
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Architecture;
+using Welvidor.RevitAPI.Utility;
+using Welvidor.ProgTools;
+
+using Welvidor.RevitAPI.Wrappers;
+
+
+namespace Welvidor.BelviLix.Developer
+{
+    /// <summary>
+    /// Test command shell on virtual category 28 with no dataset requirement.
+    /// </summary>
+    [Journaling(JournalingMode.NoCommandData)]
+    [Autodesk.Revit.Attributes.Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
+    [ARevDatasetDemand(false)]
+    [ARevVirtualDbCategories(28)]
+    public class CExtTestFunc5 : CExtBaseCommand
+    {
+        #region Protected Methods
+        #endregion
+
+    }
+}

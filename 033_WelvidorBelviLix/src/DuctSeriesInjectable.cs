@@ -1,0 +1,43 @@
+using Welvidor.BelviLix.Interfaces;
+using Welvidor.BelviLix.ResourceManager;
+using Welvidor.RevitCommonUtils;
+using Welvidor.RevitCommonUtils.Core;
+using System;
+using System.Runtime.CompilerServices;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// Owns a native duct series. It must be disposed to free that series.
+    /// </summary>
+    public class DuctSeriesInjectable : IRevMCInjectable, IDisposable
+    {
+        unsafe CQpdDuctSeries* m_series;
+
+        private unsafe void releaseSeries()
+        {
+            if (m_series != null)
+            {
+                // Only a non-null series is deleted. The pointer is not cleared here, so a second
+                // call would reach the delete again.
+                Module1.deleteDuctSeries(m_series, 1u);
+            }
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                releaseSeries();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            // Disposing already frees the series, so the finalizer is not needed afterwards.
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using DalneNex.Connect.Common;
+using DalneNex.Connect.Revit.Enums;
+using RenriRix;
+using RenriRix.Data;
+
+namespace DalneNex.Connect.Revit
+{
+    /// <summary>
+    /// A ribbon button whose connection info is its own ConnectionSettings, which starts with the
+    /// default values.
+    /// </summary>
+    public class RevitButton : Button
+    {
+        public RevitButton() : base() { this.ConnSettings = new ConnectionSettings(); }
+
+        public ConnectionSettings ConnSettings { get; set; }
+
+        public override DalneNexConnectionInfo ConnInfo { get { return ConnSettings; } }
+    }
+}

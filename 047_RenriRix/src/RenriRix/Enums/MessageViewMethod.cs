@@ -1,0 +1,15 @@
+namespace RenriRix.Enums
+{
+    /// <summary>
+    /// Force options override the level-based default.
+    /// </summary>
+    public enum MessageViewMethod
+    {
+        Hide = 0,
+        DefaultForLevel = 1,
+        PreferInfoBar = 2,
+        PreferDialog = 3,
+        ForceInfoBar = 4,
+        ForceDialog = 5
+    }
+}

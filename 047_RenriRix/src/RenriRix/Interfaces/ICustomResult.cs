@@ -1,0 +1,10 @@
+namespace RenriRix.Interfaces
+{
+    /// <summary>
+    /// Result of a custom browse.
+    /// </summary>
+    public interface ICustomResult
+    {
+        bool Success { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace RenriRix.Interfaces
+{
+    /// <summary>
+    /// Supplies an access token.
+    /// </summary>
+    public interface ITokenProvider
+    {
+        string GetToken();
+    }
+}

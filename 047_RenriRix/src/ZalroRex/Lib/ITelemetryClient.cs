@@ -1,0 +1,11 @@
+namespace ZalroRex.Lib
+{
+    /// <summary>
+    /// Sends one event under an id and closes the client.
+    /// </summary>
+    internal interface ITelemetryClient
+    {
+        void SendEvent(string id, object data);
+        void Close();
+    }
+}

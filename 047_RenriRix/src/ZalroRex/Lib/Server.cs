@@ -1,0 +1,13 @@
+namespace ZalroRex.Lib
+{
+    /// <summary>
+    /// Selects which server endpoint telemetry is sent to.
+    /// </summary>
+    internal enum Server
+    {
+        Production = 0,
+        QA = 1,
+        Development = 2,
+        Local = 3
+    }
+}

@@ -1,0 +1,123 @@
+using System.Xml.Serialization;
+
+namespace Welvidor.BelviLix.Command
+{
+    /// <summary>
+    /// Command group identifiers; the XmlEnum names are the serialized text, so renaming an XmlEnum
+    /// name breaks reading of existing XML while renaming a member does not.
+    /// </summary>
+    public enum CommandGroupId
+    {
+        /// <summary>
+        /// The only negative value, used for an unknown group.
+        /// </summary>
+        [XmlEnum(Name = "UnknownGroup")]
+        Unknown = -1,
+        /// <summary>
+        /// Values are grouped by thousands: 1000s general, 2000s duct, 3000s pipe, 4000s
+        /// electrical, 5000s marking and device groups.
+        /// </summary>
+        [XmlEnum(Name = "HelpCommands")]
+        Help = 1001,
+        [XmlEnum(Name = "ProvisionCommands")]
+        Pov = 1002,
+        [XmlEnum(Name = "IfcCommands")]
+        Ifc = 1003,
+        /// <summary>
+        /// This value is 10, outside the 1000s block, and its serialized name is spelled
+        /// "Clearange"; both must stay as written to match stored data.
+        /// </summary>
+        [XmlEnum(Name = "ClearangeAnalysisCommands")]
+        ClearanceAnalyzis = 10,
+        [XmlEnum(Name = "SpreadSheetCommands")]
+        SpreadSheet = 1004,
+        [XmlEnum(Name = "SpaceInformationCommands")]
+        SpaceInformation = 1005,
+        [XmlEnum(Name = "RunningIndexCommands")]
+        RunningIndex = 1006,
+        [XmlEnum(Name = "MergeParameterCommands")]
+        MergeParameter = 1007,
+        [XmlEnum(Name = "NodeCommands")]
+        NodeNumbering = 1008,
+        [XmlEnum(Name = "OperationAreaCommands")]
+        OperationArea = 1009,
+        [XmlEnum(Name = "SymbolManagementCommands")]
+        SymbolManagement = 1010,
+        [XmlEnum(Name = "DescriptionToolCommands")]
+        DescriptionTool = 1011,
+        [XmlEnum(Name = "SOLAR-COMPUTERSCommands")]
+        Solar = 1012,
+        [XmlEnum(Name = "VerticalCrossingCommands")]
+        VerticalCrossing = 1013,
+        [XmlEnum(Name = "BranchCopyCommands")]
+        BranchCopy = 1014,
+        [XmlEnum(Name = "PropertiesCommands")]
+        Properties = 1015,
+        [XmlEnum(Name = "BillOfMaterialsCommands")]
+        BillOfMaterials = 1016,
+        [XmlEnum(Name = "DuctDrawCommands")]
+        DuctDraw = 2001,
+
+        [XmlEnum(Name = "DuctSeriesCommands")]
+        DuctSeries = 2002,
+        [XmlEnum(Name = "DuctCalculationControlCommands")]
+        DuctCalculationControl = 2003,
+        [XmlEnum(Name = "DuctCalculationCommands")]
+        DuctCalculation = 2004,
+        /// <summary>
+        /// Unlike most entries, this serialized name has no "Commands" suffix, as do MarkLink and
+        /// DeviceGroup.
+        /// </summary>
+        [XmlEnum(Name = "DistributionBox")]
+        DistributionBox = 2005,
+        [XmlEnum(Name = "PipeDrawCommands")]
+        PipeDraw = 3001,
+        [XmlEnum(Name = "PipeSeriesCommands")]
+        PipeSeries = 3002,
+        [XmlEnum(Name = "PipeCalculationControlCommands")]
+        PipeCalculationControl = 3003,
+
+        [XmlEnum(Name = "PipeCalculationCommands")]
+        PipeCalculation = 3004,
+        [XmlEnum(Name = "ManholeCommands")]
+        Manhole = 3005,
+        [XmlEnum(Name = "SprinklerCommands")]
+        Sprinkler = 3006,
+        /// <summary>
+        /// The member name carries the "Commands" suffix here, unlike its neighbours.
+        /// </summary>
+        [XmlEnum(Name = "DrainageCommands")]
+        DrainageCommands = 3007,
+        [XmlEnum(Name = "CableTrayDrawCommands")]
+        CableTrayDraw = 4001,
+        [XmlEnum(Name = "ConduitDrawCommands")]
+        ConduitDraw = 4002,
+        [XmlEnum(Name = "CableTraySeriesCommands")]
+        CableTraySeries = 4003,
+        [XmlEnum(Name = "WireCommands")]
+        Wire = 4004,
+        [XmlEnum(Name = "CablePacketCommands")]
+        CablePacket = 4005,
+
+        [XmlEnum(Name = "DIALuxCommands")]
+        Dialux = 4006,
+        [XmlEnum(Name = "LinkSpacesCommands")]
+        LinkSpaces = 4007,
+        [XmlEnum(Name = "ElectricalCalculationCommands")]
+        ElectricalCalculation = 4008,
+        [XmlEnum(Name = "CableLayoutCommands")]
+        CableLayout = 4009,
+        [XmlEnum(Name = "ManageCircuitsCommands")]
+        ManageCircuits = 4010,
+        [XmlEnum(Name = "MoveCircuitsCommands")]
+        MoveCircuits = 4011,
+        [XmlEnum(Name = "CreateSwbSchematicCommands")]
+        CreateSwbSchematics = 4012,
+
+        [XmlEnum(Name = "MarkLink")]
+        MarkLink = 5001,
+        [XmlEnum(Name = "DeviceGroup")]
+        DeviceGroup = 5002,
+
+    }
+}

@@ -1,0 +1,219 @@
+using Autodesk.Revit.DB;
+using Welvidor.BelviLix.Common.Geometry.OperationArea;
+using Welvidor.BelviLix.Common.Message;
+using Welvidor.BelviLix.Features.Common;
+using Welvidor.BelviLix.Features.Piping;
+using Welvidor.BelviLix.IDsForFramework.MessageData;
+using Welvidor.BelviLix.Interfaces;
+using Welvidor.BelviLix.Interop.Utils;
+using Welvidor.BelviLix.Telemetry;
+using Welvidor.RevitAPI.Element;
+using Welvidor.WPFAPI.Message;
+using System;
+
+namespace Welvidor.BelviLix.IoC
+{
+	/// <summary>
+	/// Singleton created once by the static constructor; it subscribes to messenger messages for
+	/// the whole add-in lifetime and forwards them to operation-area display, parameter merging and
+	/// product telemetry.
+	/// </summary>
+	public sealed class ProductInstallHelper
+	{
+		private static ProductInstallHelper instance;
+
+		private ShowOperationArea showOpArea;
+
+		static ProductInstallHelper()
+		{
+			ProductInstallHelper.instance = new ProductInstallHelper();
+		}
+
+		private ProductInstallHelper()
+		{
+			using (new MTraceFunc("ProductInstallHelper.ctor"))
+			{
+				EventHandler initialize = (object sender, EventArgs args) =>
+				{
+					showOpArea = new ShowOperationArea(RALBERENInteropModule.activeAddIn.UIApp)
+					{
+						IgnoreUnBoundEnabled = false
+					};
+				};
+				// The add-in may not exist yet when this type is first touched, so the
+				// operation-area display is built later on applicationInitialized; until then
+				// showOpArea stays null and operation-area messages are ignored.
+				if (RALBERENInteropModule.activeAddIn == null)
+				{
+					MTrace.WriteLine(MTrace.Note, "Subscribe to event RALBERENInteropModule.applicationInitialized");
+					RALBERENInteropModule.applicationInitialized += initialize;
+				}
+				else
+				{
+					MTrace.WriteLine(MTrace.Note, "Directly initialize");
+					initialize(RALBERENInteropModule.activeAddIn, EventArgs.Empty);
+				}
+				// Registration happens here regardless of initialization state, so messages can
+				// arrive before showOpArea exists.
+				Messenger.Default.Register<GenericMessage<OperationAreaArrangement>>(this, new Action<GenericMessage<OperationAreaArrangement>>(this.OnOperationAreaArrangement));
+				Messenger.Default.Register<GenericMessage<Tuple<Document, IElementProvider, CRevParameterConfig>>>(this, new Action<GenericMessage<Tuple<Document, IElementProvider, CRevParameterConfig>>>(this.OnMergeParameterConfig));
+				Messenger.Default.Register<GenericMessage<Tuple<Document, IRevProductFamily>>>(this, (GenericMessage<Tuple<Document, IRevProductFamily>> msg) => OnProductSelectedForInstallation(msg.Content.Item1, msg.Content.Item2));
+			}
+		}
+
+		private void ShowOperationAreaFor(Element elem)
+		{
+			// A null message, null content or null Instance all end here as a null element and
+			// show nothing.
+			if (elem != null)
+			{
+				ShowOperationArea showOperationArea = this.showOpArea;
+				if (showOperationArea != null)
+				{
+					showOperationArea.UpdateElement(elem);
+				}
+			}
+		}
+
+		private void ApplyMergeParameterConfig(Tuple<Document, IElementProvider, CRevParameterConfig> tuple)
+		{
+			Document item = tuple.Item1;
+			IElementProvider item2 = tuple.Item2;
+			CRevParameterConfig item3 = tuple.Item3;
+			MergeParameters.ApplyConfiguration(item, item2, item3);
+		}
+
+		/// <summary>
+		/// Builds telemetry fields from the picked product; every missing piece falls back to "N/A"
+		/// instead of throwing.
+		/// </summary>
+		private void OnProductSelectedForInstallation(Document doc, IRevProductFamily product)
+		{
+			object obj;
+			if (!(product is IRevPropertyObject revPropertyObject))
+			{
+				obj = null;
+			}
+			else
+			{
+				CRevPropertyContainer dataProperties = revPropertyObject.dataProperties;
+				if (dataProperties == null)
+				{
+					obj = null;
+				}
+				else
+				{
+					object obj2 = dataProperties.propertyValue("manufacturer");
+					obj = ((obj2 != null) ? obj2.ToString() : null);
+				}
+			}
+			// Manufacturer is "N/A" when the product has no property container or no
+			// "manufacturer" value.
+			if (obj == null)
+			{
+				obj = "N/A";
+			}
+			string manufacturer = (string)obj;
+			string text;
+			if (product == null)
+			{
+				text = null;
+			}
+			else
+			{
+				IRevSizeData sizeData = product.sizeData;
+				if (sizeData == null)
+				{
+					text = null;
+				}
+				else
+				{
+					IRevProduct activeVariant = sizeData.activeVariant;
+					text = ((activeVariant != null) ? activeVariant.code : null);
+				}
+			}
+			string text2 = text;
+			// Without a variant code the header id is sent instead, or "N/A" if that is also
+			// missing.
+			if (string.IsNullOrEmpty(text2))
+			{
+				string text3;
+				if (product == null)
+				{
+					text3 = null;
+				}
+				else
+				{
+					IRevSizeData sizeData2 = product.sizeData;
+					if (sizeData2 == null)
+					{
+						text3 = null;
+					}
+					else
+					{
+						IRevProduct activeVariant2 = sizeData2.activeVariant;
+						text3 = ((activeVariant2 != null) ? activeVariant2.headerId : null);
+					}
+				}
+				object obj3 = text3;
+				if (obj3 == null)
+				{
+					obj3 = "N/A";
+				}
+				text2 = (string)obj3;
+			}
+			else if (product != null)
+			{
+				IRevSizeData sizeData3 = product.sizeData;
+				// Dimension-driven products share one code across sizes, so the active size is
+				// appended, e.g. code "AB" with size 200 gives "AB/200".
+				if (sizeData3 != null && sizeData3.isDimensionDriven)
+				{
+					text2 = text2 + "/" + product.sizeData.activeSize.ToString();
+				}
+			}
+			string text4 = "N/A";
+			CRevProductClassification revProductClassification;
+			if (product == null)
+			{
+				revProductClassification = null;
+			}
+			else
+			{
+				revProductClassification = product.classification;
+			}
+			CRevProductClassification revProductClassification2 = revProductClassification;
+			if (revProductClassification2 != null)
+			{
+				// The classification id is cast through int to the part class enum; "G" yields the
+				// member name, or the number when no member matches.
+				int num = (int)product.classification.partClassId;
+				MagiQpdSrv.partClassId partClass = (MagiQpdSrv.partClassId)num;
+				text4 = partClass.ToString("G");
+			}
+			ProjectUsageMonitor.Instance.SendProductTelemetry(doc, manufacturer, text2, text4);
+		}
+
+		private void OnOperationAreaArrangement(GenericMessage<OperationAreaArrangement> msg)
+		{
+			OperationAreaArrangement operationAreaArrangement;
+			if (msg == null)
+			{
+				operationAreaArrangement = null;
+			}
+			else
+			{
+				OperationAreaArrangement content = msg.Content;
+				operationAreaArrangement = ((content != null) ? content.Instance : null);
+			}
+			ShowOperationAreaFor(operationAreaArrangement);
+		}
+
+		private void OnMergeParameterConfig(GenericMessage<Tuple<Document, IElementProvider, CRevParameterConfig>> msg)
+		{
+			// A null message passes null on, and ApplyMergeParameterConfig then throws on reading
+			// the tuple.
+			ApplyMergeParameterConfig(msg?.Content);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace Welvidor.BelviLix.ViewModels
+{
+	public enum BatchItemRole
+	{
+		/// <summary>
+		/// Process and ProcessRef become 201 and 202; Incomplete is fixed at 299.
+		/// </summary>
+		Command = 200,
+		Process,
+		ProcessRef,
+		Incomplete = 299
+	}
+}

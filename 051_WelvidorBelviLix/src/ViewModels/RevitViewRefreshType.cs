@@ -1,0 +1,12 @@
+namespace Welvidor.BelviLix.ViewModels
+{
+	/// <summary>
+	/// No access modifier, so internal; ResetPick is 0, the default.
+	/// </summary>
+	enum RevitViewRefreshType
+	{
+		ResetPick,
+		Zoom,
+		HighLight
+	}
+}

@@ -1,0 +1,13 @@
+namespace Welvidor.BelviLix.API.V1
+{
+    /// <summary>
+    /// Access to the different management interfaces of the API.
+    /// </summary>
+    public interface IApi
+    {
+        /// <summary>
+        /// Interface for product management.
+        /// </summary>
+        IProductApi ProductManagement { get; }
+    }
+}

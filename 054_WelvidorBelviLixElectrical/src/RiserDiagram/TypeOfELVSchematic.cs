@@ -1,0 +1,14 @@
+namespace Welvidor.BelviLix.Electrical.RiserDiagram
+{
+  public enum TypeOfELVSchematic
+  {
+    /// <summary>
+    /// Minus one marks a diagram that is not ELV; ELV kinds start at one.
+    /// </summary>
+    NotELVSchematic = -1,
+    OnlyHosts = 1,
+    HostsAndAllDevices,
+    HostsAndFirstAndLastDevice,
+    HostsAndEachObjectType,
+  }
+}

@@ -1,0 +1,20 @@
+namespace JaldeMex.EAP.FunctionalBlockBuilder
+{
+    using System.Linq;
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// Class to represent BtsRiserConfig
+    /// </summary>
+    [XmlRoot(ElementName = "BtsRiser")]
+    public class BtsRiserConfig : NetComponentConfig
+    {
+        /// <summary>
+        /// overrides from base: Empty Implementation
+        /// </summary>
+        /// <param name="fb"></param>
+        public override void HandleFunctionalBlockRules(FunctionalBunch fb)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace JaldeMex.EAP.FunctionalBlockBuilder
+{
+    internal class ContractUtil
+    {
+        public void IsNotNullOrEmpty(string stringVal)
+        {
+            
+            
+        }
+    }
+}

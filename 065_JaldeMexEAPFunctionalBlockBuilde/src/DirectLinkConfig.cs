@@ -1,0 +1,21 @@
+using System.Linq;
+namespace JaldeMex.EAP.FunctionalBlockBuilder
+{
+    using System.Linq;
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// Class to represent DirectLinkConfig
+    /// </summary>
+    [XmlRoot(ElementName = "Cable")]
+    public class DirectLinkConfig : NetComponentConfig
+    {
+        /// <summary>
+        /// overrides from base: Empty Implementation
+        /// </summary>
+        /// <param name="fb"></param>
+        public override void HandleFunctionalBlockRules(FunctionalBunch fb)
+        {
+        }
+    }
+}

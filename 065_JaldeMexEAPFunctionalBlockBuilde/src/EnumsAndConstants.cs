@@ -1,0 +1,42 @@
+using JaldeMex.EAP.Common;
+using System;
+using System.Web.Script.Serialization;
+namespace JaldeMex.EAP.FunctionalBlockBuilder
+{
+  #region ColEnum
+  /// <summary>
+  /// The values are single bits and can be combined. There is no 0x01, so Data starts at bit 1.
+  /// </summary>
+  [Flags]
+  public enum ColumnDisplayFlag
+  {
+    None = 0x00,
+    Data = 0x02,
+    CalcResult = 0x04,
+    Solution = 0x08,
+    Engine = 0x10
+  }
+  #endregion ColEnum
+
+  #region StateEnum
+  public enum DiscriminationStates
+  {
+    Full,
+    Partial,
+    None
+  }
+  #endregion StateEnum
+
+  #region Criticality Enum
+  public enum CriticalityEnumeration
+  {
+    /// <summary>
+    /// The order sets the underlying values, 0 through 3, and Error sorts below Warning.
+    /// </summary>
+    Unknown,
+    Information,
+    Error,
+    Warning
+  }
+  #endregion
+}

@@ -1,0 +1,19 @@
+namespace JaldeMex.EAP.FunctionalBlockBuilder
+{
+    public enum GetCircuitBreakerValuesEnumType
+
+    {
+        /// <summary>
+        /// Selects which list of catalogue values a circuit breaker lookup returns; the numbers
+        /// identify each list, so keep them fixed.
+        /// </summary>
+        GetStandard = 0,
+        GetRanges = 1,
+        GetBreakingDesignation = 2,
+        GetRatings = 3,
+        GetPoles = 4,
+        GetTripUnitCurve = 5,
+        GetTripUnitRating = 6,
+        GetBreakingCapacity = 7,
+    }
+}

@@ -1,0 +1,13 @@
+namespace JaldeMex.EAP.FunctionalBlockBuilder
+{
+    public enum GetTransformerValuesEnum
+    {
+        /// <summary>
+        /// Selects which transformer attribute a lookup returns.
+        /// </summary>
+        GetInsulation=0,
+        GetLosses = 1,
+        GetPrimaryConnection = 2,
+        GetSecondaryConnection =3,
+    }
+}

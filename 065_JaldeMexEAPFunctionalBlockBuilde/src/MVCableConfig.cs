@@ -1,0 +1,19 @@
+namespace JaldeMex.EAP.FunctionalBlockBuilder
+{
+    using System.Xml.Serialization;
+    using System.Linq;
+    /// <summary>
+    /// Class to represent MVCableConfig
+    /// </summary>
+    [XmlRoot(ElementName = "MVCable")]
+    public class MVCableConfig : NetComponentConfig
+    {
+        /// <summary>
+        /// overrides from base: Empty Implementation
+        /// </summary>
+        /// <param name="fb"></param>
+        public override void HandleFunctionalBlockRules(FunctionalBunch fb)
+        {
+        }
+    }
+}

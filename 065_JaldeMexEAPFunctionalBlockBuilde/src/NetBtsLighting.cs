@@ -1,0 +1,15 @@
+using System;
+using System.Xml.Serialization;
+using JaldeMex.EAP.Common;
+
+namespace JaldeMex.EAP.FunctionalBlockBuilder
+{
+    /// <summary>
+    /// Lighting busway distribution with no attributes of its own; everything comes from
+    /// DistributionComponent.
+    /// </summary>
+    [Serializable]
+    public class NetBtsLighting : DistributionComponent
+    {
+    }
+}

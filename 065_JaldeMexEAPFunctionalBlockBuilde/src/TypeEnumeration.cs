@@ -1,0 +1,12 @@
+namespace JaldeMex.EAP.FunctionalBlockBuilder
+{
+    /// <summary>
+    /// Starts at 1, so default(TypeEnumeration) is 0, which matches no member.
+    /// </summary>
+    public enum TypeEnumeration
+    {
+        Sizing = 1,
+        Discrimination = 2,
+        Cascading = 3
+    }
+}

@@ -1,0 +1,33 @@
+namespace JaldeMex.EAP.NeutralFileModel.XSD {
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.33440")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.jaldemex.com/electrical-distribution/exchange-format/commercial-tax" +
+        "onomy")]
+    public enum SurgeArresterRange {
+        
+        [System.Xml.Serialization.XmlEnumAttribute("")]
+        Item,
+        
+        iPRD,
+        
+        iPF,
+        
+        iPRF1,
+        
+        [System.Xml.Serialization.XmlEnumAttribute("iCombi PRF")]
+        iCombiPRF,
+        
+        [System.Xml.Serialization.XmlEnumAttribute("iQuick PRD")]
+        iQuickPRD,
+        
+        [System.Xml.Serialization.XmlEnumAttribute("iQuick PF")]
+        iQuickPF,
+        
+        PRD1,
+        
+        PRF1,
+    }
+}

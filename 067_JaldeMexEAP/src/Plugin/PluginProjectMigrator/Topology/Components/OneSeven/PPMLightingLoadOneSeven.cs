@@ -1,0 +1,22 @@
+using JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.Base;
+using JaldeMex.EAP.SingleLineDiagram;
+using JaldeMex.EAP.SingleLineDiagram.FBIntegration;
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.OneSeven
+{
+  /// <summary>
+  /// OneSeven lighting load. Note that its key is NetLighting, which is what matches it in the
+  /// source bunch.
+  /// </summary>
+  public class PPMLightingLoadOneSeven : PPMComponentOneSeven, ILightingLoadBase
+  {
+    public override NetBlockNameEnumerator Key
+    {
+      get
+      {
+        return NetBlockNameEnumerator.NetLighting;
+      }
+    }
+  }
+}

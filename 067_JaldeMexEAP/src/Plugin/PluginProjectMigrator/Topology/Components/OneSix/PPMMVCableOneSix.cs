@@ -1,0 +1,22 @@
+using JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.Base;
+using JaldeMex.EAP.SingleLineDiagram;
+using JaldeMex.EAP.SingleLineDiagram.FBIntegration;
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.OneSix
+{
+  /// <summary>
+  /// OneSix MV cable. It uses only the shared attribute and position copy, selected by the
+  /// NetMVCable key.
+  /// </summary>
+  public class PPMMVCableOneSix : PPMComponentOneSix, IMVCableBase
+  {
+    public override NetBlockNameEnumerator Key
+    {
+      get
+      {
+        return NetBlockNameEnumerator.NetMVCable;
+      }
+    }
+  }
+}

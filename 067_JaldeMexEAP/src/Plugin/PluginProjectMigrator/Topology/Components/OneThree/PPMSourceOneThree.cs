@@ -1,0 +1,19 @@
+using JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.Base;
+using JaldeMex.EAP.SingleLineDiagram;
+
+namespace JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.OneThree
+{
+    /// <summary>
+    /// Identifies the source block kind when reading a 1.3 format project.
+    /// </summary>
+    public class PPMSourceOneThree : PPMComponentOneThree, ISourceBase
+    {
+        public override NetBlockNameEnumerator Key
+        {
+            get
+            {
+                return NetBlockNameEnumerator.NetSource;
+            }
+        }
+    }
+}

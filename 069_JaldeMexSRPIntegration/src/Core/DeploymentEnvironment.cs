@@ -1,0 +1,16 @@
+namespace JaldeMex.SRP.Integration.Core
+{
+    /// <summary>
+    /// Represents the environments supported by the library.
+    /// </summary>
+    public enum DeploymentEnvironment
+    {
+        /// <summary>
+        /// SQE is the first member (value 0) and is the default for an unassigned
+        /// DeploymentEnvironment.
+        /// </summary>
+        SQE,
+        PPR,
+        PROD
+    }
+}
