@@ -85,7 +85,7 @@ namespace FnoConnection
         {
             var errorMsg = string.Empty;
 
-            var item = GetEntitlementLineItem(fnoItemData.ActivationID, errorMsg);
+            var item = GetEntitlementLineItem(fnoItemData.ActivationID, ref errorMsg);
             if (item == null)
             {
                 fnoItemData.ErrorMessage += errorMsg;
@@ -383,7 +383,7 @@ namespace FnoConnection
         /// <param name="actId"> The string that contains a valid activation id.</param>
         /// <param name="errorMsg"> The string that will contain the error message in case the query fails.</param>
         /// <returns> Returns the Flexnet EntitlementLineItem after extracting it from the response.</returns>
-        public entitlementLineItemPropertiesType GetEntitlementLineItem(string actId, string errorMsg)
+        public entitlementLineItemPropertiesType GetEntitlementLineItem(string actId, ref string errorMsg)
         {
             EntitlementOrderService _reqService = new EntitlementOrderService
             {
@@ -876,9 +876,8 @@ namespace FnoConnection
                 // query line item data for maintenance info
                 var lineItemErrorMessage = string.Empty;
                 // The full line-item query is run again for each item, with the same activation
-                // ID, only to read maintenance data. Its message goes into a local, by-value
-                // string.
-                var lineItem = GetEntitlementLineItem(fnoItemData.ActivationID, lineItemErrorMessage);
+                // ID, only to read maintenance data.
+                var lineItem = GetEntitlementLineItem(fnoItemData.ActivationID, ref lineItemErrorMessage);
                 if (lineItem == null)
                 {
                     fnoItemData.ErrorMessage = lineItemErrorMessage;

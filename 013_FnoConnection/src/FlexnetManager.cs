@@ -80,7 +80,7 @@ namespace FnoConnection
                 // returns nothing, or there is no further parent.
                 while (hasParent)
                 {
-                    Flexnet.Entitlement.entitlementLineItemPropertiesType parentItemData = _flexnet.GetEntitlementLineItem(actParent, itemActID);
+                    Flexnet.Entitlement.entitlementLineItemPropertiesType parentItemData = _flexnet.GetEntitlementLineItem(actParent, ref itemActID);
                     hasParent = (parentItemData != null);
                     if (!hasParent)
                     {

@@ -541,6 +541,10 @@ namespace MaintenanceCheck.Flexnet
         [Description("There is no additional information about the Activation Service installation.")]
         noExtendedInfo = 0,
         /// <summary>
+        /// No extended code: the operation went through.
+        /// </summary>
+        success = noExtendedInfo,
+        /// <summary>
         /// Codes in the 2000s report completed or acceptable outcomes, and codes in the 1000s
         /// report failures. The gap at 2005 has no member.
         /// </summary>
