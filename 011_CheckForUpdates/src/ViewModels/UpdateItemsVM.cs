@@ -10,7 +10,6 @@ using CheckForUpdates.Models;
 using CheckForUpdates.Utils;
 using CheckForUpdates.Views;
 using CheckForUpdatesLib;
-using CheckForUpdatesLib.Items;
 using Microsoft.Win32;
 using System.Windows.Forms;
 
