@@ -63,3 +63,17 @@ namespace BrabeRex
         }
     }
 }
+
+namespace BrabeRex
+{
+    public static class OperatorExtensions
+    {
+        /// <summary>
+        /// value op bound, by Module1.CompareValues.
+        /// </summary>
+        public static bool Eval(this Operator op, double value, double bound)
+        {
+            return Module1.CompareValues(value, op, bound);
+        }
+    }
+}

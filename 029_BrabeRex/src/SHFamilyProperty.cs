@@ -182,6 +182,14 @@ namespace BrabeRex
         public SHUsageFlag UsageFlag;
 
         public static string getProductClassName() { return "SAH"; }
+
+        /// <summary>
+        /// A family is an assembly root when its source type says so.
+        /// </summary>
+        public bool isAssemblyRootPart()
+        {
+            return SourceType == SHSourceType.AssemblingRootComponent;
+        }
         public static int getPartClassId() { return 751; }
         /// <summary>
         /// 获取每层管道个数，总管道数除以层数，对应一些公式中计算管道间距，应只在拖放到屏幕前使用，因为拖放到屏幕后，总管道个数可以更改，传入参数的个数需要重新计算

@@ -350,6 +350,26 @@ namespace BrabeRex
             m_symbol.TypeParameters.Remove(paraName);
             m_instance.InstanceParameters.Remove(paraName);
         }
+        /// <summary>
+        /// All parameters by name, the type value standing over the instance value as in
+        /// GetParameter.
+        /// </summary>
+        public Dictionary<string, double> GetAllParameters()
+        {
+            Dictionary<string, double> allParams = new Dictionary<string, double>(m_instance.InstanceParameters);
+            foreach (var typeParam in m_symbol.TypeParameters)
+                allParams[typeParam.Key] = typeParam.Value;
+            return allParams;
+        }
+
+        /// <summary>
+        /// Adds the parts of this assembly root (PartToSHInstanceList) to shList.
+        /// </summary>
+        public void GetAllAssemblyParts(ref List<SHInstance> shList)
+        {
+            shList.AddRange(m_PartToSHInstanceList.Values);
+        }
+
         /*************************************
         * Add parameters to the instance object. Clients must make sure to protect for parameter
         * duplications. If the parameter already exist the value would be overwritten.

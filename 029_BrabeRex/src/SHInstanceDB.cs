@@ -396,14 +396,14 @@ namespace BrabeRex
         {
             System.Diagnostics.Debug.Assert(shList != null);
             HashSet<string> assemblyRootIds = null;
-            return BrabeRex.Module1.rootSHHasInstalled(searchId, shList, assemblyRootIds);       // 参数 assemblyRootIds 的值为 null
+            return Module1.FindTopAssemblingId(searchId, shList, assemblyRootIds);       // 参数 assemblyRootIds 的值为 null
         }
         public static String getRootSHId(String searchId, int hashCode)
         {
             Dictionary<String, SHInstance> shList = SHInstanceDB.GetDB().GetAllSHInDocument(hashCode);
             System.Diagnostics.Debug.Assert(shList != null);
             HashSet<string> assemblyRootIds = null;
-            return BrabeRex.Module1.rootSHHasInstalled(searchId, shList, assemblyRootIds);
+            return Module1.FindTopAssemblingId(searchId, shList, assemblyRootIds);
         }
         /// <summary>
         /// 根据 ID 来查找相关 SH 范围内的各个 SH 的 ID
@@ -420,7 +420,7 @@ namespace BrabeRex
 
             if (shList.ContainsKey(searchId))
             {
-                return BrabeRex.Module1.getRootAllChildrenSHHasInstalled(searchId, shList);
+                return Module1.GetIntegratedGroupIds(searchId, shList);
             }
             // 如果 shList 的 key 不包含 searchId
             HashSet<string> shIdsInContainer = new HashSet<string>(shList.Keys);
@@ -434,7 +434,7 @@ namespace BrabeRex
         public static HashSet<string> getAllRelatedSH(String searchId, int hashCode)
         {
             var shList = SHInstanceDB.GetDB().GetAllSHInDocument(hashCode);
-            return BrabeRex.Module1.getRootAllChildrenSHHasInstalled(searchId, shList);
+            return Module1.GetIntegratedGroupIds(searchId, shList);
         }
         public static HashSet<string> getAllRelatedSHIncludeAssemblyPart(String searchId, Dictionary<String, SHInstance> shList)
         {
@@ -473,7 +473,7 @@ namespace BrabeRex
                 return null;
             // Available parents are the related supports minus the support's own descendants and
             // itself, so a support cannot be placed under its own subtree.
-            var retList = BrabeRex.Module1.getRootAllChildrenSHHasInstalled(searchId, shList);
+            var retList = Module1.GetIntegratedGroupIds(searchId, shList);
             RegenSHObjectContainerWrapper shContainer = new RegenSHObjectContainerWrapper(shList, retList);
             var descendantIds = shContainer.SearchDescendantIds(searchId);
             retList.ExceptWith(descendantIds);
@@ -488,12 +488,12 @@ namespace BrabeRex
         /// <returns></returns>
         public static HashSet<string> getAllAssemblyPartIds(String searchId, Dictionary<String, SHInstance> shList)
         {
-            return BrabeRex.Module1.getRootAllAssemblyPartIds(searchId, shList);
+            return Module1.GetAssemblyGroupIds(searchId, shList);
         }
         public static HashSet<string> getAllAssemblyPartIds(String searchId, int hashCode)
         {
             var shList = SHInstanceDB.GetDB().GetAllSHInDocument(hashCode);
-            return BrabeRex.Module1.getRootAllAssemblyPartIds(searchId, shList);
+            return Module1.GetAssemblyGroupIds(searchId, shList);
         }
         /// <summary>
         /// 获取组合部件的根 SH 的 ID
@@ -503,12 +503,12 @@ namespace BrabeRex
         /// <returns></returns>
         public static String getAssemblyRootSHId(String searchId, Dictionary<String, SHInstance> shList)
         {
-            return BrabeRex.Module1.getAssemblyRootSHId(searchId, shList);
+            return Module1.FindAssemblyRootId(searchId, shList);
         }
         public static String getAssemblyRootSHId(String searchId, int hashCode)
         {
             var shList = SHInstanceDB.GetDB().GetAllSHInDocument(hashCode);
-            return BrabeRex.Module1.getAssemblyRootSHId(searchId, shList);
+            return Module1.FindAssemblyRootId(searchId, shList);
         }
         public static HashSet<string> getChildSHIds(String searchId, Dictionary<String, SHInstance> shList)
         {

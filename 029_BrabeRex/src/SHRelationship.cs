@@ -90,3 +90,26 @@ namespace BrabeRex
         }
     }
 }
+
+namespace BrabeRex
+{
+    /// <summary>
+    /// Root relationship: the root support's own id and the ids of the supports under it.
+    /// </summary>
+    [Serializable]
+    public class RootSHRelationship : SHRelationship
+    {
+        public string SelfId;
+        public System.Collections.Generic.List<string> ChildrenIds = new System.Collections.Generic.List<string>();
+    }
+
+    /// <summary>
+    /// Assembling relationship: a support's own id and the ids of the supports it hangs on.
+    /// </summary>
+    [Serializable]
+    public class AssemblingSHRelationship : SHRelationship
+    {
+        public string SelfId;
+        public System.Collections.Generic.List<string> ParentIds = new System.Collections.Generic.List<string>();
+    }
+}

@@ -17,8 +17,8 @@ namespace BrabeRex
         public SHSingleLineSide m_lineSide;
         public double m_LTRTValue = 0.0;
         public double m_VTValue = 0.0;
-        public Point3D m_oriStartPt = null;
-        public Point3D m_oriEndPt = null;
+        public Point3D m_oriStartPt;
+        public Point3D m_oriEndPt;
         public double m_ED = 0.0;
         public bool m_isRealPosition = false;
         public string m_familyName = null;

@@ -10,8 +10,8 @@ namespace BrabeRex
     /// </summary>
     public class SHSingleLine
     {
-        public Point3D m_startPt = null;
-        public Point3D m_endPt = null;
+        public Point3D m_startPt;
+        public Point3D m_endPt;
         public HashSet<int> m_floorNum = null;
         public SHSingleLineSide m_lineSide;
         public MEPDataList m_pipeDatas = null;
