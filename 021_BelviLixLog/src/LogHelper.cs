@@ -61,7 +61,7 @@ namespace BelviLix.Log
                 // replaces it.
                 if (null == _log)
                 {
-                    string configPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\log4net.config";
+                    string configPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "log4net.config");
                     _log = GetLog(configPath);
                 }
                 return _log;
@@ -217,7 +217,7 @@ namespace BelviLix.Log
                 if (string.IsNullOrWhiteSpace(_logFilePath))
                 {
                     string logPath = Path.GetTempPath();
-                    _logFilePath = logPath + "\\BelviLix\\" + _logName + ".txt";
+                    _logFilePath = Path.Combine(logPath, "BelviLix", _logName + ".txt");
                 }
                 logger = GetLogger();
             }
