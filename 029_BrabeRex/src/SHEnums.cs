@@ -1,7 +1,9 @@
 namespace BrabeRex
 {
     // The enums the model uses and no file declared. Where parts spell one value several ways,
-    // the other spellings stand as aliases of the first, so a value set under one name reads the same under the others.
+    // the other spellings stand as aliases of the first, so a value set under one name reads the
+    // same under the others. MEPSystem keeps the numbers its callers use: 0 general, 1 air,
+    // 2 water, 3 electrical, 4 all.
 
     public enum Operator
     {
@@ -26,7 +28,8 @@ namespace BrabeRex
         EQUAL = Equal,
         EQUALS = Equal,
         IS = Equal,
-        NotEqualOperator = NotEqual
+        NotEqualOperator = NotEqual,
+        EqualTo = Equal
     }
 
     public enum Language
@@ -91,7 +94,8 @@ namespace BrabeRex
         Right,
         Bottom,
         Top,
-        SHLineLeftB
+        SHLineLeftB,
+        INNER
     }
 
     public enum MEPSystemDirection
@@ -104,7 +108,8 @@ namespace BrabeRex
         HORIZONTAL = Horizontal,
         VERTICAL = Vertical,
         MEPSYSTEM_VERTICAL = Vertical,
-        V = Vertical
+        V = Vertical,
+        Structure
     }
 
     public enum MEPFittingRouteDirection
@@ -126,7 +131,8 @@ namespace BrabeRex
         PowerClamp,
         NOTSUPPORT,
         Welding = InstallConnectionWelding,
-        BoltConnection = InstallConnectionBolt
+        BoltConnection = InstallConnectionBolt,
+        StandardFrameConnection
     }
 
     public enum RootPartType
@@ -152,7 +158,9 @@ namespace BrabeRex
         ROOTTYPE_BEAM = eBeam,
         RPT_Beam = eBeam,
         ROOTTYPE_CEILING = Ceiling,
-        ROOTTYPE_USER_DEFINE = UserDefined
+        ROOTTYPE_USER_DEFINE = UserDefined,
+        Steel_Structure,
+        Big_Steel_Beam
     }
 
     public enum JointTypeCode
@@ -174,45 +182,47 @@ namespace BrabeRex
         Personal,
         Presupplied,
         AssemblingRootComponent,
-        GENERIC = Generic
+        GENERIC = Generic,
+        User
     }
 
     public enum MEPSystem
     {
-        NOTDEFINED,
-        Piping,
-        Ventilation,
-        Electrical,
-        All,
-        Comprehensive,
-        General,
-        GeneralRec,
+        General = 0,
+        Ventilation = 1,
+        Piping = 2,
+        Electrical = 3,
+        All = 4,
+        Mixed,
+        MEPOTHER,
+        MEP_ASSEMBLY,
+        MEP_MULTI_ASSEMBLY,
         ME_NOPIPESYSTEM,
         ME_MIXED_SYSTEM,
         ME_HOTWATER_SYSTEM,
         ME_AIR_SYSTEM,
         ME_POWER_SYSTEM,
-        MEP_ASSEMBLY,
-        MEP_MULTI_ASSEMBLY,
-        Mixed,
-        MEPOTHER,
-        HVAC,
-        Undefined = NOTDEFINED,
-        Unknow = NOTDEFINED,
-        UNKNOWN = NOTDEFINED,
-        MEP_UNDEF = NOTDEFINED,
+        Comprehensive = General,
+        Unknow = General,
+        UNKNOWN = General,
+        Undefined = General,
+        NOTDEFINED = General,
+        MEP_UNDEF = General,
+        Duct = Ventilation,
+        DUCT = Ventilation,
+        VENTILATION = Ventilation,
+        eDuct = Ventilation,
+        MEPAIR = Ventilation,
+        HVAC = Ventilation,
+        HVAC_DUCTING = Ventilation,
+        DUCT_SYSTEM = Ventilation,
         Pipe = Piping,
         PIPE = Piping,
         PIPING = Piping,
         ePipe = Piping,
         MEPWATER = Piping,
         HVAC_PIPING = Piping,
-        Duct = Ventilation,
-        DUCT = Ventilation,
-        VENTILATION = Ventilation,
-        eDuct = Ventilation,
-        MEPAIR = Ventilation,
-        HVAC_DUCTING = Ventilation,
+        PIPE_SYSTEM = Piping,
         Cable = Electrical,
         CABLETRAY = Electrical,
         Tray = Electrical,
@@ -221,8 +231,11 @@ namespace BrabeRex
         ELECTRICAL = Electrical,
         MEPELE = Electrical,
         HVAC_ELECTRICAL = Electrical,
+        TRUSS_SYSTEM = Electrical,
         ALL = All,
-        AllSystemType = All
+        AllSystemType = All,
+        GeneralRec = All,
+        GENERAL_RECT_SYSTEM = All
     }
 
     public enum BoltLayoutMode
@@ -253,7 +266,8 @@ namespace BrabeRex
         Rectangular = Rectangle,
         RECTANGULAR = Rectangle,
         Rec = Rectangle,
-        MSRect = Rectangle
+        MSRect = Rectangle,
+        ROUND_SHAPE = Round
     }
 
     public enum DirectionRelation
@@ -282,7 +296,8 @@ namespace BrabeRex
         MultiText,
         Image,
         CB_Double,
-        TYPE_STRING = SingleText
+        TYPE_STRING = SingleText,
+        TEXT = SingleText
     }
 
     public enum SectionForce
@@ -302,7 +317,9 @@ namespace BrabeRex
         Body,
         SH_Usage_Universal,
         SH_CLAMP_ANCHOR,
-        NONE
+        NONE,
+        Structural,
+        AntiSeismic
     }
 
     public enum SHSubpartType
@@ -322,7 +339,12 @@ namespace BrabeRex
     {
         SHLeft,
         SHRight,
-        SHMedium
+        SHMedium,
+        HangerRodCrossArm,
+        HangerVerticalRodAndBar,
+        DoubleRodCrossArm,
+        DoubleBeamAndCrossArm,
+        SingleCrossArm
     }
 
     public enum SHInstallMode
@@ -364,7 +386,8 @@ namespace BrabeRex
         SUPPORTING = Support,
         Anti_Seismic = AntiSeismic,
         ANTISEISMIC = AntiSeismic,
-        SH_Install_AntiSeismic = AntiSeismic
+        SH_Install_AntiSeismic = AntiSeismic,
+        Mechanical
     }
 
     public enum SHFunctionFlag
@@ -381,7 +404,13 @@ namespace BrabeRex
         WithRoot,
         WithoutRod,
         ST_BoardBetween,
-        ST_AllAround
+        ST_AllAround,
+        Suspended,
+        Across,
+        Diagonal,
+        CommonBarAndRod,
+        RodPlateAndBar,
+        RodPlateWidthRod
     }
 
     public enum SHCommandName
