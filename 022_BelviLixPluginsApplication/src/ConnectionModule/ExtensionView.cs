@@ -52,6 +52,7 @@ namespace BelviLix.Plugins.Application.ConnectionModule
             this.pluginAppName = pluginAppName;
             this.pluginVersion = pluginVersion;
             this.browserWpName = browserWpName;
+            this.pluginInsertFunc = PluginInsertFuncName;
         }
 
         public ExtensionView(EO.Wpf.WebControl eoWebControl, string manufacturerName, string pluginAppName,

@@ -12,13 +12,13 @@ namespace BelviLix.Plugins.Application.Device
         {
         }
 
-        public abstract Models.Device.DeviceProject CommandInsertDevice(ref bool validateSystems, Models.CustomerData customerData);
+        public abstract Models.Device.DeviceProject CommandInsertDevice(ref bool validateSystems, Models.CustomerData.CustomerData customerData);
 
         /// <summary>
         /// Unpacks the chosen .mde archives into the application temp folder and loads the project
         /// from the xml entry.
         /// </summary>
-        public virtual Models.Device.DeviceProject CommandImportDevice(Models.CustomerData customerData, List<Type> knownTypes)
+        public virtual Models.Device.DeviceProject CommandImportDevice(Models.CustomerData.CustomerData customerData, List<Type> knownTypes)
         {
             Models.Device.DeviceProject DevProject = null;
 
