@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 
 using System.Windows;
-using ConfigurationFileManager.Definitions;
 using System.Windows.Controls.Primitives;
 
 

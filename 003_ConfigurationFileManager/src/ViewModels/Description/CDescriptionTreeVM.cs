@@ -2,7 +2,6 @@ namespace ConfigurationFileManager.ViewModels.Description
 {
     using global::ConfigurationFileManager.Models;
     using global::ConfigurationFileManager.Models.Description;
-    using global::ConfigurationFileManager.Models.Documentation;
     using global::ConfigurationFileManager.Utils;
     using global::ConfigurationFileManager.Views.Description;
     using System;

@@ -1,6 +1,5 @@
 using System.Windows;
 
-using ConfigurationFileManager.Helpers;
 using System.Linq.Expressions;
 using ConfigurationFileManager.Models.Solar;
 

@@ -1,6 +1,5 @@
 namespace ConfigurationFileManager.ViewModels.Solar
 {
-    using global::ConfigurationFileManager.MVVM;
     using global::ConfigurationFileManager.ViewModels;
     using global::ConfigurationFileManager.Views.Description;
     using Microsoft.Win32;

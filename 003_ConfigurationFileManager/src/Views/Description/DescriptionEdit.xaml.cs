@@ -1,6 +1,5 @@
 using System.Windows;
 
-using ConfigurationFileManager.Definitions;
 
 
 namespace ConfigurationFileManager.Views.Description

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using ConfigurationFileManager.Definitions;
 
 
 namespace ConfigurationFileManager.Views.Solar
