@@ -9,8 +9,10 @@ namespace ConfigurationFileManager
     using ConfigurationFileManager.Utils;
     using ConfigurationFileManager.ViewModels;
     using ConfigurationFileManager.ViewModels.Description;
+    using ConfigurationFileManager.ViewModels.Solar;
     using ConfigurationFileManager.Views;
     using ConfigurationFileManager.Views.Description;
+    using ConfigurationFileManager.Views.Solar;
     using System.Windows.Controls;
 
     /// <summary>
@@ -138,6 +140,10 @@ namespace ConfigurationFileManager
             {
                 targetMode = ApplicationMode.DescriptionMana;
             }
+            else if (System.IO.Path.GetExtension(fileName) == ".mrs")
+            {
+                targetMode = ApplicationMode.SolarMana;
+            }
 
             // DataBasePath is set only when the mode actually changed. When the file's mode is
             // already active, this returns false and leaves the path to the caller.
@@ -176,6 +182,10 @@ namespace ConfigurationFileManager
                 case ApplicationMode.DescriptionMana:
                     win.ContentHolder.Content = new DescriptionWndContainer();
                     win.DataContext = CDescriptionMainVM.Instance;
+                    break;
+                case ApplicationMode.SolarMana:
+                    win.ContentHolder.Content = new SolarWndContainer();
+                    win.DataContext = CSolarMainVM.Instance;
                     break;
                 default:
                     // The mode field is updated only after a valid switch, so an invalid mode

@@ -10,11 +10,16 @@ namespace ConfigurationFileManager.Models
         {
             readStatus = false;
 
-            // The extension match is case-sensitive. Any other extension, including ".MCD",
-            // returns null with readStatus false.
+            // The extension match is case-sensitive. Any other extension, including ".MCD" and
+            // ".MRS", returns null with readStatus false.
             if (Path.GetExtension(path) == ".mcd")
             {
                 return CDescriptionTree.FromFile(path, out readStatus);
+            }
+
+            if (Path.GetExtension(path) == ".mrs")
+            {
+                return CSolarCodeTree.FromFile(path, out readStatus);
             }
 
             return null;

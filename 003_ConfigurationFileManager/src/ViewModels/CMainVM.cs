@@ -7,6 +7,7 @@ using ConfigurationFileManager.Models;
 using ConfigurationFileManager.Models.Description;
 using ConfigurationFileManager.Utils;
 using ConfigurationFileManager.ViewModels.Description;
+using ConfigurationFileManager.ViewModels.Solar;
 
 namespace ConfigurationFileManager.ViewModels
 {
@@ -29,6 +30,7 @@ namespace ConfigurationFileManager.ViewModels
                                          param => this.CanSaveAsCmdExecute());
       this.BrowseDb = new CRelayCommand( param => this.BrowseDbCmdExecute());
       this.CreateDescDb = new CRelayCommand( param => this.CreateDescDbCmdExecute());
+      this.CreateSolarDb = new CRelayCommand( param => this.CreateDbCmdExecute(ApplicationMode.SolarMana));
 
       this.IsUnsaved = false;
       // The setter skips ApplyFilter for the placeholder text. This matters because TreeVM is
@@ -130,6 +132,7 @@ namespace ConfigurationFileManager.ViewModels
 
     public CRelayCommand BrowseDb { get; set; }
     public CRelayCommand CreateDescDb { get; set; }
+    public CRelayCommand CreateSolarDb { get; set; }
     public CRelayCommand SaveDb { get; set; }
     public CRelayCommand SaveAsDb { get; set; }
 
@@ -185,7 +188,7 @@ namespace ConfigurationFileManager.ViewModels
         return;
       }
 
-      // now assumes that DataBasePath is definitely of description type:
+      // now assumes that DataBasePath is of the current mode's type:
 
       string newHeader = string.Empty;
       IXmlObjectTree tree = null;
@@ -345,6 +348,11 @@ namespace ConfigurationFileManager.ViewModels
         // The new tree is created on the description singleton, not on this instance.
         CDescriptionMainVM.Instance.CreateNewTree();
         CDescriptionMainVM.Instance.HeaderString = newHeaderText;
+      }
+      else if (wantedMode == ApplicationMode.SolarMana)
+      {
+        CSolarMainVM.Instance.CreateNewTree();
+        CSolarMainVM.Instance.HeaderString = newHeaderText;
       }
     }
   }

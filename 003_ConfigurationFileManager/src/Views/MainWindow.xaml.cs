@@ -5,6 +5,7 @@ using Microsoft.Win32;
 using ConfigurationFileManager.Utils;
 using ConfigurationFileManager.ViewModels;
 using ConfigurationFileManager.ViewModels.Solar;
+using ConfigurationFileManager.Views.Solar;
 
 namespace ConfigurationFileManager.Views
 {
@@ -49,12 +50,14 @@ namespace ConfigurationFileManager.Views
       {
         old.PropertyChanged -= this.OnViewModelPropertyChanged;
         if (old.TreeVM != null) old.TreeVM.PropertyChanged -= this.OnTreePropertyChanged;
+        if (old.TreeVM != null && old.TreeVM.EditVM != null) old.TreeVM.EditVM.PropertyChanged -= this.OnDialogPropertyChanged;
       }
 
       if (this.ViewModel != null)
       {
         this.ViewModel.PropertyChanged += this.OnViewModelPropertyChanged;
         if (this.ViewModel.TreeVM != null) this.ViewModel.TreeVM.PropertyChanged += this.OnTreePropertyChanged;
+        if (this.ViewModel.TreeVM != null && this.ViewModel.TreeVM.EditVM != null) this.ViewModel.TreeVM.EditVM.PropertyChanged += this.OnDialogPropertyChanged;
       }
     }
 
@@ -91,9 +94,32 @@ namespace ConfigurationFileManager.Views
         tree.MsgBoxResult = MessageBox.Show(this, App.LocalStr("Message_RemoveWithChildren"), App.Name,
                                             MessageBoxButton.YesNo, MessageBoxImage.Question);
       }
-      else if (e.PropertyName == "EditVM" || e.PropertyName == null)
+    }
+
+    /// <summary>
+    /// The solar tree opens its edit dialog by setting IsOpen and reads the result right after,
+    /// so the dialog is shown modally here; OK and Cancel close it through the view model.
+    /// </summary>
+    private void OnDialogPropertyChanged(object sender, PropertyChangedEventArgs e)
+    {
+      CModalDlgVM dlg = sender as CModalDlgVM;
+      if (dlg == null || e.PropertyName != "IsOpen")
       {
         return;
+      }
+
+      if (dlg.IsOpen)
+      {
+        dlg.HostWindow = new Window { Title = dlg.Tittle, Content = new SolarEdit(), DataContext = dlg, Owner = this,
+                                      SizeToContent = SizeToContent.WidthAndHeight };
+        dlg.HostWindow.Closed += (s, a) => { if (dlg.IsOpen) { dlg.HostWindow = null; dlg.CloseCommand.Execute(null); } };
+        dlg.HostWindow.ShowDialog();
+      }
+      else if (dlg.HostWindow != null)
+      {
+        Window host = dlg.HostWindow;
+        dlg.HostWindow = null;
+        host.Close();
       }
     }
   }
