@@ -1,0 +1,30 @@
+// Stand-in for the AutoCAD .NET API (host not available here): a named set of entities, kept in the group dictionary.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class Group : DBObject
+    {
+        private List<ObjectId> entityIds = new List<ObjectId>();
+        private string name = "";
+
+        public Group() { }
+
+        public Group(string name, bool selectable) { this.name = name; }
+
+        public string Name => name;
+
+        public void Append(ObjectIdCollection ids)
+        {
+            Database?.TransactionManager.TopTransaction?.Touch(this);
+            entityIds.AddRange(ids);
+        }
+
+        internal bool Holds(ObjectId id) => entityIds.Contains(id);
+
+        public bool Has(Entity entity) => entityIds.Contains(entity.ObjectId);
+
+        public ObjectId[] GetAllEntityIds() => entityIds.Where(id => Database.Find(id)?.IsErased == false).ToArray();
+    }
+}
