@@ -34,12 +34,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand) =>
             Queued.Enqueue(command);
 
-        internal bool RaiseBeginClose()
-        {
-            var e = new DocumentBeginCloseEventArgs();
-            BeginDocumentClose?.Invoke(this, e);
-            return !e.Vetoed;
-        }
+        internal void RaiseBeginClose() => BeginDocumentClose?.Invoke(this, new DocumentBeginCloseEventArgs());
 
         internal void RaiseImpliedSelectionChanged() => ImpliedSelectionChanged?.Invoke(this, EventArgs.Empty);
     }

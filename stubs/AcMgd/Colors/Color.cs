@@ -1,13 +1,8 @@
-// Stand-in for the AutoCAD .NET API (host not available here): a color given by its index.
+// Stand-in for the AutoCAD .NET API (host not available here): a color given by its index. The plug-in
+// imports this namespace without calling it; the type makes the namespace exist.
 namespace Autodesk.AutoCAD.Colors
 {
     public sealed class Color
     {
-        private Color(ColorMethod method, short index) { ColorMethod = method; ColorIndex = index; }
-
-        public ColorMethod ColorMethod { get; }
-        public short ColorIndex { get; }
-
-        public static Color FromColorIndex(ColorMethod method, short index) => new Color(method, index);
     }
 }

@@ -7,11 +7,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private string tag = "";
         private int fieldLength;
-        private bool invisible;
 
         public string Tag { get => tag; set { Changing(); tag = value; } }
         public int FieldLength { get => fieldLength; set { Changing(); fieldLength = value; } }
-        public bool Invisible { get => invisible; set { Changing(); invisible = value; } }
 
         /// <summary>Takes the definition's tag, text and look, placed by the block's transform.</summary>
         public void SetAttributeFromBlock(AttributeDefinition definition, Matrix3d blockTransform)
@@ -22,7 +20,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Height = definition.Height;
             HorizontalMode = definition.HorizontalMode;
             VerticalMode = definition.VerticalMode;
-            Invisible = definition.Invisible;
             FieldLength = definition.FieldLength;
             Position = definition.Position.TransformBy(blockTransform);
             AlignmentPoint = definition.AlignmentPoint.TransformBy(blockTransform);

@@ -62,7 +62,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override void TransformBy(Matrix3d transform)
         {
             Changing();
-            Vector3d xAxis = Vector3d.XAxis.TransformBy(Matrix3d.Rotation(rotation, Vector3d.ZAxis, Point3d.Origin)).TransformBy(transform);
+            Vector3d xAxis = new Vector3d(1, 0, 0).TransformBy(Matrix3d.Rotation(rotation, Vector3d.ZAxis, Point3d.Origin)).TransformBy(transform);
             position = position.TransformBy(transform);
             rotation = System.Math.Atan2(xAxis.Y, xAxis.X);
             foreach (ObjectId id in attributeIds)

@@ -8,7 +8,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class BlockTableRecord : SymbolTableRecord, IEnumerable<ObjectId>
     {
         public const string ModelSpace = "*Model_Space";
-        public const string PaperSpace = "*Paper_Space";
 
         private List<ObjectId> entityIds = new List<ObjectId>();
 
@@ -30,11 +29,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public bool HasAttributeDefinitions => Live.Any(id => Database.Find(id) is AttributeDefinition);
-
-        /// <summary>The block references, anywhere in the database, that show this definition.</summary>
-        public ObjectIdCollection GetBlockReferenceIds(bool directOnly, bool forceValidity) =>
-            new ObjectIdCollection(Database.Objects.Values.OfType<BlockReference>()
-                .Where(r => !r.IsErased && r.BlockTableRecord == ObjectId).Select(r => r.ObjectId).ToArray());
 
         public IEnumerator<ObjectId> GetEnumerator() => Live.ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

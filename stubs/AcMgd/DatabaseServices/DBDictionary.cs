@@ -21,7 +21,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         /// <summary>Adds the object (to the database too, when new) under the key.</summary>
-        public ObjectId SetAt(string key, DBObject value)
+        internal ObjectId SetAt(string key, DBObject value)
         {
             Database.TransactionManager.TopTransaction?.Touch(this);
             ObjectId id = value.ObjectId.IsNull ? Database.Add(value, ObjectId) : value.ObjectId;
@@ -29,14 +29,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             entries[key] = id;
             return id;
         }
-
-        public void Remove(string key)
-        {
-            Database.TransactionManager.TopTransaction?.Touch(this);
-            entries.Remove(key);
-        }
-
-        public int Count => Live.Count();
 
         public IEnumerator<DBDictionaryEntry> GetEnumerator() =>
             Live.Select(e => new DBDictionaryEntry(e.Key, e.Value)).ToList().GetEnumerator();

@@ -15,10 +15,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId ObjectId => objectId;
         public ObjectId Id => objectId;
         public Handle Handle => objectId.Handle;
-        public ObjectId OwnerId => ownerId;
+        internal ObjectId OwnerId => ownerId;
         public Database Database => objectId.Database;
         public bool IsErased => erased;
-        public bool IsNewObject => objectId.IsNull;
+        internal bool IsNewObject => objectId.IsNull;
 
         public event ObjectErasedEventHandler Erased;
         public event EventHandler Modified;

@@ -14,7 +14,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private TextVerticalMode verticalMode;
 
         public Point3d Position { get => position; set { Changing(); position = value; } }
-        public Point3d AlignmentPoint { get => alignmentPoint; set { Changing(); alignmentPoint = value; } }
+        internal Point3d AlignmentPoint { get => alignmentPoint; set { Changing(); alignmentPoint = value; } }
         public string TextString { get => textString; set { Changing(); textString = value ?? ""; } }
         public double Height { get => height; set { Changing(); height = value; } }
         public double Rotation { get => rotation; set { Changing(); rotation = value; } }

@@ -20,9 +20,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             BlockTableId = Add(new BlockTable(), ObjectId.Null);
             var blocks = (BlockTable)Find(BlockTableId);
             CurrentSpaceId = blocks.Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
-            blocks.Add(new BlockTableRecord { Name = BlockTableRecord.PaperSpace });
-            LayerTableId = Add(new LayerTable(), ObjectId.Null);
-            Clayer = ((LayerTable)Find(LayerTableId)).Add(new LayerTableRecord { Name = "0" });
             NamedObjectsDictionaryId = Add(new DBDictionary(), ObjectId.Null);
             var named = (DBDictionary)Find(NamedObjectsDictionaryId);
             GroupDictionaryId = named.SetAt("ACAD_GROUP", new DBDictionary());
@@ -30,14 +27,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public TransactionManager TransactionManager { get; }
         public ObjectId BlockTableId { get; internal set; }
-        public ObjectId LayerTableId { get; internal set; }
         public ObjectId NamedObjectsDictionaryId { get; internal set; }
         public ObjectId GroupDictionaryId { get; internal set; }
         public ObjectId CurrentSpaceId { get; internal set; }
-        public ObjectId Clayer { get; set; }
         public string Filename { get; private set; } = "";
 
-        public event ObjectEventHandler ObjectAppended;
         public event ObjectErasedEventHandler ObjectErased;
         public event ObjectEventHandler ObjectModified;
 
@@ -72,7 +66,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             obj.SetId(id, owner);
             Objects[id.HandleValue] = obj;
             TransactionManager.TopTransaction?.Created(obj);
-            ObjectAppended?.Invoke(this, new ObjectEventArgs(obj));
             return id;
         }
 
@@ -90,7 +83,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.KeyNotFound);
         }
 
-        public bool TryGetObjectId(Handle handle, out ObjectId id)
+        internal bool TryGetObjectId(Handle handle, out ObjectId id)
         {
             id = Objects.ContainsKey(handle.Value) ? new ObjectId(this, handle.Value) : ObjectId.Null;
             return !id.IsNull;
@@ -154,7 +147,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 ObjectId copy = CopyIn(source, owner, map);
                 TransactionManager.TopTransaction?.Touch(record);
                 record.EntityIds.Add(copy);
-                mapping.Add(new IdPair(id, copy, true, true, true));
+                mapping.Add(new IdPair(id, copy));
             }
         }
 

@@ -1,12 +1,12 @@
 // Stand-in for the AutoCAD .NET API (host not available here): the drawing file of the stand-in, a plain XML form of the database:
-//   <Drawing BlockTable="1" LayerTable="4" NamedObjects="6" Groups="7" CurrentSpace="2" Clayer="5">
+//   <Drawing BlockTable="1" NamedObjects="4" Groups="5" CurrentSpace="2">
 //     <Object type="BlockReference" handle="8" owner="2">
 //       <Field name="position">10,20,0</Field>            (points and vectors: x,y,z)
 //       <Field name="blockTableRecord">9</Field>          (ids: hexadecimal handles)
 //       <Field name="attributeIds">A B</Field>            (lists of ids: separated by spaces)
 //       <Field name="dynamicValues"><Entry key="Visibility1">SingleLine</Entry></Field>
 //     </Object>
-//     <Object type="DBDictionary" handle="6"><Field name="entries"><Entry key="ACAD_GROUP">7</Entry></Field></Object>
+//     <Object type="DBDictionary" handle="4"><Field name="entries"><Entry key="ACAD_GROUP">5</Entry></Field></Object>
 //   </Drawing>
 // Fields left out keep the values a new object has.
 using System;
@@ -38,11 +38,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             var root = new XElement("Drawing",
                 new XAttribute("BlockTable", Id(db.BlockTableId)),
-                new XAttribute("LayerTable", Id(db.LayerTableId)),
                 new XAttribute("NamedObjects", Id(db.NamedObjectsDictionaryId)),
                 new XAttribute("Groups", Id(db.GroupDictionaryId)),
-                new XAttribute("CurrentSpace", Id(db.CurrentSpaceId)),
-                new XAttribute("Clayer", Id(db.Clayer)));
+                new XAttribute("CurrentSpace", Id(db.CurrentSpaceId)));
             foreach (var pair in db.Objects.OrderBy(p => p.Key))
             {
                 DBObject obj = pair.Value;
@@ -96,11 +94,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             db.Objects.Clear();
             ObjectId Root(string name) => root.Attribute(name) == null ? ObjectId.Null : Id(db, root.Attribute(name).Value);
             db.BlockTableId = Root("BlockTable");
-            db.LayerTableId = Root("LayerTable");
             db.NamedObjectsDictionaryId = Root("NamedObjects");
             db.GroupDictionaryId = Root("Groups");
             db.CurrentSpaceId = Root("CurrentSpace");
-            db.Clayer = Root("Clayer");
             long max = 0;
             foreach (XElement e in root.Elements("Object"))
             {

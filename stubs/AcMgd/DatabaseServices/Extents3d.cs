@@ -10,15 +10,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Extents3d(Point3d min, Point3d max) { MinPoint = min; MaxPoint = max; }
 
-        public void AddPoint(Point3d p)
+        internal void AddPoint(Point3d p)
         {
             MinPoint = new Point3d(System.Math.Min(MinPoint.X, p.X), System.Math.Min(MinPoint.Y, p.Y), System.Math.Min(MinPoint.Z, p.Z));
             MaxPoint = new Point3d(System.Math.Max(MaxPoint.X, p.X), System.Math.Max(MaxPoint.Y, p.Y), System.Math.Max(MaxPoint.Z, p.Z));
         }
 
-        public void AddExtents(Extents3d e) { AddPoint(e.MinPoint); AddPoint(e.MaxPoint); }
+        internal void AddExtents(Extents3d e) { AddPoint(e.MinPoint); AddPoint(e.MaxPoint); }
 
-        public void TransformBy(Matrix3d m)
+        internal void TransformBy(Matrix3d m)
         {
             var box = new Extents3d(MinPoint.TransformBy(m), MinPoint.TransformBy(m));
             foreach (double x in new[] { MinPoint.X, MaxPoint.X })

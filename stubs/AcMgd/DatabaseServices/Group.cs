@@ -9,21 +9,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private List<ObjectId> entityIds = new List<ObjectId>();
         private string name = "";
 
-        public Group() { }
-
-        public Group(string name, bool selectable) { this.name = name; }
-
         public string Name => name;
 
-        public void Append(ObjectIdCollection ids)
-        {
-            Database?.TransactionManager.TopTransaction?.Touch(this);
-            entityIds.AddRange(ids);
-        }
-
         internal bool Holds(ObjectId id) => entityIds.Contains(id);
-
-        public bool Has(Entity entity) => entityIds.Contains(entity.ObjectId);
 
         public ObjectId[] GetAllEntityIds() => entityIds.Where(id => Database.Find(id)?.IsErased == false).ToArray();
     }

@@ -10,7 +10,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public IdPair this[ObjectId key] => pairs[key];
 
-        public void Add(IdPair pair) => pairs[pair.Key] = pair;
+        internal void Add(IdPair pair) => pairs[pair.Key] = pair;
 
         public IEnumerator<IdPair> GetEnumerator() => pairs.Values.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

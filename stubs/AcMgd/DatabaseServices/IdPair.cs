@@ -3,19 +3,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public struct IdPair
     {
-        public IdPair(ObjectId key, ObjectId value, bool isCloned, bool isPrimary, bool isOwnerXlated)
-        {
-            Key = key;
-            Value = value;
-            IsCloned = isCloned;
-            IsPrimary = isPrimary;
-            IsOwnerXlated = isOwnerXlated;
-        }
+        internal IdPair(ObjectId key, ObjectId value) { Key = key; Value = value; }
 
         public ObjectId Key { get; }
         public ObjectId Value { get; }
-        public bool IsCloned { get; }
-        public bool IsPrimary { get; }
-        public bool IsOwnerXlated { get; }
     }
 }

@@ -6,7 +6,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class ObjectIdCollection : System.Collections.ObjectModel.Collection<ObjectId>, System.IDisposable
     {
         public ObjectIdCollection() { }
-        public ObjectIdCollection(ObjectId[] ids) { foreach (var id in ids) Add(id); }
+        internal ObjectIdCollection(ObjectId[] ids) { foreach (var id in ids) Add(id); }
 
         public void Dispose() { }
     }

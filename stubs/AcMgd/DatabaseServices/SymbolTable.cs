@@ -15,8 +15,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool Has(string name) => Live.Any(r => string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
 
-        public bool Has(ObjectId id) => records.Contains(id);
-
         public ObjectId this[string name]
         {
             get
@@ -27,7 +25,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public ObjectId Add(SymbolTableRecord record)
+        internal ObjectId Add(SymbolTableRecord record)
         {
             if (Has(record.Name)) throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.DuplicateKey, record.Name);
             Database.TransactionManager.TopTransaction?.Touch(this);

@@ -11,8 +11,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal Database Database { get; }
 
-        public Transaction TopTransaction => stack.Count == 0 ? null : stack[stack.Count - 1];
-        public int NumberOfActiveTransactions => stack.Count;
+        internal Transaction TopTransaction => stack.Count == 0 ? null : stack[stack.Count - 1];
+        internal int NumberOfActiveTransactions => stack.Count;
 
         public Transaction StartTransaction()
         {
@@ -20,17 +20,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             stack.Add(tr);
             return tr;
         }
-
-        public DBObject GetObject(ObjectId id, OpenMode mode) => GetObject(id, mode, false);
-
-        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased)
-        {
-            if (TopTransaction == null)
-                throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.NoActiveTransactions);
-            return TopTransaction.GetObject(id, mode, openErased);
-        }
-
-        public void QueueForGraphicsFlush() { }
 
         /// <summary>A committed nested transaction hands its undo records to the one around it.</summary>
         internal void End(Transaction tr, Dictionary<DBObject, DBObject> before, List<DBObject> created, bool committed)

@@ -1,7 +1,8 @@
-// Stand-in for the AutoCAD .NET API (host not available here): the command line of a document. Prompts print their message and take the next line of
-// the host's answers (AcadStandIn.Host.Answers), echoing it; no answer left, or "cancel", cancels
-// and an empty line is a null response. Answers: a point "x,y[,z]"; an entity "handle[ x,y]"
-// (hexadecimal handle); a keyword (global or local name); a number; any text. A drag takes a point.
+// Stand-in for the AutoCAD .NET API (host not available here): the command line of a document.
+// Prompts print their message and take the next line of the host's answers (AcadStandIn.Host.Answers),
+// echoing it; no answer left, or "cancel", cancels, and an empty line is a null response (a keyword
+// prompt takes its default, a number prompt its default value). Answers: a point "x,y[,z]"; an entity
+// by its handle (hexadecimal); a keyword (global or local name); a number; any text. A drag takes a point.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -14,7 +15,6 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public class Editor
     {
-        private ObjectId[] implied = new ObjectId[0];
         private ViewTableRecord view = new ViewTableRecord();
 
         internal Editor(Document document) { Document = document; }
@@ -48,8 +48,6 @@ namespace Autodesk.AutoCAD.EditorInput
             return true;
         }
 
-        public PromptPointResult GetPoint(string message) => GetPoint(new PromptPointOptions(message));
-
         public PromptPointResult GetPoint(PromptPointOptions options)
         {
             while (true)
@@ -71,11 +69,10 @@ namespace Autodesk.AutoCAD.EditorInput
             while (true)
             {
                 string a = Answer(options.Message);
-                if (a == null) return new PromptEntityResult(PromptStatus.Cancel, "", ObjectId.Null, Point3d.Origin);
-                if (a.Length == 0) return new PromptEntityResult(PromptStatus.None, "", ObjectId.Null, Point3d.Origin);
-                string[] parts = a.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (a == null) return new PromptEntityResult(PromptStatus.Cancel, "", ObjectId.Null);
+                if (a.Length == 0) return new PromptEntityResult(PromptStatus.None, "", ObjectId.Null);
                 Database db = Document.Database;
-                if (long.TryParse(parts[0], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out long handle)
+                if (long.TryParse(a, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out long handle)
                     && db.TryGetObjectId(new Handle(handle), out ObjectId id) && db.Find(id) is Entity entity && !entity.IsErased)
                 {
                     if (!options.Allows(entity.GetType()))
@@ -83,35 +80,26 @@ namespace Autodesk.AutoCAD.EditorInput
                         WriteMessage(options.RejectMessage);
                         continue;
                     }
-                    Point3d picked = Point3d.Origin;
-                    if (parts.Length > 1) TryPoint(parts[1], out picked);
-                    else picked = entity.GeometricExtents.MinPoint;
-                    return new PromptEntityResult(PromptStatus.OK, a, id, picked);
+                    return new PromptEntityResult(PromptStatus.OK, a, id);
                 }
                 WriteMessage("\nNothing selected.");
             }
         }
 
-        public PromptResult GetString(string message) => GetString(new PromptStringOptions(message));
-
         public PromptResult GetString(PromptStringOptions options)
         {
             string a = Answer(options.Message);
             if (a == null) return new PromptResult(PromptStatus.Cancel, "");
-            return new PromptResult(PromptStatus.OK, a.Length == 0 ? options.DefaultValue : a);
+            return new PromptResult(PromptStatus.OK, a);
         }
 
         public PromptResult GetKeywords(PromptKeywordOptions options)
         {
             while (true)
             {
-                string a = Answer(options.Message + " [" + string.Join("/", options.Keywords.Select(k => k.LocalName)) + "]");
+                string a = Answer(options.Message + " [" + string.Join("/", options.Keywords.LocalNames) + "]");
                 if (a == null) return new PromptResult(PromptStatus.Cancel, "");
-                if (a.Length == 0)
-                {
-                    if (options.Keywords.Default != null) return new PromptResult(PromptStatus.OK, options.Keywords.Default);
-                    if (options.AllowNone) return new PromptResult(PromptStatus.None, "");
-                }
+                if (a.Length == 0 && options.Keywords.Default != null) return new PromptResult(PromptStatus.OK, options.Keywords.Default);
                 Keyword k = options.Keywords.Find(a);
                 if (k != null) return new PromptResult(PromptStatus.OK, k.GlobalName);
                 WriteMessage("\nInvalid option keyword.");
@@ -124,11 +112,7 @@ namespace Autodesk.AutoCAD.EditorInput
             {
                 string a = Answer(options.Message);
                 if (a == null) return new PromptDoubleResult(PromptStatus.Cancel, "", 0);
-                if (a.Length == 0)
-                {
-                    if (options.UseDefaultValue) return new PromptDoubleResult(PromptStatus.OK, "", options.DefaultValue);
-                    return new PromptDoubleResult(PromptStatus.None, "", 0);
-                }
+                if (a.Length == 0) return new PromptDoubleResult(PromptStatus.OK, "", options.DefaultValue);
                 if (double.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out double v))
                 {
                     if (v == 0 && !options.AllowZero) { WriteMessage("\nValue must be nonzero."); continue; }
@@ -156,16 +140,12 @@ namespace Autodesk.AutoCAD.EditorInput
             return new PromptResult(PromptStatus.OK, a);
         }
 
-        /// <summary>The pickfirst selection; handlers of SelectionAdded may take objects out.</summary>
+        /// <summary>Sets the pickfirst selection: SelectionAdded, then the document's ImpliedSelectionChanged.</summary>
         public void SetImpliedSelection(ObjectId[] ids)
         {
-            var e = new SelectionAddedEventArgs(new SelectionSet(ids));
-            SelectionAdded?.Invoke(this, e);
-            implied = ids.Where((id, i) => !e.IsRemoved(i)).ToArray();
+            SelectionAdded?.Invoke(this, new SelectionAddedEventArgs(new SelectionSet(ids)));
             Document.RaiseImpliedSelectionChanged();
         }
-
-        internal ObjectId[] ImpliedSelection => implied;
 
         public ViewTableRecord GetCurrentView() => view;
         public void SetCurrentView(ViewTableRecord value) { view = value; }

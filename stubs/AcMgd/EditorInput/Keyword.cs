@@ -1,7 +1,7 @@
 // Stand-in for the AutoCAD .NET API (host not available here): one keyword a prompt accepts.
 namespace Autodesk.AutoCAD.EditorInput
 {
-    public class Keyword
+    internal class Keyword
     {
         internal Keyword(string globalName, string localName) { GlobalName = globalName; LocalName = localName; }
 

@@ -1,26 +1,23 @@
-// Stand-in for the AutoCAD .NET API (host not available here): the keywords of a prompt; an answer matches a global or a local name.
+// Stand-in for the AutoCAD .NET API (host not available here): the keywords of a prompt; an answer
+// matches a global or a local name.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Autodesk.AutoCAD.EditorInput
 {
-    public class KeywordCollection : IEnumerable<Keyword>
+    public class KeywordCollection
     {
         private readonly List<Keyword> keywords = new List<Keyword>();
 
         public string Default { get; set; }
-        public int Count => keywords.Count;
 
-        public void Add(string globalAndLocalName) => Add(globalAndLocalName, globalAndLocalName);
         public void Add(string globalName, string localName) => keywords.Add(new Keyword(globalName, localName));
+
+        internal IEnumerable<string> LocalNames => keywords.Select(k => k.LocalName);
 
         internal Keyword Find(string answer) => keywords.FirstOrDefault(k =>
             string.Equals(k.GlobalName, answer, StringComparison.OrdinalIgnoreCase) ||
             string.Equals(k.LocalName, answer, StringComparison.OrdinalIgnoreCase));
-
-        public IEnumerator<Keyword> GetEnumerator() => keywords.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

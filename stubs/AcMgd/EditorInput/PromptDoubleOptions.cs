@@ -8,6 +8,5 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool AllowZero { get; set; } = true;
         public bool AllowNegative { get; set; } = true;
         public double DefaultValue { get; set; }
-        public bool UseDefaultValue { get; set; }
     }
 }

@@ -4,7 +4,5 @@ namespace Autodesk.AutoCAD.EditorInput
     public class PromptKeywordOptions : PromptOptions
     {
         public PromptKeywordOptions(string message) : base(message) { }
-
-        public bool AllowNone { get; set; }
     }
 }

@@ -4,7 +4,5 @@ namespace Autodesk.AutoCAD.EditorInput
     public class PromptPointOptions : PromptOptions
     {
         public PromptPointOptions(string message) : base(message) { }
-
-        public bool AllowNone { get; set; }
     }
 }

@@ -4,8 +4,5 @@ namespace Autodesk.AutoCAD.EditorInput
     public class PromptStringOptions : PromptOptions
     {
         public PromptStringOptions(string message) : base(message) { }
-
-        public bool AllowSpaces { get; set; }
-        public string DefaultValue { get; set; } = "";
     }
 }

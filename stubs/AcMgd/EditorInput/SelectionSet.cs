@@ -9,8 +9,6 @@ namespace Autodesk.AutoCAD.EditorInput
 
         internal SelectionSet(ObjectId[] ids) { this.ids = ids; }
 
-        public int Count => ids.Length;
-
         public ObjectId[] GetObjectIds() => (ObjectId[])ids.Clone();
     }
 }

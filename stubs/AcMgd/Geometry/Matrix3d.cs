@@ -15,9 +15,6 @@ namespace Autodesk.AutoCAD.Geometry
         public static Matrix3d Displacement(Vector3d v) =>
             new Matrix3d(new double[] { 1, 0, 0, v.X, 0, 1, 0, v.Y, 0, 0, 1, v.Z, 0, 0, 0, 1 });
 
-        public static Matrix3d Scaling(double factor, Point3d center) =>
-            new Matrix3d(new double[] { factor, 0, 0, center.X * (1 - factor), 0, factor, 0, center.Y * (1 - factor), 0, 0, factor, center.Z * (1 - factor), 0, 0, 0, 1 });
-
         /// <summary>Rotation by angle (radians) about an axis through center.</summary>
         public static Matrix3d Rotation(double angle, Vector3d axis, Point3d center)
         {
@@ -36,23 +33,6 @@ namespace Autodesk.AutoCAD.Geometry
 
         internal static Matrix3d Scaling(Scale3d s) =>
             new Matrix3d(new double[] { s.X, 0, 0, 0, 0, s.Y, 0, 0, 0, 0, s.Z, 0, 0, 0, 0, 1 });
-
-        public Matrix3d Inverse()
-        {
-            // Affine inverse: transpose-free general 3x3 inverse plus translated origin.
-            double a = this[0, 0], b = this[0, 1], c = this[0, 2], d = this[1, 0], e = this[1, 1], f = this[1, 2], g = this[2, 0], h = this[2, 1], i = this[2, 2];
-            double det = a * (e * i - f * h) - b * (d * i - f * g) + c * (d * h - e * g);
-            var inv = new double[16];
-            inv[0] = (e * i - f * h) / det; inv[1] = (c * h - b * i) / det; inv[2] = (b * f - c * e) / det;
-            inv[4] = (f * g - d * i) / det; inv[5] = (a * i - c * g) / det; inv[6] = (c * d - a * f) / det;
-            inv[8] = (d * h - e * g) / det; inv[9] = (b * g - a * h) / det; inv[10] = (a * e - b * d) / det;
-            for (int r = 0; r < 3; r++)
-                inv[r * 4 + 3] = -(inv[r * 4] * this[0, 3] + inv[r * 4 + 1] * this[1, 3] + inv[r * 4 + 2] * this[2, 3]);
-            inv[15] = 1;
-            return new Matrix3d(inv);
-        }
-
-        public Vector3d Translation => new Vector3d(this[0, 3], this[1, 3], this[2, 3]);
 
         internal Point3d Apply(Point3d p) => new Point3d(
             this[0, 0] * p.X + this[0, 1] * p.Y + this[0, 2] * p.Z + this[0, 3],
@@ -73,8 +53,5 @@ namespace Autodesk.AutoCAD.Geometry
                         r[i * 4 + j] += a[i, k] * b[k, j];
             return new Matrix3d(r);
         }
-
-        public Matrix3d PreMultiplyBy(Matrix3d left) => left * this;
-        public Matrix3d PostMultiplyBy(Matrix3d right) => this * right;
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the AutoCAD .NET API (host not available here): tolerance for point and vector comparisons.
 namespace Autodesk.AutoCAD.Geometry
 {
-    public class Tolerance
+    internal class Tolerance
     {
         public static Tolerance Global { get; } = new Tolerance(1e-10, 1e-10);
         public double EqualVector { get; }

@@ -11,15 +11,11 @@ namespace Autodesk.AutoCAD.Geometry
 
         public Vector3d(double x, double y, double z) { X = x; Y = y; Z = z; }
 
-        public static Vector3d XAxis => new Vector3d(1, 0, 0);
-        public static Vector3d YAxis => new Vector3d(0, 1, 0);
         public static Vector3d ZAxis => new Vector3d(0, 0, 1);
 
         public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
 
-        public Vector3d GetNormal() { double l = Length; return l == 0 ? this : this / l; }
-        public double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
-        public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
+        internal Vector3d GetNormal() { double l = Length; return l == 0 ? this : this / l; }
         public Vector3d TransformBy(Matrix3d m) => m.Apply(this);
         public bool IsEqualTo(Vector3d v) => (this - v).Length <= Tolerance.Global.EqualVector;
 

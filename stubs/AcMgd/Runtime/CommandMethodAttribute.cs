@@ -11,7 +11,6 @@ namespace Autodesk.AutoCAD.Runtime
         public CommandFlags Flags { get; }
 
         public CommandMethodAttribute(string globalName) : this(null, globalName, CommandFlags.Modal) { }
-        public CommandMethodAttribute(string globalName, CommandFlags flags) : this(null, globalName, flags) { }
         public CommandMethodAttribute(string groupName, string globalName, CommandFlags flags)
         {
             GroupName = groupName;

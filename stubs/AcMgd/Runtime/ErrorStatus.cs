@@ -3,15 +3,12 @@ namespace Autodesk.AutoCAD.Runtime
 {
     public enum ErrorStatus
     {
-        OK = 0,
-        InvalidInput,
+        InvalidInput = 1,
         KeyNotFound,
         DuplicateKey,
         NullObjectId,
         WasErased,
-        NotOpenForWrite,
         FileNotFound,
-        NoActiveTransactions,
-        InvalidDwgVersion
+        NoActiveTransactions
     }
 }

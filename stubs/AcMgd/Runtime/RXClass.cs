@@ -12,7 +12,7 @@ namespace Autodesk.AutoCAD.Runtime
 
         public string Name { get; }
 
-        public static RXClass GetClass(Type type)
+        internal static RXClass GetClass(Type type)
         {
             if (type == null) return null;
             if (!classes.TryGetValue(type, out RXClass c)) classes[type] = c = new RXClass(type);

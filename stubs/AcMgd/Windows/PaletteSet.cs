@@ -9,16 +9,14 @@ namespace Autodesk.AutoCAD.Windows
     {
         private readonly List<KeyValuePair<string, System.Windows.Forms.Control>> palettes = new List<KeyValuePair<string, System.Windows.Forms.Control>>();
 
-        public PaletteSet(string name, Guid id) { Name = name; Id = id; }
+        public PaletteSet(string name, Guid id) { Name = name; }
 
-        public Guid Id { get; }
         public string Name { get; set; }
         public bool Visible { get; set; }
         public bool KeepFocus { get; set; }
         public Size Size { get; set; }
         public DockSides DockEnabled { get; set; }
         public DockSides Dock { get; set; }
-        public int Count => palettes.Count;
         public PaletteSetStyles Style { get; set; }
         public Size MinimumSize { get; set; }
 
