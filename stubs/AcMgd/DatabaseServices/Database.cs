@@ -1,5 +1,6 @@
-// Stand-in for the AutoCAD .NET API (host not available here): a drawing database held in memory, its objects found by handle; files are read and written in
-// the stand-in's own XML form (DrawingFile), not in the host's binary format.
+// Stand-in for the AutoCAD .NET API (host not available here): a drawing database held in memory, its
+// objects found by handle; files are read and written in the stand-in's own XML form (DrawingFile), not
+// in the host's binary format.
 using System;
 using System.Collections.Generic;
 using System.IO;
