@@ -94,7 +94,7 @@ namespace LicenseManagementUtility
 
         // This must run before the view model is created and the product lists are loaded, which
         // rely on the Flexnet libraries.
-        Utils.FlexnetUtility.Instance.InitializeFlexnetLibraries();
+        FlexnetUtility.Instance.InitializeFlexnetLibraries();
 
         LMULogger.Info(Utils.Utils.VirtualMachineStatus());
 

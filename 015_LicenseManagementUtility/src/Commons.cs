@@ -79,6 +79,43 @@ namespace LicenseManagementUtility
         }
         
         /// <summary>
+        /// Technical report for support: program and system, licence settings, and the licences in
+        /// the local trusted storage.
+        /// </summary>
+        public static string MakeErrorReport()
+        {
+            var report = new System.Text.StringBuilder();
+            report.AppendLine(Properties.Resources.BelviLixLicenseManagementUtility + " " + typeof(Helpers).Assembly.GetName().Version);
+            report.AppendLine(DateTime.Now.ToString(Commons.LongDateFormat));
+            report.AppendLine(Environment.OSVersion + (Utils.Utils.Is64BitProcess() ? ", 64-bit" : ", 32-bit"));
+            report.AppendLine(Commons.LogDelimeter);
+            report.AppendLine("Network licence servers: " + Settings.Instance.NetworkLicenseServerAddress);
+            report.AppendLine("Licence information service port: " + Settings.Instance.NetworkLicenseBorrowPort);
+            report.AppendLine("Use network licences: " + Settings.Instance.UseNetworkLicenses);
+            report.AppendLine("Use activation server: " + Settings.Instance.UseActivationServer);
+            report.AppendLine(Commons.LogDelimeter);
+            try
+            {
+                report.AppendLine(Utils.Utils.VirtualMachineStatus());
+                var standAloneProducts = new System.Collections.Generic.List<StandAloneProduct>();
+                var networkProducts = new System.Collections.Generic.List<NetworkProduct>();
+                var allLocalProducts = new System.Collections.Generic.List<Product>();
+                FlexnetUtility.Instance.TrustedStorageContents(standAloneProducts, networkProducts, allLocalProducts, true);
+                report.AppendLine("Licences in trusted storage: " + allLocalProducts.Count);
+                foreach (var product in allLocalProducts)
+                {
+                    report.AppendLine($"{product.Name} {product.Version}; activation ID {product.ActivationID}; fulfillment ID {product.FulfillmentID}; expiration {product.Expiration}; state {product.State}");
+                    report.AppendLine(product.Messages.Trim());
+                }
+            }
+            catch (Exception e)
+            {
+                report.AppendLine("Reading the trusted storage failed: " + e.Message);
+            }
+            return report.ToString();
+        }
+
+        /// <summary>
         /// Overwrites any existing file. ASCII encoding turns each non-ASCII character into '?'. On
         /// failure the message goes to error and false is returned.
         /// </summary>

@@ -49,7 +49,7 @@ namespace FlexNet
 
 
         public ProductLicenseSpecification(CommonLibrary appLibrary, IntPtr handle)
-            : base(appLibrary)
+            : base(appLibrary, null)
         {
             this.Handle = handle;
         }
@@ -223,7 +223,7 @@ namespace FlexNet
 
             // Values above syn become unknown, so GetDescriptionForEnum always gets a named
             // member.
-            if (type > FulfillmentTypes.syn)
+            if (type > FulfillmentTypes.publisherOverdraftActivation)
                 type = FulfillmentTypes.unknown;
 
             resultBuilder.AppendLine("Fulfillment Type: " + CommonLibrary.GetDescriptionForEnum(type).ToUpper());

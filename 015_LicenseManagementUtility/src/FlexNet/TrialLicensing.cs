@@ -40,7 +40,7 @@ namespace FlexNet
 
 
         public TrialLicensing(CommonLibrary appLibrary)
-            : base(appLibrary)
+            : base(appLibrary, null)
         {
             this.Handle = AppLibrary.Handle;
         }

@@ -30,7 +30,7 @@ namespace FlexNet
         #endregion
 
         public VirtualizationLibrary(CommonLibrary appLibrary)
-            : base(appLibrary)
+            : base(appLibrary, null)
         {
             this.Handle = AppLibrary.Handle;
         }

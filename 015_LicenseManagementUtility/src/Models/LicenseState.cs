@@ -1,3 +1,4 @@
+using LicenseCheckUtils;
 using LicenseManagementUtility.Utils;
 using LicenseManagementUtility.Properties;
 
@@ -111,5 +112,9 @@ namespace LicenseManagementUtility.Models
         [LocalizedDescription(nameof(Resources.Broken), typeof(Resources))]
         [LocalizedToolTip(nameof(Resources.BrokenTT), typeof(Resources))]
         Broken,
+
+        [LocalizedDescription(nameof(Resources.ActivatedObsoleteDeprecated), typeof(Resources))]
+        [LocalizedToolTip(nameof(Resources.ActivatedObsoleteDeprecatedTT), typeof(Resources))]
+        ActivatedObsoleteDeprecated,
     }
 }

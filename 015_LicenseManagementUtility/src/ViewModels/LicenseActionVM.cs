@@ -2181,6 +2181,25 @@ namespace LicenseManagementUtility.ViewModels
       licenceOperationErrorDialogView.ShowDialog();
     }
 
+    /// <summary>
+    /// Mouse.OverrideCursor value after a wait: no override, so each control shows its own cursor.
+    /// </summary>
+    private static readonly Cursor DefaultCursor = null;
+
+    /// <summary>
+    /// Whether the user ticked "don't show again" in the last notice shown by ShowLMUErrorWindow.
+    /// </summary>
+    public bool DontShowMessageView { get; set; }
+
+    /// <summary>
+    /// Shows a message to the user: an error, or (isError false) a notice that can be hidden for
+    /// later runs, see DontShowMessageView.
+    /// </summary>
+    public void ShowLMUErrorWindow(string message, string title, Window owner, bool isError)
+    {
+      DontShowMessageView = ErrorDialogView.ShowMessage(message, title, owner, isError);
+    }
+
     //Save technical information that helps in identify problems
     public void SaveReportExecute()
     {

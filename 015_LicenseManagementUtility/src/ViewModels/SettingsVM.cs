@@ -549,6 +549,11 @@ namespace LicenseManagementUtility.ViewModels
             Settings.Instance.UseActivationServer = UseActivationServer;
             return true;
         }
+        private void ShowLMUErrorWindow(string message, string title, Window owner, bool isError)
+        {
+            ErrorDialogView.ShowMessage(message, title, owner, isError);
+        }
+
         private void TestConnectionExecute()
         {
             InitStates();
