@@ -549,9 +549,13 @@ namespace LicenseManagementUtility.ViewModels
             Settings.Instance.UseActivationServer = UseActivationServer;
             return true;
         }
-        private void ShowLMUErrorWindow(string message, string title, Window owner, bool isError)
+        /// <summary>
+        /// As LicenseActionVM.ShowLMUErrorWindow. The owner is typed loosely so that SaveSettings,
+        /// which calls this, does not load the window classes until a message is shown.
+        /// </summary>
+        private void ShowLMUErrorWindow(string message, string title, object owner, bool isError)
         {
-            ErrorDialogView.ShowMessage(message, title, owner, isError);
+            ErrorDialogView.ShowMessage(message, title, owner as Window, isError);
         }
 
         private void TestConnectionExecute()
