@@ -1,6 +1,7 @@
 using LicenseCheckUtils;
 using System;
 using System.Linq;
+using FnoLineItemData;
 using LicenseManagementUtility.Utils;
 using LicenseManagementUtility.Models;
 
@@ -190,6 +191,28 @@ namespace LicenseManagementUtility
 
             Name = split[0].Substring(nameStart + "NAME=".Length);
             Version = split[1].Substring(versionStart + "VERSION=".Length);
+        }
+
+        /// <summary>
+        /// Gets or sets current Flexnet activation server contact details
+        /// </summary>
+        public ActivationServer ActivationServer { get; set; }
+
+        /// <summary>
+        /// Set default license server
+        /// </summary>
+        public void SetDefaultLicenseServer()
+        {
+            // An ID beginning with "Actc-" in any letter case selects the China server. Null, empty or
+            // any other ID falls back to Europe.
+            if (!string.IsNullOrEmpty(this.ActivationID) && this.ActivationID.StartsWith("Actc-", StringComparison.InvariantCultureIgnoreCase))
+            {
+                this.ActivationServer = new ActivationServer { FnoLineItemDataServerUrl = "https://flexnet.activation-cn.example", ActivationServerName = "China", ActivationServerUrl = "https://flexnet.activation-cn.example" };
+            }
+            else
+            {
+                this.ActivationServer = new ActivationServer { FnoLineItemDataServerUrl = "https://flexnet.activation-eu.example", ActivationServerName = "Europe", ActivationServerUrl = "https://flexnet.activation-eu.example" };
+            }
         }
 
         /// <summary>

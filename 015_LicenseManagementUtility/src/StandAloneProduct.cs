@@ -63,30 +63,8 @@ namespace LicenseManagementUtility
     }
 
     /// <summary>
-    /// Gets or sets current Flexnet activation server contact details
-    /// </summary>
-    public ActivationServer ActivationServer { get; set; }
-
-    /// <summary>
     /// Is product commuter resources activated
     /// </summary>
     public override bool IsActivated => this.State == Models.LicenseState.Activated || this.State == Models.LicenseState.ActivatedLocallyReturnedInServer || this.State == Models.LicenseState.ActivatedObsolete || this.State == Models.LicenseState.ActivatedObsoleteUpgradeable;
-
-    /// <summary>
-    /// Set default license server
-    /// </summary>
-    public void SetDefaultLicenseServer()
-    {
-      // An ID beginning with "Actc-" in any letter case selects the China server. Null, empty or
-      // any other ID falls back to Europe.
-      if (!string.IsNullOrEmpty(this.ActivationID) && this.ActivationID.StartsWith("Actc-", StringComparison.InvariantCultureIgnoreCase))
-      {
-        this.ActivationServer = new ActivationServer { FnoLineItemDataServerUrl = "https://flexnet.activation-cn.example", ActivationServerName = "China", ActivationServerUrl = "https://flexnet.activation-cn.example" };
-      }
-      else
-      {
-        this.ActivationServer = new ActivationServer { FnoLineItemDataServerUrl = "https://flexnet.activation-eu.example", ActivationServerName = "Europe", ActivationServerUrl = "https://flexnet.activation-eu.example" };
-      }
-    }
   }
 }

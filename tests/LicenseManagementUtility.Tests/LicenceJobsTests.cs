@@ -6,6 +6,7 @@ using System.Linq;
 using LicenseManagementUtility.Models;
 using LicenseManagementUtility.Utils;
 using LicenseManagementUtility.ViewModels;
+using MaintenanceCheck;
 using MaintenanceCheck.Flexnet;
 using MaintenanceCheck.Models;
 using MaintenanceCheck.Tests;
@@ -100,7 +101,7 @@ namespace LicenseManagementUtility.Tests
 
             Assert.Null(new FNOLineItemDataConnector().GetProductData(product));
             Assert.Equal(LicenseState.Unknown, product.State);
-            Assert.Contains(Resources.MakeConnectionTest, product.Message);
+            Assert.Contains(MaintenanceCheck.Properties.Resources.MakeConnectionTest, product.Message);
         }
 
         [Fact]

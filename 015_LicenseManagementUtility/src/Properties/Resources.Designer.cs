@@ -48,7 +48,6 @@ namespace LicenseManagementUtility.Properties
         internal static string ActivationInProgress => ResourceManager.GetString("ActivationInProgress", Culture);
         internal static string ActivationServiceInstallationFailed => ResourceManager.GetString("ActivationServiceInstallationFailed", Culture);
         internal static string ActivationSuccessful => ResourceManager.GetString("ActivationSuccessful", Culture);
-        internal static string BelviLixLicenseDataServiceResponse => ResourceManager.GetString("BelviLixLicenseDataServiceResponse", Culture);
         internal static string BelviLixLicenseManagementUtility => ResourceManager.GetString("BelviLixLicenseManagementUtility", Culture);
         internal static string Borrowable => ResourceManager.GetString("Borrowable", Culture);
         internal static string BorrowableTT => ResourceManager.GetString("BorrowableTT", Culture);
@@ -98,11 +97,8 @@ namespace LicenseManagementUtility.Properties
         internal static string LLISAddressIsEmpty => ResourceManager.GetString("LLISAddressIsEmpty", Culture);
         internal static string LLISPortIsZero => ResourceManager.GetString("LLISPortIsZero", Culture);
         internal static string LMUInitFailed => ResourceManager.GetString("LMUInitFailed", Culture);
-        internal static string MakeConnectionTest => ResourceManager.GetString("MakeConnectionTest", Culture);
         internal static string NetworkLicenseListInitializationFailed => ResourceManager.GetString("NetworkLicenseListInitializationFailed", Culture);
         internal static string NoConnectionTo => ResourceManager.GetString("NoConnectionTo", Culture);
-        internal static string NoConnectionToBelviLixLicenseDataServiceError => ResourceManager.GetString("NoConnectionToBelviLixLicenseDataServiceError", Culture);
-        internal static string NoConnectionToBelviLixLicenseDataServiceExp => ResourceManager.GetString("NoConnectionToBelviLixLicenseDataServiceExp", Culture);
         internal static string NoConnectionToBelviLixLicenseInfoServer => ResourceManager.GetString("NoConnectionToBelviLixLicenseInfoServer", Culture);
         internal static string NoConnectionTOLLIS => ResourceManager.GetString("NoConnectionTOLLIS", Culture);
         internal static string NoConnectionToNetworkLicenseServer => ResourceManager.GetString("NoConnectionToNetworkLicenseServer", Culture);
