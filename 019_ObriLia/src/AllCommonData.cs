@@ -183,6 +183,17 @@ namespace ObriLia
 			}
 	}
 
+	//3维向量
+	public struct Vector3D {
+		public Double X;
+		public Double Y;
+		public Double Z;
+		//点积
+		public Double Dot(Vector3D v) {
+			return X*v.X+Y*v.Y+Z*v.Z;
+		}
+	}
+
 	//IFC文件配置的错误类型
 	public enum IfcErrorCode
 	{

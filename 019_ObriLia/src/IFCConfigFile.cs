@@ -19,7 +19,26 @@ namespace ObriLia {
 		CableTray = 9,
 		CableTrayFitting = 10,
 		Conduit = 11, // electical conduit 
-		ConduitFitting = 12
+		ConduitFitting = 12,
+		FlexPipe = 13,
+		FlexDuct = 14,
+
+		// The names the element creation uses for the same categories
+		PipeCurves = Pipe,
+		PipeCurveType = Pipe,
+		PipeFittingAccess = PipeAccessory,
+		SprinklerParts = Sprinkler,
+		DuctCurves = Duct,
+		DuctCurveType = Duct,
+		DuctFittings = DuctFitting,
+		CableTrayType = CableTray,
+		CableTrayFittings = CableTrayFitting,
+		ConduitType = Conduit,
+		ConduitFittings = ConduitFitting,
+		FlexPipeCurves = FlexPipe,
+		FlexPipeType = FlexPipe,
+		FlexDuctCurves = FlexDuct,
+		FlexDuctType = FlexDuct
 	}
 
 	public class XMLPredefinedString
