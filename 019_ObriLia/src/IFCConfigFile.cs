@@ -20,8 +20,8 @@ namespace ObriLia {
 		CableTrayFitting = 10,
 		Conduit = 11, // electical conduit 
 		ConduitFitting = 12,
-		FlexPipe = 13,
-		FlexDuct = 14,
+		FlexPipeCurves = 13,
+		FlexDuctCurves = 14,
 
 		// The names the element creation uses for the same categories
 		PipeCurves = Pipe,
@@ -35,10 +35,8 @@ namespace ObriLia {
 		CableTrayFittings = CableTrayFitting,
 		ConduitType = Conduit,
 		ConduitFittings = ConduitFitting,
-		FlexPipeCurves = FlexPipe,
-		FlexPipeType = FlexPipe,
-		FlexDuctCurves = FlexDuct,
-		FlexDuctType = FlexDuct
+		FlexPipeType = FlexPipeCurves,
+		FlexDuctType = FlexDuctCurves
 	}
 
 	public class XMLPredefinedString
