@@ -19,7 +19,24 @@ namespace ObriLia {
 		CableTray = 9,
 		CableTrayFitting = 10,
 		Conduit = 11, // electical conduit 
-		ConduitFitting = 12
+		ConduitFitting = 12,
+		FlexPipeCurves = 13,
+		FlexDuctCurves = 14,
+
+		// The names the element creation uses for the same categories
+		PipeCurves = Pipe,
+		PipeCurveType = Pipe,
+		PipeFittingAccess = PipeAccessory,
+		SprinklerParts = Sprinkler,
+		DuctCurves = Duct,
+		DuctCurveType = Duct,
+		DuctFittings = DuctFitting,
+		CableTrayType = CableTray,
+		CableTrayFittings = CableTrayFitting,
+		ConduitType = Conduit,
+		ConduitFittings = ConduitFitting,
+		FlexPipeType = FlexPipeCurves,
+		FlexDuctType = FlexDuctCurves
 	}
 
 	public class XMLPredefinedString
