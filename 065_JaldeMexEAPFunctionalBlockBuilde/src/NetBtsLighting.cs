@@ -11,5 +11,9 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     [Serializable]
     public class NetBtsLighting : DistributionComponent
     {
+        public override string Code
+        {
+            get { return "WC"; }
+        }
     }
 }

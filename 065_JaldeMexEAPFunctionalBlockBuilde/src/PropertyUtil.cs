@@ -134,7 +134,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
                 return value;
             }
             // Don't add property suffix when propertyunit is none
-            if (attribute.Unit != PropertyUnitEnum.none && !attribute.AbstrainConcat)
+            if (attribute.Unit != PropertyUnitEnum.None && !attribute.AbstrainConcat)
             {
                 // The unit text comes from its Description attribute, falling back to the enum
                 // name; AbstrainConcat also suppresses it.
@@ -160,7 +160,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
                 return value;
             }
             // Don't add property prefix when propertyunit is none
-            if (attribute.Unit != PropertyUnitEnum.none && !attribute.AbstrainConcat)
+            if (attribute.Unit != PropertyUnitEnum.None && !attribute.AbstrainConcat)
             {
                 // Same rules as AddPropertySuffix, but the unit text goes in front: unit, one
                 // space, value.

@@ -1,5 +1,3 @@
-using JaldeMex.EAP.FunctionalBlockBuilder.Entity;
-using JaldeMex.EAP.FunctionalBlockBuilder.Excel;
 using JaldeMex.EAP.FunctionalBlockBuilder.Helper;
 
 namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters

@@ -1,0 +1,53 @@
+// Shim of the old ExcelDataReader 2.x API (namespace Excel) that this part calls; the work is
+// handed on to the served ExcelDataReader 3.6 package.
+using System;
+using System.Data;
+
+namespace Excel
+{
+    /// <summary>
+    /// Fills a DataSet from an ExcelDataReader 3.6 reader, sheet by sheet. Reading the workbook
+    /// to its end closes the reader and the file stream under it.
+    /// </summary>
+    internal class WorkbookDataReader : IExcelDataReader
+    {
+        private readonly ExcelDataReader.IExcelDataReader reader;
+
+        public WorkbookDataReader(ExcelDataReader.IExcelDataReader reader)
+        {
+            this.reader = reader;
+        }
+
+        public DataSet AsDataSet()
+        {
+            DataSet dataSet = new DataSet();
+            do
+            {
+                DataTable table = new DataTable(reader.Name);
+                for (int i = 0; i < reader.FieldCount; i++)
+                {
+                    table.Columns.Add("Column" + (i + 1), typeof(object));
+                }
+
+                while (reader.Read())
+                {
+                    object[] values = new object[reader.FieldCount];
+                    reader.GetValues(values);
+                    table.Rows.Add(values);
+                }
+
+                dataSet.Tables.Add(table);
+            }
+            while (reader.NextResult());
+
+            dataSet.AcceptChanges();
+            Dispose();
+            return dataSet;
+        }
+
+        public void Dispose()
+        {
+            reader.Dispose();
+        }
+    }
+}
