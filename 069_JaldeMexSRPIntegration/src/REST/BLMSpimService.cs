@@ -107,6 +107,26 @@ namespace JaldeMex.SRP.Integration.REST
             return client.Execute(request);
         }
 
+        public IRestResponse DownloadFile(string fileId, SecureString token)
+        {
+            var client = new RestClient(BaseUrl);
+            var request = new RestRequest("/spim-document/items/{itemID}/content", Method.GET);
+            AddToken(request, token);
+            request.AddUrlSegment("itemID", fileId);
+
+            return client.Execute(request);
+        }
+
+        public IRestResponse Delete(string entityId, SecureString token)
+        {
+            var client = new RestClient(BaseUrl);
+            var request = new RestRequest("/spim/items/{itemID}", Method.DELETE);
+            AddToken(request, token);
+            request.AddUrlSegment("itemID", entityId);
+
+            return client.Execute(request);
+        }
+
         /// <summary>
         /// With a bearer token, the per-call token moves to a separate Authentication header and
         /// Authorization carries the bearer; otherwise the per-call token is the Authorization

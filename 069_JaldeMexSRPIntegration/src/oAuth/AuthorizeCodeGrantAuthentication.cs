@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using JaldeMex.SRP.Integration.Authentication;
 using JaldeMex.SRP.Integration.Core;
 using JaldeMex.SRP.Integration.Core.Contracts;
-using JaldeMex.SRP.Integration.Core.Enums;
 using JaldeMex.SRP.Integration.Core.Models;
 using JaldeMex.SRP.Integration.oAuth.Contracts;
 using JaldeMex.SRP.Integration.oAuth.Models;

@@ -103,7 +103,7 @@ namespace JaldeMex.SRP.Integration.oAuth
             SecureString strToken = _authenticationBase.GetAuthenticationToken(userId);
             // An empty token from the exchange is raised as a plain Exception, not
             // InvalidOperationException.
-            if (string.IsNullOrEmpty(strToken.UnWrap()))
+            if (strToken.IsNullOrEmpty())
             {
                 throw new Exception(AppResources.Ex_Msg_Unable_To_Authenticate);
             }

@@ -95,7 +95,7 @@ namespace JaldeMex.SRP.Integration.oAuth.Contracts
             // Closing the window before the redirect leaves no user id, which is reported as
             // InvalidOperationException.
             SecureString userId = ExtractTokenFromoAuthWindow();
-            if (string.IsNullOrEmpty(userId.UnWrap()))
+            if (userId.IsNullOrEmpty())
             {
                 throw new InvalidOperationException(AppResources.Ex_Msg_Unable_To_Get_Token);
             }
