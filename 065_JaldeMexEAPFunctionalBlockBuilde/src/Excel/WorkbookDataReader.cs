@@ -6,8 +6,8 @@ using System.Data;
 namespace Excel
 {
     /// <summary>
-    /// Fills a DataSet from an ExcelDataReader 3.6 reader, sheet by sheet. Reading the workbook
-    /// to its end closes the reader and the file stream under it.
+    /// Fills a DataSet from an ExcelDataReader 3.6 reader, sheet by sheet. Reading the workbook,
+    /// to its end or up to an error, closes the reader and the file stream under it.
     /// </summary>
     internal class WorkbookDataReader : IExcelDataReader
     {
@@ -21,27 +21,36 @@ namespace Excel
         public DataSet AsDataSet()
         {
             DataSet dataSet = new DataSet();
-            do
+            try
             {
-                DataTable table = new DataTable(reader.Name);
-                for (int i = 0; i < reader.FieldCount; i++)
+                do
                 {
-                    table.Columns.Add("Column" + (i + 1), typeof(object));
-                }
+                    DataTable table = new DataTable(reader.Name);
+                    for (int i = 0; i < reader.FieldCount; i++)
+                    {
+                        table.Columns.Add("Column" + (i + 1), typeof(object));
+                    }
 
-                while (reader.Read())
-                {
-                    object[] values = new object[reader.FieldCount];
-                    reader.GetValues(values);
-                    table.Rows.Add(values);
-                }
+                    while (reader.Read())
+                    {
+                        object[] values = new object[reader.FieldCount];
+                        for (int i = 0; i < values.Length; i++)
+                        {
+                            values[i] = reader.GetValue(i);
+                        }
+                        table.Rows.Add(values);
+                    }
 
-                dataSet.Tables.Add(table);
+                    dataSet.Tables.Add(table);
+                }
+                while (reader.NextResult());
             }
-            while (reader.NextResult());
+            finally
+            {
+                Dispose();
+            }
 
             dataSet.AcceptChanges();
-            Dispose();
             return dataSet;
         }
 
