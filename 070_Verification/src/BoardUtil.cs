@@ -25,6 +25,21 @@ namespace Verification
         }
 
         /// <summary>
+        /// 根据混凝土强度等级，获得混凝土轴心抗压强度设计值 fc (N/mm², GB50010 table 4.1.4-1,
+        /// C15 to C80); grades between the table's steps of 5 are interpolated, grades outside
+        /// take the nearest end.
+        /// </summary>
+        /// <param name="iConcNo">混凝土强度等级</param>
+        /// <returns></returns>
+        public static double GetConcreteFc(int iConcNo)
+        {
+            double[] fc = { 7.2, 9.6, 11.9, 14.3, 16.7, 19.1, 21.1, 23.1, 25.3, 27.5, 29.7, 31.8, 33.8, 35.9 };
+            double pos = (System.Math.Min(System.Math.Max(iConcNo, 15), 80) - 15) / 5.0;
+            int i = (int)System.Math.Min(pos, fc.Length - 2);
+            return fc[i] + (fc[i + 1] - fc[i]) * (pos - i);
+        }
+
+        /// <summary>
         /// 对于四边支撑柱脚板，获得相关的水平系数
         /// </summary>
         /// <param name="dRatio">比值，比值为板长/板宽或者板宽和板长中的大值和小值比值</param>

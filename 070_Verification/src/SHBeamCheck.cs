@@ -72,7 +72,7 @@ namespace Verification
         public override bool ExecChecking()
         {
             // 初始化有效截面
-            InitEffectiveSection();
+            InitEffectiveSection(m_bPushEle);
 
             // One result object is shared by all checks, so each check overwrites the fields left
             // by the one before.

@@ -77,7 +77,7 @@ namespace Verification
         {
             // Must run before the individual checks, which read m_sectionWrapper and
             // m_checkParameters.
-            InitEffectiveSection();
+            InitEffectiveSection(m_bPushEle);
 
             // One result object is reused by all four checks, so each check overwrites what the
             // one before it wrote; each check has to store its own copy through

@@ -77,7 +77,7 @@ namespace Verification
         /// </summary>
         public override bool ExecChecking()
         {
-            InitEffectiveSection();
+            InitEffectiveSection(m_bPushEle);
 
             XMLCheckResult curResultData = new XMLCheckResult();
 

@@ -199,6 +199,76 @@ namespace Verification
 		}
 
 		/// <summary>
+		/// The same butt weld profiles as Get_ButtWeld_WxIxSx, about the y axis (parallel to the
+		/// web). ex is the distance of the centroid from the web's back face (the centre for
+		/// symmetric shapes); H, B, tw and tf as for the x axis.
+		/// </summary>
+		public static void Get_ButtWeld_WyIySy(verfiSectionType sectType, double H, double B, double tw, double tf, ref double Iy, ref double Wy, ref double Sy, ref double A, ref double ex)
+		{
+			double h = H - 2 * tf;
+			switch (sectType)
+			{
+				case verfiSectionType.Sec_H:
+				case verfiSectionType.Sec_I:
+				case verfiSectionType.Sec_TC:
+					{
+						Iy = (2 * tf * B * B * B + h * tw * tw * tw) / 12.0;
+						Wy = Iy * 2 / B;
+						Sy = 2 * tf * B * 0.5 * B * 0.25 + h * tw * 0.5 * tw * 0.25;
+						ex = B * 0.5;
+						A = h * tw + B * tf * 2;
+						break;
+					}
+				case verfiSectionType.Sec_C:
+					{
+						// Web at the back (0..tw), flanges reaching to B.
+						A = h * tw + B * tf * 2;
+						ex = (2 * B * tf * B * 0.5 + h * tw * tw * 0.5) / A;
+						Iy = 2 * (tf * B * B * B / 12.0 + tf * B * (B * 0.5 - ex) * (B * 0.5 - ex))
+							+ h * tw * tw * tw / 12.0 + h * tw * (tw * 0.5 - ex) * (tw * 0.5 - ex);
+						Wy = Iy / Math.Max(ex, B - ex);
+						Sy = tf * (B - ex) * (B - ex);
+						break;
+					}
+				case verfiSectionType.Sec_L:
+				case verfiSectionType.Sec_EL:
+				case verfiSectionType.Sec_TLL:
+				case verfiSectionType.Sec_TSL:
+				case verfiSectionType.Sec_TEL:
+					{
+						// The x-axis strips with the roles of leg and outstand swapped.
+						double S1 = (H - tf) * tw;
+						double S2 = B * tf;
+						double d = (S2 * B + S1 * tw) / ((S1 + S2) * 2);
+						double d1 = B - d;
+						double d11 = d - tw;
+						Iy = (d * H * d * d - d11 * (H - tf) * d11 * d11 + d1 * tf * d1 * d1) / 3;
+						Wy = Math.Min(Iy / d, Iy / d1);
+						Sy = (d - tw * 0.5) * (H * tw) + d11 * tf * d11 * 0.5;
+						ex = d;
+						A = S1 + S2;
+						break;
+					}
+				case verfiSectionType.Sec_O:
+				case verfiSectionType.Sec_OT:
+					{
+						Get_ButtWeld_WxIxSx(sectType, H, B, tw, tf, ref Iy, ref Wy, ref Sy, ref A, ref ex);
+						break;
+					}
+				case verfiSectionType.Sec_Box:
+					{
+						double h1 = B - 2 * tw;
+						Iy = (H * B * B * B - h * h1 * h1 * h1) / 12.0;
+						Wy = Iy * 2 / B;
+						Sy = (B - tw) * (H * tw) * 0.5 + h1 * tf * 0.5 * 2 * h1 * 0.25;
+						ex = B * 0.5;
+						A = H * B - h * h1;
+						break;
+					}
+			}
+		}
+
+		/// <summary>
 		/// Section properties of a fillet weld group around the member profile about x, built from
 		/// throat-thick strips. dHe is the throat, dHf is the leg cut from each run end, and
 		/// bTwoSide adds the welds on the inner faces.

@@ -117,6 +117,47 @@ namespace Verification
             return tmpStlCode;
         }
 
+        /// <summary>
+        /// Grades the plates of the section and fills the effective section and the plastic
+        /// coefficients the checks read; beams are graded as bending members, columns and braces
+        /// as axial members (compressed when bPushEle is true).
+        /// </summary>
+        protected void InitEffectiveSection(bool bPushEle)
+        {
+            VerificationCode code = GetInnerStlCode();
+            EffectiveSectionInfo info;
+            if (m_memberType == verfiMemberType.Beam)
+            {
+                info = CodeParameterDef.GetEffectiveSectionInfo(code, bPushEle, m_sectionWrapper, EnElemTypeWTR.WTR_ELEM_TYPE_BEND, m_dEpsilonk, m_checkParameters.dAlpha0);
+            }
+            else
+            {
+                double dLamda = Math.Max(m_checkParameters.dLamdax, m_checkParameters.dLamday);
+                info = CodeParameterDef.GetAxisElemEffectiveSectionInfo(code, m_sectionWrapper, bPushEle, m_dEpsilonk, dLamda, 1.0);
+            }
+
+            XMLOutEffectiveSectInfo effect = new XMLOutEffectiveSectInfo();
+            effect.bVaild = true;
+            effect.Area = info.dAe;
+            effect.Ix = info.Ixc;
+            effect.Iy = info.Iyc;
+            effect.W1x = info.Wxc1;
+            effect.W2x = info.Wxc2;
+            effect.W1y = info.Wyc1;
+            effect.W2y = info.Wyc2;
+            effect.ex = info.ex;
+            effect.ey = info.ey;
+            effect.dNetSectCoeff = info.dNetCoeff;
+            effect.dFlagCalcWe = info.dFlagCalcWe;
+            effect.dWebCalcCoeff = info.dWebCalcCoeff;
+            m_checkParameters.effectiveSectInfo = effect;
+
+            double dGamaX = 1.0, dGamaY = 1.0;
+            PlasticCoeffUtil.GetSectionPlasticCoeff(code, info.enSectWTRClass, m_sectionWrapper, ref dGamaX, ref dGamaY);
+            m_checkParameters.dGamaX = dGamaX;
+            m_checkParameters.dGamaY = dGamaY;
+        }
+
         private void InitElementLength()
         {
             // 获得单元长度

@@ -1,0 +1,53 @@
+namespace Verification
+{
+    /// <summary>
+    /// Column check to atlas 18R417-2: strength 5.5.1-2, stability 5.5.2-2, slenderness.
+    /// </summary>
+    public class SHColumnCheck_Atla18R4172 : SHColumnCheck
+    {
+        public SHColumnCheck_Atla18R4172(verfiSHCheckManager checkManager, XmlCalModel calModel, int eleNo, XMLCalElementResult eleResult, double rigidValue,
+            double netWCoeff, double ux, double uy, double fStrengthCoeff)
+            : base(checkManager, calModel, eleNo, eleResult, rigidValue, netWCoeff, ux, uy, fStrengthCoeff,
+             VerificationCode.Check_18R4172, VerificationCode.Check_GB50981_2014)
+        {
+        }
+
+        /// <summary>
+        /// 强度
+        /// </summary>
+        public override bool AntiMomentStrength(ref XMLCheckResult retResult)
+        {
+            double dFlange = 235.0;
+            CodeParameterDef.GetSteelStrength(m_eStlType, EnStrehType.STREH_TYPE_f, m_dSectmaxT, ref dFlange);
+            bool bRet = ElementCheckDef.CheckSectionStrength_Atlas18R4172_5_5_1_2(m_bPushEle, m_checkManager.GetLoadComboGroupInfo(), m_combSectionForces,
+                m_sectionWrapper, ref m_checkParameters, dFlange, ref retResult, m_eSeismicCode, m_fStrengthCoeff);
+            if (bRet)
+            {
+                AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
+            }
+            return bRet;
+        }
+
+        /// <summary>
+        /// 稳定性: in plane, then out of plane; a passing result of each is recorded.
+        /// </summary>
+        public override bool CheckStability(ref XMLCheckResult retResult)
+        {
+            double dFlange = 235.0;
+            CodeParameterDef.GetSteelStrength(m_eStlType, EnStrehType.STREH_TYPE_f, m_dSectmaxT, ref dFlange);
+            bool bRet = ElementCheckDef.CheckStability_Atlas18R4172_5_5_2_2(m_bPushEle, true, m_checkManager.GetLoadComboGroupInfo(), m_combSectionForces,
+                m_sectionWrapper, ref m_checkParameters, dFlange, ref retResult, m_eSeismicCode, m_fStrengthCoeff);
+            if (bRet)
+            {
+                AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
+            }
+            bRet = ElementCheckDef.CheckStability_Atlas18R4172_5_5_2_2(m_bPushEle, false, m_checkManager.GetLoadComboGroupInfo(), m_combSectionForces,
+                m_sectionWrapper, ref m_checkParameters, dFlange, ref retResult, m_eSeismicCode, m_fStrengthCoeff);
+            if (bRet)
+            {
+                AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
+            }
+            return bRet;
+        }
+    }
+}
