@@ -58,6 +58,25 @@ namespace CalculateDataConvert
         }
 
         /// <summary>
+        /// Reads an analysis input written by Serialize. Returns null when the file is missing,
+        /// empty or not an analysis input.
+        /// </summary>
+        public static XMLAysInputFile Deserialize(string xmlPath)
+        {
+            try
+            {
+                using (FileStream fileStream = new FileStream(xmlPath, FileMode.Open, FileAccess.Read))
+                {
+                    return (XMLAysInputFile)new DataContractJsonSerializer(typeof(XMLAysInputFile)).ReadObject(fileStream);
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Fixed file name for the analysis input; callers combine it with a directory.
         /// </summary>
         public static string FileName()

@@ -277,6 +277,25 @@ namespace Verification
             return false;
         }
         /// <summary>
+        /// Reads a check input written by Serialize. Returns null when the file is missing,
+        /// empty or not a check input.
+        /// </summary>
+        static public XMLCheckInputFile Deserialize(string xmlPath)
+        {
+            try
+            {
+                using (System.IO.FileStream fs = new System.IO.FileStream(xmlPath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                {
+                    return (XMLCheckInputFile)new DataContractJsonSerializer(typeof(XMLCheckInputFile)).ReadObject(fs);
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Fixed file name for the check input. The checking step looks for this name, so changing
         /// it breaks the hand-off unless both sides change.
         /// </summary>
