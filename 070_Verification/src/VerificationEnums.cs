@@ -90,6 +90,10 @@ namespace Verification
         E5 = WTRCLASS_S3,
     }
 
+    /// <summary>
+    /// Kind of design strength. The bolt checks ask for ftb, fvb, fcb and ftb_yk, which
+    /// BlotUtil.GetBoltStrength looks up as FB_T, FB_V, FB_C and FYB_T: the same values.
+    /// </summary>
     public enum EnStrehType
     {
         STREH_TYPE_f,
@@ -97,11 +101,11 @@ namespace Verification
         STREH_TYPE_fce,
         STREH_TYPE_fy,
         STREH_TYPE_fu,
-        STREH_TYPE_ftb,
-        STREH_TYPE_fvb,
-        STREH_TYPE_fcb,
-        STREH_TYPE_ftb_yk,
-        STREH_TYPE_fvb_yk,
+        STREH_TYPE_ftb = STREH_TYPE_FB_T,
+        STREH_TYPE_fvb = STREH_TYPE_FB_V,
+        STREH_TYPE_fcb = STREH_TYPE_FB_C,
+        STREH_TYPE_ftb_yk = STREH_TYPE_FYB_T,
+        STREH_TYPE_fvb_yk = 5,
         STREH_TYPE_ffw,
         STREH_TYPE_fcw,
         STREH_TYPE_ftw,
