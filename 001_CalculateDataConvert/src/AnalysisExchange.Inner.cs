@@ -69,7 +69,8 @@ namespace CalculateDataConvert
         /// Linear static analysis of the 3D frame of the first analysis input: every element is
         /// cut at its stations (quarter points, load points), solved with 6 degrees of freedom a
         /// node (shear deformation from the shear areas), and its section forces (local axes,
-        /// tension positive) and global displacements are written per station and load case.
+        /// tension positive) and global displacements are written per station and load case, in N
+        /// and mm.
         /// Supports are fixed; an element end with a joint value of 0.5 to 1 is a hinge.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]

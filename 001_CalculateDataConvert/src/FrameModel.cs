@@ -6,11 +6,15 @@ namespace CalculateDataConvert
 {
     /// <summary>
     /// Linear static 3D frame solver for one analysis input (AnalysisExchange.InnerExecuteCalulation).
-    /// Units are those of the input; node and element loads are picked through their
-    /// AysLoadIndexList positions, element load positions are distances from the start node.
+    /// The input is in N and m (the selection writes catalogue sections into it in m² and m⁴); the
+    /// output is in N and mm, the units of the check model that reads it. Node and element loads
+    /// are picked through their AysLoadIndexList positions, element load positions are distances
+    /// from the start node.
     /// </summary>
     internal class FrameModel
     {
+        private const double MmPerM = 1000;
+
         private class Segment
         {
             public int nodeI, nodeJ, element;
@@ -143,7 +147,7 @@ namespace CalculateDataConvert
             {
                 XMLAysElementResult elementResult = new XMLAysElementResult();
                 elementResult.iElemNo = e + 1;
-                elementResult.AysSecPositions.AddRange(m_stations[e]);
+                elementResult.AysSecPositions.AddRange(m_stations[e].Select(x => x * MmPerM));
                 elementResult.iSectNum = m_stations[e].Count;
                 for (int c = 0; c < cases.Count; c++)
                 {
@@ -162,10 +166,10 @@ namespace CalculateDataConvert
                         caseResult.AysSectForceResults.Add(new XmlAysSectForceResult
                         {
                             dFx = sign * f[o], dFy = sign * f[o + 1], dFz = sign * f[o + 2],
-                            dMx = sign * f[o + 3], dMy = sign * f[o + 4], dMz = sign * f[o + 5],
+                            dMx = sign * f[o + 3] * MmPerM, dMy = sign * f[o + 4] * MmPerM, dMz = sign * f[o + 5] * MmPerM,
                         });
                         int node = m_stationNodes[e][st];
-                        caseResult.AysDispResults.Add(new XmlAysDispResult { dUx = disp[c][node * 6], dUy = disp[c][node * 6 + 1], dUz = disp[c][node * 6 + 2] });
+                        caseResult.AysDispResults.Add(new XmlAysDispResult { dUx = disp[c][node * 6] * MmPerM, dUy = disp[c][node * 6 + 1] * MmPerM, dUz = disp[c][node * 6 + 2] * MmPerM });
                     }
                     elementResult.AysLoadCaseResults.Add(caseResult);
                 }
