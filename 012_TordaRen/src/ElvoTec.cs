@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -9,9 +10,10 @@ namespace TordaRen
     {
         /// <summary>
         /// The job names below are appended directly to this base address to form each request URL.
-        /// For example, "Check" gives ".../StressCalculation/Check".
+        /// For example, "Check" gives ".../StressCalculation/Check". The appSettings key
+        /// "TordaRen.ServerEndpoint" of the program's config file replaces the default.
         /// </summary>
-        private static string serverEndpoint = "https://calc-service.example/StressCalculation/";
+        private static string serverEndpoint = ConfigurationManager.AppSettings["TordaRen.ServerEndpoint"] ?? "https://calc-service.example/StressCalculation/";
 
         private static string calculationService = "Calculation";
         private static string checkService = "Check";
@@ -172,13 +174,14 @@ namespace TordaRen
         }
 
         /// <summary>
-        /// Reads the WebClient's non-public "m_WebResponse" field by reflection to get the last
-        /// response status. It returns 0 when the field is absent or doesn't hold an
-        /// HttpWebResponse, so the submit methods then report false.
+        /// Reads the WebClient's non-public "m_WebResponse" field ("_webResponse" under Mono) by
+        /// reflection to get the last response status. It returns 0 when the field is absent or
+        /// doesn't hold an HttpWebResponse, so the submit methods then report false.
         /// </summary>
         private static int GetStatusCode(WebClient client)
         {
-            FieldInfo responseField = client.GetType().GetField("m_WebResponse", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo responseField = client.GetType().GetField("m_WebResponse", BindingFlags.Instance | BindingFlags.NonPublic)
+                ?? client.GetType().GetField("_webResponse", BindingFlags.Instance | BindingFlags.NonPublic);
 
             if (responseField != null)
             {
