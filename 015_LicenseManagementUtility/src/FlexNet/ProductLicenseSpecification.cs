@@ -221,7 +221,7 @@ namespace FlexNet
 
             FulfillmentTypes type = GetFulfillmentType();
 
-            // Values above syn become unknown, so GetDescriptionForEnum always gets a named
+            // Values above the highest member become unknown, so GetDescriptionForEnum always gets a named
             // member.
             if (type > FulfillmentTypes.publisherOverdraftActivation)
                 type = FulfillmentTypes.unknown;
