@@ -432,7 +432,7 @@ namespace MaintenanceCheck.Flexnet
     public enum FulfillmentTypes : uint
     {
         /// <summary>
-        /// The order sets the numeric values 0 to 7, which must match the library's fulfillment
+        /// The order sets the numeric values 0 to 8, which must match the library's fulfillment
         /// type codes. ToString in ProductLicenseSpecification treats anything above
         /// publisherOverdraftActivation as unknown.
         /// </summary>
@@ -462,7 +462,9 @@ namespace MaintenanceCheck.Flexnet
         /// ProductLicenseSpecification.ToString.
         /// </summary>
         [Description("Publisher Overdraft Activation")]
-        publisherOverdraftActivation
+        publisherOverdraftActivation,
+        [Description("Syn")]
+        syn
     }
 
     /// <summary>

@@ -223,7 +223,7 @@ namespace FlexNet
 
             // Values above the highest member become unknown, so GetDescriptionForEnum always gets a named
             // member.
-            if (type > FulfillmentTypes.publisherOverdraftActivation)
+            if (type > FulfillmentTypes.syn)
                 type = FulfillmentTypes.unknown;
 
             resultBuilder.AppendLine("Fulfillment Type: " + CommonLibrary.GetDescriptionForEnum(type).ToUpper());
