@@ -13,6 +13,7 @@ namespace CheckForUpdatesLib
         public Int64 FileSize { get; set; }
         public String URL { get; set; }
         public String DocumentURL { get; set; }
+        public String DocumentURL2 { get; set; }
         public String Description { get; set; }
         public String LogoURL { get; set; }
         public String CpuArchitecture { get; set; }
@@ -22,5 +23,8 @@ namespace CheckForUpdatesLib
         public List<ProgramVersion> Programs { get; set; }
         public bool LicenseRequired { get; set; }
         public bool MaintenanceRequired { get; set; }
+        /// <summary>The installed product GUID that an updated plug-in replaces.</summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public String PreviousInstallGuid { get; set; }
     }
 }

@@ -21,6 +21,94 @@ namespace CheckForUpdatesLib
         public IList<InstallPack> AvailableUpdates { get; set; }
         public IList<InstallPack> UpdatedUpdates { get; set; }
 
+        /// <summary>The host's own version (e.g. Revit "2024"), matched when no product version is known.</summary>
+        public String SelectedPlatformVersion { get; set; }
+
+        public IList<InstallPack> AvailablePlugins { get; set; }
+        public IList<InstallPack> UpdatedPlugins { get; set; }
+        public IList<InstallPack> InstalledPlugins { get; set; }
+
+        /// <summary>
+        /// Sorts the location's "plugins" list into installed ones (Id installed), updates (Id not
+        /// installed, replaces an installed GUID, kept in PreviousInstallGuid) and new ones.
+        /// A plug-in that requires maintenance is offered for download only with an activation ID,
+        /// as in CheckBelviLixUpdates. With onlyUpdates the new and installed lists stay empty.
+        /// </summary>
+        public void CheckPlugins(bool onlyUpdates)
+        {
+            AvailablePlugins = new List<InstallPack>();
+            UpdatedPlugins = new List<InstallPack>();
+            InstalledPlugins = new List<InstallPack>();
+
+            IList<InstallPack> list = InstallPackReader.ReadUpdates(Location.ListURLs["plugins"]);
+            IList<String> installed = ReadInstalled();
+
+            foreach (InstallPack plugin in list)
+            {
+                if (plugin.Id == null || !CheckPluginCompability(plugin) || !DisciplineMatch(plugin.Disciplines))
+                {
+                    continue;
+                }
+                if (installed.Contains(plugin.Id))
+                {
+                    if (!onlyUpdates)
+                    {
+                        InstalledPlugins.Add(plugin);
+                    }
+                    continue;
+                }
+                plugin.PreviousInstallGuid = plugin.Replaces.FirstOrDefault(installed.Contains);
+                if ((plugin.PreviousInstallGuid == null && onlyUpdates) || !HasMaintenanceFor(plugin))
+                {
+                    continue;
+                }
+                if (plugin.PreviousInstallGuid != null)
+                {
+                    UpdatedPlugins.Add(plugin);
+                }
+                else
+                {
+                    AvailablePlugins.Add(plugin);
+                }
+            }
+        }
+
+        /// <summary>
+        /// With a product version the plug-in is matched like an update. Without one, an entry for
+        /// the selected program must hold SelectedPlatformVersion between its min and max years.
+        /// </summary>
+        private Boolean CheckPluginCompability(InstallPack plugin)
+        {
+            if (!String.IsNullOrEmpty(SelectedProgramVersion) || plugin.Programs.Count == 0)
+            {
+                return CheckCompability(plugin);
+            }
+            int platform = int.Parse(SelectedPlatformVersion);
+            return plugin.Programs.Any(program => SelectedProgram.Equals(program.ProgramName)
+                && (String.IsNullOrEmpty(program.ProgramMinVersion) || int.Parse(program.ProgramMinVersion.Split('.')[0]) <= platform)
+                && (String.IsNullOrEmpty(program.ProgramMaxVersion) || int.Parse(program.ProgramMaxVersion.Split('.')[0]) >= platform));
+        }
+
+        /// <summary>
+        /// True when no maintenance is required, or when the licence gives an activation ID, which
+        /// is then appended to the download URL.
+        /// </summary>
+        private Boolean HasMaintenanceFor(InstallPack plugin)
+        {
+            if (!plugin.MaintenanceRequired)
+            {
+                return true;
+            }
+            LicenseCheck maint = new LicenseCheck(false);
+            String maintid = maint.HasMaintenance(SelectedProgram.Equals("mcaca") ? Platform.ACA : Platform.Revit);
+            if (maintid == null)
+            {
+                return false;
+            }
+            plugin.URL = plugin.URL + "&activationId=" + maintid;
+            return true;
+        }
+
         public void CheckBelviLixUpdates()
         {
             AvailableUpdates = new List<InstallPack>();

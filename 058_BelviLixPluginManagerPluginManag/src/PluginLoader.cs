@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
+using System.IO.Compression;
 using static BelviLix.PluginManager.PluginManagerWPF.Models.SettingsStorage;
-using Shell32;
 
 namespace BelviLix.PluginManager.PluginManagerWPF
 {
@@ -94,13 +93,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF
                         Directory.CreateDirectory(zipInstallationPath);
                     }
 
-                    Shell32.Shell shell = (Shell)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("13709620-C279-11CE-A49E-444553540000")));
-                    Folder destinationFolder = shell.NameSpace(zipInstallationPath);
-                    Folder sourceFile = shell.NameSpace(pluginPath);
-                    foreach (var file in sourceFile.Items())
-                    {
-                        destinationFolder.CopyHere(file, 20);
-                    }
+                    ZipFile.ExtractToDirectory(pluginPath, zipInstallationPath);
 
                     DirectoryInfo binDirectoryKmd = new DirectoryInfo(zipInstallationPath);
                     FileInfo[] binFilesKmd = binDirectoryKmd.GetFiles();

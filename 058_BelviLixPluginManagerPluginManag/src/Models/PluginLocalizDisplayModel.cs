@@ -1,6 +1,6 @@
 using System.Windows.Media.Imaging;
 using BelviLix.PluginManager.PluginManagerWPF.Utils;
-using BelviLix.PluginManager.PluginManagerLib;
+using CheckForUpdatesLib;
 
 namespace BelviLix.PluginManager.PluginManagerWPF.Models
 {

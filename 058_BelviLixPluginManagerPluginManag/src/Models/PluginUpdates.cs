@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Security;
 using BelviLix.PluginManager.PluginManagerWPF.Utils;
-using BelviLix.PluginManager.PluginManagerLib;
+using CheckForUpdatesLib;
 
 namespace BelviLix.PluginManager.PluginManagerWPF.Models
 {

@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
+using BelviLix.PluginManager.PluginManagerWPF.Properties;
 
 namespace BelviLix.PluginManager.PluginManagerWPF.Models
 {
@@ -12,7 +13,8 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
     public enum Platform
     {
       MCACA = 1,
-      MCREV = 2
+      MCREV = 2,
+      Revit = MCREV
     } // Do not change these values these are used in registry
 
     public enum ErrorCodes
@@ -25,6 +27,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
     public enum Issue
     {
+      None = 0,
       Plugins = 1
     }
 
@@ -32,22 +35,23 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
     {
       Installed = 0,
       Update = 1,
-      Install = 2
+      Install = 2,
+      InstalledAndLoad = 3
     }
 
     /// <summary>
     /// Writes always go to this hive. Reads try it first, then HKEY_LOCAL_MACHINE.
     /// </summary>
     private RegistryKey baseRegistryKey = Registry.CurrentUser;
-    public const string UrlNewsRssEn = "https://www.vendor.example/feed/";  // NO CHANGES HERE
-    public const string UrlNewsRssDe = "https://www.vendor.example/de/aktuell/feed/"; // NO CHANGES HERE
-    public const string UrlNewsRssFr = "https://www.vendor.example/fr/nouveautes/feed/"; // NO CHANGES HERE
-    public const string UrlNewsRssRu = "https://www.vendor.example/ru/news/feed/"; // NO CHANGES HERE
+    public static string UrlNewsRssEn = "https://www.vendor.example/feed/";  // NO CHANGES HERE
+    public static string UrlNewsRssDe = "https://www.vendor.example/de/aktuell/feed/"; // NO CHANGES HERE
+    public static string UrlNewsRssFr = "https://www.vendor.example/fr/nouveautes/feed/"; // NO CHANGES HERE
+    public static string UrlNewsRssRu = "https://www.vendor.example/ru/news/feed/"; // NO CHANGES HERE
     /// <summary>
     /// Chinese and Spanish share the English feed, and the English news page below.
     /// </summary>
-    public const string UrlNewsRssCn = "https://www.vendor.example/feed/"; // NO CHANGES HERE
-    public const string UrlNewsRssEs = "https://www.vendor.example/feed/"; // NO CHANGES HERE
+    public static string UrlNewsRssCn = "https://www.vendor.example/feed/"; // NO CHANGES HERE
+    public static string UrlNewsRssEs = "https://www.vendor.example/feed/"; // NO CHANGES HERE
 
 
     public const string UrlNewsEn = "https://www.vendor.example/news/"; // NO CHANGES HERE

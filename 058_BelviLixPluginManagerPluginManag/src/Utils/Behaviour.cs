@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Microsoft.Win32;
 using BelviLix.PluginManager.PluginManagerWPF.Models;
 using BelviLix.PluginManager.PluginManagerWPF.Properties;
@@ -64,9 +65,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Utils
       }
 
       double newVersion = 0;
-      // Dots become commas and parsing uses the current culture, so "2.1" reads as 2.1 only where
-      // the comma is the decimal separator.
-      if (!double.TryParse(version.Replace(".", ","), out newVersion))
+      if (!double.TryParse(version, NumberStyles.Float, CultureInfo.InvariantCulture, out newVersion))
       {
         return false;
       }
@@ -98,7 +97,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Utils
       double oldVersion = 0;
       if (val is string)
       {
-        double.TryParse(((string)val).Replace(".", ","), out oldVersion);
+        double.TryParse((string)val, NumberStyles.Float, CultureInfo.InvariantCulture, out oldVersion);
       }
       // Versions within 0.05 count as equal: 2.1 against 2.14 gives false, and 2.1 against 2.2
       // (difference 0.1) gives true.

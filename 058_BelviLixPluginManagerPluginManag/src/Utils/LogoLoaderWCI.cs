@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Net;
 using System.Windows.Media.Imaging;
-using BelviLix.PluginManager.PluginManagerLib;
+using CheckForUpdatesLib;
 using BelviLix.PluginManager.PluginManagerWPF.Properties;
 
 namespace BelviLix.PluginManager.PluginManagerWPF.Utils

@@ -1,4 +1,4 @@
-using BelviLix.PluginManager.PluginManagerLib;
+using CheckForUpdatesLib;
 using BelviLix.PluginManager.PluginManagerWPF.ViewModels;
 using System;
 using System.Windows;

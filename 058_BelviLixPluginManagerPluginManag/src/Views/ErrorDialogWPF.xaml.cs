@@ -13,7 +13,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Views
             InitializeComponent();
             var executingAssemblyCurrent = System.Reflection.Assembly.GetExecutingAssembly();
             var fvi = System.Diagnostics.FileVersionInfo.GetVersionInfo(executingAssemblyCurrent.Location);
-            Title = PluginManagerLib.Properties.Resources.ApplicationName;
+            Title = Properties.Resources.ApplicationName;
         }
 
         private void OkButton_Click(object sender, RoutedEventArgs e)

@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Interop;
 using System.Windows.Navigation;
-using BelviLix.PluginManager.PluginManagerLib;
+using CheckForUpdatesLib;
 using System.Security.Policy;
 using static BelviLix.PluginManager.PluginManagerWPF.Models.SettingsStorage;
 using BelviLix.PluginManager.PluginManagerWPF.Utils;
