@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Security;
 using BelviLix.PluginManager.PluginManagerWPF.Utils;
+using CheckForUpdates.Utils;
 using CheckForUpdatesLib;
 
 namespace BelviLix.PluginManager.PluginManagerWPF.Models

@@ -7,6 +7,7 @@ using System.Windows;
 using BelviLix.PluginManager.PluginManagerWPF.Models;
 using BelviLix.PluginManager.PluginManagerWPF.Utils;
 using BelviLix.PluginManager.PluginManagerWPF.Views;
+using CheckForUpdates.Utils;
 using CheckForUpdatesLib;
 
 namespace BelviLix.PluginManager.PluginManagerWPF.ViewModels
@@ -30,7 +31,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.ViewModels
       this.SettingsStorage = new SettingsStorage();
       this.PluginUpdates = new PluginUpdates();
       this.Plugins = new ObservableCollection<PluginLocalizDisplayModel>();
-      this.Settings = new CRelayCommand(param => new ChangeSettingsWPF(this) { Owner = this.updateItemsWPF }.ShowDialog());
+      this.Settings = new CRelayCommand(param => this.SettingsExecute());
       this.NewsVisible = Visibility.Collapsed;
     }
 
@@ -185,6 +186,21 @@ namespace BelviLix.PluginManager.PluginManagerWPF.ViewModels
     public void ActivateUpdateItems()
     {
       this.CheckUpdates();
+    }
+
+    /// <summary>
+    /// Opens the settings window; a server list that cannot be read is shown as an error.
+    /// </summary>
+    private void SettingsExecute()
+    {
+      try
+      {
+        new ChangeSettingsWPF(this) { Owner = this.updateItemsWPF }.ShowDialog();
+      }
+      catch (Exception e)
+      {
+        this.ShowError(e.Message);
+      }
     }
 
     private void ShowError(string message)
