@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using System.Security;
 using BelviLix.PluginManager.PluginManagerWPF.Utils;
-using BelviLix.PluginManager.PluginManagerLib;
+using CheckForUpdates.Utils;
+using CheckForUpdatesLib;
 
 namespace BelviLix.PluginManager.PluginManagerWPF.Models
 {
