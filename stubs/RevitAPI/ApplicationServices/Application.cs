@@ -1,0 +1,50 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.ApplicationServices.Application, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Events;
+
+namespace Autodesk.Revit.ApplicationServices
+{
+    public class Application : IDisposable
+    {
+        internal readonly List<Document> documents = new List<Document>();
+        internal Application() { }
+        public string VersionNumber { get; internal set; } = "2024";
+        public string VersionName { get; internal set; } = "Revit stand-in 2024";
+        public string VersionBuild { get; internal set; } = "0";
+        public string SubVersionNumber => VersionNumber + ".0";
+        public LanguageType Language { get; internal set; } = LanguageType.English_USA;
+        public string Username { get; internal set; } = Environment.UserName;
+        public string SharedParametersFilename { get; set; } = "";
+        public string CurrentUsersDataFolderPath => System.IO.Path.GetTempPath();
+        public string CurrentUsersAddinsDataFolderPath => System.IO.Path.GetTempPath();
+        public bool IsValidObject => true;
+        public DocumentSet Documents { get { var set = new DocumentSet(); foreach (var d in documents) set.Insert(d); return set; } }
+        public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
+        public double ShortCurveTolerance => 1.0 / 256;
+        public double VertexTolerance => 1.0 / 1024;
+        public Document NewProjectDocument(string templateFileName) => Open(null);
+        public Document NewProjectDocument(UnitSystem unitSystem) => Open(null);
+        public Document NewFamilyDocument(string templateFileName) { var d = Open(null); d.IsFamilyDocument = true; return d; }
+        public Document OpenDocumentFile(string fileName) => Open(fileName);
+        internal Document Open(string path) { var d = new Document(this, path); documents.Add(d); DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(d)); return d; }
+        public DefinitionFile OpenSharedParameterFile() => string.IsNullOrEmpty(SharedParametersFilename) ? null : DefinitionFile.Load(SharedParametersFilename);
+        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
+        public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
+        public event EventHandler<DocumentChangedEventArgs> DocumentChanged;
+        public event EventHandler<DocumentCreatedEventArgs> DocumentCreated;
+        public event EventHandler<DocumentSavedAsEventArgs> DocumentSavedAs;
+        public event EventHandler<DocumentClosedEventArgs> DocumentClosed;
+        public event EventHandler<DocumentSavingEventArgs> DocumentSaving;
+        public event EventHandler<DocumentSavingAsEventArgs> DocumentSavingAs;
+        public event EventHandler<DocumentSynchronizingWithCentralEventArgs> DocumentSynchronizingWithCentral;
+        public event EventHandler<DocumentOpeningEventArgs> DocumentOpening;
+        public event EventHandler<DocumentPrintingEventArgs> DocumentPrinting;
+        public event EventHandler<FileExportingEventArgs> FileExporting;
+        public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
+        public void Dispose() { }
+    }
+}

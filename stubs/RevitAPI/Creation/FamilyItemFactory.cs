@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.Creation.FamilyItemFactory, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.Creation
+{
+    public class FamilyItemFactory : ItemFactoryBase
+    {
+        internal FamilyItemFactory(Autodesk.Revit.DB.Document document) : base(document) { }
+    }
+}

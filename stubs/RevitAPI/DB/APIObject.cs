@@ -1,0 +1,14 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.APIObject, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class APIObject : IDisposable
+    {
+        public bool IsReadOnly { get; internal set; }
+        public virtual void Dispose() { }
+    }
+}

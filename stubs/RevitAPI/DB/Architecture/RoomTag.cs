@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Architecture.RoomTag, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.Architecture
+{
+    public class RoomTag : Element
+    {
+        internal RoomTag() { }
+        public Room Room { get; internal set; }
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.BindingMap, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class BindingMap : APIObject, IEnumerable
+    {
+        internal readonly Dictionary<Definition, Binding> map = new Dictionary<Definition, Binding>();
+        public int Size => map.Count;
+        public bool IsEmpty => map.Count == 0;
+        public bool Contains(Definition key) => map.Keys.Any(k => k.Name == key.Name);
+        public Binding get_Item(Definition key) => map.FirstOrDefault(kv => kv.Key.Name == key.Name).Value;
+        public bool Insert(Definition key, Binding item) => Insert(key, item, null);
+        public bool Insert(Definition key, Binding item, ForgeTypeId parameterGroup) { if (Contains(key)) return false; map[key] = item; return true; }
+        public bool ReInsert(Definition key, Binding item) { map.Remove(map.Keys.FirstOrDefault(k => k.Name == key.Name) ?? key); map[key] = item; return true; }
+        public bool ReInsert(Definition key, Binding item, ForgeTypeId parameterGroup) => ReInsert(key, item);
+        public bool Remove(Definition key) => map.Remove(map.Keys.FirstOrDefault(k => k.Name == key.Name) ?? key);
+        public IEnumerator GetEnumerator() => map.Values.GetEnumerator();
+        public DefinitionBindingMapIterator ForwardIterator() => new DefinitionBindingMapIterator(map.ToList());
+    }
+}

@@ -1,0 +1,28 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Category, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public class Category : APIObject
+    {
+        internal Category(ElementId id, string name, CategoryType type) { Id = id; Name = name; CategoryType = type; }
+        public ElementId Id { get; }
+        public string Name { get; set; }
+        public CategoryType CategoryType { get; }
+        public Category Parent { get; internal set; }
+        public CategoryNameMap SubCategories { get; } = new CategoryNameMap();
+        public bool AllowsBoundParameters => CategoryType == CategoryType.Model;
+        public bool CanAddSubcategory => true;
+        public bool IsCuttable => false;
+        public bool HasMaterialQuantities => CategoryType == CategoryType.Model;
+        public Color LineColor { get; set; } = new Color(0, 0, 0);
+        public BuiltInCategory BuiltInCategory => (BuiltInCategory)Id.Value;
+        public static Category GetCategory(Document document, BuiltInCategory categoryId) => document.Settings.Categories.get_Item(categoryId);
+        public static Category GetCategory(Document document, ElementId categoryId) => document.Settings.Categories.Cast<Category>().FirstOrDefault(c => c.Id == categoryId);
+        public bool get_Visible(View view) => !view.hiddenCategories.Contains(Id);
+    }
+}

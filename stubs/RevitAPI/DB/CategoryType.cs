@@ -1,0 +1,14 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.CategoryType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public enum CategoryType
+    {
+        Invalid = 0, Model = 1, Annotation = 2, Internal = 3, AnalyticalModel = 4
+    }
+}

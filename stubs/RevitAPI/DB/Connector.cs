@@ -1,0 +1,59 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Connector, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Electrical;
+
+namespace Autodesk.Revit.DB
+{
+    public class Connector : IConnector
+    {
+        internal readonly List<Connector> links = new List<Connector>();
+        internal Connector(ConnectorManager manager, int id, Domain domain, XYZ origin, XYZ direction)
+        {
+            ConnectorManager = manager; Id = id; Domain = domain; origin = origin_ = origin;
+            var z = direction.Normalize(); var x = Math.Abs(z.Z) < 0.9 ? XYZ.BasisZ.CrossProduct(z).Normalize() : XYZ.BasisX;
+            CoordinateSystem = new Transform(origin, x, z.CrossProduct(x), z);
+        }
+        private XYZ origin_;
+        public ConnectorManager ConnectorManager { get; }
+        public Element Owner => ConnectorManager.Owner;
+        public int Id { get; }
+        public Domain Domain { get; }
+        public ConnectorType ConnectorType { get; internal set; } = ConnectorType.End;
+        public ConnectorProfileType Shape { get; internal set; } = ConnectorProfileType.Round;
+        public XYZ Origin { get => origin_; set { origin_ = value; CoordinateSystem.Origin = value; } }
+        public Transform CoordinateSystem { get; }
+        public double Radius { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+        public double Flow { get; internal set; }
+        public double Angle { get; internal set; }
+        public double PressureDrop { get; set; }
+        public string Description { get; internal set; } = "";
+        public FlowDirectionType Direction { get; internal set; } = FlowDirectionType.Bidirectional;
+        public PipeSystemType PipeSystemType { get; internal set; }
+        public DuctSystemType DuctSystemType { get; internal set; }
+        public ElectricalSystemType ElectricalSystemType { get; internal set; }
+        public MEPSystem MEPSystem { get; internal set; }
+        public bool IsConnected => links.Count > 0;
+        public ConnectorSet AllRefs { get { var s = new ConnectorSet(); foreach (var c in links) s.Insert(c); return s; } }
+        public bool IsConnectedTo(Connector connector) => links.Contains(connector);
+        public void ConnectTo(Connector connector)
+        {
+            if (links.Contains(connector)) return;
+            links.Add(connector); connector.links.Add(this);
+            Owner.Document?.Change(Owner, "connected to " + connector.Owner.Id, () => { links.Remove(connector); connector.links.Remove(this); });
+        }
+        public void DisconnectFrom(Connector connector)
+        {
+            if (!links.Remove(connector)) return;
+            connector.links.Remove(this);
+            Owner.Document?.Change(Owner, "disconnected from " + connector.Owner.Id, () => { links.Add(connector); connector.links.Add(this); });
+        }
+        public bool IsValidObject => true;
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ConnectorElement, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class ConnectorElement : Element
+    {
+        internal ConnectorElement() { }
+        public Domain Domain { get; internal set; }
+        public XYZ Origin { get; internal set; } = XYZ.Zero;
+        public XYZ Direction { get; internal set; } = XYZ.BasisZ;
+        public ConnectorProfileType Shape { get; internal set; }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.CurveArrArray, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class CurveArrArray : APIObject, IEnumerable
+    {
+        private readonly List<CurveArray> items = new List<CurveArray>();
+        public int Size => items.Count;
+        public void Append(CurveArray item) => items.Add(item);
+        public CurveArray get_Item(int index) => items[index];
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Definition, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class Definition : APIObject
+    {
+        internal BuiltInParameter builtIn = BuiltInParameter.INVALID;
+        internal ForgeTypeId dataType = new ForgeTypeId("");
+        internal ForgeTypeId groupType = new ForgeTypeId("");
+        public string Name { get; internal set; }
+        public ForgeTypeId GetDataType() => dataType;
+        public ForgeTypeId GetGroupTypeId() => groupType;
+    }
+}

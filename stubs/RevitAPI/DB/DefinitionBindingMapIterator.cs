@@ -1,0 +1,18 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.DefinitionBindingMapIterator, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class DefinitionBindingMapIterator : APIObject, IEnumerator
+    {
+        private readonly List<KeyValuePair<Definition, Binding>> items; private int index = -1;
+        internal DefinitionBindingMapIterator(List<KeyValuePair<Definition, Binding>> items) { this.items = items; }
+        public Definition Key => items[index].Key;
+        public object Current => items[index].Value;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() => index = -1;
+    }
+}

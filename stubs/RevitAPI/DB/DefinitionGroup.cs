@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.DefinitionGroup, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class DefinitionGroup : APIObject
+    {
+        internal DefinitionGroup(string name) { Name = name; Definitions = new Definitions { group = this }; }
+        public string Name { get; }
+        public Definitions Definitions { get; }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.DetailCurveArray, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class DetailCurveArray : APIObject, IEnumerable
+    {
+        private readonly List<DetailCurve> items = new List<DetailCurve>();
+        public int Size => items.Count;
+        public void Append(DetailCurve item) => items.Add(item);
+        public DetailCurve get_Item(int index) => items[index];
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+}

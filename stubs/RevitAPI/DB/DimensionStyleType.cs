@@ -1,0 +1,14 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.DimensionStyleType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public enum DimensionStyleType
+    {
+        Linear = 0, Angular = 1, Radial = 2, ArcLength = 3, SpotElevation = 4, SpotCoordinate = 5, SpotSlope = 6, Diameter = 7
+    }
+}

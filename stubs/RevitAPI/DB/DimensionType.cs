@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.DimensionType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class DimensionType : ElementType
+    {
+        internal DimensionType() { }
+        public DimensionStyleType StyleType { get; internal set; } = DimensionStyleType.Linear;
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.DisplayStyle, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public enum DisplayStyle
+    {
+        Undefined = -1, Wireframe = 1, HLR = 2, Shading = 3, ShadingWithEdges = 4, Rendering = 5, Realistic = 6, FlatColors = 7, RealisticWithEdges = 8
+    }
+}

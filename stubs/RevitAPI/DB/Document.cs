@@ -1,0 +1,166 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Document, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+
+namespace Autodesk.Revit.DB
+{
+    public class Document : IDisposable
+    {
+        internal readonly SortedDictionary<long, Element> elements = new SortedDictionary<long, Element>();
+        internal readonly Stack<TransactionScope> scopes = new Stack<TransactionScope>();
+        internal readonly List<string> committedChanges = new List<string>();
+        internal bool loading;
+        internal long nextId = 100000;
+        internal Document(Application application, string pathName)
+        {
+            Application = application; PathName = pathName ?? "";
+            Title = System.IO.Path.GetFileNameWithoutExtension(PathName);
+            Settings = new Settings(this);
+            Create = new Autodesk.Revit.Creation.Document(this);
+        }
+        public Application Application { get; }
+        public Autodesk.Revit.Creation.Document Create { get; }
+        public Settings Settings { get; }
+        public string Title { get; internal set; }
+        public string PathName { get; internal set; }
+        public bool IsFamilyDocument { get; internal set; }
+        public bool IsLinked { get; internal set; }
+        public bool IsWorkshared { get; internal set; }
+        public bool IsReadOnly { get; internal set; }
+        public bool IsModified => committedChanges.Count > 0;
+        public bool IsModifiable => scopes.Any(s => s.modifies);
+        public bool IsValidObject => true;
+        public View ActiveView { get; internal set; }
+        public ProjectInfo ProjectInformation => elements.Values.OfType<ProjectInfo>().FirstOrDefault();
+        public Element GetElement(ElementId id) => id != null && elements.TryGetValue(id.Value, out var e) ? e : null;
+        public Element GetElement(Reference reference) => reference == null ? null : GetElement(reference.ElementId);
+        public Element GetElement(string uniqueId) => elements.Values.FirstOrDefault(e => e.UniqueId == uniqueId);
+        public ICollection<ElementId> Delete(ElementId elementId) => Delete(new List<ElementId> { elementId });
+        public ICollection<ElementId> Delete(ICollection<ElementId> elementIds)
+        {
+            var gone = new List<ElementId>();
+            foreach (var id in elementIds)
+            {
+                var e = GetElement(id);
+                if (e == null) continue;
+                // an element takes with it the elements that it owns (hosted instances, a type's instances)
+                var owned = elements.Values.Where(o => o != e && (o.OwnerOf(e) || o.GetTypeId() == id)).Select(o => o.Id).ToList();
+                RemoveElement(e);
+                gone.Add(id);
+                gone.AddRange(Delete(owned));
+            }
+            return gone;
+        }
+        public void Regenerate() { }
+        public bool IsDefaultFamilyTypeIdValid(ElementId familyCategoryId, ElementId familyTypeId) => GetElement(familyTypeId) is ElementType;
+        public ElementId GetDefaultElementTypeId(ElementTypeGroup defaultTypeId) => defaultTypes.TryGetValue(defaultTypeId, out var id) ? id : ElementId.InvalidElementId;
+        public void SetDefaultElementTypeId(ElementTypeGroup defaultTypeId, ElementId typeId) => defaultTypes[defaultTypeId] = typeId;
+        internal readonly Dictionary<ElementTypeGroup, ElementId> defaultTypes = new Dictionary<ElementTypeGroup, ElementId>();
+        public Units GetUnits() => units;
+        public void SetUnits(Units units) => this.units = units;
+        internal Units units = new Units(UnitSystem.Metric);
+        public bool Close() => Close(false);
+        public bool Close(bool saveModified) { Application.documents.Remove(this); return true; }
+        public void Save() => committedChanges.Clear();
+        public void SaveAs(string filepath) { PathName = filepath; Title = System.IO.Path.GetFileNameWithoutExtension(filepath); committedChanges.Clear(); }
+        public void Dispose() { }
+        public override string ToString() => Title;
+
+        internal T AddElement<T>(T element) where T : Element
+        {
+            if (element.Id == ElementId.InvalidElementId || elements.ContainsKey(element.Id.Value)) element.Id = new ElementId(nextId++);
+            else nextId = Math.Max(nextId, element.Id.Value + 1);
+            element.Document = this;
+            if (element.location != null) element.location.owner = element;
+            elements[element.Id.Value] = element;
+            element.deleted = false;
+            Record("added " + Describe(element), () => { elements.Remove(element.Id.Value); element.deleted = true; });
+            return element;
+        }
+        internal void RemoveElement(Element element)
+        {
+            var text = "deleted " + Describe(element);
+            elements.Remove(element.Id.Value);
+            element.deleted = true;
+            Record(text, () => { elements[element.Id.Value] = element; element.deleted = false; });
+        }
+        internal void Change(Element element, string what, Action undo)
+        {
+            if (element.Document != this || !elements.ContainsKey(element.Id.Value)) return;
+            Record("modified " + Describe(element) + ": " + what, undo);
+        }
+        private void Record(string change, Action undo)
+        {
+            if (loading) return;
+            if (!IsModifiable) throw new Autodesk.Revit.Exceptions.ModificationOutsideTransactionException("Attempt to modify the model outside of transaction.");
+            var scope = scopes.Peek();
+            scope.undo.Add(undo);
+            scope.changes.Add(change);
+        }
+        internal static string Describe(Element e) => e.Id + " " + e.GetType().Name + " \"" + e.Name + "\"";
+        internal void EndScope(TransactionScope scope, bool commit)
+        {
+            while (scopes.Count > 0 && scopes.Peek() != scope) EndScope(scopes.Peek(), false);
+            if (scopes.Count == 0) return;
+            scopes.Pop();
+            if (commit)
+            {
+                if (scopes.Count > 0) { scopes.Peek().undo.AddRange(scope.undo); scopes.Peek().changes.AddRange(scope.changes); }
+                else committedChanges.AddRange(scope.changes);
+            }
+            else for (int i = scope.undo.Count - 1; i >= 0; i--) scope.undo[i]();
+        }
+        /// <summary>What the committed transactions changed, for the host runner.</summary>
+        internal IList<string> Changes => committedChanges;
+        public FamilyManager FamilyManager => IsFamilyDocument ? familyManager ?? (familyManager = new FamilyManager(this)) : null;
+        internal FamilyManager familyManager;
+        public Family OwnerFamily { get; internal set; }
+        public Autodesk.Revit.Creation.FamilyItemFactory FamilyCreate => IsFamilyDocument ? new Autodesk.Revit.Creation.FamilyItemFactory(this) : null;
+        public ProjectLocation ActiveProjectLocation => elements.Values.OfType<ProjectLocation>().FirstOrDefault();
+        public BindingMap ParameterBindings { get; } = new BindingMap();
+        public PrintManager PrintManager { get; } = new PrintManager();
+        public event EventHandler<Autodesk.Revit.DB.Events.DocumentClosingEventArgs> DocumentClosing;
+        public Document EditFamily(Family loadedFamily)
+        {
+            var d = Application.Open(null);
+            d.IsFamilyDocument = true; d.Title = loadedFamily.Name; d.OwnerFamily = loadedFamily; d.source = loadedFamily;
+            return d;
+        }
+        internal Family source;
+        /// <summary>Loads a family file: a stand-in family document (a model file) or an empty family named after the file.</summary>
+        public bool LoadFamily(string filename, out Family family)
+        {
+            family = elements.Values.OfType<Family>().FirstOrDefault(f => f.Name == System.IO.Path.GetFileNameWithoutExtension(filename));
+            if (family != null) return false;
+            if (!System.IO.File.Exists(filename)) return false;
+            family = AddElement(new Family { name = System.IO.Path.GetFileNameWithoutExtension(filename) });
+            AddElement(new FamilySymbol { name = family.name, familyId = family.Id });
+            return true;
+        }
+        public bool LoadFamily(string filename) => LoadFamily(filename, out Family _);
+        public bool LoadFamily(string filename, IFamilyLoadOptions familyLoadOptions, out Family family) => LoadFamily(filename, out family);
+        public Family LoadFamily(Document targetDocument) => LoadFamily(targetDocument, null);
+        public Family LoadFamily(Document targetDocument, IFamilyLoadOptions familyLoadOptions)
+        {
+            // a family document goes back into the project it came from, replacing the family of that name
+            var name = source?.Name ?? Title;
+            var existing = targetDocument.elements.Values.OfType<Family>().FirstOrDefault(f => f.Name == name);
+            if (existing != null)
+            {
+                familyLoadOptions?.OnFamilyFound(true, out bool _);
+                return existing;
+            }
+            var family = targetDocument.AddElement(new Family { name = name });
+            if (familyManager != null)
+                foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id });
+            return family;
+        }
+        public void Paint(ElementId elementId, Reference faceReference, ElementId materialId) => painted.Add(elementId);
+        public bool IsPainted(ElementId elementId, Reference faceReference) => painted.Contains(elementId);
+        internal readonly HashSet<ElementId> painted = new HashSet<ElementId>();
+        public void SynchronizeWithCentral(TransactWithCentralOptions transactOptions, SynchronizeWithCentralOptions syncOptions) => committedChanges.Clear();
+    }
+}

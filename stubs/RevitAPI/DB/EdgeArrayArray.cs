@@ -1,0 +1,18 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.EdgeArrayArray, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class EdgeArrayArray : APIObject, IEnumerable
+    {
+        private readonly List<EdgeArray> items = new List<EdgeArray>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public EdgeArray get_Item(int index) => items[index];
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+}

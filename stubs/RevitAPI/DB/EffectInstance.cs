@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.EffectInstance, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class EffectInstance : APIObject
+    {
+        public EffectInstance(EffectType effectType) { }
+        public void SetColor(ColorWithTransparency color) => Color = color;
+        internal ColorWithTransparency Color;
+        public void SetTransparency(double value) { }
+    }
+}

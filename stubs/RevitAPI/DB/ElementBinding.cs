@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementBinding, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class ElementBinding : Binding
+    {
+        protected ElementBinding() { Categories = new CategorySet(); }
+        protected ElementBinding(CategorySet categories) { Categories = categories; }
+        public CategorySet Categories { get; set; }
+    }
+}

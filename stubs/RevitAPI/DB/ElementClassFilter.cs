@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementClassFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class ElementClassFilter : ElementQuickFilter
+    {
+        private readonly Type type;
+        public ElementClassFilter(Type type) : this(type, false) { }
+        public ElementClassFilter(Type type, bool inverted) : base(inverted) { this.type = type; }
+        public Type ElementClass => type;
+        internal override bool Test(Element element) => type.IsInstanceOfType(element);
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class ElementFilter : IDisposable
+    {
+        protected ElementFilter(bool inverted) { Inverted = inverted; }
+        public bool Inverted { get; }
+        public bool IsValidObject => true;
+        internal abstract bool Test(Element element);
+        public bool PassesElement(Element element) => Test(element) != Inverted;
+        public bool PassesElement(Document document, ElementId elementId) => PassesElement(document.GetElement(elementId));
+        public void Dispose() { }
+    }
+}

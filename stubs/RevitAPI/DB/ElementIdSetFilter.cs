@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementIdSetFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class ElementIdSetFilter : ElementQuickFilter
+    {
+        private readonly HashSet<ElementId> ids;
+        public ElementIdSetFilter(ICollection<ElementId> ids) : base(false) { this.ids = new HashSet<ElementId>(ids); }
+        public ICollection<ElementId> GetIdsToInclude() => ids.ToList();
+        internal override bool Test(Element element) => ids.Contains(element.Id);
+    }
+}

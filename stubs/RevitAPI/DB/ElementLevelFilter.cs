@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementLevelFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class ElementLevelFilter : ElementQuickFilter
+    {
+        private readonly ElementId levelId;
+        public ElementLevelFilter(ElementId levelId) : this(levelId, false) { }
+        public ElementLevelFilter(ElementId levelId, bool inverted) : base(inverted) { this.levelId = levelId; }
+        internal override bool Test(Element element) => element.LevelId == levelId;
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementOwnerViewFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class ElementOwnerViewFilter : ElementQuickFilter
+    {
+        private readonly ElementId viewId;
+        public ElementOwnerViewFilter(ElementId viewId) : this(viewId, false) { }
+        public ElementOwnerViewFilter(ElementId viewId, bool inverted) : base(inverted) { this.viewId = viewId; }
+        internal override bool Test(Element element) => element.OwnerViewId == viewId;
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementQuickFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class ElementQuickFilter : ElementFilter
+    {
+        protected ElementQuickFilter(bool inverted) : base(inverted) { }
+    }
+}

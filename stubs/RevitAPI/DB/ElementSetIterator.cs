@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementSetIterator, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class ElementSetIterator : APIObject, IEnumerator
+    {
+        private readonly List<Element> items; private int index = -1;
+        internal ElementSetIterator(List<Element> items) { this.items = items; }
+        public object Current => items[index];
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() => index = -1;
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public class ElementType : Element
+    {
+        public string FamilyName { get; internal set; } = "";
+        public bool CanBeDeleted => true;
+        public virtual ElementType Duplicate(string name)
+        {
+            var copy = (ElementType)MemberwiseCloneElement();
+            copy.name = name;
+            Document.AddElement(copy);
+            return copy;
+        }
+        internal Element MemberwiseCloneElement()
+        {
+            var copy = (Element)MemberwiseClone();
+            typeof(Element).GetField("parameters", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(copy, new List<Parameter>());
+            foreach (var p in parameters) copy.parameters.Add(new Parameter(copy, p.Definition, p.StorageType, p.value));
+            copy.UniqueId = Guid.NewGuid().ToString();
+            return copy;
+        }
+    }
+}

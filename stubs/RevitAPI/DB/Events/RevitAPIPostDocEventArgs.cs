@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Events.RevitAPIPostDocEventArgs, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.Events
+{
+    public class RevitAPIPostDocEventArgs : RevitAPIPostEventArgs
+    {
+        internal RevitAPIPostDocEventArgs(Document document) { Document = document; }
+        public Document Document { get; }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Events.RevitAPIPreEventArgs, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.Events
+{
+    public class RevitAPIPreEventArgs : RevitAPIEventArgs
+    {
+        public bool IsCancelled() => cancelled;
+        public void Cancel() => cancelled = true;
+        internal bool cancelled;
+    }
+}

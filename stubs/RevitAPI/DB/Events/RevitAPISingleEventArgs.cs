@@ -1,0 +1,13 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Events.RevitAPISingleEventArgs, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.Events
+{
+    public class RevitAPISingleEventArgs : RevitAPIEventArgs
+    {
+    }
+}

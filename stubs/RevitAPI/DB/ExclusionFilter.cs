@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ExclusionFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class ExclusionFilter : ElementQuickFilter
+    {
+        private readonly HashSet<ElementId> ids;
+        public ExclusionFilter(ICollection<ElementId> idsToExclude) : base(false) { ids = new HashSet<ElementId>(idsToExclude); }
+        internal override bool Test(Element element) => !ids.Contains(element.Id);
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ExtensibleStorage.AccessLevel, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.ExtensibleStorage
+{
+    public enum AccessLevel
+    {
+        Public = 1, Vendor = 2, Application = 3
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ExtensibleStorage.ContainerType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.ExtensibleStorage
+{
+    public enum ContainerType
+    {
+        Simple = 0, Array = 1, Map = 2
+    }
+}

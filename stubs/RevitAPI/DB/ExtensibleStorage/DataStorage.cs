@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ExtensibleStorage.DataStorage, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.ExtensibleStorage
+{
+    public class DataStorage : Element
+    {
+        internal DataStorage() { }
+        public static DataStorage Create(Document document) => document.AddElement(new DataStorage());
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ExternalDefinitionCreationOptions, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class ExternalDefinitionCreationOptions : APIObject
+    {
+        public ExternalDefinitionCreationOptions(string name, ForgeTypeId dataType) { Name = name; Type = dataType; }
+        public string Name { get; set; }
+        public ForgeTypeId Type { get; set; }
+        public Guid GUID { get; set; }
+        public string Description { get; set; }
+        public bool Visible { get; set; } = true;
+        public bool UserModifiable { get; set; } = true;
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FaceArray, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class FaceArray : APIObject, IEnumerable
+    {
+        private readonly List<Face> items = new List<Face>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public void Append(Face item) => items.Add(item);
+        public Face get_Item(int index) => items[index];
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FailureDefinitionId, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+
+namespace Autodesk.Revit.DB
+{
+    public class FailureDefinitionId : APIObject
+    {
+        public FailureDefinitionId(Guid guid) { Guid = guid; }
+        public Guid Guid { get; }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Family, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class Family : Element
+    {
+        internal Family() { }
+        public Category FamilyCategory { get => category; set => category = value; }
+        public bool IsEditable => true;
+        public bool IsInPlace => false;
+        public ISet<ElementId> GetFamilySymbolIds() => new HashSet<ElementId>(Document.elements.Values.OfType<FamilySymbol>().Where(s => s.familyId == Id).Select(s => s.Id));
+    }
+}

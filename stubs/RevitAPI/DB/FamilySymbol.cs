@@ -1,0 +1,18 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FamilySymbol, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class FamilySymbol : ElementType
+    {
+        internal ElementId familyId = ElementId.InvalidElementId;
+        internal FamilySymbol() { }
+        public Family Family => Document?.GetElement(familyId) as Family;
+        public bool IsActive { get; internal set; } = true;
+        public void Activate() => IsActive = true;
+        public override ElementType Duplicate(string name) => base.Duplicate(name);
+    }
+}

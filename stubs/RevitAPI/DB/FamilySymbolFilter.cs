@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FamilySymbolFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class FamilySymbolFilter : ElementQuickFilter
+    {
+        private readonly ElementId familyId;
+        public FamilySymbolFilter(ElementId familyId) : base(false) { this.familyId = familyId; }
+        internal override bool Test(Element element) => element is FamilySymbol s && s.Family?.Id == familyId;
+    }
+}

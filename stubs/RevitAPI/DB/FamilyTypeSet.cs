@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FamilyTypeSet, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class FamilyTypeSet : APIObject, IEnumerable
+    {
+        private readonly List<FamilyType> items = new List<FamilyType>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public bool Insert(FamilyType item) { items.Add(item); return true; }
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+}

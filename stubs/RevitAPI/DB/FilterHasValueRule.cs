@@ -1,0 +1,13 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FilterHasValueRule, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class FilterHasValueRule : FilterRule
+    {
+        public override bool ElementPasses(Element element) { var p = Find(element); return p != null && p.HasValue; }
+    }
+}

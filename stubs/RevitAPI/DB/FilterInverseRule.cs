@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FilterInverseRule, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class FilterInverseRule : FilterRule
+    {
+        private readonly FilterRule inner;
+        public FilterInverseRule(FilterRule innerRule) { inner = innerRule; parameterId = innerRule.parameterId; }
+        public FilterRule GetInnerRule() => inner;
+        public override bool ElementPasses(Element element) => !inner.ElementPasses(element);
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FilterRule, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class FilterRule : IDisposable
+    {
+        internal ElementId parameterId;
+        public ElementId GetRuleParameter() => parameterId;
+        internal Parameter Find(Element element) => element.parameters.FirstOrDefault(p => p.Id == parameterId);
+        public abstract bool ElementPasses(Element element);
+        public void Dispose() { }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FilteredElementIdIterator, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class FilteredElementIdIterator : IEnumerator<ElementId>
+    {
+        private readonly List<ElementId> items; private int index = -1;
+        internal FilteredElementIdIterator(List<ElementId> items) { this.items = items; }
+        public ElementId Current => items[index];
+        object IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() => index = -1;
+        public void Dispose() { }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.GeometryElement, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Electrical;
+
+namespace Autodesk.Revit.DB
+{
+    public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
+    {
+        internal readonly List<GeometryObject> objects = new List<GeometryObject>();
+        internal GeometryElement() { }
+        public int Count => objects.Count;
+        public GeometryElement GetTransformed(Transform transform) => this;
+        public IEnumerator<GeometryObject> GetEnumerator() => objects.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => objects.GetEnumerator();
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.InsulationLiningBase, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class InsulationLiningBase : Element
+    {
+        internal InsulationLiningBase() { }
+        public ElementId HostElementId { get; internal set; } = ElementId.InvalidElementId;
+        public double Thickness { get; set; }
+    }
+}

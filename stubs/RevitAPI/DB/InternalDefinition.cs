@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.InternalDefinition, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public class InternalDefinition : Definition
+    {
+        internal InternalDefinition(string name, BuiltInParameter builtIn) { Name = name; this.builtIn = builtIn; }
+        public BuiltInParameter BuiltInParameter => builtIn;
+        public ElementId Id => builtIn != BuiltInParameter.INVALID ? new ElementId(builtIn) : ElementId.InvalidElementId;
+        public bool Visible { get; internal set; } = true;
+    }
+}

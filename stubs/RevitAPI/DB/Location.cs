@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Location, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class Location : APIObject
+    {
+        internal Element owner;
+        public bool Move(XYZ translation) => MoveBy(Transform.CreateTranslation(translation));
+        public bool Rotate(Line axis, double angle) => MoveBy(Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin));
+        internal abstract bool MoveBy(Transform transform);
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.LogicalAndFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class LogicalAndFilter : ElementLogicalFilter
+    {
+        public LogicalAndFilter(ElementFilter filter1, ElementFilter filter2) : this(new List<ElementFilter> { filter1, filter2 }) { }
+        public LogicalAndFilter(IList<ElementFilter> filters) : base(filters) { }
+        internal override bool Test(Element element) => filters.All(f => f.PassesElement(element));
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.MEPCurve, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Electrical;
+
+namespace Autodesk.Revit.DB
+{
+    public class MEPCurve : HostObject
+    {
+        internal MEPCurve(Domain domain) { this.domain = domain; connectors = new ConnectorManager(this); }
+        internal readonly Domain domain;
+        internal readonly ConnectorManager connectors;
+        public ConnectorManager ConnectorManager => connectors;
+        public MEPSystem MEPSystem => connectors.list.Select(c => c.MEPSystem).FirstOrDefault(s => s != null);
+        public Level ReferenceLevel { get => Document?.GetElement(levelId) as Level; set => levelId = value?.Id ?? ElementId.InvalidElementId; }
+        public double Diameter { get => Value(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM); set => Set(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM, value); }
+        public double Width { get => Value(BuiltInParameter.RBS_CURVE_WIDTH_PARAM); set => Set(BuiltInParameter.RBS_CURVE_WIDTH_PARAM, value); }
+        public double Height { get => Value(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM); set => Set(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM, value); }
+        internal double Value(BuiltInParameter p) => get_Parameter(p)?.AsDouble() ?? 0;
+        internal void Set(BuiltInParameter p, double value) { EnsureParameter(p, StorageType.Double).Set(value); foreach (var c in connectors.list) { c.Radius = Diameter / 2; c.Width = Width; c.Height = Height; } }
+        /// <summary>Places the curve and its two end connectors.</summary>
+        internal void Place(Curve curve)
+        {
+            location = new LocationCurve(curve) { owner = this };
+            if (connectors.list.Count == 0)
+            {
+                var dir = (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
+                connectors.Add(domain, curve.GetEndPoint(0), dir.Negate());
+                connectors.Add(domain, curve.GetEndPoint(1), dir);
+            }
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.MEPSystem, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Electrical;
+
+namespace Autodesk.Revit.DB
+{
+    public class MEPSystem : Element
+    {
+        internal readonly List<Element> members = new List<Element>();
+        internal MEPSystem() { }
+        public ElementSet Elements { get { var s = new ElementSet(); foreach (var e in members) s.Insert(e); return s; } }
+        public Element BaseEquipment { get; internal set; }
+        public Connector BaseEquipmentConnector { get; internal set; }
+        public ConnectorSet ConnectorManager_Connectors => new ConnectorSet();
+        public bool IsEmpty => members.Count == 0;
+        public bool IsValid => true;
+        public MEPSystemType GetSystemType() => Document?.GetElement(typeId) as MEPSystemType;
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.MEPSystemType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Electrical;
+
+namespace Autodesk.Revit.DB
+{
+    public class MEPSystemType : ElementType
+    {
+        internal MEPSystemType() { }
+        public MEPSystemClassification SystemClassification { get; internal set; }
+        public string Abbreviation { get; set; } = "";
+        public Color LineColor { get; set; } = new Color(0, 0, 0);
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Mechanical.DuctSystemType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB.Mechanical
+{
+    public enum DuctSystemType
+    {
+        ExhaustAir = 0,
+        OtherAir = 1,
+        ReturnAir = 2,
+        SupplyAir = 3,
+        UndefinedSystemType = 4
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Mesh, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class Mesh : GeometryObject
+    {
+        internal readonly List<XYZ> vertices = new List<XYZ>();
+        internal readonly List<int[]> triangles = new List<int[]>();
+        internal Mesh() { }
+        public IList<XYZ> Vertices => vertices;
+        public int NumTriangles => triangles.Count;
+        public MeshTriangle get_Triangle(int index) => new MeshTriangle(this, triangles[index]);
+    }
+}

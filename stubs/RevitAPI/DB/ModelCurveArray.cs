@@ -1,0 +1,18 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ModelCurveArray, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class ModelCurveArray : APIObject, IEnumerable
+    {
+        private readonly List<ModelCurve> items = new List<ModelCurve>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public void Append(ModelCurve item) => items.Add(item);
+        public ModelCurve get_Item(int index) => items[index];
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ParameterSet, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public class ParameterSet : APIObject, IEnumerable
+    {
+        private readonly List<Parameter> items = new List<Parameter>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public bool Insert(Parameter item) { if (items.Contains(item)) return false; items.Add(item); return true; }
+        public bool Contains(Parameter item) => items.Contains(item);
+        public void Clear() => items.Clear();
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+        public ParameterSetIterator ForwardIterator() => new ParameterSetIterator(items);
+    }
+}

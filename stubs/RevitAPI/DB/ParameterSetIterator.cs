@@ -1,0 +1,18 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ParameterSetIterator, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public class ParameterSetIterator : APIObject, IEnumerator
+    {
+        private readonly List<Parameter> items; private int index = -1;
+        internal ParameterSetIterator(List<Parameter> items) { this.items = items; }
+        public object Current => items[index];
+        public bool MoveNext() => ++index < items.Count;
+        public void Reset() => index = -1;
+    }
+}

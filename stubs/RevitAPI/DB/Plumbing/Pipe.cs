@@ -1,0 +1,22 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Plumbing.Pipe, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.Plumbing
+{
+    public class Pipe : MEPCurve
+    {
+        internal Pipe() : base(Domain.DomainPiping) { }
+        public PipeType PipeType { get => Document?.GetElement(typeId) as PipeType; set => ChangeTypeId(value.Id); }
+        public static Pipe Create(Document document, ElementId systemTypeId, ElementId pipeTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint)
+        {
+            var p = new Pipe { typeId = pipeTypeId, levelId = levelId, category = document.Settings.Categories.get_Item(BuiltInCategory.OST_PipeCurves) };
+            p.Place(Line.CreateBound(startPoint, endPoint));
+            document.AddElement(p);
+            return p;
+        }
+    }
+}

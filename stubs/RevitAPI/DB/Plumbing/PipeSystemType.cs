@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Plumbing.PipeSystemType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB.Plumbing
+{
+    public enum PipeSystemType
+    {
+        ReturnHydronic = 0,
+        Sanitary = 1,
+        SupplyHydronic = 2,
+        UndefinedSystemType = 3
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Plumbing.PipingSystem, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.Plumbing
+{
+    public class PipingSystem : MEPSystem
+    {
+        internal PipingSystem() { }
+        public PipeSystemType SystemType { get; internal set; }
+        public ElementSet PipingNetwork => Elements;
+    }
+}

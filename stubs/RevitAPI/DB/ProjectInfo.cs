@@ -1,0 +1,21 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ProjectInfo, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class ProjectInfo : Element
+    {
+        internal ProjectInfo() { }
+        public string Number { get; set; } = "";
+        public string ClientName { get; set; } = "";
+        public string Address { get; set; } = "";
+        public string Status { get; set; } = "";
+        public string IssueDate { get; set; } = "";
+        public string BuildingName { get; set; } = "";
+        public string Author { get; set; } = "";
+        public string OrganizationName { get; set; } = "";
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.RevitLinkInstance, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class RevitLinkInstance : Instance
+    {
+        internal RevitLinkInstance() { }
+        internal Document linked;
+        public Document GetLinkDocument() => linked;
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.SpecTypeId, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public static class SpecTypeId
+    {
+        private static ForgeTypeId S(string name) => new ForgeTypeId("autodesk.spec.aec:" + name);
+        public static ForgeTypeId Length => S("length");
+        public static ForgeTypeId AirFlow => S("airFlow");
+        public static ForgeTypeId Flow => S("flow");
+        public static ForgeTypeId HvacPressure => S("hvacPressure");
+        public static ForgeTypeId HvacPower => S("hvacPower");
+        public static ForgeTypeId ElectricalPower => S("electricalPower");
+        public static ForgeTypeId PipingPressure => S("pipingPressure");
+        public static ForgeTypeId PipingTemperature => S("pipingTemperature");
+        public static ForgeTypeId PipingVolume => S("pipingVolume");
+        public static ForgeTypeId PipingMass => S("pipingMass");
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Surface, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class Surface : APIObject
+    {
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.TextNoteOptions, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class TextNoteOptions : APIObject
+    {
+        public TextNoteOptions() { }
+        public TextNoteOptions(ElementId typeId) { TypeId = typeId; }
+        public ElementId TypeId { get; set; } = ElementId.InvalidElementId;
+        public HorizontalTextAlignment HorizontalAlignment { get; set; }
+        public VerticalTextAlignment VerticalAlignment { get; set; }
+        public double Rotation { get; set; }
+        public bool KeepRotatedTextReadable { get; set; }
+    }
+}

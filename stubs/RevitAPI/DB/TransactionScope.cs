@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.TransactionScope, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+
+namespace Autodesk.Revit.DB
+{
+    internal class TransactionScope
+    {
+        internal readonly List<Action> undo = new List<Action>();
+        internal readonly List<string> changes = new List<string>();
+        internal bool modifies;
+        internal string name;
+    }
+}

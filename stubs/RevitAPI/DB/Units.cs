@@ -1,0 +1,17 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Units, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class Units : APIObject
+    {
+        private readonly Dictionary<ForgeTypeId, FormatOptions> formats = new Dictionary<ForgeTypeId, FormatOptions>();
+        public Units(UnitSystem unitSystem) { UnitSystem = unitSystem; }
+        public UnitSystem UnitSystem { get; }
+        public FormatOptions GetFormatOptions(ForgeTypeId specTypeId) => formats.TryGetValue(specTypeId, out var f) ? f : new FormatOptions(UnitTypeId.General);
+        public void SetFormatOptions(ForgeTypeId specTypeId, FormatOptions options) => formats[specTypeId] = options;
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ViewFamilyType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class ViewFamilyType : ElementType
+    {
+        internal ViewFamilyType() { }
+        public ViewFamily ViewFamily { get; internal set; } = ViewFamily.FloorPlan;
+        public ElementId DefaultTemplateId { get; set; } = ElementId.InvalidElementId;
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.WallType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class WallType : HostObjAttributes
+    {
+        internal WallType() { }
+        public double Width { get; set; }
+        public WallKind Kind { get; internal set; } = WallKind.Basic;
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.Exceptions.ModificationForbiddenException, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.Exceptions
+{
+    public class ModificationForbiddenException : InvalidOperationException
+    {
+        public ModificationForbiddenException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the Revit UI API (host program, not served): Autodesk.Revit.UI.ButtonData, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI.Events;
+
+namespace Autodesk.Revit.UI
+{
+    public abstract class ButtonData : RibbonItemData
+    {
+        protected ButtonData(string name, string text) : base(name) { Text = text; }
+        public System.Windows.Media.ImageSource Image { get; set; }
+        public System.Windows.Media.ImageSource LargeImage { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Revit UI API (host program, not served): Autodesk.Revit.UI.ComboBox, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI.Events;
+
+namespace Autodesk.Revit.UI
+{
+    public class ComboBox : RibbonItem
+    {
+        internal ComboBox(RibbonItemData data) : base(data) { }
+    }
+}

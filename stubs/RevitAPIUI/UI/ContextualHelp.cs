@@ -1,0 +1,19 @@
+// Stand-in for the Revit UI API (host program, not served): Autodesk.Revit.UI.ContextualHelp, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI.Events;
+
+namespace Autodesk.Revit.UI
+{
+    public class ContextualHelp
+    {
+        public ContextualHelp(ContextualHelpType helpType, string helpPath) { HelpType = helpType; HelpPath = helpPath; }
+        public ContextualHelpType HelpType { get; }
+        public string HelpPath { get; set; }
+        public void Launch() => StandInLog.Write("help: " + HelpPath);
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Revit UI API (host program, not served): Autodesk.Revit.UI.ContextualHelpType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI.Events;
+
+namespace Autodesk.Revit.UI
+{
+    public enum ContextualHelpType
+    {
+        None = 0, Context = 1, Url = 2, ChmFile = 3, ContextId = 4
+    }
+}

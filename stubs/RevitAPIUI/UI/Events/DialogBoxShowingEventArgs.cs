@@ -1,0 +1,17 @@
+// Stand-in for the Revit UI API (host program, not served): Autodesk.Revit.UI.Events.DialogBoxShowingEventArgs, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Events;
+
+namespace Autodesk.Revit.UI.Events
+{
+    public class DialogBoxShowingEventArgs : RevitAPIPreEventArgs
+    {
+        public string DialogId { get; internal set; } = "";
+        public bool OverrideResult(int resultCode) { Result = resultCode; return true; }
+        internal int Result;
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the Revit UI API (host program, not served): Autodesk.Revit.UI.PulldownButtonData, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI.Events;
+
+namespace Autodesk.Revit.UI
+{
+    public class PulldownButtonData : ButtonData
+    {
+        public PulldownButtonData(string name, string text) : base(name, text) { }
+        internal override RibbonItem Make(RibbonPanel panel) { StandInLog.Write("ribbon pulldown: " + panel.tab + " / " + panel.Name + " / " + (Text ?? Name)); return new PulldownButton(this, panel); }
+    }
+}

@@ -1,0 +1,65 @@
+// Stand-in for the Revit UI API (host program, not served): Autodesk.Revit.UI.Selection.Selection, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace Autodesk.Revit.UI.Selection
+{
+    public class Selection
+    {
+        private readonly UIDocument uiDocument;
+        private List<ElementId> selected = new List<ElementId>();
+        /// <summary>The ids that the next picks answer with, in order (the host runner's --pick list).</summary>
+        internal static readonly Queue<ElementId> Picks = new Queue<ElementId>();
+        internal Selection(UIDocument uiDocument) { this.uiDocument = uiDocument; }
+        public ICollection<ElementId> GetElementIds() => selected.ToList();
+        public void SetElementIds(ICollection<ElementId> elementIds) => selected = elementIds.ToList();
+        public IList<Reference> GetReferences() => selected.Select(id => new Reference(uiDocument.Document.GetElement(id))).ToList();
+        public void SetReferences(IList<Reference> references) => selected = references.Select(r => r.ElementId).ToList();
+        private Reference Next(ISelectionFilter filter, string prompt)
+        {
+            StandInLog.Write("pick: " + prompt);
+            while (Picks.Count > 0)
+            {
+                var e = uiDocument.Document.GetElement(Picks.Dequeue());
+                if (e != null && (filter == null || filter.AllowElement(e))) return new Reference(e);
+            }
+            throw new Autodesk.Revit.Exceptions.OperationCanceledException();
+        }
+        public Reference PickObject(ObjectType objectType) => Next(null, "");
+        public Reference PickObject(ObjectType objectType, string statusPrompt) => Next(null, statusPrompt);
+        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter) => Next(selectionFilter, "");
+        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt) => Next(selectionFilter, statusPrompt);
+        public IList<Reference> PickObjects(ObjectType objectType) => PickObjects(objectType, null, "");
+        public IList<Reference> PickObjects(ObjectType objectType, string statusPrompt) => PickObjects(objectType, null, statusPrompt);
+        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter) => PickObjects(objectType, selectionFilter, "");
+        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
+        {
+            StandInLog.Write("pick several: " + statusPrompt);
+            var list = new List<Reference>();
+            while (Picks.Count > 0)
+            {
+                var e = uiDocument.Document.GetElement(Picks.Dequeue());
+                if (e != null && (selectionFilter == null || selectionFilter.AllowElement(e))) list.Add(new Reference(e));
+            }
+            return list;
+        }
+        public IList<Element> PickElementsByRectangle() => PickElementsByRectangle(null, "");
+        public IList<Element> PickElementsByRectangle(string statusPrompt) => PickElementsByRectangle(null, statusPrompt);
+        public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter) => PickElementsByRectangle(selectionFilter, "");
+        public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter, string statusPrompt) => PickObjects(ObjectType.Element, selectionFilter, statusPrompt).Select(r => uiDocument.Document.GetElement(r)).ToList();
+        public XYZ PickPoint() => PickPoint("");
+        public XYZ PickPoint(string statusPrompt)
+        {
+            var r = Next(null, statusPrompt);
+            var e = uiDocument.Document.GetElement(r);
+            if (e.Location is LocationPoint lp) return lp.Point;
+            if (e.Location is LocationCurve lc) return lc.Curve.Evaluate(0.5, true);
+            throw new Autodesk.Revit.Exceptions.OperationCanceledException();
+        }
+        public XYZ PickPoint(ObjectSnapTypes snapSettings, string statusPrompt) => PickPoint(statusPrompt);
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the Revit UI API (host program, not served): Autodesk.Revit.UI.UIDocument, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI.Selection;
+using Autodesk.Revit.UI.Events;
+
+namespace Autodesk.Revit.UI
+{
+    public class UIDocument : IDisposable
+    {
+        public UIDocument(Document document) { Document = document; Selection = new Selection.Selection(this); }
+        public Document Document { get; }
+        public Selection.Selection Selection { get; }
+        public Application Application => Document.Application;
+        public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
+        public View ActiveGraphicalView => Document.ActiveView;
+        public bool IsValidObject => true;
+        public void RefreshActiveView() { }
+        public void ShowElements(ElementId elementId) => StandInLog.Write("show elements: " + elementId);
+        public void ShowElements(ICollection<ElementId> elementIds) => StandInLog.Write("show elements: " + string.Join(", ", elementIds));
+        public void ShowElements(Element element) => ShowElements(element.Id);
+        public IList<UIView> GetOpenUIViews() => Document.ActiveView == null ? new List<UIView>() : new List<UIView> { new UIView(Document.ActiveView) };
+        public void Dispose() { }
+    }
+}
