@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Events;
 
@@ -46,5 +52,9 @@ namespace Autodesk.Revit.ApplicationServices
         public event EventHandler<FileExportingEventArgs> FileExporting;
         public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
         public void Dispose() { }
+        internal readonly List<string> journal = new List<string>();
+        public void WriteJournalComment(string comment, bool timeStamp) => journal.Add(comment);
+        public AddInId ActiveAddInId { get; internal set; }
+        public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing;
     }
 }

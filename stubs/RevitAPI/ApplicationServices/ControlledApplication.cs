@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Events;
 
@@ -32,5 +38,11 @@ namespace Autodesk.Revit.ApplicationServices
         public event EventHandler<FileExportingEventArgs> FileExporting { add => application.FileExporting += value; remove => application.FileExporting -= value; }
         public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized { add => application.ApplicationInitialized += value; remove => application.ApplicationInitialized -= value; }
         public void Dispose() { }
+        public void WriteJournalComment(string comment, bool timeStamp) => application.WriteJournalComment(comment, timeStamp);
+        public Autodesk.Revit.Creation.Application Create => application.Create;
+        public string SharedParametersFilename { get => application.SharedParametersFilename; set => application.SharedParametersFilename = value; }
+        public DefinitionFile OpenSharedParameterFile() => application.OpenSharedParameterFile();
+        public AddInId ActiveAddInId => application.ActiveAddInId;
+        public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing { add => application.FailuresProcessing += value; remove => application.FailuresProcessing -= value; }
     }
 }

@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
@@ -15,5 +21,6 @@ namespace Autodesk.Revit.DB
         public XYZ SharedPosition { get; internal set; } = XYZ.Zero;
         public static BasePoint GetProjectBasePoint(Document document) => document.elements.Values.OfType<BasePoint>().FirstOrDefault(b => !b.IsShared);
         public static BasePoint GetSurveyPoint(Document document) => document.elements.Values.OfType<BasePoint>().FirstOrDefault(b => b.IsShared);
+        public bool Clipped { get; set; }
     }
 }

@@ -3,6 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
@@ -141,6 +148,14 @@ namespace Autodesk.Revit.DB
         VIEW_PHASE_FILTER = -1200131,
         VIEW_SCALE = -1200132,
         VIEW_TEMPLATE = -1200133,
+        ROOM_DESIGN_SUPPLY_AIRFLOW_PARAM = -1199222,
+        ROOM_DESIGN_RETURN_AIRFLOW_PARAM = -1199708,
+        ROOM_DESIGN_EXHAUST_AIRFLOW_PARAM = -1199464,
+        ROOM_DESIGN_COOLING_LOAD_PARAM = -1199567,
+        ROOM_DESIGN_HEATING_LOAD_PARAM = -1199488,
+        ROOM_VOLUME = -1199398,
+        ROOM_HEIGHT = -1199778,
+        RBS_PIPE_SEGMENT_PARAM = -1199842,
         INVALID = -1
     }
 }

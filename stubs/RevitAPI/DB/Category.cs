@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
@@ -24,5 +30,9 @@ namespace Autodesk.Revit.DB
         public static Category GetCategory(Document document, BuiltInCategory categoryId) => document.Settings.Categories.get_Item(categoryId);
         public static Category GetCategory(Document document, ElementId categoryId) => document.Settings.Categories.Cast<Category>().FirstOrDefault(c => c.Id == categoryId);
         public bool get_Visible(View view) => !view.hiddenCategories.Contains(Id);
+        public GraphicsStyle GetGraphicsStyle(GraphicsStyleType graphicsStyleType) => null;
+        internal readonly HashSet<ElementId> hiddenIn = new HashSet<ElementId>();
+        public void set_Visible(View view, bool visible) => view.SetCategoryHidden(Id, !visible);
+        public bool get_AllowsVisibilityControl(View view) => true;
     }
 }

@@ -3,6 +3,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Electrical;
@@ -55,5 +59,8 @@ namespace Autodesk.Revit.DB
             Owner.Document?.Change(Owner, "disconnected from " + connector.Owner.Id, () => { links.Add(connector); connector.links.Add(this); });
         }
         public bool IsValidObject => true;
+        public double AssignedFlow { get; set; }
+        public DuctFlowConfigurationType AssignedDuctFlowConfiguration { get; set; }
+        public FlowDirectionType AssignedFlowDirection { get; set; }
     }
 }

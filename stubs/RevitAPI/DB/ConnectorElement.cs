@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
@@ -14,5 +20,6 @@ namespace Autodesk.Revit.DB
         public XYZ Origin { get; internal set; } = XYZ.Zero;
         public XYZ Direction { get; internal set; } = XYZ.BasisZ;
         public ConnectorProfileType Shape { get; internal set; }
+        public MEPSystemClassification SystemClassification { get; set; }
     }
 }

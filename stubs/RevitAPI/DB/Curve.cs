@@ -3,6 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
@@ -72,5 +79,9 @@ namespace Autodesk.Revit.DB
             var d = ComputeDerivative(parameter, normalized);
             return new Transform(Evaluate(parameter, normalized), d, XYZ.Zero, XYZ.Zero);
         }
+        public bool IsCyclic => this is Arc;
+        public double Period => 2 * Math.PI;
+        public Reference Reference { get; internal set; }
+        public Reference GetEndPointReference(int index) => Reference;
     }
 }

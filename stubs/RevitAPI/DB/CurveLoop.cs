@@ -3,6 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
@@ -18,5 +25,6 @@ namespace Autodesk.Revit.DB
         public void Transform(Transform transform) { for (int i = 0; i < curves.Count; i++) curves[i] = curves[i].CreateTransformed(transform); }
         public IEnumerator<Curve> GetEnumerator() => curves.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => curves.GetEnumerator();
+        public static CurveLoop CreateViaTransform(CurveLoop loop, Transform transform) { var l = CreateViaCopy(loop); l.Transform(transform); return l; }
     }
 }

@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
@@ -15,5 +21,6 @@ namespace Autodesk.Revit.DB
         public string Name { get; internal set; }
         public ForgeTypeId GetDataType() => dataType;
         public ForgeTypeId GetGroupTypeId() => groupType;
+        public BuiltInParameterGroup ParameterGroup => BuiltInParameterGroup.INVALID;
     }
 }

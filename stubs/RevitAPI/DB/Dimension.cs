@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
@@ -19,5 +25,6 @@ namespace Autodesk.Revit.DB
         public string Prefix { get; set; } = "";
         public string Suffix { get; set; } = "";
         public string ValueOverride { get; set; } = "";
+        public XYZ TextPosition { get; set; }
     }
 }

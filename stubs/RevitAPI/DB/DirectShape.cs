@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
@@ -19,5 +25,7 @@ namespace Autodesk.Revit.DB
         public void AppendShape(IList<GeometryObject> shape) { this.shape.AddRange(shape); Document?.Change(this, "shape", () => { }); }
         public static bool IsValidCategoryId(ElementId categoryId, Document document) => Category.GetCategory(document, categoryId) != null;
         public void SetName(string name) => Name = name;
+        public bool IsValidGeometry(GeometryObject geometry) => geometry is Solid || geometry is Mesh || geometry is Curve;
+        public bool IsValidShape(IList<GeometryObject> shape) => shape.All(IsValidGeometry);
     }
 }

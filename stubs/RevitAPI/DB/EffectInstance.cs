@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
@@ -13,5 +19,6 @@ namespace Autodesk.Revit.DB
         public void SetColor(ColorWithTransparency color) => Color = color;
         internal ColorWithTransparency Color;
         public void SetTransparency(double value) { }
+        public bool IsValid() => true;
     }
 }

@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
@@ -85,5 +91,13 @@ namespace Autodesk.Revit.DB
         }
         internal Parameter EnsureParameter(BuiltInParameter builtIn, StorageType storageType)
             => get_Parameter(builtIn) ?? AddParameter(builtIn.ToString(), builtIn, storageType, null);
+        public static ChangeType GetChangeTypeAny() => new ChangeType("any");
+        public static ChangeType GetChangeTypeElementAddition() => new ChangeType("add");
+        public static ChangeType GetChangeTypeElementDeletion() => new ChangeType("delete");
+        public static ChangeType GetChangeTypeGeometry() => new ChangeType("geometry");
+        public static ChangeType GetChangeTypeParameter(ElementId parameterId) => new ChangeType("parameter " + parameterId);
+        public GeometryObject GetGeometryObjectFromReference(Reference reference) => get_Geometry(new Options()).FirstOrDefault();
+        public IList<ElementId> GetMonitoredLinkElementIds() => new List<ElementId>();
+        public IList<ElementId> GetMonitoredLocalElementIds() => new List<ElementId>();
     }
 }

@@ -3,6 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
@@ -23,5 +30,9 @@ namespace Autodesk.Revit.DB
         public bool flipFacing() { FacingFlipped = !FacingFlipped; return true; }
         public bool flipHand() { HandFlipped = !HandFlipped; return true; }
         internal override bool OwnerOf(Element other) => Host == other || SuperComponent == other;
+        public StructuralType StructuralType { get; internal set; } = StructuralType.NonStructural;
+        public Space Space => Document?.elements.Values.OfType<Space>().FirstOrDefault(s => Location is LocationPoint lp && s.IsPointInSpace(lp.Point));
+        public bool CanSplit => false;
+        public ElementId Split(double param) => throw new Autodesk.Revit.Exceptions.InvalidOperationException("This family instance cannot be split.");
     }
 }

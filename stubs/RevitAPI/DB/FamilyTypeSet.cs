@@ -3,6 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
@@ -13,5 +20,6 @@ namespace Autodesk.Revit.DB
         public bool IsEmpty => items.Count == 0;
         public bool Insert(FamilyType item) { items.Add(item); return true; }
         public IEnumerator GetEnumerator() => items.GetEnumerator();
+        public FamilyTypeSetIterator ForwardIterator() => new FamilyTypeSetIterator(items);
     }
 }

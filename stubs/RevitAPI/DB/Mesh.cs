@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
@@ -15,5 +21,6 @@ namespace Autodesk.Revit.DB
         public IList<XYZ> Vertices => vertices;
         public int NumTriangles => triangles.Count;
         public MeshTriangle get_Triangle(int index) => new MeshTriangle(this, triangles[index]);
+        public Mesh get_Transformed(Transform transform) { var m = new Mesh(); m.vertices.AddRange(vertices.Select(transform.OfPoint)); m.triangles.AddRange(triangles); return m; }
     }
 }

@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
@@ -19,5 +25,15 @@ namespace Autodesk.Revit.DB
         public BoundingBoxXYZ GetBoundingBox() => box ?? new BoundingBoxXYZ();
         internal BoundingBoxXYZ box;
         public XYZ ComputeCentroid() => box == null ? XYZ.Zero : (box.Min + box.Max) / 2;
+        public SolidCurveIntersection IntersectWithCurve(Curve curve, SolidCurveIntersectionOptions options)
+        {
+            var r = new SolidCurveIntersection();
+            if (box == null) return r;
+            var o = new Outline(box.Min, box.Max);
+            var pts = curve.Tessellate();
+            var inside = Enumerable.Range(0, 101).Select(i => curve.Evaluate(i / 100.0, true)).Where(p => o.Contains(p, 1e-9)).ToList();
+            if (inside.Count >= 2) r.segments.Add(Line.CreateBound(inside.First(), inside.Last()));
+            return r;
+        }
     }
 }

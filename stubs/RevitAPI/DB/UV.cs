@@ -3,6 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
@@ -22,5 +29,9 @@ namespace Autodesk.Revit.DB
         public static UV operator +(UV left, UV right) => left.Add(right);
         public static UV operator -(UV left, UV right) => left.Subtract(right);
         public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0}, {1})", U, V);
+        public static UV BasisU => new UV(1, 0);
+        public static UV BasisV => new UV(0, 1);
+        public static UV operator *(double value, UV right) => right.Multiply(value);
+        public static UV operator *(UV left, double value) => left.Multiply(value);
     }
 }

@@ -3,6 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
@@ -32,5 +39,31 @@ namespace Autodesk.Revit.DB
         public bool GetCategoryHidden(ElementId categoryId) => hiddenCategories.Contains(categoryId);
         public ElementId Duplicate(ViewDuplicateOption duplicateOption) { var copy = (View)MemberwiseClone(); copy.Id = ElementId.InvalidElementId; copy.UniqueId = Guid.NewGuid().ToString(); return Document.AddElement(copy).Id; }
         public bool CanViewBeDuplicated(ViewDuplicateOption duplicateOption) => true;
+        public bool IsInTemporaryViewMode(TemporaryViewMode mode) => false;
+        public BoundingBoxXYZ CropBox { get; set; } = new BoundingBoxXYZ();
+        public bool CropBoxActive { get; set; }
+        internal readonly Dictionary<ElementId, OverrideGraphicSettings> filterOverrides = new Dictionary<ElementId, OverrideGraphicSettings>();
+        internal readonly Dictionary<ElementId, bool> filterVisibility = new Dictionary<ElementId, bool>();
+        internal readonly Dictionary<ElementId, OverrideGraphicSettings> elementOverrides = new Dictionary<ElementId, OverrideGraphicSettings>();
+        internal readonly Dictionary<ElementId, OverrideGraphicSettings> categoryOverrides = new Dictionary<ElementId, OverrideGraphicSettings>();
+        public void AddFilter(ElementId filterElementId) { if (!filterOverrides.ContainsKey(filterElementId)) filterOverrides[filterElementId] = new OverrideGraphicSettings(); }
+        public void RemoveFilter(ElementId filterElementId) { filterOverrides.Remove(filterElementId); filterVisibility.Remove(filterElementId); }
+        public ICollection<ElementId> GetFilters() => filterOverrides.Keys.ToList();
+        public void SetFilterOverrides(ElementId filterElementId, OverrideGraphicSettings overrideGraphicSettings) => filterOverrides[filterElementId] = overrideGraphicSettings;
+        public OverrideGraphicSettings GetFilterOverrides(ElementId filterElementId) => filterOverrides.TryGetValue(filterElementId, out var o) ? o : new OverrideGraphicSettings();
+        public void SetFilterVisibility(ElementId filterElementId, bool visibility) => filterVisibility[filterElementId] = visibility;
+        public void SetElementOverrides(ElementId elementId, OverrideGraphicSettings overrideGraphicSettings) => elementOverrides[elementId] = overrideGraphicSettings;
+        public OverrideGraphicSettings GetElementOverrides(ElementId elementId) => elementOverrides.TryGetValue(elementId, out var o) ? o : new OverrideGraphicSettings();
+        public void SetCategoryOverrides(ElementId categoryId, OverrideGraphicSettings overrideGraphicSettings) => categoryOverrides[categoryId] = overrideGraphicSettings;
+        public OverrideGraphicSettings GetCategoryOverrides(ElementId categoryId) => categoryOverrides.TryGetValue(categoryId, out var o) ? o : new OverrideGraphicSettings();
+        public bool IsCategoryOverridable(ElementId categoryId) => true;
+        public bool HasViewDiscipline() => ViewType != ViewType.DrawingSheet && ViewType != ViewType.Schedule;
+        public bool HasDisplayStyle() => ViewType != ViewType.DrawingSheet && ViewType != ViewType.Schedule;
+        public bool CanModifyDisplayStyle() => HasDisplayStyle() && ViewTemplateId == ElementId.InvalidElementId;
+        public bool CanModifyViewDiscipline() => HasViewDiscipline() && ViewTemplateId == ElementId.InvalidElementId;
+        public ElementId GetPrimaryViewId() => ElementId.InvalidElementId;
+        public ICollection<ElementId> GetTemplateParameterIds() => parameters.Where(p => p.Definition.builtIn != BuiltInParameter.INVALID).Select(p => p.Id).ToList();
+        public ICollection<ElementId> GetNonControlledTemplateParameterIds() => new List<ElementId>();
+        public void SetNonControlledTemplateParameterIds(ICollection<ElementId> newSet) { }
     }
 }

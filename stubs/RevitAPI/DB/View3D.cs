@@ -3,6 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
@@ -15,5 +22,7 @@ namespace Autodesk.Revit.DB
         public BoundingBoxXYZ GetSectionBox() => sectionBox;
         public void SetSectionBox(BoundingBoxXYZ boundingBox) { sectionBox = boundingBox; IsSectionBoxActive = true; }
         public static View3D CreateIsometric(Document document, ElementId viewFamilyTypeId) => document.AddElement(new View3D { typeId = viewFamilyTypeId });
+        public bool IsLocked { get; internal set; }
+        public void SetBackground(ViewDisplayBackground background) { }
     }
 }

@@ -3,6 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
@@ -11,5 +18,6 @@ namespace Autodesk.Revit.DB
         internal ViewSheet() { ViewType = ViewType.DrawingSheet; }
         public string SheetNumber { get; set; } = "";
         public static ViewSheet Create(Document document, ElementId titleBlockTypeId) => document.AddElement(new ViewSheet());
+        public ISet<ElementId> GetAllPlacedViews() => new HashSet<ElementId>(Document.elements.Values.OfType<Viewport>().Where(v => v.SheetId == Id).Select(v => v.ViewId));
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI.Events;
@@ -17,7 +18,11 @@ namespace Autodesk.Revit.UI
         public PushButton AddPushButton(PushButtonData buttonData)
         {
             StandInLog.Write("ribbon button: " + panel.tab + " / " + panel.Name + " / " + ItemText + " / " + (buttonData.Text ?? buttonData.Name).Replace("\n", " ").Replace("\r", "") + " -> " + buttonData.ClassName);
-            var b = new PushButton(buttonData); buttons.Add(b); return b;
+            var b = new PushButton(buttonData); buttons.Add(b);
+            var list = (Autodesk.Windows.RibbonListButton)adw;
+            list.Items.Add(b.adw);
+            if (list.Current == null) list.Current = b.adw;
+            return b;
         }
         public void AddSeparator() { }
         public IList<PushButton> GetItems() => buttons.ToList();

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI.Events;
@@ -16,9 +17,11 @@ namespace Autodesk.Revit.UI
         public string Text { get; set; }
         public string ToolTip { get; set; }
         public string LongDescription { get; set; }
-        public System.Windows.Media.ImageSource ToolTipImage { get; set; }
+        internal object toolTipImage; // WPF types stay out of the field layout, so the ribbon loads where WPF is missing
+        public System.Windows.Media.ImageSource ToolTipImage { get => (System.Windows.Media.ImageSource)toolTipImage; set => toolTipImage = value; }
         internal ContextualHelp help;
         public void SetContextualHelp(ContextualHelp contextualHelp) => help = contextualHelp;
+        public ContextualHelp GetContextualHelp() => help;
         internal abstract RibbonItem Make(RibbonPanel panel);
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI.Events;
@@ -13,6 +14,10 @@ namespace Autodesk.Revit.UI
     {
         internal SplitButton(ButtonData data, RibbonPanel panel) : base(data, panel) { }
         public bool IsSynchronizedWithCurrentItem { get; set; } = true;
-        public PushButton CurrentButton { get => buttons.FirstOrDefault(); set { } }
+        public PushButton CurrentButton
+        {
+            get => buttons.FirstOrDefault(b => b.adw == ((Autodesk.Windows.RibbonListButton)adw).Current);
+            set => ((Autodesk.Windows.RibbonListButton)adw).Current = value.adw;
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace Autodesk.Revit.UI
         public UIDocument OpenAndActivateDocument(string fileName)
         {
             var document = Application.Open(fileName);
-            ActiveUIDocument = new UIDocument(document);
+            ActiveUIDocument = new UIDocument(document) { uiApplication = this };
             ViewActivated?.Invoke(this, new ViewActivatedEventArgs(document, null, document.ActiveView));
             return ActiveUIDocument;
         }
@@ -29,5 +29,11 @@ namespace Autodesk.Revit.UI
         public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing;
         internal void RaiseIdling() => Idling?.Invoke(this, new IdlingEventArgs());
         public void Dispose() { }
+        public event EventHandler<ApplicationClosingEventArgs> ApplicationClosing;
+        internal readonly List<RevitCommandId> posted = new List<RevitCommandId>();
+        public void PostCommand(RevitCommandId commandId) { posted.Add(commandId); StandInLog.Write("post command: " + commandId.Name); }
+        public bool CanPostCommand(RevitCommandId commandId) => true;
+        internal readonly Dictionary<Guid, DockablePane> panes = new Dictionary<Guid, DockablePane>();
+        public DockablePane GetDockablePane(DockablePaneId id) => panes.TryGetValue(id.Guid, out var p) ? p : throw new Autodesk.Revit.Exceptions.InvalidOperationException("The dockable pane is not registered.");
     }
 }

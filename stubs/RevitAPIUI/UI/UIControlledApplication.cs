@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI.Events;
@@ -22,6 +23,7 @@ namespace Autodesk.Revit.UI
         {
             if (tabs.Contains(tabName)) throw new Autodesk.Revit.Exceptions.ArgumentException("A tab with the name " + tabName + " already exists.", "tabName");
             tabs.Add(tabName);
+            Autodesk.Windows.ComponentManager.Ribbon.Tabs.Add(new Autodesk.Windows.RibbonTab { Id = tabName, Name = tabName, Title = tabName });
             StandInLog.Write("ribbon tab: " + tabName);
         }
         public RibbonPanel CreateRibbonPanel(string panelName) => CreateRibbonPanel("Add-Ins", panelName);
@@ -38,5 +40,13 @@ namespace Autodesk.Revit.UI
         public event EventHandler<IdlingEventArgs> Idling { add => uiApplication.Idling += value; remove => uiApplication.Idling -= value; }
         public event EventHandler<ViewActivatedEventArgs> ViewActivated { add => uiApplication.ViewActivated += value; remove => uiApplication.ViewActivated -= value; }
         public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing { add => uiApplication.DialogBoxShowing += value; remove => uiApplication.DialogBoxShowing -= value; }
+        public event EventHandler<ApplicationClosingEventArgs> ApplicationClosing { add => uiApplication.ApplicationClosing += value; remove => uiApplication.ApplicationClosing -= value; }
+        public void RegisterDockablePane(DockablePaneId id, string title, IDockablePaneProvider provider)
+        {
+            var data = new DockablePaneProviderData();
+            provider.SetupDockablePane(data);
+            uiApplication.panes[id.Guid] = new DockablePane(id, title);
+            StandInLog.Write("dockable pane: " + title);
+        }
     }
 }

@@ -15,7 +15,8 @@ namespace Autodesk.Revit.UI
         public UIDocument(Document document) { Document = document; Selection = new Selection.Selection(this); }
         public Document Document { get; }
         public Selection.Selection Selection { get; }
-        public Application Application => Document.Application;
+        internal UIApplication uiApplication;
+        public UIApplication Application => uiApplication ?? (uiApplication = new UIApplication(Document.Application) { ActiveUIDocument = this });
         public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
         public View ActiveGraphicalView => Document.ActiveView;
         public bool IsValidObject => true;
@@ -25,5 +26,13 @@ namespace Autodesk.Revit.UI
         public void ShowElements(Element element) => ShowElements(element.Id);
         public IList<UIView> GetOpenUIViews() => Document.ActiveView == null ? new List<UIView>() : new List<UIView> { new UIView(Document.ActiveView) };
         public void Dispose() { }
+        public void UpdateAllOpenViews() { }
+        public void PromptForFamilyInstancePlacement(FamilySymbol familySymbol) => PromptForFamilyInstancePlacement(familySymbol, null);
+        /// <summary>Places one instance at the next picked point (the runner's pick list), as the user would by clicking.</summary>
+        public void PromptForFamilyInstancePlacement(FamilySymbol familySymbol, PromptForFamilyInstancePlacementOptions options)
+        {
+            var point = Selection.PickPoint("place " + familySymbol.Name);
+            Document.Create.NewFamilyInstance(point, familySymbol, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+        }
     }
 }

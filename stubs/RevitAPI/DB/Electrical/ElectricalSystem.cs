@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.DB.Electrical
@@ -22,5 +28,7 @@ namespace Autodesk.Revit.DB.Electrical
         public void DisconnectPanel() { var old = BaseEquipment; Document?.Change(this, "panel", () => BaseEquipment = old); BaseEquipment = null; }
         public bool AddToCircuit(ElementSet components) { foreach (Element e in components) if (!members.Contains(e)) members.Add(e); return true; }
         public bool RemoveFromCircuit(ElementSet components) { foreach (Element e in components) members.Remove(e); return true; }
+        public string StartSlot { get; internal set; } = "";
+        public CircuitType CircuitType { get; internal set; } = CircuitType.Circuit;
     }
 }

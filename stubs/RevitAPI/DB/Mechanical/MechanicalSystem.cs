@@ -3,6 +3,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.DB.Mechanical
@@ -12,5 +18,6 @@ namespace Autodesk.Revit.DB.Mechanical
         internal MechanicalSystem() { }
         public DuctSystemType SystemType { get; internal set; }
         public ElementSet DuctNetwork => Elements;
+        public void Add(ConnectorSet connectors) { foreach (Connector c in connectors) { c.MEPSystem = this; if (!members.Contains(c.Owner)) members.Add(c.Owner); } }
     }
 }

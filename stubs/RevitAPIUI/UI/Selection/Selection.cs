@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.UI.Events;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
@@ -16,7 +17,13 @@ namespace Autodesk.Revit.UI.Selection
         internal static readonly Queue<ElementId> Picks = new Queue<ElementId>();
         internal Selection(UIDocument uiDocument) { this.uiDocument = uiDocument; }
         public ICollection<ElementId> GetElementIds() => selected.ToList();
-        public void SetElementIds(ICollection<ElementId> elementIds) => selected = elementIds.ToList();
+        public void SetElementIds(ICollection<ElementId> elementIds)
+        {
+            selected = elementIds.ToList();
+            // the host retitles its Modify tab after the selection, which add-ins watch as a selection signal
+            var modify = Autodesk.Windows.ComponentManager.Ribbon.FindTab("Modify");
+            if (modify != null) modify.Title = selected.Count == 0 ? "Modify" : "Modify | " + selected.Count;
+        }
         public IList<Reference> GetReferences() => selected.Select(id => new Reference(uiDocument.Document.GetElement(id))).ToList();
         public void SetReferences(IList<Reference> references) => selected = references.Select(r => r.ElementId).ToList();
         private Reference Next(ISelectionFilter filter, string prompt)

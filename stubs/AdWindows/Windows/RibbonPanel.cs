@@ -1,0 +1,17 @@
+// Stand-in for the host ribbon library (Autodesk.Windows) (host program, not served): Autodesk.Windows.RibbonPanel, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.ComponentModel;
+using System.Collections.ObjectModel;
+
+namespace Autodesk.Windows
+{
+    public class RibbonPanel
+    {
+        public RibbonPanelSource Source { get; set; } = new RibbonPanelSource();
+        public bool IsEnabled { get; set; } = true;
+        public bool IsVisible { get; set; } = true;
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the host ribbon library (Autodesk.Windows) (host program, not served): Autodesk.Windows.RibbonPanelSource, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.ComponentModel;
+using System.Collections.ObjectModel;
+
+namespace Autodesk.Windows
+{
+    public class RibbonPanelSource
+    {
+        public string Id { get; set; }
+        public string Title { get; set; }
+        public RibbonItemCollection Items { get; } = new RibbonItemCollection();
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the host ribbon library (Autodesk.Windows) (host program, not served): Autodesk.Windows.RibbonPropertyChangedEventArgs, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.ComponentModel;
+using System.Collections.ObjectModel;
+
+namespace Autodesk.Windows
+{
+    public class RibbonPropertyChangedEventArgs : EventArgs
+    {
+        public RibbonPropertyChangedEventArgs(object oldValue, object newValue) { OldValue = oldValue; NewValue = newValue; }
+        public object OldValue { get; }
+        public object NewValue { get; }
+    }
+}

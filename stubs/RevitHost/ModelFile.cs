@@ -1,0 +1,99 @@
+// Host runner standing in for Revit: reads the runner's model file into a stand-in Document.
+// One element a line, fields separated by blanks (quote a value that holds blanks):
+//   <id> <class> [name="..."] [category=OST_...] [level=<id>] [type=<id>] [family=<id>]
+//        [point=x,y,z] [curve=x,y,z;x,y,z] [elevation=<feet>] [active] [p:<name>=<value>] ...
+// <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
+// A parameter value is a number (stored as double), i:<int>, id:<element id>, or text; a parameter
+// named after a BuiltInParameter is that built-in parameter. Lengths are in feet, as Revit keeps them.
+// '#' starts a comment line.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+
+namespace RevitHost
+{
+    public static class ModelFile
+    {
+        public static Document Load(Application application, string path)
+        {
+            var document = application.Open(path);
+            document.loading = true;
+            try
+            {
+                int n = 0;
+                foreach (var raw in File.ReadAllLines(path))
+                {
+                    n++;
+                    var line = raw.Trim();
+                    if (line.Length == 0 || line.StartsWith("#")) continue;
+                    try { Add(document, Tokens(line)); }
+                    catch (Exception e) { throw new InvalidDataException(path + ":" + n + ": " + e.Message, e); }
+                }
+            }
+            finally { document.loading = false; }
+            if (document.ActiveView == null) document.ActiveView = document.elements.Values.OfType<View>().FirstOrDefault();
+            return document;
+        }
+
+        private static List<string> Tokens(string line)
+            => Regex.Matches(line, "(?:[^\\s\"]+|\"[^\"]*\")+").Cast<Match>().Select(m => m.Value).ToList();
+
+        private static readonly Dictionary<string, Type> classes = typeof(Element).Assembly.GetTypes()
+            .Where(t => typeof(Element).IsAssignableFrom(t) && !t.IsAbstract)
+            .GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
+
+        private static void Add(Document document, List<string> f)
+        {
+            if (f.Count < 2) throw new InvalidDataException("an element needs an id and a class");
+            if (!classes.TryGetValue(f[1], out var type)) throw new InvalidDataException("no stand-in element class " + f[1]);
+            var e = (Element)Activator.CreateInstance(type, true);
+            e.Id = new ElementId(long.Parse(f[0], CultureInfo.InvariantCulture));
+            Curve curve = null;
+            foreach (var field in f.Skip(2))
+            {
+                int eq = field.IndexOf('=');
+                string key = eq < 0 ? field : field.Substring(0, eq), value = eq < 0 ? "" : field.Substring(eq + 1).Trim('"');
+                switch (key)
+                {
+                    case "name": e.name = value; break;
+                    case "category": e.category = document.Settings.Categories.get_Item((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), value)); break;
+                    case "level": e.levelId = Id(value); break;
+                    case "type": e.typeId = Id(value); break;
+                    case "family": ((FamilySymbol)e).familyId = Id(value); break;
+                    case "elevation": ((Level)e).Elevation = Number(value); break;
+                    case "point": e.location = new LocationPoint(Point(value), 0); break;
+                    case "curve":
+                        var pts = value.Split(';').Select(Point).ToList();
+                        curve = pts.Count == 3 ? (Curve)Arc.Create(pts[0], pts[1], pts[2]) : Line.CreateBound(pts[0], pts[1]);
+                        e.location = new LocationCurve(curve);
+                        break;
+                    case "active": document.ActiveView = (View)e; break;
+                    default:
+                        if (!key.StartsWith("p:")) throw new InvalidDataException("unknown field " + key);
+                        AddParameter(e, key.Substring(2), value);
+                        break;
+                }
+            }
+            if (e is MEPCurve mep && curve != null) mep.Place(curve);
+            document.AddElement(e);
+        }
+
+        private static void AddParameter(Element e, string name, string value)
+        {
+            var builtIn = Enum.TryParse(name, out BuiltInParameter b) ? b : BuiltInParameter.INVALID;
+            if (value.StartsWith("i:")) e.AddParameter(name, builtIn, StorageType.Integer, int.Parse(value.Substring(2), CultureInfo.InvariantCulture));
+            else if (value.StartsWith("id:")) e.AddParameter(name, builtIn, StorageType.ElementId, Id(value.Substring(3)));
+            else if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var d)) e.AddParameter(name, builtIn, StorageType.Double, d);
+            else e.AddParameter(name, builtIn, StorageType.String, value);
+        }
+
+        private static ElementId Id(string s) => new ElementId(long.Parse(s, CultureInfo.InvariantCulture));
+        private static double Number(string s) => double.Parse(s, CultureInfo.InvariantCulture);
+        private static XYZ Point(string s) { var c = s.Split(',').Select(Number).ToArray(); return new XYZ(c[0], c[1], c[2]); }
+    }
+}

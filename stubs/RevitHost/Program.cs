@@ -1,0 +1,118 @@
+// Host runner standing in for Revit: it does Revit's part and no more. It loads an add-in assembly,
+// calls each IExternalApplication.OnStartup with the stand-in UIControlledApplication (the ribbon it
+// builds is printed as it is made), and, when a command is named, reads a model file into a stand-in
+// Document, runs the command's Execute and prints the Result, the message and what changed.
+//
+//   mono RevitHost.exe <add-in assembly> [--command <full class name>] [--model <model file>] [--pick <ids>]
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace RevitHost
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            if (args.Length == 0 || args[0].StartsWith("--"))
+            {
+                Console.Error.WriteLine("usage: RevitHost.exe <add-in assembly> [--command <full class name>] [--model <model file>] [--pick <id,id,...>]");
+                return 2;
+            }
+            string addin = Path.GetFullPath(args[0]), command = null, model = null, picks = null;
+            for (int i = 1; i + 1 < args.Length; i += 2)
+            {
+                if (args[i] == "--command") command = args[i + 1];
+                else if (args[i] == "--model") model = args[i + 1];
+                else if (args[i] == "--pick") picks = args[i + 1];
+                else { Console.Error.WriteLine("unknown option " + args[i]); return 2; }
+            }
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
+            {
+                var file = Path.Combine(Path.GetDirectoryName(addin), new AssemblyName(e.Name).Name + ".dll");
+                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+            };
+            var assembly = Assembly.LoadFrom(addin);
+            var types = LoadableTypes(assembly);
+
+            var application = new Application();
+            var uiApplication = new UIApplication(application);
+            var controlled = new UIControlledApplication(uiApplication);
+            var started = new List<IExternalApplication>();
+            foreach (var t in types.Where(t => typeof(IExternalApplication).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
+            {
+                Console.WriteLine("OnStartup " + t.FullName);
+                var app = (IExternalApplication)Activator.CreateInstance(t);
+                Console.WriteLine("OnStartup result: " + Run(() => app.OnStartup(controlled)));
+                started.Add(app);
+            }
+
+            int exit = 0;
+            if (command != null)
+            {
+                var type = assembly.GetType(command) ?? types.FirstOrDefault(t => t.FullName == command);
+                if (type == null || !typeof(IExternalCommand).IsAssignableFrom(type))
+                {
+                    Console.Error.WriteLine("no IExternalCommand named " + command + " in " + assembly.GetName().Name);
+                    return 2;
+                }
+                var document = model != null ? ModelFile.Load(application, model) : application.Open(null);
+                uiApplication.ActiveUIDocument = new UIDocument(document) { uiApplication = uiApplication };
+                if (picks != null)
+                    foreach (var id in picks.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                        Autodesk.Revit.UI.Selection.Selection.Picks.Enqueue(new ElementId(long.Parse(id)));
+                var data = new ExternalCommandData(uiApplication);
+                var cmd = (IExternalCommand)Activator.CreateInstance(type);
+                string message = "";
+                var elements = new ElementSet();
+                var automatic = type.GetCustomAttribute<TransactionAttribute>()?.Mode == TransactionMode.Automatic;
+                Console.WriteLine("Execute " + type.FullName);
+                var result = Run(() =>
+                {
+                    if (!automatic) return cmd.Execute(data, ref message, elements);
+                    using (var t = new Transaction(document, type.Name))
+                    {
+                        t.Start();
+                        var r = cmd.Execute(data, ref message, elements);
+                        if (r == Result.Succeeded) t.Commit(); else t.RollBack();
+                        return r;
+                    }
+                });
+                Console.WriteLine("Result: " + result);
+                if (!string.IsNullOrEmpty(message)) Console.WriteLine("Message: " + message);
+                foreach (Element e in elements) Console.WriteLine("Element: " + e.Id + " " + e.Name);
+                Console.WriteLine("Changes: " + document.Changes.Count);
+                foreach (var change in document.Changes) Console.WriteLine("  " + change);
+                exit = result == Result.Succeeded ? 0 : 1;
+            }
+            foreach (var app in started) Run(() => app.OnShutdown(controlled));
+            return exit;
+        }
+
+        private static Result Run(Func<Result> call)
+        {
+            try { return call(); }
+            catch (Exception e)
+            {
+                Console.WriteLine("Exception: " + (e.InnerException ?? e));
+                return Result.Failed;
+            }
+        }
+
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try { return assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e)
+            {
+                foreach (var le in e.LoaderExceptions.Take(3)) Console.Error.WriteLine("load: " + le.Message);
+                return e.Types.Where(t => t != null);
+            }
+        }
+    }
+}
