@@ -84,6 +84,9 @@ namespace RevitHost
                         return r;
                     }
                 });
+                // Revit goes idle after a command: it raises Idling and runs the external events raised meanwhile
+                ExternalEvent.application = uiApplication;
+                Run(() => { uiApplication.RaiseIdling(); ExternalEvent.RunPending(); return Result.Succeeded; });
                 Console.WriteLine("Result: " + result);
                 if (!string.IsNullOrEmpty(message)) Console.WriteLine("Message: " + message);
                 foreach (Element e in elements) Console.WriteLine("Element: " + e.Id + " " + e.Name);

@@ -17,7 +17,7 @@ namespace Autodesk.Revit.UI
         public IList<XYZ> GetZoomCorners() => new List<XYZ> { new XYZ(-100, -100, 0), new XYZ(100, 100, 0) };
         public void ZoomAndCenterRectangle(XYZ viewCorner1, XYZ viewCorner2) => StandInLog.Write("zoom to " + viewCorner1 + " - " + viewCorner2);
         public void ZoomToFit() => StandInLog.Write("zoom to fit");
-        public System.Drawing.Rectangle GetWindowRectangle() => new System.Drawing.Rectangle(0, 0, 1280, 800);
+        public Autodesk.Revit.DB.Rectangle GetWindowRectangle() => new Autodesk.Revit.DB.Rectangle(0, 0, 1280, 800);
         public void Close() { }
         public void Dispose() { }
     }

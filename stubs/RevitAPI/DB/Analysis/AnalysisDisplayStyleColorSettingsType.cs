@@ -1,4 +1,4 @@
-// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.MechanicalFitting, written from the add-ins' calls.
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Analysis.AnalysisDisplayStyleColorSettingsType, written from the add-ins' calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,12 +10,12 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.DB.ExtensibleStorage;
+using Autodesk.Revit.DB;
 
-namespace Autodesk.Revit.DB
+namespace Autodesk.Revit.DB.Analysis
 {
-    public class MechanicalFitting : MEPModel
+    public enum AnalysisDisplayStyleColorSettingsType
     {
-        internal MechanicalFitting() { }
-        public PartType PartType { get; internal set; }
+        GradientColor = 0, SolidColorRanges = 1
     }
 }

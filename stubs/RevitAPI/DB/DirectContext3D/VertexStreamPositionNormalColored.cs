@@ -1,0 +1,24 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.DirectContext3D.VertexStreamPositionNormalColored, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.ExternalService;
+
+namespace Autodesk.Revit.DB.DirectContext3D
+{
+    public class VertexStreamPositionNormalColored : VertexStream
+    {
+        internal VertexStreamPositionNormalColored(VertexBuffer buffer) : base(buffer) { }
+        public void AddVertex(VertexPositionNormalColored vertex) => Put((float)vertex.Position.X, (float)vertex.Position.Y, (float)vertex.Position.Z, (float)vertex.Normal.X, (float)vertex.Normal.Y, (float)vertex.Normal.Z, vertex.Color.GetRed(), vertex.Color.GetGreen(), vertex.Color.GetBlue(), vertex.Color.GetTransparency());
+        public void AddVertices(IList<VertexPositionNormalColored> vertices) { foreach (var v in vertices) AddVertex(v); }
+    }
+}

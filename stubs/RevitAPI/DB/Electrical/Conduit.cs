@@ -1,0 +1,21 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Electrical.Conduit, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.Electrical
+{
+    public class Conduit : CableTrayConduitBase
+    {
+        public Conduit() { }
+        public static Conduit Create(Document document, ElementId conduitType, XYZ startPoint, XYZ endPoint, ElementId levelId) => Make<Conduit>(document, conduitType, startPoint, endPoint, levelId, BuiltInCategory.OST_Conduit);
+    }
+}

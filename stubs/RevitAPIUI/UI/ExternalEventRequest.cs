@@ -1,0 +1,16 @@
+// Stand-in for the Revit UI API (host program, not served): Autodesk.Revit.UI.ExternalEventRequest, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.UI.Selection;
+using Autodesk.Revit.UI.Events;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.UI
+{
+    public enum ExternalEventRequest
+    {
+        Accepted = 0, Pending = 1, Denied = 2, TimedOut = 3
+    }
+}
