@@ -56,5 +56,6 @@ namespace Autodesk.Revit.ApplicationServices
         public void WriteJournalComment(string comment, bool timeStamp) => journal.Add(comment);
         public AddInId ActiveAddInId { get; internal set; }
         public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing;
+        internal void RaiseDocumentChanged(DocumentChangedEventArgs args) => DocumentChanged?.Invoke(this, args);
     }
 }

@@ -18,6 +18,7 @@ namespace Autodesk.Revit.DB
         private readonly Curve curve;
         internal BoundarySegment(Curve curve, ElementId elementId) { this.curve = curve; ElementId = elementId; }
         public ElementId ElementId { get; }
+        public ElementId LinkElementId { get; internal set; } = ElementId.InvalidElementId;
         public Curve GetCurve() => curve;
     }
 }

@@ -15,6 +15,6 @@ namespace Autodesk.Revit.DB
 {
     public enum ChangePriority
     {
-        FloorsRoofsStructuralWalls = 0, GridsLevelsReferencePlanes = 1, MEPAccessoriesFittingsSegmentsWires = 2, MEPCalculations = 3, MEPFixtures = 4, MEPSystems = 5, Annotations = 6, RoomsSpacesZones = 7, Rebar = 8, Structure = 9, Views = 10, DoorsOpeningsWindows = 11, FreeStandingComponents = 12, InteriorWalls = 13, Mass = 14
+        FloorsRoofsStructuralWalls = 0, GridsLevelsReferencePlanes = 1, MEPAccessoriesFittingsSegmentsWires = 2, MEPCalculations = 3, MEPFixtures = 4, MEPSystems = 5, Annotations = 6, RoomsSpacesZones = 7, Rebar = 8, Structure = 9, Views = 10, DoorsOpeningsWindows = 11, FreeStandingComponents = 12, InteriorWalls = 13, Mass = 14, AnalyticalModel = 15
     }
 }

@@ -15,5 +15,7 @@ namespace Autodesk.Revit.DB
 {
     public class CurtainGrid : APIObject
     {
+        internal readonly List<ElementId> panels = new List<ElementId>();
+        public ICollection<ElementId> GetPanelIds() => panels.ToList();
     }
 }

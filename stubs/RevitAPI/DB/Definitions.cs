@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public class Definitions : APIObject, IEnumerable
+    public class Definitions : APIObject, IEnumerable<Definition>
     {
         internal readonly List<Definition> items = new List<Definition>();
         internal DefinitionGroup group;
@@ -24,6 +24,7 @@ namespace Autodesk.Revit.DB
         public Definition this[string name] => get_Item(name);
         public bool Contains(Definition definition) => items.Contains(definition);
         internal void Add(Definition definition) => items.Add(definition);
+        IEnumerator<Definition> IEnumerable<Definition>.GetEnumerator() => items.GetEnumerator();
         public Definition Create(ExternalDefinitionCreationOptions options)
         {
             if (get_Item(options.Name) != null) throw new Autodesk.Revit.Exceptions.ArgumentException("A definition with this name already exists.", "options");

@@ -84,7 +84,7 @@ namespace Autodesk.Revit.DB
             if (element.location != null) element.location.owner = element;
             elements[element.Id.Value] = element;
             element.deleted = false;
-            Record("added " + Describe(element), () => { elements.Remove(element.Id.Value); element.deleted = true; });
+            Record("added " + Describe(element), () => { elements.Remove(element.Id.Value); element.deleted = true; }, 'a', element.Id);
             return element;
         }
         internal void RemoveElement(Element element)
@@ -92,20 +92,21 @@ namespace Autodesk.Revit.DB
             var text = "deleted " + Describe(element);
             elements.Remove(element.Id.Value);
             element.deleted = true;
-            Record(text, () => { elements[element.Id.Value] = element; element.deleted = false; });
+            Record(text, () => { elements[element.Id.Value] = element; element.deleted = false; }, 'd', element.Id);
         }
         internal void Change(Element element, string what, Action undo)
         {
             if (element.Document != this || !elements.ContainsKey(element.Id.Value)) return;
-            Record("modified " + Describe(element) + ": " + what, undo);
+            Record("modified " + Describe(element) + ": " + what, undo, 'm', element.Id);
         }
-        private void Record(string change, Action undo)
+        private void Record(string change, Action undo, char kind, ElementId id)
         {
             if (loading) return;
             if (!IsModifiable) throw new Autodesk.Revit.Exceptions.ModificationOutsideTransactionException("Attempt to modify the model outside of transaction.");
             var scope = scopes.Peek();
             scope.undo.Add(undo);
             scope.changes.Add(change);
+            scope.ids.Add((kind, id));
         }
         internal static string Describe(Element e) => e.Id + " " + e.GetType().Name + " \"" + e.Name + "\"";
         internal void EndScope(TransactionScope scope, bool commit)
@@ -115,7 +116,7 @@ namespace Autodesk.Revit.DB
             scopes.Pop();
             if (commit)
             {
-                if (scopes.Count > 0) { scopes.Peek().undo.AddRange(scope.undo); scopes.Peek().changes.AddRange(scope.changes); }
+                if (scopes.Count > 0) { scopes.Peek().undo.AddRange(scope.undo); scopes.Peek().changes.AddRange(scope.changes); scopes.Peek().ids.AddRange(scope.ids); }
                 else committedChanges.AddRange(scope.changes);
             }
             else for (int i = scope.undo.Count - 1; i >= 0; i--) scope.undo[i]();
@@ -165,8 +166,9 @@ namespace Autodesk.Revit.DB
                 foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id });
             return family;
         }
-        public void Paint(ElementId elementId, Reference faceReference, ElementId materialId) => painted.Add(elementId);
-        public bool IsPainted(ElementId elementId, Reference faceReference) => painted.Contains(elementId);
+        public void Paint(ElementId elementId, Face face, ElementId materialId) => painted.Add(elementId);
+        public bool IsPainted(ElementId elementId, Face face) => painted.Contains(elementId);
+        internal T AddHidden<T>(T element) where T : Element { var was = loading; loading = true; try { return AddElement(element); } finally { loading = was; } }
         internal readonly HashSet<ElementId> painted = new HashSet<ElementId>();
         public void SynchronizeWithCentral(TransactWithCentralOptions transactOptions, SynchronizeWithCentralOptions syncOptions) => committedChanges.Clear();
     }

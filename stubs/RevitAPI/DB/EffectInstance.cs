@@ -15,7 +15,7 @@ namespace Autodesk.Revit.DB
 {
     public class EffectInstance : APIObject
     {
-        public EffectInstance(EffectType effectType) { }
+        public EffectInstance(Autodesk.Revit.DB.DirectContext3D.VertexFormatBits vertexFormatBits) { }
         public void SetColor(ColorWithTransparency color) => Color = color;
         internal ColorWithTransparency Color;
         public void SetTransparency(double value) { }

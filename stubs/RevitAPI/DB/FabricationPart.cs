@@ -18,5 +18,12 @@ namespace Autodesk.Revit.DB
         internal FabricationPart() { connectors = new ConnectorManager(this); }
         internal readonly ConnectorManager connectors;
         public ConnectorManager ConnectorManager => connectors;
+        public ConnectorDomainType DomainType { get; internal set; }
+        public bool IsAStraight() => Location is LocationCurve;
+        public bool HasInsulation => InsulationThickness > 0;
+        public double InsulationThickness { get; set; }
+        internal readonly Dictionary<string, double> dimensions = new Dictionary<string, double>();
+        public IList<FabricationDimensionDefinition> GetDimensions() => dimensions.Keys.Select(k => new FabricationDimensionDefinition(k)).ToList();
+        public double GetDimensionValue(FabricationDimensionDefinition dimension) => dimensions.TryGetValue(dimension.Name, out var v) ? v : 0;
     }
 }

@@ -38,6 +38,7 @@ namespace Autodesk.Revit.DB
         public void RenameCurrentType(string typeName) => CurrentType.Name = typeName;
         public void DeleteCurrentType() { types.Remove(CurrentType); CurrentType = types.FirstOrDefault(); }
         public FamilyParameter AddParameter(ExternalDefinition familyDefinition, ForgeTypeId groupTypeId, bool isInstance) => Add(familyDefinition, isInstance);
+        public FamilyParameter AddParameter(ExternalDefinition familyDefinition, BuiltInParameterGroup parameterGroup, bool isInstance) => Add(familyDefinition, isInstance);
         public FamilyParameter AddParameter(string parameterName, ForgeTypeId groupTypeId, ForgeTypeId specTypeId, bool isInstance)
             => Add(new InternalDefinition(parameterName, BuiltInParameter.INVALID) { dataType = specTypeId, groupType = groupTypeId }, isInstance);
         private FamilyParameter Add(Definition definition, bool isInstance)

@@ -15,7 +15,9 @@ namespace Autodesk.Revit.DB
 {
     public class MEPSize : APIObject
     {
-        public MEPSize(double nominalDiameter, double innerDiameter, double outerDiameter, bool usedInSizeLists, bool usedInSizing) { NominalDiameter = nominalDiameter; InnerDiameter = innerDiameter; OuterDiameter = outerDiameter; }
+        public MEPSize(double nominalDiameter, double innerDiameter, double outerDiameter, bool usedInSizeLists, bool usedInSizing) { NominalDiameter = nominalDiameter; InnerDiameter = innerDiameter; OuterDiameter = outerDiameter; UsedInSizeLists = usedInSizeLists; UsedInSizing = usedInSizing; }
+        public bool UsedInSizeLists { get; }
+        public bool UsedInSizing { get; }
         public double NominalDiameter { get; }
         public double InnerDiameter { get; }
         public double OuterDiameter { get; }

@@ -16,6 +16,6 @@ namespace Autodesk.Revit.DB
     public class RevitLinkType : ElementType
     {
         internal RevitLinkType() { }
-        public PhaseMap GetPhaseMap() => new PhaseMap();
+        public IDictionary<ElementId, ElementId> GetPhaseMap() => new Dictionary<ElementId, ElementId>();
     }
 }

@@ -19,5 +19,9 @@ namespace Autodesk.Revit.DB
         private readonly ElementId MEPPartId_;
         public ElementId MEPPartId => MEPPartId_;
         public string Description { get; set; }
+        internal readonly List<RoutingCriterionBase> criteria = new List<RoutingCriterionBase>();
+        public int NumberOfCriteria => criteria.Count;
+        public RoutingCriterionBase GetCriterion(int index) => criteria[index];
+        public void AddCriterion(RoutingCriterionBase criterion) => criteria.Add(criterion);
     }
 }

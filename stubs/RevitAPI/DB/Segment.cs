@@ -16,6 +16,7 @@ namespace Autodesk.Revit.DB
     public class Segment : Element
     {
         internal Segment() { }
+        public ElementId MaterialId { get; set; } = ElementId.InvalidElementId;
         public double Roughness { get; set; }
         public ICollection<MEPSize> GetSizes() => sizes.ToList();
         internal readonly List<MEPSize> sizes = new List<MEPSize>();

@@ -19,5 +19,6 @@ namespace Autodesk.Revit.DB
         public string Name { get; set; }
         public StructuralAssetClass StructuralAssetClass { get; }
         public double Density { get; set; }
+        public StructuralBehavior Behavior { get; set; } = StructuralBehavior.Isotropic;
     }
 }

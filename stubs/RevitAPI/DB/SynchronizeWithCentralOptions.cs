@@ -18,6 +18,8 @@ namespace Autodesk.Revit.DB
         public string Comment { get; set; } = "";
         public bool SaveLocalBefore { get; set; }
         public bool SaveLocalAfter { get; set; }
-        public void SetRelinquishOptions(RelinquishOptions relinquishOptions) { }
+        internal RelinquishOptions relinquish;
+        public void SetRelinquishOptions(RelinquishOptions relinquishOptions) => relinquish = relinquishOptions;
+        public RelinquishOptions GetRelinquishOptions() => relinquish;
     }
 }

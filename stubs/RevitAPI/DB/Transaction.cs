@@ -39,7 +39,11 @@ namespace Autodesk.Revit.DB
         public TransactionStatus Commit()
         {
             if (status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has not been started.");
+            // as in Revit, the updaters whose triggers match run inside the transaction, before it ends
+            UpdaterRegistry.Run(document, scope);
+            var outermost = !document.scopes.Skip(1).Any(s => s.modifies);
             document.EndScope(scope, true);
+            if (outermost) document.Application.RaiseDocumentChanged(new Autodesk.Revit.DB.Events.DocumentChangedEventArgs(document, scope.Ids('a'), scope.Ids('m').Except(scope.Ids('a')).ToList(), scope.Ids('d'), new List<string> { name }));
             return status = TransactionStatus.Committed;
         }
         public TransactionStatus Commit(FailureHandlingOptions options) { this.options = options; return Commit(); }

@@ -16,6 +16,8 @@ namespace Autodesk.Revit.DB
 {
     internal class TransactionScope
     {
+        internal readonly List<(char kind, ElementId id)> ids = new List<(char, ElementId)>();
+        internal ICollection<ElementId> Ids(char kind) => ids.Where(i => i.kind == kind).Select(i => i.id).Distinct().ToList();
         internal readonly List<Action> undo = new List<Action>();
         internal readonly List<string> changes = new List<string>();
         internal bool modifies;

@@ -29,7 +29,7 @@ namespace Autodesk.Revit.DB
         public SketchPlane SketchPlane { get; set; }
         public DisplayStyle DisplayStyle { get; set; } = DisplayStyle.Wireframe;
         public ViewDiscipline Discipline { get; set; } = ViewDiscipline.Coordination;
-        public DetailLevel DetailLevel { get; set; } = DetailLevel.Coarse;
+        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Coarse;
         public ElementId ViewTemplateId { get; set; } = ElementId.InvalidElementId;
         public bool CanBePrinted => !IsTemplate;
         public bool IsAssemblyView => false;
@@ -65,5 +65,6 @@ namespace Autodesk.Revit.DB
         public ICollection<ElementId> GetTemplateParameterIds() => parameters.Where(p => p.Definition.builtIn != BuiltInParameter.INVALID).Select(p => p.Id).ToList();
         public ICollection<ElementId> GetNonControlledTemplateParameterIds() => new List<ElementId>();
         public void SetNonControlledTemplateParameterIds(ICollection<ElementId> newSet) { }
+        internal readonly List<ElementId> drawOrder = new List<ElementId>();
     }
 }

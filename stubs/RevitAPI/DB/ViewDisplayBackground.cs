@@ -13,8 +13,12 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public enum ViewDisplayBackground
+    public class ViewDisplayBackground : APIObject
     {
-        None = 0
+        private ViewDisplayBackground(Color sky, Color horizon, Color ground) { SkyColor = sky; HorizonColor = horizon; GroundColor = ground; }
+        public Color SkyColor { get; }
+        public Color HorizonColor { get; }
+        public Color GroundColor { get; }
+        public static ViewDisplayBackground CreateGradient(Color skyColor, Color horizonColor, Color groundColor) => new ViewDisplayBackground(skyColor, horizonColor, groundColor);
     }
 }

@@ -16,5 +16,6 @@ namespace Autodesk.Revit.UI
         public System.Windows.FrameworkElement FrameworkElement { get => (System.Windows.FrameworkElement)frameworkElement; set => frameworkElement = value; }
         public DockablePaneState InitialState { get; set; } = new DockablePaneState();
         public bool VisibleByDefault { get; set; } = true;
+        public EditorInteraction EditorInteraction { get; set; } = new EditorInteraction();
     }
 }

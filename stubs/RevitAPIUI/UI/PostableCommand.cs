@@ -12,6 +12,6 @@ namespace Autodesk.Revit.UI
 {
     public enum PostableCommand
     {
-        TagByCategory = 0
+        TagByCategory = 0, ModelLine = 1, AcquireCoordinates = 2, ProjectInformation = 3, ManageLinks = 4
     }
 }

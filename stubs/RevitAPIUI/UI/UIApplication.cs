@@ -17,6 +17,7 @@ namespace Autodesk.Revit.UI
         public UIDocument ActiveUIDocument { get; internal set; }
         public bool IsValidObject => true;
         public IntPtr MainWindowHandle => IntPtr.Zero;
+        public AddInId ActiveAddInId => Application.ActiveAddInId;
         public UIDocument OpenAndActivateDocument(string fileName)
         {
             var document = Application.Open(fileName);

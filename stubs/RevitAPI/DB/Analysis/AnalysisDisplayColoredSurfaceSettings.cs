@@ -16,6 +16,7 @@ namespace Autodesk.Revit.DB.Analysis
 {
     public class AnalysisDisplayColoredSurfaceSettings
     {
+        public Color GridColor { get; set; } = new Color(0, 0, 0);
         public bool ShowGridLines { get; set; }
         public bool ShowContourLines { get; set; }
     }

@@ -22,6 +22,8 @@ namespace Autodesk.Revit.DB.Analysis
         public static AnalysisDisplayStyle CreateAnalysisDisplayStyle(Document document, string name, AnalysisDisplayColoredSurfaceSettings coloredSurfaceSettings, AnalysisDisplayColorSettings colorSettings, AnalysisDisplayLegendSettings legendSettings)
             => document.AddElement(new AnalysisDisplayStyle { name = name, surface = coloredSurfaceSettings, color = colorSettings, legend = legendSettings });
         public AnalysisDisplayColorSettings GetColorSettings() => color;
+        public AnalysisDisplayColoredSurfaceSettings GetColoredSurfaceSettings() => surface;
+        public void SetColoredSurfaceSettings(AnalysisDisplayColoredSurfaceSettings settings) => surface = settings;
         public void SetColorSettings(AnalysisDisplayColorSettings settings) => color = settings;
         public AnalysisDisplayLegendSettings GetLegendSettings() => legend;
         public void SetLegendSettings(AnalysisDisplayLegendSettings settings) => legend = settings;

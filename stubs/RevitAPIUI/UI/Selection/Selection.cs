@@ -68,5 +68,6 @@ namespace Autodesk.Revit.UI.Selection
             throw new Autodesk.Revit.Exceptions.OperationCanceledException();
         }
         public XYZ PickPoint(ObjectSnapTypes snapSettings, string statusPrompt) => PickPoint(statusPrompt);
+        public XYZ PickPoint(ObjectSnapTypes snapSettings) => PickPoint("");
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Visibility, written from the add-ins' calls.
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.SimpleWorksetConfiguration, written from the add-ins' calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,8 +13,8 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public enum Visibility
+    public enum SimpleWorksetConfiguration
     {
-        Invisible = 0, Visible = 1
+        AllWorksets = 0, AllEditable = 1, LastViewed = 2, AskUserToSpecify = 3
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.PhaseMap, written from the add-ins' calls.
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ConnectorDomainType, written from the add-ins' calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,8 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public class PhaseMap : APIObject
+    public enum ConnectorDomainType
     {
+        Undefined = 0, Hvac = 1, Electrical = 2, Piping = 3, CableTrayConduit = 4, StructuralAnalytical = 5
     }
 }

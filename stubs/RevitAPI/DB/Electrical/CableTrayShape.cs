@@ -1,0 +1,21 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Electrical.CableTrayShape, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB.Electrical
+{
+    public enum CableTrayShape
+    {
+        Channel = 0,
+        Ladder = 1
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Plumbing.PipeSettings, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.DB.Plumbing
+{
+    public class PipeSettings : Element
+    {
+        internal PipeSettings() { }
+        public FittingAngleUsage FittingAngleUsage { get; set; } = FittingAngleUsage.UseAllAngles;
+        public static PipeSettings GetPipeSettings(Document document) => document.elements.Values.OfType<PipeSettings>().FirstOrDefault() ?? document.AddHidden(new PipeSettings());
+    }
+}
