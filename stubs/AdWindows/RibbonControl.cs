@@ -1,14 +1,19 @@
-// Stand-in for the host ribbon library (Autodesk.Windows, not served): the ribbon and its tabs.
-using System.Collections.ObjectModel;
+// Stand-in for the host ribbon library (Autodesk.Windows) (host program, not served): Autodesk.Windows.RibbonControl, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.ComponentModel;
+using System.Collections.ObjectModel;
 
 namespace Autodesk.Windows
 {
-    public class RibbonControl
+    public class RibbonControl : INotifyPropertyChanged
     {
-        public Collection<RibbonTab> Tabs { get; } = new Collection<RibbonTab>();
-
-        /// <summary>The tab with this id, or null.</summary>
+        public ObservableCollection<RibbonTab> Tabs { get; } = new ObservableCollection<RibbonTab>();
+        private bool isPanelEnabled = true;
+        public bool IsPanelEnabled { get => isPanelEnabled; set { isPanelEnabled = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsPanelEnabled))); } }
         public RibbonTab FindTab(string id) => Tabs.FirstOrDefault(t => t.Id == id);
+        public event PropertyChangedEventHandler PropertyChanged;
     }
 }

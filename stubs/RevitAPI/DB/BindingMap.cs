@@ -22,6 +22,7 @@ namespace Autodesk.Revit.DB
         public Binding get_Item(Definition key) => map.FirstOrDefault(kv => kv.Key.Name == key.Name).Value;
         public bool Insert(Definition key, Binding item) => Insert(key, item, null);
         public bool Insert(Definition key, Binding item, ForgeTypeId parameterGroup) { if (Contains(key)) return false; map[key] = item; return true; }
+        public bool Insert(Definition key, Binding item, BuiltInParameterGroup parameterGroup) => Insert(key, item);
         public bool ReInsert(Definition key, Binding item) { map.Remove(map.Keys.FirstOrDefault(k => k.Name == key.Name) ?? key); map[key] = item; return true; }
         public bool ReInsert(Definition key, Binding item, ForgeTypeId parameterGroup) => ReInsert(key, item);
         public bool Remove(Definition key) => map.Remove(map.Keys.FirstOrDefault(k => k.Name == key.Name) ?? key);

@@ -15,7 +15,13 @@ namespace Autodesk.Revit.UI
         internal readonly List<string> tabs = new List<string>();
         internal readonly List<RibbonPanel> panels = new List<RibbonPanel>();
         internal readonly UIApplication uiApplication;
-        internal UIControlledApplication(UIApplication uiApplication) { this.uiApplication = uiApplication; ControlledApplication = new ControlledApplication(uiApplication.Application); }
+        internal UIControlledApplication(UIApplication uiApplication)
+        {
+            this.uiApplication = uiApplication; ControlledApplication = new ControlledApplication(uiApplication.Application);
+            // Revit's own Modify tab, retitled after each selection
+            var ribbon = Autodesk.Windows.ComponentManager.Ribbon;
+            if (ribbon.FindTab("Modify") == null) ribbon.Tabs.Add(new Autodesk.Windows.RibbonTab { Id = "Modify", Name = "Modify", Title = "Modify" });
+        }
         public ControlledApplication ControlledApplication { get; }
         public IntPtr MainWindowHandle => IntPtr.Zero;
         public bool IsLateAddinLoading => false;

@@ -16,7 +16,12 @@ namespace Autodesk.Revit.DB.ExternalService
 {
     public interface IExternalService
     {
+        ExternalServiceId GetServiceId();
         string GetName();
-        Guid GetServiceId();
+        string GetVendorId();
+        string GetDescription();
+        bool IsValidServer(IExternalServer server);
+        bool Execute(IExternalServer server, Document document, IExternalData data);
+        DisparityResponse OnServersDisparity(Document document, IList<Guid> oldServers);
     }
 }

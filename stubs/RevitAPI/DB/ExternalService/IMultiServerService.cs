@@ -14,7 +14,9 @@ using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.DB.ExternalService
 {
-    public interface IMultiServerService
+    public interface IMultiServerService : IExternalService
     {
+        bool CanExecute(IExternalServer server, Document document, IExternalData data);
+        void OnServersChanged(Document document, ServerChangeCause cause, IList<Guid> oldServers);
     }
 }

@@ -14,7 +14,7 @@ using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.DB.ExternalService
 {
-    public interface ISingleServerService
+    public interface ISingleServerService : IExternalService
     {
     }
 }
