@@ -37,7 +37,7 @@ namespace Autodesk.Revit.DB
             foreach (var id in ids)
             {
                 var e = document.GetElement(id);
-                e?.Location?.MoveBy(t);
+                e?.Location?.Carry(t);
                 if (e is FamilyInstance f) f.Mirrored = !f.Mirrored;
             }
         }
@@ -63,7 +63,7 @@ namespace Autodesk.Revit.DB
                 var e = sourceDocument.GetElement(id);
                 if (e == null) continue;
                 var copy = Copy(e, destinationDocument);
-                if (transform != null) copy.Location?.MoveBy(transform);
+                if (transform != null) copy.Location?.Carry(transform);
                 ids.Add(copy.Id);
             }
             return ids;

@@ -16,8 +16,21 @@ namespace Autodesk.Revit.DB
     public abstract class Location : APIObject
     {
         internal Element owner;
-        public bool Move(XYZ translation) => MoveBy(Transform.CreateTranslation(translation));
-        public bool Rotate(Line axis, double angle) => MoveBy(Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin));
+        public bool Move(XYZ translation) => Carry(Transform.CreateTranslation(translation));
+        public bool Rotate(Line axis, double angle) => Carry(Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin));
         internal abstract bool MoveBy(Transform transform);
+        // the owner's connectors go with it
+        internal bool Carry(Transform transform)
+        {
+            var moved = MoveBy(transform);
+            var manager = owner is MEPCurve m ? m.ConnectorManager : owner is FamilyInstance f ? f.connectors : owner is FabricationPart fp ? fp.ConnectorManager : null;
+            if (manager != null)
+                foreach (var c in manager.list)
+                {
+                    c.CoordinateSystem.BasisX = transform.OfVector(c.CoordinateSystem.BasisX); c.CoordinateSystem.BasisY = transform.OfVector(c.CoordinateSystem.BasisY); c.CoordinateSystem.BasisZ = transform.OfVector(c.CoordinateSystem.BasisZ);
+                    c.Origin = transform.OfPoint(c.Origin);
+                }
+            return moved;
+        }
     }
 }
