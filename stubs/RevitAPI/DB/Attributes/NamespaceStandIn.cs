@@ -1,0 +1,21 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Attributes.NamespaceStandIn, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB.Attributes
+{
+    internal static class NamespaceStandIn
+    {
+        // The add-ins name this namespace in a using directive and use no type of it.
+    }
+}
