@@ -53,6 +53,7 @@ namespace RevitHost
                 started.Add(app);
             }
 
+            application.RaiseInitialized();
             int exit = 0;
             if (command != null)
             {
@@ -94,6 +95,7 @@ namespace RevitHost
                 foreach (var change in document.Changes) Console.WriteLine("  " + change);
                 exit = result == Result.Succeeded ? 0 : 1;
             }
+            uiApplication.RaiseApplicationClosing();
             foreach (var app in started) Run(() => app.OnShutdown(controlled));
             return exit;
         }

@@ -32,11 +32,25 @@ namespace Autodesk.Revit.ApplicationServices
         public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
         public double ShortCurveTolerance => 1.0 / 256;
         public double VertexTolerance => 1.0 / 1024;
-        public Document NewProjectDocument(string templateFileName) => Open(null);
-        public Document NewProjectDocument(UnitSystem unitSystem) => Open(null);
-        public Document NewFamilyDocument(string templateFileName) { var d = Open(null); d.IsFamilyDocument = true; return d; }
+        public Document NewProjectDocument(string templateFileName) => Created(Open(null));
+        public Document NewProjectDocument(UnitSystem unitSystem) => Created(Open(null));
+        public Document NewFamilyDocument(string templateFileName) { var d = Open(null); d.IsFamilyDocument = true; return Created(d); }
+        private Document Created(Document d) { DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(d)); return d; }
         public Document OpenDocumentFile(string fileName) => Open(fileName);
-        internal Document Open(string path) { var d = new Document(this, path); documents.Add(d); DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(d)); return d; }
+        internal Document Open(string path)
+        {
+            if (path != null) DocumentOpening?.Invoke(this, new DocumentOpeningEventArgs(path));
+            var d = new Document(this, path); documents.Add(d);
+            DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(d));
+            return d;
+        }
+        internal void RaiseClosing(Document d) => DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(d));
+        internal void RaiseClosed(Document d) => DocumentClosed?.Invoke(this, new DocumentClosedEventArgs(d.GetHashCode()));
+        internal void RaiseSaving(Document d) => DocumentSaving?.Invoke(this, new DocumentSavingEventArgs(d));
+        internal void RaiseSavingAs(Document d, string path) => DocumentSavingAs?.Invoke(this, new DocumentSavingAsEventArgs(d, path));
+        internal void RaiseSavedAs(Document d) => DocumentSavedAs?.Invoke(this, new DocumentSavedAsEventArgs(d));
+        internal void RaiseSynchronizing(Document d) => DocumentSynchronizingWithCentral?.Invoke(this, new DocumentSynchronizingWithCentralEventArgs(d));
+        internal void RaiseInitialized() => ApplicationInitialized?.Invoke(this, new ApplicationInitializedEventArgs());
         public DefinitionFile OpenSharedParameterFile() => string.IsNullOrEmpty(SharedParametersFilename) ? null : DefinitionFile.Load(SharedParametersFilename);
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
         public event EventHandler<DocumentClosingEventArgs> DocumentClosing;

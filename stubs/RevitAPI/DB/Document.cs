@@ -21,6 +21,7 @@ namespace Autodesk.Revit.DB
         internal readonly List<string> committedChanges = new List<string>();
         internal bool loading;
         internal long nextId = 100000;
+        public event EventHandler<Autodesk.Revit.DB.Events.DocumentClosingEventArgs> DocumentClosing;
         internal Document(Application application, string pathName)
         {
             Application = application; PathName = pathName ?? "";
@@ -70,9 +71,18 @@ namespace Autodesk.Revit.DB
         public void SetUnits(Units units) => this.units = units;
         internal Units units = new Units(UnitSystem.Metric);
         public bool Close() => Close(false);
-        public bool Close(bool saveModified) { Application.documents.Remove(this); return true; }
-        public void Save() => committedChanges.Clear();
-        public void SaveAs(string filepath) { PathName = filepath; Title = System.IO.Path.GetFileNameWithoutExtension(filepath); committedChanges.Clear(); }
+        public bool Close(bool saveModified)
+        {
+            var args = new Autodesk.Revit.DB.Events.DocumentClosingEventArgs(this);
+            DocumentClosing?.Invoke(this, args);
+            Application.RaiseClosing(this);
+            Application.documents.Remove(this);
+            Application.RaiseClosed(this);
+            return true;
+        }
+        public void Save() { Application.RaiseSaving(this); committedChanges.Clear(); }
+        public void SaveAs(string filepath) { Application.RaiseSavingAs(this, filepath); PathName = filepath; Title = System.IO.Path.GetFileNameWithoutExtension(filepath); committedChanges.Clear(); Application.RaiseSavedAs(this); }
+        public void SaveAs(string filepath, SaveAsOptions options) => SaveAs(filepath);
         public void Dispose() { }
         public override string ToString() => Title;
 
@@ -130,7 +140,6 @@ namespace Autodesk.Revit.DB
         public ProjectLocation ActiveProjectLocation => elements.Values.OfType<ProjectLocation>().FirstOrDefault();
         public BindingMap ParameterBindings { get; } = new BindingMap();
         public PrintManager PrintManager { get; } = new PrintManager();
-        public event EventHandler<Autodesk.Revit.DB.Events.DocumentClosingEventArgs> DocumentClosing;
         public Document EditFamily(Family loadedFamily)
         {
             var d = Application.Open(null);
@@ -170,6 +179,6 @@ namespace Autodesk.Revit.DB
         public bool IsPainted(ElementId elementId, Face face) => painted.Contains(elementId);
         internal T AddHidden<T>(T element) where T : Element { var was = loading; loading = true; try { return AddElement(element); } finally { loading = was; } }
         internal readonly HashSet<ElementId> painted = new HashSet<ElementId>();
-        public void SynchronizeWithCentral(TransactWithCentralOptions transactOptions, SynchronizeWithCentralOptions syncOptions) => committedChanges.Clear();
+        public void SynchronizeWithCentral(TransactWithCentralOptions transactOptions, SynchronizeWithCentralOptions syncOptions) { Application.RaiseSynchronizing(this); committedChanges.Clear(); }
     }
 }

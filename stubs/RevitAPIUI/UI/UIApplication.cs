@@ -31,6 +31,7 @@ namespace Autodesk.Revit.UI
         internal void RaiseIdling() => Idling?.Invoke(this, new IdlingEventArgs());
         public void Dispose() { }
         public event EventHandler<ApplicationClosingEventArgs> ApplicationClosing;
+        internal void RaiseApplicationClosing() => ApplicationClosing?.Invoke(this, new ApplicationClosingEventArgs());
         internal readonly List<RevitCommandId> posted = new List<RevitCommandId>();
         public void PostCommand(RevitCommandId commandId) { posted.Add(commandId); StandInLog.Write("post command: " + commandId.Name); }
         public bool CanPostCommand(RevitCommandId commandId) => true;
