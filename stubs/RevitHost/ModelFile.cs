@@ -1,6 +1,6 @@
 // Host runner standing in for Revit: reads the runner's model file into a stand-in Document.
 // One element a line, fields separated by blanks (quote a value that holds blanks):
-//   <id> <class> [name="..."] [category=OST_...] [level=<id>] [type=<id>] [family=<id>]
+//   <id> <class> [name="..."] [category=OST_... or its number] [level=<id>] [type=<id>] [family=<id>]
 //        [point=x,y,z] [curve=x,y,z;x,y,z] [elevation=<feet>] [active] [p:<name>=<value>] ...
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
 // A parameter value is a number (stored as double), i:<int>, id:<element id>, or text; a parameter

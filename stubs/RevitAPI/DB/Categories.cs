@@ -21,7 +21,13 @@ namespace Autodesk.Revit.DB
                 if (c != BuiltInCategory.INVALID && !map.ContainsKey(c.ToString()))
                     map[c.ToString()] = new Category(new ElementId(c), CategoryNames.Of(c), c.ToString().Contains("Tags") || c.ToString().EndsWith("Text") ? CategoryType.Annotation : CategoryType.Model);
         }
-        public Category get_Item(BuiltInCategory categoryId) => map.Values.FirstOrDefault(c => c.Id.Value == (long)categoryId);
+        public Category get_Item(BuiltInCategory categoryId)
+        {
+            var found = map.Values.FirstOrDefault(c => c.Id.Value == (long)categoryId);
+            if (found != null || categoryId == BuiltInCategory.INVALID) return found;
+            // a category the add-ins name only by its number (decompiled casts): it exists all the same
+            return map[categoryId.ToString()] = new Category(new ElementId(categoryId), categoryId.ToString(), CategoryType.Model);
+        }
         public new Category get_Item(string name) => map.Values.FirstOrDefault(c => c.Name == name) ?? base.get_Item(name);
         [System.Runtime.CompilerServices.IndexerName("Items")]
         public Category this[BuiltInCategory categoryId] => get_Item(categoryId);

@@ -21,9 +21,13 @@ namespace Autodesk.Revit.DB
         public ConnectorManager ConnectorManager => connectors;
         public MEPSystem MEPSystem => connectors.list.Select(c => c.MEPSystem).FirstOrDefault(s => s != null);
         public Level ReferenceLevel { get => Document?.GetElement(levelId) as Level; set => levelId = value?.Id ?? ElementId.InvalidElementId; }
-        public double Diameter { get => Value(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM); set => Set(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM, value); }
-        public double Width { get => Value(BuiltInParameter.RBS_CURVE_WIDTH_PARAM); set => Set(BuiltInParameter.RBS_CURVE_WIDTH_PARAM, value); }
-        public double Height { get => Value(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM); set => Set(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM, value); }
+        // each kind of MEP curve keeps its sizes in its own built-in parameters
+        private BuiltInParameter DiameterParameter => domain == Domain.DomainPiping ? BuiltInParameter.RBS_PIPE_DIAMETER_PARAM : domain == Domain.DomainCableTrayConduit ? BuiltInParameter.RBS_CONDUIT_DIAMETER_PARAM : BuiltInParameter.RBS_CURVE_DIAMETER_PARAM;
+        private BuiltInParameter WidthParameter => domain == Domain.DomainCableTrayConduit ? BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM : BuiltInParameter.RBS_CURVE_WIDTH_PARAM;
+        private BuiltInParameter HeightParameter => domain == Domain.DomainCableTrayConduit ? BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM : BuiltInParameter.RBS_CURVE_HEIGHT_PARAM;
+        public double Diameter { get => Value(DiameterParameter); set => Set(DiameterParameter, value); }
+        public double Width { get => Value(WidthParameter); set => Set(WidthParameter, value); }
+        public double Height { get => Value(HeightParameter); set => Set(HeightParameter, value); }
         internal double Value(BuiltInParameter p) => get_Parameter(p)?.AsDouble() ?? 0;
         internal void Set(BuiltInParameter p, double value) { EnsureParameter(p, StorageType.Double).Set(value); foreach (var c in connectors.list) { c.Radius = Diameter / 2; c.Width = Width; c.Height = Height; } }
         /// <summary>Places the curve and its two end connectors.</summary>
