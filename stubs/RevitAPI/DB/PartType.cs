@@ -15,18 +15,18 @@ namespace Autodesk.Revit.DB
 {
     public enum PartType
     {
-        Cap = 0,
-        Elbow = 1,
-        PanelBoard = 2,
-        SpudAdjustable = 3,
-        SwitchBoard = 4,
-        TapAdjustable = 5,
-        TapPerpendicular = 6,
-        Tee = 7,
-        Transformer = 8,
-        Transition = 9,
-        TransitionPiece = 10,
-        Undefined = 11,
-        Union = 12
+        Cap = 100,
+        Elbow = 101,
+        PanelBoard = 102,
+        SpudAdjustable = 103,
+        SwitchBoard = 104,
+        TapAdjustable = 105,
+        TapPerpendicular = 106,
+        Tee = 107,
+        Transformer = 108,
+        Transition = 109,
+        TransitionPiece = 110,
+        Undefined = 0,
+        Union = 111
     }
 }
