@@ -1,0 +1,25 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ConnectorType, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public enum ConnectorType
+    {
+        ColdWater = 0,
+        Curve = 1,
+        End = 2,
+        Logical = 3,
+        Physical = 4,
+        Sewer = 5
+    }
+}

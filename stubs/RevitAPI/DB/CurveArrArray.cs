@@ -1,0 +1,24 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.CurveArrArray, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public class CurveArrArray : APIObject, IEnumerable
+    {
+        private readonly List<CurveArray> items = new List<CurveArray>();
+        public int Size => items.Count;
+        public void Append(CurveArray item) => items.Add(item);
+        public CurveArray get_Item(int index) => items[index];
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+}

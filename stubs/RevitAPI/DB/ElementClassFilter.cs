@@ -1,0 +1,24 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.ElementClassFilter, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public class ElementClassFilter : ElementQuickFilter
+    {
+        private readonly Type type;
+        public ElementClassFilter(Type type) : this(type, false) { }
+        public ElementClassFilter(Type type, bool inverted) : base(inverted) { this.type = type; }
+        public Type ElementClass => type;
+        internal override bool Test(Element element) => type.IsInstanceOfType(element);
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.FilterRule, written from the add-ins' calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class FilterRule : IDisposable
+    {
+        internal ElementId parameterId;
+        public ElementId GetRuleParameter() => parameterId;
+        internal Parameter Find(Element element) => element.parameters.FirstOrDefault(p => p.Id == parameterId);
+        public abstract bool ElementPasses(Element element);
+        public void Dispose() { }
+    }
+}
