@@ -6,7 +6,7 @@ using System.Windows.Interop;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using BelviLix.PluginManager.PluginManagerLib.Properties;
+using BelviLix.PluginManager.PluginManagerWPF.Properties;
 using BelviLix.PluginManager.PluginManagerWPF;
 using BelviLix.PluginManager.PluginManagerWPF.Models;
 using BelviLix.PluginManager.PluginManagerWPF.Utils;

@@ -8,7 +8,7 @@ using System.Threading;
 using System.Xml.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using BelviLix.PluginManager.PluginManagerLib.Properties;
+using BelviLix.PluginManager.PluginManagerWPF.Properties;
 using BelviLix.PluginManager.PluginManagerWPF;
 using BelviLix.PluginManager.PluginManagerWPF.Models;
 using BelviLix.PluginManager.PluginManagerWPF.Utils;
@@ -104,19 +104,16 @@ namespace BelviLix.PluginManager.PluginManagerLoaderMcRevit
 
                         bool isLoaded = false;
                         XElement xElement = XElement.Parse(File.ReadAllText(file));
-                        // An add-in counts as already loaded when the text of the matching element
+                        // An add-in counts as already loaded when the text of its Assembly element
                         // appears in the name of any module in the current process.
-                        XElement assembly = xElement.Elements("RevitAddIns")
-                            .FirstOrDefault(x =>
-                            x.Elements("AddIn").Any(y =>
-                            y.Elements("Assembly").Any()));
+                        XElement assembly = xElement.Elements("AddIn").Elements("Assembly").FirstOrDefault();
 
 
                         if (assembly != null)
                         {
                             foreach (ProcessModule module in Process.GetCurrentProcess().Modules)
                             {
-                                if (module.ToString().Contains(assembly.ToString()))
+                                if (module.ToString().Contains(assembly.Value))
                                 {
                                     isLoaded = true;
                                     break;

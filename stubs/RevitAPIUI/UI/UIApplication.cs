@@ -10,7 +10,7 @@ using Autodesk.Revit.UI.Events;
 
 namespace Autodesk.Revit.UI
 {
-    public class UIApplication : IDisposable
+    public partial class UIApplication : IDisposable
     {
         public UIApplication(Application application) { Application = application; }
         public Application Application { get; }

@@ -10,7 +10,7 @@ using Autodesk.Revit.UI.Events;
 
 namespace Autodesk.Revit.UI
 {
-    public class UIControlledApplication
+    public partial class UIControlledApplication
     {
         internal readonly List<string> tabs = new List<string>();
         internal readonly List<RibbonPanel> panels = new List<RibbonPanel>();
