@@ -14,7 +14,11 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     Data = 0x02,
     CalcResult = 0x04,
     Solution = 0x08,
-    Engine = 0x10
+    Engine = 0x10,
+    // The calculation engine fills its components from the engine properties, and a switchboard
+    // from the data properties (Range, IP, LvBoardName).
+    StartupAlternatives = Engine,
+    BusParameters = Data
   }
   #endregion ColEnum
 

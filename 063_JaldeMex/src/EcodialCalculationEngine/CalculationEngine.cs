@@ -28,6 +28,7 @@ using JaldeMex.CustomerSoftware.SRP.CurveAccessor;
 using ElectricalProject = JaldeMex.EAP.FunctionalBlockBuilder.ElectricalProject;
 using NetCircuitBreaker = JaldeMex.EAP.FunctionalBlockBuilder.NetCircuitBreaker;
 using NetCircuitBreakerComponent = JaldeMex.CustomerSoftware.Kernel.ElectricalTopology.NetCircuitBreaker;
+using NetFuseCombinationUnit = JaldeMex.CustomerSoftware.Kernel.ElectricalTopology.NetFuseCombinationUnit;
 using DiscriminationCB = JaldeMex.EAP.FunctionalBlockBuilder.DiscriminationCB;
 using DiscriminationResult = JaldeMex.EAP.FunctionalBlockBuilder.DiscriminationResult;
 using SwitchgearSolution = JaldeMex.CustomerSoftware.SRP.CurveAccessor.SwitchgearSolution;
@@ -49,10 +50,10 @@ namespace EcodialCalculationEngine
 
         }
 
-        private FunctionalBlock AddFuncBlock(KernelController kc, FunctionalBlockTypeEnumeration fbType)
+        private FunctionalBlock AddFuncBlock(KernelController kc, FunctionalBunchTypeEnumeration fbType)
         {
             var useCase = (UseCaseElectricalNetworkAddFunctionalBlock)kc.GetUseCase(KernelUseCaseTypeEnumeration.ElectricalNetworkAddFunctionalBlock);
-            useCase.LaunchUseCase(fbType);
+            useCase.LaunchUseCase((FunctionalBlockTypeEnumeration)fbType);
             // Returns the block the use case just created. This relies on
             // FunctionalBlocks_FunctionalBlockAdded having appended it to blocks, so it is only
             // valid while that handler is subscribed, as it is during the network-building loop in
@@ -670,7 +671,7 @@ namespace EcodialCalculationEngine
                     {
                         switch (enc.ElectricalNetworkComponentType)
                         {
-                            case ElectricalNetworkComponentTypeEnumeration.CircuitBreaker:
+                            case ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker:
                                 NetCircuitBreakerComponent circuitBreak = enc as NetCircuitBreakerComponent;
                                 if (circuitBreak == null)
                                 {
@@ -769,7 +770,7 @@ namespace EcodialCalculationEngine
                     {
                         switch (enc.ElectricalNetworkComponentType)
                         {
-                            case ElectricalNetworkComponentTypeEnumeration.CircuitBreaker:
+                            case ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker:
                                 NetCircuitBreakerComponent circuitBreak = enc as NetCircuitBreakerComponent;
                                 if (circuitBreak == null)
                                 {
@@ -862,7 +863,7 @@ namespace EcodialCalculationEngine
                     {
                         switch (enc.ElectricalNetworkComponentType)
                         {
-                            case ElectricalNetworkComponentTypeEnumeration.CircuitBreaker:
+                            case ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker:
                                 NetCircuitBreakerComponent circuitBreak = enc as NetCircuitBreakerComponent;
                                 if (circuitBreak == null)
                                 {
@@ -957,7 +958,7 @@ namespace EcodialCalculationEngine
                     {
                         switch (enc.ElectricalNetworkComponentType)
                         {
-                            case ElectricalNetworkComponentTypeEnumeration.CircuitBreaker:
+                            case ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker:
                                 NetCircuitBreakerComponent circuitBreak = enc as NetCircuitBreakerComponent;
                                 if (circuitBreak == null)
                                 {
@@ -1060,7 +1061,7 @@ namespace EcodialCalculationEngine
                     {
                         switch (enc.ElectricalNetworkComponentType)
                         {
-                            case ElectricalNetworkComponentTypeEnumeration.CircuitBreaker:
+                            case ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker:
                                 NetCircuitBreakerComponent circuitBreak = enc as NetCircuitBreakerComponent;
                                 if (circuitBreak == null)
                                 {
@@ -1165,7 +1166,7 @@ namespace EcodialCalculationEngine
                     {
                         switch (enc.ElectricalNetworkComponentType)
                         {
-                            case ElectricalNetworkComponentTypeEnumeration.CircuitBreaker:
+                            case ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker:
                                 NetCircuitBreakerComponent circuitBreak = enc as NetCircuitBreakerComponent;
                                 if (circuitBreak == null)
                                 {
@@ -1401,7 +1402,7 @@ namespace EcodialCalculationEngine
             {
                 switch (enc.ElectricalNetworkComponentType)
                 {
-                    case ElectricalNetworkComponentTypeEnumeration.CircuitBreaker:
+                    case ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker:
                         NetCircuitBreakerComponent circuitBreaker = enc as NetCircuitBreakerComponent;
                         if (circuitBreaker == null)
                         {
@@ -1415,7 +1416,7 @@ namespace EcodialCalculationEngine
                         }
                         break;
 
-                    case ElectricalNetworkComponentTypeEnumeration.FuseCombinationUnit:
+                    case ElectricalNetworkComponentTypeEnumeration.NetFuseCombinationUnit:
                         NetFuseCombinationUnit fuseCombinationUnit = enc as NetFuseCombinationUnit;
                         if (fuseCombinationUnit == null)
                         {
@@ -1446,7 +1447,7 @@ namespace EcodialCalculationEngine
             {
                 switch (enc.ElectricalNetworkComponentType)
                 {
-                    case ElectricalNetworkComponentTypeEnumeration.CircuitBreaker:
+                    case ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker:
                         NetCircuitBreakerComponent circuitBreaker = enc as NetCircuitBreakerComponent;
                         if (circuitBreaker == null)
                         {
@@ -1468,7 +1469,7 @@ namespace EcodialCalculationEngine
                         }
                         break;
 
-                    case ElectricalNetworkComponentTypeEnumeration.FuseCombinationUnit:
+                    case ElectricalNetworkComponentTypeEnumeration.NetFuseCombinationUnit:
                         NetFuseCombinationUnit fuseCombinationUnit = enc as NetFuseCombinationUnit;
                         if (fuseCombinationUnit == null)
                         {
@@ -1509,7 +1510,7 @@ namespace EcodialCalculationEngine
             {
                 switch (enc.ElectricalNetworkComponentType)
                 {
-                    case ElectricalNetworkComponentTypeEnumeration.CircuitBreaker:
+                    case ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker:
                         NetCircuitBreakerComponent circuitBreaker = enc as NetCircuitBreakerComponent;
                         if (circuitBreaker == null)
                         {

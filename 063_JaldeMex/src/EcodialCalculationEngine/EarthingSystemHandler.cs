@@ -47,7 +47,7 @@ namespace EcodialCalculationEngine
 
             // Converts between two earthing enumerations of the same name from different
             // namespaces; the conversion between them is not shown in this file.
-            JaldeMex.CustomerSoftware.Kernel.ElectricalResources.SystemEarthingArrangementEnumeration ea = bunchSea;
+            JaldeMex.CustomerSoftware.Kernel.ElectricalResources.SystemEarthingArrangementEnumeration ea = (JaldeMex.CustomerSoftware.Kernel.ElectricalResources.SystemEarthingArrangementEnumeration)bunchSea;
 
             bool done = ucChangeNetworkSea.LaunchUseCase(ea);
             return done;

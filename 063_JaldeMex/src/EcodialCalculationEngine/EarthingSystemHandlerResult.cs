@@ -7,9 +7,6 @@ using JaldeMex.CustomerSoftware.Kernel.ElectricalSolutionRuntimeData;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalSolutionRuntimeData.Data;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
 using JaldeMex.CustomerSoftware.Kernel.Notifying;
-using JaldeMex.EAP.Common.Enums.ProjectEnums;
-using JaldeMex.EAP.Common.ProjectData;
-using JaldeMex.EAP.Common.SourceData;
 using JaldeMex.EAP.FunctionalBlockBuilder;
 
 namespace EcodialCalculationEngine

@@ -1,4 +1,3 @@
-using EcodialCalculationEngine = JaldeMex.EAP.APIs.EcodialCalculationEngine;
 using FunctionalBlockBuilder = JaldeMex.EAP.FunctionalBlockBuilder;
 using KC = JaldeMex.CustomerSoftware.Kernel.Controller;
 using System.Diagnostics.CodeAnalysis;

@@ -17,7 +17,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
     /// </summary>
     class BtsDistributionManualChoiceController : ManualChoiceControllerBase
     {
-        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.BtsDistribution;
+        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.NetBtsDistribution;
 
         internal override void Execute(KernelController kc, JaldeMex.EAP.FunctionalBlockBuilder.NetComponent bunchComp, CustomerSoftware.Kernel.ElectricalTopology.ElectricalNetworkComponent enc)
         {

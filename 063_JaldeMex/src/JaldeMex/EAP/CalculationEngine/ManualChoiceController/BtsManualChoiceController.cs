@@ -17,7 +17,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
     /// </summary>
     class BtsManualChoiceController : ManualChoiceControllerBase
     {
-        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.Bts;
+        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.NetBts;
 
         internal override void Execute(KernelController kc, JaldeMex.EAP.FunctionalBlockBuilder.NetComponent bunchComp, CustomerSoftware.Kernel.ElectricalTopology.ElectricalNetworkComponent enc)
         {

@@ -12,7 +12,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
     /// </summary>
     class CableManualChoiceController : ManualChoiceControllerBase
     {
-        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.Cable;
+        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.NetCable;
 
         internal override void Execute(KernelController kc, JaldeMex.EAP.FunctionalBlockBuilder.NetComponent bunchComp, CustomerSoftware.Kernel.ElectricalTopology.ElectricalNetworkComponent enc)
         {

@@ -15,7 +15,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
     /// </summary>
     class CircuitBreakerManualController : ManualChoiceControllerBase
     {
-        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.CircuitBreaker;
+        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker;
 
         internal override void Execute(KernelController kc, JaldeMex.EAP.FunctionalBlockBuilder.NetComponent bunchComp, CustomerSoftware.Kernel.ElectricalTopology.ElectricalNetworkComponent enc)
         {

@@ -11,7 +11,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
     {
         public override ElectricalNetworkComponentTypeEnumeration Key
         {
-            get { return ElectricalNetworkComponentTypeEnumeration.FuseCombinationUnit; }
+            get { return ElectricalNetworkComponentTypeEnumeration.NetFuseCombinationUnit; }
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
 		{
 			get
 			{
-				return FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration.Switch;
+				return FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration.NetSwitch;
 			}
 		}
 

@@ -1,0 +1,13 @@
+// Stand-in for the external electrical calculation kernel (can't be had here): own small code, called members only.
+namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
+{
+    using System;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalProperties;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.Neutral.MethodOfInstallation;
+
+    public class AsynchronousMotor : Load
+    {
+        /// <summary>Rated current at 400 V, in A; 0 means it is worked out from Pr.</summary>
+        public double Ir400V { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the external electrical calculation kernel (can't be had here): own small code, called members only.
+namespace JaldeMex.CustomerSoftware.Kernel.ElectricalTopology
+{
+    using System;
+    using System.Collections.Generic;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalProperties;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Solutions;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology.Events;
+    using ComponentType = JaldeMex.EAP.FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration;
+
+    /// <summary>A group of network components, by id.</summary>
+    public class ComponentsGroup : NetworkItem
+    {
+        public Dictionary<Guid, ElectricalNetworkComponent> ElectricalComponents { get; } = new Dictionary<Guid, ElectricalNetworkComponent>();
+    }
+}

@@ -1,0 +1,43 @@
+// Stand-in for the external electrical calculation kernel (can't be had here): own small code, called members only.
+namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalProperties;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalResources;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Solutions;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Solutions.Neutral;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Wishes;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
+
+    /// <summary>Fuse combination unit choice.</summary>
+    public class FuseManualChoiceController : ManualChoiceController
+    {
+        public FuseManualChoiceController(ElectricalNetworkComponent owner) : base(owner) { }
+        public SelectionProperty Range { get; } = new SelectionProperty("MC.FCU.Range", "FuseRange");
+        public BooleanElectricalProperty HasFuseCarrier { get; } = new BooleanElectricalProperty("MC.FCU.HasFuseCarrier", true);
+        public BooleanElectricalProperty HasNeutralFuse { get; } = new BooleanElectricalProperty("MC.FCU.HasNeutralFuse");
+        public SelectionProperty FuseTechnology { get; } = new SelectionProperty("MC.FCU.FuseTechnology", "gG", "aM");
+        public SelectionProperty FuseType { get; } = new SelectionProperty("MC.FCU.FuseType", "NH", "Cylindrical");
+        public SelectionProperty FuseSize { get; } = new SelectionProperty("MC.FCU.FuseSize", "00", "1", "2", "3");
+        public SelectionProperty PhaseRating { get; } = new SelectionProperty("MC.FCU.PhaseRating", () => Catalogue.StandardRatings.Where(r => r <= 630).Select(Text));
+        public SelectionProperty NeutralRating { get; } = new SelectionProperty("MC.FCU.NeutralRating", () => Catalogue.StandardRatings.Where(r => r <= 630).Select(Text));
+        public SelectionProperty FuseCarrierRange { get; } = new SelectionProperty("MC.FCU.FuseCarrierRange", "CarrierRange");
+        public SelectionProperty FuseCarrierDesignation { get; } = new SelectionProperty("MC.FCU.FuseCarrierDesignation", "FC160", "FC400", "FC630");
+        public SelectionProperty FuseCarrierPolarity { get; } = new SelectionProperty("MC.FCU.FuseCarrierPolarity", "3P", "4P");
+
+        public override Solution BuildSolution()
+        {
+            double rating;
+            if (!double.TryParse(PhaseRating.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out rating)) return null;
+            return new FuseCombinationUnitSolution { Rating = rating, SolutionLabel = string.Format("{0} - {1} - {2}A", FuseTechnology.Value, FuseSize.Value, rating) };
+        }
+
+        public static Solution BuildDbSolutionFromUserSelection(string technology, string size, double rating)
+        {
+            return new FuseCombinationUnitSolution { Rating = rating, SolutionLabel = string.Format("{0} - {1} - {2}A", technology, size, rating) };
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the external electrical calculation kernel (can't be had here): own small code, called members only.
+namespace JaldeMex.SRP.Discrimination
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
+    using System.Windows;
+    using JaldeMex.CustomerSoftware.Kernel;
+    using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Wishes;
+    using JaldeMex.CustomerSoftware.SRP.CurveAccessor;
+
+    /// <summary>The tripping bands of a downstream and an upstream breaker, as (current A, time s) points.</summary>
+    public class ProtectionCouples
+    {
+        public List<Point> DownstreamLowPoints { get; } = new List<Point>();
+        public List<Point> DownstreamHightPoints { get; } = new List<Point>();
+        public List<Point> UpstreamLowPoints { get; } = new List<Point>();
+        public List<Point> UpstreamHightPoints { get; } = new List<Point>();
+    }
+}

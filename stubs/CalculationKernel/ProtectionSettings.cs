@@ -1,0 +1,17 @@
+// Stand-in for the external electrical calculation kernel (can't be had here): own small code, called members only.
+namespace JaldeMex.CustomerSoftware.SRP.CurveAccessor
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Collections.ObjectModel;
+    using System.Linq;
+    using JaldeMex.CustomerSoftware.Kernel;
+    using JaldeMex.EAP.FunctionalBlockBuilder;
+
+    public class ProtectionSettings
+    {
+        public ThermalSettings ThermalSettings { get; } = new ThermalSettings();
+        public MagneticSettings MagneticSettings { get; } = new MagneticSettings();
+        public InstantaneousSettings InstantaneousSettings { get; } = new InstantaneousSettings();
+    }
+}
