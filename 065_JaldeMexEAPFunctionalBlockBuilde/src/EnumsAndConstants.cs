@@ -40,7 +40,9 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     Unknown,
     Information,
     Error,
-    Warning
+    Warning,
+    // The calculation engine's (063) value for a message of no known criticity.
+    None
   }
   #endregion
 }

@@ -15,5 +15,14 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         GetTripUnitCurve = 5,
         GetTripUnitRating = 6,
         GetBreakingCapacity = 7,
+        // Names the calculation engine (063) reads.
+        BreakingDesignationList,
+        CaptionList,
+        PolesCountList,
+        ProtectionDeviceDesignationList,
+        ProtectionDeviceRatingList,
+        RangesList,
+        RatingsList,
+        StandardsList,
     }
 }

@@ -18,5 +18,17 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         GetFuseCarrierDesignation = 8,
         GetFuseCarrierPolarity = 9,
         GetBreakingCapacity = 10,
+        // Names the calculation engine (063) reads.
+        GetBreakingCapacityList,
+        GetFuseCarrierDesignationList,
+        GetFuseCarrierRangeList,
+        GetFuseSizeList,
+        GetFuseTypeList,
+        GetHasNeutralFuseList,
+        GetNeutralRatingList,
+        GetOfferRangeList,
+        GetPhaseRatingList,
+        GetPolesMountingList,
+        GetStandardList,
     }
 }

@@ -17,5 +17,18 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         GetIcm = 8,
         GetIcw = 9,
         GetIcwBreakingTime = 10,
+        // Names the calculation engine (063) reads.
+        BreakVisibilityList,
+        DesignationList,
+        GetSwitchRange,
+        IcmList,
+        IcwBreakingTimeList,
+        IcwList,
+        MotorMechanismList,
+        PolesList,
+        RangesList,
+        RatingList,
+        RemoteOpeningList,
+        WithdrawalList,
     }
 }

@@ -9,5 +9,10 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         GetLosses = 1,
         GetPrimaryConnection = 2,
         GetSecondaryConnection =3,
+        // Names the calculation engine (063) reads.
+        GetInsulationList,
+        GetLossesTypeList,
+        GetPrimaryConnectionList,
+        GetSeconadryConnectionList,
     }
 }

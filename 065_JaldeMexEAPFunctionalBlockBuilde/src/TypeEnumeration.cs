@@ -7,6 +7,10 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     {
         Sizing = 1,
         Discrimination = 2,
-        Cascading = 3
+        Cascading = 3,
+        // Names the calculation engine (063) reads.
+        Network,
+        Panel,
+        Switchboard,
     }
 }

@@ -11,8 +11,8 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalPropert
     {
         public BooleanElectricalProperty(string key, bool value = false) : base(key, value)
         {
-            ValueList["True"] = "Yes";
-            ValueList["False"] = "No";
+            ValueList[true] = "Yes";
+            ValueList[false] = "No";
         }
         public override bool TrySet(object value)
         {

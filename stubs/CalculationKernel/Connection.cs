@@ -12,6 +12,9 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalTopology
     /// <summary>A link from a terminal of one block to a terminal of another.</summary>
     public class Connection
     {
+        /// <summary>A connection not yet placed; it carries the phase connection choice.</summary>
+        public Connection() { }
+        public StringElectricalProperty PhaseConnection { get; } = new StringElectricalProperty("CNX.ATT.PhaseConnection", "L1L2L3N", "L1L2L3N", "L1N", "L2N", "L3N") { DefaultValue = "L1L2L3N" };
         public Connection(FunctionalBlock from, TerminalType fromTerminal, FunctionalBlock to, TerminalType toTerminal)
         {
             From = from; FromTerminal = fromTerminal; To = to; ToTerminal = toTerminal;

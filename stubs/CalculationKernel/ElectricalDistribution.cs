@@ -14,7 +14,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
         public StringElectricalProperty FuseTechnology { get; } = new StringElectricalProperty("ED.ATT.FuseTechnology", "gG");
         public BooleanElectricalProperty IsFuseSizedAlone { get; } = new BooleanElectricalProperty("ED.ATT.IsFuseSizedAlone");
         public CableCsaProperty CablesMaxCsaRequested { get; } = new CableCsaProperty("ED.ATT.CablesMaxCsaRequested", 300);
-        public DoubleElectricalProperty CablesNeutralPhaseCsaRequested { get; } = new DoubleElectricalProperty("ED.ATT.CablesNeutralPhaseCsaRequested", 1);
+        public StringElectricalProperty CablesNeutralPhaseCsaRequested { get; } = new StringElectricalProperty("ED.ATT.CablesNeutralPhaseCsaRequested", "Full");
         public DoubleElectricalProperty CablesAirAmbientTemperature { get; } = new DoubleElectricalProperty("ED.ATT.CablesAirAmbientTemperature", 30);
         public DoubleElectricalProperty CablesGroundAmbientTemperature { get; } = new DoubleElectricalProperty("ED.ATT.CablesGroundAmbientTemperature", 20);
         public DoubleElectricalProperty CablesMaxDeltaU { get; } = new DoubleElectricalProperty("ED.ATT.CablesMaxDeltaU", 5);

@@ -20,11 +20,13 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalPropert
         public double Minimum { get; set; } = double.MinValue;
         public double Maximum { get; set; } = double.MaxValue;
         public bool IsLocked { get; set; }
-        /// <summary>Allowed values by key (the key is what is stored, the value what is shown).</summary>
-        public virtual Dictionary<string, string> ValueList { get; set; } = new Dictionary<string, string>();
-        public List<string> AllowedDisplayedValues { get { return ValueList.Values.ToList(); } }
+        /// <summary>The allowed values, keyed by stored value, with the text shown for each.</summary>
+        protected abstract System.Collections.IDictionary Listed { get; }
+        public List<string> AllowedDisplayedValues { get { return Listed.Values.Cast<object>().Select(v => Convert.ToString(v, CultureInfo.CurrentCulture)).ToList(); } }
         public abstract object RawValue { get; }
         public abstract bool TrySet(object value);
+        public object ReadValue() { return RawValue; }
+        public void WriteValue(object value) { if (TrySet(value)) IsLocked = true; }
         public virtual string DisplayedValue
         {
             get { return Convert.ToString(RawValue, CultureInfo.CurrentCulture) ?? string.Empty; }
@@ -40,7 +42,9 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalPropert
         public bool ChangePropertyDelegateToCall(ElectricalComponent component, ElectricalProperty property, object value, object context)
         {
             var target = property ?? this;
-            if (target.ValueList.Count > 0 && value is string s && !target.ValueList.ContainsKey(s) && !target.ValueList.ContainsValue(s))
+            var listed = target.Listed;
+            if (listed.Count > 0 && value is string s && !listed.Keys.Cast<object>().Any(k => Convert.ToString(k, CultureInfo.CurrentCulture) == s)
+                && !listed.Values.Cast<object>().Any(v => Convert.ToString(v, CultureInfo.CurrentCulture) == s))
             {
                 return false;
             }
@@ -52,8 +56,8 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalPropert
         /// <summary>Selects the index-th entry of ValueList; an index outside the list selects nothing.</summary>
         public bool SelectInValueList(int index)
         {
-            if (index < 0 || index >= ValueList.Count) return false;
-            return TrySet(ValueList.Keys.ElementAt(index));
+            if (index < 0 || index >= Listed.Count) return false;
+            return TrySet(Listed.Keys.Cast<object>().ElementAt(index));
         }
 
         public override string ToString() { return Convert.ToString(RawValue, CultureInfo.CurrentCulture) ?? string.Empty; }

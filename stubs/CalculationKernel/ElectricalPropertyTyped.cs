@@ -12,6 +12,10 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalPropert
         public ElectricalPropertyTyped(string key) : base(key) { }
         public ElectricalPropertyTyped(string key, T value) : base(key) { Value = value; }
         public T Value { get; set; }
+        public T DefaultValue { get; set; }
+        /// <summary>Allowed values by stored value (the text is what is shown).</summary>
+        public virtual Dictionary<T, string> ValueList { get; set; } = new Dictionary<T, string>();
+        protected override System.Collections.IDictionary Listed { get { return ValueList; } }
         public override object RawValue { get { return Value; } }
         public void WriteValue(T value) { Value = value; IsLocked = true; }
         public override bool TrySet(object value)

@@ -15,7 +15,8 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
     /// <summary>Fuse combination unit choice.</summary>
     public class FuseManualChoiceController : ManualChoiceController
     {
-        public FuseManualChoiceController(ElectricalNetworkComponent owner) : base(owner) { }
+        public FuseManualChoiceController(ElectricalNetworkComponent owner, int voltage) : base(owner) { }
+        public bool IsFullDatabaseCatalog { get; set; }
         public SelectionProperty Range { get; } = new SelectionProperty("MC.FCU.Range", "FuseRange");
         public BooleanElectricalProperty HasFuseCarrier { get; } = new BooleanElectricalProperty("MC.FCU.HasFuseCarrier", true);
         public BooleanElectricalProperty HasNeutralFuse { get; } = new BooleanElectricalProperty("MC.FCU.HasNeutralFuse");
@@ -35,9 +36,17 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
             return new FuseCombinationUnitSolution { Rating = rating, SolutionLabel = string.Format("{0} - {1} - {2}A", FuseTechnology.Value, FuseSize.Value, rating) };
         }
 
-        public static Solution BuildDbSolutionFromUserSelection(string technology, string size, double rating)
+        /// <summary>The catalogue fuse that matches the choice, or null.</summary>
+        public static Solution BuildDbSolutionFromUserSelection(IFuseProtectionChoice choice)
         {
-            return new FuseCombinationUnitSolution { Rating = rating, SolutionLabel = string.Format("{0} - {1} - {2}A", technology, size, rating) };
+            var fuse = ElectricalSolutionRuntimeData.FuseCombinationUnitRuntimeDatabase.ReadFuseOfferData().FirstOrDefault(f =>
+                f.FuseTechnology == choice.Technology && f.FuseType == choice.FuseType && f.FuseSize == choice.FuseSize && f.Rating.Equals(choice.Rating));
+            if (fuse == null) return null;
+            return new FuseCombinationUnitSolution
+            {
+                Rating = fuse.Rating, PhaseBreakingCapacity = fuse.BreakingCapacity,
+                SolutionLabel = string.Format("{0} - {1} - {2}A", fuse.FuseTechnology, fuse.FuseSize, fuse.Rating),
+            };
         }
     }
 }

@@ -16,5 +16,6 @@ namespace JaldeMex.CustomerSoftware.Kernel.Controller
         NewProject, SaveProject, ElectricalNetworkAddFunctionalBlock, ElectricalNetworkConnectComponent, CalculateNetwork, VerifySelectivity,
         ChangeNetworkSystemEarthingArrangement, CreateManualChoiceController, SwitchgearCreateManualChoiceController, SetManualChoiceController,
         DispatchingSetManualChoiceController, RcdCreateManualChoiceController, RcdSetManualChoiceController, CreateRcdManualChoiceControler, SetRcdManualChoiceControler,
+        RCDCreateManualChoiceController, RCDSetManualChoiceController,
     }
 }

@@ -15,7 +15,11 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
     /// <summary>Residual current device choice.</summary>
     public class RcdManualChoiceController : ManualChoiceController
     {
-        public RcdManualChoiceController(ElectricalNetworkComponent owner) : base(owner) { }
+        public RcdManualChoiceController(ElectricalNetworkComponent owner, int voltage, RcdLocation location, SwitchgearStandardTypeOf standard) : base(owner)
+        {
+            Location = location;
+        }
+        public RcdLocation Location { get; }
         public SelectionProperty Implementation { get; } = new SelectionProperty("MC.RCD.Implementation", "Integrated", "AddOn", "Separate");
         public SelectionProperty Class { get; } = new SelectionProperty("MC.RCD.Class", "AC", "A", "B");
         public SelectionProperty Designation { get; } = new SelectionProperty("MC.RCD.Designation", "RCD25", "RCD63");

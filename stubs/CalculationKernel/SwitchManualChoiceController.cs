@@ -16,6 +16,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
     public class SwitchManualChoiceController : ManualChoiceController
     {
         public SwitchManualChoiceController(ElectricalNetworkComponent owner) : base(owner) { }
+        public bool IsFullDatabaseCatalog { get; set; }
         public SelectionProperty Range { get; } = new SelectionProperty("MC.SW.Range", "SwitchRange");
         public SelectionProperty Designation { get; } = new SelectionProperty("MC.SW.Designation", "SW63", "SW160", "SW630");
         public SelectionProperty Rating { get; } = new SelectionProperty("MC.SW.Rating", () => Catalogue.StandardRatings.Where(r => r >= 40 && r <= 630).Select(Text));

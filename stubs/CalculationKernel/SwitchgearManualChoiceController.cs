@@ -15,8 +15,9 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
     /// <summary>Circuit breaker choice: usage, range, breaker, rating, poles, trip unit and its rating, from the catalogue.</summary>
     public class SwitchgearManualChoiceController : ManualChoiceController
     {
-        public SwitchgearManualChoiceController(ElectricalNetworkComponent owner) : base(owner)
+        public SwitchgearManualChoiceController(ElectricalNetworkComponent owner, SwitchgearStandardTypeOf standard, int voltage) : base(owner)
         {
+            Voltage = voltage;
             StandardTypeOf = new SelectionProperty("MC.CB.StandardTypeOf", Enum.GetNames(typeof(SwitchgearStandardTypeOf)));
             Range = new SelectionProperty("MC.CB.Range", () => Fits().Select(b => b.Range));
             BreakDeviceDesignation = new SelectionProperty("MC.CB.BreakDeviceDesignation", () => Fits().Where(b => b.Range == Range.Value).Select(b => b.Designation));
@@ -24,7 +25,9 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
             PolesCount = new SelectionProperty("MC.CB.PolesCount", () => Selected().Where(b => Text(b.Rating) == Rating.Value).SelectMany(b => b.Poles));
             ProtectDeviceDesignation = new SelectionProperty("MC.CB.ProtectDeviceDesignation", () => Selected().Where(b => Text(b.Rating) == Rating.Value).SelectMany(b => b.Protections));
             ProtectionRating = new SelectionProperty("MC.CB.ProtectionRating", () => Selected().Where(b => Text(b.Rating) == Rating.Value).SelectMany(b => b.ProtectionRatings.Select(Text)));
+            StandardTypeOf.Value = standard.ToString();
         }
+        public int Voltage { get; }
         public SelectionProperty StandardTypeOf { get; }
         public SelectionProperty Range { get; }
         public SelectionProperty BreakDeviceDesignation { get; }
@@ -45,7 +48,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
             double.TryParse(Rating.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out rating);
             double.TryParse(ProtectionRating.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out protectionRating);
             var wishes = new ProtectionWishes(Range.Value, BreakDeviceDesignation.Value, rating, PolesConvertor.GetPoleEnum(PolesCount.Value), ProtectDeviceDesignation.Value, protectionRating, string.Empty);
-            return BuildDbSolutionFromUserSelection(wishes, standard, 400);
+            return BuildDbSolutionFromUserSelection(wishes, standard, Voltage);
         }
 
         /// <summary>The catalogue solution that matches the wishes, or null.</summary>

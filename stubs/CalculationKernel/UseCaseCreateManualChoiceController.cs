@@ -22,12 +22,13 @@ namespace JaldeMex.CustomerSoftware.Kernel.Controller
         public ManualChoiceController CreatedManualChoiceController { get; private set; }
         public bool LaunchUseCase(ElectricalNetworkComponent enc, ManualChoiceControllerSelectionListsSourceEnumeration source)
         {
-            if (type == KernelUseCaseTypeEnumeration.RcdCreateManualChoiceController || type == KernelUseCaseTypeEnumeration.CreateRcdManualChoiceControler)
-                CreatedManualChoiceController = new RcdManualChoiceController(enc);
+            if (type == KernelUseCaseTypeEnumeration.RcdCreateManualChoiceController || type == KernelUseCaseTypeEnumeration.CreateRcdManualChoiceControler
+                || type == KernelUseCaseTypeEnumeration.RCDCreateManualChoiceController)
+                CreatedManualChoiceController = new RcdManualChoiceController(enc, 400, RcdLocation.RcdMain, SwitchgearStandardTypeOf.Industrial);
             else if (enc.ElectricalComponent is ElectricalEquipment.CircuitBreaker)
-                CreatedManualChoiceController = new SwitchgearManualChoiceController(enc);
+                CreatedManualChoiceController = new SwitchgearManualChoiceController(enc, SwitchgearStandardTypeOf.Industrial, 400);
             else if (enc.ElectricalComponent is ElectricalEquipment.FuseCombinationUnit)
-                CreatedManualChoiceController = new FuseManualChoiceController(enc);
+                CreatedManualChoiceController = new FuseManualChoiceController(enc, 400);
             else if (enc.ElectricalComponent is ElectricalEquipment.Switch)
                 CreatedManualChoiceController = new SwitchManualChoiceController(enc);
             else

@@ -10,6 +10,7 @@ using JaldeMex.EAP.FunctionalBlockBuilder;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using NetCircuitBreaker = JaldeMex.EAP.FunctionalBlockBuilder.NetCircuitBreaker;
 
 namespace EcodialCalculationEngine
 {

@@ -18,7 +18,8 @@ using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipmentSizing.Neutral.Utiliti
 
 using JaldeMex.EAP.FunctionalBlockBuilder;
 using System.Threading;
-
+using NetCircuitBreaker = JaldeMex.EAP.FunctionalBlockBuilder.NetCircuitBreaker;
+using NetFuseCombinationUnit = JaldeMex.EAP.FunctionalBlockBuilder.NetFuseCombinationUnit;
 
 namespace JaldeMex.EAP.CalculationEngine
 {

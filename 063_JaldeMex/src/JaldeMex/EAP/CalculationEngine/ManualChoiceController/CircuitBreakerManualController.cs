@@ -6,6 +6,7 @@ using JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
 using JaldeMex.EAP.FunctionalBlockBuilder;
 using System.Linq;
+using NetCircuitBreaker = JaldeMex.EAP.FunctionalBlockBuilder.NetCircuitBreaker;
 
 namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
 {

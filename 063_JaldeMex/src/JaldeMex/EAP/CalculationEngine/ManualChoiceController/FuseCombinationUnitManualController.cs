@@ -4,6 +4,7 @@ using JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
 using JaldeMex.EAP.FunctionalBlockBuilder;
 using System.Linq;
+using NetFuseCombinationUnit = JaldeMex.EAP.FunctionalBlockBuilder.NetFuseCombinationUnit;
 
 namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
 {
@@ -67,7 +68,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
                 index = GetValueIndex(((ElectricalProperty)mc.FuseCarrierPolarity).AllowedDisplayedValues.ToList(), fuseCombinationUnit.FuseCarrierPolarity);
                 mc.Range.SelectInValueList(index);
 
-                var ucSet = (Kernel.Controller.ElecricalComponentUseCases.UseCaseSetManualChoiceController)kc.GetUseCase(KernelUseCaseTypeEnumeration.SetManualChoiceController);
+                var ucSet = (CustomerSoftware.Kernel.Controller.ElecricalComponentUseCases.UseCaseSetManualChoiceController)kc.GetUseCase(KernelUseCaseTypeEnumeration.SetManualChoiceController);
                 // Only after all fuse properties are selected is the controller handed back to the
                 // component; the true flag is passed as given.
                 ucSet.LaunchUseCase(enc, mc, true);
@@ -128,7 +129,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
             index = GetValueIndexFromValue(mc.Tempos.ValueList, fuseCombinationUnit.Tempos);
             mc.Tempos.SelectInValueList(index);
 
-            var ucSet = (Kernel.Controller.ElecricalComponentUseCases.UseCaseSetManualChoiceController)kc.GetUseCase(KernelUseCaseTypeEnumeration.SetRcdManualChoiceControler);
+            var ucSet = (CustomerSoftware.Kernel.Controller.ElecricalComponentUseCases.UseCaseSetManualChoiceController)kc.GetUseCase(KernelUseCaseTypeEnumeration.SetRcdManualChoiceControler);
             // Each RCD property selects on its own value list, so unlike the fuse part the order
             // between them does not share one range.
             ucSet.LaunchUseCase(enc, mc, true);

@@ -1,5 +1,6 @@
 // Stand-in for the external electrical calculation kernel (can't be had here): own small code, called members only.
 namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.Neutral.ElectricalProperties
 {
- internal static class NamespaceMarker { }
+    /// <summary>The choice values of a switchgear's ComponentChangeChoice.</summary>
+    public enum SwitchgearChoice { Protection, NoProtection }
 }
