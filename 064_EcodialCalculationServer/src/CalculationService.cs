@@ -9,6 +9,7 @@ using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.Common;
 using System.ServiceModel;
 using System.Windows;
+using DiscriminationResult = JaldeMex.EAP.FunctionalBlockBuilder.DiscriminationResult;
 
 namespace EcodialCalculationServer
 {
