@@ -17,7 +17,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
         public DoubleElectricalProperty DeltaUMax { get; } = new DoubleElectricalProperty("EC.DC.ATT.DeltaUMax", 5);
         public StringElectricalProperty PEConductorType { get; } = new StringElectricalProperty("EC.CBL.ATT.PEConductorType");
         public StringElectricalProperty SizingCurrentChoice { get; } = new StringElectricalProperty("EC.DC.ATT.SizingCurrentChoice");
-        public DoubleElectricalProperty Thdi { get; } = new DoubleElectricalProperty("EC.DC.ATT.Thdi");
+        public DoubleElectricalProperty Thdi3 { get; } = new DoubleElectricalProperty("EC.DC.ATT.Thdi3");
         public DoubleElectricalProperty KUser { get; } = new DoubleElectricalProperty("EC.DC.ATT.KUser", 1);
     }
 }

@@ -9,7 +9,9 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
     public class LVNetworkFeeder : ElectricalComponent
     {
         public VoltageElectricalProperty Vr { get; } = new VoltageElectricalProperty("EC.SRC.ATT.Vr");
-        public DoubleElectricalProperty Ik { get; } = new DoubleElectricalProperty("EC.SRC.ATT.Ik", 25);
+        /// <summary>Maximum three-phase short-circuit current, A.</summary>
+        public DoubleElectricalProperty Ik3max { get; } = new DoubleElectricalProperty("EC.SRC.ATT.Ik3max", 25000);
+        public DoubleElectricalProperty Ik1min { get; } = new DoubleElectricalProperty("EC.SRC.ATT.Ik1min");
         public DoubleElectricalProperty If { get; } = new DoubleElectricalProperty("EC.SRC.ATT.If");
         public DoubleElectricalProperty CosPhiShortCircuit { get; } = new DoubleElectricalProperty("EC.SRC.ATT.CosPhiShortCircuit", 0.3);
         public DoubleElectricalProperty VoltageDropPercentage { get; } = new DoubleElectricalProperty("EC.SRC.ATT.VoltageDropPercentage");

@@ -37,12 +37,18 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
                 var feeders = sources.Where(s => s.DownstreamBlocks.Contains(busbar)).ToList();
                 var feeder = Component<LVNetworkFeeder>(feeders[0]);
                 var voltage = feeder != null ? feeder.Vr.Value : 400;
-                var ik = feeder != null ? feeder.Ik.Value : 25;
-                var ibBusbar = SizeDistribution(busbar, voltage, ik, 0, ed, messages, ref ok);
+                var ik = feeder != null ? feeder.Ik3max.Value / 1000 : 25;
+                // The busbar current is found first, the incomers are sized on it, then the outgoing feeders are sized
+                // again with the voltage drop of the incomer cable added to theirs.
+                var firstPass = true;
+                var ibBusbar = SizeDistribution(busbar, voltage, ik, 0, ed, new List<LocalizedMessage>(), ref firstPass);
                 foreach (var source in feeders)
                 {
                     ok &= SizeFeeder(source, ibBusbar / feeders.Count, voltage, ik, 0, ed.CablesMaxDeltaU.Value, messages, true);
                 }
+                var incomerDeltaU = feeders.SelectMany(f => f.ElectricalComponents.Keys).Where(NetworkComponentCalculationDictionary.ContainsKey)
+                    .Select(id => NetworkComponentCalculationDictionary[id].CumulatedDeltaU).DefaultIfEmpty(0).Max();
+                SizeDistribution(busbar, voltage, ik, incomerDeltaU, ed, messages, ref ok);
             }
             return ok;
         }
@@ -82,13 +88,13 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
             return load != null ? Math.Min(load.DeltaUMax.Value, ed.PassiveLoadsMaxDeltaU.Value) : ed.CablesMaxDeltaU.Value;
         }
 
-        /// <summary>Ib = Ku · n · P / (√3 · U · cos φ) for three phases, P / (U/√3 · cos φ) for one phase and neutral.</summary>
+        /// <summary>Ib = Ku · n · P / (√3 · U · cos φ) for three phases, Ku · n · P / (U/√3 · cos φ) for one phase and neutral (P in W, U in V).</summary>
         public static double LoadCurrent(Load load, double voltage)
         {
             var motor = load as AsynchronousMotor;
             if (motor != null && motor.Ir400V > 0) return motor.Ir400V * 400 / voltage * load.LoadsNumber.Value;
             var cos = load.CosPhiRated.Value > 0 ? load.CosPhiRated.Value : 1;
-            var p = load.Pr.Value * 1000 * Math.Max(load.LoadsNumber.Value, 1) * (load.Ku.Value > 0 ? load.Ku.Value : 1);
+            var p = load.Pr.Value * Math.Max(load.LoadsNumber.Value, 1) * (load.Ku.Value > 0 ? load.Ku.Value : 1);
             var singlePhase = (load.Polarity.Value ?? string.Empty).StartsWith("1P", StringComparison.OrdinalIgnoreCase)
                 || (load.Polarity.Value ?? string.Empty).StartsWith("P+N", StringComparison.OrdinalIgnoreCase);
             return singlePhase ? p / (voltage / Math.Sqrt(3) * cos) : p / (Math.Sqrt(3) * voltage * cos);

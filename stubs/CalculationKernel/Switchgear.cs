@@ -9,7 +9,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
     public abstract class Switchgear : ElectricalComponent
     {
         public BooleanElectricalProperty HasRcd { get; } = new BooleanElectricalProperty("EC.SWG.ATT.HasRcd");
-        public StringElectricalProperty StandardTypeOf { get; } = new StringElectricalProperty("EC.CB.ATT.StandardTypeOf", "Distribution");
+        public StringElectricalProperty StandardTypeOf { get; } = new StringElectricalProperty("EC.CB.ATT.StandardTypeOf", "Industrial");
         public DoubleElectricalProperty DistanceFromOrigin { get; } = new DoubleElectricalProperty("EC.SWG.ATT.DistanceFromOrigin");
         public StringElectricalProperty EarthLeakageImplementation { get; } = new StringElectricalProperty("EC.SWG.ATT.EarthLeakageImplementation");
         public StringElectricalProperty EarthLeakageClass { get; } = new StringElectricalProperty("EC.SWG.ATT.EarthLeakageClass");
