@@ -22,17 +22,17 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
         public SelectionProperty Insulation { get; } = new SelectionProperty("MC.CBL.Insulation", "PVC", "XLPE");
         public SelectionProperty MultiConductorHasSeparatedPE { get; } = new SelectionProperty("MC.CBL.MultiConductorHasSeparatedPE", "False", "True");
         public SelectionProperty PhaseConductorCore { get; } = new SelectionProperty("MC.CBL.PhaseConductorCore", "Copper", "Aluminium");
-        public SelectionProperty PhaseConductorCrossSectionArea { get; } = new SelectionProperty("MC.CBL.PhaseConductorCrossSectionArea", Sections);
-        public SelectionProperty PhaseConductorNumberOf { get; } = new SelectionProperty("MC.CBL.PhaseConductorNumberOf", "1", "2", "3", "4");
+        public SelectionProperty PhaseConductorCrossSectionArea { get; } = new SelectionProperty("ES.DPS.DC.PhaseConductorCrossSectionArea", Sections);
+        public SelectionProperty PhaseConductorNumberOf { get; } = new SelectionProperty("ES.DPS.DC.PhaseConductorNumberOf", "1", "2", "3", "4");
         public SelectionProperty NeutralConductorCore { get; } = new SelectionProperty("MC.CBL.NeutralConductorCore", "Copper", "Aluminium");
-        public SelectionProperty NeutralConductorCrossSectionArea { get; } = new SelectionProperty("MC.CBL.NeutralConductorCrossSectionArea", Sections);
-        public SelectionProperty NeutralConductorNumberOf { get; } = new SelectionProperty("MC.CBL.NeutralConductorNumberOf", "0", "1", "2");
+        public SelectionProperty NeutralConductorCrossSectionArea { get; } = new SelectionProperty("ES.DPS.DC.NeutralConductorCrossSectionArea", Sections);
+        public SelectionProperty NeutralConductorNumberOf { get; } = new SelectionProperty("ES.DPS.DC.NeutralConductorNumberOf", "0", "1", "2");
         public SelectionProperty PEConductorCore { get; } = new SelectionProperty("MC.CBL.PEConductorCore", "Copper", "Aluminium");
-        public SelectionProperty PEConductorCrossSectionArea { get; } = new SelectionProperty("MC.CBL.PEConductorCrossSectionArea", Sections);
-        public SelectionProperty PEConductorNumberOf { get; } = new SelectionProperty("MC.CBL.PEConductorNumberOf", "0", "1", "2");
+        public SelectionProperty PEConductorCrossSectionArea { get; } = new SelectionProperty("ES.DPS.DC.PEConductorCrossSectionArea", Sections);
+        public SelectionProperty PEConductorNumberOf { get; } = new SelectionProperty("ES.DPS.DC.PEConductorNumberOf", "0", "1", "2");
         public SelectionProperty PENConductorCore { get; } = new SelectionProperty("MC.CBL.PENConductorCore", "Copper", "Aluminium");
-        public SelectionProperty PENConductorCrossSectionArea { get; } = new SelectionProperty("MC.CBL.PENConductorCrossSectionArea", Sections);
-        public SelectionProperty PENConductorNumberOf { get; } = new SelectionProperty("MC.CBL.PENConductorNumberOf", "0", "1", "2");
+        public SelectionProperty PENConductorCrossSectionArea { get; } = new SelectionProperty("ES.DPS.DC.PENConductorCrossSectionArea", Sections);
+        public SelectionProperty PENConductorNumberOf { get; } = new SelectionProperty("ES.DPS.DC.PENConductorNumberOf", "0", "1", "2");
 
         public override Solution BuildSolution()
         {

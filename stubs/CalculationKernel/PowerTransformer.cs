@@ -14,7 +14,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
             SynchronizedElectricalProperties[Sr.Key] = Sr;
         }
         public DoubleElectricalProperty Sr { get; } = new DoubleElectricalProperty("EC.TR2.ATT.Sr", 630);
-        public VoltageElectricalProperty Vr { get; } = new VoltageElectricalProperty("EC.TR2.ATT.Vr");
+        public VoltageElectricalProperty Vr { get; } = new VoltageElectricalProperty("EC.CMP.ATT.Vr");
         public IntegerElectricalProperty VrInput { get; } = new IntegerElectricalProperty("EC.TR2.ATT.VrInput", 20000);
         public ElectricalPropertyTyped<short> VrOutputNoLoad { get; } = new ElectricalPropertyTyped<short>("EC.TR2.ATT.VrOutputNoLoad", 410);
         public IntegerElectricalProperty Frequency { get; } = new IntegerElectricalProperty("EC.TR2.ATT.Frequency", 50);

@@ -20,15 +20,15 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
             Location = location;
         }
         public RcdLocation Location { get; }
-        public SelectionProperty Implementation { get; } = new SelectionProperty("MC.RCD.Implementation", "Integrated", "AddOn", "Separate");
-        public SelectionProperty Class { get; } = new SelectionProperty("MC.RCD.Class", "AC", "A", "B");
-        public SelectionProperty Designation { get; } = new SelectionProperty("MC.RCD.Designation", "RCD25", "RCD63");
-        public SelectionProperty Rating { get; } = new SelectionProperty("MC.RCD.Rating", "25", "40", "63");
-        public SelectionProperty PolesCount { get; } = new SelectionProperty("MC.RCD.PolesCount", "2", "4");
-        public SelectionProperty SensivityMode { get; } = new SelectionProperty("MC.RCD.SensivityMode", "Fixed", "Adjustable");
-        public SelectionProperty Sensivities { get; } = new SelectionProperty("MC.RCD.Sensivities", "0.03", "0.3", "1");
-        public SelectionProperty TempoMode { get; } = new SelectionProperty("MC.RCD.TempoMode", "Instantaneous", "Delayed");
-        public SelectionProperty Tempos { get; } = new SelectionProperty("MC.RCD.Tempos", "0", "0.06", "0.15");
+        public SelectionProperty Implementation { get; } = new SelectionProperty("RCD.MAN.ATT.Implementation", "Integrated", "AddOn", "Separate");
+        public SelectionProperty Class { get; } = new SelectionProperty("RCD.MAN.ATT.Class", "AC", "A", "B");
+        public SelectionProperty Designation { get; } = new SelectionProperty("RCD.MAN.ATT.Designation", "RCD25", "RCD63");
+        public SelectionProperty Rating { get; } = new SelectionProperty("RCD.MAN.ATT.Rating", "25", "40", "63");
+        public SelectionProperty PolesCount { get; } = new SelectionProperty("RCD.MAN.ATT.PolesCount", "2", "4");
+        public SelectionProperty SensivityMode { get; } = new SelectionProperty("RCD.MAN.ATT.SensivityMode", "Fixed", "Adjustable");
+        public SelectionProperty Sensivities { get; } = new SelectionProperty("RCD.MAN.ATT.Sensivities", "0.03", "0.3", "1");
+        public SelectionProperty TempoMode { get; } = new SelectionProperty("RCD.MAN.ATT.TempoMode", "Instantaneous", "Delayed");
+        public SelectionProperty Tempos { get; } = new SelectionProperty("RCD.MAN.ATT.Tempos", "0", "0.06", "0.15");
 
         public override Solution BuildSolution()
         {

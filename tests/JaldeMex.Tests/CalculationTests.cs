@@ -21,6 +21,7 @@ namespace JaldeMex.Tests
             var second = (LoadBunch)factory.Create(new List<NetComponent> { new NetCircuitBreaker { Name = "Q3", Handle = "3C" }, new NetCable { Name = "C3", Length = "20" }, new NetLoad { Name = "L3", Pr = secondPower, CosPhiRated = "0.9" } });
             var project = new ElectricalProject(new ModelDataInfo { Source = source, Distribution = board, Loads = new List<LoadBunch> { first, second } });
             project.Language = new CultureInfo("en-GB");
+            project.Settings = new ProjectSettings { ProjectName = "Tiny" };
             return project;
         }
 
@@ -44,6 +45,31 @@ namespace JaldeMex.Tests
             // The incomer carries both loads: 36.1 A + 12.0 A = 48.1 A, so 50 A.
             var q1 = components.Single(c => ((string)c.Attribute("Name")).StartsWith("Q1|"));
             Assert.Equal("50", (string)q1.Element("Results").Attribute("In"));
+        }
+    
+        [Fact]
+        public void ALoadNoBreakerCanCarryGivesErrorDefectsNamedAfterItsComponent()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "jaldemex-defect", "NeutralFile.xml");
+
+            // 2 MW at 400 V is about 3.6 kA, beyond the largest breaker of the catalogue.
+            var result = new CalculationEngine().Calculate(TinyProject("2000000"), path);
+
+            Assert.False(result.IsCalculationSuccess);
+            var defect = result.DefectList.Single(d => d.Component == "Q2" && d.Criticality == CriticalityEnumeration.Error);
+            Assert.Equal("2B", defect.Handle);
+            Assert.Equal(TypeEnumeration.Network, defect.Type);
+            Assert.False(File.Exists(path));
+        }
+
+        [Fact]
+        public void AProjectWithoutLoadIsRefused()
+        {
+            var project = TinyProject();
+            project.Networks[0].Downstream.Clear();
+
+            var error = Assert.Throws<JaldeMex.EAP.Common.GenericException>(() => new CalculationEngine().Calculate(project, Path.GetTempFileName()));
+            Assert.Equal("No load block to calculate", error.Message);
         }
     }
 }
