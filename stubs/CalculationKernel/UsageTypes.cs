@@ -7,6 +7,7 @@ namespace JaldeMex.CustomerSoftware.SRP.CurveAccessor
     using System.Linq;
     using System.Runtime.Serialization;
     using JaldeMex.CustomerSoftware.Kernel;
+    using JaldeMex.EAP.FunctionalBlockBuilder;
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/JaldeMex.CustomerSoftware.SRP.CurveAccessor")]
     public enum UsageTypes

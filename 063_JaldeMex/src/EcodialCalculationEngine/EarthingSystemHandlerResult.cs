@@ -1,10 +1,6 @@
-using EAP.Report.Objects;
 using JaldeMex.CustomerSoftware.Kernel.Controller;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalDataApi;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.Controller;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Controller;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalSolutionRuntimeData;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalSolutionRuntimeData.Data;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
 using JaldeMex.CustomerSoftware.Kernel.Notifying;
 using JaldeMex.EAP.FunctionalBlockBuilder;

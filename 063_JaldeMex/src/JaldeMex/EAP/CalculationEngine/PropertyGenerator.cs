@@ -7,14 +7,10 @@ using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.Utilities;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalResources.Neutral;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalResources.Neutral.Enumerations;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Wishes;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Collections;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalSolutionRuntimeData;
 
-using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipmentSizing.Neutral;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipmentSizing.Neutral.Utilities;
 
 using JaldeMex.EAP.FunctionalBlockBuilder;
 using System.Threading;

@@ -8,7 +8,6 @@ using System.Diagnostics;
 using JaldeMex.EAP.Common;
 
 using JaldeMex.CustomerSoftware.SRP.Report;
-using JaldeMex.CustomerSoftware.SRP.CurveAccessorManagement.CurveAccessor;
 using JaldeMex.CustomerSoftware.SRP.CompositeApplication.Infrastructure.Data;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalProperties;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation;

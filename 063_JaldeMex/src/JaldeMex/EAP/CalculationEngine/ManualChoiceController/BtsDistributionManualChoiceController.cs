@@ -1,9 +1,7 @@
 using JaldeMex.CustomerSoftware.Kernel.Controller;
 using JaldeMex.CustomerSoftware.Kernel.Controller.ElecricalComponentUseCases;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation.Calculation;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalResources;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Collections;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalSolutionRuntimeData;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
 using JaldeMex.EAP.FunctionalBlockBuilder;

@@ -1,5 +1,0 @@
-// Stand-in for the external electrical calculation kernel (can't be had here): own small code, called members only.
-namespace JaldeMex.CustomerSoftware.Kernel.ElectricalResources.Neutral.Enumerations
-{
- internal static class NamespaceMarker { }
-}
