@@ -22,7 +22,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
 
         public override Solution BuildSolution()
         {
-            return new CableSolution { SolutionLabel = string.Format("{0} - {1}", Range.Value, Designation.Value), Core = Constitution.Value };
+            return new CableSolution { SolutionLabel = string.Format("{0} - {1} - {2}", Range.Value, Designation.Value, Constitution.Value) };
         }
     }
 }

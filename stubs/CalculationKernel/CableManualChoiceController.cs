@@ -38,7 +38,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
         {
             double csa;
             if (!double.TryParse(PhaseConductorCrossSectionArea.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out csa)) return null;
-            return new CableSolution { PhaseCrossSectionArea = csa, Core = PhaseConductorCore.Value, SolutionLabel = string.Format("{0} mm² {1}", csa, PhaseConductorCore.Value) };
+            return new CableSolution { SolutionLabel = string.Format("{0} mm² {1}", csa, PhaseConductorCore.Value) };
         }
     }
 }

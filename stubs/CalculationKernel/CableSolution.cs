@@ -3,9 +3,5 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Solutions.Neutral
 {
     using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Solutions;
 
-    public class CableSolution : Solution
-    {
-        public double PhaseCrossSectionArea { get; set; }
-        public string Core { get; set; }
-    }
+    public class CableSolution : Solution { }
 }

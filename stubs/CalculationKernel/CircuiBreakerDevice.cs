@@ -15,12 +15,10 @@ namespace JaldeMex.SRP.Discrimination
     {
         public CircuiBreakerDevice(string range, string designation, double rating, PolesTypeEnum poles, string protection, double protectionRating, object settings)
         {
-            Range = range; Designation = designation; Rating = rating; Poles = poles; Protection = protection; ProtectionRating = protectionRating;
+            Designation = designation; Rating = rating; Protection = protection; ProtectionRating = protectionRating;
         }
-        public string Range { get; }
         public string Designation { get; }
         public double Rating { get; }
-        public PolesTypeEnum Poles { get; }
         public string Protection { get; }
         public double ProtectionRating { get; }
     }

@@ -5,13 +5,11 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Solutions.Neutral
 
     public class CircuitBreakerSolution : Solution
     {
-        public string Range { get; set; }
         public string IBreakDesignation { get; set; }
         public string Protection { get; set; }
         public double Rating { get; set; }
         public string Poles { get; set; }
         public string StandardTypeOf { get; set; }
         public string BddBreakerId { get; set; }
-        public double BreakingCapacity { get; set; }
     }
 }

@@ -9,19 +9,9 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalTopology
     using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology.Events;
     using ComponentType = JaldeMex.EAP.FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration;
 
-    /// <summary>A link from a terminal of one block to a terminal of another.</summary>
+    /// <summary>A connection between terminals; before it is placed it carries the phase connection choice.</summary>
     public class Connection
     {
-        /// <summary>A connection not yet placed; it carries the phase connection choice.</summary>
-        public Connection() { }
         public StringElectricalProperty PhaseConnection { get; } = new StringElectricalProperty("CNX.ATT.PhaseConnection", "L1L2L3N", "L1L2L3N", "L1N", "L2N", "L3N") { DefaultValue = "L1L2L3N" };
-        public Connection(FunctionalBlock from, TerminalType fromTerminal, FunctionalBlock to, TerminalType toTerminal)
-        {
-            From = from; FromTerminal = fromTerminal; To = to; ToTerminal = toTerminal;
-        }
-        public FunctionalBlock From { get; }
-        public TerminalType FromTerminal { get; }
-        public FunctionalBlock To { get; }
-        public TerminalType ToTerminal { get; }
     }
 }

@@ -20,7 +20,7 @@ namespace JaldeMex.CustomerSoftware.SRP.CurveAccessor
             var ir = protectionRating > 0 ? protectionRating : rating;
             return new SwitchgearSolution
             {
-                Id = Guid.NewGuid(), Range = b.Range, Designation = b.Designation, Rating = b.Rating, Protection = protection, BreakingCapacity = b.BreakingCapacity,
+                Id = Guid.NewGuid(), BreakingCapacity = b.BreakingCapacity,
                 ProtectionCurve = new ProtectionCurve(ir, protection == "B" ? 5 : b.MagneticMultiple, protection == "EL"),
             };
         }

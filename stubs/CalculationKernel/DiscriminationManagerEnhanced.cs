@@ -17,11 +17,8 @@ namespace JaldeMex.SRP.Discrimination
         {
             var couples = new ProtectionCouples();
             var down = Curve(downstream);
-            var up = Curve(upstream);
             couples.DownstreamLowPoints.AddRange(down.LowPoints.Select(p => new Point(p.X, p.Y)));
             couples.DownstreamHightPoints.AddRange(down.HighPoints.Select(p => new Point(p.X, p.Y)));
-            couples.UpstreamLowPoints.AddRange(up.LowPoints.Select(p => new Point(p.X, p.Y)));
-            couples.UpstreamHightPoints.AddRange(up.HighPoints.Select(p => new Point(p.X, p.Y)));
             return couples;
         }
 

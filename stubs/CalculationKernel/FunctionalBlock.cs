@@ -34,7 +34,6 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalTopology
         }
 
         public FunctionalBlockTypeEnumeration BlockType { get; }
-        public Guid Id { get; } = Guid.NewGuid();
 
         /// <summary>The block's components by id, in series order from upstream.</summary>
         public Dictionary<Guid, ElectricalNetworkComponent> ElectricalComponents { get; } = new Dictionary<Guid, ElectricalNetworkComponent>();

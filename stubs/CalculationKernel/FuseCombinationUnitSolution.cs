@@ -5,7 +5,6 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Solutions.Neutral
 
     public class FuseCombinationUnitSolution : Solution
     {
-        public double Rating { get; set; }
         /// <summary>Breaking capacity of the phase fuses, kA.</summary>
         public double PhaseBreakingCapacity { get; set; }
     }

@@ -33,7 +33,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
         {
             double rating;
             if (!double.TryParse(PhaseRating.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out rating)) return null;
-            return new FuseCombinationUnitSolution { Rating = rating, SolutionLabel = string.Format("{0} - {1} - {2}A", FuseTechnology.Value, FuseSize.Value, rating) };
+            return new FuseCombinationUnitSolution { SolutionLabel = string.Format("{0} - {1} - {2}A", FuseTechnology.Value, FuseSize.Value, rating) };
         }
 
         /// <summary>The catalogue fuse that matches the choice, or null.</summary>
@@ -44,7 +44,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
             if (fuse == null) return null;
             return new FuseCombinationUnitSolution
             {
-                Rating = fuse.Rating, PhaseBreakingCapacity = fuse.BreakingCapacity,
+                PhaseBreakingCapacity = fuse.BreakingCapacity,
                 SolutionLabel = string.Format("{0} - {1} - {2}A", fuse.FuseTechnology, fuse.FuseSize, fuse.Rating),
             };
         }

@@ -12,6 +12,5 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalTopology
     public class NetGroup : ComponentsGroup
     {
         public FunctionalBlockCollection FunctionalBlocks { get; } = new FunctionalBlockCollection();
-        public List<Connection> Connections { get; } = new List<Connection>();
     }
 }

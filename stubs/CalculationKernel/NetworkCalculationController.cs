@@ -118,8 +118,8 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
                     foreach (var prot in b.Protections)
                         protection.SizingResult.SolutionList.Add(new CircuitBreakerSolution
                         {
-                            SolutionLabel = b.Label(prot), Range = b.Range, IBreakDesignation = b.Designation, Protection = prot, Rating = b.Rating,
-                            Poles = b.Poles.Contains(poles) ? poles : b.Poles.Last(), StandardTypeOf = b.Usage, BddBreakerId = b.Id, BreakingCapacity = b.BreakingCapacity,
+                            SolutionLabel = b.Label(prot), IBreakDesignation = b.Designation, Protection = prot, Rating = b.Rating,
+                            Poles = b.Poles.Contains(poles) ? poles : b.Poles.Last(), StandardTypeOf = b.Usage, BddBreakerId = b.Id,
                         });
                 if (!protection.IsSolutionLocked) protection.CurrentSolution = protection.SizingResult.SolutionList.FirstOrDefault();
                 var chosen = protection.CurrentSolution as CircuitBreakerSolution;
@@ -171,7 +171,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
                     messages.Add(new LocalizedMessage("Sizing.Cable.Warning.VoltageDrop", MessageCriticity.Warning, MessageType.Network,
                         string.Format("Voltage drop {0:0.##} % is above {1} %", upstreamDeltaU + du, maxDeltaU), cableEnc.Id));
                 }
-                cableEnc.CurrentSolution = new CableSolution { SolutionLabel = string.Format("{0} mm² {1}", csa, core), PhaseCrossSectionArea = csa, Core = core };
+                cableEnc.CurrentSolution = new CableSolution { SolutionLabel = string.Format("{0} mm² {1}", csa, core) };
                 NetworkComponentCalculationDictionary[cableEnc.Id] = new ComponentCalculation
                 {
                     ComponentId = cableEnc.Id, Name = cableEnc.Name.Value, Ib = ib, In = rating, Csa = csa, Iz = iz, DeltaU = du, CumulatedDeltaU = upstreamDeltaU + du, Voltage = voltage, Ik = ik,

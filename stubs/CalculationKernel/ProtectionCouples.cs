@@ -10,12 +10,10 @@ namespace JaldeMex.SRP.Discrimination
     using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Wishes;
     using JaldeMex.CustomerSoftware.SRP.CurveAccessor;
 
-    /// <summary>The tripping bands of a downstream and an upstream breaker, as (current A, time s) points.</summary>
+    /// <summary>The tripping band of the downstream breaker, as (current A, time s) points.</summary>
     public class ProtectionCouples
     {
         public List<Point> DownstreamLowPoints { get; } = new List<Point>();
         public List<Point> DownstreamHightPoints { get; } = new List<Point>();
-        public List<Point> UpstreamLowPoints { get; } = new List<Point>();
-        public List<Point> UpstreamHightPoints { get; } = new List<Point>();
     }
 }

@@ -39,8 +39,8 @@ namespace JaldeMex.CustomerSoftware.SRP.CurveAccessor
             var points = new List<ProtectionCurvePoint>();
             for (var m = 1.1; m * Ir < im; m *= 1.3)
                 points.Add(new ProtectionCurvePoint(m * Ir, k / (m * m - 1)));
-            var tAtIm = k / Math.Pow(im / Ir, 2) - 0;
-            points.Add(new ProtectionCurvePoint(im, Math.Max(tAtIm, 0.01)));
+            var m2 = im / Ir * (im / Ir);
+            points.Add(new ProtectionCurvePoint(im, Math.Max(k / (m2 - 1), 0.01)));
             points.Add(new ProtectionCurvePoint(im, 0.01));
             points.Add(new ProtectionCurvePoint(im * 10, 0.01));
             return points;

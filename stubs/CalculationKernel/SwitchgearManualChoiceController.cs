@@ -59,8 +59,8 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
             var protection = b.Protections.Contains(wishes.ProtectDesignation) ? wishes.ProtectDesignation : b.Protections[0];
             return new CircuitBreakerSolution
             {
-                SolutionLabel = b.Label(protection), Range = b.Range, IBreakDesignation = b.Designation, Protection = protection, Rating = b.Rating,
-                Poles = PolesConvertor.GetPoleLabel(wishes.Poles), StandardTypeOf = b.Usage, BddBreakerId = b.Id, BreakingCapacity = b.BreakingCapacity * 400 / Math.Max(voltage, 1),
+                SolutionLabel = b.Label(protection), IBreakDesignation = b.Designation, Protection = protection, Rating = b.Rating,
+                Poles = PolesConvertor.GetPoleLabel(wishes.Poles), StandardTypeOf = b.Usage, BddBreakerId = b.Id,
             };
         }
     }

@@ -9,15 +9,12 @@ namespace JaldeMex.CustomerSoftware.SRP.CurveAccessor
     using JaldeMex.CustomerSoftware.Kernel;
     using JaldeMex.EAP.FunctionalBlockBuilder;
 
-    /// <summary>A catalogue switchgear solution.</summary>
+    /// <summary>A catalogue breaker as set, with its tripping curve.</summary>
     public class SwitchgearSolution
     {
         public Guid Id { get; set; }
-        public string Protection { get; set; }
+        /// <summary>Breaking capacity, kA at 400 V.</summary>
         public double BreakingCapacity { get; set; }
         public ProtectionCurve ProtectionCurve { get; set; }
-        public string Range { get; set; }
-        public string Designation { get; set; }
-        public double Rating { get; set; }
     }
 }

@@ -19,7 +19,6 @@ namespace JaldeMex.CustomerSoftware.Kernel.Controller
         public UseCaseElectricalNetworkConnectComponents(KernelController kc) : base(kc) { }
         public bool LaunchUseCase(FunctionalBlock from, TerminalType fromTerminal, FunctionalBlock to, TerminalType toTerminal)
         {
-            Kc.CurrentProject.CurrentElectricalNetwork.Connections.Add(new Connection(from, fromTerminal, to, toTerminal));
             // A source feeds a busbar from its output; a busbar feeds the input of an outgoing block.
             if (fromTerminal == TerminalType.TerminalBusbarO1) { to.UpstreamBlock = from; from.DownstreamBlocks.Add(to); }
             else { from.DownstreamBlocks.Add(to); to.UpstreamBlock = to.UpstreamBlock ?? from; }
