@@ -35,6 +35,28 @@ namespace JaldeMex.Tests
         }
 
         [Fact]
+        public void SwitchgearSolutionsOfANamedBreakerAfterCalculation()
+        {
+            var solutions = new CalculationEngine().GetSwitchGearSolutions(CalculationTests.TinyProject(), "Q2|2B");
+
+            // 36 A and 25 kA: the catalogue breakers from 40 A up, three-phase and neutral.
+            Assert.Equal("MiniRange - MR25 - C - 40A - 4P4d", solutions[0]);
+            Assert.DoesNotContain(solutions, s => s.Contains("MR10"));
+        }
+
+        [Fact]
+        public void SolutionValuesFollowTheAskedList()
+        {
+            var engine = new CalculationEngine();
+            var param = new CircuitBreakerSolutionConfig { Language = "en-GB", RegulationArea = "IEC", Standard = "Industrial", Range = "MouldedRange", BreakingDesignation = "MF36", Rating = 160 };
+
+            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.RangesList.ToString();
+            Assert.Equal(new[] { "MiniRange", "MouldedRange", "AirRange" }, engine.GetCircuitBreakerSolutionValues(param));
+            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.PolesCountList.ToString();
+            Assert.Equal(new[] { "3P3d", "4P3d", "4P4d" }, engine.GetCircuitBreakerSolutionValues(param));
+        }
+
+        [Fact]
         public void CurveAndSelectivityOfTwoBreakers()
         {
             var engine = new CalculationEngine();
@@ -50,6 +72,10 @@ namespace JaldeMex.Tests
             Assert.Equal(DiscriminationStates.Partial, result.Discrimination);
             Assert.Equal(2000, result.ILimit);
             Assert.Equal(DiscriminationStates.None, engine.GetDiscriminationResult(downstream, upstream).Discrimination);
+
+            // Upstream partners of the 16 A breaker start at 1.6 times its rating; cascading needs a higher breaking capacity.
+            Assert.All(engine.GetDiscriminationUpStreamCb(downstream), d => Assert.True(double.Parse(d.RatingRange.Split('-')[0], System.Globalization.CultureInfo.InvariantCulture) >= 25.6));
+            Assert.Equal(new[] { "MF36", "AR65" }, engine.GetCascadingUpStreamCb(downstream));
         }
     }
 }

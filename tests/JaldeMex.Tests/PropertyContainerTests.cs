@@ -19,6 +19,14 @@ namespace JaldeMex.Tests
         }
 
         [Fact]
+        public void TheProjectParametersEditorGetsTheNetworkSettings()
+        {
+            var container = new CalculationEngine().GetProjectParameter(new PropertyContainerParam { Language = "en-GB", RegulationArea = "IEC" });
+
+            Assert.Equal("50", container.PropertyList.Single(p => p.Id == "ED.ATT.Frequency").Value.DefaultValue);
+        }
+
+        [Fact]
         public void TransformerSizingPicksTheSmallestRatingThatCarriesTheDemand()
         {
             var param = new TransformerSizingParameter { Language = "en-GB", RegulationArea = "IEC", Sr = 630, MaxCurrentDemand = 500, Vr = 400, Insulation = "Oil", LossesType = "Normal", InputConnection = "D", OutputConnection = "yn", VrInput = 20000 };
