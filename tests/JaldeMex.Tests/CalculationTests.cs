@@ -48,6 +48,28 @@ namespace JaldeMex.Tests
         }
     
         [Fact]
+        public void ALockedBreakerChoiceIsKeptByTheSizing()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "jaldemex-locked", "NeutralFile.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            var project = TinyProject();
+            var q2 = (NetCircuitBreaker)((LoadBunch)project.Networks[0].Downstream[0]).Components.First(c => c is NetCircuitBreaker);
+            q2.IsSolutionLocked = "True";
+            q2.Type = "Industrial";
+            q2.Range = "MouldedRange";
+            q2.BreakerDesignation = "MF36";
+            q2.Rating = "100";
+            q2.Pole = "4P4d";
+            q2.Curve = "TM";
+            q2.TripUnitRating = "100";
+
+            Assert.True(new CalculationEngine().Calculate(project, path).IsCalculationSuccess);
+
+            var chosen = XDocument.Load(path).Descendants("Component").Single(c => ((string)c.Attribute("Name")).StartsWith("Q2|"));
+            Assert.Equal("MouldedRange - MF36 - TM - 100A", (string)chosen.Attribute("Solution"));
+        }
+
+        [Fact]
         public void ALoadNoBreakerCanCarryGivesErrorDefectsNamedAfterItsComponent()
         {
             var path = Path.Combine(Path.GetTempPath(), "jaldemex-defect", "NeutralFile.xml");
