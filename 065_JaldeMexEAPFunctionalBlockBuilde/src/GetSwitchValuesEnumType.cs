@@ -20,7 +20,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         // Names the calculation engine (063) reads.
         BreakVisibilityList,
         DesignationList,
-        GetSwitchRange,
         IcmList,
         IcwBreakingTimeList,
         IcwList,

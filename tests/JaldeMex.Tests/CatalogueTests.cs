@@ -54,6 +54,7 @@ namespace JaldeMex.Tests
             Assert.Equal(new[] { "MiniRange", "MouldedRange", "AirRange" }, engine.GetCircuitBreakerSolutionValues(param));
             param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.PolesCountList.ToString();
             Assert.Equal(new[] { "3P3d", "4P3d", "4P4d" }, engine.GetCircuitBreakerSolutionValues(param));
+            Assert.Equal(new[] { "SwitchRange" }, engine.GetSwitchRangeValues());
         }
 
         [Fact]

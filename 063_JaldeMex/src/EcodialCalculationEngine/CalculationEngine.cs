@@ -1672,7 +1672,7 @@ namespace EcodialCalculationEngine
             SetCulturalArea();
             PropertyGenerator propertyGenerator = new PropertyGenerator();
             SwitchSolutionConfig param = new SwitchSolutionConfig();
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetSwitchRange.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.RangesList.ToString();
             List<string> theList = propertyGenerator.GetSwitchSolutionValues(param);
             return theList;
         }
