@@ -1,15 +1,8 @@
-using EAP.Report.Objects;
 using JaldeMex.CustomerSoftware.Kernel.Controller;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalDataApi;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.Controller;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Controller;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalSolutionRuntimeData;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalSolutionRuntimeData.Data;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
 using JaldeMex.CustomerSoftware.Kernel.Notifying;
-using JaldeMex.EAP.Common.Enums.ProjectEnums;
-using JaldeMex.EAP.Common.ProjectData;
-using JaldeMex.EAP.Common.SourceData;
 using JaldeMex.EAP.FunctionalBlockBuilder;
 
 namespace EcodialCalculationEngine
