@@ -112,7 +112,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage
             ModelDataInfo modelInfo = new ModelDataInfo();
             NFR.ConversionResult conversionResult = NeutralFileReader.NeutralFileReader.ConvertToInternalModel(neutralFileXml);
 
-            List<BusbarComponentAssociation> busbarComponentAssociations = busbarAssociator.GetSourcesBusbarAssociations(conversionResult);
+            List<NFR.BusbarComponentAssociation> busbarComponentAssociations = busbarAssociator.GetSourcesBusbarAssociations(conversionResult);
 
             // Loop through source components
             int assocListIndex = 0;
@@ -128,7 +128,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage
 
                 // Get the Busbar correponding to the sourceComponent
                 NFR.Component tempBusbarSource = null;
-                foreach(BusbarComponentAssociation assoc in busbarComponentAssociations)
+                foreach(NFR.BusbarComponentAssociation assoc in busbarComponentAssociations)
                 {
                     if(assoc.Component.Id == sourceComponent.Id)
                     {

@@ -536,15 +536,15 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                                         components.Add(currentTransformerComponent);
 
                                         // The transformer stays MVTransformer unless its converter
-                                        // function is step-down.
+                                        // function is LV/LV.
                                         var transfoFunction = neutralFileProject.Network.Functions.Function.FirstOrDefault(function => function.Components.Contains(currentReadingComponent.id) && function.ConverterFunction.TypeSpecified);
                                         if (transfoFunction != null)
                                         {
-                                            if (transfoFunction.ConverterFunction.Type == ElectricalFunction_ConverterType.Step_up)
+                                            if (transfoFunction.ConverterFunction.Type == ElectricalFunction_ConverterType.TransformerMVLV)
                                             {
                                                 currentTransformerComponent.Type = ComponentTypeEnum.MVTransformer;
                                             }
-                                            if (transfoFunction.ConverterFunction.Type == ElectricalFunction_ConverterType.Step_down)
+                                            if (transfoFunction.ConverterFunction.Type == ElectricalFunction_ConverterType.TransformerLVLV)
                                             {
                                                 currentTransformerComponent.Type = ComponentTypeEnum.LVTransformer;
                                             }
@@ -864,7 +864,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                         if (!flag && component.LoadComponent != null && component.LoadComponent.Item != null && (component.LoadComponent.Item.GetType() == typeof(ElectricalComponent_PassiveLoad) || component.LoadComponent.Item.GetType() == typeof(ElectricalComponent_Motor)))
                         {
                             var loadFunction = neutralFileProject.Network.Functions.Function.FirstOrDefault(function => function.Components.Contains(component.id));
-                            if (loadFunction != null && loadFunction.ReceiverFunction.Type == ElectricalFunction_ReceiverType.Light)
+                            if (loadFunction != null && loadFunction.ReceiverFunction.Type == ElectricalFunction_ReceiverType.Lighting)
                             {
                                 flag = true;
                                 addedElementsId.Add(component.id);
@@ -874,7 +874,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                                 currentLoadComponent.SetComponentProperty(PropertyNameEnum.LoadIr, (Math.Round(component.LoadComponent.Properties.Ir, 2)).ToString(), UnitEnum.A);
                             }
 
-                            if (loadFunction != null && loadFunction.ReceiverFunction.Type == ElectricalFunction_ReceiverType.Outlet)
+                            if (loadFunction != null && loadFunction.ReceiverFunction.Type == ElectricalFunction_ReceiverType.Socket)
                             {
                                 flag = true;
                                 addedElementsId.Add(component.id);
@@ -974,7 +974,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                                     currentSourceComponent.SetComponentProperty(PropertyNameEnum.GeneratorUn, component.Terminals.Terminal.Last().Voltage.ToString(), UnitEnum.V);
                                     currentSourceComponent.SetComponentProperty(PropertyNameEnum.SEA, EnumHelper.ToStringUsingXmlEnumAttribute(component.Terminals.Terminal.Last().SystemEarthingManagement), UnitEnum.None);
                                 }
-                                if (source.SourceFunction.Type == ElectricalFunction_SourceType.LV_Source)
+                                if (source.SourceFunction.Type == ElectricalFunction_SourceType.LVsource)
                                 {
                                     currentSourceComponent = new Component(component.id, ComponentTypeEnum.LVSource);
                                     if (source.ExploitationModes.Properties.Count > 0)
@@ -990,7 +990,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                                     currentSourceComponent.SetComponentProperty(PropertyNameEnum.LVSourceUn, component.Terminals.Terminal.Last().Voltage.ToString(), UnitEnum.V);
                                     currentSourceComponent.SetComponentProperty(PropertyNameEnum.SEA, EnumHelper.ToStringUsingXmlEnumAttribute(component.Terminals.Terminal.Last().SystemEarthingManagement), UnitEnum.None);
                                 }
-                                if (source.SourceFunction.Type == ElectricalFunction_SourceType.MV_Source)
+                                if (source.SourceFunction.Type == ElectricalFunction_SourceType.MVsource)
                                 {
                                     currentSourceComponent = new Component(component.id, ComponentTypeEnum.MVSource);
                                 }
@@ -1087,7 +1087,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                                 {
                                     name += " / " + x[i].GetComponentProperty(PropertyNameEnum.Name, false);
                                 }
-                                string Name = truSource.GetComponentProperty(PropertyNameEnum.Name, skipRef: false) + name;
+                                string Name = truSource.GetComponentProperty(PropertyNameEnum.Name, bComingFromTranslateTag: false) + name;
                                 truSource.CreateOrUpdateNameProperty(Name);
 
                                 for (int i = 1; i < len; i++)

@@ -1,10 +1,7 @@
 using System;
 using Autodesk.AutoCAD.DatabaseServices;
-using Ansoft.Neutral_File.Object_Model;
 using JaldeMex.EAP.Plugin.Foliotage.Utils.Enum;
 using JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader.InternalModel;
-using JaldeMex.EAP.Plugin.Foliotage.ProjectInformation;
-using JaldeMex.EAP.Plugin.Foliotage.DataFormating;
 using Autodesk.AutoCAD.ApplicationServices;
 using System.Globalization;
 

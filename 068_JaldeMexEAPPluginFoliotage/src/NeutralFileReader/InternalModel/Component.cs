@@ -1,6 +1,7 @@
 using JaldeMex.EAP.Plugin.Foliotage.Utils.Enum;
 using System.Collections.Generic;
 using JaldeMex.EAP.Common.Helpers;
+using JaldeMex.EAP.FunctionalBlockBuilder;
 using System.Linq;
 
 namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader.InternalModel

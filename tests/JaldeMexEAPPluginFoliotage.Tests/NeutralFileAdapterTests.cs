@@ -1,0 +1,30 @@
+using JaldeMex.EAP.FunctionalBlockBuilder;
+using JaldeMex.EAP.Plugin.Foliotage;
+using Xunit;
+
+namespace JaldeMexEAPPluginFoliotage.Tests
+{
+    public class NeutralFileAdapterTests
+    {
+        [Fact]
+        public void ConvertBuildsTheBusbarNetworkWithItsSourceAndLoad()
+        {
+            ModelDataInfo model = new ModelDataFactory().Create(ModelDataAdapterEnumeration.NeutralFile).Convert(SmallNeutralFile.Xml());
+
+            var board = Assert.IsType<BusbarDistributionBunch>(Assert.Single(model.Networks));
+            var busbar = Assert.IsType<NetBusbar>(board.Distribution);
+            Assert.Equal("B1", busbar.Name);
+            Assert.Equal("0.5", busbar.Deltau);
+            Assert.Equal("Ik3M: 24 kA", busbar.Ikmax);
+            var source = Assert.IsType<LVSourceBunch>(Assert.Single(board.Upstream));
+            var feeder = Assert.IsType<NetLvNetworkFeeder>(source.Source);
+            Assert.Equal("S1", feeder.Name);
+            Assert.Equal("1A", feeder.Handle);
+            Assert.Equal("TN-S", feeder.Sea);
+            var load = Assert.IsType<PassiveLoadBunch>(Assert.Single(board.Downstream));
+            var netLoad = Assert.IsType<NetLoad>(load.Load);
+            Assert.Equal("L1", netLoad.Name);
+            Assert.Equal("14.43", netLoad.Ir);
+        }
+    }
+}
