@@ -76,7 +76,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
             var bar = Component<Busbar>(busbar);
             var ks = bar != null && bar.Ks.Value > 0 ? bar.Ks.Value : 1;
             var id = busbar.ElectricalComponents.Keys.First();
-            NetworkComponentCalculationDictionary[id] = new ComponentCalculation { ComponentId = id, Name = busbar.ElectricalComponents[id].Name.Value, Ib = total * ks, Voltage = voltage, Ik = ik };
+            NetworkComponentCalculationDictionary[id] = new ComponentCalculation { ComponentId = id, Name = busbar.ElectricalComponents[id].Name.Value, Ib = total * ks, Voltage = voltage, Ik = ik, CumulatedDeltaU = upstreamDeltaU };
             return total * ks;
         }
 

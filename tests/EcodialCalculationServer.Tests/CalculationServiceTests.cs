@@ -34,7 +34,11 @@ namespace EcodialCalculationServer.Tests
 
             Assert.True(fromJson.IsCalculationSuccess);
             // The neutral file comes back in the result, with the 40 A breaker of the 20 kW load.
-            Assert.Contains("MiniRange - MR25 - C - 40A", fromJson.NeutralFileXml);
+            var file = JaldeMex.EAP.NeutralFileModel.XSD.ElectricalProject.Deserialize(fromJson.NeutralFileXml);
+            var q2 = file.Network.Devices.Device.Single(d => d.FunctionalName.StartsWith("Q2|"));
+            var breaker = file.Products.ProductList1.Pack.Single(p => p.Instances.Instance[0].id == q2.ProductInstance).Product.Items
+                .OfType<JaldeMex.EAP.NeutralFileModel.XSD.ProductPackProductCircuitBreaker>().Single().CircuitBreaker;
+            Assert.Equal(new object[] { "MR25", 40.0 }, new object[] { breaker.DesignationDisplayName, breaker.Rating });
             Assert.Equal(service.Calculate(TinyProject()).DefectList.Select(d => d.Message), fromJson.DefectList.Select(d => d.Message));
         }
 

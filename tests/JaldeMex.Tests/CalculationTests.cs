@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using EcodialCalculationEngine;
 using JaldeMex.EAP.FunctionalBlockBuilder;
 using Xunit;
+using NF = JaldeMex.EAP.NeutralFileModel.XSD;
 
 namespace JaldeMex.Tests
 {
@@ -34,17 +34,33 @@ namespace JaldeMex.Tests
             var result = new CalculationEngine().Calculate(TinyProject(), path);
 
             Assert.True(result.IsCalculationSuccess, string.Join("; ", result.DefectList.Select(d => d.Message)));
-            var components = XDocument.Load(path).Descendants("Component").ToList();
+            var file = NeutralFile(path);
             // 20 kW at 400 V, cos φ 0.8: Ib = 36.1 A, so a 40 A breaker and a 6 mm² cable (41 A).
-            var q2 = components.Single(c => ((string)c.Attribute("Name")).StartsWith("Q2|"));
-            Assert.Equal("40", (string)q2.Element("Results").Attribute("In"));
-            var c2 = components.Single(c => ((string)c.Attribute("Name")).StartsWith("C2|"));
-            Assert.Equal("6", (string)c2.Element("Results").Attribute("Csa"));
+            Assert.Equal(40, Product<NF.ProductPackProductCircuitBreaker>(file, "Q2").CircuitBreaker.Rating);
+            Assert.Equal(6, Product<NF.ProductPackProductCable>(file, "C2").Cable.Phase.ConductorCrossSection);
             // Its voltage drop adds to the incomer cable's.
-            Assert.True((double)c2.Element("Results").Attribute("CumulatedDeltaU") > (double)c2.Element("Results").Attribute("DeltaU"));
+            var c2 = Function(file, "C2").ExploitationModes.Properties[0];
+            Assert.True(c2.CumulatedVoltageDrop.ThreePhases > c2.InnerVoltageDrop.ThreePhases);
             // The incomer carries both loads: 36.1 A + 12.0 A = 48.1 A, so 50 A.
-            var q1 = components.Single(c => ((string)c.Attribute("Name")).StartsWith("Q1|"));
-            Assert.Equal("50", (string)q1.Element("Results").Attribute("In"));
+            Assert.Equal(50, Product<NF.ProductPackProductCircuitBreaker>(file, "Q1").CircuitBreaker.Rating);
+        }
+
+        internal static NF.ElectricalProject NeutralFile(string path)
+        {
+            return NF.ElectricalProject.Deserialize(File.ReadAllText(path));
+        }
+
+        /// <summary>The product chosen for the device named name (its functional name is "name|handle").</summary>
+        internal static T Product<T>(NF.ElectricalProject file, string name)
+        {
+            var device = file.Network.Devices.Device.Single(d => d.FunctionalName.StartsWith(name + "|"));
+            return file.Products.ProductList1.Pack.Single(p => p.Instances.Instance.Any(i => i.id == device.ProductInstance)).Product.Items.OfType<T>().Single();
+        }
+
+        private static NF.ElectricalFunction Function(NF.ElectricalProject file, string name)
+        {
+            var component = file.Network.Components.Component.Single(c => c.FunctionalName.StartsWith(name + "|"));
+            return file.Network.Functions.Function.Single(f => f.Components.Contains(component.id));
         }
     
         [Fact]
@@ -65,8 +81,9 @@ namespace JaldeMex.Tests
 
             Assert.True(new CalculationEngine().Calculate(project, path).IsCalculationSuccess);
 
-            var chosen = XDocument.Load(path).Descendants("Component").Single(c => ((string)c.Attribute("Name")).StartsWith("Q2|"));
-            Assert.Equal("MouldedRange - MF36 - TM - 100A", (string)chosen.Attribute("Solution"));
+            var chosen = Product<NF.ProductPackProductCircuitBreaker>(NeutralFile(path), "Q2");
+            Assert.Equal(new object[] { "MouldedRange", "MF36", "TM", 100.0 },
+                new object[] { chosen.CircuitBreaker.RangeDisplayName, chosen.CircuitBreaker.DesignationDisplayName, chosen.TripUnit.DesignationDisplayName, chosen.CircuitBreaker.Rating });
         }
 
         [Fact]

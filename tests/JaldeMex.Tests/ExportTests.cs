@@ -24,7 +24,7 @@ namespace JaldeMex.Tests
             using (var viewer = engine.ExportToEcodialLightViewer(CalculationTests.TinyProject()))
             {
                 var xml = Encoding.UTF8.GetString(Convert.FromBase64String(new StreamReader(viewer).ReadToEnd()));
-                Assert.Contains("<NeutralFile>", xml);
+                Assert.NotEmpty(JaldeMex.EAP.NeutralFileModel.XSD.ElectricalProject.Deserialize(xml).Network.Components.Component);
             }
 
             // Report: the document the report generator hands back.
