@@ -23,6 +23,8 @@ namespace Autodesk.Revit.DB
             var view = document.GetElement(viewId) as View;
             items = items.Where(e => !(e is ElementType) && (e.OwnerViewId == ElementId.InvalidElementId || e.OwnerViewId == viewId) && (view == null || !e.IsHidden(view)));
         }
+        /// <summary>A view can be searched when it is a view of the document that is not a template.</summary>
+        public static bool IsViewValidForElementIteration(Document document, ElementId viewId) => document.GetElement(viewId) is View view && !view.IsTemplate;
         public FilteredElementCollector(Document document, ICollection<ElementId> elementIds) { this.document = document; items = elementIds.Select(document.GetElement).Where(e => e != null).ToList(); }
         private FilteredElementCollector Where(Func<Element, bool> predicate) { items = items.Where(predicate).ToList(); return this; }
         public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);

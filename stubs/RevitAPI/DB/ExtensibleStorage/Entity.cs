@@ -35,12 +35,19 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public FieldType Get<FieldType>(Field field)
         {
             if (values.TryGetValue(field.FieldName, out var v)) return (FieldType)Copy(v);
-            if (field.ContainerType != ContainerType.Simple || typeof(FieldType) == typeof(Entity)) return typeof(FieldType) == typeof(string) ? default : (FieldType)Activator.CreateInstance(typeof(FieldType) == typeof(Entity) ? typeof(Entity) : typeof(FieldType));
+            if (field.ContainerType != ContainerType.Simple || typeof(FieldType) == typeof(Entity)) return typeof(FieldType) == typeof(string) ? default : (FieldType)Activator.CreateInstance(typeof(FieldType) == typeof(Entity) ? typeof(Entity) : Concrete(typeof(FieldType)));
             if (typeof(FieldType) == typeof(string)) return (FieldType)(object)"";
             if (typeof(FieldType) == typeof(ElementId)) return (FieldType)(object)ElementId.InvalidElementId;
             if (typeof(FieldType) == typeof(XYZ)) return (FieldType)(object)XYZ.Zero;
             if (typeof(FieldType) == typeof(UV)) return (FieldType)(object)UV.Zero;
             return default;
+        }
+        /// <summary>An empty array or map field reads as a new List or Dictionary of the asked-for interface.</summary>
+        private static Type Concrete(Type type)
+        {
+            if (!type.IsInterface || !type.IsGenericType) return type;
+            var args = type.GetGenericArguments();
+            return args.Length == 1 ? typeof(List<>).MakeGenericType(args) : typeof(Dictionary<,>).MakeGenericType(args);
         }
         public FieldType Get<FieldType>(string fieldName, ForgeTypeId unitTypeId) => Get<FieldType>(fieldName);
         public FieldType Get<FieldType>(Field field, ForgeTypeId unitTypeId) => Get<FieldType>(field);

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Linq;
+
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI.Selection;
+
+namespace Welvidor.RevitAPI.Common
+{
+  /* *********************************************************************************** */
+  /// <summary>
+  /// Selection functions.
+  /// </summary>
+  public static class SelectionExtensions
+  {
+    /// <summary>
+    /// Empties the selection.
+    /// </summary>
+    public static void ClearSelection(this Selection selection)
+    {
+      selection.SetElementIds(new List<ElementId>());
+    }
+
+    /// <summary>
+    /// Adds the elements to the selection.
+    /// </summary>
+    public static void AddToSelection(this Selection selection, IEnumerable<Autodesk.Revit.DB.Element> elements)
+    {
+      var ids = selection.GetElementIds().ToList();
+      ids.AddRange(elements.Select(e => e.Id).Where(id => !ids.Contains(id)));
+      selection.SetElementIds(ids);
+    }
+  }
+  /* *********************************************************************************** */
+}
