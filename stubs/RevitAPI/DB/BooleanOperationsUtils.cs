@@ -29,12 +29,12 @@ namespace Autodesk.Revit.DB
                     break;
                 default: r.box = a; r.volume = Math.Max(0, solid0.Volume - Overlap(a, b)); break;
             }
-            return r;
+            return r.WithBoxFaces();
         }
         public static void ExecuteBooleanOperationModifyingOriginalSolid(Solid originalSolid, Solid tool, BooleanOperationsType booleanType)
         {
             var r = ExecuteBooleanOperation(originalSolid, tool, booleanType);
-            originalSolid.box = r.box; originalSolid.volume = r.volume;
+            originalSolid.box = r.box; originalSolid.volume = r.volume; originalSolid.WithBoxFaces();
         }
         private static XYZ Min(XYZ a, XYZ b) => new XYZ(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z));
         private static XYZ Max(XYZ a, XYZ b) => new XYZ(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z));

@@ -22,7 +22,7 @@ namespace Autodesk.Revit.DB
             var all = pts.Concat(moved).ToList();
             var solid = new Solid { box = new BoundingBoxXYZ { Min = new XYZ(all.Min(p => p.X), all.Min(p => p.Y), all.Min(p => p.Z)), Max = new XYZ(all.Max(p => p.X), all.Max(p => p.Y), all.Max(p => p.Z)) } };
             solid.volume = Math.Abs(Area(pts, extrusionDir.Normalize())) * extrusionDist;
-            return solid;
+            return solid.WithBoxFaces();
         }
         public static Solid CreateExtrusionGeometry(IList<CurveLoop> profileLoops, XYZ extrusionDir, double extrusionDist, SolidOptions options) => CreateExtrusionGeometry(profileLoops, extrusionDir, extrusionDist);
         public static Solid CreateRevolvedGeometry(Frame coordinateFrame, IList<CurveLoop> profileLoops, double startAngle, double endAngle)

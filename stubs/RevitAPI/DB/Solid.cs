@@ -24,6 +24,18 @@ namespace Autodesk.Revit.DB
         public EdgeArray Edges => new EdgeArray();
         public BoundingBoxXYZ GetBoundingBox() => box ?? new BoundingBoxXYZ();
         internal BoundingBoxXYZ box;
+        /// <summary>Gives a solid with volume the six faces of its box (the stand-in keeps solids as boxes).</summary>
+        internal Solid WithBoxFaces()
+        {
+            faces.Clear();
+            if (box == null || volume <= 0) return this;
+            XYZ min = box.Min, max = box.Max, d = max - min;
+            void Add(XYZ origin, XYZ x, XYZ y, double area) => faces.Add(new PlanarFace { origin = origin, xDir = x, yDir = y, Area = area });
+            Add(min, XYZ.BasisY, XYZ.BasisX, d.X * d.Y); Add(max, XYZ.BasisX.Negate(), XYZ.BasisY, d.X * d.Y);
+            Add(min, XYZ.BasisX, XYZ.BasisZ, d.X * d.Z); Add(max, XYZ.BasisZ, XYZ.BasisX.Negate(), d.X * d.Z);
+            Add(min, XYZ.BasisZ, XYZ.BasisY, d.Y * d.Z); Add(max, XYZ.BasisY.Negate(), XYZ.BasisZ, d.Y * d.Z);
+            return this;
+        }
         public XYZ ComputeCentroid() => box == null ? XYZ.Zero : (box.Min + box.Max) / 2;
         public SolidCurveIntersection IntersectWithCurve(Curve curve, SolidCurveIntersectionOptions options)
         {
