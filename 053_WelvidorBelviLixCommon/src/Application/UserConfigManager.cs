@@ -117,7 +117,7 @@ namespace Welvidor.BelviLix.Common.Application
             }
 
             FileStatus status = userConfig.SaveToFile(userConfigPath);
-            if ( status != FileStatus.Saved )
+            if ( status != FileStatus.Success )
             {
                 MTrace.WriteLine(MTrace.Error, "UserConfig file save failed: " + status);
                 // The in-memory change is kept even though the file was not written.
@@ -151,14 +151,14 @@ namespace Welvidor.BelviLix.Common.Application
                 return false;
             }
             //Convert Dialogconfig to a dictionary
-            Dictionary<string, Object> itemsForState = config.Items.ToDictionary(x => x.Id, x => x.Value);
+            Dictionary<string, Object> itemsForState = config.Items.ToDictionary(x => x.Id, x => (Object)x.Value);
             restoredVersion = config.Version;
             //Add data for nested configs
             if ( config.NestedConfigs != null )
             {
                 foreach ( DialogConfig nested in config.NestedConfigs )
                 {
-                    Dictionary<string, Object> nestedItemsDict = nested.Items.ToDictionary(x => x.Id, x => x.Value);
+                    Dictionary<string, Object> nestedItemsDict = nested.Items.ToDictionary(x => x.Id, x => (Object)x.Value);
                     // Nested ids share one dictionary with the item ids, so a nested id that
                     // equals an item id throws on Add, as does a repeated item id in ToDictionary.
                     itemsForState.Add(nested.Id, nestedItemsDict);

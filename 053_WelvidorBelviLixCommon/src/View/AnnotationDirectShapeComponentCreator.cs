@@ -6,6 +6,8 @@ using Welvidor.RevitAPI.Geometry;
 
 namespace Welvidor.BelviLix.Common.View
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     /// <summary>
     /// Component creator to Direct Shape sketch elements.
     /// </summary>

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 
 namespace Welvidor.BelviLix.Common.View
 {
+	using Element = Autodesk.Revit.DB.Element;
+
 	/// <summary>
 	/// Makes detail lines for annotations. Only the Line and LineDashed shapes produce an element,
 	/// and every line gets the style named by LineStyleName.

@@ -2,6 +2,8 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix.Common.View
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     public class LineAnnotation : AnnotationBase
     {
         private ElementId lineId;

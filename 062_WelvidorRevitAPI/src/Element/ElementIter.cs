@@ -21,6 +21,17 @@ namespace Welvidor.RevitAPI.Element
         .Where(v => viewTypes.Contains(v.ViewType) && (includeTemplates || !v.IsTemplate))
         .ToList();
     }
+
+    /// <summary>
+    /// The data storage element with the name that holds an entity of the schema, or null.
+    /// </summary>
+    public static Autodesk.Revit.DB.ExtensibleStorage.DataStorage DataStorageByName(Document document, System.Guid schemaGuid, string name)
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(Autodesk.Revit.DB.ExtensibleStorage.DataStorage))
+        .WherePasses(new Autodesk.Revit.DB.ExtensibleStorage.ExtensibleStorageFilter(schemaGuid))
+        .Cast<Autodesk.Revit.DB.ExtensibleStorage.DataStorage>()
+        .FirstOrDefault(ds => ds.Name == name);
+    }
   }
   /* *********************************************************************************** */
 }

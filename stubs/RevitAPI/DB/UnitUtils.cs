@@ -43,6 +43,14 @@ namespace Autodesk.Revit.DB
             return f;
         }
         public static bool IsValidUnit(ForgeTypeId unitTypeId) => unitTypeId != null && units.ContainsKey(unitTypeId.TypeId.Substring(unitTypeId.TypeId.IndexOf(':') + 1).Split('-')[0]);
+        // the units that measure a spec; a spec not listed here takes any known unit
+        private static readonly Dictionary<string, string[]> specUnits = new Dictionary<string, string[]>
+        {
+            ["length"] = new[] { "feet", "meters", "millimeters" }, ["area"] = new[] { "squareMeters", "squareMillimeters" },
+            ["angle"] = new[] { "degrees", "radians" },
+        };
+        private static string Name(ForgeTypeId id) => id.TypeId.Substring(id.TypeId.IndexOf(':') + 1).Split('-')[0];
+        public static bool IsValidUnit(ForgeTypeId specTypeId, ForgeTypeId unitTypeId) => IsValidUnit(unitTypeId) && (!specUnits.TryGetValue(Name(specTypeId), out var names) || names.Contains(Name(unitTypeId)));
         public static double ConvertToInternalUnits(double value, ForgeTypeId unitTypeId) { var f = Of(unitTypeId); return (value + f.offset) * f.factor; }
         public static double ConvertFromInternalUnits(double value, ForgeTypeId unitTypeId) { var f = Of(unitTypeId); return value / f.factor - f.offset; }
         public static double Convert(double value, ForgeTypeId currentUnitTypeId, ForgeTypeId desiredUnitTypeId) => ConvertFromInternalUnits(ConvertToInternalUnits(value, currentUnitTypeId), desiredUnitTypeId);

@@ -6,6 +6,8 @@ using System.Xml.Serialization;
 
 namespace Welvidor.BelviLix.Common.Data.Serialization
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     /// <summary>
     /// Mechanical device related data.
     /// 

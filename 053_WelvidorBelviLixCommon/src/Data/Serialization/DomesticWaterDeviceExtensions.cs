@@ -3,6 +3,8 @@ using Welvidor.RevitAPI.Element;
 
 namespace Welvidor.BelviLix.Common.Data.Serialization
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     public static class DomesticWaterDeviceExtensions
     {
         public static Element FetchElement(this DomesticWaterDevice dwd, Document doc)

@@ -1,4 +1,3 @@
-using Welvidor.BelviLix.Common.External.Ecodial.Parameters;
 using Welvidor.RevitAPI.Parameter;
 using System;
 using System.Collections.Generic;

@@ -10,6 +10,8 @@ using Welvidor.RevitCommonUtils.Trace;
 
 namespace Welvidor.BelviLix.Common.Utility.Misc
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     /// <summary>
     /// Each connection node stores in extensible storage the project id and unique id of its paired
     /// node, which may be in another open model. These helpers read, check and remove those

@@ -6,6 +6,8 @@ using System.Windows.Forms;
 
 namespace Welvidor.BelviLix.Common.Utility.UI.ProgressBar
 {
+    using Application = System.Windows.Forms.Application;
+
     /// <summary>
     /// Shows a progress dialog on its own thread while the caller keeps working. All exchange
     /// between the two goes through Data.

@@ -1,0 +1,49 @@
+using Generic = System.Collections.Generic;
+
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Welvidor.RevitAPI.ExtStorage
+{
+  /* *********************************************************************************** */
+  /// <summary>
+  /// Named text settings of an element, kept in the string map field "Settings" of the schema.
+  /// </summary>
+  public class ElementSettings : ElementStorage
+  {
+    /// <summary>
+    /// The map field that holds the settings.
+    /// </summary>
+    public const string FieldName = "Settings";
+
+    private Generic.Dictionary<string, string> values;
+
+    public ElementSettings(Autodesk.Revit.DB.Element element, Schema schema)
+      : base(element, schema)
+    {
+      values = GetDictionary(FieldName) ?? new Generic.Dictionary<string, string>();
+    }
+
+    /// <summary>
+    /// The setting's text, or null when it is not set.
+    /// </summary>
+    public string GetValue(string name)
+    {
+      return values.TryGetValue(name, out var value) ? value : null;
+    }
+
+    public void SetValue(string name, string value)
+    {
+      values[name] = value;
+      SetDictionary(FieldName, values);
+    }
+
+    /// <summary>
+    /// Writes changed settings to the element (inside a transaction).
+    /// </summary>
+    public void SaveSettings()
+    {
+      Save();
+    }
+  }
+  /* *********************************************************************************** */
+}
