@@ -1,0 +1,130 @@
+using System;
+using System.Globalization;
+using Autodesk.Revit.DB;
+
+namespace Welvidor.RevitCommonUtils
+{
+    /// <summary>
+    /// Reads and writes the parameters of one element: built-in ones, shared ones by GUID, and the
+    /// add-ins' own ones (CSharedParamId, CParamId) and others by name.
+    /// </summary>
+    public class CElementParameters : IDisposable
+    {
+        private Autodesk.Revit.DB.Element element;
+
+        public CElementParameters(Autodesk.Revit.DB.Element element)
+        {
+            this.element = element;
+        }
+
+        public CParameter parameter(Guid guid) => new CParameter(element?.get_Parameter(guid));
+
+        public CParameter parameter(string name) => new CParameter(element?.LookupParameter(name));
+
+        /// <summary>The shared parameter with the GUID, else the parameter with the name.</summary>
+        public CParameter parameter(Guid guid, string name) => new CParameter(element?.get_Parameter(guid) ?? element?.LookupParameter(name));
+
+        public bool tryGetValue<T>(string name, out T value) => TryRead(element?.LookupParameter(name), null, out value);
+
+        public bool tryGetValue(string name, out double value, ForgeTypeId unit) => TryRead(element?.LookupParameter(name), unit, out value);
+
+        public bool tryGetValue(BuiltInParameter id, ref double value) => TryReadInto(element?.get_Parameter(id), null, ref value);
+
+        public bool tryGetValue(CSharedParamId id, ref string value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
+        public bool tryGetValue2(CParamId id, ref int value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
+        public bool setValue(CSharedParamId id, string value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
+        public bool setValue(CSharedParamId id, double value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
+        /// <summary>Sets the value given in the unit.</summary>
+        public bool setValue(CSharedParamId id, double value, ForgeTypeId unit) => Write(element?.LookupParameter(id.ToString()), value, unit);
+
+        public static bool tryGetValue<T>(Autodesk.Revit.DB.Element element, string name, out T value) => TryRead(element?.LookupParameter(name), null, out value);
+
+        public static bool tryGetValue<T>(Autodesk.Revit.DB.Element element, CSharedParamId id, out T value) => TryRead(element?.LookupParameter(id.ToString()), null, out value);
+
+        public static bool tryGetValue(Autodesk.Revit.DB.Element element, string name, ref string value) => TryReadInto(element?.LookupParameter(name), null, ref value);
+
+        public static bool tryGetValue(Autodesk.Revit.DB.Element element, CSharedParamId id, ref string value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
+        public void Dispose()
+        {
+            element = null;
+        }
+
+        private static bool TryReadInto<T>(Parameter p, ForgeTypeId unit, ref T value)
+        {
+            if (!TryRead(p, unit, out T read))
+            {
+                return false;
+            }
+            value = read;
+            return true;
+        }
+
+        /// <summary>
+        /// The parameter's value as T (a double in the unit when one is given); false when the
+        /// parameter is missing, has no value or does not convert.
+        /// </summary>
+        private static bool TryRead<T>(Parameter p, ForgeTypeId unit, out T value)
+        {
+            value = default(T);
+            if (p == null || !p.HasValue)
+            {
+                return false;
+            }
+
+            object raw;
+            switch (p.StorageType)
+            {
+                case StorageType.Double:
+                    raw = unit != null ? UnitUtils.ConvertFromInternalUnits(p.AsDouble(), unit) : p.AsDouble();
+                    break;
+                case StorageType.Integer:
+                    raw = p.AsInteger();
+                    break;
+                case StorageType.String:
+                    raw = p.AsString();
+                    break;
+                case StorageType.ElementId:
+                    raw = p.AsElementId();
+                    break;
+                default:
+                    return false;
+            }
+
+            try
+            {
+                value = raw is T typed ? typed : (T)Convert.ChangeType(raw, typeof(T), CultureInfo.InvariantCulture);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private static bool Write(Parameter p, object value, ForgeTypeId unit)
+        {
+            if (p == null || p.IsReadOnly)
+            {
+                return false;
+            }
+
+            switch (p.StorageType)
+            {
+                case StorageType.Double:
+                    var number = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+                    return p.Set(unit != null ? UnitUtils.ConvertToInternalUnits(number, unit) : number);
+                case StorageType.Integer:
+                    return p.Set(Convert.ToInt32(value, CultureInfo.InvariantCulture));
+                case StorageType.String:
+                    return p.Set(Convert.ToString(value, CultureInfo.InvariantCulture));
+                default:
+                    return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Welvidor.RevitCommonUtils
+{
+    /// <summary>
+    /// The add-ins' family parameters; each is found on an element by its name, which is the member's name.
+    /// </summary>
+    public enum CParamId
+    {
+        AI_partClassID
+    }
+}
