@@ -1,4 +1,3 @@
-using Welvidor.RevitAPI.Assert;
 
 namespace Welvidor.BelviLix.Common.Product
 {

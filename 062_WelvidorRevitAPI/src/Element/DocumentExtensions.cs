@@ -23,6 +23,29 @@ namespace Welvidor.RevitAPI.Element
     {
       return !document.IsReadOnly && document.GetElement(elementId) != null;
     }
+
+    /// <summary>
+    /// The element with the id as T, or null when there is none or it is of another class.
+    /// </summary>
+    public static T FetchElement<T>(this Document document, ElementId elementId) where T : Autodesk.Revit.DB.Element
+    {
+      return document.GetElement(elementId) as T;
+    }
+
+    /// <summary>
+    /// The central model path of a workshared document, or null (also when Revit refuses it).
+    /// </summary>
+    public static ModelPath GetWorksharingCentralModelPathSafe(this Document document)
+    {
+      try
+      {
+        return document.IsWorkshared ? document.GetWorksharingCentralModelPath() : null;
+      }
+      catch (System.Exception)
+      {
+        return null;
+      }
+    }
   }
   /* *********************************************************************************** */
 }

@@ -22,7 +22,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Source.</param>
     /// <returns>ElementId.</returns>
-    public static ElementId Create32(int id)
+    public static ElementId Create32(this int id)
     {
       // Builds an id from a 32-bit value through the int constructor.
       var elemId = new ElementId(id);
@@ -34,7 +34,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Source.</param>
     /// <returns>ElementId.</returns>
-    public static ElementId Create(long id)
+    public static ElementId Create(this long id)
     {
       // Builds an id from a 64-bit value through the long constructor.
       var elemId = new ElementId(id);
@@ -53,7 +53,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Source.</param>
     /// <returns>True if the id is valid.</returns>
-    public static bool IsValid(ElementId id)
+    public static bool IsValid(this ElementId id)
     {
       if (id == null)
       {
@@ -70,7 +70,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Source.</param>
     /// <returns>True if the id is null or invalid.</returns>
-    public static bool IsNullOrInvalid(ElementId id)
+    public static bool IsNullOrInvalid(this ElementId id)
     {
       if (id == null)
       {
@@ -91,7 +91,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>Int32 value if is valid, -1 otherwise.</returns>
-    public static int GetValue32(ElementId id)
+    public static int GetValue32(this ElementId id)
     {
       if (id == null)
       {
@@ -107,7 +107,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>Int64 value if is valid, -1 otherwise.</returns>
-    public static long GetValue(ElementId id)
+    public static long GetValue(this ElementId id)
     {
       if (id == null)
       {
@@ -122,7 +122,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>Category value if is valid, OST_Invalid otherwise.</returns>
-    public static BuiltInCategory GetCategoryValue(ElementId id)
+    public static BuiltInCategory GetCategoryValue(this ElementId id)
     {
       // The id's number is cast straight to the enum, so an id that is not a category still yields
       // an undefined enum value and does not throw.
@@ -134,7 +134,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>Int32 value if is valid, null otherwise.</returns>
-    public static int? GetValue32OrNull(ElementId id)
+    public static int? GetValue32OrNull(this ElementId id)
     {
       if (id == null)
       {
@@ -151,7 +151,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>Int64 value if is valid, null otherwise.</returns>
-    public static long? GetValueOrNull(ElementId id)
+    public static long? GetValueOrNull(this ElementId id)
     {
       if (id == null)
       {
@@ -166,7 +166,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>Category value if is valid, null otherwise.</returns>
-    public static BuiltInCategory? GetCategoryValueOrNull(ElementId id)
+    public static BuiltInCategory? GetCategoryValueOrNull(this ElementId id)
     {
       if (id == null)
       {
@@ -181,7 +181,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>Int32 value if is valid, -1 otherwise.</returns>
-    public static int GetValue32OrInvalid(ElementId id)
+    public static int GetValue32OrInvalid(this ElementId id)
     {
       // A null id falls back to the value of InvalidElementId, so callers get a number in place of
       // null.
@@ -193,7 +193,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>Int64 value if is valid, -1 otherwise.</returns>
-    public static long GetValueOrInvalid(ElementId id)
+    public static long GetValueOrInvalid(this ElementId id)
     {
       // Same fallback as the 32-bit version, using the 64-bit value of InvalidElementId.
       return GetValueOrNull(id) ?? GetValue(ElementId.InvalidElementId);
@@ -204,7 +204,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>String value of the id.</returns>
-    public static string ValueToStr(ElementId id)
+    public static string ValueToStr(this ElementId id)
     {
       if (id == null)
       {
@@ -220,7 +220,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="id">Element id.</param>
     /// <returns>String value if is non-null, null otherwise.</returns>
-    public static string ValueToStrOrNull(ElementId id)
+    public static string ValueToStrOrNull(this ElementId id)
     {
       // A null id gives null text in place of throwing.
       return (id != null) ? (GetValue(id).ToString()) : (null);
@@ -238,7 +238,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="value">Source.</param>
     /// <returns>Int32.</returns>
-    public static int ConvertTo32(long value)
+    public static int ConvertTo32(this long value)
     {
       // Convert.ToInt32 throws OverflowException for values outside the int range, e.g.
       // 3000000000, instead of wrapping them.
@@ -250,7 +250,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="values">Source values.</param>
     /// <returns>Array of int32.</returns>
-    public static Generic.IEnumerable<int> ConvertTo32(Generic.IEnumerable<long> values)
+    public static Generic.IEnumerable<int> ConvertTo32(this Generic.IEnumerable<long> values)
     {
       if (values == null)
       {
@@ -267,7 +267,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="values">Source values.</param>
     /// <returns>List of Result.</returns>
-    public static Generic.List<int> ConvertTo32List(Generic.IEnumerable<long> values)
+    public static Generic.List<int> ConvertTo32List(this Generic.IEnumerable<long> values)
     {
       // Copying into a List enumerates now, so any overflow surfaces at this call.
       return new Generic.List<int>(ConvertTo32(values));
@@ -278,7 +278,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="value">Source.</param>
     /// <returns>Int64.</returns>
-    public static long ConvertTo64(int value)
+    public static long ConvertTo64(this int value)
     {
       // Widening int to long is implicit and never loses data.
       return value;
@@ -289,7 +289,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="values">Source values.</param>
     /// <returns>Array of int64.</returns>
-    public static Generic.IEnumerable<long> ConvertTo64(Generic.IEnumerable<int> values)
+    public static Generic.IEnumerable<long> ConvertTo64(this Generic.IEnumerable<int> values)
     {
       if (values == null)
       {
@@ -305,7 +305,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     /// <param name="values">Source values.</param>
     /// <returns>List of int64.</returns>
-    public static Generic.List<long> ConvertTo64List(Generic.IEnumerable<int> values)
+    public static Generic.List<long> ConvertTo64List(this Generic.IEnumerable<int> values)
     {
       return new Generic.List<long>(ConvertTo64(values));
     }

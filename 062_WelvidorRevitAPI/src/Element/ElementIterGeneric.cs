@@ -18,6 +18,14 @@ namespace Welvidor.RevitAPI.Element
     {
       return new FilteredElementCollector(document).OfCategory(category).WhereElementIsNotElementType().OfType<T>().ToList();
     }
+
+    /// <summary>
+    /// All elements of the class in the document.
+    /// </summary>
+    public static List<T> ElementsCollector<T>(Document document) where T : Autodesk.Revit.DB.Element
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(T)).OfType<T>().ToList();
+    }
   }
   /* *********************************************************************************** */
 }

@@ -30,5 +30,13 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
         {
             return TargetProjects.FirstOrDefault(d => string.Equals(d.ProjectId, projectId, StringComparison.Ordinal));
         }
+
+        /// <summary>
+        /// The document path of the linked project with the id, or null.
+        /// </summary>
+        public string LinkedDocumentPath(string projectId)
+        {
+            return FindLinkedDocument(projectId)?.Path;
+        }
     }
 }

@@ -1,6 +1,6 @@
 using Autodesk.Revit.DB;
 
-namespace Welvidor.RevitAPI.Common
+namespace Welvidor.RevitAPI.Element
 {
   /* *********************************************************************************** */
   /// <summary>
@@ -15,6 +15,31 @@ namespace Welvidor.RevitAPI.Common
     {
       var category = element.Category;
       return category == null ? (int)BuiltInCategory.INVALID : category.Id.IntegerValue;
+    }
+
+    /// <summary>
+    /// The element's category id value, or INVALID when it has none.
+    /// </summary>
+    public static long CategoryOf64(this Autodesk.Revit.DB.Element element)
+    {
+      var category = element.Category;
+      return category == null ? (long)BuiltInCategory.INVALID : category.Id.Value;
+    }
+
+    /// <summary>
+    /// The element's category id value as int32, or INVALID when it has none.
+    /// </summary>
+    public static int CategoryOf32(this Autodesk.Revit.DB.Element element)
+    {
+      return (int)element.CategoryOf64();
+    }
+
+    /// <summary>
+    /// True for instances, false for element types.
+    /// </summary>
+    public static bool IsInstance(this Autodesk.Revit.DB.Element element)
+    {
+      return !(element is ElementType);
     }
 
     /// <summary>

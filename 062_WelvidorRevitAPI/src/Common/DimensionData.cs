@@ -1,0 +1,97 @@
+using System;
+
+using Autodesk.Revit.DB;
+
+namespace Welvidor.RevitAPI.Common
+{
+  /* *********************************************************************************** */
+  /// <summary>
+  /// Cross-section size of a part: a diameter for round parts, width and height otherwise.
+  /// </summary>
+  public class DimensionData
+  {
+    /// <summary>
+    /// C'tor of a zero size.
+    /// </summary>
+    public DimensionData()
+    {
+      Shape = ConnectorProfileType.Rectangular;
+    }
+
+    /// <summary>
+    /// C'tor of a round size.
+    /// </summary>
+    public DimensionData(double diameter)
+    {
+      Shape = ConnectorProfileType.Round;
+      Diameter = diameter;
+    }
+
+    /// <summary>
+    /// C'tor of a rectangular size.
+    /// </summary>
+    public DimensionData(double width, double height)
+    {
+      Shape = ConnectorProfileType.Rectangular;
+      Width = width;
+      Height = height;
+    }
+
+    /// <summary>
+    /// Copy c'tor.
+    /// </summary>
+    public DimensionData(DimensionData other)
+    {
+      Shape = other.Shape;
+      Width = other.Width;
+      Height = other.Height;
+      Diameter = other.Diameter;
+    }
+
+    public ConnectorProfileType Shape { get; set; }
+    public double Width { get; set; }
+    public double Height { get; set; }
+    public double Diameter { get; set; }
+
+    public bool IsZero => Width == 0 && Height == 0 && Diameter == 0;
+
+    public double Perimeter => Shape == ConnectorProfileType.Round ? Math.PI * Diameter : 2 * (Width + Height);
+
+    public double Area()
+    {
+      return Shape == ConnectorProfileType.Round ? Math.PI * Diameter * Diameter / 4 : Width * Height;
+    }
+
+    /// <summary>
+    /// The size given in another unit.
+    /// </summary>
+    public DimensionData Converted(ForgeTypeId fromUnit, ForgeTypeId toUnit)
+    {
+      return new DimensionData(this)
+      {
+        Width = UnitUtils.Convert(Width, fromUnit, toUnit),
+        Height = UnitUtils.Convert(Height, fromUnit, toUnit),
+        Diameter = UnitUtils.Convert(Diameter, fromUnit, toUnit),
+      };
+    }
+
+    /// <summary>
+    /// The size grown by the value in each direction (e.g. by twice an insulation thickness).
+    /// </summary>
+    public DimensionData EnlargeCopy(double value)
+    {
+      var copy = new DimensionData(this);
+      if (Shape == ConnectorProfileType.Round)
+      {
+        copy.Diameter += value;
+      }
+      else
+      {
+        copy.Width += value;
+        copy.Height += value;
+      }
+      return copy;
+    }
+  }
+  /* *********************************************************************************** */
+}
