@@ -17,12 +17,16 @@ namespace Welvidor.RevitCommonUtils
             this.element = element;
         }
 
-        public CParameter parameter(Guid guid) => new CParameter(element?.get_Parameter(guid));
+        /// <summary>The shared parameter with the GUID, or null.</summary>
+        public CParameter parameter(Guid guid) => Wrap(element?.get_Parameter(guid));
 
-        public CParameter parameter(string name) => new CParameter(element?.LookupParameter(name));
+        /// <summary>The parameter with the name, or null.</summary>
+        public CParameter parameter(string name) => Wrap(element?.LookupParameter(name));
 
-        /// <summary>The shared parameter with the GUID, else the parameter with the name.</summary>
-        public CParameter parameter(Guid guid, string name) => new CParameter(element?.get_Parameter(guid) ?? element?.LookupParameter(name));
+        /// <summary>The shared parameter with the GUID, else the parameter with the name, or null.</summary>
+        public CParameter parameter(Guid guid, string name) => Wrap(element?.get_Parameter(guid) ?? element?.LookupParameter(name));
+
+        private static CParameter Wrap(Parameter p) => p == null ? null : new CParameter(p);
 
         public bool tryGetValue<T>(string name, out T value) => TryRead(element?.LookupParameter(name), null, out value);
 

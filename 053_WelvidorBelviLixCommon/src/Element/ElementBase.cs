@@ -12,6 +12,7 @@ namespace Welvidor.BelviLix.Common.Element
 {
     using BIC = BuiltInCategory;
     using BIP = BuiltInParameter;
+    using Parameter = Autodesk.Revit.DB.Parameter;
 
     /// <summary>
     /// Class representing BelviLix element objects

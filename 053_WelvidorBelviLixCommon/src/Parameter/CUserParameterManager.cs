@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.RevitAPI.Element;
 using RC = Welvidor.RevitCommonUtils;
-using Welvidor.RevitAPI.Document;
 
 namespace Welvidor.BelviLix.Common.Parameter
 {

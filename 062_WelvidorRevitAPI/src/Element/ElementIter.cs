@@ -23,6 +23,17 @@ namespace Welvidor.RevitAPI.Element
     }
 
     /// <summary>
+    /// The types of the family in the category.
+    /// </summary>
+    public static List<FamilySymbol> FamilySymbols(Document document, BuiltInCategory category, ElementId familyId)
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).OfCategory(category)
+        .Cast<FamilySymbol>()
+        .Where(s => s.Family != null && s.Family.Id == familyId)
+        .ToList();
+    }
+
+    /// <summary>
     /// The data storage element with the name that holds an entity of the schema, or null.
     /// </summary>
     public static Autodesk.Revit.DB.ExtensibleStorage.DataStorage DataStorageByName(Document document, System.Guid schemaGuid, string name)
