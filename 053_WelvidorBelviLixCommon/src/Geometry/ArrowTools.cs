@@ -8,6 +8,8 @@ using Welvidor.RevitAPI.Geometry;
 
 namespace Welvidor.BelviLix.Common.Geometry
 {
+    using View = Autodesk.Revit.DB.View;
+
     public static class ArrowTools
     {
         public static List<DetailCurve> DrawArrow(UIDocument uiDocument, XYZ startPoint, XYZ endPoint, double width, double angle, LineStyle lstyle)

@@ -11,6 +11,8 @@ using Welvidor.RevitAPI.Element;
 
 namespace Welvidor.BelviLix.Common.Project
 {
+    using View = Autodesk.Revit.DB.View;
+
     using Element = Autodesk.Revit.DB.Element;
 
     /// <summary>

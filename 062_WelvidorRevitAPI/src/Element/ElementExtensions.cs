@@ -62,6 +62,19 @@ namespace Welvidor.RevitAPI.Element
       var location = element.Location as Autodesk.Revit.DB.LocationPoint;
       return location?.Point;
     }
+
+    /// <summary>
+    /// The element's geometry objects: the curve of a curve element, else its model geometry.
+    /// </summary>
+    public static System.Collections.Generic.List<GeometryObject> GetGeometry(this Autodesk.Revit.DB.Element element)
+    {
+      var result = new System.Collections.Generic.List<GeometryObject>();
+      if (element is CurveElement curveElement && curveElement.GeometryCurve != null)
+        result.Add(curveElement.GeometryCurve);
+      else
+        result.AddRange(element.get_Geometry(new Options()));
+      return result;
+    }
   }
   /* *********************************************************************************** */
 }

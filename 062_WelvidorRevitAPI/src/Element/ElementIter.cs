@@ -43,6 +43,14 @@ namespace Welvidor.RevitAPI.Element
         .Cast<Autodesk.Revit.DB.ExtensibleStorage.DataStorage>()
         .FirstOrDefault(ds => ds.Name == name);
     }
+
+    /// <summary>
+    /// The instances of the categories that belong to the view.
+    /// </summary>
+    public static List<Autodesk.Revit.DB.Element> ElementInstances(Document document, List<BuiltInCategory> categories, ElementId viewId)
+    {
+      return new FilteredElementCollector(document, viewId).WherePasses(new ElementMulticategoryFilter(categories)).WhereElementIsNotElementType().ToList();
+    }
   }
   /* *********************************************************************************** */
 }

@@ -11,12 +11,25 @@ namespace Welvidor.RevitAPI.Geometry
     /// <summary>
     /// The point where the two lines meet, or null when they don't.
     /// </summary>
-    public static XYZ GetIntersectionPoint(Line line1, Line line2)
+    public static XYZ GetIntersectionPoint(this Line line1, Line line2)
     {
       if (line1.Intersect(line2, out IntersectionResultArray results) != SetComparisonResult.Overlap || results == null || results.Size == 0)
         return null;
 
       return results.get_Item(0).XYZPoint;
+    }
+
+    /// <summary>
+    /// Makes the transform a right-handed frame at the origin with the X direction and the normal as Z.
+    /// </summary>
+    public static void SetTransform(Transform transform, XYZ origin, XYZ directionX, XYZ normal)
+    {
+      var basisX = directionX.Normalize();
+      var basisZ = normal.Normalize();
+      transform.Origin = origin;
+      transform.BasisX = basisX;
+      transform.BasisZ = basisZ;
+      transform.BasisY = basisZ.CrossProduct(basisX).Normalize();
     }
   }
   /* *********************************************************************************** */

@@ -36,6 +36,15 @@ namespace Welvidor.RevitAPI.Geometry
 
       return start + direction.Multiply(t);
     }
+
+    /// <summary>
+    /// The point moved along the normal onto the plane.
+    /// </summary>
+    public static XYZ ProjectTo(this Plane plane, XYZ point)
+    {
+      var normal = plane.Normal.Normalize();
+      return point - normal.Multiply(normal.DotProduct(point - plane.Origin));
+    }
   }
   /* *********************************************************************************** */
 }

@@ -11,7 +11,7 @@ namespace Welvidor.RevitAPI.Geometry
     /// <summary>
     /// The point (or, with isVector, the vector) in the local coordinates of the coordinate system.
     /// </summary>
-    public static XYZ TransformTo(this XYZ value, Transform coordinateSystem, bool isVector)
+    public static XYZ TransformTo(this XYZ value, Transform coordinateSystem, bool isVector = false)
     {
       var toLocal = coordinateSystem.Inverse;
       return isVector ? toLocal.OfVector(value) : toLocal.OfPoint(value);
@@ -23,6 +23,38 @@ namespace Welvidor.RevitAPI.Geometry
     public static UV ToUV(this XYZ value)
     {
       return new UV(value.X, value.Y);
+    }
+
+    /// <summary>
+    /// The vector (or point) given in the local coordinates of the coordinate system, in world coordinates.
+    /// </summary>
+    public static XYZ TransformFrom(this XYZ value, Transform coordinateSystem)
+    {
+      return coordinateSystem.OfPoint(value);
+    }
+
+    /// <summary>
+    /// The point with its Z dropped.
+    /// </summary>
+    public static XYZ ToXy(this XYZ value)
+    {
+      return new XYZ(value.X, value.Y, 0);
+    }
+
+    /// <summary>
+    /// The point with each coordinate converted from internal units (feet) to the unit.
+    /// </summary>
+    public static XYZ FromInternalUnits(this XYZ value, ForgeTypeId unit)
+    {
+      return new XYZ(UnitUtils.ConvertFromInternalUnits(value.X, unit), UnitUtils.ConvertFromInternalUnits(value.Y, unit), UnitUtils.ConvertFromInternalUnits(value.Z, unit));
+    }
+
+    /// <summary>
+    /// True when the two vectors point along the same or opposite directions.
+    /// </summary>
+    public static bool IsParallelTo(this XYZ value, XYZ other)
+    {
+      return value.Normalize().CrossProduct(other.Normalize()).GetLength() < 1e-9;
     }
   }
   /* *********************************************************************************** */

@@ -31,6 +31,10 @@ namespace Autodesk.Revit.DB
         public static Category GetCategory(Document document, ElementId categoryId) => document.Settings.Categories.Cast<Category>().FirstOrDefault(c => c.Id == categoryId);
         public bool get_Visible(View view) => !view.hiddenCategories.Contains(Id);
         public GraphicsStyle GetGraphicsStyle(GraphicsStyleType graphicsStyleType) => null;
+        private readonly Dictionary<GraphicsStyleType, int> lineWeights = new Dictionary<GraphicsStyleType, int>();
+        private readonly Dictionary<GraphicsStyleType, ElementId> linePatterns = new Dictionary<GraphicsStyleType, ElementId>();
+        public void SetLineWeight(int lineWeight, GraphicsStyleType graphicsStyleType) => lineWeights[graphicsStyleType] = lineWeight;
+        public void SetLinePatternId(ElementId linePatternId, GraphicsStyleType graphicsStyleType) => linePatterns[graphicsStyleType] = linePatternId;
         internal readonly HashSet<ElementId> hiddenIn = new HashSet<ElementId>();
         public void set_Visible(View view, bool visible) => view.SetCategoryHidden(Id, !visible);
         public bool get_AllowsVisibilityControl(View view) => true;

@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using System.Linq;
 namespace Welvidor.BelviLix.Common.Geometry.OperationArea
 {
+	using View = Autodesk.Revit.DB.View;
+
 	/// <summary>
 	/// Each area order and domain maps to a fixed named line style with its own colour.
 	/// </summary>
