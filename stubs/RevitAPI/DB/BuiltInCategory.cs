@@ -101,7 +101,7 @@ namespace Autodesk.Revit.DB
         OST_Sheets = -2100084,
         OST_Site = -2100085,
         OST_SpecialityEquipment = -2100086,
-        OST_Sprinklers = -2100087,
+        OST_Sprinklers = -2008099, // the number 053 and 033 compare sprinkler categories with
         OST_Stairs = -2100088,
         OST_StairsRailing = -2100089,
         OST_StructConnections = -2100090,

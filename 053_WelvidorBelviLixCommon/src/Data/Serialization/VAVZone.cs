@@ -7,7 +7,6 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
     /// <summary>
     /// A group of VAV devices that are controlled together.
     /// </summary>
-    [XmlType("Zone")]
     public class VAVZone : DomesticWaterDeviceGroup
     {
         public VAVZone()

@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+
+namespace WelvidorBelviLixCommon.Tests
+{
+    /// <summary>Opens a model in the host runner's stand-in, as the runner does, and runs changes in a transaction.</summary>
+    internal static class Model
+    {
+        public static Document Load(params string[] lines)
+        {
+            var application = (Application)Activator.CreateInstance(typeof(Application), true);
+            var path = Path.GetTempFileName();
+            File.WriteAllLines(path, lines);
+            return RevitHost.ModelFile.Load(application, path);
+        }
+
+        public static T InTransaction<T>(Document doc, Func<T> change)
+        {
+            using (var t = new Transaction(doc, "test"))
+            {
+                t.Start();
+                var result = change();
+                t.Commit();
+                return result;
+            }
+        }
+    }
+}
