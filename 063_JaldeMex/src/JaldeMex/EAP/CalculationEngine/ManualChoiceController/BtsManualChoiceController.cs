@@ -1,9 +1,7 @@
 using JaldeMex.CustomerSoftware.Kernel.Controller;
 using JaldeMex.CustomerSoftware.Kernel.Controller.ElecricalComponentUseCases;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation.Calculation;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalResources;
-using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Collections;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalSolutionRuntimeData;
 using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
 using JaldeMex.EAP.FunctionalBlockBuilder;
@@ -17,7 +15,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
     /// </summary>
     class BtsManualChoiceController : ManualChoiceControllerBase
     {
-        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.Bts;
+        public override ElectricalNetworkComponentTypeEnumeration Key => ElectricalNetworkComponentTypeEnumeration.NetBts;
 
         internal override void Execute(KernelController kc, JaldeMex.EAP.FunctionalBlockBuilder.NetComponent bunchComp, CustomerSoftware.Kernel.ElectricalTopology.ElectricalNetworkComponent enc)
         {
