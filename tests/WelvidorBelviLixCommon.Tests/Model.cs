@@ -3,6 +3,9 @@ using System.IO;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 
+// Revit calls its add-ins on one thread; the tests drive the same API one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WelvidorBelviLixCommon.Tests
 {
     /// <summary>Opens a model in the host runner's stand-in, as the runner does, and runs changes in a transaction.</summary>
