@@ -1,0 +1,51 @@
+using Autodesk.Revit.DB;
+
+namespace Welvidor.RevitAPI.Element
+{
+  /* *********************************************************************************** */
+  /// <summary>
+  /// Document functions.
+  /// </summary>
+  public static class DocumentExtensions
+  {
+    /// <summary>
+    /// The document's file name without folder and extension (its title when it has no file).
+    /// </summary>
+    public static string FileName(this Document document)
+    {
+      return string.IsNullOrEmpty(document.PathName) ? document.Title : System.IO.Path.GetFileNameWithoutExtension(document.PathName);
+    }
+
+    /// <summary>
+    /// True when the element can be edited: the document is not read-only and the element exists.
+    /// </summary>
+    public static bool PermissionToEditElement(this Document document, ElementId elementId)
+    {
+      return !document.IsReadOnly && document.GetElement(elementId) != null;
+    }
+
+    /// <summary>
+    /// The element with the id as T, or null when there is none or it is of another class.
+    /// </summary>
+    public static T FetchElement<T>(this Document document, ElementId elementId) where T : Autodesk.Revit.DB.Element
+    {
+      return document.GetElement(elementId) as T;
+    }
+
+    /// <summary>
+    /// The central model path of a workshared document, or null (also when Revit refuses it).
+    /// </summary>
+    public static ModelPath GetWorksharingCentralModelPathSafe(this Document document)
+    {
+      try
+      {
+        return document.IsWorkshared ? document.GetWorksharingCentralModelPath() : null;
+      }
+      catch (System.Exception)
+      {
+        return null;
+      }
+    }
+  }
+  /* *********************************************************************************** */
+}

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Linq;
+
+using Autodesk.Revit.DB;
+
+namespace Welvidor.RevitAPI.Element
+{
+  /* *********************************************************************************** */
+  /// <summary>
+  /// Element iteration functions.
+  /// </summary>
+  public static class ElementIter
+  {
+    /// <summary>
+    /// The views of the category whose type is one of the given types; templates only when asked for.
+    /// </summary>
+    public static List<Autodesk.Revit.DB.View> ViewInstances(this Document document, BuiltInCategory category, HashSet<ViewType> viewTypes, bool includeTemplates)
+    {
+      return new FilteredElementCollector(document).OfCategory(category).WhereElementIsNotElementType()
+        .OfType<Autodesk.Revit.DB.View>()
+        .Where(v => viewTypes.Contains(v.ViewType) && (includeTemplates || !v.IsTemplate))
+        .ToList();
+    }
+
+    /// <summary>
+    /// The types of the family in the category.
+    /// </summary>
+    public static List<FamilySymbol> FamilySymbols(Document document, BuiltInCategory category, ElementId familyId)
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).OfCategory(category)
+        .Cast<FamilySymbol>()
+        .Where(s => s.Family != null && s.Family.Id == familyId)
+        .ToList();
+    }
+
+    /// <summary>
+    /// The data storage element with the name that holds an entity of the schema, or null.
+    /// </summary>
+    public static Autodesk.Revit.DB.ExtensibleStorage.DataStorage DataStorageByName(Document document, System.Guid schemaGuid, string name)
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(Autodesk.Revit.DB.ExtensibleStorage.DataStorage))
+        .WherePasses(new Autodesk.Revit.DB.ExtensibleStorage.ExtensibleStorageFilter(schemaGuid))
+        .Cast<Autodesk.Revit.DB.ExtensibleStorage.DataStorage>()
+        .FirstOrDefault(ds => ds.Name == name);
+    }
+
+    /// <summary>
+    /// The instances of the categories that belong to the view.
+    /// </summary>
+    public static List<Autodesk.Revit.DB.Element> ElementInstances(Document document, List<BuiltInCategory> categories, ElementId viewId)
+    {
+      return new FilteredElementCollector(document, viewId).WherePasses(new ElementMulticategoryFilter(categories)).WhereElementIsNotElementType().ToList();
+    }
+  }
+  /* *********************************************************************************** */
+}
