@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Windows;
+using BelviLix.Plugins.Common;
+using BelviLix.Plugins.Models.CustomerData;
 
 namespace BelviLix.Plugins.Application
 {
@@ -16,6 +20,23 @@ namespace BelviLix.Plugins.Application
         public string PluginName { get; }
 
         public List<string> RecordedStatistics { get; } = new List<string>();
+
+        public PlatformSettings PlatformSettings { get; set; }
+
+        public CustomerData CustomerData { get; set; }
+
+        /// <summary>Takes the customer data the host set for this plug-in.</summary>
+        public virtual void Initialize()
+        {
+            CustomerData = CustomerSpecificData.Current;
+        }
+
+        public string GetAssemblyPluginVersion() => GetType().Assembly.GetName().Version.ToString();
+
+        public static void ShowException(Exception ex, string caption)
+        {
+            MessageBox.Show(ex.Message, caption, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
 
         public void AddStatistics(object sender, Statistics.Action action, string productCode, string productName, string productClass, string customClass)
         {

@@ -11,6 +11,13 @@ namespace BelviLix.Plugins.Models.CustomerData
 
         public string ApplicationVersion { get; set; } = string.Empty;
 
+        /// <summary>Deletes the temporary files the application wrote.</summary>
+        public void ApplicationTempFilesClear()
+        {
+            foreach (var file in Directory.GetFiles(GetApplicationTempFilePath(string.Empty)))
+                File.Delete(file);
+        }
+
         /// <summary>
         /// The path of a file in the application's temp folder, which is created when missing;
         /// an empty name gives the folder itself.

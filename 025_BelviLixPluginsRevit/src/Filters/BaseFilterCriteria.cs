@@ -1,0 +1,10 @@
+namespace BelviLix.Plugins.Revit.Filters
+{
+    public enum BaseFilterCriteria
+    {
+        BuiltInCategory,
+        BuiltInCategoryAndManufacturer,
+        BuiltInCategoryAndPartClassId,
+        BuiltInCategoryList
+    }
+}

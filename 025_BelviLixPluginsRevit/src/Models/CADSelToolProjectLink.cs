@@ -1,0 +1,6 @@
+namespace BelviLix.Plugins.Models
+{
+    public class CADSelToolProjectLink
+    {
+    }
+}

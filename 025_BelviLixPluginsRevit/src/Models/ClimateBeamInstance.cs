@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace BelviLix.Plugins.Models
+{
+    public class ClimateBeamInstance : AirDeviceInstance
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace BelviLix.Plugins.Models.Pump
+{
+    public class Pump
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace BelviLix.Plugins.Models.Spaces
+{
+    public enum SupportedRoomShapes
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace BelviLix.Plugins.Services
+{
+    /// <summary>Platform side of the piping products (pumps).</summary>
+    public abstract class PipingService
+    {
+    }
+}
