@@ -63,7 +63,7 @@ namespace BelviLix.Plugins.Revit
     public abstract void SetFamilyParams();
 
     protected RevitProductServiceBase(Autodesk.Revit.ApplicationServices.Application revitApp, UIDocument revitUiDoc,
-      Hood hood, MemoryStream modelStream, string modelParameters)
+      Models.Hood.Hood hood, MemoryStream modelStream, string modelParameters)
     {
       RevitApp = revitApp;
       RevitUiDoc = revitUiDoc;

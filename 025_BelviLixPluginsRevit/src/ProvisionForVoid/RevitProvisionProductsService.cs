@@ -10,6 +10,8 @@ using TransactionGroup = Autodesk.Revit.DB.TransactionGroup;
 
 namespace BelviLix.Plugins.Revit.ProvisionForVoid
 {
+    using ProvisionForVoid = BelviLix.Plugins.Models.Provision.ProvisionForVoid;
+
     /// <summary>
     /// Places one product instance per MEP or reservation product at its opening, all inside one
     /// transaction group, so a failure on any product rolls back every placement made so far.

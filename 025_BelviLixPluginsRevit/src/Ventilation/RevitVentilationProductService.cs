@@ -697,6 +697,18 @@ namespace BelviLix.Plugins.Revit.Ventilation
         }
 
         /// <summary>
+        /// Joins the placed instances to the device's system: a supply device through its inlet
+        /// connectors, an extract device through its outlet connectors.
+        /// </summary>
+        public override void SetFamilyInstanceSystems()
+        {
+            if (qpdClassName == "dSupplyType")
+                SetVentilationSystemsForInstances(FamilyInstances, systemId, Autodesk.Revit.DB.Mechanical.DuctSystemType.SupplyAir, FlowDirectionType.In);
+            else if (qpdClassName == "dExtractType")
+                SetVentilationSystemsForInstances(FamilyInstances, systemId, Autodesk.Revit.DB.Mechanical.DuctSystemType.ReturnAir, FlowDirectionType.Out);
+        }
+
+        /// <summary>
         /// Sets given ventilation system to family instance connectors that match ventilation type
         /// </summary>
         /// <param name="instances">Family instances</param>

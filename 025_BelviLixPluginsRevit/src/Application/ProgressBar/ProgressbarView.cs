@@ -1,0 +1,6 @@
+namespace BelviLix.Plugins.Application.ProgressBar
+{
+    public class ProgressbarView
+    {
+    }
+}

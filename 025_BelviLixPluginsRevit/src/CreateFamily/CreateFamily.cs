@@ -1,0 +1,6 @@
+namespace BelviLix.Plugins.Revit.CreateFamily
+{
+    public class CreateFamily
+    {
+    }
+}

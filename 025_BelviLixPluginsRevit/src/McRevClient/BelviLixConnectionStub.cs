@@ -1,0 +1,6 @@
+namespace BelviLix.Plugins.McRevClient
+{
+    public class BelviLixConnectionStub
+    {
+    }
+}

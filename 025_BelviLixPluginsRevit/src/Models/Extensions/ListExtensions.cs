@@ -1,0 +1,6 @@
+namespace BelviLix.Plugins.Models.Extensions
+{
+    public static class ListExtensions
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace BelviLix.Plugins.Models.Spaces
+{
+    public class Spaces : List<Space>
+    {
+    }
+}

@@ -1,6 +1,0 @@
-namespace BelviLix.Plugins.Models.Spaces
-{
-    public enum SupportedRoomShapes
-    {
-    }
-}

@@ -1,0 +1,6 @@
+namespace BelviLix.Plugins.QPD
+{
+    public class Vector3D
+    {
+    }
+}

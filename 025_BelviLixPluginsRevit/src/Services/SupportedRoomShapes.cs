@@ -1,0 +1,8 @@
+namespace BelviLix.Plugins.Services
+{
+    public enum SupportedRoomShapes
+    {
+        RoomSpace,
+        RectangleOnly
+    }
+}

@@ -1,0 +1,19 @@
+namespace BelviLix.Plugins.QPD { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Revit.CreateFamily { internal class ZzDummy{} }
+namespace Welvidor.RevitAPI.Unit.ForgeSupport { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Application.ProgressBar { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Application.Views { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Applications.Spaces { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Applications.Common { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Extensions { internal class ZzDummy{} }
+namespace Welvidor.RevitAPI.Document { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Models.Extensions { internal class ZzDummy{} }
+namespace Welvidor.RevitCommonUtils.ParameterUtils { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Models.Configurations { internal class ZzDummy{} }
+namespace BelviLix.Plugins.McRevClient { internal class ZzDummy{} }
+namespace SolnoVia.BelviLix.Interface { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Revit.Common { internal class ZzDummy{} }
+namespace BelviLix.Plugins.ViewModels { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Revit.PluginState { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Exceptions { internal class ZzDummy{} }
+namespace BelviLix.Plugins.Application.Names { public static class ExtensibleStorageNames {} }
