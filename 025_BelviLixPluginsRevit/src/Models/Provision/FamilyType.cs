@@ -1,0 +1,11 @@
+namespace BelviLix.Plugins.Models.Provision
+{
+    public enum FamilyType
+    {
+        Circular,
+        CircularRes,
+        Rectangular,
+        RectangularRes,
+        RectangularCircular
+    }
+}
