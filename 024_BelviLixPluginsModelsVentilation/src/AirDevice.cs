@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Media.Media3D;
 using System.Xml.Serialization;
 using System.Linq;
@@ -155,6 +156,15 @@ namespace BelviLix.Plugins.Models.Ventilation
         [XmlElement("lock_dp")]
         public bool LockDp { get; set; }
 
+        /// <summary>Height of the device above its level, in millimetres.</summary>
+        public float Offset { get; set; }
+
+        /// <summary>Extra parameters written to the family type.</summary>
+        public List<KeyValueItem> AdditionalProperties { get; set; } = new List<KeyValueItem>();
+
+        /// <summary>Extra parameters written to each placed instance.</summary>
+        public List<KeyValueItem> AdditionalInstanceProperties { get; set; } = new List<KeyValueItem>();
+
         /// <summary>
         /// Not serialized, so after loading from XML this is always true, set by its initializer.
         /// </summary>
@@ -255,6 +265,23 @@ namespace BelviLix.Plugins.Models.Ventilation
         [XmlArrayItem(typeof(FanVariant), ElementName = "fan_variant")]
         [XmlArrayItem(typeof(FanCoilVariant), ElementName = "fan_coil_variant")]
         public List<AirDeviceVariant> Variants { get; set; }
+
+        /// <summary>How the product database sizes the device.</summary>
+        public short SizingMode { get; set; }
+
+        /// <summary>When set, the family is made with every variant as a type, not only the selected one.</summary>
+        [XmlIgnore]
+        public bool AddAllVariants { get; set; }
+
+        /// <summary>Whether the user may pick the 2D symbol; offered only when the family is not yet in the model.</summary>
+        [XmlIgnore]
+        public bool AllowSymbolSelection { get; set; }
+
+        /// <summary>The air flow arrow symbol drawn beside the device.</summary>
+        public Symbol2D AdditionalSymbol2D { get; set; } = new Symbol2D();
+
+        /// <summary>The geometry model of the product, decoded from its base64 text.</summary>
+        public MemoryStream GetModelStream() => new MemoryStream(Convert.FromBase64String(GeometryModelBase64Encoded ?? string.Empty));
 
         [XmlIgnore]
         public uint VariantSizeIndex { get; set; }

@@ -23,6 +23,12 @@ namespace BelviLix.Plugins
 
         public double SpecificHeatCapacity { get; set; }
 
+        /// <summary>Density of the system's fluid, in kg/m3.</summary>
+        public double FluidDensity { get; set; }
+
+        /// <summary>The role the system was selected for.</summary>
+        public PluginSystemTypes PluginSystemType { get; set; }
+
         public override string ToString() => Name;
 
         /// <summary>

@@ -17,5 +17,11 @@ namespace BelviLix.Plugins.Models
 
         [XmlIgnore]
         public MemoryStream QpdMemoryStream { get; set; }
+
+        [XmlElement("symbol2D")]
+        public Symbol2D Symbol2D { get; set; } = new Symbol2D();
+
+        /// <summary>The product's code for all market areas, which names its family; the product id stands for it.</summary>
+        public virtual string GetProductCodeAll() => ID;
     }
 }

@@ -26,6 +26,9 @@ namespace BelviLix.Plugins.Models
         [XmlElement("geometry_model_params")]
         public string GeometryModelParams { get; set; } = string.Empty;
 
+        /// <summary>The variant's product code for area "ALL", or null.</summary>
+        public string GetProductCodeAll() => ProductCodes.Find(code => code.Area == "ALL")?.Value;
+
         /// <summary>
         /// Reads a whole-number parameter of the geometry model; false (and 0) when it is missing
         /// or not a number.

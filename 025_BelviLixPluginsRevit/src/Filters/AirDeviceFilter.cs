@@ -71,7 +71,7 @@ namespace BelviLix.Plugins.Revit.Filters
 
                 // Database products are tried only when no metadata was found and the customer
                 // data allows them.
-                if(string.IsNullOrEmpty(magiModelData) && CustomerData.CustomerSpecificData.SupportMcDatabaseProducts)
+                if(string.IsNullOrEmpty(magiModelData) && Models.CustomerData.CustomerSpecificData.SupportMcDatabaseProducts)
                 {
                     return AllowDBProductSelection(familyInstance);
                 }
@@ -105,7 +105,7 @@ namespace BelviLix.Plugins.Revit.Filters
             {
                 string partClassName = QPDManager.MagiQpdDictionaryClassName(partClassId);
                 if (cElementParameters.tryGetValue<string>("Manufacturer", ref manufacturer)
-                    && CustomerData.CustomerSpecificData.IsDBProductSupportedByPlugin(manufacturer, partClassName))
+                    && Models.CustomerData.CustomerSpecificData.IsDBProductSupportedByPlugin(manufacturer, partClassName))
                 {
                     return true;
                 }
