@@ -33,6 +33,12 @@ namespace BelviLix.Plugins.Application
 
         public string GetAssemblyPluginVersion() => GetType().Assembly.GetName().Version.ToString();
 
+        /// <summary>Writes a note of a failure to the trace log; e may be null.</summary>
+        public virtual void WriteLogComment(Exception e, string comment)
+        {
+            System.Diagnostics.Trace.WriteLine(PluginName + ": " + comment + " " + e);
+        }
+
         public static void ShowException(Exception ex, string caption)
         {
             MessageBox.Show(ex.Message, caption, MessageBoxButton.OK, MessageBoxImage.Error);

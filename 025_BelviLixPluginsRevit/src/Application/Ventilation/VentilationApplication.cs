@@ -83,8 +83,6 @@ namespace BelviLix.Plugins.Application.Ventilation
         {
         }
     
-        public abstract void WriteLogComment(Exception e, string comment);
-    
         public abstract List<BelviLixProjectSystem> VentilationSystemsSelection(object[] values);
     
         public abstract bool LinkSelectionToolProjectToCADProject(CADSelToolProjectLink projectLinkInfo);

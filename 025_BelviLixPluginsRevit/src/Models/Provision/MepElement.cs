@@ -16,5 +16,8 @@ namespace BelviLix.Plugins.Models.Provision
         public ProvisionMepSize Size { get; set; }
     
         public MepInsulation Insulation { get; set; }
+
+        /// <summary>Angle between the element and the provision's axis, in degrees.</summary>
+        public double AngleDeg { get; set; }
     }
 }
