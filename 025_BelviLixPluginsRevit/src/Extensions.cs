@@ -197,7 +197,7 @@ namespace BelviLix.Plugins.Revit
         /// <summary>
         /// This is the inverse of ConvertFeetToMillimeters, for example 304.8 mm to 1 ft.
         /// </summary>
-        public static XYZ ConvertMillimetersToFeet(XYZ point)
+        public static XYZ ConvertMillimetersToFeet(this XYZ point)
         {
             double x = UnitUtils.ConvertToInternalUnits(point.X, UnitTypeId.Millimeters);
             double y = UnitUtils.ConvertToInternalUnits(point.Y, UnitTypeId.Millimeters);

@@ -5,6 +5,8 @@ namespace Welvidor.RevitCommonUtils
     /// </summary>
     public enum CParamId
     {
-        AI_partClassID
+        AI_partClassID,
+        BELVILIX_PRODUCT_CLASSID,
+        PCMCQpdPartTypesCommon_PCMCQpdPartType_KeyInDescriptor_Int
     }
 }

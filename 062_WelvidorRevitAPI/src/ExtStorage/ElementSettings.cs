@@ -37,6 +37,12 @@ namespace Welvidor.RevitAPI.ExtStorage
       SetDictionary(FieldName, values);
     }
 
+    public void ClearValue(string name)
+    {
+      values.Remove(name);
+      SetDictionary(FieldName, values);
+    }
+
     /// <summary>
     /// Writes changed settings to the element (inside a transaction).
     /// </summary>
