@@ -161,14 +161,14 @@ namespace BelviLix.Plugins.Revit.Hood
                 },
                 DdqFile = new DdqFile()
                 {
-                    FileName = Path.Combine(pluginLocation, this.DatabaseDictionaryFile)
+                    FileName = Path.Combine(pluginLocation, DatabaseDictionaryFile)
                 },
                 QpdFile = new QpdFile()
                 {
                     FileName = this.hood.QpdTempFileName
                 },
                 ProductId = this.familyId,
-                TemplateFolder = Path.Combine(pluginLocation, this.FamilyTemplatesFolder),
+                TemplateFolder = Path.Combine(pluginLocation, FamilyTemplatesFolder),
                 QmodelParams = this.modelParameters,
                 RfaName = this.FamilyName
             };

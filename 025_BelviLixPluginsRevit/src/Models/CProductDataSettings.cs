@@ -11,7 +11,7 @@ namespace BelviLix.Plugins.Models
     
         public string VariantID { get; set; }
     
-        public short SizingMode { get; set; }
+        public int SizingMode { get; set; }
     
         public string RfaName { get; set; }
     

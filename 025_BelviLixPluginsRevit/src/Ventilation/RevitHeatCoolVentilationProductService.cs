@@ -170,8 +170,8 @@ namespace BelviLix.Plugins.Revit.Ventilation
             var input = new CProductDataSettings
             {
                 SourceQb = heatingCoolingProduct.QpdMemoryStream,
-                ProductID = (int)variant.ID,
-                VariantID = (int)variant.ID,
+                ProductID = variant.ID,
+                VariantID = variant.ID,
                 SizingMode = (int)heatingCoolingProduct.SizingMode,
                 RfaName = FamilyName,
                 Dictionary = Path.Combine(addInPath, "MagiMcs.ddq"),

@@ -9,7 +9,7 @@ namespace BelviLix.Plugins.Models.Provision
     
         public string Type { get; set; }
     
-        public bool Automatic { get; set; }
+        public bool? Automatic { get; set; }
     
         public string FireRating { get; set; }
     

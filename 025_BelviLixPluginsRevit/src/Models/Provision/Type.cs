@@ -1,9 +1,11 @@
 namespace BelviLix.Plugins.Models.Provision
 {
-    /// <summary>Orientation of a provision.</summary>
+    /// <summary>Kind of a provision: its orientation, or the family that made it.</summary>
     public enum Type
     {
         Horizontal,
-        Vertical
+        Vertical,
+        BelviLix,
+        Generic
     }
 }
