@@ -38,6 +38,22 @@ namespace Welvidor.RevitCommonUtils
 
         public bool tryGetValue2(CParamId id, ref int value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 
+        public bool tryGetValue(CParamId id, ref int value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
+        /// <summary>The value (a double in the unit when one is given); false when the parameter is missing or empty.</summary>
+        public bool tryGetValue<T>(CSharedParamId id, out T value, ForgeTypeId unit = null) => TryRead(element?.LookupParameter(id.ToString()), unit, out value);
+
+        public bool tryGetValue<T>(BuiltInParameter id, out T value, ForgeTypeId unit = null) => TryRead(element?.get_Parameter(id), unit, out value);
+
+        public bool paramExists(CSharedParamId id) => element?.LookupParameter(id.ToString()) != null;
+
+        /// <summary>Sets a parameter found by name, by built-in id or by shared id (a double given in the unit when one is given).</summary>
+        public bool setValue(string name, object value, ForgeTypeId unit = null) => Write(element?.LookupParameter(name), value, unit);
+
+        public bool setValue(BuiltInParameter id, object value, ForgeTypeId unit = null) => Write(element?.get_Parameter(id), value, unit);
+
+        public bool setValue(CSharedParamId id, object value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
         public bool setValue(CSharedParamId id, string value) => Write(element?.LookupParameter(id.ToString()), value, null);
 
         public bool setValue(CSharedParamId id, double value) => Write(element?.LookupParameter(id.ToString()), value, null);

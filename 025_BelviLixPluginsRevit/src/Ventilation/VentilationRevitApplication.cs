@@ -22,7 +22,6 @@ using System.Collections.Concurrent;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using BelviLix.Plugins.Application.Ventilation;
 using BelviLix.Plugins.Models.Ventilation;
-using BelviLix.Plugins.Revit.Common;
 using Welvidor.RevitCommonUtils;
 using ListExtensions = BelviLix.Plugins.Models.Extensions.ListExtensions;
 using Newtonsoft.Json.Serialization;

@@ -30,9 +30,10 @@ namespace BelviLix.Plugins.Revit.Ventilation
             var familyInstance = RevitUiDoc.Document.GetElement(origInst.ElementId) as FamilyInstance;
             if (familyInstance == null)
                 return false;
-            var service = new RevitVentilationProductService(RevitApp.VersionName, RevitApp, RevitUiDoc, newDevice, newInst, familyInstance);
-            string status = string.Empty;
-            return service.UpdateProduct(ref status);
+            var service = new RevitVentilationProductService(BelviLix.Plugins.Models.CustomerData.CustomerSpecificData.ApplicationName, RevitApp, RevitUiDoc, newDevice, newInst, familyInstance);
+            service.SetFamilyInstanceParams();
+            service.SetFamilyInstanceSystems();
+            return true;
         }
     
         public override bool DeleteDevice(ProductInstance productInstance)
@@ -49,10 +50,10 @@ namespace BelviLix.Plugins.Revit.Ventilation
             return true;
         }
     
-        /// <summary>True when a family symbol named with the product code is loaded.</summary>
+        /// <summary>True when the family named with the product code is loaded.</summary>
         public override bool FamilyExists(string productCode)
         {
-            return new FilteredElementCollector(RevitUiDoc.Document).OfClass(typeof(FamilySymbol)).Any(symbol => symbol.Name == productCode);
+            return RevitUtils.GetFamiliesWithName(RevitUiDoc.Document, productCode).Any();
         }
     }
 }

@@ -1,3 +1,5 @@
+using BelviLix.Plugins.Revit.ProvisionForVoid;
+
 namespace BelviLix.Plugins.Models.Provision
 {
     /// <summary>A provision product family file and the shape it serves.</summary>

@@ -1,7 +1,7 @@
-namespace BelviLix.Plugins
+namespace BelviLix.Plugins.Revit.ProvisionForVoid
 {
     /// <summary>
-    /// The shape a provision product family serves. It stands in BelviLix.Plugins so that it is found
+    /// The shape a provision product family serves. It stands beside the provision service so that it is found
     /// before Autodesk.Revit.DB.FamilyType where both namespaces are imported.
     /// </summary>
     public enum FamilyType
