@@ -97,6 +97,9 @@ namespace BelviLix.Plugins.Revit
 
     public ConnectorCreator ConnectorCreator { get; set; }
 
+    /// <summary>The Revit systems the product's connectors are joined to.</summary>
+    protected RevitSystemsService RevitSystemsService { get; } = new RevitSystemsService();
+
     public bool AddProduct(out string statusMsg, bool oneInstanceOnly = false)
     {
       statusMsg = String.Empty;
