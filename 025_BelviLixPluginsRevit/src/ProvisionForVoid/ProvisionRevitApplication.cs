@@ -91,7 +91,7 @@ namespace BelviLix.Plugins.Revit.ProvisionForVoid
         {
             // Failed or cancelled opens leave the previous document and platform settings in
             // place.
-            if (args.Status != RevitAPIPostEventStatus.Succeeded) return;
+            if (args.Status != RevitAPIEventStatus.Succeeded) return;
             revitUiDoc = revitUiApp.ActiveUIDocument;
             PlatformSettings = Common.PlatformSettings.Set(RevitUtils.ReadRevitPlatformSettings(revitApp, revitUiDoc));
         }

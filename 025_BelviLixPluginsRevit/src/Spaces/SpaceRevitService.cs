@@ -212,7 +212,7 @@ namespace BelviLix.Plugins.Revit.Spaces
                         throw new Exception("Cannot find the variant (" + productInstance.VariantId + ")");
                     }
 
-                    RevitProductService revServieCreator = null;
+                    RevitVentilationProductService revServieCreator = null;
 
                     ClimateBeam beam = airDevice as ClimateBeam;
                     if (beam != null)
