@@ -260,7 +260,7 @@ namespace RenriRix
         /// <summary>
         /// Indicating if any config has been successfully loaded.
         /// </summary>
-        public static bool IsAnyConfigLoaded { get { return ConfigLoadStatus != ConfigLoadStatus.NLoaded && Loader.HasConfigObject; } }
+        public static bool IsAnyConfigLoaded { get { return ConfigLoadStatus != ConfigLoadStatus.NotLoaded && Loader.HasConfigObject; } }
 
         /// <summary>
         /// Indicating if latest config load attempt failed because not a single pre-condition met.

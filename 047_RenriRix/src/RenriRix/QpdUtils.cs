@@ -14,6 +14,7 @@ using RenriRix.Extensions;
 using RenriRix.Interfaces;
 using RenriRix.Handlers;
 using Qbase = RenriRix.Utils.QPD.QbaseController;
+using Group = RenriRix.Utils.QPD.Data.Group;
 using RenriRix.Exceptions;
 using RenriRix.Factories;
 

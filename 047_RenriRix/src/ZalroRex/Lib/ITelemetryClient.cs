@@ -3,7 +3,7 @@ namespace ZalroRex.Lib
     /// <summary>
     /// Sends one event under an id and closes the client.
     /// </summary>
-    internal interface ITelemetryClient
+    public interface ITelemetryClient
     {
         void SendEvent(string id, object data);
         void Close();

@@ -3,7 +3,7 @@ namespace ZalroRex.Lib
     /// <summary>
     /// Selects which server endpoint telemetry is sent to.
     /// </summary>
-    internal enum Server
+    public enum Server
     {
         Production = 0,
         QA = 1,

@@ -18,7 +18,7 @@ namespace ZalroRex.Lib
     /// Static entry point. Initialize builds one shared client, and CreateClient builds independent
     /// ones. Every client gets the same hashed user id from the key below.
     /// </summary>
-    class ZalroRexClient
+    public class ZalroRexClient
     {
         private static ITelemetryClient _instance = null;
         private static ZalroRexEnabler _enabler = null;

@@ -1,0 +1,22 @@
+using RenriRix.Enums;
+
+namespace RenriRix.Data
+{
+	/// <summary>
+	/// What a browsing session hands back: how it ended and the products picked in it.
+	/// </summary>
+	public class BrowseResult
+	{
+		public BrowseResultType Type { get; set; }
+
+		public ProductDataSet ProductDataSet { get; set; }
+
+		public bool HasProductDatas => ProductDataSet?.ProductDataList != null && ProductDataSet.ProductDataList.Count > 0;
+
+		public bool IsMultiInsert { get; set; }
+
+		public bool InsertDuringBrowsing { get; set; }
+
+		public bool CancelRequestedForAll { get; set; }
+	}
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace RenriRix.Data
+{
+	/// <summary>
+	/// The products of one browse result with the token they were fetched with.
+	/// </summary>
+	public class ProductDataSet
+	{
+		public List<ProductData> ProductDataList { get; set; }
+
+		public string DalneNexToken { get; set; }
+
+		public string DalneNexTokenSchema { get; set; }
+	}
+}

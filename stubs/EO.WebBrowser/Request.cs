@@ -1,0 +1,12 @@
+// Stand-in for EO.WebBrowser (embedded browser, not served): a request the view loads.
+namespace EO.WebBrowser
+{
+	public class Request
+	{
+		public Request(string url) { Url = url; }
+
+		public string Url { get; }
+		public string Method { get; set; } = "GET";
+		public PostData PostData { get; } = new PostData();
+	}
+}
