@@ -9,6 +9,7 @@ namespace EO.WebBrowser
 
 		public ErrorCode ErrorCode { get; }
 		public string ErrorMessage { get; }
+		public bool ShouldShowError { get; set; } = true;
 		public bool DefaultMessageUsed { get; private set; }
 
 		public void UseDefaultMessage() { DefaultMessageUsed = true; }

@@ -7,6 +7,7 @@ namespace EO.WebBrowser
 
 		public string Url { get; }
 		public string Method { get; set; } = "GET";
+		public System.Collections.Specialized.NameValueCollection Headers { get; } = new System.Collections.Specialized.NameValueCollection();
 		public PostData PostData { get; } = new PostData();
 	}
 }

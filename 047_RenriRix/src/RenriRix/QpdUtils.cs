@@ -185,7 +185,7 @@ namespace RenriRix
                 foreach (var mod in data.Modifications)
                 {
                     // Goes through all the classes of the modified entry
-                    foreach (var classId in mod.HasClassID ? new uint[] { mod.ClassID } : idClassDict[mod.OriginalID])
+                    foreach (var classId in new uint[] { mod.HasClassID ? mod.ClassID : idClassDict[mod.OriginalID] })
                     {
                         var entry = Qbase.GetEntry(classId, mod.OriginalID);
 

@@ -11,7 +11,7 @@ namespace RenriRix.Data
 
 		public ProductDataSet ProductDataSet { get; set; }
 
-		public bool HasProductDatas => ProductDataSet?.ProductDataList != null && ProductDataSet.ProductDataList.Count > 0;
+		public bool HasProductDatas => ProductDataSet?.HasProductDatas() ?? false;
 
 		public bool IsMultiInsert { get; set; }
 

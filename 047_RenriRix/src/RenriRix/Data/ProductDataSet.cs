@@ -9,6 +9,10 @@ namespace RenriRix.Data
 	{
 		public List<ProductData> ProductDataList { get; set; }
 
+		public bool HasProductDatas() => ProductDataList != null && ProductDataList.Count > 0;
+
+		public int ProductDataCount() => ProductDataList?.Count ?? 0;
+
 		public string DalneNexToken { get; set; }
 
 		public string DalneNexTokenSchema { get; set; }

@@ -9,6 +9,7 @@ namespace RenriRix.Enums
         /// The application is unknown.
         /// </summary>
         Unknown = 0,
+        NotSpecified = Unknown,
 
         /// <summary>
         /// For test purposes only. Mimics that the app is the default.

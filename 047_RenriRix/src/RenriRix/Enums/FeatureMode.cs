@@ -12,6 +12,7 @@ namespace RenriRix.Enums
         Normal = 1,
         Controller = 2,
         MultiInsert = 3,
-        KeepOpen = 4
+        KeepOpen = 4,
+        Connect = 5
     }
 }

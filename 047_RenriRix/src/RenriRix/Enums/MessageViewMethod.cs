@@ -6,6 +6,7 @@ namespace RenriRix.Enums
     public enum MessageViewMethod
     {
         Hide = 0,
+        None = Hide,
         DefaultForLevel = 1,
         PreferInfoBar = 2,
         PreferDialog = 3,

@@ -32,6 +32,11 @@ namespace RenriRix.Exceptions
 
 		public ErrorLevel ErrorLevel { get; }
 
+		public ErrorLevel Level => ErrorLevel;
+
+		/// <summary>Set once the error has been shown or logged, so it is not handled twice.</summary>
+		public bool IsHandled { get; set; }
+
 		public bool? ReportException { get; set; }
 	}
 }

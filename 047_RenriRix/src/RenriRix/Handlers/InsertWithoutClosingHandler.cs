@@ -58,7 +58,7 @@ namespace RenriRix.Handlers
             newResult = ToBrowseResult(data);
             HandleBrowseResult(info, newResult);
             InsertResult insertResult = InvokeInsertProductHandler(newResult);
-            data.InsertState = insertResult.Success ? InsertState.InsertCompleted : InsertState.InsertFailed;
+            data.InsertState = insertResult.Success ? InsertState.Inserted : InsertState.InsertFailed;
 
             if (insertResult.Success)
             {
@@ -220,7 +220,7 @@ namespace RenriRix.Handlers
             // sized, or when no size database is built. Other users replace the entry only when
             // inserting a family.
             bool useDatasetEntry = info.IsBelviLixUser() 
-                ? !isElectrical && (data.SizingMode == SizingMode.None || !info.CreateSizeDatabase) 
+                ? !isElectrical && (data.SizingMode == (short)SizingMode.None || !info.CreateSizeDatabase) 
                 : data.IsFamilyInsert;
 
             if (isElectrical)
@@ -253,7 +253,7 @@ namespace RenriRix.Handlers
                 {
                     // For a new sized entry whose variant differs from the product, the variant is
                     // seeded into the entry's list so that later inserts can append to it.
-                    if (!useDatasetEntry && data.VariantID != null && data.ProductID != data.VariantID && data.SizingMode != SizingMode.None)
+                    if (!useDatasetEntry && data.VariantID != null && data.ProductID != data.VariantID && data.SizingMode != (short)SizingMode.None)
                     {
                         if (entry.VariantIds == null || entry.VariantIds.Count == 0)
                         {

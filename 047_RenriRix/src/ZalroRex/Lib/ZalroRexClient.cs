@@ -42,7 +42,7 @@ namespace ZalroRex.Lib
                     new EventService(
                         new TelemetryServer(clientId, server),
                         new EventFileService(clientId),
-                        new EventValidator(maxTotalStringLength: 4000, maxIndividualStringLength: 200)
+                        new EventValidator(maxStringSize: 4000, attributeCount: 200)
                     ),
                     _enabler,
                     _userId,
@@ -87,7 +87,7 @@ namespace ZalroRex.Lib
                 new EventService(
                     new TelemetryServer(clientId, server),
                     new EventFileService(clientId),
-                    new EventValidator(maxTotalStringLength: 4000, maxIndividualStringLength: 200)
+                    new EventValidator(maxStringSize: 4000, attributeCount: 200)
                 ),
                 enabler ?? ZalroRexEnabler.FromRegistry(_keyName, "TelemetryEnabled", true),
                 _userId,

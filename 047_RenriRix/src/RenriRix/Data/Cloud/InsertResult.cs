@@ -27,7 +27,7 @@ namespace RenriRix.Data.Cloud
                 // Reads UseRfa.Value, which throws if UseRfa is null. RFA takes priority over the
                 // MRV stream, and Generic is the last fallback.
                 UsedFormat = (ContentType)(data.UseRfa.Value ? ContentType.RFA :
-                    data.HasMrvStream ? ContentType.HighDetails : ContentType.Generic);
+                    data.HasMrvStream ? ContentType.MRV : ContentType.QPD);
                 DatasetEntry = data.ToDatasetEntry();
             }
 

@@ -31,7 +31,7 @@ namespace RenriRix.Data.Config
         public bool ShowWebErrors => ShowWebErrorLevel <= ErrorLevel.ERROR;
 
         [JsonIgnore]
-        public bool ShowWebWarnings => ShowWebErrorLevel <= ErrorLevel.WARN;
+        public bool ShowWebWarnings => ShowWebErrorLevel <= ErrorLevel.WARNING;
 
         [JsonProperty("MetricsInfo")]
         public ConfigMetricsInfo MetricsInfo { get; set; }

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace RenriRix.Utils.QPD
+{
+    /// <summary>
+    /// The QPD entry classes the controller uses, by id and name.
+    /// </summary>
+    public static class ecid
+    {
+        public const uint Group = 4673584;
+        public const uint QModell = 4476241;
+
+        private static readonly Dictionary<uint, string> classes = new Dictionary<uint, string>
+        {
+            { Group, "Group" },
+            { QModell, "QModell" },
+        };
+
+        /// <summary>Listed classes by name; other classes are named after their id.</summary>
+        public static string GetClassName(uint classId) => classes.TryGetValue(classId, out var name) ? name : classId.ToString();
+
+        public static uint GetClassID(string className)
+        {
+            var match = classes.FirstOrDefault(kvp => string.Equals(kvp.Value, className, StringComparison.OrdinalIgnoreCase));
+            if (match.Value != null) return match.Key;
+            return uint.TryParse(className, out var id) ? id : 0;
+        }
+    }
+}
