@@ -1,3 +1,4 @@
+using RenriRix.Data.Cloud;
 using RenriRix.Enums;
 
 namespace RenriRix.Data
@@ -18,5 +19,10 @@ namespace RenriRix.Data
 		public bool InsertDuringBrowsing { get; set; }
 
 		public bool CancelRequestedForAll { get; set; }
+
+		/// <summary>The feature the page switched to (Switch).</summary>
+		public OperationSwitchInfo SwitchInfo { get; set; }
+
+		public FluidProperties FluidProperties { get; set; }
 	}
 }

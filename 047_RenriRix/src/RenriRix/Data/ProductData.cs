@@ -1,12 +1,10 @@
 using RenriRix.Attributes;
-using RenriRix.Common;
 using RenriRix.Data.Additional;
 using RenriRix.Data.Cloud;
 using RenriRix.Enums;
 using RenriRix.Events;
 using RenriRix.Extensions;
 using RenriRix.Interfaces;
-using RenriRix.Utility;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

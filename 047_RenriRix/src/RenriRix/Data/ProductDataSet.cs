@@ -16,5 +16,8 @@ namespace RenriRix.Data
 		public string DalneNexToken { get; set; }
 
 		public string DalneNexTokenSchema { get; set; }
+
+		/// <summary>What a custom page function handed back.</summary>
+		public string CustomData { get; set; }
 	}
 }

@@ -44,12 +44,12 @@ namespace RenriRix.Extensions
 
 		private static Type TryGetQpdTypeForAttribute(string attrName, bool asArray)
 		{
-			return QPD.eaid.TryGetComplexTypeForAttribute(attrName, asArray);
+			return Utils.QPD.eaid.TryGetComplexTypeForAttribute(attrName, asArray);
 		}
 		[Obsolete]
 		private static Type GetQpdClass(string type, bool asArray)
 		{
-			var retVal = QPD.eaid.TryGetComplexType(type, asArray);
+			var retVal = Utils.QPD.eaid.TryGetComplexType(type, asArray);
 			if (retVal == null)
 			{
 				throw new ArgumentException($"Argument '{type}' is not valid QPD complex type class!", nameof(type));

@@ -1,4 +1,3 @@
-using RenriRix.Data.BelviLix;
 using RenriRix.Data.Report;
 using RenriRix.Enums;
 using RenriRix.Extensions;
@@ -76,11 +75,11 @@ namespace RenriRix.Handlers
             { 
                 ErrorHandler.HandleError(
                     errorCode: ResourceCode.InfoAppInOfflineMode.GetErrorCode(),
-                    friendlyMessage: ResourceHandler.GetTextResourceUI(resourceCode: ResourceCode.InfoAppInOfflineMode, surroundWithWhitespaces: true) + "\n\n" + ConfigManager.Loader.LastConfigLoadMCCError.FriendlyMessage,
-                    developerMessage: ResourceHandler.GetTextResourceLog(resourceCode: ResourceCode.InfoAppInOfflineMode) + " " + ConfigManager.Loader.LastConfigLoadMCCError.DeveloperMessage,
-                    errorLevel: ErrorLevel.WARNING,
-                    isComplexMessage: false,
-                    messageViewMethod: MessageViewMethod.ForceDialog);
+                    displayMessage: ResourceHandler.GetTextResourceUI(resourceCode: ResourceCode.InfoAppInOfflineMode, surroundWithWhitespaces: true) + "\n\n" + ConfigManager.Loader.LastConfigLoadMCCError.FriendlyMessage,
+                    logMessage: ResourceHandler.GetTextResourceLog(resourceCode: ResourceCode.InfoAppInOfflineMode) + " " + ConfigManager.Loader.LastConfigLoadMCCError.DeveloperMessage,
+                    level: ErrorLevel.WARNING,
+                    reportError: false,
+                    method: MessageViewMethod.ForceDialog);
 
                 return true;
             }

@@ -92,7 +92,7 @@ namespace RenriRix.Utils
                 // proxy is not checked.
                 if (statusCode == 404)
                 {
-                    throw Factories.MCCExceptionFactory.CreateMCCException(Enums.ResourceCode.ErrorProductNotFoundFromCloud, innerException: mccEx, checkProxy: false);
+                    throw Factories.MCCExceptionFactory.CreateMCCException(Enums.ResourceCode.ErrorProductNotFoundFromCloud, innerException: mccEx);
                 }
                 else
                 {
@@ -161,7 +161,7 @@ namespace RenriRix.Utils
         {
             if (!InternetUtils.HasNetworkConnection())
             {
-                throw Factories.MCCExceptionFactory.CreateMCCException(Enums.ResourceCode.ErrorNoInternet, checkProxy: false);
+                throw Factories.MCCExceptionFactory.CreateMCCException(Enums.ResourceCode.ErrorNoInternet);
             }
             // Invalid arguments or a missing endpoint return null here. This differs from
             // GetPermalinkFromPartnerAPI, which throws.

@@ -429,7 +429,7 @@ namespace RenriRix.ViewModels
                 // Without a network the help page cannot load, so a no-internet warning is raised
                 // through the error handler.
                 if (!InternetUtils.HasNetworkConnection())
-                    throw GALSARENExceptionFactory.CreateGALSARENException(ResourceCode.WarningNoInternet, null);
+                    throw MCCExceptionFactory.CreateMCCException(ResourceCode.WarningNoInternet);
 
 
 

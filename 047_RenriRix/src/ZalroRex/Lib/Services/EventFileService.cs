@@ -4,6 +4,7 @@ using System.IO;
 using RestSharp;
 using RestSharp.Deserializers;
 using RestSharp.Serializers;
+using RestSharp.Serialization.Json;
 
 namespace ZalroRex.Lib.Services
 {
