@@ -48,9 +48,11 @@ namespace RenriRix.Config
             {
                 if (ConfigManager.Registry.ForceOffline)
                     return MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorConfigLoadFailedUnavailable, "(forced offline)");
-                if (!InternetUtils.HasNetworkConnection())
-                    return MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorConfigLoadFailedNoInternet);
                 var host = InternetUtils.GetHost(ConfigManager.ConfigURL);
+                // A config served from this machine needs no network.
+                bool isLoopback = IPAddress.TryParse(host, out var address) ? IPAddress.IsLoopback(address) : host == "localhost";
+                if (!isLoopback && !InternetUtils.HasNetworkConnection())
+                    return MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorConfigLoadFailedNoInternet);
                 if (checkHost && !InternetUtils.DnsHasHost(host))
                     return MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorConfigLoadFailedDNSError, $"({host})");
                 return null;

@@ -11,29 +11,29 @@ namespace RenriRix.Utils.QPD
     public static class eaid
     {
         public const short IdToDescription = 1;
-        public const short IdToManufacturer = 2;
-        public const short IdToManufacturerArticleNumber = 3;
-        public const short IdToManufacturerCompName = 4;
-        public const short IdToManufacturerPackage = 5;
-        public const short IdToBrand = 6;
-        public const short IdToDeviceType = 7;
-        public const short IdToMarketArea = 8;
-        public const short IdToDataOwner = 9;
-        public const short IdToApprovalDate = 10;
+        public const short IdToManufacturer = 1503;
+        public const short IdToManufacturerArticleNumber = 1554;
+        public const short IdToManufacturerCompName = 1200;
+        public const short IdToManufacturerPackage = 1553;
+        public const short IdToBrand = 1513;
+        public const short IdToDeviceType = 1517;
+        public const short IdToMarketArea = 1512;
+        public const short IdToDataOwner = 1555;
+        public const short IdToApprovalDate = 1504;
         public const short IdToPackageDescription = 11;
         public const short IdToSizingMode = 1150;
-        public const short IdToAvailableSizeList = 13;
+        public const short IdToAvailableSizeList = 1604;
         public const short IdToSizeList = 14;
         public const short IdToOwnerComp = 15;
-        public const short IdToQModellNr_2012 = 16;
-        public const short IdToQModellNr_2013 = 17;
+        public const short IdToQModellNr_2012 = 1525;
+        public const short IdToQModellNr_2013 = 1549;
         public const short IdToCadPaper = 18;
         public const short IdToRfaCadFile = 19;
         public const short IdToRectangles = 20;
         public const short IdToRectangleRange = 21;
         public const short IdToWeblink = 22;
 
-        private const short FirstUnlistedKey = 1000;
+        private const short FirstUnlistedKey = 20000;
 
         private static readonly Dictionary<short, Tuple<string, Type>> attributes = new Dictionary<short, Tuple<string, Type>>
         {
