@@ -5,6 +5,7 @@ using DalneNex.Connect.Extension.Exceptions;
 using DalneNex.Connect.Extension.Internal.Interfaces;
 using DalneNex.Connect.Integration.Extensions;
 using RenriRix.Enums;
+using ErrorLevel = DalneNex.Connect.Extension.Enums.ErrorLevel;
 
 namespace DalneNex.Connect.Integration.Handlers
 {

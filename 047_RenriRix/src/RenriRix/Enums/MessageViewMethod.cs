@@ -11,6 +11,7 @@ namespace RenriRix.Enums
         PreferInfoBar = 2,
         PreferDialog = 3,
         ForceInfoBar = 4,
-        ForceDialog = 5
+        ForceDialog = 5,
+        BelviLixContainedDialog = 6
     }
 }

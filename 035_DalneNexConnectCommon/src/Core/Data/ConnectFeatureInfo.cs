@@ -1,0 +1,22 @@
+using System;
+using RenriRix.Data;
+
+namespace DalneNex.Connect.Common.Data
+{
+    /// <summary>
+    /// A feature of a Connect module as the configuration lists it, with what the module needs to
+    /// run it: its group, icon, name and the command class that starts it.
+    /// </summary>
+    public class ConnectFeatureInfo : FeatureData
+    {
+        public string FeatureGroupKey { get; set; }
+
+        public string FeatureName { get; set; }
+
+        public string IconUrl { get; set; }
+
+        public Type CommandType { get; set; }
+
+        public bool UseBelviLixDialogs { get; set; }
+    }
+}

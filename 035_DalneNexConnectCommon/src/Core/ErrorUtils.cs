@@ -1,0 +1,61 @@
+using System;
+using DalneNex.Connect.Common.Enums;
+using DalneNex.Connect.Common.Exceptions;
+using RenriRix.Enums;
+using RenriRix.Handlers;
+
+namespace DalneNex.Connect.Common
+{
+    /// <summary>
+    /// Logs and shows Connect's messages through the controller's error handler, with Connect's
+    /// codes ("C" and the number) and levels.
+    /// </summary>
+    public static class ErrorUtils
+    {
+        public static string GetDefaultErrorMessage(bool localized = false) =>
+            ResourceHandler.GetTextResource(ResourceCode.ErrorDefault, localized);
+
+        private static string Code(ConnectErrorCode code) => "C" + ((int)code).ToString();
+
+        private static ErrorLevel ToErrorLevel(ConnectErrorLevel level) =>
+            level <= ConnectErrorLevel.Information ? ErrorLevel.INFO : (ErrorLevel)(int)level;
+
+        public static void LogMessage(string message, ConnectErrorLevel level = ConnectErrorLevel.Information, ConnectErrorCode errorCode = ConnectErrorCode.General)
+        {
+            ErrorHandler.LogError(Code(errorCode), message, ToErrorLevel(level));
+        }
+
+        public static void LogError(string message, Exception exception, ConnectErrorLevel level = ConnectErrorLevel.Error, ConnectErrorCode errorCode = ConnectErrorCode.General)
+        {
+            LogMessage(message + " " + exception, level, errorCode);
+        }
+
+        public static void HandleError(Exception exception, ConnectErrorLevel level, ConnectErrorCode errorCode, bool throwErrorException = false)
+        {
+            var connectException = exception as MCConnectException;
+            var message = connectException?.FriendlyMessage ?? GetDefaultErrorMessage(true);
+            ErrorHandler.HandleError(Code(connectException?.ErrorCode ?? errorCode), message,
+                connectException?.DeveloperMessage ?? exception.ToString(), ToErrorLevel(level), level >= ConnectErrorLevel.Error);
+            if (throwErrorException) throw exception;
+        }
+
+        public static void HandleError(MCConnectException exception, bool throwErrorException, MessageViewMethod method)
+        {
+            ErrorHandler.HandleError(Code(exception.ErrorCode), exception.FriendlyMessage, exception.DeveloperMessage, ToErrorLevel(exception.Level),
+                exception.Level >= ConnectErrorLevel.Error, method);
+            if (throwErrorException) throw exception;
+        }
+
+        public static void HandleError(MCConnectException exception, ConnectErrorLevel level) =>
+            HandleError(exception, level, exception.ErrorCode);
+
+        public static void ShowErrorMessage(string message, ConnectErrorCode errorCode = ConnectErrorCode.General) =>
+            ErrorHandler.HandleError(Code(errorCode), message, message, ErrorLevel.ERROR, false, MessageViewMethod.ForceDialog);
+
+        public static void ShowWarningMessage(string message, ConnectErrorCode errorCode = ConnectErrorCode.General) =>
+            ErrorHandler.HandleError(Code(errorCode), message, message, ErrorLevel.WARNING, false, MessageViewMethod.ForceDialog);
+
+        public static void ShowInfoMessage(string message, ConnectErrorCode errorCode = ConnectErrorCode.General) =>
+            ErrorHandler.HandleError(Code(errorCode), message, message, ErrorLevel.INFO, false, MessageViewMethod.ForceDialog);
+    }
+}
