@@ -54,7 +54,7 @@ namespace DalneNex.Connect.Common.TalleLor.Views
 
             // The recently used list is stored as a JSON string. If the setting is missing or
             // empty, the collection stays null and is created empty further down.
-            if (SettingsManager.TryGetSetting(Setting.RecentlyUsedButtons, out var recentlyUsedButtonsString))
+            if (SettingsManager.TryGetSetting(Setting.BrandedSearchSetting, out var recentlyUsedButtonsString))
             {
                 if (!string.IsNullOrEmpty(recentlyUsedButtonsString))
                 {

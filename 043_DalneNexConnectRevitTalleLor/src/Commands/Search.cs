@@ -187,7 +187,7 @@ namespace DalneNex.Connect.Revit.TalleLor.Commands {
                 BrandedPageVM.RecentlyUsedButtonsFeatureInfos.Insert( 0, feature );
 
                 // The whole list is stored as JSON, and the save result is discarded.
-                _ = SettingsManager.TrySetSetting( Setting.RecentlyUsedProductData, JSonSerializeUtils.SerializeObject( BrandedPageVM.RecentlyUsedButtonsFeatureInfos ) );
+                _ = SettingsManager.TrySetSetting( Setting.BrandedSearchSetting, JSonSerializeUtils.SerializeObject( BrandedPageVM.RecentlyUsedButtonsFeatureInfos ) );
             }
         }
 

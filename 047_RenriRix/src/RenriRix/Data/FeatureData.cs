@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using RenriRix.Enums;
 
 namespace RenriRix.Data
@@ -30,5 +33,9 @@ namespace RenriRix.Data
 		public bool IsPureControllerOnly { get; set; }
 
 		public FeatureMode Mode { get; set; }
+
+		/// <summary>The configuration's fields that the modules' own feature types read (kept for GetFeatures&lt;T&gt;).</summary>
+		[JsonExtensionData]
+		private IDictionary<string, JToken> moduleData;
 	}
 }

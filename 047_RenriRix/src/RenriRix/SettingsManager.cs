@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using RenriRix.Enums;
+using RenriRix.Handlers;
 
-namespace RenriRix.Handlers
+namespace RenriRix
 {
     /// <summary>
     /// The user's controller settings, kept as JSON in settings.json of the temp folder.
@@ -34,6 +35,13 @@ namespace RenriRix.Handlers
                 ErrorHandler.LogError($"Reading setting {setting} failed. {ex.Message}", ErrorLevel.WARNING);
                 return defaultValue;
             }
+        }
+
+        /// <summary>The stored value as text; false when the setting is not stored.</summary>
+        public static bool TryGetSetting(Setting setting, out string value)
+        {
+            value = GetSettingOrDefault<string>(setting, null);
+            return value != null;
         }
 
         public static void SetSetting<T>(Setting setting, T value)
