@@ -18,10 +18,11 @@
 #pragma warning disable 8604 // Disable "CS8604 Possible null reference argument for parameter."
 #pragma warning disable 8625 // Disable "CS8625 Cannot convert null literal to non-nullable reference type."
 
-using System = global::System;
 
 namespace DalneNex.Connect.Common.Evsario
 {
+    using System = global::System;
+
     [System.CodeDom.Compiler.GeneratedCode("NSwag", "13.1.6.0 (NJsonSchema v10.0.28.0 (Newtonsoft.Json v11.0.0.0))")]
     public interface IRestApiClient
     {

@@ -14,12 +14,13 @@
 #pragma warning disable 3016 // Disable "CS3016 Arrays as attribute arguments is not CLS-compliant"
 #pragma warning disable 8603 // Disable "CS8603 Possible null reference return"
 
-using System = global::System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
 namespace DalneNex.Connect.Common.Evsario
 {
+    using System = global::System;
+
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "10.0.28.0 (Newtonsoft.Json v11.0.0.0)")]
     public class AhuImportData
     {
