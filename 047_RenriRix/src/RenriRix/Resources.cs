@@ -3,7 +3,7 @@ namespace RenriRix
     /// <summary>
     /// The user interface texts of the controller.
     /// </summary>
-    public static class Resources
+    internal static class Resources
     {
         public static string BrowserReload => "Reload";
         public static string DownloadsTitle => "Downloads";

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using QProductBrowse.QProductBrowserForm;
 using QProductBrowse.Common;
 using System;
+using MagiQpdSrv;
 
 namespace QProductBrowse
 {

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 namespace QProductBrowse
 {
     using Common;
+    using Interfaces;
     using QProductBrowserForm;
     using RenriRix;
 
@@ -19,7 +20,7 @@ namespace QProductBrowse
         {
             m_psList = new List<MagiQpdSrv.CProductSearch>();
             m_teleClient =
-                ZalroRex.Lib.ZalroRexClient.CreateClient("YOUR_TELEMETRY_APP_ID", ZalroRex.Lib.Server.AWS,
+                ZalroRex.Lib.ZalroRexClient.CreateClient("YOUR_TELEMETRY_APP_ID", ZalroRex.Lib.Server.Production,
                 ZalroRex.Lib.Classes.ZalroRexEnabler.FromRegistry(CCommonUtils.mainRegistryKey(), CCommonUtils.telemetrySwRegistryValue(), true));
 
             AppDomain.CurrentDomain.ProcessExit += (sender, args) => { m_teleClient.Close(); };

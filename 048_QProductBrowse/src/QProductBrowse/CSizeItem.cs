@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 namespace QProductBrowse
 {
     using MagiQpdSrv;
+    using Interfaces;
 
     /// <summary>
     /// Node of the size tree. Names along the Parent chain join with SEPARATOR into FullName, which

@@ -1,4 +1,4 @@
-using ElmeTroSrv;
+using MagiQpdSrv;
 using QProductBrowse.Common;
 
 namespace QProductProperties

@@ -1,4 +1,4 @@
-using ElmeTroSrv;
+using MagiQpdSrv;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,4 +1,4 @@
-using ElmeTroSrv;
+using MagiQpdSrv;
 using QProductBrowse.Common;
 using QProductBrowse.Interfaces;
 using System;

@@ -54,7 +54,7 @@ namespace QProductProperties
 		{
 			// currentProduct is set only by the public setProperties, so before that call the cast
 			// passes null to init. This reuses the same item rather than creating a new one.
-			m_propertiesVM.init((CProductPropertiesItem)currentProduct, fromCloud:false);
+			m_propertiesVM.init((CProductPropertiesItem)currentProduct);
 		}
 
 		public void resetProperties()
@@ -102,7 +102,7 @@ namespace QProductProperties
 
 		private bool setProperties(CProductPropertiesItem ppi, Image staticImag)
 		{
-			m_propertiesVM.init(ppi, fromCloud: true);
+			m_propertiesVM.init(ppi);
 			m_geometryViewCtrl.display(ppi, staticImag);
 			return true;
 		}

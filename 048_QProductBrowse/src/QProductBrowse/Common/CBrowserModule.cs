@@ -1,11 +1,8 @@
 using System;
 using MagiQpdSrv;
 using System.Windows.Forms.Integration;
-using QProductBrowse.BrowserUIServices;
 using System.Windows.Controls;
-using QProductBrowse.SrcProperties.Views;
 using QProductBrowse.SrcProperties.ViewModels;
-using MagiQpdBrowserControls.Src;
 using RenriRix;
 using System.Windows;
 

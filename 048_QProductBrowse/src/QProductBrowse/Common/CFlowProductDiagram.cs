@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
 
-using SyradexQpdSrv;
+using MagiQpdSrv;
 using QProductBrowse.Interfaces;
 using BrowserControlLib;
 using Lang = QProductBrowse.Properties.Resources;

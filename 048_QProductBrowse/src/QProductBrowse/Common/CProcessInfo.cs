@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SyradexQpdSrv;
+using MagiQpdSrv;
 using QProductBrowse.Interfaces;
 
 namespace QProductBrowse.Common

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using System.IO;
 using System.Threading;
 
-using SyradexQpdSrv;
+using MagiQpdSrv;
 using QProductBrowse.QProductBrowserForm.QProductBrowseThreading;
 
 
@@ -239,12 +239,12 @@ namespace QProductBrowse.Common
             return psi.isAHUItem();
         } // isAHUProductItem
 
-        public static SyradexQpdSrv.processId defaultProcessIdOf(CProductSearchItem psi)
+        public static MagiQpdSrv.processId defaultProcessIdOf(CProductSearchItem psi)
         {
             // Flow items get the calculator default, radiators and pumps get heating, AHU items
             // get V_FILTER, and anything else gets PROCESS_NONE. Flow is tested first, and that
             // may build a whole calculator just to read the default.
-            SyradexQpdSrv.processId prId = SyradexQpdSrv.processId.PROCESS_NONE;
+            MagiQpdSrv.processId prId = MagiQpdSrv.processId.PROCESS_NONE;
             if (isFlowProductItem(psi))
             {
                 CFlowProductCalculator fpc = null;
@@ -257,15 +257,15 @@ namespace QProductBrowse.Common
             }
             else if (isRadiatorProductItem(psi))
             {
-                prId = SyradexQpdSrv.processId.PROCESS_HEATING;
+                prId = MagiQpdSrv.processId.PROCESS_HEATING;
             }
             else if (isPumpProductItem(psi))
 			{
-				prId = SyradexQpdSrv.processId.PROCESS_HEATING;
+				prId = MagiQpdSrv.processId.PROCESS_HEATING;
 			} // isPumpProductItem
 			else if (isAHUProductItem(psi))
 			{
-				prId = SyradexQpdSrv.processId.PROCESS_V_FILTER;
+				prId = MagiQpdSrv.processId.PROCESS_V_FILTER;
 			} // isAHUItem
             return prId;
         } // defaultProcessIdOf
@@ -277,7 +277,7 @@ namespace QProductBrowse.Common
         /// wich should be generic for the whole database
         /// </summary>
         /// <param name="pcId">item to test</param>
-        public static bool isCategorizablePartClass(SyradexQpdSrv.partClassId pcId)
+        public static bool isCategorizablePartClass(MagiQpdSrv.partClassId pcId)
         {
             // Pipe accessories & dimension drawings
             if ((int)partClassId.PC_RUUVIT == (int)pcId || 

@@ -1,6 +1,6 @@
 using System;
 
-using SyradexQpdSrv;
+using MagiQpdSrv;
 using QProductBrowse.QProductBrowserForm;
 
 

@@ -26,15 +26,15 @@ namespace QProductBrowse.Common
         CPropertyProduct productProps = new CPropertyProduct();
 
         // Get product properties from the library, response properties are included in this product info.
-        SyradexQpdSrv.CProductSearchItem psi = pi.productItem;
-        SyradexQpdSrv.CPropertyItem[] prItems = new SyradexQpdSrv.CPropertyItem[]{};
+        MagiQpdSrv.CProductSearchItem psi = pi.productItem;
+        MagiQpdSrv.CPropertyItem[] prItems = new MagiQpdSrv.CPropertyItem[]{};
         // The searcher is tied to the calling thread; when there is none, the grid gets an empty
         // property set.
-        SyradexQpdSrv.CProductSearch psr = QProductBrowserForm.QProductBrowseThreading.CThreadManager.instance.productSearcherByThread(System.Threading.Thread.CurrentThread);
+        MagiQpdSrv.CProductSearch psr = QProductBrowserForm.QProductBrowseThreading.CThreadManager.instance.productSearcherByThread(System.Threading.Thread.CurrentThread);
 
         if (psr != null && psr.getProductPropertiesInfo(ref psi, ref prItems))
         {
-            List<SyradexQpdSrv.CPropertyItem> prLst = new List<SyradexQpdSrv.CPropertyItem>(prItems);
+            List<MagiQpdSrv.CPropertyItem> prLst = new List<MagiQpdSrv.CPropertyItem>(prItems);
             productProps.addProperties(prLst);
         }
 
@@ -105,7 +105,7 @@ namespace QProductBrowse.Common
             m_control.reset();
 
             m_currentItem  = pi;
-            SyradexQpdSrv.CProductSearchItem psi = m_currentItem.productItem;
+            MagiQpdSrv.CProductSearchItem psi = m_currentItem.productItem;
             if (psi == null)
             {
                 throw new ArgumentNullException("psi");

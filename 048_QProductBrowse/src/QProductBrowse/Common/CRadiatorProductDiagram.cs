@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
 
-using SyradexQpdSrv;
+using MagiQpdSrv;
 using QProductBrowse.Interfaces;
 using BrowserControlLib;
 

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using SyradexQpdSrv;
+using MagiQpdSrv;
 using QProductBrowse.Interfaces;
 using BrowserControlLib;
 

@@ -76,7 +76,7 @@ namespace QProductBrowse.QProductBrowserForm
 
         public void addItem(IProductListItem pi)
         {
-            var model = pi as QProductBrowse.CProductListItem;
+            var model = pi as CProductListItem;
             CListItemVM newItem = new CListItemVM(pi as CProductListItem);
             newItem.ProductChangeDelegate = new DHandleProductChange(ProductChanged);
             m_Items.Add(newItem);

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using BrowserControlLib;
-using BrowserControlLib.Collections;
 using BrowserControlLib.WPF.ViewModels;
 namespace QProductBrowse.QProductBrowserForm
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using ElmeTroSrv;
+using MagiQpdSrv;
 using QProductBrowse.Common;
 using QProductBrowse.QProductBrowserForm.QProductBrowseThreading;
 
@@ -502,27 +502,27 @@ namespace QProductBrowse.QProductBrowserForm
       {
         if (pPropertyType == ePropertyTypes.AirFlow)
         {
-          ElmeTroSrv.CUnits.getUnitLabel(QProductBrowse.Common.CUnits.current.airQvUnitId, ref lRes, false);
+          MagiQpdSrv.CUnits.getUnitLabel(MagiQpdSrv.CUnits.current.airQvUnitId, ref lRes, false);
         }
         else
         {
-          ElmeTroSrv.CUnits.getUnitLabel(QProductBrowse.Common.CUnits.current.airDpUnitId, ref lRes, false);
+          MagiQpdSrv.CUnits.getUnitLabel(MagiQpdSrv.CUnits.current.airDpUnitId, ref lRes, false);
         }
       }
       else if (pPropertyType == ePropertyTypes.AirMaxSoundLevel)
       {
-        ElmeTroSrv.CUnits.getUnitLabel(QProductBrowse.Common.CUnits.current.lpUnitId, ref lRes, false);
+        MagiQpdSrv.CUnits.getUnitLabel(MagiQpdSrv.CUnits.current.lpUnitId, ref lRes, false);
       }
       else if ((pPropertyType == ePropertyTypes.LiquidFlow) ||
                (pPropertyType == ePropertyTypes.LiquidDpRange))
       {
         if (pPropertyType == ePropertyTypes.LiquidFlow)
         {
-          ElmeTroSrv.CUnits.getUnitLabel(QProductBrowse.Common.CUnits.current.liqQvUnitId, ref lRes, false);
+          MagiQpdSrv.CUnits.getUnitLabel(MagiQpdSrv.CUnits.current.liqQvUnitId, ref lRes, false);
         }
         else
         {
-          ElmeTroSrv.CUnits.getUnitLabel(QProductBrowse.Common.CUnits.current.liqDpUnitId, ref lRes, false);
+          MagiQpdSrv.CUnits.getUnitLabel(MagiQpdSrv.CUnits.current.liqDpUnitId, ref lRes, false);
         }
       }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using ElmeTroSrv;
+using MagiQpdSrv;
 
 namespace QProductBrowse.QProductBrowserForm
 {

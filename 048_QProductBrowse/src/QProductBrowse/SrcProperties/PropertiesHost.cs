@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using QProductBrowse.UserControls2;
 using QProductProperties;
 using System.Windows.Controls;
 using System.Windows.Media;

@@ -20,7 +20,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
         /// refresh.
         /// </summary>
         short slefChange = 0;
-        QProductBrowse.Common.CUnits processUnits;
+        MagiQpdSrv.CUnits processUnits;
 
         /// <summary>
         /// Default constructor.
@@ -29,7 +29,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
         {
             // The units are cloned so that resetting the flow unit in initProductData changes only
             // this process and leaves the shared current units alone.
-            processUnits = (QProductBrowse.Common.CUnits)QProductBrowse.Common.CUnits.current.Clone();
+            processUnits = (MagiQpdSrv.CUnits)MagiQpdSrv.CUnits.current.Clone();
             m_diagramClickable = true;
         }
 
@@ -392,7 +392,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
                             MagiQpdSrv.CUnits.getUnitLabel(processUnits.airVeUnitId, ref veText, false);
 
                             // Reset qv unit because of the product has its own units
-                            processUnits.airQvUnitId = QProductBrowse.Common.CUnits.current.airQvUnitId;
+                            processUnits.airQvUnitId = MagiQpdSrv.CUnits.current.airQvUnitId;
                             // Part classes 202, 201, 208, 207, 401 and 402 let the user edit the
                             // flow; for the others the flow is display only.
                             var isFlowEditable =

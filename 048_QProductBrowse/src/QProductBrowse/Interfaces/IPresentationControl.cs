@@ -1,0 +1,9 @@
+namespace QProductBrowse.Interfaces
+{
+    /// <summary>
+    /// A control presenting the selected product.
+    /// </summary>
+    public interface IPresentationControl
+    {
+    }
+}

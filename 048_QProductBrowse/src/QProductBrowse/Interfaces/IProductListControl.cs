@@ -1,0 +1,9 @@
+namespace QProductBrowse.Interfaces
+{
+    /// <summary>
+    /// A control listing products.
+    /// </summary>
+    public interface IProductListControl
+    {
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for the BrowserControlLib product view controls (not served): the product view, the geometry view
+// above and the tabs (properties grid first) below.
+using System;
+using System.Windows.Forms;
+
+namespace BrowserControlLib
+{
+	public class CProductView : UserControl
+	{
+		public CProductView()
+		{
+			mainSplit = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
+			geometryControl = new CGeometryControl { Dock = DockStyle.Fill };
+			propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false, HelpVisible = false };
+			tabControl = new TabControl { Dock = DockStyle.Fill };
+			var properties = new TabPage("Properties") { Name = "tabProperties" };
+			properties.Controls.Add(propertyGrid);
+			tabControl.TabPages.Add(properties);
+			mainSplit.Panel1.Controls.Add(geometryControl);
+			mainSplit.Panel2.Controls.Add(tabControl);
+			Controls.Add(mainSplit);
+		}
+
+		public SplitContainer mainSplit { get; }
+
+		public CGeometryControl geometryControl { get; }
+
+		public PropertyGrid propertyGrid { get; }
+
+		public TabControl tabControl { get; }
+
+		/// <summary>Called when the user asks for the view to fill the window.</summary>
+		public Action maximizeDelegate { get; set; }
+	}
+}
