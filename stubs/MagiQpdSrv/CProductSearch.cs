@@ -225,10 +225,10 @@ namespace MagiQpdSrv
 			catch (Exception ex) { return Fail(item, ex.Message); }
 		}
 
-		/// <summary>Keeps the id of the family chosen last (the host reads the product from the stream it downloaded).</summary>
-		public bool saveFamilyToSelectionBuffer(MemoryStream stream, string familyId) { selectionBuffer = familyId; return stream != null; }
+		/// <summary>Keeps the id of the product chosen last; the stream is the product a cloud download gave.</summary>
+		public bool saveFamilyToSelectionBuffer(MemoryStream stream, string familyId) { selectionBuffer = familyId; return true; }
 
-		public bool saveSizeToSelectionBuffer(MemoryStream stream, string sizeId) { selectionBuffer = sizeId; return stream != null; }
+		public bool saveSizeToSelectionBuffer(MemoryStream stream, string sizeId) { selectionBuffer = sizeId; return true; }
 
 		private static bool Fail(CProductSearchItem item, string message) { item.LastResult = new CQpdResult(false, message); return false; }
 
