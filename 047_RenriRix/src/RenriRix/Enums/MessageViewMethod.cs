@@ -6,10 +6,12 @@ namespace RenriRix.Enums
     public enum MessageViewMethod
     {
         Hide = 0,
+        None = Hide,
         DefaultForLevel = 1,
         PreferInfoBar = 2,
         PreferDialog = 3,
         ForceInfoBar = 4,
-        ForceDialog = 5
+        ForceDialog = 5,
+        BelviLixContainedDialog = 6
     }
 }

@@ -18,7 +18,7 @@ namespace ZalroRex.Lib
     /// Static entry point. Initialize builds one shared client, and CreateClient builds independent
     /// ones. Every client gets the same hashed user id from the key below.
     /// </summary>
-    class ZalroRexClient
+    public class ZalroRexClient
     {
         private static ITelemetryClient _instance = null;
         private static ZalroRexEnabler _enabler = null;
@@ -42,7 +42,7 @@ namespace ZalroRex.Lib
                     new EventService(
                         new TelemetryServer(clientId, server),
                         new EventFileService(clientId),
-                        new EventValidator(maxTotalStringLength: 4000, maxIndividualStringLength: 200)
+                        new EventValidator(maxStringSize: 4000, attributeCount: 200)
                     ),
                     _enabler,
                     _userId,
@@ -87,7 +87,7 @@ namespace ZalroRex.Lib
                 new EventService(
                     new TelemetryServer(clientId, server),
                     new EventFileService(clientId),
-                    new EventValidator(maxTotalStringLength: 4000, maxIndividualStringLength: 200)
+                    new EventValidator(maxStringSize: 4000, attributeCount: 200)
                 ),
                 enabler ?? ZalroRexEnabler.FromRegistry(_keyName, "TelemetryEnabled", true),
                 _userId,
