@@ -15,5 +15,9 @@ namespace EO.WebBrowser
 		}
 
 		public string[] GetPropertyNames() => properties.Keys.ToArray();
+
+		/// <summary>Calls the function property of that name with the arguments; null when the object has no such function.</summary>
+		public object InvokeFunction(string name, params object[] args) =>
+			this[name] is System.Delegate function ? function.DynamicInvoke(new object[] { args }) : null;
 	}
 }

@@ -7,6 +7,8 @@ namespace EO.WebBrowser
 
 		public string Url { get; }
 		public string Method { get; set; } = "GET";
+		public string ContentType { get; set; }
+		public string ContentEncoding { get; set; }
 		public System.Collections.Specialized.NameValueCollection Headers { get; } = new System.Collections.Specialized.NameValueCollection();
 		public PostData PostData { get; } = new PostData();
 	}
