@@ -1,0 +1,9 @@
+namespace JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.Base
+{
+    /// <summary>
+    /// Kind marker of a migrated component.
+    /// </summary>
+    public interface IMVCableBase : IComponentBase
+    {
+    }
+}
