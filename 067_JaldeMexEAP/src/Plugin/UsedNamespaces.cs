@@ -71,3 +71,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.NetUI.ComponentBase { }
 namespace JaldeMex.SRP.CurveAccessor.Browsing { }
 namespace Xceed.Wpf.Toolkit { }
 namespace Xceed.Wpf.Toolkit.Primitives { }
+namespace TriggerBrep { }
+namespace Laf.Model { }
+namespace SLDParentCommandSpace { }
+namespace JaldeMex.CSRegistration { }

@@ -11,7 +11,6 @@ using JaldeMex.EAP.Plugin.Resources;
 using JaldeMex.EAP.Plugin.Views;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.SingleLineDiagram.Model.Composites;
-using JaldeMex.EAP.SingleLineDiagram.Utils;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace JaldeMex.EAP.Plugin.Ribbon.Edit

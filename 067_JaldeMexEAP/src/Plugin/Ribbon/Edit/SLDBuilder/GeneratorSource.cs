@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.BoundaryRepresentation;
 using System.Windows.Controls;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.Plugin.Resources;
-using JaldeMex.EAP.SingleLineDiagram.Utils;
 using JaldeMex.EAP.SingleLineDiagram.ErrorHandling;
 
 namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder

@@ -6,7 +6,6 @@ using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.Plugin.Resources;
 using System.Collections.Generic;
-using JaldeMex.EAP.SingleLineDiagram.Utils;
 
 namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
 {

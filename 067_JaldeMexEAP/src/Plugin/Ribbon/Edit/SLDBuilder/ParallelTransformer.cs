@@ -6,7 +6,6 @@ using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.SingleLineDiagram.Model.Composites;
 using JaldeMex.EAP.SingleLineDiagram.Model.MapComponents.Utils;
-using JaldeMex.EAP.SingleLineDiagram.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
