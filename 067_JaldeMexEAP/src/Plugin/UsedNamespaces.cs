@@ -75,3 +75,4 @@ namespace TriggerBrep { }
 namespace Laf.Model { }
 namespace SLDParentCommandSpace { }
 namespace JaldeMex.CSRegistration { }
+namespace JaldeMex.EAP.Plugin.SingleLineDiagram.Model.Composites { }

@@ -1,5 +1,4 @@
 using System.Linq;
-using JaldeMex.EAP.SingleLineDiagram.DWGUtils;
 using JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology;
 using JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components;
 using JaldeMex.EAP.SingleLineDiagram;

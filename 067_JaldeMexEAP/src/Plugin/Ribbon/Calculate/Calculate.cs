@@ -20,7 +20,6 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Calculate
     using JaldeMex.EAP.Plugin.ViewModels;
     using JaldeMex.EAP.Plugin.Views;
     using JaldeMex.EAP.SingleLineDiagram;
-    using JaldeMex.EAP.SingleLineDiagram.DWGUtils;
     using JaldeMex.EAP.SingleLineDiagram.Model.Composites;
 
     using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;

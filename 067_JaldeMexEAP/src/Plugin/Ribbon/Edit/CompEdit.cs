@@ -38,7 +38,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
     /// </summary>
     internal class CompEdit
     {
-        internal Ribbon.Edit.EditPanel EditRibbon { get; private set; }
+        internal Ribbon.EditPanel EditRibbon { get; private set; }
         /// <summary>
         /// The component being edited. Type replacement and topology refresh can swap it for
         /// another instance.

@@ -16,7 +16,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
     {
         SLDComponent comp = null;
 
-        public SLDPowerSumPropogator(JaldeMex.EAP.SingleLineDiagram.Model.Composites.SLDComponent comp)
+        public SLDPowerSumPropogator(JaldeMex.EAP.SingleLineDiagram.SLDComponent comp)
         {
             this.comp = comp;
         }

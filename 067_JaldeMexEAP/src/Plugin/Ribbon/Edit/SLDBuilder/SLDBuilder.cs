@@ -27,7 +27,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
     internal class SLDBuilder
     {
         #region Properties
-        internal JaldeMex.EAP.Plugin.Ribbon.Edit.EditPanel EditRibbon { get; private set; }
+        internal JaldeMex.EAP.Plugin.Ribbon.EditPanel EditRibbon { get; private set; }
         internal JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder.Busbar Busbar { get; private set; }
         internal JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder.GeneratorSource GeneratorSource { get; private set; }
         internal JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder.LVSource LVSource { get; private set; }
