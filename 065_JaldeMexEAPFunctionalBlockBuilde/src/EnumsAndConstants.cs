@@ -18,7 +18,13 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     // The calculation engine fills its components from the engine properties, and a switchboard
     // from the data properties (Range, IP, LvBoardName).
     StartupAlternatives = Engine,
-    BusParameters = Data
+    BusParameters = Data,
+    // The plug-in's names: the default view shows the ratings (solution values), a changed breaker keeps the
+    // visible data of the one it replaces, and a new block gets every shown and engine property as attributes.
+    Rating = Solution,
+    Visibility = Data,
+    DISPLAY_IN_GRID = Data | CalcResult | Solution,
+    DISPLAY_IN_PROPERTIES = Engine
   }
   #endregion ColEnum
 

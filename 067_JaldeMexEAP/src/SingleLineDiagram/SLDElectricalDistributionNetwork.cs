@@ -15,6 +15,18 @@ namespace JaldeMex.EAP.SingleLineDiagram
         public SLDElectricalDistributionNetwork(NetComponent comp) : base(comp) { }
 
         /// <summary>
+        /// The network holds the project's parameters and has no block in the drawing: nothing to draw or write.
+        /// </summary>
+        internal override Point3dCollection Draw(Database db, FunctionalBunch fb, Point3d pt)
+        {
+            return new Point3dCollection();
+        }
+
+        internal override void UpdateAttribute(Database db, string attName, string attVal, bool bAddSuffix)
+        {
+        }
+
+        /// <summary>
         /// Resets every group to the regional defaults for RegionalType, ignoring any values held
         /// by the project.
         /// </summary>

@@ -46,6 +46,14 @@ namespace JaldeMex.EAP.SingleLineDiagram
         {
         }
 
+        /// <summary>
+        /// A connector is drawn between its ends by UpdateConnector, not placed at a point: nothing to draw here.
+        /// </summary>
+        internal override Point3dCollection Draw(Database db, FunctionalBunch fb, Point3d pt)
+        {
+            return new Point3dCollection();
+        }
+
 
         /// <summary>
         /// Get all Att for Connector
