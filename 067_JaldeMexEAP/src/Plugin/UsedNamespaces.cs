@@ -26,11 +26,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Template { }
 namespace JaldeMex.EAP.Plugin.CableSizingService { }
 namespace JaldeMex.EAP.Plugin.CalcSettingsReference { }
 namespace JaldeMex.EAP.Plugin.Commands { }
-namespace JaldeMex.EAP.Plugin.Common { }
-namespace JaldeMex.EAP.Plugin.Common.Enums { }
-namespace JaldeMex.EAP.Plugin.Common.Extensibility { }
-namespace JaldeMex.EAP.Plugin.Common.Forms { }
-namespace JaldeMex.EAP.Plugin.Common.Models { }
 namespace JaldeMex.EAP.Plugin.Constants { }
 namespace JaldeMex.EAP.Plugin.Converter { }
 namespace JaldeMex.EAP.Plugin.CustomExceptions { }
@@ -51,8 +46,6 @@ namespace JaldeMex.EAP.Plugin.Services { }
 namespace JaldeMex.EAP.Plugin.SingleLineDiagram.Model.Property.ElectricalPropertyViewModel { }
 namespace JaldeMex.EAP.Plugin.UserCommands { }
 namespace JaldeMex.EAP.Plugin.Utilities { }
-namespace JaldeMex.EAP.Plugin.Utils { }
-namespace JaldeMex.EAP.Plugin.Utils.DataCompare { }
 namespace JaldeMex.EAP.Plugin.ViewModels.Connections { }
 namespace JaldeMex.EAP.Plugin.ViewModels.ControlModels { }
 namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels.DistributionLink { }
@@ -75,4 +68,3 @@ namespace TriggerBrep { }
 namespace Laf.Model { }
 namespace SLDParentCommandSpace { }
 namespace JaldeMex.CSRegistration { }
-namespace JaldeMex.EAP.Plugin.SingleLineDiagram.Model.Composites { }

@@ -13,7 +13,6 @@ namespace JaldeMex.EAP.Plugin.Ribbon
     using JaldeMex.EAP.Plugin.Ribbon.Edit;
     using JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder;
     using JaldeMex.EAP.Plugin.Resources;
-    using JaldeMex.EAP.Plugin.Utils;
     using JaldeMex.EAP.Plugin.Views;
     using JaldeMex.EAP.SingleLineDiagram;
     using JaldeMex.EAP.SingleLineDiagram.Model.Composites;

@@ -1,8 +1,6 @@
 using JaldeMex.EAP.Plugin.Ribbon.Excel;
 using System.Windows;
-using JaldeMex.EAP.Plugin.Utils;
 using Autodesk.AutoCAD.ApplicationServices;
-using JaldeMex.EAP.Plugin.Utils.DataCompare;
 using System.Windows.Interop;
 
 namespace JaldeMex.EAP.Plugin.Ribbon

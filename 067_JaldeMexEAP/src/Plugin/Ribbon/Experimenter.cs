@@ -292,9 +292,9 @@ namespace JaldeMex.EAP.Plugin.Ribbon
             // Check and initialize topology
             if (ribbon.IsTopologyBuildRequired)
             {
-                SingleLineDiagram.TerminalSynchronizer synchronizer = new SingleLineDiagram.TerminalSynchronizer(HostApplicationServices.WorkingDatabase);
-                List<SingleLineDiagram.ComponentInfo> componentInfos = synchronizer.Synchronize();
-                SingleLineDiagram.TopologyBuilder builder = new SingleLineDiagram.TopologyBuilder(HostApplicationServices.WorkingDatabase);
+                JaldeMex.EAP.SingleLineDiagram.TerminalSynchronizer synchronizer = new JaldeMex.EAP.SingleLineDiagram.TerminalSynchronizer(HostApplicationServices.WorkingDatabase);
+                List<JaldeMex.EAP.SingleLineDiagram.ComponentInfo> componentInfos = synchronizer.Synchronize();
+                JaldeMex.EAP.SingleLineDiagram.TopologyBuilder builder = new JaldeMex.EAP.SingleLineDiagram.TopologyBuilder(HostApplicationServices.WorkingDatabase);
                 ribbon.Topology = builder.Build(componentInfos);
                 ribbon.IsTopologyBuildRequired = false;
             }
@@ -313,17 +313,17 @@ namespace JaldeMex.EAP.Plugin.Ribbon
 
             // This is a direct cast, so an SLDComponent that is not a SldComponentTracer throws
             // InvalidCastException here.
-            SingleLineDiagram.Model.Composites.SldComponentTracer tracer = (SingleLineDiagram.Model.Composites.SldComponentTracer)sldComponent;
+            JaldeMex.EAP.SingleLineDiagram.Model.Composites.SldComponentTracer tracer = (JaldeMex.EAP.SingleLineDiagram.Model.Composites.SldComponentTracer)sldComponent;
             // Streams are traced in both directions. Each returned component then gets its level
             // and column written into its "Name" attribute.
-            List<SLDComponent> comps = tracer.TraceStream(new SingleLineDiagram.Model.Composites.TraceParam(SingleLineDiagram.Model.Composites.StreamTypeEnumeration.Both, true, true, null, true));
+            List<SLDComponent> comps = tracer.TraceStream(new JaldeMex.EAP.SingleLineDiagram.Model.Composites.TraceParam(JaldeMex.EAP.SingleLineDiagram.Model.Composites.StreamTypeEnumeration.Both, true, true, null, true));
 
             foreach (SLDComponent comp in comps)
             {
                 string txt = string.Format("lev={0},col={1}", comp.LevelColumn.Level, comp.LevelColumn.Column);
                 // AttributeId.Value throws InvalidOperationException if a traced component has no
                 // attribute id.
-                SingleLineDiagram.Utils.Instance.Dwg.UpdateAttribute(HostApplicationServices.WorkingDatabase, comp.AttributeId.Value, "Name", txt);
+                JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.UpdateAttribute(HostApplicationServices.WorkingDatabase, comp.AttributeId.Value, "Name", txt);
             }
         }
 

@@ -23,7 +23,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
     using JaldeMex.EAP.Plugin.SingleLineDiagram.Graphics;
     using JaldeMex.EAP.Plugin.Views;
     using JaldeMex.EAP.SingleLineDiagram;
-    using SingleLineDiagram.Model.Composites;
+    using JaldeMex.EAP.SingleLineDiagram.Model.Composites;
     using ViewModels;
     using ViewModels.EditorModels;
     using Views;
@@ -91,7 +91,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                 return null;
             }
 
-            string blockName = SingleLineDiagram.Utils.Instance.Dwg.GetBlockName(HostApplicationServices.WorkingDatabase, res.ObjectId);
+            string blockName = JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.GetBlockName(HostApplicationServices.WorkingDatabase, res.ObjectId);
 
             // The block name must equal a NetBlockNameEnumerator member name exactly, because
             // Enum.IsDefined on a string is case-sensitive.
@@ -102,7 +102,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             }
 
             var compConfig = this.GetNetCompConfig(res.ObjectId);
-            var ent = SingleLineDiagram.Utils.Instance.Dwg.GetEntity(HostApplicationServices.WorkingDatabase, res.ObjectId, OpenMode.ForRead);
+            var ent = JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.GetEntity(HostApplicationServices.WorkingDatabase, res.ObjectId, OpenMode.ForRead);
             Rectangle rectInMs = new JaldeMex.EAP.Plugin.SingleLineDiagram.Graphics.Rectangle(ent.GeometricExtents.MinPoint, ent.GeometricExtents.MaxPoint);
             // Outlines the picked block's geometric extents so the engineer sees which component
             // is being edited.
@@ -118,14 +118,14 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
         {
             // Terminals are synchronised on every call, and the result feeds the topology build
             // when one is required.
-            SingleLineDiagram.TerminalSynchronizer terminalSynchronizer = new SingleLineDiagram.TerminalSynchronizer(HostApplicationServices.WorkingDatabase);
+            JaldeMex.EAP.SingleLineDiagram.TerminalSynchronizer terminalSynchronizer = new JaldeMex.EAP.SingleLineDiagram.TerminalSynchronizer(HostApplicationServices.WorkingDatabase);
             var compInfo = terminalSynchronizer.Synchronize();
             
             // The topology is rebuilt only when the ribbon has flagged it. Otherwise the cached
             // topology and its Connections are reused.
             if (this.EditRibbon.Ribbon.IsTopologyBuildRequired)
             {
-                var topologyBuilder = new SingleLineDiagram.TopologyBuilder(HostApplicationServices.WorkingDatabase);
+                var topologyBuilder = new JaldeMex.EAP.SingleLineDiagram.TopologyBuilder(HostApplicationServices.WorkingDatabase);
                 this.EditRibbon.Ribbon.Topology = topologyBuilder.Build(compInfo);
                 this.EditRibbon.Ribbon.IsTopologyBuildRequired = false;
             }
@@ -357,11 +357,11 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
 
             // The visibility state is captured before the attribute changes. Comparing it
             // afterwards shows whether the block's type really changed.
-            currSwitchType = SingleLineDiagram.Utils.Instance.Dwg.GetDynamicProperty(db, compEditSelected.ComponentId.Value, "Visibility1").ToString();
+            currSwitchType = JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.GetDynamicProperty(db, compEditSelected.ComponentId.Value, "Visibility1").ToString();
 
             this.compEditSelected.UpdateAttribute(db, propName, propValue, true);
-            var switchBlockName = SingleLineDiagram.Utils.Instance.Dwg.GetBlockName(db, compEditSelected.ComponentId.Value);
-            var switchType = SingleLineDiagram.Utils.Instance.Dwg.GetDynamicProperty(db, compEditSelected.ComponentId.Value, "Visibility1").ToString();
+            var switchBlockName = JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.GetBlockName(db, compEditSelected.ComponentId.Value);
+            var switchType = JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.GetDynamicProperty(db, compEditSelected.ComponentId.Value, "Visibility1").ToString();
 
             // If the visibility state is unchanged, no replacement happens and the bunch is null.
             // ProcessComponentTypeAttributeChange then builds the config with a null bunch.
@@ -384,7 +384,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                 SLDCircuitBreakerIbPropagator swPropagator = new SLDCircuitBreakerIbPropagator(EditRibbon.Ribbon.Topology);
                 swPropagator.UpdateCircuitBreakerCbValues(HostApplicationServices.WorkingDatabase);
                 // Set Visibilty to "Data"
-                SingleLineDiagram.Utils.Instance.Dwg.UpdateDynamicProperty(db, compEditSelected.AttributeId.Value, "Visibility1", "Data");
+                JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.UpdateDynamicProperty(db, compEditSelected.AttributeId.Value, "Visibility1", "Data");
             }
 
             // Changing a cable or busbar trunking type clears its solution lock. The flag is reset
@@ -392,8 +392,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             // agree.
             if (compEditSelected is SLDCable || compEditSelected is SLDBts)
             {
-                SingleLineDiagram.Utils.Instance.Dwg.UpdateAttribute(db, compEditSelected.ComponentId.Value, "SolutionLockedBlk", string.Empty);
-                SingleLineDiagram.Utils.Instance.Dwg.UpdateAttribute(db, compEditSelected.AttributeId.Value, "IsSolutionLocked", "False");
+                JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.UpdateAttribute(db, compEditSelected.ComponentId.Value, "SolutionLockedBlk", string.Empty);
+                JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.UpdateAttribute(db, compEditSelected.AttributeId.Value, "IsSolutionLocked", "False");
                 if (compEditSelected is SLDCable)
                 {
                     var cNetComponent = compEditSelected.NetComponent as NetCable;
@@ -1344,7 +1344,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
         {
             foreach (ObjectId id in objidCollection)
             {
-                string blockName = SingleLineDiagram.Utils.Instance.Dwg.GetBlockName(HostApplicationServices.WorkingDatabase, id);
+                string blockName = JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.GetBlockName(HostApplicationServices.WorkingDatabase, id);
                 // Only the first object whose block name matches topCompName opens in the editor.
                 if (topCompName == blockName)
                 {

@@ -314,7 +314,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                         // Components that are not part of the topology are ignored, so their
                         // labels and bunches are left as they are.
                         if (sldComp == null) return;
-                        SingleLineDiagram.Utils.Instance.Dwg.EraseEntity(Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase, sldComp.AttributeId.Value);
+                        JaldeMex.EAP.SingleLineDiagram.Utils.Instance.Dwg.EraseEntity(Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase, sldComp.AttributeId.Value);
                         FunctionalBunch componentBunch = this.EditRibbon.Ribbon.Topology.FindBunch(sldComp.NetComponent);
                         List<SLDComponent> LSTsldComps = new List<SLDComponent>();
                         List<SLDComponent> sldCompsHash = this.EditRibbon.Ribbon.Topology.Connections.Values.ToList();

@@ -126,7 +126,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Excel
         /// <param name="comp">NetComponent.</param>
         private void MigrateToLocal(NetComponent comp)
         {
-            var propDecorator = new SingleLineDiagram.PropertyDecorationImplementor(comp.GetType());
+            var propDecorator = new JaldeMex.EAP.SingleLineDiagram.PropertyDecorationImplementor(comp.GetType());
 
             // Both flags are combined so that decorated properties are migrated along with the
             // ordinary public ones.
@@ -215,7 +215,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Excel
                 MigrateToLocal(network);
                 // Migration must finish before the origin is set and before the generator runs,
                 // because generation reads the migrated values.
-                SingleLineDiagram.ExtendedProperties.SetOrigin(network, p);
+                JaldeMex.EAP.SingleLineDiagram.ExtendedProperties.SetOrigin(network, p);
             }
 
             // Get configurable io properties based on using io port swapping.

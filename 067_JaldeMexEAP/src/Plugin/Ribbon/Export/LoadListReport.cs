@@ -25,7 +25,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Export
             // The export stops quietly when GetBusbarBunch returns false; no progress meter has
             // been started yet, so nothing needs stopping.
             FunctionalBlockBuilder.FunctionalBunch mainsource;
-            SingleLineDiagram.SLDComponent source_SLD;
+            JaldeMex.EAP.SingleLineDiagram.SLDComponent source_SLD;
             var isBusbarbunchBound = this.ExportPanel.EcoRealExport.GetBusbarBunch(out mainsource, out source_SLD);
             if (!isBusbarbunchBound)
                 return;
@@ -35,8 +35,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Export
             progress.SetLimit(50);
             // The upstream trace decides the template: an LV template by default, switched to the
             // MV one as soon as any upstream source is a NetSource.
-            var tracer = (SingleLineDiagram.Model.Composites.SldComponentTracer)source_SLD;
-            var streamcomponents = tracer.TraceStream(new SingleLineDiagram.Model.Composites.TraceParam(SingleLineDiagram.Model.Composites.StreamTypeEnumeration.Upstream));
+            var tracer = (JaldeMex.EAP.SingleLineDiagram.Model.Composites.SldComponentTracer)source_SLD;
+            var streamcomponents = tracer.TraceStream(new JaldeMex.EAP.SingleLineDiagram.Model.Composites.TraceParam(JaldeMex.EAP.SingleLineDiagram.Model.Composites.StreamTypeEnumeration.Upstream));
             var sourcec = streamcomponents.Where(p => p.NetComponent is FunctionalBlockBuilder.SourceComponent).ToList();
 
             string str = "SE Template-LVSource.xltx";
@@ -129,7 +129,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Export
                     var ld = loadcomp.GetProperties(FunctionalBlockBuilder.ColumnDisplayFlag.Library);
                     loadsld.Decorator.MigrateToLocal(ref ld);
                     var cbl = new Dictionary<string, string>();
-                    SingleLineDiagram.SLDComponent cableSLD = null;
+                    JaldeMex.EAP.SingleLineDiagram.SLDComponent cableSLD = null;
                     // Only the first cable or busway in the feeder is used; the loop stops at
                     // whichever of the two it meets first.
                     foreach (var component in components)
@@ -154,7 +154,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Export
                     if (cableSLD != null)
                     {
                         cableSLD.Decorator.MigrateToLocal(ref cbl);
-                        if (loadsld is SingleLineDiagram.SLDSocketLoad)
+                        if (loadsld is JaldeMex.EAP.SingleLineDiagram.SLDSocketLoad)
                         {
                             worksheet.Cells[cnt + cnt1, 1] = "SocketLoad";
                         }
@@ -182,7 +182,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Export
                         string length = cbl["Length"];
                         // The conductor type and insulation columns are filled only for cables;
                         // busway rows leave columns 6 and 8 empty.
-                        if (cableSLD is SingleLineDiagram.SLDCable)
+                        if (cableSLD is JaldeMex.EAP.SingleLineDiagram.SLDCable)
                         {
                             string liveconductortype = cbl["LiveConductorType"];
                             worksheet.Cells[cnt + cnt1, 6] = ((liveconductortype.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries))[1]).Replace("-", "") + " Cable";

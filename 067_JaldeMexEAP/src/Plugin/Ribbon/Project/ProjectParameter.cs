@@ -103,7 +103,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Project
                 {
                     // Every connection is cast before the type checks, so each one must be an
                     // SLDProjectParameterPropogator or the cast throws.
-                    SingleLineDiagram.Model.Composites.SLDProjectParameterPropogator comp = (SingleLineDiagram.Model.Composites.SLDProjectParameterPropogator)sldComp;
+                    JaldeMex.EAP.SingleLineDiagram.Model.Composites.SLDProjectParameterPropogator comp = (JaldeMex.EAP.SingleLineDiagram.Model.Composites.SLDProjectParameterPropogator)sldComp;
                     
                     // Loads are recognised by their network component, cables and capacitors by
                     // their diagram type; others are left as they are.

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.Geometry;
 using Newtonsoft.Json;
 using JaldeMex.EAP.FunctionalBlockBuilder;
-using JaldeMex.EAP.Plugin.Common;
 using JaldeMex.EAP.Plugin.Mvvm;
 using JaldeMex.EAP.Plugin.Resources;
 using JaldeMex.EAP.Plugin.Ribbon;

@@ -10,7 +10,6 @@ using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.Plugin.PropertyGridUpdate;
 using JaldeMex.EAP.Plugin.Ribbon.Edit;
 using JaldeMex.EAP.Plugin.Views;
-using EAP = JaldeMex.EAP.Plugin.Resources.CompositeApplicationResource;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using EAPCommon= JaldeMex.EAP.Common;
@@ -22,6 +21,7 @@ using System.Linq;
 
 namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
 {
+    using EAP = JaldeMex.EAP.Plugin.Resources.CompositeApplicationResource;
     /// <summary>
     /// Categories appear in the property grid in this order, whatever order the properties are
     /// declared in.

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using JaldeMex.EAP.FunctionalBlockBuilder;
-using JaldeMex.EAP.Plugin.Common;
 using JaldeMex.EAP.Plugin.Ribbon.Edit;
 using JaldeMex.EAP.Plugin.Services;
 using JaldeMex.EAP.Plugin.Views;
@@ -13,9 +12,6 @@ using System.Windows;
 using Kore = JaldeMex.EAP.Plugin.Resources;
 using System.Web;
 using JaldeMex.EAP.CommonUtilities;
-using JaldeMex.EAP.Plugin.Common.Extensibility;
-using JaldeMex.EAP.Plugin.Common.Enums;
-using JaldeMex.EAP.Plugin.Common.Models;
 
 namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
 {

@@ -11,7 +11,6 @@ using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows;
 using JaldeMex.EAP.Plugin.Ribbon.Edit;
-using JaldeMex.EAP.Plugin.Utils;
 
 namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
 {

@@ -12,7 +12,6 @@ using JaldeMex.EAP.CalculationServiceReference;
 using JaldeMex.EAP.Plugin.Helpers;
 using JaldeMex.EAP.Plugin.ModelElements;
 using JaldeMex.EAP.Plugin.Ribbon.Edit;
-using JaldeMex.EAP.Plugin.Utils;
 using JaldeMex.EAP.FunctionalBlockBuilder;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 using System.Collections.ObjectModel;
