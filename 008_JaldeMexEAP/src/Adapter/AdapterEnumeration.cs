@@ -10,5 +10,9 @@ namespace JaldeMex.EAP.Adapter
         /// </summary>
         Local,
         ProjectLifecycleManagement,
+        // The plug-in's other names for the remote storage, and the setting that means no storage at all.
+        PLM = ProjectLifecycleManagement,
+        ELM = ProjectLifecycleManagement,
+        NOADAPTER,
     }
 }
