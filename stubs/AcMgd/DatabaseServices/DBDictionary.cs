@@ -21,7 +21,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         /// <summary>Adds the object (to the database too, when new) under the key.</summary>
-        internal ObjectId SetAt(string key, DBObject value)
+        public ObjectId SetAt(string key, DBObject value)
         {
             Database.TransactionManager.TopTransaction?.Touch(this);
             ObjectId id = value.ObjectId.IsNull ? Database.Add(value, ObjectId) : value.ObjectId;

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public class Group : DBObject
+    public partial class Group : DBObject
     {
         private List<ObjectId> entityIds = new List<ObjectId>();
         private string name = "";
