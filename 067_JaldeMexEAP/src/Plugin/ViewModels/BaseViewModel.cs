@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using Autodesk.AutoCAD.ApplicationServices.Core;
+using JaldeMex.EAP.Plugin.Views;
 
 namespace JaldeMex.EAP.Plugin.ViewModels
 {
     /// <summary>
-    /// Base of the plug-in's view models: tells the view when a property changes.
+    /// Base of the plug-in's view models: tells the view when a property changes, and tells the user (alert
+    /// dialog, command line).
     /// </summary>
     public abstract class BaseViewModel : INotifyPropertyChanged
     {
@@ -28,6 +31,28 @@ namespace JaldeMex.EAP.Plugin.ViewModels
             field = value;
             OnPropertyChanged(propertyName);
             return true;
+        }
+
+        internal void ShowErrorMessage(string message, MsgType msgType = MsgType.Error)
+        {
+            Application.ShowAlertDialog(message);
+        }
+
+        internal void ShowInformationMessage(string message, MsgType msgType = MsgType.Information)
+        {
+            Application.ShowAlertDialog(message);
+        }
+
+        /// <summary>
+        /// Writes to the command line of the active drawing.
+        /// </summary>
+        internal void LogToConsole(string message)
+        {
+            var document = Application.DocumentManager.MdiActiveDocument;
+            if (document != null)
+            {
+                document.Editor.WriteMessage(message);
+            }
         }
     }
 }
