@@ -31,6 +31,14 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             decorator = new PropertyDecorationImplementor(compType);
         }
 
+        /// <summary>
+        /// The name of the component property the expression reads.
+        /// </summary>
+        protected string GetPropName<TNetComponent>(Expression<Func<TNetComponent, string>> expr)
+        {
+            return ((MemberExpression)expr.Body).Member.Name;
+        }
+
         protected  string GetPropertyLocalValue<TNetComponent>(Expression<Func<TNetComponent, string>> expr)
         {
             var internalValue = _config.GetPropertyLocalValue(expr);
