@@ -276,6 +276,14 @@ namespace JaldeMex.EAP.SingleLineDiagram
             }
         }
 
+        /// <summary>
+        /// The entity of the handle written as hexadecimal text.
+        /// </summary>
+        public Entity GetEntity(Database db, string handle, OpenMode mode)
+        {
+            return GetEntity(db, new Handle(Convert.ToInt64(handle, 16)), mode);
+        }
+
         public Entity GetEntity(Database db, Handle handle, OpenMode mode)
         {
             return GetEntity(db, db.GetObjectId(false, handle, 0), mode);

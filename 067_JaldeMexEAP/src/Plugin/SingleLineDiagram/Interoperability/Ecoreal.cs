@@ -5,12 +5,12 @@ using System.Reflection;
 using System.IO;
 using System.Runtime.InteropServices;
 
-using Excel = Microsoft.Office.Interop.Excel;
 using SE = JaldeMex;
 using SER = JaldeMex.EAP.Plugin;
 
 namespace JaldeMex.EAP.Plugin.SingleLineDiagram.Interoperability
 {
+    using Excel = Microsoft.Office.Interop.Excel;
     public class Ecoreal
     {
         /// <summary>

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Office.Interop.Excel;
-using Excel = Microsoft.Office.Interop.Excel;
 using JaldeMex.EAP.Plugin.SingleLineDiagram;
 
 namespace JaldeMex.EAP.Plugin.SingleLineDiagram.Interoperability
 {
+    using Excel = Microsoft.Office.Interop.Excel;
     public class EcorealExcelRow
     {
         public string id { get; set; }
