@@ -110,7 +110,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 // Only busbar distribution bunches are traced; their downstream busbars that
                 // belong to another bunch are the sub distribution level.
                 var dSld = topo.FindSLDComponent(bbDistBunch.Distribution);
-                var traceHandler = (dSld as SldComponentTracer);
+                var traceHandler = ((SldComponentTracer)dSld);
                 var downStreams = traceHandler.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream,
                     false, false, null, true));
 
@@ -191,7 +191,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             {
                 var dSld = (l as SLDComponent);
 
-                var traceHandler = (dSld as SldComponentTracer);
+                var traceHandler = ((SldComponentTracer)dSld);
                 var downStreams = traceHandler.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream,
                     false, false, null, true));
 
@@ -284,7 +284,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
                     continue;
                 }
 
-                var traceHandler = (swtGearSld as SldComponentTracer);
+                var traceHandler = ((SldComponentTracer)swtGearSld);
                 // The trace is given DistributionComponent as the type filter, so a BTS reached
                 // below the feeder is reported on the feeder's handle.
                 var downStreams = traceHandler.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream,

@@ -11,6 +11,8 @@ namespace JaldeMex.SRP.Integration.Core
         /// </summary>
         SQE,
         PPR,
-        PROD
+        PROD,
+        // The plug-in's name for the production platform.
+        Production = PROD
     }
 }

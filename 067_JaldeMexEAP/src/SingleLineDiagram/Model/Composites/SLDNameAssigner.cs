@@ -188,7 +188,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var networkFeeders = sldComponents.Where(p => p.NetComponent as NetSource != null).ToList();
             foreach (var networkFeeder in networkFeeders)
             {
-                SldComponentTracer tracer = networkFeeder as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)networkFeeder;
                 List<SLDComponent> downStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
                 functionalChainList.Add(downStreamComps);
             }
@@ -198,7 +198,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var gridNetworkFeeders = sldComponents.Where(p => p.NetComponent as NetLvNetworkFeeder != null).ToList();
             foreach (var gridNetworkFeeder in gridNetworkFeeders)
             {
-                SldComponentTracer tracer = gridNetworkFeeder as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)gridNetworkFeeder;
                 List<SLDComponent> downStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
                 functionalChainList.Add(downStreamComps);
             }
@@ -208,7 +208,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var syncGenerators = sldComponents.Where(p => p.NetComponent as NetSynchronousGenerator != null).ToList();
             foreach (var syncGenerator in syncGenerators)
             {
-                SldComponentTracer tracer = syncGenerator as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)syncGenerator;
                 List<SLDComponent> downStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
                 functionalChainList.Add(downStreamComps);
             }
@@ -231,7 +231,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var loads = sldComponents.Where(p => p.NetComponent as LoadComponent != null).ToList();
             foreach (var load in loads)
             {
-                SldComponentTracer tracer = load as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)load;
                 List<SLDComponent> upStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
                 functionalChainList.Add(upStreamComps);
             }
@@ -241,7 +241,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var capComponents = sldComponents.Where(p => p.NetComponent as NetCapacitor != null).ToList();
             foreach (var capComp in capComponents)
             {
-                SldComponentTracer tracer = capComp as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)capComp;
                 List<SLDComponent> upStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
                 functionalChainList.Add(upStreamComps);
             }
@@ -251,7 +251,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var switchComponents = sldComponents.Where(p => p.NetComponent as NetSwitch != null).ToList();
             foreach (var switchComp in switchComponents)
             {
-                SldComponentTracer tracer = switchComp as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)switchComp;
                 List<SLDComponent> upStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
                 functionalChainList.Add(upStreamComps);
             }
@@ -261,7 +261,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var btsComponents = sldComponents.Where(p => p.NetComponent as NetBts != null).ToList();
             foreach (var btsComp in btsComponents)
             {
-                SldComponentTracer tracer = btsComp as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)btsComp;
                 // The chain is kept only when tracing upstream from the Bts yields exactly itself,
                 // one protection and two wirings.
                 List<SLDComponent> tmpComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
@@ -279,7 +279,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var protections = sldComponents.Where(p => p.NetComponent as ProtectionComponent != null).ToList();
             foreach (var protection in protections)
             {
-                SldComponentTracer tracer = protection as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)protection;
                 List<SLDComponent> downStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
                 var protectionComps = downStreamComps.Where(p => p.NetComponent as ProtectionComponent != null).ToList();
                 var wiringComps = downStreamComps.Where(p => p.NetComponent as WiringComponent != null).ToList();
@@ -296,7 +296,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var wirings = sldComponents.Where(p => p.NetComponent as WiringComponent != null).ToList();
             foreach (var wiring in wirings)
             {
-                SldComponentTracer tracer = wiring as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)wiring;
                 List<SLDComponent> upStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
                 var protectionComps = upStreamComps.Where(p => p.NetComponent as ProtectionComponent != null).ToList();
                 var wiringComps = upStreamComps.Where(p => p.NetComponent as WiringComponent != null).ToList();
@@ -313,7 +313,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var protectionComps7 = sldComponents.Where(p => p.NetComponent as ProtectionComponent != null).ToList();
             foreach (var protection in protectionComps7)
             {
-                SldComponentTracer tracer = protection as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)protection;
                 List<SLDComponent> downStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream, false, bHighlight: false, stopperNetCompType: typeof(ProtectionComponent)));
                 var protectionComps = downStreamComps.Where(p => p.NetComponent as ProtectionComponent != null).ToList();
                 // Keeps a protection followed directly by a single component that is not a
@@ -329,7 +329,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var switchgearComps = sldComponents.Where(p => p.NetComponent as SwitchgearComponent != null).ToList();
             foreach (var switchGear in switchgearComps)
             {
-                SldComponentTracer tracer = switchGear as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)switchGear;
                 // Here the stopper is switchgear rather than protection, so two adjacent
                 // switchgear components form a pair.
                 List<SLDComponent> downStreamComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream, false, bHighlight: false, stopperNetCompType: typeof(SwitchgearComponent)));

@@ -18,7 +18,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             InitTracedList = true;
         }
 
-        public TraceParam(StreamTypeEnumeration dir, bool bWait, bool bHighlight = true, Type stopperNetCompType = null, bool bInitTracedList = true)
+        public TraceParam(StreamTypeEnumeration dir, bool bWait = false, bool bHighlight = true, Type stopperNetCompType = null, bool bInitTracedList = true)
         {
             Direction = dir;
             Wait = bWait;
@@ -189,7 +189,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
 
 
                 tracedComponentList.Add(targetComp);
-                SldComponentTracer tracer = targetComp as SldComponentTracer;
+                SldComponentTracer tracer = (SldComponentTracer)targetComp;
                     // Recursion depth grows with chain length, one stack frame per component.
                     TracedCompHistory.Add(targetComp);
                     tp.InitTracedList = false;
@@ -226,7 +226,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
 
                         if (component != null)
                         {
-                            SldComponentTracer tracer = component as SldComponentTracer;
+                            SldComponentTracer tracer = (SldComponentTracer)component;
                             tp.InitTracedList = false;
                             List<SLDComponent> comps = tracer.TraceStream(tp);
                             tracedComponentList.AddRange(comps);
