@@ -11,6 +11,7 @@ using JaldeMex.EAP.Plugin.Resources;
 using JaldeMex.EAP.Plugin.Views;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.SingleLineDiagram.Model.Composites;
+using static JaldeMex.EAP.SingleLineDiagram.Utils;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace JaldeMex.EAP.Plugin.Ribbon.Edit

@@ -8,6 +8,7 @@ using Autodesk.AutoCAD.BoundaryRepresentation;
 using System.Windows.Controls;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.Plugin.Resources;
+using static JaldeMex.EAP.SingleLineDiagram.Utils;
 using JaldeMex.EAP.SingleLineDiagram.ErrorHandling;
 
 namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder

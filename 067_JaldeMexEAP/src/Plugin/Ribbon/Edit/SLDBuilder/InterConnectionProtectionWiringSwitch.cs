@@ -6,6 +6,7 @@ using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.Plugin.Resources;
 using System.Collections.Generic;
+using static JaldeMex.EAP.SingleLineDiagram.Utils;
 
 namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
 {

@@ -6,6 +6,7 @@ using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.SingleLineDiagram.Model.Composites;
 using JaldeMex.EAP.SingleLineDiagram.Model.MapComponents.Utils;
+using static JaldeMex.EAP.SingleLineDiagram.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
