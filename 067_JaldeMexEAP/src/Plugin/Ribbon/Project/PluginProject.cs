@@ -15,6 +15,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Project
 
         public string ProjectName { get; set; }
 
+        public string ProjectDesc { get; set; }
+
         public int Version { get; set; }
 
         public string RegulationArea { get; set; }
@@ -22,6 +24,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Project
         public int LanguageCode { get; set; }
 
         public ProjectParameters ProjectParameters { get; set; }
+
+        public ProjectSettings ProjectSettings { get; set; }
 
         public AssociatedFileInfo AssociatedFileInfo { get; set; }
     }
