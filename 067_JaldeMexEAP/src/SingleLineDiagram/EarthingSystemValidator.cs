@@ -32,7 +32,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
             // With no source earthing system there is nothing to compare against, so no defects
             // are reported.
-            if (sourceEs != SystemEarthingArrangementEnumeration.None)
+            if (sourceEs != SystemEarthingArrangementEnumeration.Undefined)
             {
                 var tracer = (JaldeMex.EAP.SingleLineDiagram.Model.Composites.SldComponentTracer)sldbusbar;
 

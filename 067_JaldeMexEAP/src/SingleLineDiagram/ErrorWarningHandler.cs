@@ -32,13 +32,13 @@ namespace JaldeMex.EAP.SingleLineDiagram
         /// </summary>
         public void InsertErrorWarningBlocks(Database db, List<NetworkDefect> netDefectList)
         {
-            var errDefects = netDefectList.Where(x => x.Criticality.Equals(CriticalityEnumeration.Critical)).ToList();
+            var errDefects = netDefectList.Where(x => x.Criticality.Equals(CriticalityEnumeration.Error)).ToList();
             foreach (NetworkDefect netDefect in netDefectList)
             {
                 // A defect with no handle has no drawing object to mark.
                 if (string.IsNullOrEmpty(netDefect.Handle)) continue;
 
-                if (netDefect.Criticality == CriticalityEnumeration.Critical)
+                if (netDefect.Criticality == CriticalityEnumeration.Error)
                 {
                     Point3d pt = GetBlockPoint(db, netDefect.Handle);
                     PlaceBlock(db, ErrorWarningBlockEnumerator.ErrorSign.ToString(), pt);

@@ -86,7 +86,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
             // Draw only switches to WITH_TT and never resets. The field starts as WITHOUT_TT for a
             // new instance.
-            if (busbar.SystemEarthingArrangement == SystemEarthingArrangementEnumeration.TN_C) {
+            if (busbar.SystemEarthingArrangement == SystemEarthingArrangementEnumeration.TNC) {
                 this.busbarVisibility = "WITH_TT";
             }
 
@@ -304,7 +304,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             // part again.
             this.busbarVisibility = "WITHOUT_TT";
 
-            if (earthingSystem == SystemEarthingArrangementEnumeration.TN_C) {
+            if (earthingSystem == SystemEarthingArrangementEnumeration.TNC) {
                 this.busbarVisibility = "WITH_TT";
             }
 

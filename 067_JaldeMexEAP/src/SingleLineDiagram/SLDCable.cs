@@ -408,7 +408,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             // The "_TNC" suffix is stripped first, so non-TN systems always end up without it. For
             // example, "Cable_OnePhase_TNC" becomes "Cable_OnePhase".
             string _newVisiblity = _oldVisiblity.Before(underscoreTNC);
-            if (sourceEarthingSystem == SystemEarthingArrangementEnumeration.TN)
+            if (sourceEarthingSystem == SystemEarthingArrangementEnumeration.TNS)
             {
                 if (_oldVisiblity.Contains(onephase) || _oldVisiblity.Contains(neutral))
                 {

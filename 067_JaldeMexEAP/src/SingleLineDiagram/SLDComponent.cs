@@ -404,7 +404,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
         {
             if (string.IsNullOrEmpty(val))
             {
-                NetComponent.SystemEarthingArrangement = SystemEarthingArrangementEnumeration.INVALID;
+                NetComponent.SystemEarthingArrangement = SystemEarthingArrangementEnumeration.Undefined;
             }
             else
             {

@@ -60,11 +60,11 @@ namespace JaldeMex.EAP.SingleLineDiagram
             // is.
             foreach (var item in fb.Components)
             {
-                if (item.ComponentType == ElectricalNetworkComponentTypeEnumeration.Source)
+                if (item.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetSource)
                 {
                     source = (NetSource)item;
                 }
-                if (item.ComponentType == ElectricalNetworkComponentTypeEnumeration.Transformer)
+                if (item.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetPowerTransformer)
                 {
                     trans = (NetPowerTransformer)item;
                 }

@@ -120,7 +120,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
             //Source: work around, SrLocked property still remains as true while reading the SR value as null, causing EAP build exception
 
-            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.Source)
+            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetSource)
             {
                 Dictionary<string, string> record = Utils.Instance.Dwg.GetAttributes(db, attBlockId.Value);
                 // The attribute block of a Source must carry a SRLOCKED attribute; a missing key
@@ -139,7 +139,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             // The general property write happens first; the type-specific steps below re-read the
             // attributes so they work on the values just written.
             Utils.Instance.Dwg.UpdateAttributes(attBlockId.Value, attDict, db, true);
-            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.Transformer)
+            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetPowerTransformer)
             {
                 Dictionary<string, string> record = Utils.Instance.Dwg.GetAttributes(db, attBlockId.Value);
 
@@ -164,7 +164,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 record[ik1min.ToUpper()] = pdi.Concat(ik1min, record[ik1min.ToUpper()], RegionalTypeEnumeration.Usa, false);
                 Utils.Instance.Dwg.UpdateAttributes(attBlockId.Value, record, db, true);
             }
-            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.Cable)
+            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetCable)
             {
                 Dictionary<string, string> record = Utils.Instance.Dwg.GetAttributes(db, attBlockId.Value);
                 // After the cable properties are written, its phase, neutral and PE fields are

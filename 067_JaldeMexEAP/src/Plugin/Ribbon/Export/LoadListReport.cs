@@ -136,7 +136,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Export
                     {
                         if (component is FunctionalBlockBuilder.NetCable)
                         {
-                            var cableComp = components.Where(p => p.ComponentType == FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration.Cable).Cast<FunctionalBlockBuilder.NetCable>().FirstOrDefault();
+                            var cableComp = components.Where(p => p.ComponentType == FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration.NetCable).Cast<FunctionalBlockBuilder.NetCable>().FirstOrDefault();
                             cableSLD = soldraw.FirstOrDefault(p => p.NetComponent == cableComp);
                             cbl = cableComp.GetProperties(FunctionalBlockBuilder.ColumnDisplayFlag.Library);
                             break;

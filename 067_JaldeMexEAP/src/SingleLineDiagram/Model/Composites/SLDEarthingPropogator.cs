@@ -27,7 +27,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             var comp = lstCompUpstream.Find(x => x is ISLDEarthingFromSourcePropogator);
 
             // When no earthing source is connected, TN is the default.
-            var sourceEarthingSystem = comp == null ? SystemEarthingArrangementEnumeration.TN : 
+            var sourceEarthingSystem = comp == null ? SystemEarthingArrangementEnumeration.TNS : 
                 ((ISLDEarthingFromSourcePropogator)comp).SourceEarthingSystem;
             
 
@@ -39,13 +39,13 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             List<SLDComponent> tapOffComponent = null;
             var lstCompDown = new List<SLDComponent>();
             // iterate upstream to tap off component
-            if (earthingSystem == SystemEarthingArrangementEnumeration.NotDefine)
+            if (earthingSystem == SystemEarthingArrangementEnumeration.Undefined)
             {
                 // NotDefine means the caller has no arrangement yet, so it is resolved here from
                 // the upstream sources.
                 var lstCompUpstream = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream));
                 var lstSource = lstCompUpstream.Where(x => x is ISLDEarthingFromSourcePropogator).Cast<ISLDEarthingFromSourcePropogator>().ToList();
-                earthingSystem = SystemEarthingArrangementEnumeration.TN;
+                earthingSystem = SystemEarthingArrangementEnumeration.TNS;
                 SLDComponent lvNetwork = null;
                 // An LV network feeder, power transformer or generator stops the search; otherwise
                 // the last source in the trace is used.

@@ -217,14 +217,14 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
             if (IsUpdateEarthingSystem)
             {
                 var lstSourceEarth = sourceCompList.Where(x => x is ISLDEarthingFromSourcePropogator).Cast<ISLDEarthingFromSourcePropogator>().ToList();
-                var earthingSystem = SystemEarthingArrangementEnumeration.TN;
+                var earthingSystem = SystemEarthingArrangementEnumeration.TNS;
                 foreach (var comp in lstSourceEarth)
                 {
                     // Circuit breakers and fuse units are skipped; the last other source in the
                     // list sets the arrangement, and TN is used when none does.
                     if (!(comp is SLDCircuitBreaker) && !(comp is SLDFuseCombinationUnit))
                     {
-                        earthingSystem = comp == null ? SystemEarthingArrangementEnumeration.TN : comp.SourceEarthingSystem;
+                        earthingSystem = comp == null ? SystemEarthingArrangementEnumeration.TNS : comp.SourceEarthingSystem;
                     }
                 }
                 var lstSourceEarthUpdater = sourceCompList.Where(x => x is ISLDEarthingVisibilityUpdator).Cast<ISLDEarthingVisibilityUpdator>().ToList();

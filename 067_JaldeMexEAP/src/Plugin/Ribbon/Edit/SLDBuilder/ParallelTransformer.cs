@@ -169,12 +169,12 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                     {
                         // Only the source component of each identical bunch is collected, so
                         // sourceComponentList lines up one to one with the keyword numbers below.
-                        var net = sBunch.Components.Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.MVSOURCE).Cast<NetSource>();
+                        var net = sBunch.Components.Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetSource).Cast<NetSource>();
                         mainNetComponents.AddRange(net);
                     }
                     else if (sBunch is GeneratorSourceBunch)
                     {
-                        var net = sBunch.Components.Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.SYNCHRONOUSGENERATOR).Cast<NetSynchronousGenerator>();
+                        var net = sBunch.Components.Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetSynchronousGenerator).Cast<NetSynchronousGenerator>();
                         mainNetComponents.AddRange(net);
                     }
                 }
@@ -244,11 +244,11 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                         {
                             // selectedNetComp is refreshed for every bunch so that the chosen
                             // block can be matched to its bunch.
-                            selectedNetComp = sbunch.Components.Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.MVSOURCE).Cast<NetSource>().FirstOrDefault();
+                            selectedNetComp = sbunch.Components.Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetSource).Cast<NetSource>().FirstOrDefault();
                         }
                         else if (sbunch is GeneratorSourceBunch)
                         {
-                            selectedNetComp = sbunch.Components.Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.SYNCHRONOUSGENERATOR).Cast<NetSynchronousGenerator>().FirstOrDefault();
+                            selectedNetComp = sbunch.Components.Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetSynchronousGenerator).Cast<NetSynchronousGenerator>().FirstOrDefault();
                         }
 
                         if (selectedNetComp == selectedCom.NetComponent)
