@@ -193,9 +193,9 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
         public abstract string Concat<TSource>(Expression<Func<TSource, string>> expr, string unitValue, RegionalTypeEnumeration region);
 
-        public abstract string Concat<TSource>(Expression<Func<TSource, string>> expr, string unitValue, RegionalTypeEnumeration region, bool AddPrefix = false);
+        public abstract string Concat<TSource>(Expression<Func<TSource, string>> expr, string unitValue, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local, bool AddPrefix = false);
 
-        public abstract string Concat(string propName, string unitValue, RegionalTypeEnumeration region, bool AddPrefix = false);
+        public abstract string Concat(string propName, string unitValue, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local, bool AddPrefix = false);
 
         public abstract string Concat(ElectricalPropertyAttribute prop);
 
@@ -207,11 +207,11 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
         public abstract string Migrate<TSource>(TSource comp, Expression<Func<TSource, string>> expr, RegionalTypeEnumeration region);
 
-        public abstract string Migrate<TSource>(Expression<Func<TSource, string>> expr, string unitValue, RegionalTypeEnumeration region);
+        public abstract string Migrate<TSource>(Expression<Func<TSource, string>> expr, string unitValue, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local);
 
-        public abstract string Migrate(string propName, string unitValue, RegionalTypeEnumeration region);
+        public abstract string Migrate(string propName, string unitValue, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local);
 
-        public abstract string GetDefaultValue<TNetComponent>(Expression<Func<TNetComponent, string>> expr, RegionalTypeEnumeration region);
+        public abstract string GetDefaultValue<TNetComponent>(Expression<Func<TNetComponent, string>> expr, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local);
 
     }
 }

@@ -36,7 +36,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
         /// suffix "A" and value "Ik:10 A", it strips to "10" and rebuilds "Ik:10 A". Empty or null
         /// input gives an empty string.
         /// </summary>
-        public override string Concat(string propName, string unitValue, RegionalTypeEnumeration region, bool AddPrefix = false)
+        public override string Concat(string propName, string unitValue, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local, bool AddPrefix = false)
         {
             if (string.IsNullOrEmpty(unitValue))
             {
@@ -107,7 +107,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             return Concat(GetPropName(expr), unitValue, region, false);
         }
 
-        public override string Concat<TSource>(Expression<Func<TSource, string>> expr, string unitValue, RegionalTypeEnumeration region, bool AddPrefix = false)
+        public override string Concat<TSource>(Expression<Func<TSource, string>> expr, string unitValue, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local, bool AddPrefix = false)
         {
             ValidateComponentType<TSource>();
             return Concat(GetPropName(expr), unitValue, region, AddPrefix);
@@ -206,7 +206,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             return Strip(GetPropName(expr), unitValue, region);
         }
 
-        public override string Migrate(string propName, string unitValue, RegionalTypeEnumeration region)
+        public override string Migrate(string propName, string unitValue, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local)
         {
             if (string.IsNullOrEmpty(unitValue))
             {
@@ -236,13 +236,13 @@ namespace JaldeMex.EAP.SingleLineDiagram
             return Migrate(GetPropName(expr), unitValue, region);
         }
 
-        public override string Migrate<TSource>(Expression<Func<TSource, string>> expr, string unitValue, RegionalTypeEnumeration region)
+        public override string Migrate<TSource>(Expression<Func<TSource, string>> expr, string unitValue, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local)
         {
             ValidateComponentType<TSource>();
             return Migrate(GetPropName(expr), unitValue, region);
         }
 
-        public override string GetDefaultValue<TSource>(Expression<Func<TSource, string>> expr, RegionalTypeEnumeration region)
+        public override string GetDefaultValue<TSource>(Expression<Func<TSource, string>> expr, RegionalTypeEnumeration region = RegionalTypeEnumeration.Local)
         {
             ValidateComponentType<TSource>();
             var prop = GetProperty(expr);
