@@ -316,7 +316,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
         /// <summary>
         /// Calls the action for every entity of model space, in one transaction that is committed afterwards.
         /// </summary>
-        public void TraverseEntities(Database db, Action<Entity, Transaction> action)
+        public void TraverseEntities(Database db, EntityVisitor action)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
