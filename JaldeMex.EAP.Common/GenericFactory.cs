@@ -6,11 +6,13 @@ namespace JaldeMex.EAP.Common
 {
     /// <summary>
     /// Finds every concrete TValue in TValue's assembly that gives its key, and makes a new one of the
-    /// type registered for a key on each Create; null for a key no type gives.
+    /// type registered for a key on each Create, or hands out one kept instance per key on Get; null
+    /// for a key no type gives.
     /// </summary>
     public class GenericFactory<TKey, TValue> : IGenericFactory<TKey, TValue> where TValue : class
     {
         private readonly Dictionary<TKey, Type> types = new Dictionary<TKey, Type>();
+        private readonly Dictionary<TKey, TValue> kept = new Dictionary<TKey, TValue>();
 
         public GenericFactory()
         {
@@ -34,6 +36,20 @@ namespace JaldeMex.EAP.Common
             if (provider != null)
             {
                 provider.Enclosure = this;
+            }
+            return item;
+        }
+
+        public TValue Get(TKey key)
+        {
+            TValue item;
+            if (!kept.TryGetValue(key, out item))
+            {
+                item = Create(key);
+                if (item != null)
+                {
+                    kept[key] = item;
+                }
             }
             return item;
         }
