@@ -1,5 +1,4 @@
-// The licence utility's logger (015_LicenseManagementUtility/src/LMULog/LMULogger.cs), here where the
-// licence check (006) sees it.
+// The licence utility's logger, moved here from 015 (src/LMULog) so that the licence check (006) sees it.
 using System;
 using log4net;
 using log4net.Config;

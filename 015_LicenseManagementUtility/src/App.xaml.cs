@@ -11,7 +11,7 @@ namespace LicenseManagementUtility
   using System.Windows;
   using System.Windows.Threading;
   using FlexNet;
-  using LicenseManagementUtility.LMULog;
+  using LMULogger = LicenseCheckUtils.LMULogger;
   using LicenseManagementUtility.Models;
   using LicenseManagementUtility.Properties;
   using LicenseManagementUtility.Utils;

@@ -8,7 +8,7 @@ namespace LicenseManagementUtility
   using System.Windows.Controls;
   using System.Windows.Input;
   using System.Windows.Navigation;
-  using LicenseManagementUtility.LMULog;
+  using LMULogger = LicenseCheckUtils.LMULogger;
   using LicenseManagementUtility.Models;
   using LicenseManagementUtility.Utils;
   using LicenseManagementUtility.ViewModels;

@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.ServiceModel.Syndication;
 using System.Xml;
-using LicenseManagementUtility.LMULog;
+using LMULogger = LicenseCheckUtils.LMULogger;
 using LicenseManagementUtility.ViewModels;
 using System.Linq;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using FnoLineItemData;
-using LicenseManagementUtility.LMULog;
+using LMULogger = LicenseCheckUtils.LMULogger;
 using LicenseManagementUtility.Models;
 
 namespace LicenseManagementUtility.Utils

@@ -4,7 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using NorroVan;
-using LicenseManagementUtility.LMULog;
+using LMULogger = LicenseCheckUtils.LMULogger;
 using LicenseManagementUtility.Properties;
 
 namespace LicenseManagementUtility.Utils

@@ -6,7 +6,7 @@ using System.Linq;
 using FnoLineItemData;
 using NorroVan;
 using LicenseManagementUtility.ViewModels;
-using LicenseManagementUtility.LMULog;
+using LMULogger = LicenseCheckUtils.LMULogger;
 
 namespace LicenseManagementUtility.Utils
 {

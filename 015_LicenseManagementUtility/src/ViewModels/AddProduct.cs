@@ -1,5 +1,5 @@
 using NorroVan;
-using LicenseManagementUtility.LMULog;
+using LMULogger = LicenseCheckUtils.LMULogger;
 using LicenseManagementUtility.Properties;
 using LicenseManagementUtility.Utils;
 using System;

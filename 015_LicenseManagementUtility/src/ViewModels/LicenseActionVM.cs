@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Input;
 using CheckForUpdates.ViewModels;
 using FlexNet;
-using LicenseManagementUtility.LMULog;
+using LMULogger = LicenseCheckUtils.LMULogger;
 using LicenseManagementUtility.Models;
 using LicenseManagementUtility.OpLog;
 using LicenseManagementUtility.Properties;
