@@ -39,7 +39,7 @@ namespace DalneNex.Connect.Common.ViewModels
                 // This changes the caller's list, and the same list is then passed to the model.
                 if (platform == PluginPlatform.Revit)
                 {
-                    this.BelviLixSystems.Insert(0, BelviLixProjectSystem.DummySystem("Can be defined later", (MagiDefines.EWA_SystemType)(-1), BelviLix.Plugins.Utils.PipeSystemType.UndefinedSystem));
+                    this.BelviLixSystems.Insert(0, BelviLixProjectSystem.DummySystem("Can be defined later", (MagiDefines.EWA_SystemType)(-1), global::Utils.PipeSystemType.UndefinedSystem));
                 }
             }
 

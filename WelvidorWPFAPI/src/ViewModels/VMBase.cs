@@ -14,5 +14,7 @@ namespace Welvidor.WPFAPI.ViewModels
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        protected void NotifyPropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
     }
 }

@@ -1,10 +1,50 @@
+using System;
+using DalneNex.Connect.Common.Enums;
+using DalneNex.Connect.Common.Interfaces;
+
 namespace DalneNex.Connect.Common.Data
 {
     /// <summary>
-    /// Base of the commands that run a Connect feature.
+    /// Base of the commands that run a Connect feature. Each one announces itself once made
+    /// (OnFeatureCreated) and reports its steps through OnFeatureInvoked; with no listener it runs
+    /// on its own (stand-alone).
     /// </summary>
     public abstract class ConnectFeatureBase
     {
-        public ConnectFeatureInfo Info { get; set; }
+        public static event Action<IConnectFeature> OnFeatureCreated;
+
+        public event FeatureInvokedEventHandler OnFeatureInvoked;
+
+        public virtual ConnectFeatureInfo Info { get; set; }
+
+        public bool IsEnabled => Info?.IsEnabled ?? false;
+
+        public bool IsStandAlone => OnFeatureInvoked == null;
+
+        public virtual bool HideBrowserDuringStartPreOperation => false;
+
+        /// <summary>
+        /// True while a command of Connect is running.
+        /// </summary>
+        public static bool IsInsideConnectCode { get; set; }
+
+        public abstract bool TryStartPreOperation(params object[] parameters);
+
+        public abstract bool TryStartOperation(params object[] parameters);
+
+        public abstract bool TryStartPostOperation(params object[] parameters);
+
+        public abstract bool StartPreOperation(params object[] parameters);
+
+        public abstract bool StartOperation(params object[] parameters);
+
+        public abstract bool StartPostOperation(params object[] parameters);
+
+        protected void InvokeOnFeatureCreated() => OnFeatureCreated?.Invoke(this as IConnectFeature);
+
+        protected void InvokeOnFeatureInvoked(FeatureInvokeEventArgs args) => OnFeatureInvoked?.Invoke(this as IConnectFeature, args);
+
+        protected void HandleError(Exception exception) =>
+            ErrorUtils.HandleError(exception, ConnectErrorLevel.Error, ConnectErrorCode.Cmd);
     }
 }

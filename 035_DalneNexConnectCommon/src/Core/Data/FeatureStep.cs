@@ -10,5 +10,10 @@ namespace DalneNex.Connect.Common.Data
         Operation = 2,
         PostStep = 3,
         PostFinalStep = 4,
+        // The step a feature reports when it has finished the named stage: the hub runs the next one.
+        Executing = PreStep,
+        PreOperating = Operation,
+        Operating = PostStep,
+        PostOperating = PostFinalStep,
     }
 }

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DalneNex.Connect.Common.Interfaces;
+
+namespace DalneNex.Connect.Common
+{
+    /// <summary>
+    /// Base of the Connect modules: loads the module's settings and lists the feature commands of
+    /// its assembly.
+    /// </summary>
+    public abstract class ConnectModuleBase
+    {
+        public bool IsLoaded { get; protected set; }
+
+        /// <summary>
+        /// The module's feature commands: the concrete types of its assembly that are a T and
+        /// a feature, without the ignored ones.
+        /// </summary>
+        public List<Type> FeatureTypes { get; } = new List<Type>();
+
+        public abstract void LoadModule<T>(bool checkForUpdates, out T appSettings, params object[] parameters) where T : class;
+
+        public abstract bool IsRibbonTabVisible();
+
+        protected void InitializeFeatureListForModule<T>(Assembly assembly)
+        {
+            FeatureTypes.Clear();
+            FeatureTypes.AddRange(assembly.GetTypes().Where(t => !t.IsAbstract
+                && typeof(T).IsAssignableFrom(t)
+                && typeof(IConnectFeature).IsAssignableFrom(t)
+                && !typeof(IIgnoreFeature).IsAssignableFrom(t)));
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System.Threading.Tasks;
+using DalneNex.Connect.Common.Enums;
+
+namespace DalneNex.Connect.Common
+{
+    /// <summary>
+    /// Base of a platform's plug-in update checker. The platform supplies the installer target and
+    /// ids; the state of the session's one check is kept for all modules.
+    /// </summary>
+    public abstract class UpdateCheckerBase
+    {
+        public static bool UpdateCheckPerformed { get; protected set; }
+
+        public static bool UpdateAvailable { get; protected set; }
+
+        public static bool UpdateDownloadAttempted { get; protected set; }
+
+        public abstract bool IsInitialized { get; protected set; }
+
+        public string Target { get; private set; }
+
+        public string AppName { get; private set; }
+
+        public string ProductName { get; private set; }
+
+        public string AppId { get; private set; }
+
+        public string BundleId { get; private set; }
+
+        public abstract void Initialize();
+
+        protected void InitializeBase(string target, string appName, string productName, string appId, string bundleId)
+        {
+            Target = target;
+            AppName = appName;
+            ProductName = productName;
+            AppId = appId;
+            BundleId = bundleId;
+        }
+
+        /// <summary>
+        /// Starts the session's update check. The update service is not part of this tree: no
+        /// check is made, so no update is reported.
+        /// </summary>
+        public Task<bool> TryCheckForUpdateAsync() => Task.FromResult(false);
+
+        /// <summary>
+        /// Downloads the update found by the check; attempted once a session.
+        /// </summary>
+        public PluginUpdaterDownloadResult DownloadUpdate()
+        {
+            UpdateDownloadAttempted = true;
+            return UpdateAvailable ? PluginUpdaterDownloadResult.Failed : PluginUpdaterDownloadResult.NotDownloaded;
+        }
+    }
+}
