@@ -71,10 +71,15 @@ namespace DalneNexConnectCommon.Tests
             Assert.False(feature.IsStandAlone);
             Assert.Equal(FeatureStep.PostStep, reports.Single().Step);
             Assert.Equal(FeatureStatus.Cancel, reports.Single().Status);
+            Assert.Equal(RenriRix.Enums.FunctionEndStatus.Cancel, reports.Single().Status.ToFunctionEndStatus(null));
         }
 
         public class TestModule : ConnectModuleBase
         {
+            public override string Key { get; protected set; } = "Test";
+
+            public override bool TryUpdateModuleFeaturesAndUI(List<ConnectFeatureInfo> featureInfos) => true;
+
             public override void LoadModule<T>(bool checkForUpdates, out T appSettings, params object[] parameters)
             {
                 InitializeFeatureListForModule<ConnectFeatureBase>(Assembly.GetExecutingAssembly());

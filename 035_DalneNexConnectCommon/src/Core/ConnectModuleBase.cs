@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DalneNex.Connect.Common.Data;
 using DalneNex.Connect.Common.Interfaces;
 
 namespace DalneNex.Connect.Common
@@ -12,6 +13,11 @@ namespace DalneNex.Connect.Common
     /// </summary>
     public abstract class ConnectModuleBase
     {
+        /// <summary>
+        /// The module's key; the configuration's features name their module by it.
+        /// </summary>
+        public abstract string Key { get; protected set; }
+
         public bool IsLoaded { get; protected set; }
 
         /// <summary>
@@ -21,6 +27,8 @@ namespace DalneNex.Connect.Common
         public List<Type> FeatureTypes { get; } = new List<Type>();
 
         public abstract void LoadModule<T>(bool checkForUpdates, out T appSettings, params object[] parameters) where T : class;
+
+        public abstract bool TryUpdateModuleFeaturesAndUI(List<ConnectFeatureInfo> featureInfos);
 
         public abstract bool IsRibbonTabVisible();
 

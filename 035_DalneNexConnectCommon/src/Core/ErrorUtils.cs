@@ -2,6 +2,7 @@ using System;
 using DalneNex.Connect.Common.Enums;
 using DalneNex.Connect.Common.Exceptions;
 using RenriRix.Enums;
+using RenriRix.Exceptions;
 using RenriRix.Handlers;
 
 namespace DalneNex.Connect.Common
@@ -29,6 +30,29 @@ namespace DalneNex.Connect.Common
         {
             LogMessage(message + " " + exception, level, errorCode);
         }
+
+        /// <summary>
+        /// Logs a Connect error; shown to the user as well when showMessage is set.
+        /// </summary>
+        public static void LogError(MCConnectException exception, bool showMessage)
+        {
+            if (showMessage)
+                HandleError(exception, false, MessageViewMethod.ForceDialog);
+            else
+                LogMessage(exception.DeveloperMessage + " " + exception.InnerException, exception.Level, exception.ErrorCode);
+        }
+
+        /// <summary>
+        /// Logs a controller error with its own code and level.
+        /// </summary>
+        public static void LogError(MCCException exception) =>
+            ErrorHandler.LogError(exception);
+
+        public static void HandleError(Exception exception, bool throwErrorException) =>
+            HandleError(exception, ConnectErrorLevel.Error, ConnectErrorCode.General, throwErrorException);
+
+        public static void HandleError(Exception exception, ConnectErrorCode errorCode) =>
+            HandleError(exception, ConnectErrorLevel.Error, errorCode);
 
         public static void HandleError(Exception exception, ConnectErrorLevel level, ConnectErrorCode errorCode, bool throwErrorException = false)
         {

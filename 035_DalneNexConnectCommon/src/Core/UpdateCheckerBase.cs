@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using DalneNex.Connect.Common.Enums;
 
@@ -26,6 +27,26 @@ namespace DalneNex.Connect.Common
         public string AppId { get; private set; }
 
         public string BundleId { get; private set; }
+
+        /// <summary>
+        /// The last download: whether it reported, started, succeeded, was cancelled or ended in
+        /// an exception, how far it got (0 to 1) and how long it took.
+        /// </summary>
+        public bool HasLastDownloadPacketResult { get; protected set; }
+
+        public bool DidDownloadStart { get; protected set; }
+
+        public bool Success { get; protected set; }
+
+        public bool WasDownloadCancelled { get; protected set; }
+
+        public bool DidLastDownloadEndInException => LastDownloadException != null;
+
+        public Exception LastDownloadException { get; protected set; }
+
+        public float DownloadedPercentage { get; protected set; }
+
+        public TimeSpan DownloadDuration { get; protected set; }
 
         public abstract void Initialize();
 

@@ -13,7 +13,7 @@ namespace DalneNex.Connect.Common.Data
     {
         public static event Action<IConnectFeature> OnFeatureCreated;
 
-        public event FeatureInvokedEventHandler OnFeatureInvoked;
+        public event FeatureInvokeHandler OnFeatureInvoked;
 
         public virtual ConnectFeatureInfo Info { get; set; }
 

@@ -52,5 +52,12 @@ namespace DalneNex.Connect.Common.Enums
         UpdateDisplayUnitSystemFailed = 5044,
         UpdateFailedWhileProcessing = 5045,
         UpdaterCancelledWhileProcessing = 5046,
+        CommandStartPreOperationCanceled = 5047,
+        CommandStartPreOperationFailed = 5048,
+        CommandStartOperationCanceled = 5049,
+        CommandStartOperationFailed = 5050,
+        CommandStartPostOperationCanceled = 5051,
+        CommandStartPostOperationFailed = 5052,
+        ListenProductCreationEventsFailed = 5053,
     }
 }

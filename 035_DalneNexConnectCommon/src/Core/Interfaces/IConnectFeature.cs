@@ -5,20 +5,26 @@ namespace DalneNex.Connect.Common.Interfaces
     /// <summary>
     /// A feature's report of a finished step to the feature hub.
     /// </summary>
-    public delegate void FeatureInvokedEventHandler(IConnectFeature sender, FeatureInvokeEventArgs args);
+    public delegate void FeatureInvokeHandler(IConnectFeature sender, FeatureInvokeEventArgs args);
 
     /// <summary>
     /// A feature that the feature hub runs step by step.
     /// </summary>
     public interface IConnectFeature
     {
-        event FeatureInvokedEventHandler OnFeatureInvoked;
+        event FeatureInvokeHandler OnFeatureInvoked;
 
-        ConnectFeatureInfo Info { get; set; }
+        ConnectFeatureInfo Info { get; }
 
         bool IsEnabled { get; }
 
         bool HideBrowserDuringStartPreOperation { get; }
+
+        bool StartPreOperation(params object[] parameters);
+
+        bool StartOperation(params object[] parameters);
+
+        bool StartPostOperation(params object[] parameters);
 
         bool TryStartPreOperation(params object[] parameters);
 
