@@ -49,7 +49,7 @@ namespace DalneNexConnectCommon.Tests
 
             Assert.True(buttons[0].IsEnabled);
             Assert.False(buttons[1].IsEnabled);
-            Assert.Equal("Find", buttons[1].ItemText);
+            Assert.Equal("Find", buttons[1].ButtonText);
             Assert.Equal("Browse", buttons[1].FeatureGroupKey);
         }
 

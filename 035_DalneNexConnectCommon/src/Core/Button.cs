@@ -1,17 +1,17 @@
+using System.Drawing;
 using RenriRix.Data;
 
 namespace DalneNex.Connect.Common
 {
     /// <summary>
-    /// A ribbon button of a Connect feature, with the feature's state and connection info.
+    /// A ribbon button of a Connect feature: its texts, images, help, the command class it runs,
+    /// the feature's state and its connection info. Its name follows from the feature key.
     /// </summary>
     public class Button
     {
-        public string Name { get; set; }
+        public string ButtonName => ButtonUtils.FeatureKeyToButtonName(FeatureKey);
 
-        public string ButtonName { get; set; }
-
-        public string ItemText { get; set; }
+        public string ButtonText { get; set; }
 
         public string ToolTip { get; set; }
 
@@ -20,6 +20,14 @@ namespace DalneNex.Connect.Common
         public string AssemblyName { get; set; }
 
         public string ClassName { get; set; }
+
+        public Image Image { get; set; }
+
+        public Image LargeImage { get; set; }
+
+        public Image ToolTipImage { get; set; }
+
+        public ButtonHelp Help { get; set; }
 
         public string FeatureKey { get; set; }
 

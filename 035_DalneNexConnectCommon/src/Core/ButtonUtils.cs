@@ -30,7 +30,7 @@ namespace DalneNex.Connect.Common
                 var info = infos.FirstOrDefault(i => i.Key == button.FeatureKey);
                 if (info == null) continue;
                 ApplyOnlyDataChanges(button, info);
-                if (!string.IsNullOrEmpty(info.FeatureName)) button.ItemText = info.FeatureName;
+                if (!string.IsNullOrEmpty(info.FeatureName)) button.ButtonText = info.FeatureName;
                 tooltip = button.ToolTip ?? tooltip;
             }
         }
