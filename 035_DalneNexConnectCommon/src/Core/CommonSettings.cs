@@ -19,6 +19,9 @@ namespace DalneNex.Connect.Common
             Normal,
             Module,
             RevitMCC,
+            BelviLix,
+            CAD,
+            Extension,
         }
 
         public CADPlatForm Platform { get; set; }
@@ -32,6 +35,11 @@ namespace DalneNex.Connect.Common
         public string CacheFolder { get; set; }
 
         public bool PlainUseSupported { get; set; }
+
+        /// <summary>
+        /// The BelviLix release whose news the start-up shows.
+        /// </summary>
+        public string BelviLixVersionForMagiNews { get; set; }
 
         public bool CheckForUpdates { get; private set; }
 
