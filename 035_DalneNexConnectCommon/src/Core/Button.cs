@@ -1,11 +1,13 @@
 using System.Drawing;
-using RenriRix.Data;
+using DalneNex.Connect.Common;
 
-namespace DalneNex.Connect.Common
+namespace RenriRix.Data
 {
     /// <summary>
     /// A ribbon button of a Connect feature: its texts, images, help, the command class it runs,
     /// the feature's state and its connection info. Its name follows from the feature key.
+    /// It stands in the controller's data namespace, where the modules' buttons (RevitButton) find
+    /// it; in DalneNex.Connect.Common it would hide WPF's Button from the Connect views.
     /// </summary>
     public class Button
     {

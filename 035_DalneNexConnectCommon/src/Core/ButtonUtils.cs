@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using DalneNex.Connect.Common.Data;
+using RenriRix.Data;
 
 namespace DalneNex.Connect.Common
 {
