@@ -1,0 +1,35 @@
+using DalneNex.Connect.Common.Data;
+
+namespace DalneNex.Connect.Common.Interfaces
+{
+    /// <summary>
+    /// A feature's report of a finished step to the feature hub.
+    /// </summary>
+    public delegate void FeatureInvokeHandler(IConnectFeature sender, FeatureInvokeEventArgs args);
+
+    /// <summary>
+    /// A feature that the feature hub runs step by step.
+    /// </summary>
+    public interface IConnectFeature
+    {
+        event FeatureInvokeHandler OnFeatureInvoked;
+
+        ConnectFeatureInfo Info { get; }
+
+        bool IsEnabled { get; }
+
+        bool HideBrowserDuringStartPreOperation { get; }
+
+        bool StartPreOperation(params object[] parameters);
+
+        bool StartOperation(params object[] parameters);
+
+        bool StartPostOperation(params object[] parameters);
+
+        bool TryStartPreOperation(params object[] parameters);
+
+        bool TryStartOperation(params object[] parameters);
+
+        bool TryStartPostOperation(params object[] parameters);
+    }
+}
