@@ -333,6 +333,34 @@ namespace JaldeMex.EAP.SingleLineDiagram
             }
         }
 
+        /// <summary>
+        /// The terminals of a component's block reference: the point entities (nodes, which the
+        /// placement commands snap to) of its block definition, in definition order, in drawing
+        /// coordinates.
+        /// </summary>
+        public Point3dCollection GetTerminals(Database db, ObjectId blockId)
+        {
+            var terminals = new Point3dCollection();
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var bref = tr.GetObject(blockId, OpenMode.ForRead) as BlockReference;
+                if (bref != null)
+                {
+                    var definition = (BlockTableRecord)tr.GetObject(bref.BlockTableRecord, OpenMode.ForRead);
+                    foreach (ObjectId id in definition)
+                    {
+                        var point = tr.GetObject(id, OpenMode.ForRead) as DBPoint;
+                        if (point != null)
+                        {
+                            terminals.Add(point.Position.TransformBy(bref.BlockTransform));
+                        }
+                    }
+                }
+                tr.Commit();
+            }
+            return terminals;
+        }
+
         #endregion
 
         #region Geometry

@@ -89,6 +89,24 @@ namespace JaldeMex.EAP.SingleLineDiagram
         }
 
         /// <summary>
+        /// Checks the drop point of a new or moved component against the terminals already in the
+        /// drawing (TerminalSynchronizer). isConnected tells whether any terminal lies on the point;
+        /// the connection is valid when exactly one does, that is a free terminal, or when none does.
+        /// The source and busbar flags name the kind of the component dropped.
+        /// </summary>
+        public bool ValidateComponentConnection(Database db, Point3d droppedPt, bool isSource, bool isBusbar, out bool isConnected)
+        {
+            const double tolerance = 0.001;
+            int count = 0;
+            foreach (ComponentInfo info in new TerminalSynchronizer(db).Synchronize())
+            {
+                if (info.Terminal.Point.DistanceTo(droppedPt) <= tolerance) count++;
+            }
+            isConnected = count > 0;
+            return count <= 1;
+        }
+
+        /// <summary>
         /// Draws one rectangle, in the given colour, round the combined extents of all the given
         /// components.
         /// </summary>

@@ -268,6 +268,13 @@ namespace JaldeMex.EAP.SingleLineDiagram
             return newTerminals;
         }
 
+        /// <summary>Fills the collection with the terminals of the block reference (DWGUtils.GetTerminals).</summary>
+        internal void GetTerminals(Database db, ObjectId id, ref Point3dCollection terminals)
+        {
+            terminals.Clear();
+            foreach (Point3d pt in Utils.Instance.Dwg.GetTerminals(db, id)) terminals.Add(pt);
+        }
+
         internal ObjectId PlaceCompBlock(Database db, FunctionalBunch fb, NetBlockNameEnumerator blockNameType, Point3d pt, ref Point3dCollection terminals, bool bHasBis = false)
         {
             ObjectId newId = PlaceBlock(db, blockNameType.ToString(), pt);

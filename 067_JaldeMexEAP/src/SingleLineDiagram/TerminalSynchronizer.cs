@@ -204,6 +204,17 @@ namespace JaldeMex.EAP.SingleLineDiagram
             }
         }
 
+        /// <summary>The terminals of the block reference, numbered from 1 in DWGUtils.GetTerminals order.</summary>
+        private List<TerminalInfo> GetTerminals(BlockReference bref)
+        {
+            var terminals = new List<TerminalInfo>();
+            foreach (Autodesk.AutoCAD.Geometry.Point3d pt in Utils.Instance.Dwg.GetTerminals(_db, bref.ObjectId))
+            {
+                terminals.Add(new TerminalInfo(terminals.Count + 1, pt));
+            }
+            return terminals;
+        }
+
         public List<ComponentInfo> Synchronize()
         {
             // The list is rebuilt from scratch on every call, and the returned list is the same

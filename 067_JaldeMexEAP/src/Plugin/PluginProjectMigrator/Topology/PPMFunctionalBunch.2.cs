@@ -43,6 +43,11 @@ namespace JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology
         /// <param name="terminalIndex">Index of the terminal.</param>
         /// <exception cref="System.Exception">
         /// </exception>
+        protected Point3dCollection GetTerminals(Database db, ObjectId id)
+        {
+            return Utils.Instance.Dwg.GetTerminals(db, id);
+        }
+
         protected Point3d GetOriginPoint(Database db, Type baseCompType, int terminalIndex)
         {
             Point3d originPoint;

@@ -96,6 +96,13 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
         /// <param name="moveIds">objects to move</param>
         /// <param name="basePt">base point</param>
         /// <param name="displacementPt">dropped point</param>
+        /// <summary>Fills the collection with the terminals of the block reference (DWGUtils.GetTerminals).</summary>
+        internal void GetTerminals(Database db, ObjectId id, ref Point3dCollection terminals)
+        {
+            terminals.Clear();
+            foreach (Point3d pt in Utils.Instance.Dwg.GetTerminals(db, id)) terminals.Add(pt);
+        }
+
         internal void MoveEntity(Database db, List<ObjectId> moveIds, Point3d basePt, Point3d displacementPt)
         {
             using (Transaction trans = db.TransactionManager.StartTransaction())

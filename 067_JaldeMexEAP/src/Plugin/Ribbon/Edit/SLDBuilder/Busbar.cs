@@ -20,6 +20,13 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
     {
         internal SLDBuilder SLDBuilder { get; private set; }
 
+        /// <summary>AutoCAD colour indexes of the connection stroke drawn round a placed component.</summary>
+        internal static class BusbarShapeColorIndex
+        {
+            internal const int GREEN = 3;
+            internal const int BLUE = 5;
+        }
+
         public Busbar(SLDBuilder builder)
         {
             this.SLDBuilder = builder;
