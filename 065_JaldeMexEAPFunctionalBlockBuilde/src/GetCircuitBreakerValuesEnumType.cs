@@ -24,5 +24,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         RangesList,
         RatingsList,
         StandardsList,
+        // Asks for no particular list: the engine answers with its default (the standards).
+        DefaultMethod,
     }
 }

@@ -30,6 +30,12 @@ namespace JaldeMex.EAP.SingleLineDiagram
             : this(compType, ComponentPropertyManager.Instance)
         { }
 
+        /// <summary>The side in which the device value lists are written: the user's local terms.</summary>
+        public RegionalTypeEnumeration RegionDevice
+        {
+            get { return RegionalTypeEnumeration.Local; }
+        }
+
         public PropertyContainer Container
         {
             get

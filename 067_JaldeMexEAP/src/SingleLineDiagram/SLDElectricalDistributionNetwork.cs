@@ -26,6 +26,12 @@ namespace JaldeMex.EAP.SingleLineDiagram
         {
         }
 
+        /// <summary>The region whose defaults UpdateDefaultValues takes, as for the other components.</summary>
+        private RegionalTypeEnumeration RegionalType
+        {
+            get { return RegionalTypeEnumeration.Europe; }
+        }
+
         /// <summary>
         /// Resets every group to the regional defaults for RegionalType, ignoring any values held
         /// by the project.

@@ -600,7 +600,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                 param.Standard = standardType;
             }
             
-            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.Range.ToString();
+            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.RangesList.ToString();
             var rangeArray = calcService.GetCircuitBreakerSolutionValues(param);
             List<string> rangeList = new List<string>(rangeArray);
             if (_rangeValueList == null)
@@ -639,7 +639,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             // than from UpdateRangeList.
             if(string.IsNullOrEmpty(param.Standard)) param.Standard =  Decorator.Migrate<NetCircuitBreaker>(x => x.StandardTypeOf, StandardTypeOf, RegionalTypeEnumeration.Regional);
             param.Range = Range;
-            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.Designation.ToString();
+            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.BreakingDesignationList.ToString();
             var responseArray = calcService.GetCircuitBreakerSolutionValues(param);
             List<string> responseList = new List<string>(responseArray);
             if (_breakingDesignationValueList == null)
@@ -672,7 +672,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             if (string.IsNullOrEmpty(param.Standard)) param.Standard = Decorator.Migrate<NetCircuitBreaker>(x => x.StandardTypeOf, StandardTypeOf, RegionalTypeEnumeration.Regional);
             param.Range = Range;
             param.BreakingDesignation = BreakerDesignation;
-            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.Rating.ToString();
+            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.RatingsList.ToString();
             var responseArray = calcService.GetCircuitBreakerSolutionValues(param);
             List<string> responseList = new List<string>(responseArray);
             if (_ratingValueList == null)
@@ -706,7 +706,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.Range = Range;
             param.BreakingDesignation = BreakerDesignation;
             param.Rating = Convert.ToDouble(Rating);
-            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.Poles.ToString();
+            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.PolesCountList.ToString();
             var responseArray = calcService.GetCircuitBreakerSolutionValues(param);
             List<string> responseList = new List<string>(responseArray);
             if (_polesValueList == null)
@@ -746,7 +746,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.interruptedPolesCount = Convert.ToInt16(Pole.Substring(0, 1));
             param.detectedPolesCount = Convert.ToInt16(Pole.Substring(2, 1));
 
-            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.TripUnitCurve.ToString();
+            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.ProtectionDeviceDesignationList.ToString();
             // Neutral ratio codes sent to the service: 2 when the pole text contains "NR", 4 for
             // "NS", and 1 otherwise. "NR" is tested first.
             if (Pole.ToUpper().Contains("NR"))
@@ -809,7 +809,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             {
                 param.neutralPhaseRatioEnum = 1;
             }
-            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.TripUnitRating.ToString();
+            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.ProtectionDeviceRatingList.ToString();
             param.protectDesignation = Curve;
             var responseArray = calcService.GetCircuitBreakerSolutionValues(param);
             List<string> responseList = new List<string>(responseArray);
@@ -842,7 +842,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             }
             // The same param, already holding every earlier choice, is reused to ask for the
             // breaking capacity at the chosen trip unit rating.
-            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.Capacity.ToString();
+            param.GetCircuitBreakerValuesEnum = GetCircuitBreakerValuesEnumType.CaptionList.ToString();
             param.protectRating = Convert.ToDouble(TripUnitRating);
             var responseObj = RaiseModelInteractionEvent(ModelInteractionCommand.GetSourceVr);
             // Without a source voltage from the model, 400 is used. Any answer must fit in Int16,

@@ -645,7 +645,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                 param.HasFuseCarrier = _idEC;
             }
 
-            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetTechnologyList.ToString();
+            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetFuseTypeList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -695,7 +695,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             // one, so a value chosen upstream in the chain is kept.
             if (string.IsNullOrEmpty(param.HasFuseCarrier)) param.HasFuseCarrier = Decorator.Migrate<NetFuseCombinationUnit>(x => x.HasFuseCarrier, HasFuseCarrier, RegionalTypeEnumeration.IEC);
             param.Technology = Technology;
-            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetTypeList.ToString();
+            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetOfferRangeList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -738,7 +738,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             if (string.IsNullOrEmpty(param.HasFuseCarrier)) param.HasFuseCarrier = Decorator.Migrate<NetFuseCombinationUnit>(x => x.HasFuseCarrier, HasFuseCarrier, RegionalTypeEnumeration.IEC);
             param.Technology = Technology;
             param.FuseTypeOf = FuseTypeOf;
-            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetSizeList.ToString();
+            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetFuseSizeList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -828,7 +828,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                     PhaseRating = list[0];
                 }
             }
-            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.Tempbusbar.ToString();
+            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetPhaseRatingList.ToString();
             param.Technology = Technology;
             param.FuseTypeOf = FuseTypeOf;
             param.FuseSize = FuseSize;
@@ -868,7 +868,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.Technology = Technology;
             param.FuseTypeOf = FuseTypeOf;
             param.FuseSize = FuseSize;
-            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetNeutralList.ToString();
+            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetNeutralRatingList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -920,7 +920,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.FuseTypeOf = FuseTypeOf;
             param.FuseSize = FuseSize;
             param.PhaseRating = Convert.ToDouble(PhaseRating);
-            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetRangeList.ToString();
+            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetFuseCarrierRangeList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -966,7 +966,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.FuseSize = FuseSize;
             param.PhaseRating = Convert.ToDouble(PhaseRating);
             param.FuseCarrierRange = FuseCarrierRange;
-            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetDesignationList.ToString();
+            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetFuseCarrierDesignationList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -1013,7 +1013,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.PhaseRating = Convert.ToDouble(PhaseRating);
             param.FuseCarrierRange = FuseCarrierRange;
             param.FuseCarrierDesignation = FuseCarrierDesignation;
-            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetPolesList.ToString();
+            param.GetFuseCombinationUnitValuesEnum = GetFuseCombinationUnitValuesEnumType.GetPolesMountingList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;

@@ -23,6 +23,8 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
     [CategoryOrder("Manual", 4)]
     class RcdSEACircuitBreakerSolutionViewModel : SEACircuitBreakerSolutionViewModel, IDependableComboEditor
     {
+        private const RegionalTypeEnumeration RegionEu = RegionalTypeEnumeration.EU;
+        private RegionalTypeEnumeration RegionDevice => Decorator.RegionDevice;
         private string _rcdImplementation;
         private string _rcdClass;
         private string _rcdDesignation;

@@ -539,7 +539,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             // The request object is shared and passed down the whole chain. Each level writes
             // every selection above it plus its own query kind, overwriting whatever the previous
             // level wrote.
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfRange.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.RangesList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -588,7 +588,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
         internal void UpdateSwitchDesignationList(SwitchSolutionConfig param, ICalculationService calcService)
         {
             param.Range = Range;
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfSwitchDesignation.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.DesignationList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -632,7 +632,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
         {
             param.Range = Range;
             param.SwitchDesignation = SwitchDesignation;
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfRating.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.RatingList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -679,7 +679,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             // Rating is sent as a number, so it must parse with the current culture. For example,
             // "630" gives 630.0, and an empty string throws.
             param.Rating = Convert.ToDouble(Rating);
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfPoles.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.PolesList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -726,7 +726,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.Rating = Convert.ToDouble(Rating);
             // Poles must be an integer string. For example, "3" gives 3, and "3P" throws.
             param.Poles = Convert.ToInt16(Poles);
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfIsWithdrawable.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.WithdrawalList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -780,7 +780,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             // Display values are translated back to their native form before sending, reversing
             // the Local translation applied when the list was built.
             param.IsWithdrawable = Decorator.Migrate<NetSwitch>(c => c.IsWithdrawable, IsWithdrawable, RegionalTypeEnumeration.Native);
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfHasRemoteOpening.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.RemoteOpeningList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -830,7 +830,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.Poles = Convert.ToInt16(Poles);
             param.IsWithdrawable = Decorator.Migrate<NetSwitch>(c => c.IsWithdrawable, IsWithdrawable, RegionalTypeEnumeration.Native);
             param.HasRemoteOpening = Decorator.Migrate<NetSwitch>(c => c.HasRemoteOpening, HasRemoteOpening, RegionalTypeEnumeration.Native);
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfIsBreakingVisible.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.BreakVisibilityList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -881,7 +881,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.IsWithdrawable = Decorator.Migrate<NetSwitch>(c => c.IsWithdrawable, IsWithdrawable, RegionalTypeEnumeration.Native);
             param.HasRemoteOpening = Decorator.Migrate<NetSwitch>(c => c.HasRemoteOpening, HasRemoteOpening, RegionalTypeEnumeration.Native);
             param.IsBreakingVisible = Decorator.Migrate<NetSwitch>(c => c.IsBreakingVisible, IsBreakingVisible, RegionalTypeEnumeration.Native);
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfHasMotorMechanism.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.MotorMechanismList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -933,7 +933,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.HasRemoteOpening = Decorator.Migrate<NetSwitch>(c => c.HasRemoteOpening, HasRemoteOpening, RegionalTypeEnumeration.Native);
             param.IsBreakingVisible = Decorator.Migrate<NetSwitch>(c => c.IsBreakingVisible, IsBreakingVisible, RegionalTypeEnumeration.Native);
             param.HasMotorMechanism = Decorator.Migrate<NetSwitch>(c => c.HasMotorMechanism, HasMotorMechanism, RegionalTypeEnumeration.Native);
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfIcm.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.IcmList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400; 
@@ -986,7 +986,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             // Icm must parse as a number here. An empty Icm is kept from reaching this point by
             // the guard in the Icm setter.
             param.Icm = Convert.ToDouble(Icm);
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfIcw.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.IcwList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
@@ -1038,7 +1038,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             param.HasMotorMechanism = Decorator.Migrate<NetSwitch>(c => c.HasMotorMechanism, HasMotorMechanism, RegionalTypeEnumeration.Native);
             param.Icm = Convert.ToDouble(Icm);
             param.Icw = Convert.ToDouble(Icw);
-            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.GetListOfIcwBreakingTime.ToString();
+            param.GetSwitchValuesEnum = GetSwitchValuesEnumType.IcwBreakingTimeList.ToString();
             if (string.IsNullOrEmpty(vrValue))
             {
                 param.InputVoltage = 400;
