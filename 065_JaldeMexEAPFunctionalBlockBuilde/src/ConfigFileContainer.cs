@@ -115,6 +115,9 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         [XmlAttribute(AttributeName = "defaultValue")]
         public string DefaultValue { get; set; }
 
+        /// <summary>The plug-in's editors read a range's values by casting it to its dictionary.</summary>
+        public static explicit operator RegionalDictionary(RangeValues range) => range?.Value;
+
         [XmlAttribute(AttributeName = "checkAuthorizedValue")]
         public string CheckAuthorizedValue { get; set; }
     }

@@ -24,7 +24,19 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     Rating = Solution,
     Visibility = Data,
     DISPLAY_IN_GRID = Data | CalcResult | Solution,
-    DISPLAY_IN_PROPERTIES = Engine
+    DISPLAY_IN_PROPERTIES = Engine,
+    // The plug-in's view switches (DATA/SOLUTION/CALCRESULT, BlockName for the default view with
+    // no values), the values written back to attributes (TagAndProp), the library values of a load
+    // (Library, GetProperties' default) and the properties migrated on import (public ones plus
+    // the decorated engine ones).
+    DATA = Data,
+    SOLUTION = Solution,
+    CALCRESULT = CalcResult,
+    BlockName = None,
+    TagAndProp = Data | CalcResult | Solution | Engine,
+    Library = Data | Engine,
+    PublicProperties = Data | CalcResult | Solution,
+    DecoratedProperties = Engine
   }
   #endregion ColEnum
 

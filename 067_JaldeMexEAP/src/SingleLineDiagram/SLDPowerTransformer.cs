@@ -454,7 +454,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             var prop = props.GetProperty<NetPowerTransformer>(x => x.LossesType);
             // When the current losses type exists in the catalogue range, the dependent values may
             // be recomputed freely, so null is returned.
-            if (prop.RangeValues.Value.ContainsKey(transformer.LossesType))
+            if (prop.RangeValues.Value.ContainsKey(transformer.LossesType, RegionalTypeEnumeration.Engine))
             {
                 // no action
                 return null;

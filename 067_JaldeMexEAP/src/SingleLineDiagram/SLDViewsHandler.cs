@@ -154,7 +154,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
                 Utils.Instance.Dwg.UpdateAttributes(attBlockId.Value, record, db, true);
             }
-            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.Feeder)
+            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetLVNetworkFeeder)
             {
                 PropertyDecorationImplementor pdi = new PropertyDecorationImplementor(typeof(NetLvNetworkFeeder));
                 Dictionary<string, string> record = Utils.Instance.Dwg.GetAttributes(db, attBlockId.Value);
@@ -174,13 +174,13 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 record[cbNe.ToUpper()] = string.Empty;
                 Utils.Instance.Dwg.UpdateAttributes(attBlockId.Value, record, db, true);
             }
-            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.Busbar)
+            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetBts)
             {
                 Dictionary<string, string> record = Utils.Instance.Dwg.GetAttributes(db, attBlockId.Value);
                 record[btsDesignation.ToUpper()] = string.Empty;
                 Utils.Instance.Dwg.UpdateAttributes(attBlockId.Value, record, db, true);
             }
-            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.Fuse)
+            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetFuseCombinationUnit)
             {
                 Dictionary<string, string> record = Utils.Instance.Dwg.GetAttributes(db, attBlockId.Value);
                 // The fuse designation, standard and fuse rating are blanked in the same way,
@@ -190,7 +190,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 record[fuseFusein.ToUpper()] = string.Empty;
                 Utils.Instance.Dwg.UpdateAttributes(attBlockId.Value, record, db, true);
             }
-            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.Breaker)
+            if (comp.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker)
             {
                 Dictionary<string, string> record = Utils.Instance.Dwg.GetAttributes(db, attBlockId.Value);
                 // The breaker type, curve and rating are cleared in the same way.

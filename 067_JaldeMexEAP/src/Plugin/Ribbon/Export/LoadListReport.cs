@@ -121,7 +121,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Export
                 {
                     var components = connectComp.Components.ToList();
                     var soldraw = this.ExportPanel.Ribbon.Topology.Connections.Values.ToList();
-                    var loadcomp = components.FirstOrDefault(p => p.ComponentType == FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration.Load);
+                    var loadcomp = components.FirstOrDefault(p => p.ComponentType == FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration.NetLoad);
                     var loadsld = soldraw.FirstOrDefault(p => p.NetComponent == loadcomp);
                     // Library values are overlaid with the values set locally on the drawing, so
                     // the row shows what the user edited. Throws if the feeder has no load or no
@@ -143,7 +143,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Export
                         }
                         if (component is FunctionalBlockBuilder.NetBts)
                         {
-                            var btsComp = components.Where(p => p.ComponentType == FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration.BreakerController).Cast<FunctionalBlockBuilder.NetBts>().FirstOrDefault();
+                            var btsComp = components.Where(p => p.ComponentType == FunctionalBlockBuilder.ElectricalNetworkComponentTypeEnumeration.NetBts).Cast<FunctionalBlockBuilder.NetBts>().FirstOrDefault();
                             cbl = btsComp.GetProperties(FunctionalBlockBuilder.ColumnDisplayFlag.Library);
                             cableSLD = soldraw.FirstOrDefault(p => p.NetComponent == btsComp);
                             break;

@@ -569,7 +569,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                         // kind: breaker, cable or BTS. Other component kinds are ignored.
                         if (src is SLDCircuitBreaker)
                         {
-                            NetCircuitBreaker selectnetComp = Bunch.Components.ToList().Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.CIRCUITBREAKER).Cast<NetCircuitBreaker>().FirstOrDefault();
+                            NetCircuitBreaker selectnetComp = Bunch.Components.ToList().Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetCircuitBreaker).Cast<NetCircuitBreaker>().FirstOrDefault();
                             if (selectnetComp != null)
                             {
                                 SLDComponent sldc = allComps.Where(x => x.NetComponent == selectnetComp).FirstOrDefault();
@@ -578,7 +578,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                         }
                         else if (src is SLDCable)
                         {
-                            NetCable selectnetComp = Bunch.Components.ToList().Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.CABLE).Cast<NetCable>().FirstOrDefault();
+                            NetCable selectnetComp = Bunch.Components.ToList().Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetCable).Cast<NetCable>().FirstOrDefault();
                             if (selectnetComp != null)
                             {
                                 SLDComponent sldc = allComps.Where(x => x.NetComponent == selectnetComp).FirstOrDefault();
@@ -587,7 +587,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                         }
                         else if (src is SLDBts)
                         {
-                            NetBts selectnetComp = Bunch.Components.ToList().Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.BTS).Cast<NetBts>().FirstOrDefault();
+                            NetBts selectnetComp = Bunch.Components.ToList().Where(x => x.ComponentType == ElectricalNetworkComponentTypeEnumeration.NetBts).Cast<NetBts>().FirstOrDefault();
                             if (selectnetComp != null)
                             {
                                 SLDComponent sldc = allComps.Where(x => x.NetComponent == selectnetComp).FirstOrDefault();
