@@ -171,7 +171,11 @@ namespace JaldeMex.EAP.SingleLineDiagram
         /// <summary>
         /// NetVariableSpeedDrive
         /// </summary>
-        NetVariableSpeedDrive
+        NetVariableSpeedDrive,
+        /// <summary>
+        /// No block: the key of a migrated component that has no block of its own
+        /// </summary>
+        NONE
     }
 
     /// <summary>

@@ -68,7 +68,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             // update uses ComponentId and the attribute update uses AttributeId.
             if (!ComponentId.HasValue || !AttributeId.HasValue)
             {
-                var message = string.Format(Resources.CompositeApplicationResource.resUpdateAttributeFailedFor0, GetType().Name);
+                var message = string.Format(global::JaldeMex.EAP.Plugin.Resources.CompositeApplicationResource.resUpdateAttributeFailedFor0, GetType().Name);
                 throw new GenericException(message);
             }
             // ComponentChoice is not stored as an attribute; it switches the block's "Visibility1"

@@ -21,7 +21,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
         internal override Point3dCollection Draw(Database db, FunctionalBunch fb, Point3d pt)
         {
             var ints = new Point3dCollection();
-            var compId = PlaceCompBlock(db, fb, NetBlockNameEnumerator.NetSynchronousGenerator, pt, ref ints, isMany: false);
+            var compId = PlaceCompBlock(db, fb, NetBlockNameEnumerator.NetSynchronousGenerator, pt, ref ints, bHasBis: false);
             PlaceAnnotationBlock(db, fb, NetAttBlockNameEnumerator.NetSynchronousGeneratorAtt, ints, compId, false);
             return ints;
         }

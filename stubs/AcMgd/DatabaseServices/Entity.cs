@@ -5,12 +5,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public abstract class Entity : DBObject
     {
-        private short colorIndex = 256;
+        private int colorIndex = 256;
         private bool visible = true;
 
         protected void Changing() => Database?.TransactionManager.TopTransaction?.Touch(this);
 
-        public short ColorIndex { get => colorIndex; set { Changing(); colorIndex = value; } }
+        public int ColorIndex { get => colorIndex; set { Changing(); colorIndex = value; } }
 
         public bool Visible { get => visible; set { Changing(); visible = value; } }
 

@@ -51,7 +51,7 @@ namespace JaldeMex.EAP.Plugin.PluginProjectMigrator {
 				return;
 
 			BlockReference blockRef = ent as BlockReference;
-			String name = Utils.Instance.Dwg.GetBlockName(SourceDatabase, blockRef);
+			String name = Utils.Instance.Dwg.GetBlockName(trans, blockRef);
 			if (Enum.IsDefined(typeof(NetBlockNameEnumerator), name)) {
 				List<ObjectId> idList = GetGroupIdList(ent, trans);
 				// A symbol needs two group reactors to be placed: the first is its own group, the

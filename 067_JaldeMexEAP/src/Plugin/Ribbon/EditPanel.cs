@@ -145,9 +145,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon
                     propagator.Propogate(string.Empty, string.Empty, true, string.Empty, string.Empty, idBusbarLevelDict, sldTracedResult, this.SLDBuilder.EditRibbon.Ribbon.Topology);
 
                     var earthingPropagator = (SLDEarthingPropogator)this.SLDBuilder.EditRibbon.Ribbon.Topology.Connections[objId];
-                    // The earthing system passed here is always TN_C_IT, whatever the drawing
-                    // holds.
-                    earthingPropagator.UpdateVisibilityBasedOnEarthingSystem(db, SystemEarthingArrangementEnumeration.TN_C_IT);
+                    // The earthing system passed here is always TN-C, whatever the drawing holds.
+                    earthingPropagator.UpdateVisibilityBasedOnEarthingSystem(db, SystemEarthingArrangementEnumeration.TNC);
                 }
             }
 

@@ -635,7 +635,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon
             {
                 ModelDataFactory dataAdapterFactory = new ModelDataFactory();
 
-                IModelDataAdapter dataAdapter = dataAdapterFactory.Create(ModelDataAdapterEnumeration.Base);
+                IModelDataAdapter dataAdapter = dataAdapterFactory.Create(ModelDataAdapterEnumeration.NeutralFile);
 
                 ModelDataInfo info;
 
@@ -920,7 +920,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon
 
             CalculationServiceReference.ICalculationService calcService = PluginManager.Instance.GetCalculationService();
 
-            DiscriminationResult result =  calcService.JsonGetDiscriminationResult(json1, json2);
+            JaldeMex.EAP.FunctionalBlockBuilder.DiscriminationResult result =  calcService.JsonGetDiscriminationResult(json1, json2);
         }
 
         // Helpers

@@ -38,7 +38,8 @@ namespace JaldeMex.EAP.Plugin.ViewModels
             Application.ShowAlertDialog(message);
         }
 
-        internal void ShowInformationMessage(string message, MsgType msgType = MsgType.Information)
+        /// <summary>The alert dialog has one button, so a caller's cancel flag and button text are not shown.</summary>
+        internal void ShowInformationMessage(string message, MsgType msgType = MsgType.Information, bool showCancel = false, string okText = null)
         {
             Application.ShowAlertDialog(message);
         }

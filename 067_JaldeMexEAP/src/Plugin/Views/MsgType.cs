@@ -15,6 +15,9 @@ namespace JaldeMex.EAP.Plugin.Views
         /// </summary>
         None = 0,
 
+        /// <summary>A message with no type: shown without an icon.</summary>
+        Plain = None,
+
         Warning = 2,
 
         Information = 4,

@@ -386,7 +386,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Calculate
             }
 
             ModelDataFactory mdFactory = new ModelDataFactory();
-            IModelDataAdapter modelDataAdapter = mdFactory.Create(ModelDataAdapterEnumeration.Neutral);
+            IModelDataAdapter modelDataAdapter = mdFactory.Create(ModelDataAdapterEnumeration.NeutralFile);
             // The service result is carried as neutral-file XML. It is converted to string form
             // before the neutral adapter turns it into model data for the views.
             ModelDataInfo modelData = modelDataAdapter.Convert(result.NeutralFileXml.ToString());

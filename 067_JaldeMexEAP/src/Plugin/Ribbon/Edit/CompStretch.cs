@@ -472,7 +472,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             bool busbarMove = false;
             // Breakers, direct links and fuse units with an earthing arrangement set, and without
             // "bis" in their name, move the busbar below them rather than themselves.
-            if ((comp is SLDCircuitBreaker || comp is SLDDirectLink || comp is SLDFuseCombinationUnit) && !comp.NetComponent.Name.Contains("bis") && comp.NetComponent.SystemEarthingArrangement != SystemEarthing.NotSet)
+            if ((comp is SLDCircuitBreaker || comp is SLDDirectLink || comp is SLDFuseCombinationUnit) && !comp.NetComponent.Name.Contains("bis") && comp.NetComponent.SystemEarthingArrangement != SystemEarthingArrangementEnumeration.Undefined)
             {
                     busbarMove = true;
             }

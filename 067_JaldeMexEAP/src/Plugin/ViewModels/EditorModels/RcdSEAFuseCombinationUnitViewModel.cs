@@ -92,7 +92,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             CalculationServiceReference.ICalculationService service = PluginManager.Instance.GetCalculationService();
             if (service != null && !String.IsNullOrEmpty(Implementation))
             {
-                NetComponentConfig config = new RcdBreakerConfig();
+                RcdBreakerConfig config = new RcdBreakerConfig();
                 config.RegulationArea = PluginManager.Instance.GetApplicationRegulationArea();
                 config.Language = PluginManager.Instance.GetApplicationCulture().Name;
 

@@ -24,7 +24,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
         public string GetPolarityFromWiring(Autodesk.AutoCAD.DatabaseServices.Database db)
         {
             var tracer = (SldComponentTracer)this.comp;
-            var lstCompUpstream = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, type: typeof(WiringComponent)));
+            var lstCompUpstream = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, stopperNetCompType: typeof(WiringComponent)));
             var comp = lstCompUpstream.Find(x => x is ISLDPolarityVisibilityImplementor);
 
             if (comp != null)
