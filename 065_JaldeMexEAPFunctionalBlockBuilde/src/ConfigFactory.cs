@@ -133,7 +133,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         /// The ElectricalPropertyAttributeContainer will have all it's properties set to every occurrence of ElectricalPropertyAttribute encountered
         /// which has the same id as the xmlId of every property of the NetComponent instance.
         /// </summary>
-        public NetComponentConfig Create(NetComponent comp, IList<ElectricalPropertyAttribute> epaIList, FunctionalBunch fb, INetComponentCustomConfig customizer)
+        public NetComponentConfig Create(NetComponent comp, IList<ElectricalPropertyAttribute> epaIList, FunctionalBunch fb = null, INetComponentCustomConfig customizer = null)
         {
             // Fails early with a named type, so an unmapped component does not reach Activator
             // with a null config type.
