@@ -1,0 +1,8 @@
+using JaldeMex.EAP.Plugin.Helpers;
+
+namespace JaldeMex.EAP.Plugin.ViewModels
+{
+    public class OpenPLMProjectViewModel : BaseViewModel
+    {
+    }
+}

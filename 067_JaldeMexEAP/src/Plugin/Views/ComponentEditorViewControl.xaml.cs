@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace JaldeMex.EAP.Plugin.Views
+{
+    public partial class ComponentEditorViewControl : UserControl
+    {
+        public ComponentEditorViewControl()
+        {
+            InitializeComponent();
+        }
+    }
+}
