@@ -25,7 +25,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        internal ObjectId Add(SymbolTableRecord record)
+        public ObjectId Add(SymbolTableRecord record)
         {
             if (Has(record.Name)) throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.DuplicateKey, record.Name);
             Database.TransactionManager.TopTransaction?.Touch(this);
