@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
 namespace Welvidor.WPFAPI.ViewModels
@@ -8,7 +11,34 @@ namespace Welvidor.WPFAPI.ViewModels
     /// </summary>
     public class VMBase : INotifyPropertyChanged
     {
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The value kept under the property's name; a value never set gives the type's default.
+        /// </summary>
+        protected T PropertyValue<T>(Expression<Func<T>> property)
+        {
+            return values.TryGetValue(PropertyName(property), out object value) ? (T)value : default(T);
+        }
+
+        /// <summary>
+        /// Keeps the value under the property's name; tells the view only when it changes.
+        /// </summary>
+        protected void SetPropertyValue<T>(Expression<Func<T>> property, T value)
+        {
+            string name = PropertyName(property);
+            if (values.TryGetValue(name, out object old) && Equals(old, value))
+                return;
+            values[name] = value;
+            OnPropertyChanged(name);
+        }
+
+        private static string PropertyName<T>(Expression<Func<T>> property)
+        {
+            return ((MemberExpression)property.Body).Member.Name;
+        }
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {

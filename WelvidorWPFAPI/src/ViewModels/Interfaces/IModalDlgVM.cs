@@ -1,0 +1,9 @@
+namespace Welvidor.WPFAPI.ViewModels.Interfaces
+{
+    /// <summary>
+    /// The view model of a modal dialog.
+    /// </summary>
+    public interface IModalDlgVM
+    {
+    }
+}

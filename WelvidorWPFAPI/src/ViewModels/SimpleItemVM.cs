@@ -1,0 +1,109 @@
+using System;
+
+namespace Welvidor.WPFAPI.ViewModels
+{
+    /// <summary>
+    /// A list item: one or two texts, an id, a role and flags for the view.
+    /// </summary>
+    public class SimpleItemVM : VMBase, ICloneable, IComparable
+    {
+        private string text1;
+        private string text2;
+        private bool isActive = true;
+        private bool isSelected;
+
+        public SimpleItemVM()
+        {
+        }
+
+        public SimpleItemVM(string text1)
+        {
+            this.text1 = text1;
+        }
+
+        public SimpleItemVM(string text1, long id) : this(text1)
+        {
+            Id = id;
+        }
+
+        public SimpleItemVM(string text1, string text2) : this(text1)
+        {
+            this.text2 = text2;
+        }
+
+        public SimpleItemVM(string text1, object data) : this(text1)
+        {
+            Data = data;
+        }
+
+        public SimpleItemVM(string text1, string text2, object data) : this(text1, text2)
+        {
+            Data = data;
+        }
+
+        public SimpleItemVM(string text1, string text2, long id, object data) : this(text1, text2, data)
+        {
+            Id = id;
+        }
+
+        public string Text1
+        {
+            get => text1;
+            set { text1 = value; OnPropertyChanged(); }
+        }
+
+        public string Text2
+        {
+            get => text2;
+            set { text2 = value; OnPropertyChanged(); }
+        }
+
+        public virtual string Description
+        {
+            get => Text2;
+            set => Text2 = value;
+        }
+
+        public long Id { get; set; }
+
+        public Guid UniqueId { get; set; }
+
+        public object Role { get; set; }
+
+        public object Data { get; set; }
+
+        public bool IsActive
+        {
+            get => isActive;
+            set { isActive = value; OnPropertyChanged(); }
+        }
+
+        public bool IsSelected
+        {
+            get => isSelected;
+            set { isSelected = value; OnPropertyChanged(); }
+        }
+
+        public bool IsEditable { get; set; } = true;
+
+        public bool IsVisible { get; set; } = true;
+
+        public virtual object Clone()
+        {
+            SimpleItemVM copy = (SimpleItemVM)MemberwiseClone();
+            CloneTo(copy);
+            return copy;
+        }
+
+        protected virtual void CloneTo(SimpleItemVM targetItem)
+        {
+        }
+
+        public virtual int CompareTo(object obj)
+        {
+            return string.Compare(Text1, (obj as SimpleItemVM)?.Text1, StringComparison.CurrentCulture);
+        }
+
+        public override string ToString() => Text1;
+    }
+}

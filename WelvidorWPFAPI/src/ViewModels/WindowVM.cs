@@ -1,0 +1,84 @@
+using System.Windows;
+using Welvidor.WPFAPI.Utils;
+using Welvidor.WPFAPI.ViewModels.Interfaces;
+
+namespace Welvidor.WPFAPI.ViewModels
+{
+    /// <summary>
+    /// Base of a window's view model: its title, whether it is open, and the result it closed with
+    /// (0 while open, 1 after OK, 2 after a plain close).
+    /// </summary>
+    public class WindowVM : VMBase
+    {
+        public WindowVM()
+        {
+            CloseCommand = new RelayCommand(o => OnCloseCommand(), o => CanExecuteCloseCommand());
+            OKCloseCommand = new RelayCommand(o => OnOKCloseCommand(), o => CanExecuteOKCloseCOmmand());
+        }
+
+        public string Title
+        {
+            get => PropertyValue(() => Title);
+            set => SetPropertyValue(() => Title, value);
+        }
+
+        public int DialogResult { get; set; }
+
+        public bool IsOpen
+        {
+            get => PropertyValue(() => IsOpen);
+            set
+            {
+                if (!IsOpen && value)
+                    DialogResult = 0;
+                SetPropertyValue(() => IsOpen, value);
+            }
+        }
+
+        public Window HostWindow { get; set; }
+
+        public RelayCommand CloseCommand { get; set; }
+
+        public RelayCommand OKCloseCommand { get; set; }
+
+        public virtual string RestorableUserConfigVersion => null;
+
+        public virtual void OnWindowLoaded()
+        {
+        }
+
+        public virtual void OnWindowClosed(bool result)
+        {
+        }
+
+        protected virtual void ExecuteOKCloseCommand()
+        {
+            DialogResult = 1;
+            IsOpen = false;
+        }
+
+        protected virtual void ExecuteCloseCommand()
+        {
+            DialogResult = 2;
+            IsOpen = false;
+        }
+
+        protected virtual bool CanExecuteOKCloseCOmmand() => true;
+
+        protected virtual bool CanExecuteCloseCommand() => true;
+
+        private void OnOKCloseCommand()
+        {
+            if (this is IConfirmOnExitVM confirmVM && !confirmVM.ConfirmOnOK())
+                return;
+            ExecuteOKCloseCommand();
+        }
+
+        private void OnCloseCommand()
+        {
+            if (this is IConfirmOnExitVM confirmVM && !confirmVM.ConfirmOnCancel())
+                return;
+            ExecuteCloseCommand();
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Windows;
+using System.Windows.Interop;
+using Welvidor.WPFAPI.ViewModels;
+
+namespace Welvidor.WPFAPI.Views.Utils
+{
+    /// <summary>
+    /// Shows the program's windows over the host's main window, bound to their view models.
+    /// </summary>
+    public class WindowManager
+    {
+        public static WindowManager Instance { get; } = new WindowManager();
+
+        /// <summary>The host's main window; the windows shown are owned by it.</summary>
+        public IntPtr OwnerHandle { get; set; }
+
+        public bool? ShowWindow(Window window, WindowConfiguration configuration)
+        {
+            Prepare(window, configuration, true);
+            bool? result = window.ShowDialog();
+            (configuration.ViewModel as WindowVM)?.OnWindowClosed(result == true);
+            return result;
+        }
+
+        public bool? ShowWindow(Window window, object viewModel, string vmIdentifier, bool setOwner = false)
+        {
+            return ShowWindow(window, WindowConfiguration.Create(viewModel, vmIdentifier,
+                setOwner ? WindowConfigurationFLags.SetOwner : WindowConfigurationFLags.Default));
+        }
+
+        public void ShowModelessWindow(Window window, WindowConfiguration configuration)
+        {
+            Prepare(window, configuration, false);
+            window.Closed += (s, e) => (configuration.ViewModel as WindowVM)?.OnWindowClosed(true);
+            window.Show();
+        }
+
+        private void Prepare(Window window, WindowConfiguration configuration, bool modal)
+        {
+            window.DataContext = configuration.ViewModel;
+            if (OwnerHandle != IntPtr.Zero)
+                new WindowInteropHelper(window).Owner = OwnerHandle;
+            if (configuration.Flags.HasFlag(WindowConfigurationFLags.AlwaysCenter))
+                window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            if (configuration.ViewModel is WindowVM vm)
+            {
+                vm.HostWindow = window;
+                vm.IsOpen = true;
+                window.Loaded += (s, e) => vm.OnWindowLoaded();
+                window.Closed += (s, e) => vm.IsOpen = false;
+                vm.PropertyChanged += (s, e) =>
+                {
+                    // The view model closes its window by setting IsOpen to false.
+                    if (e.PropertyName == nameof(WindowVM.IsOpen) && !vm.IsOpen && window.IsVisible)
+                    {
+                        if (modal)
+                            window.DialogResult = vm.DialogResult == 1;
+                        else
+                            window.Close();
+                    }
+                };
+            }
+        }
+    }
+}
