@@ -37,12 +37,46 @@ namespace Welvidor.WPFAPI.Message
             }
         }
 
+        /// <summary>
+        /// Registers the provider that answers requests of this kind.
+        /// </summary>
+        /// <param name="replace">true to drop the providers registered before for the same kind.</param>
+        public void Register<TResult, TRequest>(IProvider<TResult, TRequest> provider, bool replace)
+        {
+            lock (registrations)
+            {
+                if (replace)
+                    registrations.RemoveAll(r => r.Item2 == typeof(IProvider<TResult, TRequest>));
+                registrations.Add(Tuple.Create((object)provider, typeof(IProvider<TResult, TRequest>), (Delegate)null));
+            }
+        }
+
+        public void UnRegister<TResult, TRequest>(object provider)
+        {
+            UnRegister<IProvider<TResult, TRequest>>(provider);
+        }
+
+        /// <summary>
+        /// Asks the last registered provider of this kind; false where none is registered.
+        /// </summary>
+        public bool TryRequest<TRequest, TResult>(TRequest request, out TResult result)
+        {
+            IProvider<TResult, TRequest> provider;
+            lock (registrations)
+            {
+                provider = registrations.Where(r => r.Item2 == typeof(IProvider<TResult, TRequest>))
+                    .Select(r => (IProvider<TResult, TRequest>)r.Item1).LastOrDefault();
+            }
+            result = provider != null ? provider.Provide(request) : default(TResult);
+            return provider != null;
+        }
+
         public void Send<TMessage>(TMessage message)
         {
             List<Delegate> actions;
             lock (registrations)
             {
-                actions = registrations.Where(r => r.Item2 == typeof(TMessage)).Select(r => r.Item3).ToList();
+                actions = registrations.Where(r => r.Item2 == typeof(TMessage) && r.Item3 != null).Select(r => r.Item3).ToList();
             }
             foreach (Action<TMessage> action in actions)
             {

@@ -11,6 +11,7 @@ namespace Welvidor.WPFAPI.ViewModels
         private string text2;
         private bool isActive = true;
         private bool isSelected;
+        private bool itemVisible = true;
 
         public SimpleItemVM()
         {
@@ -68,7 +69,17 @@ namespace Welvidor.WPFAPI.ViewModels
 
         public Guid UniqueId { get; set; }
 
-        public object Role { get; set; }
+        public int Role { get; set; }
+
+        public int Priority { get; set; }
+
+        public string Text3 { get; set; }
+
+        public bool IsHighlighted
+        {
+            get => PropertyValue(() => IsHighlighted);
+            set => SetPropertyValue(() => IsHighlighted, value);
+        }
 
         public object Data { get; set; }
 
@@ -87,6 +98,28 @@ namespace Welvidor.WPFAPI.ViewModels
         public bool IsEditable { get; set; } = true;
 
         public bool IsVisible { get; set; } = true;
+
+        /// <summary>Cleared by <see cref="ApplyFilter"/> when neither text holds the filter.</summary>
+        public bool ItemVisible
+        {
+            get => itemVisible;
+            set { itemVisible = value; OnPropertyChanged(); }
+        }
+
+        /// <summary>
+        /// Shows the item only where its first or second text holds the filter text, case aside;
+        /// an empty filter shows it.
+        /// </summary>
+        public virtual void ApplyFilter(string filterText)
+        {
+            ItemVisible = string.IsNullOrEmpty(filterText)
+                || (Text1 ?? string.Empty).IndexOf(filterText, StringComparison.CurrentCultureIgnoreCase) >= 0
+                || (Text2 ?? string.Empty).IndexOf(filterText, StringComparison.CurrentCultureIgnoreCase) >= 0;
+        }
+
+        public static bool IsItemVisible(object item) => !(item is SimpleItemVM si) || si.ItemVisible;
+
+        public static bool IsItemActive(object item) => item is SimpleItemVM si && si.IsActive;
 
         public virtual object Clone()
         {

@@ -35,6 +35,25 @@ namespace Welvidor.WPFAPI.ViewModels
             OnPropertyChanged(name);
         }
 
+        /// <summary>
+        /// The value kept under the calling property's name.
+        /// </summary>
+        protected T PropertyValue<T>([CallerMemberName] string propertyName = null)
+        {
+            return values.TryGetValue(propertyName, out object value) ? (T)value : default(T);
+        }
+
+        /// <summary>
+        /// Keeps the value under the calling property's name; tells the view only when it changes.
+        /// </summary>
+        protected void SetPropertyValue<T>(T value, [CallerMemberName] string propertyName = null)
+        {
+            if (values.TryGetValue(propertyName, out object old) && Equals(old, value))
+                return;
+            values[propertyName] = value;
+            OnPropertyChanged(propertyName);
+        }
+
         private static string PropertyName<T>(Expression<Func<T>> property)
         {
             return ((MemberExpression)property.Body).Member.Name;

@@ -1,10 +1,10 @@
 namespace Welvidor.WPFAPI.ViewModels.Interfaces
 {
     /// <summary>
-    /// A view model whose items a filter narrows.
+    /// A view model whose items a filter condition narrows.
     /// </summary>
     public interface IFilterableVM<T>
     {
-        void ApplyFilter(T filterText);
+        T FilterCondition { get; set; }
     }
 }
