@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Globalization;
 
 namespace Welvidor.WPFAPI.ViewModels
@@ -8,12 +7,13 @@ namespace Welvidor.WPFAPI.ViewModels
     /// An input field: the text the user types, the value it parses to, and the error shown
     /// when the text does not parse or the validator refuses it.
     /// </summary>
-    public class InputFieldVM<T> : VMBase, IDataErrorInfo
+    public class InputFieldVM<T> : VMBase
     {
         private readonly string formatError;
         private readonly InputValidator<T> validator;
         private string text;
         private T value;
+        private string error;
 
         public InputFieldVM(string formatError, InputValidator<T> validator = null, T value = default(T))
         {
@@ -38,7 +38,7 @@ namespace Welvidor.WPFAPI.ViewModels
             {
                 this.value = value;
                 text = Convert.ToString(value, CultureInfo.CurrentCulture);
-                Error = null;
+                error = null;
                 OnPropertyChanged();
                 OnPropertyChanged(nameof(Text));
             }
@@ -53,20 +53,20 @@ namespace Welvidor.WPFAPI.ViewModels
                 try
                 {
                     T parsed = (T)Convert.ChangeType(value, typeof(T), CultureInfo.CurrentCulture);
-                    string error = null;
-                    if (validator == null || validator(parsed, out error))
+                    string refusal = null;
+                    if (validator == null || validator(parsed, out refusal))
                     {
                         this.value = parsed;
-                        Error = null;
+                        error = null;
                     }
                     else
                     {
-                        Error = error ?? formatError;
+                        error = refusal ?? formatError;
                     }
                 }
                 catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
                 {
-                    Error = formatError;
+                    error = formatError;
                 }
                 OnPropertyChanged();
                 OnPropertyChanged(nameof(Value));
@@ -74,10 +74,11 @@ namespace Welvidor.WPFAPI.ViewModels
             }
         }
 
-        public bool IsValid => Error == null;
+        public bool IsValid => error == null;
 
-        public string Error { get; private set; }
-
-        public string this[string columnName] => columnName == nameof(Text) ? Error : null;
+        protected override string OnValidate(string propertyName)
+        {
+            return propertyName == nameof(Text) ? error ?? string.Empty : string.Empty;
+        }
     }
 }

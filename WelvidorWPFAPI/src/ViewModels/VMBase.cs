@@ -7,9 +7,10 @@ using System.Runtime.CompilerServices;
 namespace Welvidor.WPFAPI.ViewModels
 {
     /// <summary>
-    /// Base of the view models: tells bound views when a property changes.
+    /// Base of the view models: keeps property values, tells bound views when a property changes,
+    /// and gives each property's error text through OnValidate.
     /// </summary>
-    public class VMBase : INotifyPropertyChanged
+    public class VMBase : INotifyPropertyChanged, IDataErrorInfo
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
@@ -57,6 +58,18 @@ namespace Welvidor.WPFAPI.ViewModels
         private static string PropertyName<T>(Expression<Func<T>> property)
         {
             return ((MemberExpression)property.Body).Member.Name;
+        }
+
+        public string Error => string.Empty;
+
+        public string this[string columnName] => OnValidate(columnName);
+
+        /// <summary>
+        /// The error text for a property, empty when it is valid.
+        /// </summary>
+        protected virtual string OnValidate(string propertyName)
+        {
+            return string.Empty;
         }
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
