@@ -1,17 +1,18 @@
 using System;
+using Welvidor.WPFAPI.ViewModels.Interfaces;
 
 namespace Welvidor.WPFAPI.ViewModels
 {
     /// <summary>
     /// A list item: one or two texts, an id, a role and flags for the view.
     /// </summary>
-    public class SimpleItemVM : VMBase, ICloneable, IComparable
+    public class SimpleItemVM : VMBase, IItemVM, ICloneable, IComparable
     {
         private string text1;
         private string text2;
         private bool isActive = true;
         private bool isSelected;
-        private bool itemVisible = true;
+        private bool isVisible = true;
 
         public SimpleItemVM()
         {
@@ -97,13 +98,11 @@ namespace Welvidor.WPFAPI.ViewModels
 
         public bool IsEditable { get; set; } = true;
 
-        public bool IsVisible { get; set; } = true;
-
         /// <summary>Cleared by <see cref="ApplyFilter"/> when neither text holds the filter.</summary>
-        public bool ItemVisible
+        public bool IsVisible
         {
-            get => itemVisible;
-            set { itemVisible = value; OnPropertyChanged(); }
+            get => isVisible;
+            set { isVisible = value; OnPropertyChanged(); }
         }
 
         /// <summary>
@@ -112,12 +111,12 @@ namespace Welvidor.WPFAPI.ViewModels
         /// </summary>
         public virtual void ApplyFilter(string filterText)
         {
-            ItemVisible = string.IsNullOrEmpty(filterText)
+            IsVisible = string.IsNullOrEmpty(filterText)
                 || (Text1 ?? string.Empty).IndexOf(filterText, StringComparison.CurrentCultureIgnoreCase) >= 0
                 || (Text2 ?? string.Empty).IndexOf(filterText, StringComparison.CurrentCultureIgnoreCase) >= 0;
         }
 
-        public static bool IsItemVisible(object item) => !(item is SimpleItemVM si) || si.ItemVisible;
+        public static bool IsItemVisible(object item) => !(item is SimpleItemVM si) || si.IsVisible;
 
         public static bool IsItemActive(object item) => item is SimpleItemVM si && si.IsActive;
 

@@ -1,9 +1,16 @@
 namespace Welvidor.WPFAPI.ViewModels.Interfaces
 {
     /// <summary>
-    /// An item of a list view model.
+    /// An item of a list view model: selected, active, and shown or hidden by a filter.
     /// </summary>
     public interface IItemVM
     {
+        bool IsSelected { get; set; }
+
+        bool IsActive { get; set; }
+
+        bool IsVisible { get; }
+
+        void ApplyFilter(string filterText);
     }
 }
