@@ -1,4 +1,3 @@
-using System.Windows;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.ViewModels.Interfaces;
 
@@ -34,8 +33,6 @@ namespace Welvidor.WPFAPI.ViewModels
                 SetPropertyValue(() => IsOpen, value);
             }
         }
-
-        public Window HostWindow { get; set; }
 
         public RelayCommand CloseCommand { get; set; }
 

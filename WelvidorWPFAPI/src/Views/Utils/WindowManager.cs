@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Interop;
 using Welvidor.WPFAPI.ViewModels;
+using Welvidor.WPFAPI.ViewModels.Interfaces;
 
 namespace Welvidor.WPFAPI.Views.Utils
 {
@@ -43,9 +44,10 @@ namespace Welvidor.WPFAPI.Views.Utils
                 new WindowInteropHelper(window).Owner = OwnerHandle;
             if (configuration.Flags.HasFlag(WindowConfigurationFLags.AlwaysCenter))
                 window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            if (configuration.ViewModel is IModalDlgVM dialog)
+                dialog.HostWindow = window;
             if (configuration.ViewModel is WindowVM vm)
             {
-                vm.HostWindow = window;
                 vm.IsOpen = true;
                 window.Loaded += (s, e) => vm.OnWindowLoaded();
                 window.Closed += (s, e) => vm.IsOpen = false;
