@@ -59,6 +59,29 @@ namespace WelvidorWPFAPI.Tests
             Assert.Equal(2, vm.DialogResult);
         }
 
+        private class NamedValuesVM : VMBase
+        {
+            public string ByName { get => PropertyValue<string>(nameof(ByName)); set => SetPropertyValue(nameof(ByName), value); }
+
+            public string ByCaller { get => PropertyValue<string>(); set => SetPropertyValue(value); }
+        }
+
+        [Fact]
+        public void ValuesAreKeptUnderTheirPropertyNames()
+        {
+            var vm = new NamedValuesVM();
+            var changed = new System.Collections.Generic.List<string>();
+            vm.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            vm.ByName = "a";
+            vm.ByCaller = "b";
+            vm.ByCaller = "b";
+
+            Assert.Equal("a", vm.ByName);
+            Assert.Equal("b", vm.ByCaller);
+            Assert.Equal(new[] { "ByName", "ByCaller" }, changed);
+        }
+
         [Fact]
         public void FilterHidesItemsWhoseTextsMissIt()
         {

@@ -120,15 +120,34 @@ namespace Welvidor.WPFAPI.ViewModels
 
         public static bool IsItemActive(object item) => item is SimpleItemVM si && si.IsActive;
 
+        public bool ValueBool { get; set; }
+
+        /// <summary>
+        /// A plain item with this item's texts, id, role and flags.
+        /// </summary>
         public virtual object Clone()
         {
-            SimpleItemVM copy = (SimpleItemVM)MemberwiseClone();
+            var copy = new SimpleItemVM();
             CloneTo(copy);
             return copy;
         }
 
         protected virtual void CloneTo(SimpleItemVM targetItem)
         {
+            targetItem.Text1 = Text1;
+            targetItem.Text2 = Text2;
+            targetItem.Text3 = Text3;
+            targetItem.Id = Id;
+            targetItem.UniqueId = UniqueId;
+            targetItem.Role = Role;
+            targetItem.Priority = Priority;
+            targetItem.Data = Data;
+            targetItem.IsActive = IsActive;
+            targetItem.IsSelected = IsSelected;
+            targetItem.IsHighlighted = IsHighlighted;
+            targetItem.IsEditable = IsEditable;
+            targetItem.IsVisible = IsVisible;
+            targetItem.ValueBool = ValueBool;
         }
 
         public virtual int CompareTo(object obj)

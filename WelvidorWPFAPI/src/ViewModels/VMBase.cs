@@ -29,15 +29,11 @@ namespace Welvidor.WPFAPI.ViewModels
         /// </summary>
         protected void SetPropertyValue<T>(Expression<Func<T>> property, T value)
         {
-            string name = PropertyName(property);
-            if (values.TryGetValue(name, out object old) && Equals(old, value))
-                return;
-            values[name] = value;
-            OnPropertyChanged(name);
+            SetPropertyValue<T>(PropertyName(property), value);
         }
 
         /// <summary>
-        /// The value kept under the calling property's name.
+        /// The value kept under the given name, by default the calling property's.
         /// </summary>
         protected T PropertyValue<T>([CallerMemberName] string propertyName = null)
         {
@@ -47,7 +43,15 @@ namespace Welvidor.WPFAPI.ViewModels
         /// <summary>
         /// Keeps the value under the calling property's name; tells the view only when it changes.
         /// </summary>
-        protected void SetPropertyValue<T>(T value, [CallerMemberName] string propertyName = null)
+        protected void SetPropertyValue(object value, [CallerMemberName] string propertyName = null)
+        {
+            SetPropertyValue<object>(propertyName, value);
+        }
+
+        /// <summary>
+        /// Keeps the value under the given name; tells the view only when it changes.
+        /// </summary>
+        protected void SetPropertyValue<T>(string propertyName, T value)
         {
             if (values.TryGetValue(propertyName, out object old) && Equals(old, value))
                 return;
