@@ -165,6 +165,26 @@ namespace Welvidor.BelviLix.GeneralExcelExport{
             arr[3] = i4;
             return arr;
         }
+        /// <summary>
+        /// Line width of an Excel border style: 0 none, 1 thin lines (hair, dotted, dashed), 2 medium
+        /// and double lines, 3 thick.
+        /// </summary>
+        public static short GetBorderWidth(ExcelBorderStyle style){
+            switch (style){
+                case ExcelBorderStyle.None:
+                    return 0;
+                case ExcelBorderStyle.Medium:
+                case ExcelBorderStyle.MediumDashed:
+                case ExcelBorderStyle.MediumDashDot:
+                case ExcelBorderStyle.MediumDashDotDot:
+                case ExcelBorderStyle.Double:
+                    return 2;
+                case ExcelBorderStyle.Thick:
+                    return 3;
+                default:
+                    return 1;
+            }
+        }
     }
 
 }

@@ -415,7 +415,7 @@ namespace Welvidor.BelviLix.GeneralGraphicsExport
                     this.getTextByExcel(pdfcell, cell);
 
                     //Excel字体跟PDF字体大小有偏差
-                    bool bHasChinese = EPPlusExcelCommon.HaveChinese(pdfcell.CellText);
+                    bool bHasChinese = GlobalFunctions.ContainsChinese(pdfcell.CellText);
                     this.getFontByExcel(pdfcell, cell.Style, scale, bHasChinese);
 
                     //处理单元格中的image

@@ -265,7 +265,10 @@ namespace Welvidor.BelviLix.GeneralPDFExport{
 			if (CellImage == null){
 				return;
 			}
-			XImage img= XImage.FromGdiPlusImage(CellImage);
+			var imageStream = new System.IO.MemoryStream();
+			CellImage.Save(imageStream, System.Drawing.Imaging.ImageFormat.Png);
+			imageStream.Position = 0;
+			XImage img= XImage.FromStream(imageStream);
 			double pdfMargin = 2;
 			
 			// The image is shifted 2 units in from the top-left and shrunk by 2, so its right and

@@ -600,23 +600,23 @@ namespace Welvidor.BelviLix.GeneralPDFExport
         {
             ExcelFont font = excelstyle.Font;
 
-            XFontStyle xstyle = XFontStyle.Regular;
+            XFontStyleEx xstyle = XFontStyleEx.Regular;
             //定义横线类型
             if (font.Bold && font.Italic)
             {
-                xstyle = XFontStyle.BoldItalic;
+                xstyle = XFontStyleEx.BoldItalic;
             }
             else if (font.Bold)
             {
-                xstyle = XFontStyle.Bold;
+                xstyle = XFontStyleEx.Bold;
             }
             else if (font.Italic)
             {
-                xstyle = XFontStyle.Italic;
+                xstyle = XFontStyleEx.Italic;
             }
             if (font.UnderLine)
             {
-                xstyle |= PdfSharp.Drawing.XFontStyle.Underline;
+                xstyle |= PdfSharp.Drawing.XFontStyleEx.Underline;
             }
 
 
@@ -631,7 +631,7 @@ namespace Welvidor.BelviLix.GeneralPDFExport
                         string fontpath = "C:/Windows/Fonts/msyh.ttf";
                         pfcoll.AddFontFile(fontpath);
                         PdfSharp.Drawing.XPdfFontOptions xfont = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
-                        pdfcell.CellFont = new XFont(pfcoll.Families[0], font.Size * scale * 1.2, xstyle, xfont);
+                        pdfcell.CellFont = new XFont(pfcoll.Families[0].Name, font.Size * scale * 1.2, xstyle, xfont);
                         bCreatedFont = true;
                     }
                     catch (System.Exception)
