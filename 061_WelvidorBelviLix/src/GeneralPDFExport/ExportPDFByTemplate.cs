@@ -91,6 +91,7 @@ namespace Welvidor.BelviLix.GeneralPDFExport
                         }
                     }
                 }
+                SystemFontResolver.Install();
                 outputDDocument = new PdfDocument();
                 excelToPdf = new PdfConvertByPdfSharp(package, outputDDocument, PageSize.A4);
                 excelToPdf.SetImageTop(m_bImageTop);
