@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using NPOI.XWPF.UserModel;
 using OfficeOpenXml;
 using UglyToad.PdfPig;
@@ -40,9 +43,9 @@ namespace WelvidorBelviLixExport.Tests
                 Assert.Equal("Total 3", sheet.Cells["A7"].Text);
                 Assert.Equal(30, sheet.Column(1).Width, 1);
                 Assert.Equal(45, sheet.Row(3).Height, 1);
-                var picture = Assert.IsType<OfficeOpenXml.Drawing.ExcelPicture>(Assert.Single(sheet.Drawings));
-                Assert.Equal(2, picture.From.Row);
-                Assert.Equal(0, picture.From.Column);
+                // The [Logo] picture in its cell, and the template's own picture where it stood.
+                Assert.Equal(2, sheet.Drawings.Count);
+                Assert.Equal(new[] { "6,1", "2,0" }, sheet.Drawings.Cast<OfficeOpenXml.Drawing.ExcelDrawing>().Select(d => d.From.Row + "," + d.From.Column).OrderByDescending(p => p));
             }
         }
 
@@ -74,7 +77,7 @@ namespace WelvidorBelviLixExport.Tests
                 string text = string.Concat(pdf.GetPage(1).Letters.Select(letter => letter.Value));
                 Assert.Contains("Report:Pumproom", text.Replace(" ", ""));
                 Assert.Contains("ItemValve", text.Replace(" ", ""));
-                Assert.Single(pdf.GetPage(1).GetImages());
+                Assert.Equal(new[] { 28, 78 }, pdf.GetPage(1).GetImages().Select(image => (int)System.Math.Round(image.Bounds.Width)).OrderBy(w => w));
             }
         }
 
@@ -94,7 +97,36 @@ namespace WelvidorBelviLixExport.Tests
                     Assert.True(export.Render(g, 1));
                 }
                 Assert.True(DarkPixels(bitmap) > 100);
+                // The [Logo] picture fills its place below "Author".
+                Assert.Equal(Color.SteelBlue.ToArgb(), bitmap.GetPixel(60, 95).ToArgb());
             }
+        }
+
+        [Fact]
+        public void PrintAcceptedInTheDialogReachesThePrintCall()
+        {
+            var printer = new ExportPrinterByTemplate(Templates.WriteExcelTemplate(Templates.NewFolder()), Templates.ReportData());
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                        form.DialogResult = DialogResult.OK;
+                };
+                timer.Start();
+                try { printer.Print(); }
+                catch (Exception e) { error = e; }
+                timer.Stop();
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(30000));
+
+            // No printer here: PrintDocument.Print is reached and finds none.
+            Assert.IsType<InvalidPrinterException>(error);
+            Assert.Contains("PrintDocument.Print", error.StackTrace);
         }
 
         /// <summary>

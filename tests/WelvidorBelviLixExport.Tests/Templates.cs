@@ -40,6 +40,7 @@ namespace WelvidorBelviLixExport.Tests
                 main.Cells["A8"].Style.WrapText = true;
                 main.Column(1).Width = 30;
                 main.Column(2).Width = 20;
+                main.Drawings.AddPicture("Stamp", Picture(30, 30)).SetPosition(6, 0, 1, 0);
 
                 ExcelWorksheet detail = package.Workbook.Worksheets.Add("Detail");
                 detail.Cells["A1"].Value = "Item [Name]";

@@ -165,6 +165,9 @@ namespace Welvidor.BelviLix.GeneralExcelExport
                 excelPicture.SetPosition(imageData.RowPos, colPos, imageData.ColPos, colPos);
                 // Scale is a percentage truncated to int, so 75.9 gives 75%.
                 excelPicture.SetSize((int)imageData.Scale);
+                // EPPlus 4.5 places the picture's end anchor only on save; the PDF and graphics
+                // exports read the unsaved workbook, so it is placed here.
+                excelPicture.AdjustPositionAndSize();
                 if (m_ProgressManager != null)
                     m_ProgressManager.ProgressIncrement();
             }
