@@ -185,6 +185,31 @@ namespace WelvidorBelviLixExport.Tests
         }
 
         [Fact]
+        public void WordTextReplacedAcrossRunsAndMarkedSectionDeleted()
+        {
+            string template = Path.Combine(Templates.NewFolder(), "template.docx");
+            var doc = new XWPFDocument();
+            XWPFParagraph first = doc.CreateParagraph();
+            first.CreateRun().SetText("Load [SH_");
+            first.CreateRun().SetText("LoadFactor] kN");
+            foreach (string text in new[] { "BEGIN", "optional part", "END", "kept" })
+                doc.CreateParagraph().CreateRun().SetText(text);
+            using (var stream = File.Create(template))
+                doc.Write(stream);
+
+            var export = new DocExport();
+            export.OpenTemplateFileNoDoc(template);
+            export.ChangeTextForAll(new Dictionary<string, string> { { "[SH_LoadFactor]", "1.35" } });
+
+            Assert.True(export.DeleteAllTextBetweenTwoStrings("BEGIN", "END"));
+            Assert.False(export.DeleteAllTextBetweenTwoStrings("BEGIN", "END"));
+            string output = Path.Combine(Path.GetDirectoryName(template), "report.docx");
+            export.SaveDocumentToPathNoDoc(output);
+            using (var stream = File.OpenRead(output))
+                Assert.Equal(new[] { "Load 1.35 kN", "kept" }, new XWPFDocument(stream).Paragraphs.Select(p => p.Text));
+        }
+
+        [Fact]
         public void WordExportFailsOnAMissingTemplate()
         {
             Assert.False(new DocExport().OpenTemplateFileNoDoc(Path.Combine(Templates.NewFolder(), "none.docx")));
