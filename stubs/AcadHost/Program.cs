@@ -47,7 +47,13 @@ namespace AcadHost
 
             Type[] types;
             try { types = assembly.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            catch (ReflectionTypeLoadException e)
+            {
+                // Types that name a missing assembly (here: WPF) in their definition cannot load; they are skipped.
+                types = e.Types.Where(t => t != null).ToArray();
+                foreach (System.Exception x in e.LoaderExceptions.Where(x => x != null))
+                    Console.WriteLine("a type of the plug-in skipped: " + x.Message);
+            }
 
             foreach (Type t in types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
             {
@@ -58,11 +64,18 @@ namespace AcadHost
             var commands = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
             foreach (Type t in types)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly))
-                    foreach (CommandMethodAttribute a in m.GetCustomAttributes(typeof(CommandMethodAttribute), false))
+                {
+                    // Reading a method's attributes resolves its signature; one that names a type of a missing
+                    // assembly (here: WPF) can't be read, nor be a command (a command takes and returns nothing).
+                    object[] marks;
+                    try { marks = m.GetCustomAttributes(typeof(CommandMethodAttribute), false); }
+                    catch (FileNotFoundException) { continue; }
+                    foreach (CommandMethodAttribute a in marks)
                     {
                         Console.WriteLine("command " + a.GlobalName + " (" + t.FullName + "." + m.Name + ")");
                         commands[a.GlobalName] = m;
                     }
+                }
 
             if (command == null) return 0;
             int result = Run(command, commands);
