@@ -12,7 +12,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage.Rendering
 {
     /// <summary>
     /// Draws the foliotage in the active document: the project information block, then each source's
-    /// network from top to bottom, one block per component (taken from the blocks folder by its
+    /// network from top to bottom, then the title block (cartridge) of the page under it, one block per component (taken from the blocks folder by its
     /// DwgModelEnum file name) with its attributes filled by TranslateTag. Components above the first
     /// busbar use the "High" blocks, those below it the "Low" ones; each further branch of a component
     /// starts a new column to the right. A component that carries a reference gets a reference block
@@ -25,6 +25,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage.Rendering
         private readonly BlockInsert blockInsert = new BlockInsert();
         private Document doc;
         private double column;
+        private int lowestRow;
 
         public void Build(ConversionResult model)
         {
@@ -33,17 +34,20 @@ namespace JaldeMex.EAP.Plugin.Foliotage.Rendering
 
             Insert(DwgModelEnum.InfoProj, new Point3d(0, Step, 0), model.ProjectProperties);
             column = 0;
+            lowestRow = 0;
             foreach (Component source in model.SourceComponents)
             {
                 Draw(source, 0, false, new HashSet<Component>());
                 column += Step;
             }
+            Insert(DwgModelEnum.Cartridge, new Point3d(0, -(lowestRow + 1) * Step, 0), PageProperties(model.ProjectProperties, 1));
             blockInsert.ZoomExtents(doc.Database);
         }
 
         private void Draw(Component component, int row, bool belowBusbar, HashSet<Component> drawn)
         {
             if (!drawn.Add(component)) return;
+            if (row > lowestRow) lowestRow = row;
             Insert(BlockOf(component.Type, belowBusbar), new Point3d(column, -row * Step, 0), component);
             string reference = component.GetComponentProperty(PropertyNameEnum.Reference);
             if (!string.IsNullOrEmpty(reference))
@@ -55,6 +59,22 @@ namespace JaldeMex.EAP.Plugin.Foliotage.Rendering
                 if (i > 0) column += Step;
                 Draw(component.NextComponent[i], row + 1, below, drawn);
             }
+        }
+
+        /// <summary>
+        /// The project's properties as the title block of a page reads them: its page tags take the
+        /// next page's number from AuthorMobile (TranslateTag.TranslateCartridge).
+        /// </summary>
+        private static ProjectProperties PageProperties(ProjectProperties project, int page)
+        {
+            return new ProjectProperties
+            {
+                Name = project.Name,
+                AuthorName = project.AuthorName,
+                CustomerName = project.CustomerName,
+                Revision = project.Revision,
+                AuthorMobile = (page + 1).ToString()
+            };
         }
 
         private void Insert(DwgModelEnum block, Point3d position, object modelObject)
