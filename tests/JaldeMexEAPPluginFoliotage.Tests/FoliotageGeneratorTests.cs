@@ -4,7 +4,7 @@ using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using JaldeMex.EAP.Common;
+using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.Plugin.Foliotage;
 using Xunit;
 
@@ -12,46 +12,17 @@ namespace JaldeMexEAPPluginFoliotage.Tests
 {
     public class FoliotageGeneratorTests
     {
-        /// <summary>Writes a block drawing (the stand-in's file form) holding one attribute definition per tag.</summary>
-        private static void WriteBlock(string name, params string[] tags)
+        /// <summary>The block references of the active drawing's current space by name, and their attributes' text by "block.TAG".</summary>
+        private static Dictionary<string, string> Drawn(Document doc, Dictionary<string, List<BlockReference>> blocks)
         {
-            Directory.CreateDirectory(PathFinder.Instance.DwgBlocksPath);
-            var db = new Database(true, true);
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var space = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
-                for (int i = 0; i < tags.Length; i++)
-                {
-                    var definition = new AttributeDefinition { Tag = tags[i], TextString = "?", Position = new Point3d(0, -3 * i, 0) };
-                    space.AppendEntity(definition);
-                    tr.AddNewlyCreatedDBObject(definition, true);
-                }
-                tr.Commit();
-            }
-            db.SaveAs(Path.Combine(PathFinder.Instance.DwgBlocksPath, name + ".dwg"), DwgVersion.Current);
-        }
-
-        [Fact]
-        public void BuildDrawsEachComponentAsABlockWithItsCalculatedValues()
-        {
-            WriteBlock("PROJECT_INFO", "NAME", "REVISION");
-            WriteBlock("LVSource", "NAME", "SEA");
-            WriteBlock("Switchboard_small_start", "NAME", "DELTAU", "IKMAX");
-            WriteBlock("Load", "NAME", "IR");
-            WriteBlock("Vertical_line");
-            WriteBlock("Vertical_reference_down", "REFERENCE");
-            Document doc = AcadStandIn.Host.OpenDrawing(null);
-
-            new FoliotageGenerator().Build(SmallNeutralFile.Xml());
-
-            var blocks = new Dictionary<string, BlockReference>();
             var text = new Dictionary<string, string>();
             using (Transaction tr = doc.TransactionManager.StartTransaction())
             {
                 var space = (BlockTableRecord)tr.GetObject(doc.Database.CurrentSpaceId, OpenMode.ForRead);
                 foreach (BlockReference block in space.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>())
                 {
-                    blocks[block.Name] = block;
+                    if (!blocks.ContainsKey(block.Name)) blocks[block.Name] = new List<BlockReference>();
+                    blocks[block.Name].Add(block);
                     foreach (ObjectId id in block.AttributeCollection)
                     {
                         var attribute = (AttributeReference)tr.GetObject(id, OpenMode.ForRead);
@@ -59,8 +30,24 @@ namespace JaldeMexEAPPluginFoliotage.Tests
                     }
                 }
             }
+            return text;
+        }
+
+        [Fact]
+        public void BuildDrawsEachComponentAsABlockWithItsCalculatedValues()
+        {
+            Document doc = AcadStandIn.Host.OpenDrawing(null);
+
+            new FoliotageGenerator().Build(SmallNeutralFile.Xml());
+
+            var all = new Dictionary<string, List<BlockReference>>();
+            var text = Drawn(doc, all);
+            var blocks = all.ToDictionary(b => b.Key, b => b.Value[0]);
             Assert.Equal("Tiny", text["PROJECT_INFO.NAME"]);
             Assert.Equal("B", text["PROJECT_INFO.REVISION"]);
+            // The page's title block takes the project's name and revision.
+            Assert.Equal("Tiny", text["CARTRIDGE.PROJECT"]);
+            Assert.Equal("B", text["CARTRIDGE.REV"]);
             Assert.Equal("S1", text["LVSource.NAME"]);
             Assert.Equal("TN-S", text["LVSource.SEA"]);
             Assert.Equal("B1", text["Switchboard_small_start.NAME"]);
@@ -73,6 +60,40 @@ namespace JaldeMexEAPPluginFoliotage.Tests
             // The network runs down the page: source, then busbar, then the load.
             Assert.True(blocks["LVSource"].Position.Y > blocks["Switchboard_small_start"].Position.Y);
             Assert.True(blocks["Switchboard_small_start"].Position.Y > blocks["Load"].Position.Y);
+        }
+
+        [Fact]
+        public void BuildOnACalculatedNeutralFileDrawsTheTitleBlockAndEachComponent()
+        {
+            // The calculation engine (063 over the kernel stand-in) writes the neutral file, as the plug-in's calculation does.
+            var factory = new FunctionalBunchFactory();
+            var source = (SourceBunch)factory.Create(new List<NetComponent> { new NetLvNetworkFeeder { Name = "T1", Vr = "400", Ik3max = "25000" }, new NetCable { Name = "C1", Length = "10" }, new NetCircuitBreaker { Name = "Q1", Handle = "1A" } });
+            var load = (LoadBunch)factory.Create(new List<NetComponent> { new NetCircuitBreaker { Name = "Q2", Handle = "2B" }, new NetCable { Name = "C2", Length = "30" }, new NetLoad { Name = "L2", Pr = "20000", CosPhiRated = "0.8" } });
+            var project = new ElectricalProject(new ModelDataInfo { Source = source, Distribution = factory.Create(new NetBusbar { Name = "B1", Ks = "1" }), Loads = new List<LoadBunch> { load } });
+            project.Language = new System.Globalization.CultureInfo("en-GB");
+            project.Settings = new ProjectSettings { ProjectName = "Works" };
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "NeutralFile.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            Assert.True(new EcodialCalculationEngine.CalculationEngine().Calculate(project, path).IsCalculationSuccess);
+            Document doc = AcadStandIn.Host.OpenDrawing(null);
+
+            new FoliotageGenerator().Build(File.ReadAllText(path));
+
+            var blocks = new Dictionary<string, List<BlockReference>>();
+            var text = Drawn(doc, blocks);
+            // The title block of the page, under the network.
+            Assert.Equal("1", text["CARTRIDGE.PAGE"]);
+            Assert.Equal("2", text["CARTRIDGE.NEXT_PAGE"]);
+            Assert.True(blocks["CARTRIDGE"][0].Position.Y < blocks["Load"][0].Position.Y);
+            // Each component: source, incomer breaker and cable above the busbar, feeder breaker, cable and load below it.
+            Assert.Equal("T1", text["LVSource.NAME"]);
+            Assert.Equal("Q1", text["High_CircuitBreaker.NAME"]);
+            Assert.Equal("C1", text["High_Cable_3PN.NAME"]);
+            Assert.Equal("B1", text["Switchboard_small_start.NAME"]);
+            Assert.Equal("Q2", text["Low_CircuitBreaker.NAME"]);
+            Assert.Equal("40", text["Low_CircuitBreaker.IN"]);
+            Assert.Equal("C2", text["Low_Cable_3PN.NAME"]);
+            Assert.Equal("L2", text["Load.NAME"]);
         }
 
         [Fact]

@@ -10,6 +10,11 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         private static readonly Dictionary<string, object> variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
         {
             ["PICKSTYLE"] = (short)1,
+            // Object snap, snap, auto-snap and aperture settings, read and restored around placements.
+            ["OSMODE"] = 4133,
+            ["SNAPMODE"] = 0,
+            ["AUTOSNAP"] = 63,
+            ["APERTURE"] = 10,
             ["ROAMABLEROOTPREFIX"] = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AcadHost") + Path.DirectorySeparatorChar
         };
 
