@@ -40,6 +40,9 @@ namespace AcadHost
             }
             if (plugin == null) return Usage();
 
+            // Windows gives every program %LocalAppData%, where plug-ins keep their per-user files.
+            if (Environment.GetEnvironmentVariable("LocalAppData") == null)
+                Environment.SetEnvironmentVariable("LocalAppData", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
             Assembly assembly = Assembly.LoadFrom(Path.GetFullPath(plugin));
             Document document = Host.OpenDrawing(drawing);
             if (answers != null)
