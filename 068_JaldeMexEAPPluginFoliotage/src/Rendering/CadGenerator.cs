@@ -12,8 +12,9 @@ namespace JaldeMex.EAP.Plugin.Foliotage.Rendering
 {
     /// <summary>
     /// Draws the foliotage in the active document: the project information block, then each source's
-    /// network from top to bottom, then the title block (cartridge) of the page under it, one block per component (taken from the blocks folder by its
-    /// DwgModelEnum file name) with its attributes filled by TranslateTag. Components above the first
+    /// network from top to bottom, one block per component (taken from the blocks folder by its
+    /// DwgModelEnum file name) with its attributes filled by TranslateTag, then the page's title block
+    /// (cartridge) under the network. Components above the first
     /// busbar use the "High" blocks, those below it the "Low" ones; each further branch of a component
     /// starts a new column to the right. A component that carries a reference gets a reference block
     /// under it.
