@@ -60,7 +60,7 @@ namespace CheckForUpdatesLib
                     {
                         if (info.Length != 0)
                         {
-                            LastError = Properties.Resources.FileSizeNotMatch;
+                            LastError = string.Format(Properties.Resources.FileSizeNotMatch, info.Length, pack.FileSize);
                         }
                         else
                         {

@@ -221,7 +221,7 @@ namespace CheckForUpdatesLib
                             }
                             else
                             {
-                                this.LastError = Properties.Resources.FileSizeNotMatch;
+                                this.LastError = string.Format(Properties.Resources.FileSizeNotMatch, tempFileInfo.Length, fileUpdate.Size);
                             }
                         }
                         else

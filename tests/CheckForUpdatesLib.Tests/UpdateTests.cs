@@ -154,6 +154,30 @@ namespace CheckForUpdatesLib.Tests
         }
 
         [Fact]
+        public void SizeMismatchIsReportedWithBothSizes()
+        {
+            using (var server = new UpdateServer())
+            {
+                server.Put("databases.xml", "<ProductArray><products>" +
+                    FileUpdate("c.qpd", "2026-03-01T00:00:00", server.Put("c.qpd", "longer"), "Ventilation", null) + "</products></ProductArray>");
+                server.PutLocation("mcrev", "databases");
+                var locations = new LocationReader { Program = "mcrev" };
+                locations.ReadLocations();
+                var compare = new UpdateCompare { Content = "product", SelectedProgram = "mcrev", SelectedProgramVersion = "24.2",
+                    PathInUserComputer = folder, Location = locations.GetLocation("Local"), Disciplines = new List<string> { "Ventilation" } };
+                compare.CompareUpdates();
+                var downloader = new Downloader();
+
+                Assert.False(compare.DownloadUpdate(compare.FileNewOnes["c.qpd"]));
+                Assert.False(downloader.Download(new InstallPack { FileName = "setup.msi", FileSize = 9, URL = server.Put("setup.msi", "install") }, folder));
+
+                Assert.Equal("Downloaded file size (= 6) does not match the size on the server (= 5)", compare.LastError);
+                Assert.Equal("Downloaded file size (= 7) does not match the size on the server (= 9)", downloader.LastError);
+                File.Delete(folder + @"\setup.msi");
+            }
+        }
+
+        [Fact]
         public void WrongLocationListAddressCannotConnect()
         {
             using (new UpdateServer())
