@@ -120,7 +120,7 @@ namespace TordaRen
             // The reader isn't disposed here, so inStream stays open for the caller.
             var inStr = new StreamReader(inStream).ReadToEnd();
             var body = "input=" + inStr;
-            var responseString = client.UploadString(serverEndpoint + jobName, body);
+            var responseString = Upload(client, serverEndpoint + jobName, body);
             // A null outStream is replaced with a new MemoryStream and handed back through the ref
             // parameter.
             if (null == outStream)
@@ -160,7 +160,7 @@ namespace TordaRen
             var client = new WebClient() { Proxy = null, Headers = { { "Content-Type", "application/x-www-form-urlencoded" } } };
             string inputString = File.ReadAllText(inputFilePath);
             var body = "input=" + inputString;
-            var responseString = client.UploadString(serverEndpoint + jobName, body);
+            var responseString = Upload(client, serverEndpoint + jobName, body);
             File.WriteAllText(outputFilePath, responseString);
 
             // The output file is written before the status is checked, so it exists even when this
@@ -171,6 +171,22 @@ namespace TordaRen
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Posts the body and returns the reply, also the one of a status WebClient throws on (such as
+        /// 400 for a refused job), so that the status check after it reports false.
+        /// </summary>
+        private static string Upload(WebClient client, string address, string body)
+        {
+            try
+            {
+                return client.UploadString(address, body);
+            }
+            catch (WebException error) when (error.Response != null)
+            {
+                return new StreamReader(error.Response.GetResponseStream()).ReadToEnd();
+            }
         }
 
         /// <summary>

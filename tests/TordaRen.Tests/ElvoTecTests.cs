@@ -47,5 +47,23 @@ namespace TordaRen.Tests
             // Tip deflection P·L³/(3EI) = 1.333 mm down.
             Assert.Equal(-1000 * 8 / (3 * 2e11 * 1e-5) * 1000, output.ElementDatas.Single().AysLoadCaseResults.Single().AysDispResults.Last().dUz, 9);
         }
+
+        [Fact]
+        public void RefusedJobsReturnFalse()
+        {
+            // An input file without a frame: the service answers 400.
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string inPath = Path.Combine(dir, "calc.in"), outPath = Path.Combine(dir, "calc.out");
+            Assert.True(XMLAysInputFile.Serialize(inPath, new XMLAysInputFile()));
+            Stream output = null;
+
+            using (new CalculationServer.CalculationServer(Prefix))
+            {
+                Assert.False(ElvoTec.submitCalculationJob(inPath, outPath));
+                Assert.False(ElvoTec.submitCheckJob(File.OpenRead(inPath), ref output));
+            }
+            Assert.Equal("", File.ReadAllText(outPath));
+        }
     }
 }
