@@ -170,14 +170,14 @@ namespace MaintenanceCheck
                         }
                         // Upgrade details are copied only for licenses that ended up
                         // ActivatedObsoleteUpgradeable.
-                        if (data.HasUpgrade)
+                        if (data.HasUpdate)
                         {
                             if (newProduct.State.Equals(LicenseState.ActivatedObsoleteUpgradeable))
                             {
-                                newProduct.UpgradeProductActivationId = data.UpgradeProductActivationId;
-                                newProduct.UpgradeProductIsActivatable = data.UpgradeProductIsActivatable;
-                                newProduct.UpgradeProductName = data.UpgradeProductName;
-                                newProduct.HasUpgrade = data.HasUpgrade;
+                                newProduct.UpdateProductActivationId = data.UpdateProductActivationId;
+                                newProduct.UpdateProductIsActivatable = data.UpdateProductIsActivatable;
+                                newProduct.UpdateProductName = data.UpdateProductName;
+                                newProduct.HasUpdate = data.HasUpdate;
                             }
                         }
                     }
@@ -338,14 +338,14 @@ namespace MaintenanceCheck
                         borrowableLicense.State = LicenseState.ActivatedLocallyReturnedInServer;
                     }
                 }
-                if (data.HasUpgrade)
+                if (data.HasUpdate)
                 {
                     if (borrowableLicense.State.Equals(LicenseState.ActivatedObsoleteUpgradeable))
                     {
-                        borrowableLicense.UpgradeProductActivationId = data.UpgradeProductActivationId;
-                        borrowableLicense.UpgradeProductIsActivatable = data.UpgradeProductIsActivatable;
-                        borrowableLicense.UpgradeProductName = data.UpgradeProductName;
-                        borrowableLicense.HasUpgrade = data.HasUpgrade;
+                        borrowableLicense.UpdateProductActivationId = data.UpdateProductActivationId;
+                        borrowableLicense.UpdateProductIsActivatable = data.UpdateProductIsActivatable;
+                        borrowableLicense.UpdateProductName = data.UpdateProductName;
+                        borrowableLicense.HasUpdate = data.HasUpdate;
                     }
                 }
             }

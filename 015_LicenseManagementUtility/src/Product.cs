@@ -11,7 +11,7 @@ namespace LicenseManagementUtility
     /// UI model of one licensed product. State drives the WPF display and is separate from the FNO
     /// status in FNOState.
     /// </summary>
-    public class Product
+    public partial class Product
     {
         /// <summary>
         /// Constructor of Product

@@ -101,7 +101,7 @@ namespace LicenseManagementUtility.Tests
 
             Assert.Null(new FNOLineItemDataConnector().GetProductData(product));
             Assert.Equal(LicenseState.Unknown, product.State);
-            Assert.Contains(MaintenanceCheck.Properties.Resources.MakeConnectionTest, product.Message);
+            Assert.Contains("Run the connection test in the settings.", product.Message);
         }
 
         [Fact]

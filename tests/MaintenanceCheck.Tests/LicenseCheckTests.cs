@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using LicenseCheckUtils;
+using LicenseManagementUtility;
+using LicenseManagementUtility.Models;
 using MaintenanceCheck.Models;
 using MaintenanceCheck.Utils;
 using Xunit;

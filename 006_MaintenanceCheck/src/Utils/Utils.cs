@@ -355,9 +355,9 @@ namespace MaintenanceCheck.Utils
                             if (newProduct.State == LicenseState.Activated || newProduct.State == LicenseState.ActivatedObsolete || newProduct.State == LicenseState.ActivatedObsolete)
                             {
                                 newProduct.State = LicenseState.DeployedUpgradeable;
-                                newProduct.UpgradeProductActivationId = lineItem.UpgradeProductActivationId;
-                                newProduct.UpgradeProductIsActivatable = lineItem.UpgradeProductIsActivatable;
-                                newProduct.UpgradeProductName = lineItem.UpgradeProductName;
+                                newProduct.UpdateProductActivationId = lineItem.UpgradeProductActivationId;
+                                newProduct.UpdateProductIsActivatable = lineItem.UpgradeProductIsActivatable;
+                                newProduct.UpdateProductName = lineItem.UpgradeProductName;
                             }
                         }
                         
@@ -375,9 +375,9 @@ namespace MaintenanceCheck.Utils
                         if (lineItem.HasUpgrade && (newProduct.State == LicenseState.Activated || newProduct.State == LicenseState.ActivatedObsolete || newProduct.State == LicenseState.ActivatedObsolete))
                         {
                             newProduct.State = LicenseState.ObsoleteUpgradeable;
-                            newProduct.UpgradeProductActivationId = lineItem.UpgradeProductActivationId;
-                            newProduct.UpgradeProductIsActivatable = lineItem.UpgradeProductIsActivatable;
-                            newProduct.UpgradeProductName = lineItem.UpgradeProductName;
+                            newProduct.UpdateProductActivationId = lineItem.UpgradeProductActivationId;
+                            newProduct.UpdateProductIsActivatable = lineItem.UpgradeProductIsActivatable;
+                            newProduct.UpdateProductName = lineItem.UpgradeProductName;
                         }
                         else
                             newProduct.State = LicenseState.Obsolete;
@@ -387,7 +387,7 @@ namespace MaintenanceCheck.Utils
                         break;
                 }
 
-                newProduct.HasUpgrade = lineItem.HasUpgrade;
+                newProduct.HasUpdate = lineItem.HasUpgrade;
             }
             else
             {

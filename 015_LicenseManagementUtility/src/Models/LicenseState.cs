@@ -116,5 +116,9 @@ namespace LicenseManagementUtility.Models
         [LocalizedDescription(nameof(Resources.ActivatedObsoleteDeprecated), typeof(Resources))]
         [LocalizedToolTip(nameof(Resources.ActivatedObsoleteDeprecatedTT), typeof(Resources))]
         ActivatedObsoleteDeprecated,
+
+        [LocalizedDescription(nameof(Resources.DeployedUpgradeable), typeof(Resources))]
+        [LocalizedToolTip(nameof(Resources.DeployedUpgradeableTT), typeof(Resources))]
+        DeployedUpgradeable,
     }
 }
