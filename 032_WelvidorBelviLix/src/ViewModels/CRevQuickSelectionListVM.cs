@@ -285,7 +285,7 @@ namespace Welvidor.BelviLix.ViewModels
 
             List<SimpleItemVM> list = new List<SimpleItemVM>((IEnumerable<SimpleItemVM>)Items.SelectedItems);
             // If stepping down, then sort descending to ensure the items do not swap.
-            list.Sort(new PriorityComparer(true));
+            list.Sort(new PriorityComparer(bUp));
 
             foreach (SimpleItemVM item in list)
             {

@@ -1,5 +1,3 @@
-using Welvidor.BelviLix.Log;
-using Welvidor.WPFAPI.Mvvm;
 
 namespace Welvidor.BelviLix.ViewModels
 {

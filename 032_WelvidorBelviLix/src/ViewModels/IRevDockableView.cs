@@ -2,10 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Welvidor.BelviLix.GUI.Interfaces;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.PM;
-using Welvidor.WPFAPI.Command;
-using Welvidor.WPFAPI.Mvvm;
 using Welvidor.WPFAPI.Utils;
 
 namespace Welvidor.BelviLix.ViewModels

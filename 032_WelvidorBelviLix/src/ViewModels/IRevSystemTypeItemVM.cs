@@ -1,9 +1,4 @@
 using System.Windows.Controls;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.PM;
-using Welvidor.BelviLix.PM.Common;
-using Welvidor.WPFAPI.Command;
-using Welvidor.WPFAPI.Mvvm;
 
 namespace Welvidor.BelviLix.ViewModels
 {

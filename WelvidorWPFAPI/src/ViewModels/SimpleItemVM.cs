@@ -13,6 +13,7 @@ namespace Welvidor.WPFAPI.ViewModels
         private bool isActive = true;
         private bool isSelected;
         private bool isVisible = true;
+        private bool isEnabled = true;
 
         public SimpleItemVM()
         {
@@ -87,7 +88,14 @@ namespace Welvidor.WPFAPI.ViewModels
         public bool IsActive
         {
             get => isActive;
-            set { isActive = value; OnPropertyChanged(); }
+            set
+            {
+                bool changed = isActive != value;
+                isActive = value;
+                OnPropertyChanged();
+                if (changed)
+                    ActiveStateChanged?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         public bool IsSelected
@@ -96,7 +104,20 @@ namespace Welvidor.WPFAPI.ViewModels
             set { isSelected = value; OnPropertyChanged(); }
         }
 
+        public event EventHandler ActiveStateChanged;
+
         public bool IsEditable { get; set; } = true;
+
+        public bool IsEnabled
+        {
+            get => isEnabled;
+            set { isEnabled = value; OnPropertyChanged(); }
+        }
+
+        public double ValueDouble { get; set; }
+
+        /// <summary>The object the item stands for, kept beside Data.</summary>
+        public object Model { get; set; }
 
         /// <summary>Cleared by <see cref="ApplyFilter"/> when neither text holds the filter.</summary>
         public bool IsVisible
@@ -148,6 +169,8 @@ namespace Welvidor.WPFAPI.ViewModels
             targetItem.IsEditable = IsEditable;
             targetItem.IsVisible = IsVisible;
             targetItem.ValueBool = ValueBool;
+            targetItem.ValueDouble = ValueDouble;
+            targetItem.IsEnabled = IsEnabled;
         }
 
         public virtual int CompareTo(object obj)

@@ -64,6 +64,15 @@ namespace Welvidor.WPFAPI.ViewModels
             return ((MemberExpression)property.Body).Member.Name;
         }
 
+        /// <summary>
+        /// Set while the view model is shown and in use; commands and callbacks wait for it.
+        /// </summary>
+        public bool InUse
+        {
+            get => PropertyValue(() => InUse);
+            set => SetPropertyValue(() => InUse, value);
+        }
+
         public string Error => string.Empty;
 
         public string this[string columnName] => OnValidate(columnName);

@@ -31,8 +31,23 @@ namespace Welvidor.WPFAPI.ViewModels
                 if (!IsOpen && value)
                     DialogResult = 0;
                 SetPropertyValue(() => IsOpen, value);
+                InUse = value;
             }
         }
+
+        /// <summary>
+        /// Set when the window asks its caller to break off, e.g. to let the user pick in the host;
+        /// InterruptId tells why.
+        /// </summary>
+        public bool Interrupted
+        {
+            get => PropertyValue(() => Interrupted);
+            set => SetPropertyValue(() => Interrupted, value);
+        }
+
+        public int InterruptId { get; set; }
+
+        public RelayCommand InterruptCommand { get; set; }
 
         public RelayCommand CloseCommand { get; set; }
 

@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
-using Welvidor.BelviLix.GUI.ViewModel;
 
 namespace Welvidor.BelviLix.GUI.UserControls
 {

@@ -16,10 +16,8 @@ namespace Welvidor.BelviLix.GUI.Utility
       if (id <= 0)
         return defaultStr;
 
-      // Id 42 gives the key QBASE_000042; D6 pads to six digits, longer ids are kept whole.
-      string key = "QBASE_" + id.ToString("D6");
-
-      string str = PmResources.PmResources.getResText(key);
+      // PmResources builds the key from the plain number: id 42 gives QBASE_42.
+      string str = PmResources.PmResources.getResText(id);
 
       // A missing or empty resource text falls back to the default.
       return !String.IsNullOrEmpty(str) ? str : defaultStr; 

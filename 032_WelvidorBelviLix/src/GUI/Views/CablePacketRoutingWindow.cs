@@ -1,5 +1,4 @@
 using Welvidor.WPFAPI.Views.UserControls;
-using Welvidor.WPFAPI.Views.ViewModelBase;
 using System.Windows.Controls;
 
 namespace Welvidor.BelviLix.GUI.Views {

@@ -1,5 +1,4 @@
 using Welvidor.WPFAPI.Utils;
-using Welvidor.WPFAPI.Views.Converters;
 using Welvidor.WPFAPI.Views.UserControls;
 using System.Windows;
 using System.Windows.Controls;

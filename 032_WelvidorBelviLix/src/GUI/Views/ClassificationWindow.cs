@@ -1,4 +1,3 @@
-using Welvidor.BelviLix.Commands;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.WPFAPI.Utils;
 using System.Windows;

@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Welvidor.BelviLix.GenericData;
-using Welvidor.WPFAPI.Controllers;
-using Welvidor.WPFAPI.Controllers.Filter;
 using Welvidor.WPFAPI.Views.Utils;
 using Welvidor.WPFAPI.Views.UserControls;
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Welvidor.WPFAPI.Views.Utils;
-using Welvidor.Mep.PressureLossCalculator.Nodes.Pipings;
 
 namespace Welvidor.BelviLix.GUI.Views
 {

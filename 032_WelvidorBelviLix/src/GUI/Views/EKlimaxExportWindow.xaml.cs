@@ -1,6 +1,5 @@
 using System.Windows;
 using Welvidor.BelviLix.GUI.ViewModels;
-using Welvidor.BelviLixAPI;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.Views.Utils;
 

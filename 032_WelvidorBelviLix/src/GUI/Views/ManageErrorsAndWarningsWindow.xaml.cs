@@ -3,8 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Welvidor.BelviLix.GUI.Interfaces;
-using Welvidor.BelviLix.GUI.Models;
-using Welvidor.WPFAPI.Crosscut;
 using Welvidor.WPFAPI.Views.Utils;
 
 namespace Welvidor.BelviLix.GUI.Views

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Welvidor.BelviLix.ViewModels.BelviLix;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.ViewModels.Interfaces;
 using Clipboard = System.Windows.Clipboard;

@@ -1,6 +1,4 @@
 using System.Windows;
-using Welvidor.BelviLix.DataInterface.Interfaces;
-using Welvidor.BelviLixAPI;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.Views.Utils;
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Welvidor.BelviLix.GUI.ViewModels;
-using Welvidor.BelviLixAPI;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.Views.Utils;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Welvidor.BelviLix.GUI.Interfaces;
-using Welvidor.BelviLix.GUI.Models.UpdateSchematicDiagram;
 using Welvidor.WPFAPI.Views.Utils;
 
 namespace Welvidor.BelviLix.GUI.Views

@@ -1,3 +1,5 @@
+using System;
+
 namespace Welvidor.WPFAPI.ViewModels.Interfaces
 {
     /// <summary>
@@ -5,6 +7,8 @@ namespace Welvidor.WPFAPI.ViewModels.Interfaces
     /// </summary>
     public interface IItemVM
     {
+        long Id { get; }
+
         bool IsSelected { get; set; }
 
         bool IsActive { get; set; }
@@ -12,5 +16,8 @@ namespace Welvidor.WPFAPI.ViewModels.Interfaces
         bool IsVisible { get; }
 
         void ApplyFilter(string filterText);
+
+        /// <summary>Raised when IsActive changes.</summary>
+        event EventHandler ActiveStateChanged;
     }
 }

@@ -16,15 +16,18 @@ namespace Welvidor.WPFAPI.Views.Utils
         /// <summary>The host's main window; the windows shown are owned by it.</summary>
         public IntPtr OwnerHandle { get; set; }
 
-        public bool? ShowWindow(Window window, WindowConfiguration configuration)
+        /// <summary>
+        /// Shows the window modally; true when it closed with OK.
+        /// </summary>
+        public bool ShowWindow(Window window, WindowConfiguration configuration)
         {
             Prepare(window, configuration, true);
-            bool? result = window.ShowDialog();
-            (configuration.ViewModel as WindowVM)?.OnWindowClosed(result == true);
+            bool result = window.ShowDialog() == true;
+            (configuration.ViewModel as WindowVM)?.OnWindowClosed(result);
             return result;
         }
 
-        public bool? ShowWindow(Window window, object viewModel, string vmIdentifier, bool setOwner = false)
+        public bool ShowWindow(Window window, object viewModel, string vmIdentifier, bool setOwner = false)
         {
             return ShowWindow(window, WindowConfiguration.Create(viewModel, vmIdentifier,
                 setOwner ? WindowConfigurationFLags.SetOwner : WindowConfigurationFLags.Default));

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace Welvidor.WPFAPI.Views.UserControls
+namespace Welvidor.BelviLix.GUI.UserControls
 {
     /// <summary>
     /// A tree of selectable filter items.
