@@ -28,10 +28,13 @@ namespace Welvidor.WPFAPI.ViewModels
             get => PropertyValue(() => IsOpen);
             set
             {
-                if (!IsOpen && value)
+                bool opening = !IsOpen && value;
+                if (opening)
                     DialogResult = 0;
                 SetPropertyValue(() => IsOpen, value);
                 InUse = value;
+                if (opening)
+                    OnOpening();
             }
         }
 
@@ -54,6 +57,13 @@ namespace Welvidor.WPFAPI.ViewModels
         public RelayCommand OKCloseCommand { get; set; }
 
         public virtual string RestorableUserConfigVersion => null;
+
+        /// <summary>
+        /// Runs when IsOpen turns true.
+        /// </summary>
+        protected virtual void OnOpening()
+        {
+        }
 
         public virtual void OnWindowLoaded()
         {

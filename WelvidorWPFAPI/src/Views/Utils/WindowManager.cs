@@ -23,6 +23,8 @@ namespace Welvidor.WPFAPI.Views.Utils
         {
             Prepare(window, configuration, true);
             bool result = window.ShowDialog() == true;
+            if (configuration.ViewModel is ModalDlgVM dialog)
+                dialog.IsHosted = false;
             (configuration.ViewModel as WindowVM)?.OnWindowClosed(result);
             return result;
         }
@@ -49,6 +51,8 @@ namespace Welvidor.WPFAPI.Views.Utils
                 window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             if (configuration.ViewModel is IModalDlgVM dialog)
                 dialog.HostWindow = window;
+            if (configuration.ViewModel is ModalDlgVM hosted)
+                hosted.IsHosted = true;
             if (configuration.ViewModel is WindowVM vm)
             {
                 vm.IsOpen = true;

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using Welvidor.WPFAPI.ViewModels;
 using Welvidor.WPFAPI.Views.Utils;
 
 namespace Welvidor.WPFAPI.Views.Windows
@@ -15,7 +16,21 @@ namespace Welvidor.WPFAPI.Views.Windows
         /// <summary>
         /// Set by the program at start; gives the template for the view model in the content control.
         /// </summary>
-        public static Func<ContentControl, DataTemplate> ContentSelectorFunc { get; set; }
+        public static Func<ContentControl, DataTemplate> ContentSelectorFunc
+        {
+            get => contentSelectorFunc;
+            set
+            {
+                contentSelectorFunc = value;
+                ModalDlgVM.Opener = vm =>
+                {
+                    if (!vm.IsHosted)
+                        WindowManager.Instance.ShowWindow(new ModalWindow(), vm, null, true);
+                };
+            }
+        }
+
+        private static Func<ContentControl, DataTemplate> contentSelectorFunc;
 
         public ModalWindow()
         {
@@ -23,8 +38,12 @@ namespace Welvidor.WPFAPI.Views.Windows
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
             SetBinding(TitleProperty, new Binding("Tittle"));
             var content = new ContentControl();
-            content.SetBinding(ContentControl.ContentProperty, new Binding());
-            DataContextChanged += (s, e) => content.ContentTemplate = ContentSelectorFunc?.Invoke(content);
+            DataContextChanged += (s, e) =>
+            {
+                content.DataContext = e.NewValue;
+                content.Content = e.NewValue;
+                content.ContentTemplate = ContentSelectorFunc?.Invoke(content);
+            };
             Content = content;
         }
     }
