@@ -1,5 +1,3 @@
-using System;
-
 namespace Welvidor.WPFAPI.ViewModels.Interfaces
 {
     /// <summary>
@@ -16,8 +14,5 @@ namespace Welvidor.WPFAPI.ViewModels.Interfaces
         bool IsVisible { get; }
 
         void ApplyFilter(string filterText);
-
-        /// <summary>Raised when IsActive changes.</summary>
-        event EventHandler ActiveStateChanged;
     }
 }
