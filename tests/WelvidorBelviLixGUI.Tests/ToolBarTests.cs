@@ -70,6 +70,26 @@ namespace WelvidorBelviLixGUI.Tests
         }
 
         [Fact]
+        public void AlignmentWithAbsoluteLevelsAndToleranceKeepsTheRelativeOffsets()
+        {
+            var vm = new CRevAlignmentVM((out int vSpace, out int hSpace) => { vSpace = 50; hSpace = 0; return true; }, "whole millimetres");
+            vm.CenterOffset.Text = "100";
+            vm.IsAbsoluteHeightLevelsAllowed = true;
+            vm.Elevation = 3000;
+            vm.UseAbsoluteHeightLevels = true;
+            Assert.Equal(3100, vm.CenterOffset.Value);
+            Assert.Equal(100, vm.CenterOffset.ValueRelativeToOffset);
+
+            vm.SetEdgeAlignment(400, AlignmentTarget.AlignmentBottom);
+            Assert.Equal(3400, vm.TopOffset.Value);
+            Assert.Equal(3350, vm.CenterOffset.Value);
+
+            vm.OffsetTolerance.Text = "5";
+            vm.OffsetTolerance.Text = "8";
+            Assert.Equal(3392, vm.TopOffset.Value);
+        }
+
+        [Fact]
         public void BendChangerRefusesLengthsOutOfRange()
         {
             var bar = new CRevBendChangerToolBarVM("Bends", "BendTemplate", 100, 50, "not a number");
