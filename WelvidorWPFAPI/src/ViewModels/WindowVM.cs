@@ -28,17 +28,42 @@ namespace Welvidor.WPFAPI.ViewModels
             get => PropertyValue(() => IsOpen);
             set
             {
-                if (!IsOpen && value)
+                bool opening = !IsOpen && value;
+                if (opening)
                     DialogResult = 0;
                 SetPropertyValue(() => IsOpen, value);
+                InUse = value;
+                if (opening)
+                    OnOpening();
             }
         }
+
+        /// <summary>
+        /// Set when the window asks its caller to break off, e.g. to let the user pick in the host;
+        /// InterruptId tells why.
+        /// </summary>
+        public bool Interrupted
+        {
+            get => PropertyValue(() => Interrupted);
+            set => SetPropertyValue(() => Interrupted, value);
+        }
+
+        public int InterruptId { get; set; }
+
+        public RelayCommand InterruptCommand { get; set; }
 
         public RelayCommand CloseCommand { get; set; }
 
         public RelayCommand OKCloseCommand { get; set; }
 
         public virtual string RestorableUserConfigVersion => null;
+
+        /// <summary>
+        /// Runs when IsOpen turns true.
+        /// </summary>
+        protected virtual void OnOpening()
+        {
+        }
 
         public virtual void OnWindowLoaded()
         {

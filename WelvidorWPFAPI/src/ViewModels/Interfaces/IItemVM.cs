@@ -5,6 +5,8 @@ namespace Welvidor.WPFAPI.ViewModels.Interfaces
     /// </summary>
     public interface IItemVM
     {
+        long Id { get; }
+
         bool IsSelected { get; set; }
 
         bool IsActive { get; set; }
