@@ -1,5 +1,5 @@
 // Stand-in for the Qdraw 3D drawing library (not served): a product's 3D geometry. The product-database stand-in
-// holds no geometry, so there is nothing to draw.
+// holds no geometry, so there is nothing to draw; a picture model set on it is kept, and the renderer is not rebuilt.
 using System;
 using System.IO;
 
@@ -12,9 +12,23 @@ namespace Qdraw
 
 		public void setViewMode(viewMode mode) { this.mode = mode; }
 
+		public C3dGmodel pictureModel { get; private set; }
+		public double[] viewAngle { get; private set; } = { 0, 0 };
+		public bool textVisibleInRenderedMode { get; private set; }
+
+		public void useOriginalPictureOrigin() { }
+
+		public void calculatePictureModel() { }
+
+		public void enableTextVisibilityInRenderedMode(bool visible) { textVisibleInRenderedMode = visible; }
+
+		public void setPictureModel(C3dGmodel model) { pictureModel = model; }
+
+		public void setViewAngle(double horizontal, double vertical) { viewAngle = new[] { horizontal, vertical }; }
+
 		public void setRenderBkgColor(byte r, byte g, byte b) { background = new[] { r, g, b }; }
 
-		/// <summary>False: an empty geometry draws no picture.</summary>
+		/// <summary>False: the stand-in renders no picture.</summary>
 		public bool drawPng(ref MemoryStream png, short width, short height) => false;
 
 		public void Dispose() { }

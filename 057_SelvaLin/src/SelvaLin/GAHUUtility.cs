@@ -30,7 +30,7 @@ namespace SelvaLin
             else
             {
                 // Filter by GenericModel Category
-                if (Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(ele.Category.Id) != (int)BuiltInCategory.OST_GenericModel)
+                if ((int)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(ele.Category.Id) != (int)BuiltInCategory.OST_GenericModel)
                 {
                     return false;
                 }

@@ -1,0 +1,10 @@
+namespace SelvaLin
+{
+    /// <summary>
+    /// Why an Escape key was sent to the host.
+    /// </summary>
+    public enum ESCPurpose
+    {
+        Manual
+    }
+}
