@@ -44,7 +44,7 @@ namespace SelvaLin
 
             SheetComponent sheetComponent = GetSheetComponent();
             ExportExcelByTemplate excelByTemplate = new ExportExcelByTemplate(excelTemplate, sheetComponent);
-            return (excelByTemplate.SaveAs(filePath, "Report")==ExportExcelByTemplate.RetError.RetOk);
+            return (excelByTemplate.SaveAs(filePath, "Report")==ExportExcelByTemplate.RetError.OK);
         }
 
         /// <summary>
