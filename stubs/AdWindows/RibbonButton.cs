@@ -10,5 +10,7 @@ namespace Autodesk.Windows
 {
     public class RibbonButton : RibbonItem
     {
+        /// <summary>What a click on the button runs; the host gives each of its buttons one.</summary>
+        public System.Windows.Input.ICommand CommandHandler { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using System.Collections.Generic;
 using System.IO;
 using System;
-using WelvidorWPFAPI;
 using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace SelvaLin

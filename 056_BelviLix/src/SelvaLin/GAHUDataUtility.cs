@@ -1,11 +1,9 @@
 using Autodesk.Revit.DB;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Utility;
 using Autodesk.Revit.DB.Mechanical;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WelvidorWPFAPI;
 
 namespace SelvaLin
 {

@@ -5,6 +5,7 @@ namespace SelvaLin
     /// </summary>
     public enum ESCPurpose
     {
+        None,
         Manual
     }
 }

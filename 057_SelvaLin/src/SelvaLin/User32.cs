@@ -26,6 +26,13 @@ namespace SelvaLin
         public const int WM_KEYDOWN = 0x0100;
 
         /// <summary>
+        /// Private window messages (above WM_USER, 0x0400) telling this library's windows to stop the host's pending
+        /// selection or the running command.
+        /// </summary>
+        public const int WM_DGREV_STOP_REVIT_SELECTION = 0x0400 + 1;
+        public const int WM_DGREV_STOP_REVIT_COMMAND = 0x0400 + 2;
+
+        /// <summary>
         /// Read once when the class is first used.
         /// </summary>
         public static IntPtr _revit_window_handle = Autodesk.Windows.ComponentManager.ApplicationWindow;

@@ -6,6 +6,7 @@ namespace Autodesk.Revit.DB
         internal readonly GeometryElement symbolGeometry = new GeometryElement();
         internal GeometryInstance() { }
         public Transform Transform { get; internal set; } = Transform.Identity;
+        public GeometryElement SymbolGeometry => symbolGeometry;
         public GeometryElement GetInstanceGeometry(Transform transform) => symbolGeometry.GetTransformed(transform);
     }
 }

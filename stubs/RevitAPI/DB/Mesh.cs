@@ -21,6 +21,13 @@ namespace Autodesk.Revit.DB
         public IList<XYZ> Vertices => vertices;
         public int NumTriangles => triangles.Count;
         public MeshTriangle get_Triangle(int index) => new MeshTriangle(this, triangles[index]);
+        /// <summary>The stand-in keeps no normals of its own: each triangle's normal follows from its corners.</summary>
+        public DistributionOfNormals DistributionOfNormals => DistributionOfNormals.OnEachFacet;
+        public XYZ GetNormal(int index)
+        {
+            var t = triangles[index];
+            return (vertices[t[1]] - vertices[t[0]]).CrossProduct(vertices[t[2]] - vertices[t[0]]).Normalize();
+        }
         public Mesh get_Transformed(Transform transform) { var m = new Mesh(); m.vertices.AddRange(vertices.Select(transform.OfPoint)); m.triangles.AddRange(triangles); return m; }
     }
 }

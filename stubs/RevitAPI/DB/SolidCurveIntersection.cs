@@ -13,10 +13,12 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public class SolidCurveIntersection : APIObject
+    public class SolidCurveIntersection : APIObject, IEnumerable<Curve>
     {
         internal readonly List<Curve> segments = new List<Curve>();
         public int SegmentCount => segments.Count;
         public Curve GetCurveSegment(int index) => segments[index];
+        public IEnumerator<Curve> GetEnumerator() => segments.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => segments.GetEnumerator();
     }
 }

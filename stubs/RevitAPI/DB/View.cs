@@ -62,7 +62,7 @@ namespace Autodesk.Revit.DB
         public bool CanModifyDisplayStyle() => HasDisplayStyle() && ViewTemplateId == ElementId.InvalidElementId;
         public bool CanModifyViewDiscipline() => HasViewDiscipline() && ViewTemplateId == ElementId.InvalidElementId;
         public ElementId GetPrimaryViewId() => ElementId.InvalidElementId;
-        public ICollection<ElementId> GetTemplateParameterIds() => parameters.Where(p => p.Definition.builtIn != BuiltInParameter.INVALID).Select(p => p.Id).ToList();
+        public IList<ElementId> GetTemplateParameterIds() => parameters.Where(p => p.Definition.builtIn != BuiltInParameter.INVALID).Select(p => p.Id).ToList();
         public ICollection<ElementId> GetNonControlledTemplateParameterIds() => new List<ElementId>();
         public void SetNonControlledTemplateParameterIds(ICollection<ElementId> newSet) { }
         internal readonly List<ElementId> drawOrder = new List<ElementId>();

@@ -37,7 +37,7 @@ namespace NorroVan.Utils
         /// IsShared separates the survey point from the project base point. If several of one kind
         /// exist, the last one collected wins. Returns true only when both were found.
         /// </summary>
-        public static bool FilterBasePoint(Document curDoc, out BasePoint surveyPoint, out BasePoint projectBasePoint)
+        public static bool FilterBasePoint(this Document curDoc, out BasePoint surveyPoint, out BasePoint projectBasePoint)
         {
             projectBasePoint = null;
             surveyPoint = null;

@@ -1,8 +1,6 @@
 using System.Windows;
 using Autodesk.Revit.DB;
-using MCREV_Common;
 using Autodesk.Revit.UI;
-using LicenceSystem;
 using System.Windows.Controls;
 
 namespace BelviLix.Plugins.Common

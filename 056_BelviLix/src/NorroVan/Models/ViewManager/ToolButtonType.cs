@@ -2,10 +2,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
 using BelviLix.Plugins.Common;
-using MCREV_Common.Assets;
-using MCREV_Common.Schema;
 using NorroVan.ViewModels;
-using NorroVan.Views;
 using Newtonsoft.Json;
 
 namespace NorroVan.Models.ViewManager

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using Newtonsoft.Json;
 
 using NorroVan.Models;
-using NorroVan.Views.ViewManager;
 
 namespace NorroVan.ViewModels.ViewManager
 {

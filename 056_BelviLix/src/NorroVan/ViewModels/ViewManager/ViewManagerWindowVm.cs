@@ -1,15 +1,9 @@
 using Autodesk.Revit.DB;
 using BelviLix.Plugins.Features1.UI;
-using BelviLix.Plugins.Features1.UI.Commands;
 using BelviLix.Plugins.Features1.UI.Models;
-using BelviLix.Plugins.Features1.UI.Service.Model;
 using BelviLix.Plugins.Features1.UI.ViewModels;
-using NorroVan.Commands.ViewManager;
-using NorroVan.CRUD.ViewManager;
 using NorroVan.Models;
 using NorroVan.Models.ViewManager;
-using NorroVan.Views;
-using NorroVan.Views.SettingManager;
 using System;
 using System.Collections;
 using System.Collections.Generic;

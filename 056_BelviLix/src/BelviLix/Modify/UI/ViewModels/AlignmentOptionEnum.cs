@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using BelviLix.Plugins.Common;
 using BelviLix.Plugins.Features1.UI.ViewModels;
-using BelviLix.Plugins.Features1.UI.Views;
 using System.Windows.Controls;
 
 namespace BelviLix.Modify.UI.ViewModels
@@ -13,6 +12,12 @@ namespace BelviLix.Modify.UI.ViewModels
         /// </summary>
         TopAlignment=1,
         CenterAlignment = 2,
-        BottomAlignment = 3
+        BottomAlignment = 3,
+        /// <summary>
+        /// The names the segment adjustment command reads for the same options.
+        /// </summary>
+        Top = TopAlignment,
+        CenterLine = CenterAlignment,
+        Bottom = BottomAlignment
        }
 }

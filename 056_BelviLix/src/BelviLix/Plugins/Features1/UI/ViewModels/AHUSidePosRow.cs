@@ -1,6 +1,5 @@
 using System;
 using Welvidor.RevitAPI.View;
-using WelvidorRevitAPI.View.Icon;
 using Autodesk.Revit.DB;
 using System.Windows;
 

@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.WPFAPI.ViewModels;
 using System.Windows.Input;
-using WelvidorWPFAPI;
 
 namespace BelviLix.Plugins.Features1.UI.ViewModels
 {

@@ -7,7 +7,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.Creation;
 using UI = BelviLix.Plugins.Features1.UI;
-using BelviLix.Utility;
 
 namespace BelviLix.Plugins.Features1.UI.ViewModels
 {

@@ -3,7 +3,6 @@ using Autodesk.Revit.DB.Structure;
 using BelviLix.Plugins.Features1.UI.Models;
 using Welvidor;
 using Welvidor.RevitAPI.Element;
-using Welvidor.WPF.GracefulDataValidation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

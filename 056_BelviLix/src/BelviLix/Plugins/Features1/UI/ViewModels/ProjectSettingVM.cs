@@ -6,7 +6,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using SelvaLin;
-using NorroVan.UI.ViewModels;
 using NorroVan.Utils;
 using BelviLix.Plugins.Features1.UI.ViewModels;
 using BelviLix.Plugins.Features1.UI.Models;

@@ -1,4 +1,5 @@
 using NorroVan.ViewModels;
+using ViewManager = NorroVan.ViewModels.ViewManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -25,7 +25,7 @@ namespace BelviLix.Plugins.Features1.UI.ViewModels
         {
             // Unchecking returns DoNothing, so the button losing the selection does not overwrite
             // the source.
-            return value.Equals(true) ? parameter : Binding.DoNothing;
+            return value.Equals(true) ? parameter : System.Windows.Data.Binding.DoNothing;
         }
     }
 }
