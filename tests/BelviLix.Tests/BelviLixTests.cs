@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using BelviLix.Modify.UI;
+using BelviLix.Modify.UI.Serialization;
+using BelviLix.Modify.UI.ViewModels;
+using BelviLix.Plugins.Features1.UI.ViewModels;
+using NorroVan.Utils;
+using SelvaLin;
+using Xunit;
+
+namespace BelviLix.Tests
+{
+    public class BelviLixTests
+    {
+        [Fact]
+        public void Segment_adjustment_options_changed_in_the_window_are_saved_and_read_back_as_the_director_does()
+        {
+            // SegmentAdjustmentDirector itself holds its WPF window, which Mono cannot load: its two calls are made here.
+            SerializationUtil.Instance.Folder = Path.Combine(Path.GetTempPath(), "056-" + Guid.NewGuid().ToString("N"));
+            SerializationUtil.Instance.Deserialize(out SegmentAdjustmentData data);
+            Assert.True(data.IsCheckDucts);
+            Assert.Equal(AlignmentOptionEnum.BottomAlignment, data.AlignmentOption);
+
+            var vm = new SegmentAdjustmentVM(data)
+            {
+                IsCheckDucts = false,
+                AlignmentOption = AlignmentOptionEnum.Top,
+                CenterToCenterValue = "250",
+            };
+            SerializationUtil.Instance.Serialize(data);
+
+            SerializationUtil.Instance.Deserialize(out SegmentAdjustmentData read);
+            Assert.False(read.IsCheckDucts);
+            Assert.Equal(AlignmentOptionEnum.TopAlignment, read.AlignmentOption);
+            Assert.Equal("250", read.CenterToCenterValue);
+            Assert.True(read.IsCheckPipes);
+        }
+
+        [Fact]
+        public void The_settings_pages_post_the_add_in_commands_run_host_buttons_and_change_the_model_on_the_host_s_turn()
+        {
+            var doc = Model.Load("1 Level name=\"Level 1\" elevation=0");
+            UIApplication app = new UIDocument(doc).Application;
+
+            InvokeCommand.Invoke(app, new List<string> { "BelviLix" }, new List<string> { "CExtManageDataset" });
+            var posted = (List<RevitCommandId>)typeof(UIApplication).GetField("posted", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app);
+            Assert.Equal("BelviLix.CExtManageDataset", Assert.Single(posted).Name);
+
+            int clicks = 0;
+            var button = new Autodesk.Windows.RibbonButton { Id = "ID_ACQUIRE_COORDINATES", CommandHandler = new Command(() => clicks++) };
+            var tab = new Autodesk.Windows.RibbonTab { Id = "Manage" };
+            tab.Panels.Add(new Autodesk.Windows.RibbonPanel());
+            tab.Panels[0].Source.Items.Add(button);
+            Autodesk.Windows.ComponentManager.Ribbon.Tabs.Add(tab);
+            Assert.True(InvokeCommand.Invoke("ID_ACQUIRE_COORDINATES"));
+            Assert.False(InvokeCommand.Invoke("ID_NO_SUCH_COMMAND"));
+            Assert.Equal(1, clicks);
+            Autodesk.Windows.ComponentManager.Ribbon.Tabs.Remove(tab);
+
+            var helper = new ExternalEventHelper(app);
+            helper.Invoke(a => Model.InTransaction(a.ActiveUIDocument.Document, () => ((Level)a.ActiveUIDocument.Document.GetElement(new ElementId(1))).Name = "Ground"), "rename");
+            Assert.Equal("Level 1", doc.GetElement(new ElementId(1)).Name);
+            // The host runner's part: it runs the raised events with its application when it is idle.
+            typeof(ExternalEvent).GetField("application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, app);
+            typeof(ExternalEvent).GetMethod("RunPending", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Assert.Equal("Ground", doc.GetElement(new ElementId(1)).Name);
+        }
+
+        private class Command : System.Windows.Input.ICommand
+        {
+            private readonly Action m_run;
+            public Command(Action run) { m_run = run; }
+            public event EventHandler CanExecuteChanged { add { } remove { } }
+            public bool CanExecute(object parameter) => true;
+            public void Execute(object parameter) => m_run();
+        }
+
+        [Fact]
+        public void The_unit_data_is_kept_on_a_mechanical_equipment_instance_and_read_back_from_a_unit()
+        {
+            var doc = Model.Load(
+                "10 FamilyInstance name=AHU category=OST_MechanicalEquipment",
+                "11 FamilyInstance name=AHU category=OST_GenericModel");
+            var data = new GenericAHUData { UnitName = "AHU-1", Length = 2000 };
+            data.SupplyAirConnection.AHUSide = AHUSideEnum.Back;
+            var equipment = (FamilyInstance)doc.GetElement(new ElementId(10));
+            var generic = (FamilyInstance)doc.GetElement(new ElementId(11));
+
+            Assert.True(Model.InTransaction(doc, () => GAHUDataUtility.SaveGenericAHUData(equipment, data)));
+            Assert.False(Model.InTransaction(doc, () => GAHUDataUtility.SaveGenericAHUData(generic, data)));
+            Assert.Null(GAHUDataUtility.GetGenericAHUData(generic));
+
+            Model.InTransaction(doc, () => { generic.SetEntity(equipment.GetEntity(GAHUSchemaUtility.getInstanceSchema())); return 0; });
+            GenericAHUData read = GAHUDataUtility.GetGenericAHUData(generic);
+            Assert.Equal("AHU-1", read.UnitName);
+            Assert.Equal(2000, read.Length);
+            Assert.Equal(AHUSideEnum.Back, read.SupplyAirConnection.AHUSide);
+            Assert.Equal(11, read.RevitID);
+            Assert.True(read.ExhaustAirConnection.IfCanModified);
+        }
+    }
+}
