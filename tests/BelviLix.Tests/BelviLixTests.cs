@@ -81,27 +81,38 @@ namespace BelviLix.Tests
         }
 
         [Fact]
-        public void The_unit_data_is_kept_on_a_mechanical_equipment_instance_and_read_back_from_a_unit()
+        public void The_unit_data_is_kept_on_the_unit_in_extensible_storage_and_read_back_with_its_id()
         {
             var doc = Model.Load(
                 "10 FamilyInstance name=AHU category=OST_MechanicalEquipment",
-                "11 FamilyInstance name=AHU category=OST_GenericModel");
+                "11 FamilyInstance name=Box category=OST_GenericModel");
             var data = new GenericAHUData { UnitName = "AHU-1", Length = 2000 };
             data.SupplyAirConnection.AHUSide = AHUSideEnum.Back;
-            var equipment = (FamilyInstance)doc.GetElement(new ElementId(10));
-            var generic = (FamilyInstance)doc.GetElement(new ElementId(11));
+            data.ExhaustAirConnection.IfCanModified = false;
+            var unit = (FamilyInstance)doc.GetElement(new ElementId(10));
+            var box = (FamilyInstance)doc.GetElement(new ElementId(11));
+            Assert.Null(GAHUDataUtility.GetGenericAHUData(unit));
 
-            Assert.True(Model.InTransaction(doc, () => GAHUDataUtility.SaveGenericAHUData(equipment, data)));
-            Assert.False(Model.InTransaction(doc, () => GAHUDataUtility.SaveGenericAHUData(generic, data)));
-            Assert.Null(GAHUDataUtility.GetGenericAHUData(generic));
+            Assert.True(Model.InTransaction(doc, () => GAHUDataUtility.SaveGenericAHUData(unit, data)));
+            Assert.False(Model.InTransaction(doc, () => GAHUDataUtility.SaveGenericAHUData(box, data)));
 
-            Model.InTransaction(doc, () => { generic.SetEntity(equipment.GetEntity(GAHUSchemaUtility.getInstanceSchema())); return 0; });
-            GenericAHUData read = GAHUDataUtility.GetGenericAHUData(generic);
+            GenericAHUData read = GAHUDataUtility.GetGenericAHUData(unit);
             Assert.Equal("AHU-1", read.UnitName);
             Assert.Equal(2000, read.Length);
             Assert.Equal(AHUSideEnum.Back, read.SupplyAirConnection.AHUSide);
-            Assert.Equal(11, read.RevitID);
+            Assert.Equal(10, read.RevitID);
             Assert.True(read.ExhaustAirConnection.IfCanModified);
+
+            // Two supply-air connectors: the one taking air in is the outdoor air, the other the supply air.
+            Model.AddDuctConnector(unit, Autodesk.Revit.DB.Mechanical.DuctSystemType.SupplyAir, FlowDirectionType.In, 1, 0.5, 0);
+            Model.AddDuctConnector(unit, Autodesk.Revit.DB.Mechanical.DuctSystemType.SupplyAir, FlowDirectionType.Out, 2, 1, 0);
+            Model.AddDuctConnector(unit, Autodesk.Revit.DB.Mechanical.DuctSystemType.ReturnAir, FlowDirectionType.In, 0, 0, 0.5);
+            read = GAHUDataUtility.GetGenericAHUData(unit);
+            Assert.Equal(304.8, read.OutdoorAirConnection.Width, 6);
+            Assert.Equal(152.4, read.OutdoorAirConnection.Height, 6);
+            Assert.Equal(609.6, read.SupplyAirConnection.Width, 6);
+            Assert.Equal(304.8, read.ExtractAirConnection.Diameter, 6);
+            Assert.Equal(0, read.ExhaustAirConnection.Diameter);
         }
     }
 }

@@ -26,6 +26,26 @@ namespace BelviLix.Tests
             target.GetType().GetProperty(name).GetSetMethod(true).Invoke(target, new[] { value });
         }
 
+        /// <summary>A duct connector on an equipment instance, as the host reads it from the instance's family.</summary>
+        public static void AddDuctConnector(FamilyInstance instance, Autodesk.Revit.DB.Mechanical.DuctSystemType system, FlowDirectionType direction, double width, double height, double radius)
+        {
+            const BindingFlags Inner = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+            if (instance.MEPModel == null)
+            {
+                var model = (MEPModel)Activator.CreateInstance(typeof(MechanicalEquipment), true);
+                typeof(MEPModel).GetField("owner", Inner).SetValue(model, instance);
+                SetHostProperty(instance, "MEPModel", model);
+            }
+            object manager = typeof(FamilyInstance).GetField("connectors", Inner).GetValue(instance);
+            var connector = (Connector)manager.GetType().GetMethod("Add", Inner).Invoke(manager, new object[] { Domain.DomainHvac, XYZ.Zero, XYZ.BasisX });
+            SetHostProperty(connector, "DuctSystemType", system);
+            SetHostProperty(connector, "Direction", direction);
+            SetHostProperty(connector, "Shape", radius > 0 ? ConnectorProfileType.Round : ConnectorProfileType.Rectangular);
+            connector.Width = width;
+            connector.Height = height;
+            connector.Radius = radius;
+        }
+
         public static T InTransaction<T>(Document doc, Func<T> change)
         {
             using (var t = new Transaction(doc, "test"))

@@ -11,12 +11,12 @@ namespace SelvaLin.Tests
     public class GAHUTests
     {
         [Fact]
-        public void A_generic_model_instance_holding_the_unit_data_is_a_unit_and_only_units_can_be_picked()
+        public void A_mechanical_equipment_instance_holding_the_unit_data_is_a_unit_and_only_units_can_be_picked()
         {
             var doc = Model.Load(
-                "10 FamilyInstance name=AHU category=OST_GenericModel",
-                "11 FamilyInstance name=Box category=OST_GenericModel",
-                "12 FamilyInstance name=Fan category=OST_MechanicalEquipment");
+                "10 FamilyInstance name=AHU category=OST_MechanicalEquipment",
+                "11 FamilyInstance name=Fan category=OST_MechanicalEquipment",
+                "12 FamilyInstance name=Box category=OST_GenericModel");
             Model.StoreUnit(doc.GetElement(new ElementId(10)), new GenericAHUData());
             Model.StoreUnit(doc.GetElement(new ElementId(12)), new GenericAHUData());
 

@@ -29,8 +29,8 @@ namespace SelvaLin
             }
             else
             {
-                // Filter by GenericModel Category
-                if ((int)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(ele.Category.Id) != (int)BuiltInCategory.OST_GenericModel)
+                // Filter by MechanicalEquipment Category, the category the unit's data is saved on (GAHUDataUtility)
+                if ((int)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(ele.Category.Id) != (int)BuiltInCategory.OST_MechanicalEquipment)
                 {
                     return false;
                 }
