@@ -8,6 +8,7 @@ using Autodesk.Revit.UI;
 using BelviLix.Modify.UI;
 using BelviLix.Modify.UI.Serialization;
 using BelviLix.Modify.UI.ViewModels;
+using BelviLix.Plugins.Features1.UI;
 using BelviLix.Plugins.Features1.UI.ViewModels;
 using NorroVan.Utils;
 using SelvaLin;
@@ -69,6 +70,45 @@ namespace BelviLix.Tests
             typeof(ExternalEvent).GetField("application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, app);
             typeof(ExternalEvent).GetMethod("RunPending", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             Assert.Equal("Ground", doc.GetElement(new ElementId(1)).Name);
+        }
+
+        [Fact]
+        public void The_unit_dialog_starts_from_the_selected_unit_and_exports_its_report_with_the_captions_in_the_user_s_language()
+        {
+            var doc = Model.Load(
+                "1 ProjectInfo name=\"Plant room\"",
+                "10 FamilyInstance name=AHU category=OST_MechanicalEquipment");
+            var unit = (FamilyInstance)doc.GetElement(new ElementId(10));
+            var stored = new GenericAHUData { UnitName = "AHU-7", Height = 1200 };
+            stored.ExtractAirConnection.AHUSide = AHUSideEnum.Front;
+            Model.InTransaction(doc, () => GAHUDataUtility.SaveGenericAHUData(unit, stored));
+            string folder = Path.Combine(Path.GetTempPath(), "056-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string template = Path.Combine(folder, "template.xlsx");
+            using (var package = new OfficeOpenXml.ExcelPackage())
+            {
+                var sheet = package.Workbook.Worksheets.Add("Content");
+                sheet.Cells["A1"].Value = "[ReportTitle]: [AHUName]";
+                sheet.Cells["A2"].Value = "[LabelExtractAir] [ExtractAirSide]";
+                package.SaveAs(new FileInfo(template));
+            }
+            var uiDoc = new UIDocument(doc);
+
+            Assert.Equal(-1, new GenericAHUDirector(uiDoc, template, new ExternalEventHelper(uiDoc.Application)).GetGenericAHUData().RevitID);
+            uiDoc.Selection.SetElementIds(new List<ElementId> { unit.Id });
+            var director = new GenericAHUDirector(uiDoc, template, new ExternalEventHelper(uiDoc.Application));
+            Assert.Equal("AHU-7", director.GetGenericAHUData().UnitName);
+            Assert.Equal(10, director.GetGenericAHUData().RevitID);
+
+            string output = Path.Combine(folder, "report.xlsx");
+            Assert.True(director.ExportExcel(output));
+            using (var package = new OfficeOpenXml.ExcelPackage(new FileInfo(output)))
+            {
+                var sheet = package.Workbook.Worksheets["Report"];
+                Assert.Equal("Generic Air Handling Unit: AHU-7", sheet.Cells["A1"].Text);
+                Assert.Equal("Extract air Front", sheet.Cells["A2"].Text);
+            }
+            Assert.False(new GenericAHUDirector(uiDoc, Path.Combine(folder, "missing.xlsx"), null).ExportExcel(output + "2"));
         }
 
         private class Command : System.Windows.Input.ICommand
