@@ -326,7 +326,7 @@ internal partial class Module1
         Autodesk.Revit.DB.Level lowerLevel = null;
         double diffLower = 0.0;
         double diffUpper = 0.0;
-        Module1.vlz(refPoint, levelList, ref diffUpper, ref diffLower, ref lowerLevel, ref upperLevel);
+        Module1.FindNearestLevel(refPoint, levelList, ref diffUpper, ref diffLower, ref lowerLevel, ref upperLevel);
         Autodesk.Revit.DB.Level result;
         if (upperLevel != null)
         {

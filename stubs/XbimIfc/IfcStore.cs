@@ -1,6 +1,7 @@
 // Stand-in for the IFC model library (Xbim.Ifc, not served): opens an IFC file in its STEP text form, and
-// refuses a file that is not one. No model is built; the plug-in only opens and disposes the store.
+// refuses a file that is not one. Its entity instances are read by label (StepReader); no typed model is built.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace Xbim.Ifc
@@ -11,9 +12,13 @@ namespace Xbim.Ifc
 
         public string FileName { get; private set; }
 
-        private IfcStore(string fileName)
+        /// <summary>The file's entity instances by label.</summary>
+        public IReadOnlyDictionary<int, IfcEntity> Instances { get; private set; }
+
+        private IfcStore(string fileName, Dictionary<int, IfcEntity> instances)
         {
             FileName = fileName;
+            Instances = instances;
         }
 
         /// <summary>Opens the file; throws when it is missing or does not start with the STEP header.</summary>
@@ -26,8 +31,8 @@ namespace Xbim.Ifc
                 {
                     throw new InvalidDataException(path + " is not an IFC (STEP) file.");
                 }
+                return new IfcStore(path, StepReader.Read(reader));
             }
-            return new IfcStore(path);
         }
 
         public void Dispose()

@@ -188,7 +188,7 @@ namespace FenroRia
 
 		public static PreferredJunctionType getJunctionType(MEPCurveType curveType)
 		{
-			if (CurveTypeUtils.IsCurveCategoryAllowed(curveType))
+			if (Module1.IsCurveCategoryAllowed(curveType))
 			{
 				return curveType.RoutingPreferenceManager.PreferredJunctionType;
 			}
@@ -229,7 +229,7 @@ namespace FenroRia
 		{
 			// For categories that do not use routing preferences, the fitting comes straight from
 			// the curve type, and any group other than elbows, transitions or unions gives null.
-			if (!CurveTypeUtils.IsCurveCategoryAllowed(curveType))
+			if (!Module1.IsCurveCategoryAllowed(curveType))
 			{
 				switch (groupType)
 				{

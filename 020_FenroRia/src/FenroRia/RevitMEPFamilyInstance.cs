@@ -1099,5 +1099,75 @@ namespace FenroRia
 			}
 			return null;
 		}
+
+		/// <summary>
+		/// Moves the connector to the target point: a curve's end at that connector is moved there
+		/// and its other end stays; any other owner is moved whole.
+		/// </summary>
+		private static void moveNextTo(Connector conn, XYZ target)
+		{
+			LocationCurve locationCurve = conn.Owner.Location as LocationCurve;
+			if (locationCurve == null)
+			{
+				conn.Owner.Location.Move(target.Subtract(conn.Origin));
+				return;
+			}
+			XYZ start = locationCurve.Curve.GetEndPoint(0);
+			XYZ end = locationCurve.Curve.GetEndPoint(1);
+			if (conn.Origin.DistanceTo(start) < conn.Origin.DistanceTo(end))
+			{
+				locationCurve.Curve = Line.CreateBound(target, end);
+			}
+			else
+			{
+				locationCurve.Curve = Line.CreateBound(start, target);
+			}
+		}
+
+		/// <summary>
+		/// Turns the terminal so its connector faces the duct's free end, moves it there and joins them.
+		/// </summary>
+		private static void rotateAndConnectTerminalToTheDuct(Connector ductConnector, Connector terminalConnector)
+		{
+			if (ductConnector == null || terminalConnector == null)
+			{
+				return;
+			}
+			if (rotate(terminalConnector.Owner as FamilyInstance, terminalConnector, ductConnector))
+			{
+				terminalConnector.ConnectTo(ductConnector);
+			}
+		}
+
+		/// <summary>
+		/// The tee of the main run's type, placed on the level at the first main connector and joined to
+		/// the two main connectors and the branch. Returns null when the type has no tee.
+		/// </summary>
+		public static FamilyInstance CreateLateralTee(Document doc, Level level, Connector main1, Connector main2, Connector branch)
+		{
+			MEPCurve mainCurve = main1.Owner as MEPCurve;
+			if (doc == null || level == null || mainCurve == null)
+			{
+				return null;
+			}
+			MEPCurveType curveType = doc.GetElement(mainCurve.GetTypeId()) as MEPCurveType;
+			FamilySymbol symbol = (curveType == null) ? null : RevAPIUtils.activeJunctionType(curveType, PartType.Tee) as FamilySymbol;
+			if (symbol == null)
+			{
+				return null;
+			}
+			if (!symbol.IsActive)
+			{
+				symbol.Activate();
+			}
+			FamilyInstance tee = doc.Create.NewFamilyInstance(main1.Origin, symbol, level, StructuralType.NonStructural);
+			doc.Regenerate();
+			if (connect(tee, new List<Connector> { main1, main2, branch }) == 0)
+			{
+				doc.Delete(tee.Id);
+				return null;
+			}
+			return tee;
+		}
 	}
 }

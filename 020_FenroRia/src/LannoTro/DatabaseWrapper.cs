@@ -10,6 +10,36 @@ namespace LannoTro
     {
         private unsafe SQLite.Database* m_sqlDB;
 
+        /// <summary>
+        /// Opens the store of parsed MEP objects at path; throws when it cannot be opened.
+        /// </summary>
+        public unsafe DatabaseWrapper(string path)
+        {
+            SQLite.Database* ptrDB = (SQLite.Database*)Module1.mxz(1ul, 40ul, true);
+            if (Module1.OpenDatabase(ptrDB, path) != 0)
+            {
+                Module1.delete((void*)ptrDB, 40ul);
+                throw new System.IO.IOException("The MEP object store " + path + " could not be opened.");
+            }
+            this.m_sqlDB = ptrDB;
+        }
+
+        /// <summary>
+        /// Inserts every segment of the list in one transaction; returns how many rows were written.
+        /// </summary>
+        public unsafe int BatchInsertToMEPSegmentInTransaction(NativeSegmentList* segments)
+        {
+            return (this.m_sqlDB == null || segments == null) ? 0 : Module1.InsertMEPSegments(this.m_sqlDB, segments);
+        }
+
+        /// <summary>
+        /// Inserts every family instance of the list in one transaction; returns how many rows were written.
+        /// </summary>
+        public unsafe int BatchInsertToMEPFamilyInTransaction(NativeFamilyList* families)
+        {
+            return (this.m_sqlDB == null || families == null) ? 0 : Module1.InsertMEPFamilies(this.m_sqlDB, families);
+        }
+
         private unsafe void Destroy()
         {
             SQLite.Database* ptrDB = this.m_sqlDB;

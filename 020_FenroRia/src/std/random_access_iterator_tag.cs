@@ -3,12 +3,10 @@ using System.Runtime.InteropServices;
 namespace std
 {
     /// <summary>
-    /// Native layout of the decompiled C++/CLI module (1 byte).
+    /// Native layout of the decompiled C++/CLI module (1 byte, a tag with no data).
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     unsafe internal struct random_access_iterator_tag
     {
-        // Layout only: the native code reads and writes this storage through pointers.
-        private byte pad;
     }
 }

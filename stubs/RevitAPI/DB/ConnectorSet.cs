@@ -24,5 +24,6 @@ namespace Autodesk.Revit.DB
         public void Clear() => items.Clear();
         public IEnumerator GetEnumerator() => items.GetEnumerator();
         public ConnectorSetIterator ForwardIterator() => new ConnectorSetIterator(items);
+        public ConnectorSetIterator GetConnectorSetIterator() => new ConnectorSetIterator(items);
     }
 }

@@ -19,7 +19,7 @@ namespace Autodesk.Revit.DB
         public ConnectorProfileType Shape { get; internal set; } = ConnectorProfileType.Round;
         public double Roughness { get; set; }
         public RoutingPreferenceManager RoutingPreferenceManager { get; } = new RoutingPreferenceManager();
-        public PreferredJunctionType PreferredJunctionType { get => RoutingPreferenceManager.PreferredJunctionType; set => RoutingPreferenceManager.PreferredJunctionType = value; }
+        public JunctionType PreferredJunctionType { get; set; } = JunctionType.Tee;
         public FamilySymbol Elbow { get; set; }
         public FamilySymbol Transition { get; set; }
         public FamilySymbol Union { get; set; }
