@@ -27,7 +27,7 @@ namespace LannoTro
         /// <summary>
         /// Inserts every segment of the list in one transaction; returns how many rows were written.
         /// </summary>
-        public unsafe int BatchInsertToMEPSegmentInTransaction(NativeSegmentList* segments)
+        internal unsafe int BatchInsertToMEPSegmentInTransaction(NativeSegmentList* segments)
         {
             return (this.m_sqlDB == null || segments == null) ? 0 : Module1.InsertMEPSegments(this.m_sqlDB, segments);
         }
@@ -35,7 +35,7 @@ namespace LannoTro
         /// <summary>
         /// Inserts every family instance of the list in one transaction; returns how many rows were written.
         /// </summary>
-        public unsafe int BatchInsertToMEPFamilyInTransaction(NativeFamilyList* families)
+        internal unsafe int BatchInsertToMEPFamilyInTransaction(NativeFamilyList* families)
         {
             return (this.m_sqlDB == null || families == null) ? 0 : Module1.InsertMEPFamilies(this.m_sqlDB, families);
         }
