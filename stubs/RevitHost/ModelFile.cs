@@ -1,7 +1,7 @@
 // Host runner standing in for Revit: reads the runner's model file into a stand-in Document.
 // One element a line, fields separated by blanks (quote a value that holds blanks):
 //   <id> <class> [name="..."] [category=OST_... or its number] [level=<id>] [type=<id>] [family=<id>]
-//        [point=x,y,z] [curve=x,y,z;x,y,z] [elevation=<feet>] [active] [p:<name>=<value>] ...
+//        [point=x,y,z] [curve=x,y,z;x,y,z] [elevation=<feet>] [shape=Round|Rectangular|Oval] [active] [p:<name>=<value>] ...
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
 // A parameter value is a number (stored as double), i:<int>, id:<element id>, or text; a parameter
 // named after a BuiltInParameter is that built-in parameter. Lengths are in feet, as Revit keeps them.
@@ -66,6 +66,7 @@ namespace RevitHost
                     case "type": e.typeId = Id(value); break;
                     case "family": ((FamilySymbol)e).familyId = Id(value); break;
                     case "elevation": ((Level)e).Elevation = Number(value); break;
+                    case "shape": ((MEPCurveType)e).Shape = (ConnectorProfileType)Enum.Parse(typeof(ConnectorProfileType), value); break;
                     case "point": e.location = new LocationPoint(Point(value), 0); break;
                     case "curve":
                         var pts = value.Split(';').Select(Point).ToList();

@@ -44,7 +44,7 @@ namespace FenroRia.Tests
             Assert.Equal(new[] { 116, 129, 144 }, water.IdList);
             Assert.Equal(new[] { "Copper" }, water.ElementTypes[RevitMEPShape.Shape_Circular]);
             Assert.Equal(new[] { "Mineral wool" }, water.InsulationTypes);
-            Assert.Equal(new[] { EnumRevitCategory.Pipe, EnumRevitCategory.PipeFitting }, water.RevitCatToCollections.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { EnumRevitCategory.Pipe, EnumRevitCategory.PipeFitting }, water.RevitCatToCollections.Keys.OrderBy(k => k).ToArray());
             IFCFileSingeGroup air = group.HVACDataGroups["Supply Air"]["SA-01"];
             Assert.Equal(new[] { 159, 174 }, air.IdList);
             Assert.Equal(new[] { "Rectangular duct" }, air.ElementTypes[RevitMEPShape.Shape_Rectangular]);
@@ -56,7 +56,7 @@ namespace FenroRia.Tests
             Assert.Equal(2000 * Mm, pipe2.EndPoint.Y, 9);
             Assert.Equal(25 * Mm, pipe2.Width, 9);
             RevitFamilyInstance elbow = converted.MEPFamilyInstances[EnumRevitCategory.PipeFitting][129];
-            Assert.Equal(new[] { 116, 144 }, elbow.ConnectedElements.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { 116, 144 }, elbow.ConnectedElements.Keys.OrderBy(k => k).ToArray());
             Assert.Equal(new[] { 25 * Mm, 25 * Mm }, elbow.SizeList);
         }
 
@@ -72,7 +72,7 @@ namespace FenroRia.Tests
                 "10 PipingSystemType name=\"Domestic Cold Water\"",
                 "11 PipeType name=Copper",
                 "12 MechanicalSystemType name=\"Supply Air\"",
-                "13 DuctType name=\"Rectangular duct\"",
+                "13 DuctType name=\"Rectangular duct\" shape=Rectangular",
                 "14 PipeInsulationType name=\"Mineral wool\"",
             });
             Document doc = RevitHost.ModelFile.Load(application, model);
@@ -86,6 +86,7 @@ namespace FenroRia.Tests
 
             var pipes = new FilteredElementCollector(doc).OfClass(typeof(Pipe)).Cast<Pipe>().ToList();
             Assert.Equal(2, pipes.Count);
+            Assert.All(pipes, p => Assert.Equal(25 * Mm, p.Diameter, 9));
             Assert.Equal(2, new FilteredElementCollector(doc).OfClass(typeof(Duct)).GetElementCount());
             Assert.Equal(400 * Mm, new FilteredElementCollector(doc).OfClass(typeof(Duct)).First().get_Parameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM).AsDouble(), 9);
             RevitFamilyInstance elbow = converted.MEPFamilyInstances[EnumRevitCategory.PipeFitting][129];

@@ -30,6 +30,12 @@ namespace Autodesk.Revit.DB
         public double Height { get => Value(HeightParameter); set => Set(HeightParameter, value); }
         internal double Value(BuiltInParameter p) => get_Parameter(p)?.AsDouble() ?? 0;
         internal void Set(BuiltInParameter p, double value) { EnsureParameter(p, StorageType.Double).Set(value); foreach (var c in connectors.list) { c.Radius = Diameter / 2; c.Width = Width; c.Height = Height; } }
+        /// <summary>The size parameters a new curve of its type's profile has: a diameter when round, else width and height.</summary>
+        internal void EnsureSizeParameters()
+        {
+            if (((Document?.GetElement(typeId) as MEPCurveType)?.Shape ?? ConnectorProfileType.Round) == ConnectorProfileType.Round) EnsureParameter(DiameterParameter, StorageType.Double);
+            else { EnsureParameter(WidthParameter, StorageType.Double); EnsureParameter(HeightParameter, StorageType.Double); }
+        }
         /// <summary>Places the curve and its two end connectors.</summary>
         internal void Place(Curve curve)
         {

@@ -22,6 +22,7 @@ namespace Autodesk.Revit.DB.Mechanical
             var d = new Duct { typeId = ductTypeId, levelId = levelId, category = document.Settings.Categories.get_Item(BuiltInCategory.OST_DuctCurves) };
             d.Place(Line.CreateBound(startPoint, endPoint));
             document.AddElement(d);
+            d.EnsureSizeParameters();
             return d;
         }
     }

@@ -22,6 +22,7 @@ namespace Autodesk.Revit.DB.Plumbing
             var p = new Pipe { typeId = pipeTypeId, levelId = levelId, category = document.Settings.Categories.get_Item(BuiltInCategory.OST_PipeCurves) };
             p.Place(Line.CreateBound(startPoint, endPoint));
             document.AddElement(p);
+            p.EnsureSizeParameters();
             return p;
         }
         public Autodesk.Revit.DB.Plumbing.PipeSegment PipeSegment => Document?.GetElement(get_Parameter(BuiltInParameter.RBS_PIPE_SEGMENT_PARAM)?.AsElementId() ?? ElementId.InvalidElementId) as Autodesk.Revit.DB.Plumbing.PipeSegment;
