@@ -98,6 +98,24 @@ namespace FenroRia.Tests
         }
 
         [Fact]
+        public void AZippedFileParsesAsItsIfcAndAnotherKindOfFileGivesNothing()
+        {
+            string zipped = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ifczip");
+            using (var zip = ICSharpCode.SharpZipLib.Zip.ZipFile.Create(zipped))
+            {
+                zip.BeginUpdate();
+                zip.Add(IfcFile, "two-systems.ifc");
+                zip.CommitUpdate();
+            }
+
+            Assert.Equal(4, Parse(zipped, out IFCFileGroup group).MEPSegments.Values.Sum(s => s.Count));
+            Assert.Equal(new[] { 159, 174 }, group.HVACDataGroups["Supply Air"]["SA-01"].IdList);
+            string other = Path.ChangeExtension(zipped, ".txt");
+            File.Copy(IfcFile, other);
+            Assert.Null(Parse(other, out _));
+        }
+
+        [Fact]
         public void AnUnknownEntitySkipsAndTheRestImports()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ifc");
