@@ -18,6 +18,8 @@ using JaldeMex.EAP.FunctionalBlockBuilder;
 
 namespace Welvidor.BelviLix.Electrical.Ecodial
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     public class EcodialCalculation
     {
 

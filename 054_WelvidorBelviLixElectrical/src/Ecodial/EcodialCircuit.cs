@@ -11,6 +11,8 @@ using System;
 
 namespace Welvidor.BelviLix.Electrical.Ecodial
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     /// <summary>
     /// Links one Revit ElectricalSystem to the Ecodial calculation. It never has sub-elements and
     /// never counts as a panel.

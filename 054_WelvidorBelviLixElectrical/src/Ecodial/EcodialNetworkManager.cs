@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 using Welvidor.RevitCommonUtils;
 using Welvidor.RevitCommonUtils.Trace;
 using JaldeMex.EAP.FunctionalBlockBuilder;
-using JaldeMex.EAP.Plugin.Foliotage;
+//using JaldeMex.EAP.Plugin.Foliotage;
 using QuateZo;
 using System;
 using System.Collections.Generic;

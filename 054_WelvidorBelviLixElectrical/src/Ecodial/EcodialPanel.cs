@@ -426,7 +426,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
         /// Always replaces the list passed in. Only elements that are electrical panels and valid
         /// for calculation are collected; each one is a new EcodialPanel.
         /// </summary>
-        protected override bool GetSubPanels(ref List<ElectricalPanel> subPanels)
+        protected override bool GetSubPanels(out List<ElectricalPanel> subPanels)
         {
             subPanels = new List<ElectricalPanel>();
             foreach (var circuit in this.Circuits(false))

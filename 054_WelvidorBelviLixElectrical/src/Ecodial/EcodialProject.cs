@@ -8,6 +8,8 @@ using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix.Electrical.Ecodial
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     /// <summary>
     /// Project level parameter host backed by a named DataStorage element in the document.
     /// </summary>

@@ -6,6 +6,8 @@ using Welvidor.RevitAPI.ExtStorage;
 
 namespace Welvidor.BelviLix.Electrical.Ecodial
 {
+    using Element = Autodesk.Revit.DB.Element;
+
   public class EcodialStorage : ElementStorage
   {
     private Dictionary<string, string> values;

@@ -5,7 +5,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Electrical;
+//using Welvidor.RevitAPI.Electrical;
 using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix.Electrical.Element

@@ -4,6 +4,8 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix.Electrical.RiserDiagram
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     public abstract class DiagramDecorator : IDiagram
     {
         protected DiagramDecorator( IDiagram decorable )
@@ -34,7 +36,7 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
         {
             // Device circuit positions are updated, flipped and shifted only for ELV diagrams. For
             // Undefined types, drawing goes straight to the wrapped diagram.
-            if( DiagramSettings.ELVDiagramType != ELVDiagramTypes.Undefined )
+            if( DiagramSettings.ELVDiagramType != TypeOfELVSchematic.NotELVSchematic )
             {
                 foreach( IDiagramFigure fig in Figures )
                 {
@@ -75,7 +77,7 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
 
         protected void CollectDevies( Diagram decorable )
         {
-            if( DiagramSettings.ELVDiagramType != ELVDiagramTypes.Undefined )
+            if( DiagramSettings.ELVDiagramType != TypeOfELVSchematic.NotELVSchematic )
             {
                 // One device network is built per panel network, from its main panel. Nothing is
                 // collected when the ELV diagram type is Undefined.
@@ -96,7 +98,7 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
             // This second pass enumerates Figures from the decorated diagram, which now includes
             // the device networks added above. Extra slots depend on those device circuits, so
             // this pass must follow the AddFigure calls.
-            if( DiagramSettings.ELVDiagramType != ELVDiagramTypes.Undefined )
+            if( DiagramSettings.ELVDiagramType != TypeOfELVSchematic.NotELVSchematic )
             {
                 // Must come after the devnetw has been added
                 foreach( IDiagramFigure fig in Figures )
@@ -322,7 +324,7 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
 
                         floorLocations.Add( panel.Orientation.LocationUp + panel.SymbolWidth );
 
-                        if (DiagramSettings.ELVDiagramType != ELVDiagramTypes.Undefined &&
+                        if (DiagramSettings.ELVDiagramType != TypeOfELVSchematic.NotELVSchematic &&
                             panel.ShemaCircuits != null)
                         {
                             // Gap between panel and devices and between devices
@@ -387,7 +389,7 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
 
             // In one line there could be two gaps -- from panel and from devices -- so take into account
             double gapSize = DiagramSettings.DefaultOffsetFromFloorLine;
-            if (DiagramSettings.ELVDiagramType != ELVDiagramTypes.Undefined &&
+            if (DiagramSettings.ELVDiagramType != TypeOfELVSchematic.NotELVSchematic &&
                 DiagramSettings.DefaultDeviceVerticalGap > DiagramSettings.DefaultOffsetFromFloorLine)
             {
                 gapSize = DiagramSettings.DefaultDeviceVerticalGap;

@@ -7,6 +7,8 @@ using System.Linq;
 
 namespace Welvidor.BelviLix.Electrical.RiserDiagram
 {
+    using Element = Autodesk.Revit.DB.Element;
+
     /// <summary>
     /// Network of circuits
     /// </summary>

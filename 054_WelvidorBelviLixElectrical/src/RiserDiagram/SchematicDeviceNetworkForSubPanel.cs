@@ -1,4 +1,4 @@
-using Welvidor.Electrical;
+//using Welvidor.Electrical;
 
 namespace Welvidor.BelviLix.Electrical.RiserDiagram
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace Welvidor.RevitCommonUtils
+namespace Welvidor.RevitAPI.Element
 {
     /// <summary>
     /// An element across documents: the project id of its document and its unique id.

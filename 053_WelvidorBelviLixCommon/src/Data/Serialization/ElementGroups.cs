@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Welvidor.BelviLix.Common.Data.Serialization
+{
+  /// <summary>
+  /// The element groups of a project, each group listing its elements by unique id.
+  /// </summary>
+  public class ElementGroups : SerializeXmlBase
+  {
+    public ElementGroups()
+    {
+      GroupList = new List<ElementGroup>();
+    }
+
+    [XmlElement(ElementName = "Group", IsNullable = false)]
+    public List<ElementGroup> GroupList { get; set; }
+
+    /// <summary>
+    /// The first group that holds the element, or null.
+    /// </summary>
+    public ElementGroup FindGroup(string uniqueId)
+    {
+      return GroupList.Find(g => g.ElementExists(uniqueId));
+    }
+  }
+}
