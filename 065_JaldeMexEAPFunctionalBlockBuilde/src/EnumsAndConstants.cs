@@ -36,7 +36,10 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     TagAndProp = Data | CalcResult | Solution | Engine,
     Library = Data | Engine,
     PublicProperties = Data | CalcResult | Solution,
-    DecoratedProperties = Engine
+    DecoratedProperties = Engine,
+    // The Revit add-in's (054) result columns: the values in European and in SI units.
+    Eu = Data | CalcResult | Solution,
+    Si = Engine
   }
   #endregion ColEnum
 

@@ -12,5 +12,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         Network,
         Panel,
         Switchboard,
+        // The Revit add-in's (054) type of a modelling rule check.
+        ModelingRuleValidation,
     }
 }

@@ -21,6 +21,12 @@ namespace Welvidor.RevitCommonUtils
         public CParameter parameter(Guid guid) => Wrap(element?.get_Parameter(guid));
 
         /// <summary>The parameter with the name, or null.</summary>
+        public CParameter parameter(BuiltInParameter id) => Wrap(element?.get_Parameter(id));
+
+        public CParameter parameter(CSharedParamId id) => Wrap(element?.LookupParameter(id.ToString()));
+
+        public static bool tryGetValue<T>(Autodesk.Revit.DB.Element element, BuiltInParameter id, out T value) => TryRead(element?.get_Parameter(id), null, out value);
+
         public CParameter parameter(string name) => Wrap(element?.LookupParameter(name));
 
         /// <summary>The shared parameter with the GUID, else the parameter with the name, or null.</summary>
@@ -33,6 +39,10 @@ namespace Welvidor.RevitCommonUtils
         public bool tryGetValue(string name, out double value, ForgeTypeId unit) => TryRead(element?.LookupParameter(name), unit, out value);
 
         public bool tryGetValue(BuiltInParameter id, ref double value) => TryReadInto(element?.get_Parameter(id), null, ref value);
+
+        public bool tryGetValue(CSharedParamId id, ref double value, ForgeTypeId unit = null) => TryReadInto(element?.LookupParameter(id.ToString()), unit, ref value);
+
+        public bool tryGetValue(CSharedParamId id, ref int value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 
         public bool tryGetValue(CSharedParamId id, ref string value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 

@@ -1,3 +1,4 @@
+using Autodesk.Revit.DB;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +20,31 @@ namespace Welvidor.RevitCommonUtils
         /// <summary>
         /// The definition with the GUID, or null.
         /// </summary>
+        /// <summary>
+        /// The shared parameter definitions the add-ins bind in the application: none are known
+        /// until the add-in registers them.
+        /// </summary>
+        public static CParamDefs instance(Autodesk.Revit.ApplicationServices.Application application)
+        {
+            return registered ?? (registered = new CParamDefs(null));
+        }
+
+        /// <summary>Sets the definitions instance() gives.</summary>
+        public static void register(CParamDefs definitions)
+        {
+            registered = definitions;
+        }
+
+        private static CParamDefs registered;
+
+        /// <summary>
+        /// How a parameter of the spec keeps its value.
+        /// </summary>
+        public static StorageType ParameterTypeToStorageType(ForgeTypeId spec)
+        {
+            return Welvidor.RevitAPI.Unit.ForgeSupport.FParameterType.StorageTypeOf(spec);
+        }
+
         public CSharedParamDef definition(Guid guid)
         {
             return definitions.FirstOrDefault(d => d.guid == guid);

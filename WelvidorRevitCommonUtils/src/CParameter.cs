@@ -23,6 +23,54 @@ namespace Welvidor.RevitCommonUtils
         /// </summary>
         public bool setValueString(string value)
         {
+            return setValueString(value, null);
+        }
+
+        /// <summary>The shared parameter definition behind it; null for other parameters.</summary>
+        public virtual CSharedParamDef magiDefinition => null;
+
+        public StorageType storageType => ApiParameter?.StorageType ?? StorageType.None;
+
+        public double asDouble() => ApiParameter?.AsDouble() ?? 0.0;
+
+        public ElementId asElementId() => ApiParameter?.AsElementId() ?? ElementId.InvalidElementId;
+
+        /// <summary>
+        /// The value as text: a number with a dot (in the unit when one is given), an element id's
+        /// number, or the text; empty when the parameter is missing.
+        /// </summary>
+        public string asString(ForgeTypeId unit = null)
+        {
+            if (ApiParameter == null)
+            {
+                return string.Empty;
+            }
+            switch (ApiParameter.StorageType)
+            {
+                case StorageType.Double:
+                    double d = ApiParameter.AsDouble();
+                    return StaticUtils.DoubleToString(unit != null ? UnitUtils.ConvertFromInternalUnits(d, unit) : d);
+                case StorageType.Integer:
+                    return ApiParameter.AsInteger().ToString(System.Globalization.CultureInfo.InvariantCulture);
+                case StorageType.ElementId:
+                    return ApiParameter.AsElementId().ToString();
+                default:
+                    return ApiParameter.AsString() ?? string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Sets the value from text: a number with a dot in the unit when one is given, else as
+        /// display text; false when the parameter is missing or read-only.
+        /// </summary>
+        public bool setValueString(string value, ForgeTypeId unit)
+        {
+            if (unit != null && ApiParameter != null && !ApiParameter.IsReadOnly && ApiParameter.StorageType == StorageType.Double)
+            {
+                double d = 0.0;
+                return StaticUtils.StringToDouble(value, ref d) && ApiParameter.Set(UnitUtils.ConvertToInternalUnits(d, unit));
+            }
+
             if (ApiParameter == null || ApiParameter.IsReadOnly || value == null)
             {
                 return false;

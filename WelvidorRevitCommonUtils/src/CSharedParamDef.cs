@@ -38,6 +38,11 @@ namespace Welvidor.RevitCommonUtils
         /// <summary>
         /// The binding for the category; a type binding with no default when there is none.
         /// </summary>
+        public bool isValidProjectCategory(long category)
+        {
+            return bindings.Any(b => (long)b.category == category);
+        }
+
         public CCategoryBinding categoryBinding(BuiltInCategory category)
         {
             return bindings.FirstOrDefault(b => b.category == category) ?? new CCategoryBinding(category, true, false, null, string.Empty);

@@ -9,6 +9,27 @@ namespace Welvidor.RevitCommonUtils
     public static class StaticUtils
     {
         /// <summary>
+        /// Reads a number written with a dot or a comma; false when the text is no number.
+        /// </summary>
+        public static bool StringToDouble(string text, ref double value)
+        {
+            if (double.TryParse(text?.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double read))
+            {
+                value = read;
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Writes a number with a dot, whatever the culture.
+        /// </summary>
+        public static string DoubleToString(double value)
+        {
+            return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// Reads a text value from the registry ("HKEY_...\\path" and value name); false when it is absent.
         /// </summary>
         public static bool readStringFromRegistry(string keyName, string valueName, ref string value)

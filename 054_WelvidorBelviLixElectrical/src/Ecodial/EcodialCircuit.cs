@@ -182,7 +182,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
                 Element firstElement = MEPSystemExtension.ElementList(circuit).FirstOrDefault();
                 if (firstElement != null)
                 {
-                    long categoryValue = ElemId.GetCategoryValue(firstElement.Category.Id);
+                    long categoryValue = (long)ElemId.GetCategoryValue(firstElement.Category.Id);
                     // These category ids select the fixture and device categories that default to
                     // a socket load.
                     if (categoryValue == -2001060L || categoryValue == -2001120L || categoryValue == -2008087L)

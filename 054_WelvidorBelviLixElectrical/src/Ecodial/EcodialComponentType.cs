@@ -133,7 +133,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
                 return ComponentTypeId.NetSocket;
             }
 
-            return component.ComponentType;
+            return (ComponentTypeId)component.ComponentType;
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 using Welvidor.RevitCommonUtils;
 using Welvidor.RevitCommonUtils.Trace;
 using JaldeMex.EAP.FunctionalBlockBuilder;
-//using JaldeMex.EAP.Plugin.Foliotage;
+using JaldeMex.EAP.Plugin.Foliotage;
 using QuateZo;
 using System;
 using System.Collections.Generic;
@@ -180,7 +180,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
                }
                else
                {
-                  ecodialResults.AddMessage(d.Criticality, d.Type, d.Message);
+                  ecodialResults.AddMessage((EcodialResultCriticality)d.Criticality, (EcodialResultType)d.Type, d.Message);
 
                   MTrace.WriteLine(
                      MTrace.Note,
@@ -626,7 +626,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
          var protectionDevice = factory.Create(
             EcodialParameterGroupId.Undefined,
             ComponentTypeId.NetCircuitBreaker,
-            generateName: true,
+            createForEstimatedLoad: true,
             result);
          loadCompList.Add(protectionDevice);
 
@@ -634,7 +634,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
          var cable = factory.Create(
             EcodialParameterGroupId.Undefined,
             ComponentTypeId.NetCable,
-            generateName: true,
+            createForEstimatedLoad: true,
             result);
          loadCompList.Add(cable);
 
@@ -642,7 +642,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
          var loadComponent = factory.Create(
             EcodialParameterGroupId.Switchboard,
             ComponentTypeId.NetLoad,
-            generateName: true,
+            createForEstimatedLoad: true,
             result);
          loadCompList.Add(loadComponent);
 

@@ -284,10 +284,10 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
                 if (target.RevitParameter(ep)?.paramExists == false)
                 {
                     status = ParameterOperationStatus.Failed_MissingParam;
-                    if (elem.Category.Id.GetCategoryValue() != -1)
+                    if ((long)elem.Category.Id.GetCategoryValue() != -1)
                     {
                         var cSharedParamDef = target.RevitParameter(ep).magiDefinition as CSharedParamDef;
-                        if (cSharedParamDef?.isValidProjectCategory(elem.Category.Id.GetCategoryValue()) == false)
+                        if (cSharedParamDef?.isValidProjectCategory((long)elem.Category.Id.GetCategoryValue()) == false)
                         {
                             ignoreMissingParam = false;
                         }

@@ -8,6 +8,8 @@ using JaldeMex.EAP.FunctionalBlockBuilder;
 
 namespace Welvidor.BelviLix.Electrical.Ecodial
 {
+  using Element = Autodesk.Revit.DB.Element;
+
   /// <summary>
   /// One defect or note from a network calculation, optionally tied to a model element and
   /// parameter group so it can be shown against that element.
@@ -20,8 +22,8 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
     public EcodialResultMessage(Document doc, EcodialNetworkComponent cmp, NetworkDefect defect)
     {
       refDoc      = doc;
-      Criticality = defect.Criticality;
-      type        = defect.Type;
+      Criticality = (EcodialResultCriticality)defect.Criticality;
+      type        = (EcodialResultType)defect.Type;
 
       ComponentName = cmp.Name;
       ComponentType = cmp.Type.Name;
@@ -136,7 +138,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
         {
           // Category value -2008037 is treated as an electrical system and wrapped as a circuit;
           // any other category is wrapped as a panel.
-          bool isEcs = ElemId.GetCategoryValue(revitElement.Category.Id) == -2008037L;
+          bool isEcs = (long)ElemId.GetCategoryValue(revitElement.Category.Id) == -2008037L;
           if (isEcs)
           {
             // If the element in that category is not an ElectricalSystem, the cast yields null and

@@ -5,7 +5,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.RevitAPI.Element;
-//using Welvidor.RevitAPI.Electrical;
+using Welvidor.RevitAPI.Electrical;
 using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix.Electrical.Element
@@ -318,7 +318,7 @@ namespace Welvidor.BelviLix.Electrical.Element
     public static bool IsElectricalPanel(Autodesk.Revit.DB.Element panel)
     {
       // Electrical panel have to have category electrical equipment - need to filter out also devices
-      bool isValid = ElemId.GetCategoryValueOrNull(panel?.Category?.Id).GetValueOrDefault() == (long)BuiltInCategory.OST_ElectricalEquipment;
+      bool isValid = (long)ElemId.GetCategoryValueOrNull(panel?.Category?.Id).GetValueOrDefault() == (long)BuiltInCategory.OST_ElectricalEquipment;
       // Electrical equipment without a readable, non-empty panel name is treated as a device, not
       // a panel.
       if (isValid)
@@ -551,7 +551,7 @@ namespace Welvidor.BelviLix.Electrical.Element
         {
           foreach (Connector reference in conn.AllRefs)
           {
-            if (ElemId.GetCategoryValue(reference.Owner.Category.Id) == (long)BuiltInCategory.OST_Wire)
+            if ((long)ElemId.GetCategoryValue(reference.Owner.Category.Id) == (long)BuiltInCategory.OST_Wire)
             {
               Wire wire = reference.Owner as Wire;
 

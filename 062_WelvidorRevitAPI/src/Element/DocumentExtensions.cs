@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using System.Linq;
 
 namespace Welvidor.RevitAPI.Element
 {
@@ -11,6 +12,24 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// The document's file name without folder and extension (its title when it has no file).
     /// </summary>
+    /// <summary>
+    /// The data storage element of the name, or null.
+    /// </summary>
+    public static Autodesk.Revit.DB.ExtensibleStorage.DataStorage DataStorageByName(this Document document, string name)
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(Autodesk.Revit.DB.ExtensibleStorage.DataStorage))
+        .Cast<Autodesk.Revit.DB.ExtensibleStorage.DataStorage>().FirstOrDefault(d => d.Name == name);
+    }
+
+    /// <summary>
+    /// The loaded family of the category and name, or null.
+    /// </summary>
+    public static Family Family(this Document document, BuiltInCategory category, string name)
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>()
+        .FirstOrDefault(f => f.Name == name && (f.FamilyCategory == null || ElemId.GetCategoryValue(f.FamilyCategory.Id) == category));
+    }
+
     public static string FileName(this Document document)
     {
       return string.IsNullOrEmpty(document.PathName) ? document.Title : System.IO.Path.GetFileNameWithoutExtension(document.PathName);

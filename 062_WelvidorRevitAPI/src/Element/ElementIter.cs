@@ -51,6 +51,23 @@ namespace Welvidor.RevitAPI.Element
     {
       return new FilteredElementCollector(document, viewId).WherePasses(new ElementMulticategoryFilter(categories)).WhereElementIsNotElementType().ToList();
     }
+
+    /// <summary>
+    /// The instances of the category in the document.
+    /// </summary>
+    public static List<Autodesk.Revit.DB.Element> ElementInstances(Document document, BuiltInCategory category)
+    {
+      return new FilteredElementCollector(document).OfCategory(category).WhereElementIsNotElementType().ToList();
+    }
+
+    /// <summary>
+    /// The element types of the category, all or those of the name.
+    /// </summary>
+    public static List<ElementType> ElementTypes(Document document, BuiltInCategory category, string name = null)
+    {
+      return new FilteredElementCollector(document).OfCategory(category).WhereElementIsElementType().OfType<ElementType>()
+        .Where(t => name == null || t.Name == name).ToList();
+    }
   }
   /* *********************************************************************************** */
 }

@@ -6,20 +6,32 @@ namespace Welvidor.RevitAPI.ExtStorage
 {
   /* *********************************************************************************** */
   /// <summary>
-  /// Named text settings of an element, kept in the string map field "Settings" of the schema.
+  /// Named text settings of an element, kept in the string map field "values" of the schema.
   /// </summary>
   public class ElementSettings : ElementStorage
   {
     /// <summary>
     /// The map field that holds the settings.
     /// </summary>
-    public const string FieldName = "Settings";
+    public const string FieldName = "values";
 
     private Generic.Dictionary<string, string> values;
 
     public ElementSettings(Autodesk.Revit.DB.Element element, Schema schema)
       : base(element, schema)
     {
+      values = GetDictionary(FieldName) ?? new Generic.Dictionary<string, string>();
+    }
+
+    /// <summary>True when no setting is stored.</summary>
+    public bool IsEmpty => values.Count == 0;
+
+    /// <summary>
+    /// Reads the settings from the element again.
+    /// </summary>
+    protected void ReadData()
+    {
+      LoadElementData();
       values = GetDictionary(FieldName) ?? new Generic.Dictionary<string, string>();
     }
 

@@ -9,6 +9,11 @@ namespace Welvidor.RevitCommonUtils.Trace
         public const int Warning = 2;
         public const int Note = 3;
 
+        public static void WriteLine(int level, string format, params object[] args)
+        {
+            WriteLine(level, string.Format(format, args));
+        }
+
         public static void WriteLine(int level, string message)
         {
             System.Diagnostics.Trace.WriteLine(message, level == Error ? "Error" : level == Warning ? "Warning" : "Note");

@@ -30,7 +30,7 @@ namespace Autodesk.Revit.DB
                 else e?.Location?.Rotate(axis, angle);
             }
         }
-        public static void MirrorElements(Document document, ICollection<ElementId> elementsToMirror, Plane plane, bool mirrorCopies)
+        public static IList<ElementId> MirrorElements(Document document, ICollection<ElementId> elementsToMirror, Plane plane, bool mirrorCopies)
         {
             var t = Transform.CreateReflection(plane);
             var ids = mirrorCopies ? CopyElements(document, elementsToMirror, XYZ.Zero) : elementsToMirror;
@@ -40,6 +40,7 @@ namespace Autodesk.Revit.DB
                 e?.Location?.Carry(t);
                 if (e is FamilyInstance f) f.Mirrored = !f.Mirrored;
             }
+            return ids.ToList();
         }
         public static ICollection<ElementId> CopyElement(Document document, ElementId elementToCopy, XYZ translation) => CopyElements(document, new List<ElementId> { elementToCopy }, translation);
         public static ICollection<ElementId> CopyElements(Document document, ICollection<ElementId> elementsToCopy, XYZ translation)

@@ -9,6 +9,10 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
     /// </summary>
     public class ParameterReference : IParameterIdentifier
     {
+        /// <summary>A built-in parameter's id; 0 for others.</summary>
+        [XmlAttribute(AttributeName = "Id")]
+        public int Id { get; set; }
+
         [XmlAttribute(AttributeName = "Name")]
         public string Name { get; set; }
 
