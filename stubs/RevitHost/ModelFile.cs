@@ -2,6 +2,8 @@
 // One element a line, fields separated by blanks (quote a value that holds blanks):
 //   <id> <class> [name="..."] [category=OST_... or its number] [level=<id>] [type=<id>] [family=<id>]
 //        [point=x,y,z] [curve=x,y,z;x,y,z] [elevation=<feet>] [active] [p:<name>=<value>] ...
+//        [connector=<Domain>:<ElectricalSystemType>] (a family instance's connector, e.g. DomainElectrical:PowerBalanced)
+//        [panel=<id>] [members=<id>,<id>,...] (an ElectricalSystem's base equipment and elements, given before it)
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
 // A parameter value is a number (stored as double), i:<int>, id:<element id>, or text; a parameter
 // named after a BuiltInParameter is that built-in parameter. Lengths are in feet, as Revit keeps them.
@@ -73,6 +75,16 @@ namespace RevitHost
                         e.location = new LocationCurve(curve);
                         break;
                     case "active": document.ActiveView = (View)e; break;
+                    case "connector":
+                        var fi = (FamilyInstance)e;
+                        var kinds = value.Split(':');
+                        var domain = (Domain)Enum.Parse(typeof(Domain), kinds[0]);
+                        if (fi.MEPModel == null) fi.MEPModel = domain == Domain.DomainElectrical ? (MEPModel)new Autodesk.Revit.DB.Electrical.ElectricalEquipment { owner = fi } : new MechanicalEquipment { owner = fi };
+                        var c = fi.connectors.Add(domain, (e.location as LocationPoint)?.Point ?? XYZ.Zero, XYZ.BasisZ);
+                        if (kinds.Length > 1) c.ElectricalSystemType = (Autodesk.Revit.DB.Electrical.ElectricalSystemType)Enum.Parse(typeof(Autodesk.Revit.DB.Electrical.ElectricalSystemType), kinds[1]);
+                        break;
+                    case "panel": ((MEPSystem)e).BaseEquipment = document.GetElement(Id(value)); break;
+                    case "members": ((MEPSystem)e).members.AddRange(value.Split(',').Select(m => document.GetElement(Id(m)))); break;
                     default:
                         if (!key.StartsWith("p:")) throw new InvalidDataException("unknown field " + key);
                         AddParameter(e, key.Substring(2), value);

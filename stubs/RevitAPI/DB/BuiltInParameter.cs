@@ -156,6 +156,8 @@ namespace Autodesk.Revit.DB
         ROOM_VOLUME = -1199398,
         ROOM_HEIGHT = -1199778,
         RBS_PIPE_SEGMENT_PARAM = -1199842,
+        RBS_ELEC_TRUE_LOAD = -1200134,
+        RBS_ELEC_CIRCUIT_LENGTH_PARAM = -1200135,
         INVALID = -1
     }
 }

@@ -18,6 +18,6 @@ namespace Autodesk.Revit.DB
         internal FamilyInstance owner;
         public ConnectorManager ConnectorManager => owner?.connectors;
         public ElectricalSystemSet GetElectricalSystems() => new ElectricalSystemSet();
-        public ISet<ElectricalSystem> GetAllElectricalSystems() => new HashSet<ElectricalSystem>(owner?.Document?.elements.Values.OfType<ElectricalSystem>().Where(s => s.members.Contains(owner)) ?? Enumerable.Empty<ElectricalSystem>());
+        public ISet<ElectricalSystem> GetAllElectricalSystems() => new HashSet<ElectricalSystem>(owner?.Document?.elements.Values.OfType<ElectricalSystem>().Where(s => s.members.Contains(owner) || s.BaseEquipment == owner) ?? Enumerable.Empty<ElectricalSystem>());
     }
 }
