@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Welvidor.BelviLix.Electrical.Ecodial;
 using Xunit;
@@ -6,19 +7,64 @@ namespace WelvidorBelviLixElectrical.Tests
 {
     public class CalculationTests
     {
+        private static string Rating(EcodialResult result, long circuitId)
+        {
+            return result.Parameters.Single(p => p.ElemId.Value == circuitId)
+                .ParametersOfComponent(EcodialParameterGroupId.ProtectiveDevice, ComponentTypeId.NetCircuitBreaker)["Rating"];
+        }
+
         [Fact]
-        public void The_switchboard_is_calculated_by_the_service_and_each_circuit_gets_its_sizes()
+        public void The_service_sizes_each_circuits_breaker_by_its_load()
         {
             Electrical.StartService();
             var doc = Electrical.Load("switchboard.txt");
-            var panels = Electrical.MainPanels(doc);
+
+            var result = new EcodialCalculation(doc).Calculate(Electrical.MainPanels(doc));
+
+            Assert.True(result.IsSuccess);
+            // 20 kW and 10 kW three-phase heaters at 400 V.
+            Assert.Equal(new[] { "40", "20" }, new[] { Rating(result, 30), Rating(result, 31) });
+
+            // The first heater halved to 10 kW gets the smaller breaker.
+            doc = Electrical.Load("switchboard.txt", l => l.Replace("RBS_ELEC_TRUE_LOAD=215278.2", "RBS_ELEC_TRUE_LOAD=107639.1"));
+            result = new EcodialCalculation(doc).Calculate(Electrical.MainPanels(doc));
+            Assert.Equal("20", Rating(result, 30));
+        }
+
+        [Fact]
+        public void A_switchboard_without_circuits_gives_no_network_to_validate()
+        {
+            var doc = Electrical.Load("switchboard.txt", l => l.Contains("ElectricalSystem") ? "" : l);
+
+            var result = new EcodialCalculation(doc).Validate(Electrical.MainPanels(doc));
+
+            Assert.False(result.IsSuccess);
+            Assert.Equal(QuateZo.ElectricalLocalizations.Error_NetworkCreationFailure, result.Messages.Single().Message);
+        }
+
+        [Fact]
+        public void Without_a_running_service_the_calculation_reports_the_connection_failure()
+        {
+            var doc = Electrical.Load("switchboard.txt");
+            var panels = Electrical.MainPanels(doc, "http://127.0.0.1:9/EcodialCalculationService");
 
             var result = new EcodialCalculation(doc).Calculate(panels);
 
-            var dump = string.Join("\n", result.Messages.Select(m => m.Criticality + " " + m.ComponentName + " " + m.Message))
-                + "\n" + string.Join("\n", result.Parameters.SelectMany(p => p.Parameters.Select(t => p.ElemId + " " + t.Item1 + " " + t.Item2 + " " + t.Item3 + "=" + t.Item4)));
-            System.IO.File.WriteAllText("/tmp/calc054.txt", dump + "\npanels " + panels.Count);
-            Assert.True(result.IsSuccess, dump);
+            Assert.Equal(QuateZo.ElectricalLocalizations.Error_ConnectionFailure, result.Messages.Single().Message);
+        }
+
+        [Fact]
+        public void The_report_export_writes_the_file_the_service_streams()
+        {
+            Electrical.StartService();
+            var doc = Electrical.Load("switchboard.txt");
+            var path = Path.GetTempFileName();
+
+            var result = new EcodialCalculation(doc).ExportReport(Electrical.MainPanels(doc), path);
+
+            Assert.True(result.IsSuccess);
+            // The report lists the switchboard (busbar named after panel MP) and its feeder.
+            Assert.Contains("WC MP", File.ReadAllText(path));
         }
     }
 }
