@@ -17,7 +17,8 @@ namespace Autodesk.Revit.DB.Electrical
     {
         internal ElectricalSystem() { }
         public ElectricalSystemType SystemType { get; internal set; }
-        public string CircuitNumber { get; internal set; } = "";
+        private string circuitNumber;
+        public string CircuitNumber { get => circuitNumber ?? Name; internal set => circuitNumber = value; }
         public string LoadName { get; set; } = "";
         public string PanelName => BaseEquipment?.Name ?? "";
         public double Voltage { get; internal set; }
