@@ -91,7 +91,7 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
                 SchematicPanel last = panel.SchematicSubPanels.LastOrDefault();
                 if (last != null)
                 {
-                    double end = last.Orientation.LocationRight + last.SymbolLength - panel.Orientation.LocationRight;
+                    double end = last.Orientation.LocationRight + last.Orientation.AdjustedLength - panel.Orientation.LocationRight;
                     panel.Orientation.AdjustedLength = Math.Max(panel.SymbolLength, end);
                 }
             }
