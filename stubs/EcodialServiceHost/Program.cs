@@ -41,7 +41,8 @@ namespace EcodialServiceHost
             using (var host = Open(service, address))
             {
                 Console.WriteLine("Calculation service at " + address + " (Enter stops it)");
-                new Thread(() => { Console.ReadLine(); stopped.Set(); }) { IsBackground = true }.Start();
+                // A closed input (a service run) leaves only StopService to end it.
+                new Thread(() => { if (Console.ReadLine() != null) stopped.Set(); }) { IsBackground = true }.Start();
                 stopped.WaitOne();
                 host.Close();
             }

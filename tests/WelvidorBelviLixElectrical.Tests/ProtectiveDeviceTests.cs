@@ -31,5 +31,26 @@ namespace WelvidorBelviLixElectrical.Tests
             Assert.Equal(new[] { "3P3d", "4P4d" }, Choose("Pole", "3P3d"));
             Assert.Equal(new[] { "40", "Poles_3P3d" }, new[] { data.CircuitBreaker.Rating, data.CircuitBreaker.Pole });
         }
+    
+        [Fact]
+        public void Pole_labels_and_ratings_shown_in_the_lists_go_back_to_the_services_values()
+        {
+            var data = new EcodialProtDeviceData { PoleValues = new List<Welvidor.BelviLix.Electrical.EcodialService.PoleTypes> { Welvidor.BelviLix.Electrical.EcodialService.PoleTypes.Poles_4P3dNr } };
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                // A comma culture: the shown "12.50" is picked and stored as "12,5".
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fi-FI");
+                data.SetParamValue("Rating", "12.50");
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            data.GetValueList("Pole", out List<string> poles);
+            data.SetParamValue("Pole", poles[0]);
+
+            Assert.Equal(new[] { "12,5", "4P3d+Nr", "Poles_4P3dNr" }, new[] { data.CircuitBreaker.Rating, poles[0], data.CircuitBreaker.Pole });
+        }
     }
 }
