@@ -31,7 +31,7 @@ namespace WelvidorBelviLixElectrical.Tests
             Assert.Equal(new[] { "3P3d", "4P4d" }, Choose("Pole", "3P3d"));
             Assert.Equal(new[] { "40", "Poles_3P3d" }, new[] { data.CircuitBreaker.Rating, data.CircuitBreaker.Pole });
         }
-    
+
         [Fact]
         public void Pole_labels_and_ratings_shown_in_the_lists_go_back_to_the_services_values()
         {

@@ -34,6 +34,14 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
 
         public SchematicPanel MainPanel { get; }
 
+        /// <summary>
+        /// A sub-panel is drawn under its feeder when it is of a type the calculation supports.
+        /// </summary>
+        public static bool IsAllowToAddPanel(ElectricalPanel parentPanel, ElectricalPanel subPanel)
+        {
+            return parentPanel != null && subPanel != null && subPanel.IsSupportedPanelTypeForCalculation;
+        }
+
         /// <summary>Every panel of the network, the main panel first, feeders before the panels they feed.</summary>
         public List<SchematicPanel> AllPanels { get; }
 
@@ -260,7 +268,7 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
         /// </summary>
         protected void BuildPanelNetWork(SchematicPanel oneNodePanel)
         {
-            foreach (ElectricalPanel sub in oneNodePanel.ElcPanel.SubPanels)
+            foreach (ElectricalPanel sub in oneNodePanel.ElcPanel.SubPanels.Where(p => IsAllowToAddPanel(oneNodePanel.ElcPanel, p)))
             {
                 SchematicPanel subNode = new SchematicPanel(sub);
                 AddToList(subNode, oneNodePanel);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
@@ -22,6 +23,21 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
     public ElementGroup FindGroup(string uniqueId)
     {
       return GroupList.Find(g => g.ElementExists(uniqueId));
+    }
+
+    /// <summary>
+    /// A new empty group, added to the list.
+    /// </summary>
+    public ElementGroup AddGroup()
+    {
+      var group = new ElementGroup(Guid.NewGuid());
+      GroupList.Add(group);
+      return group;
+    }
+
+    public List<ElementGroup> GroupListByPartClass(int partClassId)
+    {
+      return GroupList.FindAll(g => g.PartClassId == partClassId);
     }
   }
 }

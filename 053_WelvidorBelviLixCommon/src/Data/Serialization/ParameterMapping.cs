@@ -9,12 +9,20 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
   public class ParameterMapping
   {
     [XmlAttribute(AttributeName = "Category")]
-    public int Category { get; set; }
+    public long Category { get; set; }
 
     [XmlAttribute(AttributeName = "SourceDef")]
     public int SourceDef { get; set; }
 
     [XmlAttribute(AttributeName = "TargetDef")]
     public int TargetDef { get; set; }
+
+    /// <summary>The target of a group element takes the sum of its members' values.</summary>
+    [XmlAttribute(AttributeName = "SumGroupValue")]
+    public bool SumGroupValue { get; set; }
+
+    /// <summary>The value is copied to the elements of the group.</summary>
+    [XmlAttribute(AttributeName = "CopyGroupValue")]
+    public bool CopyGroupValue { get; set; }
   }
 }

@@ -15,5 +15,21 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
     {
       return this.Where(m => m.Category == category).ToList();
     }
+
+    /// <summary>
+    /// The mappings joined by source, target and options, each with the categories it holds for.
+    /// </summary>
+    public List<ParameterMappingGroup> FetchMappingGroups()
+    {
+      return this.GroupBy(m => new { m.SourceDef, m.TargetDef, m.SumGroupValue, m.CopyGroupValue })
+        .Select(g => new ParameterMappingGroup
+        {
+          SourceSet = g.Key.SourceDef,
+          TargetSet = g.Key.TargetDef,
+          SumGroupValue = g.Key.SumGroupValue,
+          CopyGroupValue = g.Key.CopyGroupValue,
+          Categories = g.Select(m => m.Category).ToList(),
+        }).ToList();
+    }
   }
 }
