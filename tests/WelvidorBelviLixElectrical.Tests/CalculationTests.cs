@@ -54,7 +54,7 @@ namespace WelvidorBelviLixElectrical.Tests
         }
 
         [Fact]
-        public void The_report_export_writes_the_file_the_service_streams()
+        public void The_exports_write_the_files_the_service_streams()
         {
             Electrical.StartService();
             var doc = Electrical.Load("switchboard.txt");
@@ -65,6 +65,11 @@ namespace WelvidorBelviLixElectrical.Tests
             Assert.True(result.IsSuccess);
             // The report lists the switchboard (busbar named after panel MP) and its feeder.
             Assert.Contains("WC MP", File.ReadAllText(path));
+
+            var eac = Path.GetTempFileName();
+            Assert.True(new EcodialCalculation(doc).ExportEAC(Electrical.MainPanels(doc), eac).IsSuccess);
+            // The desktop project file holds the busbar as a component.
+            Assert.Contains("Type=\"NetBusbar\" Name=\"WC MP\"", File.ReadAllText(eac));
         }
     }
 }
