@@ -1,3 +1,4 @@
+using System;
 using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitCommonUtils
@@ -49,7 +50,8 @@ namespace Welvidor.RevitCommonUtils
             {
                 case StorageType.Double:
                     double d = ApiParameter.AsDouble();
-                    return StaticUtils.DoubleToString(unit != null ? UnitUtils.ConvertFromInternalUnits(d, unit) : d);
+                    // A value in a unit is rounded to 6 decimals, dropping the noise of the conversion.
+                    return StaticUtils.DoubleToString(unit != null ? Math.Round(UnitUtils.ConvertFromInternalUnits(d, unit), 6) : d);
                 case StorageType.Integer:
                     return ApiParameter.AsInteger().ToString(System.Globalization.CultureInfo.InvariantCulture);
                 case StorageType.ElementId:
