@@ -43,6 +43,17 @@ namespace WelvidorBelviLixElectrical.Tests
         }
 
         [Fact]
+        public void By_estimated_loads_a_switchboard_without_its_estimated_demand_is_an_error()
+        {
+            var doc = Electrical.Load("switchboard.txt");
+
+            var result = new EcodialCalculation(doc).Validate(Electrical.MainPanels(doc, method: CalculationMethod.EstimatedLoads));
+
+            Assert.False(result.IsSuccess);
+            Assert.StartsWith(QuateZo.ElectricalLocalizations.EcodialParam_Pr_Estimated + ":", result.Messages.First().Message);
+        }
+
+        [Fact]
         public void Without_a_running_service_the_calculation_reports_the_connection_failure()
         {
             var doc = Electrical.Load("switchboard.txt");

@@ -50,10 +50,10 @@ namespace WelvidorBelviLixElectrical.Tests
         }
 
         /// <summary>The main panels, their parameters read, and the project parameters, as 051's command prepares them.</summary>
-        public static List<EcodialPanel> MainPanels(Document doc, string serviceAddress = null)
+        public static List<EcodialPanel> MainPanels(Document doc, string serviceAddress = null, CalculationMethod method = CalculationMethod.Circuits)
         {
             var epm = EcodialParameterManager.Instance;
-            epm.CalculationMethod = CalculationMethod.Circuits;
+            epm.CalculationMethod = method;
             epm.CalculationEngines = new List<EcodialEngineSettings>
             {
                 new EcodialEngineSettings { RegulationArea = "IEC", ServiceAddress = serviceAddress ?? ServiceAddress, UIName = "IEC engine" },
