@@ -10,5 +10,10 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
     SubPanelChildOnly,
     Device,
     Transformer,
+    // The names the riser diagram command (051) uses: a sub-panel feeding others, a final panel,
+    // a device's product symbol.
+    SubPanel = SubPanelParent,
+    FinalPanel = SubPanelChildOnly,
+    Product = Device,
   }
 }

@@ -10,5 +10,10 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
     HostsAndAllDevices,
     HostsAndFirstAndLastDevice,
     HostsAndEachObjectType,
+    // The names the riser diagram command (051) uses.
+    Panels = OnlyHosts,
+    PanelsAndDevices = HostsAndAllDevices,
+    PanelsAndFirstAndLastDevices = HostsAndFirstAndLastDevice,
+    PanelsAndEachObjectType = HostsAndEachObjectType,
   }
 }
