@@ -1,0 +1,86 @@
+using System.IO;
+using System.Linq;
+using Welvidor.BelviLix.Electrical.Ecodial;
+using Xunit;
+
+namespace WelvidorBelviLixElectrical.Tests
+{
+    public class CalculationTests
+    {
+        private static string Rating(EcodialResult result, long circuitId)
+        {
+            return result.Parameters.Single(p => p.ElemId.Value == circuitId)
+                .ParametersOfComponent(EcodialParameterGroupId.ProtectiveDevice, ComponentTypeId.NetCircuitBreaker)["Rating"];
+        }
+
+        [Fact]
+        public void The_service_sizes_each_circuits_breaker_by_its_load()
+        {
+            Electrical.StartService();
+            var doc = Electrical.Load("switchboard.txt");
+
+            var result = new EcodialCalculation(doc).Calculate(Electrical.MainPanels(doc));
+
+            Assert.True(result.IsSuccess);
+            // 20 kW and 10 kW three-phase heaters at 400 V.
+            Assert.Equal(new[] { "40", "20" }, new[] { Rating(result, 30), Rating(result, 31) });
+
+            // The first heater halved to 10 kW gets the smaller breaker.
+            doc = Electrical.Load("switchboard.txt", l => l.Replace("RBS_ELEC_TRUE_LOAD=215278.2", "RBS_ELEC_TRUE_LOAD=107639.1"));
+            result = new EcodialCalculation(doc).Calculate(Electrical.MainPanels(doc));
+            Assert.Equal("20", Rating(result, 30));
+        }
+
+        [Fact]
+        public void A_switchboard_without_circuits_gives_no_network_to_validate()
+        {
+            var doc = Electrical.Load("switchboard.txt", l => l.Contains("ElectricalSystem") ? "" : l);
+
+            var result = new EcodialCalculation(doc).Validate(Electrical.MainPanels(doc));
+
+            Assert.False(result.IsSuccess);
+            Assert.Equal(QuateZo.ElectricalLocalizations.Error_NetworkCreationFailure, result.Messages.Single().Message);
+        }
+
+        [Fact]
+        public void By_estimated_loads_a_switchboard_without_its_estimated_demand_is_an_error()
+        {
+            var doc = Electrical.Load("switchboard.txt");
+
+            var result = new EcodialCalculation(doc).Validate(Electrical.MainPanels(doc, method: CalculationMethod.EstimatedLoads));
+
+            Assert.False(result.IsSuccess);
+            Assert.StartsWith(QuateZo.ElectricalLocalizations.EcodialParam_Pr_Estimated + ":", result.Messages.First().Message);
+        }
+
+        [Fact]
+        public void Without_a_running_service_the_calculation_reports_the_connection_failure()
+        {
+            var doc = Electrical.Load("switchboard.txt");
+            var panels = Electrical.MainPanels(doc, "http://127.0.0.1:9/EcodialCalculationService");
+
+            var result = new EcodialCalculation(doc).Calculate(panels);
+
+            Assert.Equal(QuateZo.ElectricalLocalizations.Error_ConnectionFailure, result.Messages.Single().Message);
+        }
+
+        [Fact]
+        public void The_exports_write_the_files_the_service_streams()
+        {
+            Electrical.StartService();
+            var doc = Electrical.Load("switchboard.txt");
+            var path = Path.GetTempFileName();
+
+            var result = new EcodialCalculation(doc).ExportReport(Electrical.MainPanels(doc), path);
+
+            Assert.True(result.IsSuccess);
+            // The report lists the switchboard (busbar named after panel MP) and its feeder.
+            Assert.Contains("WC MP", File.ReadAllText(path));
+
+            var eac = Path.GetTempFileName();
+            Assert.True(new EcodialCalculation(doc).ExportEAC(Electrical.MainPanels(doc), eac).IsSuccess);
+            // The desktop project file holds the busbar as a component.
+            Assert.Contains("Type=\"NetBusbar\" Name=\"WC MP\"", File.ReadAllText(eac));
+        }
+    }
+}
