@@ -38,265 +38,265 @@ internal partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* EncodePointer(void* _Ptr);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int kj(CObjArray* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQpdDuctSize* kk(CQpdDuctSize* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int kl(CQpdVariableSetItem* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void km(CQpdVariableSetItem* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe char* kn(CQpdVariableSetItem* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void ko(CQpdVariableSetItem* p0, char* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQpdVariableSet* kp(CQpdVariableSet* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQpdVariableSet* kp(CQpdVariableSet* p0, CQpdVariableSet* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQpdVariableSet* mu(CQpdVariableSet* p0, CQpdVariableSet* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void kq(CQpdVariableSet* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQpdVariableSet* kr(CQpdVariableSet* p0, CQpdVariableSet* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQpdVariableSet* mv(CQpdVariableSet* p0, CQpdVariableSet* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQpdVariableSetItem* ks(CQpdVariableSet* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static extern unsafe bool kt(CQpdVariableSet* p0, CQpdVariableSetItem* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int ku(CWsz* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CWsz* kv(CWsz* p0, CWsz* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static extern unsafe bool kw(CQbase* p0, CQbStreamBuffer* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void kx(CQbStreamBuffer* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQbStreamBuffer* ky(CQbStreamBuffer* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static extern unsafe bool kz(CQpdProductSearch.productSelectionType* p0, CWsz* p1, CQbase* p2);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void la(CQpdVariableSetItem* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQpdVariableSetItem* lb(CQpdVariableSetItem* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CWsz* lc(CWsz* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int wcscpy_s(char* p0, ulong p1, char* p2);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int __CxxQueryExceptionSize();
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxDetectRethrow(void* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQbStreamBuffer* ld(CQbStreamBuffer* p0, CQbStreamBuffer* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CQbStreamBuffer* ky(CQbStreamBuffer* p0, CQbStreamBuffer* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void le(CQbStreamBuffer* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CWsz* lf(CWsz* p0, CWsz* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CWsz* mw(CWsz* p0, CWsz* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CWsz* lc(CWsz* p0, CWsz* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CWsz* mx(CWsz* p0, CWsz* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void lg(CWsz* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CWsz* kv(CWsz* p0, sbyte* p1, int p2);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void lh(CWsz* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CWsz* lf(CWsz* p0, char* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe char* li(CWsz* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void lj(CObjArray* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe CWsz* kv(CWsz* p0, char* p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe char* lk(CWsz* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe short ll(CQpdDuctSize* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void lm(CQpdDuctSize* p0, short p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe short ln(CQpdDuctSize* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void lo(CQpdDuctSize* p0, short p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe short lp(CQpdDuctSize* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void lq(CQpdDuctSize* p0, short p1);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe byte* lr(CQbStreamBuffer* p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int ls(CQbStreamBuffer* p0);
@@ -305,17 +305,17 @@ internal partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* _getFiberPtrId();
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void _cexit();
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void Sleep(uint p0);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void abort();
@@ -324,7 +324,7 @@ internal partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void __security_init_cookie();
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [System.Runtime.InteropServices.DllImport("MagiQpdSrv", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static unsafe extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
