@@ -19,6 +19,7 @@ namespace DalneNex.Connect.Common.Product
     using RenriRix.Data.Report.RequestedValues;
     using RenriRix.Enums;
     using RenriRix.Extensions;
+    using RenriRix.Utils;
     using RenriRix.Handlers;
     using Microsoft.Win32;
     using Newtonsoft.Json;
@@ -457,7 +458,7 @@ namespace DalneNex.Connect.Common.Product
         {
             try
             {
-                productData.InsertState = InsertState.INSERTSTARTED;
+                productData.InsertState = InsertState.Inserting;
                 bool success = this.InsertProductIncremental(productData);
 
                 if (success)
@@ -465,17 +466,17 @@ namespace DalneNex.Connect.Common.Product
                     // SUCCESS is set only when there are no variants or all of them are completed.
                     // Otherwise the state stays INSERTSTARTED.
                     if (productData.VariantIDs == null || !(productData.VariantIDs.Values.ToList().Exists(val => !val.IsCompleted())))
-                        productData.InsertState = InsertState.SUCCESS;
+                        productData.InsertState = InsertState.Inserted;
                 }
                 else
-                    productData.InsertState = InsertState.FAILED;
+                    productData.InsertState = InsertState.InsertFailed;
             }
             catch (Exception ex)
             {
                 // Exceptions are logged and marked as FAILED instead of being thrown back to the
                 // dispatcher.
                 ErrorUtils.LogMessage(ex.ToString(), ConnectErrorLevel.ERROR);
-                productData.InsertState = InsertState.FAILED;
+                productData.InsertState = InsertState.InsertFailed;
             }
         }
 
@@ -496,9 +497,9 @@ namespace DalneNex.Connect.Common.Product
                 {
                     foreach (ProductData productData in productDataSet.ProductDataList)
                     {
-                        productData.InsertState = InsertState.INSERTSTARTED;
+                        productData.InsertState = InsertState.Inserting;
                         bool isSuccess = this.InsertProduct(productData);
-                        productData.InsertState = isSuccess ? InsertState.SUCCESS : InsertState.FAILED;
+                        productData.InsertState = isSuccess ? InsertState.Inserted : InsertState.InsertFailed;
                         success &= isSuccess;
 
                     }

@@ -18,5 +18,11 @@ namespace DalneNex.Connect.Common.Data
         public Type CommandType { get; set; }
 
         public bool UseBelviLixDialogs { get; set; }
+
+        /// <summary>The feature reads the BelviLix dataset stream from the document before browsing.</summary>
+        public bool ShouldGetDatasetStream { get; set; }
+
+        /// <summary>The dataset's entries are read as soon as its stream arrives.</summary>
+        public bool ShouldInitDatasetMetaImmediatelyAfterReceivingStream { get; set; }
     }
 }

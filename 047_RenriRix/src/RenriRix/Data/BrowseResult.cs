@@ -24,5 +24,10 @@ namespace RenriRix.Data
 		public OperationSwitchInfo SwitchInfo { get; set; }
 
 		public FluidProperties FluidProperties { get; set; }
+
+		/// <summary>What a custom page function handed back (kept as the product set's custom data).</summary>
+		public object CustomResponse => ProductDataSet?.CustomData;
+
+		public bool HasCustomResponse => CustomResponse != null;
 	}
 }

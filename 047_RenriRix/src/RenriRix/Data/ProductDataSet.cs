@@ -19,5 +19,8 @@ namespace RenriRix.Data
 
 		/// <summary>What a custom page function handed back.</summary>
 		public string CustomData { get; set; }
+
+		/// <summary>The products form one package, inserted as a single product.</summary>
+		public bool IsProductPackage { get; set; }
 	}
 }
