@@ -40,6 +40,8 @@ namespace Welvidor.RevitCommonUtils
 
         public bool tryGetValue(CParamId id, ref int value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 
+        public bool tryGetValue<T>(CParamId id, ref T value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
         /// <summary>The value (a double in the unit when one is given); false when the parameter is missing or empty.</summary>
         public bool tryGetValue<T>(CSharedParamId id, out T value, ForgeTypeId unit = null) => TryRead(element?.LookupParameter(id.ToString()), unit, out value);
 
@@ -73,6 +75,9 @@ namespace Welvidor.RevitCommonUtils
         {
             element = null;
         }
+
+        /// <summary>As tryGetValue with out, for callers that keep their value when the parameter is missing.</summary>
+        internal bool TryGetValueInto<T>(string name, ref T value) => TryReadInto(element?.LookupParameter(name), null, ref value);
 
         private static bool TryReadInto<T>(Parameter p, ForgeTypeId unit, ref T value)
         {

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Autodesk.Revit.DB;
 using Microsoft.Win32;
 
 namespace Welvidor.RevitCommonUtils
@@ -25,6 +27,27 @@ namespace Welvidor.RevitCommonUtils
             {
             }
             return false;
+        }
+
+        /// <summary>
+        /// Removes the characters that a family (rfa) file name may not hold: those not allowed in
+        /// file names and Revit's own reserved ones.
+        /// </summary>
+        public static void RemoveIllegalRfaCharacters(ref string name)
+        {
+            var illegal = System.IO.Path.GetInvalidFileNameChars().Concat(new[] { '{', '}', '[', ']', '|', ';', '<', '>', '?', '`', '~', ':', '\\' }).ToArray();
+            name = string.Concat(name.Split(illegal));
+        }
+
+        /// <summary>
+        /// Loads the family file into the document (needs an open transaction); the family of the
+        /// category that was loaded, or null.
+        /// </summary>
+        public static Family loadFamilyFromDisk(Document document, BuiltInCategory category, string path)
+        {
+            if (!System.IO.File.Exists(path) || !document.LoadFamily(path, out Family family))
+                return null;
+            return family.FamilyCategory == null || family.FamilyCategory.Id.IntegerValue == (int)category ? family : null;
         }
     }
 }

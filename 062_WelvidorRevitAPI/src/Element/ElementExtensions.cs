@@ -1,3 +1,4 @@
+using System.Linq;
 using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Element
@@ -74,6 +75,44 @@ namespace Welvidor.RevitAPI.Element
       else
         result.AddRange(element.get_Geometry(new Options()));
       return result;
+    }
+
+    /// <summary>
+    /// The box around all the geometry objects' boxes (solids and curve ends), or null when there is none.
+    /// </summary>
+    public static BoundingBoxXYZ GetBoundingBox(this System.Collections.Generic.List<GeometryObject> geometry)
+    {
+      var points = new System.Collections.Generic.List<XYZ>();
+      foreach (var geometryObject in geometry)
+      {
+        if (geometryObject is Solid solid && solid.Volume > 0)
+        {
+          var box = solid.GetBoundingBox();
+          points.Add(box.Min);
+          points.Add(box.Max);
+        }
+        else if (geometryObject is Curve curve)
+        {
+          points.Add(curve.GetEndPoint(0));
+          points.Add(curve.GetEndPoint(1));
+        }
+      }
+
+      if (points.Count == 0)
+        return null;
+      return new BoundingBoxXYZ
+      {
+        Min = new XYZ(points.Min(p => p.X), points.Min(p => p.Y), points.Min(p => p.Z)),
+        Max = new XYZ(points.Max(p => p.X), points.Max(p => p.Y), points.Max(p => p.Z)),
+      };
+    }
+
+    /// <summary>
+    /// Places a family instance on the level (the point is relative to the level's elevation).
+    /// </summary>
+    public static FamilyInstance NewFamilyInstance(this Document document, XYZ location, FamilySymbol symbol, Level level, Autodesk.Revit.DB.Structure.StructuralType structuralType)
+    {
+      return document.Create.NewFamilyInstance(location, symbol, level, structuralType);
     }
   }
   /* *********************************************************************************** */

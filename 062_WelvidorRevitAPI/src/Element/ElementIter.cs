@@ -25,12 +25,29 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// The types of the family in the category.
     /// </summary>
-    public static List<FamilySymbol> FamilySymbols(Document document, BuiltInCategory category, ElementId familyId)
+    public static List<FamilySymbol> FamilySymbols(this Document document, BuiltInCategory category, ElementId familyId)
     {
       return new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).OfCategory(category)
         .Cast<FamilySymbol>()
         .Where(s => s.Family != null && s.Family.Id == familyId)
         .ToList();
+    }
+
+    /// <summary>
+    /// The family of the category with the name, or null.
+    /// </summary>
+    public static Family Family(this Document document, BuiltInCategory category, string familyName)
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>()
+        .FirstOrDefault(f => f.Name == familyName && (f.FamilyCategory == null || f.FamilyCategory.Id.IntegerValue == (int)category));
+    }
+
+    /// <summary>
+    /// The elements of the category, types included.
+    /// </summary>
+    public static List<Autodesk.Revit.DB.Element> Elements(Document document, BuiltInCategory category)
+    {
+      return new FilteredElementCollector(document).OfCategory(category).ToList();
     }
 
     /// <summary>

@@ -22,9 +22,9 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// All elements of the class in the document.
     /// </summary>
-    public static List<T> ElementsCollector<T>(Document document) where T : Autodesk.Revit.DB.Element
+    public static FilteredElementCollector ElementsCollector<T>(Document document) where T : Autodesk.Revit.DB.Element
     {
-      return new FilteredElementCollector(document).OfClass(typeof(T)).OfType<T>().ToList();
+      return new FilteredElementCollector(document).OfClass(typeof(T));
     }
   }
   /* *********************************************************************************** */

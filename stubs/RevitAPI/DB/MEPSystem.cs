@@ -23,6 +23,8 @@ namespace Autodesk.Revit.DB
         public ConnectorSet ConnectorManager_Connectors => new ConnectorSet();
         public bool IsEmpty => members.Count == 0;
         public bool IsValid => true;
+        public void Add(ConnectorSet connectors) { foreach (Connector c in connectors) { c.MEPSystem = this; if (!members.Contains(c.Owner)) members.Add(c.Owner); } }
+        public void Remove(ConnectorSet connectors) { foreach (Connector c in connectors) { if (c.MEPSystem == this) c.MEPSystem = null; members.Remove(c.Owner); } }
         public MEPSystemType GetSystemType() => Document?.GetElement(typeId) as MEPSystemType;
     }
 }

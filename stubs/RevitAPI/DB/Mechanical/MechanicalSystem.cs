@@ -18,6 +18,5 @@ namespace Autodesk.Revit.DB.Mechanical
         internal MechanicalSystem() { }
         public DuctSystemType SystemType { get; internal set; }
         public ElementSet DuctNetwork => Elements;
-        public void Add(ConnectorSet connectors) { foreach (Connector c in connectors) { c.MEPSystem = this; if (!members.Contains(c.Owner)) members.Add(c.Owner); } }
     }
 }

@@ -16,5 +16,8 @@ namespace Autodesk.Revit.DB.Plumbing
     public class PipingSystemType : MEPSystemType
     {
         internal PipingSystemType() { }
+        /// <summary>Fluid temperature in internal units (kelvin).</summary>
+        public double FluidTemperature { get; set; } = 293.15;
+        public ElementId FluidType { get; set; } = ElementId.InvalidElementId;
     }
 }
