@@ -170,6 +170,10 @@ namespace Autodesk.Revit.DB
             if (existing != null)
             {
                 familyLoadOptions?.OnFamilyFound(true, out bool _);
+                // the family's new types come along
+                if (familyManager != null)
+                    foreach (var t in familyManager.types.Where(t => !targetDocument.elements.Values.OfType<FamilySymbol>().Any(s => s.familyId == existing.Id && s.Name == t.Name)))
+                        targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = existing.Id });
                 return existing;
             }
             var family = targetDocument.AddElement(new Family { name = name });

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace BelviLix.Plugins.Models
+namespace Welvidor.RevitCommonUtils
 {
     /// <summary>What the family creator needs to build a product family: the product database stream, variant, dictionary and 2D symbols.</summary>
     public class CProductDataSettings

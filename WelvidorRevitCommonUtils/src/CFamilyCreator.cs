@@ -1,0 +1,65 @@
+// Plain stand-in for the family builder of the product database (which turns a product's database
+// stream into a Revit family's geometry, connectors and types; it needs the native product-database
+// library, which can't be had): it builds the family from a template of the templates folder, names it
+// and gives it the product's type, and loads it into the project.
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+
+namespace Welvidor.RevitCommonUtils
+{
+    public class CFamilyCreator
+    {
+        private readonly Application application;
+        private readonly Document document;
+        private readonly string templatesFolder;
+
+        public CFamilyCreator(Application application, Document document, string templatesFolder)
+        {
+            this.application = application;
+            this.document = document;
+            this.templatesFolder = templatesFolder;
+        }
+
+        /// <summary>
+        /// Builds and loads the family named settings.RfaName (or adds to it when the project has it)
+        /// a type named after the product (the variant when there is one); symbol is that type. Runs in
+        /// the caller's transaction.
+        /// </summary>
+        public COperationResult CreateFamily(CProductDataSettings settings, Transaction transaction, ref FamilySymbol symbol)
+        {
+            var result = new COperationResult();
+            if (string.IsNullOrEmpty(settings?.RfaName))
+            {
+                result.Fail(settings?.ProductID ?? "", "No family name.");
+                return result;
+            }
+
+            var typeName = string.IsNullOrEmpty(settings.VariantID) ? settings.ProductID : settings.VariantID;
+            typeName = string.IsNullOrEmpty(typeName) ? settings.RfaName : typeName;
+            var existing = new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name == settings.RfaName);
+            Document familyDocument;
+            if (existing != null)
+            {
+                familyDocument = document.EditFamily(existing);
+            }
+            else
+            {
+                var template = Directory.Exists(templatesFolder) ? Directory.GetFiles(templatesFolder, "*.rft").OrderBy(f => f).FirstOrDefault() : null;
+                familyDocument = application.NewFamilyDocument(template);
+                familyDocument.SaveAs(Path.Combine(Path.GetTempPath(), settings.RfaName + ".rfa"));
+            }
+
+            familyDocument.FamilyManager.NewType(typeName);
+            var family = familyDocument.LoadFamily(document);
+            symbol = new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
+                .FirstOrDefault(s => s.Family?.Id == family.Id && s.Name == typeName);
+            if (symbol == null)
+                result.Fail(settings.RfaName, "The family has no type.");
+            else if (!symbol.IsActive)
+                symbol.Activate();
+            return result;
+        }
+    }
+}
