@@ -1,7 +1,8 @@
 // Plain stand-in for the family builder of the product database (which turns a product's database
 // stream into a Revit family's geometry, connectors and types; it needs the native product-database
-// library, which can't be had): it builds the family from a template of the templates folder, names it
-// and gives it the product's type, and loads it into the project.
+// library, which can't be had): it builds the family from a template of the templates folder (its
+// category named in the template's file name), names it, gives it the product's type, and loads it into
+// the project.
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
@@ -48,6 +49,7 @@ namespace Welvidor.RevitCommonUtils
             {
                 var template = Directory.Exists(templatesFolder) ? Directory.GetFiles(templatesFolder, "*.rft").OrderBy(f => f).FirstOrDefault() : null;
                 familyDocument = application.NewFamilyDocument(template);
+                familyDocument.OwnerFamily.FamilyCategory = Category.GetCategory(familyDocument, TemplateCategory(template));
                 familyDocument.SaveAs(Path.Combine(Path.GetTempPath(), settings.RfaName + ".rfa"));
             }
 
@@ -60,6 +62,17 @@ namespace Welvidor.RevitCommonUtils
             else if (!symbol.IsActive)
                 symbol.Activate();
             return result;
+        }
+
+        /// <summary>The category a family template makes (named in its file name); a generic model otherwise.</summary>
+        private static BuiltInCategory TemplateCategory(string template)
+        {
+            var name = Path.GetFileNameWithoutExtension(template ?? "");
+            if (name.Contains("Mechanical Equipment")) return BuiltInCategory.OST_MechanicalEquipment;
+            if (name.Contains("Air Terminal")) return BuiltInCategory.OST_DuctTerminal;
+            if (name.Contains("Duct Accessory")) return BuiltInCategory.OST_DuctAccessory;
+            if (name.Contains("Pipe Accessory")) return BuiltInCategory.OST_PipeAccessory;
+            return BuiltInCategory.OST_GenericModel;
         }
     }
 }

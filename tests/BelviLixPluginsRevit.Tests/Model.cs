@@ -3,6 +3,9 @@ using System.IO;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 
+// Revit runs the plug-ins on one thread: so do the tests (the stand-in's schemas are process-wide).
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BelviLixPluginsRevit.Tests
 {
     /// <summary>Opens a model in the host runner's stand-in, as the runner does.</summary>
@@ -14,6 +17,14 @@ namespace BelviLixPluginsRevit.Tests
             var path = Path.GetTempFileName();
             File.WriteAllLines(path, lines);
             return RevitHost.ModelFile.Load(application, path);
+        }
+
+        /// <summary>The element the user clicks next (its location is the point picked), as the runner's --pick gives it.</summary>
+        public static void Pick(long id)
+        {
+            var picks = (System.Collections.Generic.Queue<ElementId>)typeof(Autodesk.Revit.UI.Selection.Selection)
+                .GetField("Picks", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            picks.Enqueue(new ElementId(id));
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Autodesk.Revit.ApplicationServices
         public double VertexTolerance => 1.0 / 1024;
         public Document NewProjectDocument(string templateFileName) => Created(Open(null));
         public Document NewProjectDocument(UnitSystem unitSystem) => Created(Open(null));
-        public Document NewFamilyDocument(string templateFileName) { var d = Open(null); d.IsFamilyDocument = true; return Created(d); }
+        public Document NewFamilyDocument(string templateFileName) { var d = Open(null); d.IsFamilyDocument = true; d.OwnerFamily = d.AddHidden(new Family { name = System.IO.Path.GetFileNameWithoutExtension(templateFileName ?? "") }); return Created(d); }
         private Document Created(Document d) { DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(d)); return d; }
         public Document OpenDocumentFile(string fileName) => Open(fileName);
         internal Document Open(string path)

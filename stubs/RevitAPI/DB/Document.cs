@@ -173,12 +173,15 @@ namespace Autodesk.Revit.DB
                 // the family's new types come along
                 if (familyManager != null)
                     foreach (var t in familyManager.types.Where(t => !targetDocument.elements.Values.OfType<FamilySymbol>().Any(s => s.familyId == existing.Id && s.Name == t.Name)))
-                        targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = existing.Id });
+                        targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = existing.Id, category = existing.FamilyCategory });
                 return existing;
             }
-            var family = targetDocument.AddElement(new Family { name = name });
+            // the family keeps the category its family document gives it
+            var own = OwnerFamily?.FamilyCategory;
+            var category = own == null ? null : Category.GetCategory(targetDocument, own.Id);
+            var family = targetDocument.AddElement(new Family { name = name, category = category });
             if (familyManager != null)
-                foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id });
+                foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id, category = category });
             return family;
         }
         public void Paint(ElementId elementId, Face face, ElementId materialId) => painted.Add(elementId);

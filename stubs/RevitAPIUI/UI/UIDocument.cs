@@ -32,7 +32,13 @@ namespace Autodesk.Revit.UI
         public void PromptForFamilyInstancePlacement(FamilySymbol familySymbol, PromptForFamilyInstancePlacementOptions options)
         {
             var point = Selection.PickPoint("place " + familySymbol.Name);
-            Document.Create.NewFamilyInstance(point, familySymbol, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+            // Revit places the instance in a transaction of its own, as the user's click does
+            using (var t = new Transaction(Document, "Place " + familySymbol.Name))
+            {
+                t.Start();
+                Document.Create.NewFamilyInstance(point, familySymbol, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+                t.Commit();
+            }
         }
     }
 }
