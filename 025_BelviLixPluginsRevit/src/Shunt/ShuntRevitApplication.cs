@@ -154,10 +154,12 @@ namespace BelviLix.Plugins.Revit.Shunt
         {
             DeviceSelection deviceSelection = new DeviceSelection(revitUiDoc);
             List<Element> shuntElements = deviceSelection.SelectDevices(prompt, new ShuntFilter());
+            if (shuntElements == null)
+                return null;
 
-            // The "as" cast gives null unless the list produced by ToList is itself a Shunts, so
-            // the base command can receive null here even when elements were picked.
-            return shuntElements?.Select(element => CreateShunt(element)).ToList() as Shunts;
+            var shunts = new Shunts();
+            shunts.AddRange(shuntElements.Select(element => CreateShunt(element)));
+            return shunts;
         }
 
         /// <summary>
