@@ -67,5 +67,14 @@ namespace MagiQpdSrv
 		PC_VVPIIRIKUVA = 61,
 		PC_VVPIIROS = 62,
 		PC_XPSVAROITIN = 63,
+		// the database's product classes as the plug-ins name them
+		dSupplyType = 101,
+		dExtractType = 102,
+		dExhaustType = 103,
+		dOutdoorType = 104,
+		dSilencerType = 105,
+		dOtherPartType = 106,
+		hShuntStationType = 201,
+		pcProvisionOfVoid = 301,
 	}
 }

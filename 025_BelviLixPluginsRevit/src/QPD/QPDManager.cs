@@ -1,5 +1,5 @@
-using System.Collections.Generic;
-using System.Linq;
+using System;
+using MagiQpdSrv;
 
 namespace BelviLix.Plugins.QPD
 {
@@ -9,34 +9,25 @@ namespace BelviLix.Plugins.QPD
     /// </summary>
     public class QPDManager
     {
-        private static readonly Dictionary<string, int> ClassIds = new Dictionary<string, int>
-        {
-            { "dSupplyType", 1001 },
-            { "dExtractType", 1002 },
-            { "dExhaustType", 1003 },
-            { "dOutdoorType", 1004 },
-            { "dSilencerType", 1005 },
-            { "dOtherPartType", 1006 },
-            { "hShuntStationType", 2001 },
-            { "pcProvisionOfVoid", 3001 },
-        };
-
-        /// <summary>The id of the class, or 0 for a class the database does not know.</summary>
+        /// <summary>The database id of the class, or 0 for a class the database does not know.</summary>
         public static int MagiQpdSrvClassId(string className)
         {
-            return className != null && ClassIds.TryGetValue(className, out var id) ? id : 0;
+            if (string.IsNullOrEmpty(className) || !char.IsLetter(className[0]) || !Enum.TryParse(className, out partClassId id))
+                return 0;
+            return (int)QpdSrv.pcIdToQpdClassId(id);
         }
 
-        /// <summary>The id of the class named (as MagiQpdSrvClassId).</summary>
+        /// <summary>The database id of the class named (as MagiQpdSrvClassId).</summary>
         public static int MagiQpdSrvClassIdWithName(string className)
         {
             return MagiQpdSrvClassId(className);
         }
 
-        /// <summary>The class name of the id, or an empty text for an unknown id.</summary>
+        /// <summary>The class name of the database id, or an empty text for an unknown id.</summary>
         public static string MagiQpdDictionaryClassName(int classId)
         {
-            return ClassIds.FirstOrDefault(pair => pair.Value == classId).Key ?? string.Empty;
+            var id = QpdSrv.qpdClassIdToPcId((uint)Math.Max(classId, 0));
+            return id == partClassId.PCID_UNKNOWN || !Enum.IsDefined(typeof(partClassId), id) ? string.Empty : id.ToString();
         }
     }
 }
