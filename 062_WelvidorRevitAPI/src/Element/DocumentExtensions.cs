@@ -26,8 +26,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     public static Family Family(this Document document, BuiltInCategory category, string name)
     {
-      return new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>()
-        .FirstOrDefault(f => f.Name == name && (f.FamilyCategory == null || ElemId.GetCategoryValue(f.FamilyCategory.Id) == category));
+      return ElementIter.Family(document, category, name);
     }
 
     public static string FileName(this Document document)

@@ -36,7 +36,7 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// The family of the category with the name, or null.
     /// </summary>
-    public static Family Family(this Document document, BuiltInCategory category, string familyName)
+    public static Family Family(Document document, BuiltInCategory category, string familyName)
     {
       return new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>()
         .FirstOrDefault(f => f.Name == familyName && (f.FamilyCategory == null || f.FamilyCategory.Id.IntegerValue == (int)category));

@@ -17,6 +17,29 @@ namespace Welvidor.RevitAPI.Unit.ForgeSupport
       { "YesNo", "autodesk.spec:spec.bool" },
     };
 
+    private static readonly System.Collections.Generic.HashSet<string> Measurable = new System.Collections.Generic.HashSet<string>
+    {
+      "Length", "Angle", "ElectricalCurrent", "ElectricalPotential", "ElectricalPower", "ElectricalApparentPower",
+    };
+
+    /// <summary>Whether the settings files' type name is one of the known parameter types.</summary>
+    public static bool IsKnownName(string name)
+    {
+      return name != null && (Plain.ContainsKey(name) || Measurable.Contains(name));
+    }
+
+    /// <summary>How a parameter of the spec keeps its value.</summary>
+    public static StorageType StorageTypeOf(ForgeTypeId spec)
+    {
+      if (spec == null || spec.Empty())
+        return StorageType.None;
+      if (spec == GetId("Text"))
+        return StorageType.String;
+      if (spec == GetId("Integer") || spec == GetId("YesNo"))
+        return StorageType.Integer;
+      return StorageType.Double;
+    }
+
     /// <summary>The spec id of the type name; other names are measurable specs ("Length" is autodesk.spec.aec:length).</summary>
     public static ForgeTypeId GetId(string parameterType)
     {
