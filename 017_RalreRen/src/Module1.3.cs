@@ -1,3 +1,4 @@
+using ZenvaTo;
 using System;
 using System.Globalization;
 using System.Runtime.CompilerServices;

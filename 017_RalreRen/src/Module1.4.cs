@@ -1,3 +1,5 @@
+using NativeLayouts;
+using ZenvaTo;
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,6 +1,7 @@
 using ZenvaTo;
 using RalreRen;
 using System;
+using DrareRex;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
@@ -18,6 +19,7 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
+	[DllImport("RalreRenNative", EntryPoint = "delete")]
 	internal unsafe static extern void delete(void* p0, ulong p1);
 
 	internal unsafe static ClashElement** ElementPtrIdentity(ClashElement** _Arg)

@@ -1,3 +1,5 @@
+using NativeLayouts;
+using ZenvaTo;
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
@@ -108,26 +110,27 @@ internal partial class Module1
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[DllImport("RalreRenNative", EntryPoint = "AllocateHandle")]
 	internal unsafe static extern uint AllocateHandle(ulong param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??0CGmPoint@@QAE@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "NativePointNext", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CGmPoint* NativePointNext(CGmPoint* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??0CGmPoint@@QAE@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointAdd", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmPoint* PointAdd(CGmPoint* param0, CGmPoint* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??0CGmVector@@QAE@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorNormalize", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmVector* VectorNormalize(CGmVector* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??0CGmVector@@QAE@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorAdd", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmVector* VectorAdd(CGmVector* param0, CGmVector* param1);
 
 	/// <summary>
@@ -136,7 +139,7 @@ internal partial class Module1
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxUnregisterExceptionObject", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxUnregisterExceptionObject", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern void __CxxUnregisterExceptionObject(void* param0, int param1);
 
 	/// <summary>
@@ -144,13 +147,13 @@ internal partial class Module1
 	/// Allocate at least this many bytes.
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxQueryExceptionSize", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxQueryExceptionSize", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal static extern int __CxxQueryExceptionSize();
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxDetectRethrow", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxDetectRethrow", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern int __CxxDetectRethrow(void* param0);
 
 	/// <summary>
@@ -159,12 +162,12 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxRegisterExceptionObject", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxRegisterExceptionObject", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern int __CxxRegisterExceptionObject(void* param0, void* param1);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxExceptionFilter", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__CxxExceptionFilter", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern int __CxxExceptionFilter(void* param0, void* param1, int param2, void* param3);
 
 	/// <summary>
@@ -173,11 +176,11 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__RTDynamicCast", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__RTDynamicCast", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern void* __RTDynamicCast(void* param0, int param1, void* param2, void* param3, int param4);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??6std@@YAAAV?$basic_ostream@DU?$char_traits@D@std@@@0@AAV10@PBD@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "ReportError", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void ReportError(sbyte* param0);
 
@@ -187,7 +190,7 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "_invalid_parameter_noinfo_noreturn", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "_invalid_parameter_noinfo_noreturn", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	internal static extern void _invalid_parameter_noinfo_noreturn();
 
 	/// <summary>
@@ -196,6 +199,7 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
+	[DllImport("RalreRenNative", EntryPoint = "new")]
 	internal unsafe static extern void* @new(ulong param0);
 
 	/// <summary>
@@ -204,14 +208,14 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "_CxxThrowException", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "_CxxThrowException", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern void _CxxThrowException(void* param0, _s__ThrowInfo* param1);
 
 	/// <summary>
 	/// Every copy made here must later be released with __ExceptionPtrDestroy, or the copied
 	/// exception object is never freed.
 	/// </summary>
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__ExceptionPtrCopy", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__ExceptionPtrCopy", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void __ExceptionPtrCopy(void* param0, void* param1);
@@ -219,18 +223,15 @@ internal partial class Module1
 	/// <summary>
 	/// Call this exactly once for each copy made by __ExceptionPtrCopy.
 	/// </summary>
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__ExceptionPtrDestroy", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__ExceptionPtrDestroy", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void __ExceptionPtrDestroy(void* param0);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[DllImport("RalreRenNative", EntryPoint = "ReleaseBlock")]
 	internal unsafe static extern void ReleaseBlock(void* param0, ulong param1);
-
-	[SuppressUnmanagedCodeSecurity]
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	internal unsafe static extern void delete(void* param0, ulong param1);
 
 	/// <summary>
 	/// Frees only what __std_exception_copy placed in this structure. Calling it twice on the same
@@ -238,14 +239,14 @@ internal partial class Module1
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__std_exception_destroy", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__std_exception_destroy", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern void __std_exception_destroy(__std_exception_data* param0);
 
 	/// <summary>
 	/// The first argument is the source and the second the destination. The destination receives
 	/// its own copy of the message, so each destination needs its own __std_exception_destroy.
 	/// </summary>
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__std_exception_copy", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "__std_exception_copy", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void __std_exception_copy(__std_exception_data* param0, __std_exception_data* param1);
@@ -273,7 +274,7 @@ internal partial class Module1
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??0CGmPoint@@QAE@NNN@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "NativePointFromCoords", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmPoint* NativePointFromCoords(CGmPoint* param0, double param1, double param2, double param3);
 
 	/// <summary>
@@ -282,7 +283,7 @@ internal partial class Module1
 	/// this file uses I1 for the same reason. good() is true only while none of the stream's error
 	/// bits are set.
 	/// </summary>
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?good@?$basic_ios@DU?$char_traits@D@std@@@std@@QBE_NXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StreamIsGood", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[return: MarshalAs(UnmanagedType.I1)]
@@ -294,7 +295,7 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??$?6N@std@@YAAAV?$basic_ostream@DU?$char_traits@D@std@@@0@AAV10@N@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StreamWriteDouble", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern NativeLayouts.OutputStream* StreamWriteDouble(NativeLayouts.OutputStream* param0, double param1);
 
 	/// <summary>
@@ -303,7 +304,7 @@ internal partial class Module1
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??$?6I@std@@YAAAV?$basic_ostream@DU?$char_traits@D@std@@@0@AAV10@I@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StreamWriteUInt", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern NativeLayouts.OutputStream* StreamWriteUInt(NativeLayouts.OutputStream* param0, uint param1);
 
 	/// <summary>
@@ -311,27 +312,27 @@ internal partial class Module1
 	/// appear until the stream is flushed or destroyed.
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?flush@?$basic_ostream@DU?$char_traits@D@std@@@std@@QAEAAV12@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StreamFlush", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void StreamFlush(NativeLayouts.OutputStream* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??_C@_0BB@BONJPPEG@unknown?5error?$AA@", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "WideStreamClose", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void WideStreamClose(NativeLayouts.WideOutputStream* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?_Xlen_string@std@@YAXXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferRelease", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void StringBufferRelease(NativeLayouts.StringBuffer* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??$?6DU?$char_traits@D@std@@V?$allocator@D@1@@std@@YAAAV?$basic_ostream@DU?$char_traits@D@std@@@0@AAV10@ABV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@1@@0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StreamWriteBuffer", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern NativeLayouts.OutputStream* StreamWriteBuffer(NativeLayouts.OutputStream* param0, NativeLayouts.StringBuffer* param1, [MarshalAs(UnmanagedType.I1)] bool param2, int param3);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?rdbuf@?$basic_ios@DU?$char_traits@D@std@@@std@@QBEPAV?$basic_streambuf@DU?$char_traits@D@std@@@2@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "WideStreamFlush", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern NativeLayouts.WideOutputStream* WideStreamFlush(NativeLayouts.WideOutputStream* param0);
 
@@ -340,24 +341,24 @@ internal partial class Module1
 	/// valid only until the string is changed, resized or destroyed, so copy the text out before
 	/// any further call on the same buffer.
 	/// </summary>
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?c_str@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QBEPBDXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferData", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern sbyte* StringBufferData(NativeLayouts.StringBuffer* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?assign@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEAAV123@ABV123@II@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferAssignRange", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void StringBufferAssignRange(NativeLayouts.StringBuffer* param0, sbyte* param1, sbyte* param2, sbyte* param3);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?c_str@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QBEPBDXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferBegin", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern sbyte* StringBufferBegin(NativeLayouts.StringBuffer* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?assign@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEAAV123@ABV123@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferAppendRange", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern void StringBufferAppendRange(NativeLayouts.StringBuffer* param0, sbyte* param1, sbyte* param2, sbyte* param3);
 
 	/// <summary>
@@ -365,41 +366,41 @@ internal partial class Module1
 	/// truncates. Either way, pointers obtained earlier from the buffer may no longer be valid.
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?resize@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEXI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferResize", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void StringBufferResize(NativeLayouts.StringBuffer* param0, int param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?data@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEPADXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferEnd", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern sbyte* StringBufferEnd(NativeLayouts.StringBuffer* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?data@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEPADXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferCapacity", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern sbyte* StringBufferCapacity(NativeLayouts.StringBuffer* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?size@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QBEIXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferCursor", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern sbyte* StringBufferCursor(NativeLayouts.StringBuffer* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?c_str@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEPADXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferTail", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern sbyte* StringBufferTail(NativeLayouts.StringBuffer* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?assign@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEAAV123@ABV123@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferAssign", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void StringBufferAssign(NativeLayouts.StringBuffer* param0, sbyte* param1, sbyte* param2);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??Y?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEAAV023@ABV023@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferSelf", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern NativeLayouts.StringBuffer* StringBufferSelf(NativeLayouts.StringBuffer* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?c_str@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QBEPBDXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringBufferPeek", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern sbyte* StringBufferPeek(NativeLayouts.StringBuffer* param0);
@@ -411,44 +412,46 @@ internal partial class Module1
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[DllImport("RalreRenNative", EntryPoint = "AllocateBlock")]
 	internal unsafe static extern void* AllocateBlock(ulong param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
+	[DllImport("RalreRenNative", EntryPoint = "ReleaseHandle")]
 	internal unsafe static extern void ReleaseHandle(void* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??0?$vector3d@N@endoca@WelviDorForOAP@@QAE@NNN@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointSetCoordinates", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void PointSetCoordinates(CGmPoint* param0, double param1, double param2, double param3);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??0CGmVector@@QAE@NNN@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorSetCoordinates", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmVector* VectorSetCoordinates(CGmVector* param0, double param1, double param2, double param3);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??1CGmVector@@QAE@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorSetComponents", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void VectorSetComponents(CGmVector* param0, double param1, double param2, double param3);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Cross@CGmVector@@QAE?AV1@ABV1@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorBlend", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CGmVector* VectorBlend(CGmVector* param0, CGmVector* param1, double param2);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??YCGmPoint@@QAEAAV0@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointTranslate", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmPoint* PointTranslate(CGmPoint* param0, CGmPoint* param1, CGmVector* param2);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??YCGmPoint@@QAE?AV0@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointOffset", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CGmPoint* PointOffset(CGmPoint* param0, CGmPoint* param1, CGmVector* param2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??4CGmColor@@QAEAAV0@AAV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "ColorSetRgb", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CGmColor* ColorSetRgb(CGmColor* param0, byte param1, byte param2, byte param3);
 
@@ -456,46 +459,46 @@ internal partial class Module1
 	/// The result is a count of bytes held by the buffer.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Size@CByteBuffer@@QBEIXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "BufferSize", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern int BufferSize(CByteBuffer* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?m_pModel@CQ3dGeometry@@QAEPAVCGmModel@@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "GeometryModel", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmModel* GeometryModel(CQ3dGeometry* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?m_bCreated1@CQ3dGeometry@@QAEX_N@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "GeometrySetFlag", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void GeometrySetFlag(CQ3dGeometry* param0, [MarshalAs(UnmanagedType.I1)] bool param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Triangle@CGmModel@@QBE_NABVCGmPoint@@0PBU_GmPointOnEdge@@1PBUTriangleFlags@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "ModelAddTriangle", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool ModelAddTriangle(CGmModel* param0, CGmPoint* param1, short param2, CGmPoint* param3, short param4, CGmPoint* param5, short param6);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Box@CGmModel@@QBE_NABVCGmPoint@@00PBUGmPointOnEdge@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "ModelAddEdge", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool ModelAddEdge(CGmModel* param0, CGmPoint* param1, CGmPoint* param2, double param3, short param4, int param5);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Cylinder@CGmModel@@QBE_NABVCGmPoint@@ABVCGmVector@@1NNNPBUGmPointOnEdge@@H@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "ModelAddSurface", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool ModelAddSurface(CGmModel* param0, CGmPoint* param1, CGmVector* param2, CGmVector* param3, double param4, double param5, double param6, short param7, int param8);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?GetItemAt@CByteBuffer@@QBEPBEI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "BufferClone", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CByteBuffer* BufferClone(CByteBuffer* param0);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Append@CQ3dGeometry@@QAE_NABVCByteBuffer@@HH@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "GeometryLoadBuffer", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool GeometryLoadBuffer(CQ3dGeometry* param0, CByteBuffer* param1, int param2, int param3);
 
@@ -504,17 +507,17 @@ internal partial class Module1
 	/// and calling this twice on one buffer destroys it twice.
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??1CByteBuffer@@QAE@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "BufferRelease", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void BufferRelease(CByteBuffer* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Cube@CGmModel@@QBE_NABVCGmPoint@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "ModelContainsVector", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool ModelContainsVector(CGmModel* param0, CGmVector* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Polygon@CGmModel@@QBE_NABVCGmPoint@@0_N@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "ModelContainsEdge", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[return: MarshalAs(UnmanagedType.I1)]
@@ -522,76 +525,76 @@ internal partial class Module1
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?PointBufIdx@CGmModel@@QBE_NHAAI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "ModelSetPoint", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool ModelSetPoint(CGmModel* param0, short param1, double param2, double param3, double param4);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?ColorBufIdx@CGmModel@@QBE_NABVCGmColor@@AAH@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "ModelSetColor", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool ModelSetColor(CGmModel* param0, CGmColor* param1, short param2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?SubLOD@CQ3dGeometry@@QAE_NFFF_NFFF@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "GeometrySetFace", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool GeometrySetFace(CQ3dGeometry* param0, short param1, short param2, short param3, [MarshalAs(UnmanagedType.I1)] bool param4, short param5, short param6, short param7);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?m_gmHexCenter@CQ3dGeometry@@QAEXABVCGmVector@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "GeometryTransform", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void GeometryTransform(CQ3dGeometry* param0, CGmVector* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?SubQ3dCreate@CQ3dGeometry@@QAEXABVCByteBuffer@@HH@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "GeometrySetSize", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void GeometrySetSize(CQ3dGeometry* param0, short param1, short param2, short param3);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?SubXYZ_LOD_Create@CQ3dGeometry@@QAEXMMM@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "GeometryRelease", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void GeometryRelease(CQ3dGeometry* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?FlowOfControl@CQ3dGeometry@@UAE?AV?$collection@VCQ3dGeometry@@$0A@@@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "GeometryClone", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CQ3dGeometry* GeometryClone(CQ3dGeometry* param0);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??WCGmPoint@@AAEAAV0@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "CopyNativePoint", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmPoint* CopyNativePoint(CGmPoint* param0, CGmPoint* param1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?LengthSquared@CGmVector@@QBENXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorIsScaled", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool VectorIsScaled(CGmVector* param0, double param1);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorSubtract", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmVector* VectorSubtract(CGmVector* param0, CGmVector* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?m_bPrepared@CQ3dGeometry@@QAEXABVCByteBuffer@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "BufferReset", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void BufferReset(CByteBuffer* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?ElemAt@CByteBuffer@@QBEXIAAX@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "BufferAssign", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void BufferAssign(CByteBuffer* param0, CByteBuffer* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?assign@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEAAV123@PBD@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "StringRelease", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void StringRelease(sbyte* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??ZCGmPoint@@QBE?AVCGmVector@@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointVectorOffset", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmVector* PointVectorOffset(CGmPoint* param0, CGmVector* param1, CGmPoint* param2);
 
 	/// <summary>
@@ -599,21 +602,21 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Dot@CGmVector@@QBENABV1@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorDot", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern double VectorDot(CGmVector* param0, CGmVector* param1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??YCGmPointArray@@QAE?AV0@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayConcat", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CGmPointArray* PointArrayConcat(CGmPointArray* param0, CGmPointArray* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Parallel@CGmVector@@QBE_NABV1@N@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorsAreClose", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool VectorsAreClose(CGmVector* param0, CGmVector* param1, double param2);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??WCGmVector@@QAEAAV0@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorCross", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmVector* VectorCross(CGmVector* param0, CGmVector* param1, CGmVector* param2);
@@ -623,30 +626,30 @@ internal partial class Module1
 	/// call.
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Normalize@CGmVector@@QAEXXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorNormalizeInPlace", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void VectorNormalizeInPlace(CGmVector* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Contains@CGmPointArray@@QBE_NABVCGmPoint@@PAV2@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayContainsRange", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool PointArrayContainsRange(CGmPointArray* param0, CGmPoint* param1, CGmPoint* param2);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Contains@CGmPointArray@@QBE_NABVCGmPoint@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayContains", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool PointArrayContains(CGmPointArray* param0, CGmPoint* param1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Add@CGmPointArray@@QAEKABVCGmPoint@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayIndexOf", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern int PointArrayIndexOf(CGmPointArray* param0, CGmPoint* param1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??9CGmPointArray@@QBE_NABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayUnion", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmPointArray* PointArrayUnion(CGmPointArray* param0, CGmPointArray* param1);
 
 	/// <summary>
@@ -655,16 +658,16 @@ internal partial class Module1
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?RemoveAll@CGmPointArray@@QAEXXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayClear", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern void PointArrayClear(CGmPointArray* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??_DCGmPointArray@@QAEXXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayCopy", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmPointArray* PointArrayCopy(CGmPointArray* param0);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Dist@CGmPoint@@QBEMABV1@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointDistance", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern double PointDistance(CGmPoint* param0, CGmPoint* param1);
 
@@ -693,6 +696,7 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
+	[DllImport("RalreRenNative", EntryPoint = "Vector2dMagnitude")]
 	internal unsafe static extern double Vector2dMagnitude(DoubleVector128* param0);
 
 	/// <summary>
@@ -701,38 +705,41 @@ internal partial class Module1
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[DllImport("RalreRenNative", EntryPoint = "Vector2dSquaredLength")]
 	internal unsafe static extern double Vector2dSquaredLength(DoubleVector128* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
+	[DllImport("RalreRenNative", EntryPoint = "EigenMatrixDot")]
 	internal unsafe static extern double EigenMatrixDot(Eigen.EigenMatrixData* param0, Eigen.@internal.EigenProductData* param1);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[DllImport("RalreRenNative", EntryPoint = "EigenMatrixNorm")]
 	internal unsafe static extern double EigenMatrixNorm(Eigen.EigenMatrixData* param0, Eigen.@internal.EigenNormData* param1);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?operator_vector3d_double___@CGmPoint@@QBEABT?$vector3d@N@endoca@WelviDorForOAP@@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointToHandle", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern g.GeomHandle* PointToHandle(CGmPoint* param0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?operator_vector3d_double___@CGmVector@@QBEABT?$vector3d@N@endoca@WelviDorForOAP@@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorToHandle", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern g.GeomHandle* VectorToHandle(CGmVector* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??XCGmPoint@@QAEAAV0@PAN@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointScaleRef", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmPoint* PointScaleRef(CGmPoint* param0, double* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??XCGmVector@@QAEAAV0@PAN@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorScaleRef", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmVector* VectorScaleRef(CGmVector* param0, double* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Mirror@CGmVector@@QAE?AV1@ABV1@N@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorLerp", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmVector* VectorLerp(CGmVector* param0, CGmVector* param1, double param2);
 
@@ -740,13 +747,13 @@ internal partial class Module1
 	/// The count is unsigned on the native side. Valid element indices run from 0 to this value
 	/// minus 1.
 	/// </summary>
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?GetCount@CGmPointArray@@QBEKXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArraySize", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern int PointArraySize(CGmPointArray* param0);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?GetCount@CGmPointArrayArray@@QBEKXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayArraySize", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern int PointArrayArraySize(CGmPointArrayArray* param0);
 
@@ -755,7 +762,7 @@ internal partial class Module1
 	/// held inside the outer array, so it follows that array's lifetime.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?GetAt@CGmPointArrayArray@@QBEABVCGmPointArray@@K@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayArrayItem", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CGmPointArray* PointArrayArrayItem(CGmPointArrayArray* param0, int param1);
 
@@ -763,47 +770,47 @@ internal partial class Module1
 	/// Fills an existing plane from a point on it and its normal vector. The plane must already be
 	/// constructed before this is called.
 	/// </summary>
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Set@CGmPlane@@QAEXABVCGmPoint@@ABVCGmVector@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PlaneSetFromPointNormal", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void PlaneSetFromPointNormal(CGmPlane* param0, CGmPoint* param1, CGmVector* param2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??YCGmPointArrayArray@@QAE?AV0@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayArrayConcat", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmPointArrayArray* PointArrayArrayConcat(CGmPointArrayArray* param0, CGmPointArrayArray* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??9CGmPointArrayArray@@QBE_NABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayArrayUnion", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CGmPointArrayArray* PointArrayArrayUnion(CGmPointArrayArray* param0, CGmPointArrayArray* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??4CGmLine@@QAEAAV0@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "LineIntersect", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmLine* LineIntersect(CGmLine* param0, CGmLine* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??YCGmPointArrayArray@@QAE?AV0@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayArrayDifference", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmPointArrayArray* PointArrayArrayDifference(CGmPointArrayArray* param0, CGmPointArrayArray* param1);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??YCGmPointArray@@QAE?AV0@ABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayIntersect", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmPointArray* PointArrayIntersect(CGmPointArray* param0, CGmPointArray* param1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Dist@CGmPoint@@QBEMABVCGmLine@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointLineDistance", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern double PointLineDistance(CGmPoint* param0, CGmLine* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?RecalcMatrix@CGmCoordSystem@@QAEXXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "CoordSystemRelease", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void CoordSystemRelease(CGmCoordSystem* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?IntersectSegment@CGmLine@@QBE_NABVCGmPoint@@0@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "LineContains", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.I1)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -811,11 +818,11 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?GetAt@CGmPointArray@@QBEABVCGmPoint@@K@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayInsert", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmPoint* PointArrayInsert(CGmPointArray* param0, CGmPoint* param1, int param2);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Contains@CGmPointArray@@QBE_NABVCGmPointArrayArray@@AAV2@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayArrayContains", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern bool PointArrayArrayContains(CGmPointArrayArray* param0, CGmPointArray* param1);
@@ -824,37 +831,37 @@ internal partial class Module1
 	/// Empties the outer array in place. Point arrays obtained from it earlier must not be used
 	/// afterwards.
 	/// </summary>
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?RemoveAll@CGmPointArrayArray@@QAEXXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayArrayClear", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void PointArrayArrayClear(CGmPointArrayArray* param0);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??_DCGmPointArrayArray@@QAEXXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayArrayCopy", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmPointArrayArray* PointArrayArrayCopy(CGmPointArrayArray* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?UpdateMatrix@CGmPointArray@@QAEXABVCGmCoordSystem@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayTransform", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void PointArrayTransform(CGmPointArray* param0, CGmCoordSystem* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?GetLocalOriginAndDirections@CGmCoordSystem@@QAEXAAVCGmPoint@@AAVCGmVector@@2@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "CoordSystemSetAxes", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void CoordSystemSetAxes(CGmCoordSystem* param0, CGmPoint* param1, CGmVector* param2, CGmVector* param3);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Invert@CGmCoordSystem@@QAE?AV1@XZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "CoordSystemClone", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmCoordSystem* CoordSystemClone(CGmCoordSystem* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Angle@CGmVector@@QBEMABV1@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorAngle", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern double VectorAngle(CGmVector* param0, CGmVector* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Normal@CGmVector@@QBE?AV1@ABV1@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorProject", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CGmVector* VectorProject(CGmVector* param0, CGmVector* param1);
@@ -864,39 +871,39 @@ internal partial class Module1
 	/// is that same storage.
 	/// </summary>
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??0CGmLineSegment@@QAE@ABVCGmPoint@@0@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "LineSegmentSetEndpoints", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmLineSegment* LineSegmentSetEndpoints(CGmLineSegment* param0, CGmPoint* param1, CGmPoint* param2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?DistToPlane@CGmPoint@@QBEMABVCGmPlane@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PlaneDistanceTo", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern double PlaneDistanceTo(CGmPlane* param0, CGmPoint* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?IntersectAsInfinitivePlane@CGmPlane@@QBEMABVCGmPoint@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PlaneSignedDistance", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern double PlaneSignedDistance(CGmPlane* param0, CGmPoint* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?IsParallel@CGmVector@@QBE_NABV1@N@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorsEqualWithin", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern bool VectorsEqualWithin(CGmVector* param0, CGmVector* param1, double param2);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?IsParallelWithFlip@CGmVector@@QBE_NABV1@N@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorsOrthogonal", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool VectorsOrthogonal(CGmVector* param0, CGmVector* param1, double param2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?operator__@CGmLine@@QAEAAV0@ABVCGmPoint@@ABVCGmVector@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "LineOffset", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmLine* LineOffset(CGmLine* param0, CGmPoint* param1, CGmVector* param2);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?IntSPofRays@CGmPlane@@QBE_NABVCGmLine@@PAVCGmPoint@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PlaneContainsLine", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool PlaneContainsLine(CGmPlane* param0, CGmLine* param1, CGmPoint* param2);
@@ -906,10 +913,10 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Set@CGmLineSegment@@QAEXABVCGmPoint@@0@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "LineSegmentCopyEndpoints", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern void LineSegmentCopyEndpoints(CGmLineSegment* param0, CGmPoint* param1, CGmPoint* param2);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?IntSegment@CGmPlane@@QBE_NABVCGmLineSegment@@PAVCGmPoint@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PlaneContainsPoints", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	[SuppressUnmanagedCodeSecurity]
@@ -917,73 +924,73 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Create@CGmPlane@@QAEAAV1@ABVCGmPoint@@ABVCGmVector@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PlaneTranslate", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	internal unsafe static extern CGmPlane* PlaneTranslate(CGmPlane* param0, CGmPoint* param1, CGmVector* param2);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?GetPoitns@CGmPointArray@@QBEXQAV?$vector3d@N@endoca@WelviDorForOAP@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayFind", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmPoint* PointArrayFind(CGmPointArray* param0, CGmPoint* param1, int param2);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Project@CGmPointArray@@QBEXABVCGmPoint@@ABVCGmVector@@ABN1HQAV?$vector3d@N@endoca@WelviDorForOAP@@_NH@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayOffsetSearch", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool PointArrayOffsetSearch(CGmPointArray* param0, CGmPoint* param1, double param2, CGmVector* param3, int param4);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Mid@CGmPoint@@QBE?AV1@ABV1@0@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointMidpoint", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void PointMidpoint(CGmPoint* param0, CGmPoint* param1, CGmPoint* param2);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "??8CGmPointArray@@QBE_NABV0@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayAppend", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern CGmPointArray* PointArrayAppend(CGmPointArray* param0, CGmPointArray* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Rotate@CGmPoint@@QAEXABVCGmCoordSystem@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointTransform", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void PointTransform(CGmPoint* param0, CGmCoordSystem* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Rotate@CGmVector@@QAEXABVCGmCoordSystem@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorTransform", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void VectorTransform(CGmVector* param0, CGmCoordSystem* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Translate@CGmPoint@@QAEXABVCGmCoordSystem@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointInverseTransform", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern void PointInverseTransform(CGmPoint* param0, CGmCoordSystem* param1);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Normalize@CGmVector@@QAEXXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorZero", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern void VectorZero(CGmVector* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?CalculateDir@CGmVector@@QBE?AV1@ABV1@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorDifference", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe static extern CGmVector* VectorDifference(CGmVector* param0, CGmVector* param1);
 
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Mirror@CGmVector@@QAEXABV1@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "VectorsParallel", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool VectorsParallel(CGmVector* param0, CGmVector* param1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?Contains@CGmPointArray@@QBE_NABV1@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArraysEqual", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static extern bool PointArraysEqual(CGmPointArray* param0, CGmPointArray* param1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?GetItemAt@CByteBuffer@@QBEPAEI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "BufferData", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern byte* BufferData(CByteBuffer* param0);
 
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?GetTotalArea@CGmPointArray@@QBENXZ", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "PointArrayLength", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static extern double PointArrayLength(CGmPointArray* param0);
@@ -992,7 +999,7 @@ internal partial class Module1
 	/// This is a static member, so neither line acts as this. param2 is written with the computed
 	/// point, so it must point to a constructed CGmPoint.
 	/// </summary>
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "?intersect@CGmLine@@SA_NABV1@0PAVCGmPoint@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+	[DllImport("RalreRenNative", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "LinesIntersectAt", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[return: MarshalAs(UnmanagedType.I1)]
@@ -1000,6 +1007,7 @@ internal partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
+	[DllImport("RalreRenNative", EntryPoint = "_getFiberPtrId")]
 	internal unsafe static extern void* _getFiberPtrId();
 
 	/// <summary>
@@ -1034,6 +1042,7 @@ internal partial class Module1
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
+	[DllImport("RalreRenNative", EntryPoint = "__security_init_cookie")]
 	internal static extern void __security_init_cookie();
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace DrareRex
 {
-    public class User32 
+    public partial class User32
     {
         [DllImport("user32.dll")]
         public static extern bool EnumChildWindows(IntPtr hwnd, WindowEnumProc func, IntPtr lParam);
@@ -104,8 +104,8 @@ namespace DrareRex
         /// </summary>
         public static int BM_SETSTATE = 0x00F3;
         public static int BM_CLICK = 0x00F5;
-        public static int WM_LBUTTONDOWN = 0x0201;//鼠标左键按下的消息 
-        public static int WM_LBUTTONUP = 0x0202;//鼠标左键抬起的消息 
+        public const int WM_LBUTTONDOWN = 0x0201;//鼠标左键按下的消息 
+        public const int WM_LBUTTONUP = 0x0202;//鼠标左键抬起的消息 
         public static int WM_KEYDOWN = 0x0100;//键盘按下消息 
         public static int WM_KEYUP = 0x0101;//键盘弹起消息 
 

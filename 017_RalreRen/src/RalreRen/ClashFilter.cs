@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Category;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
 

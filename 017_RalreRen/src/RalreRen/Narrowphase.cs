@@ -79,8 +79,8 @@ namespace RalreRen
                 if (local != null)
                 {
                     NativeLayouts.NativeInsulationMap* p = local;
-                    RalreRen.Module1.DestroyInsulationMap((NativeLayouts.Record16Bytes88*)p, (NativeLayouts.NativeInsulationMapBase*)p);
-                    RalreRen.Module1.delete(p, 0x10UL);
+                    Module1.DestroyInsulationMap((NativeLayouts.Record16Bytes88*)p, (NativeLayouts.NativeInsulationMapBase*)p);
+                    Module1.delete(p, 0x10UL);
                     m_docEleToInsulation = null;
                 }
             }
@@ -89,8 +89,8 @@ namespace RalreRen
                 if (local != null)
                 {
                     NativeLayouts.NativeSymbolBoxList* p = local;
-                    RalreRen.Module1.DestroySymbolBoxList((NativeLayouts.Record16Bytes94*)p, (NativeLayouts.NativeSymbolBoxListBase*)p);
-                    RalreRen.Module1.delete(p, 0x10UL);
+                    Module1.DestroySymbolBoxList((NativeLayouts.Record16Bytes94*)p, (NativeLayouts.NativeSymbolBoxListBase*)p);
+                    Module1.delete(p, 0x10UL);
                     m_docSymbolBoxList = null;
                 }
             }
@@ -100,8 +100,8 @@ namespace RalreRen
                 if (local != null)
                 {
                     NativeLayouts.NativeProfileList* p = local;
-                    RalreRen.Module1.DestroyProfileList((NativeLayouts.Record16Bytes90*)p, (NativeLayouts.NativeProfileListBase*)p);
-                    RalreRen.Module1.delete(p, 0x10UL);
+                    Module1.DestroyProfileList((NativeLayouts.Record16Bytes90*)p, (NativeLayouts.NativeProfileListBase*)p);
+                    Module1.delete(p, 0x10UL);
                     m_docFloorCeilingProfiles = null;
                 }
             }
@@ -110,8 +110,8 @@ namespace RalreRen
                 if (local != null)
                 {
                     NativeLayouts.NativeProfileList* p = local;
-                    RalreRen.Module1.DestroyProfileList((NativeLayouts.Record16Bytes90*)p, (NativeLayouts.NativeProfileListBase*)p);
-                    RalreRen.Module1.delete(p, 0x10UL);
+                    Module1.DestroyProfileList((NativeLayouts.Record16Bytes90*)p, (NativeLayouts.NativeProfileListBase*)p);
+                    Module1.delete(p, 0x10UL);
                     m_docWallProfiles = null;
                 }
             }
@@ -574,7 +574,7 @@ namespace RalreRen
             if (clashEle != null)
             {
                 GC.KeepAlive(this);
-                return GetClashSolidBoundingBox(RalreRen.Module1.ToClashPrimitives(clashEle), revitEle, linkTrans, bCanCreate);
+                return GetClashSolidBoundingBox(Module1.ToClashPrimitives(clashEle), revitEle, linkTrans, bCanCreate);
             }
             return null;
         }

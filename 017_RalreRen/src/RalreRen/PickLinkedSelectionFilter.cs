@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Category;
 
 namespace RalreRen
 {

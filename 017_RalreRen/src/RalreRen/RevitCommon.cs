@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using Welvidor;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Element;
-using BelviLix.Clash.Interop;
 using RalreRen;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,5 @@
 using System;
+using DrareRex;
 using System.Drawing;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Exceptions;

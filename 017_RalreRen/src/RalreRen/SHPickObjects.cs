@@ -1,4 +1,5 @@
 using System;
+using DrareRex;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
@@ -645,14 +646,14 @@ namespace RalreRen
                 RECT curRect;
                 WindowTreeNode child = new WindowTreeNode();
 
-                Module1.rlm(wtb.RootNode, ref TreeNodeWaitFound);
+                Module1.FindOkButtonNode(wtb.RootNode, ref TreeNodeWaitFound);
                 curRect = TreeNodeWaitFound.WindowRec;
-                // A click inside either window rectangle found through Module1.rlm or Module1.rln
+                // A click inside either window rectangle found through Module1.FindOkButtonNode or Module1.FindCancelButtonNode
                 // is left to Revit. Only a click outside both ends the prompt.
                 if (e.Location.X > curRect.right || e.Location.X < curRect.left
                     || e.Location.Y < curRect.top || e.Location.Y > curRect.bottom)
                 {
-                    Module1.rln(wtb.RootNode, ref child);
+                    Module1.FindCancelButtonNode(wtb.RootNode, ref child);
                     curRect = child.WindowRec;
                     if (e.Location.X > curRect.right || e.Location.X < curRect.left
                         || e.Location.Y < curRect.top || e.Location.Y > curRect.bottom)
@@ -690,7 +691,7 @@ namespace RalreRen
             wtb.BuildAllWindowsTree();
             WindowTreeNode TreeNode = new WindowTreeNode();
 
-            Module1.rlm(wtb.RootNode, ref TreeNode);
+            Module1.FindOkButtonNode(wtb.RootNode, ref TreeNode);
             // If no finish button is found, nothing is sent and bDealedByPlug is left unchanged.
             if (TreeNode.Hwnd != IntPtr.Zero)
             {
@@ -937,11 +938,11 @@ namespace RalreRen
                     bBoxXYZ.Max = outline.MinimumPoint;
                     bBoxXYZ.Min = outline.MinimumPoint;
                     //看图方向是从Max到Min
-                    Module1.rlq(bBoxXYZ, outline.MaximumPoint);
-                    Module1.rlq(bBoxXYZ, outline.MaximumPoint + viewDir * 100);
-                    Module1.rlq(bBoxXYZ, outline.MaximumPoint - viewDir * 100);
-                    Module1.rlq(bBoxXYZ, outline.MinimumPoint + viewDir * 100);
-                    Module1.rlq(bBoxXYZ, outline.MinimumPoint - viewDir * 100);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MaximumPoint);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MaximumPoint + viewDir * 100);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MaximumPoint - viewDir * 100);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MinimumPoint + viewDir * 100);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MinimumPoint - viewDir * 100);
                     //这里我们使用Inside滤器，理由与上层是一样的;
                     BoundingBoxIsInsideFilter inFilter = new BoundingBoxIsInsideFilter(new Outline(bBoxXYZ.Min, bBoxXYZ.Max));
                     filter = new LogicalAndFilter(intersfilter, inFilter);
@@ -1011,11 +1012,11 @@ namespace RalreRen
                     bBoxXYZ.Max = outline.MinimumPoint;
                     bBoxXYZ.Min = outline.MinimumPoint;
                     //看图方向是从Max到Min
-                    Module1.rlq(bBoxXYZ, outline.MaximumPoint);
-                    Module1.rlq(bBoxXYZ, outline.MaximumPoint + viewDir * 100);
-                    Module1.rlq(bBoxXYZ, outline.MaximumPoint - viewDir * 100);
-                    Module1.rlq(bBoxXYZ, outline.MinimumPoint + viewDir * 100);
-                    Module1.rlq(bBoxXYZ, outline.MinimumPoint - viewDir * 100);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MaximumPoint);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MaximumPoint + viewDir * 100);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MaximumPoint - viewDir * 100);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MinimumPoint + viewDir * 100);
+                    Module1.ExpandBoundingBox(bBoxXYZ, outline.MinimumPoint - viewDir * 100);
 
                     //这里我们使用Inside滤器，理由与上层是一样的;
                     BoundingBoxIsInsideFilter inFilter = new BoundingBoxIsInsideFilter(new Outline(bBoxXYZ.Min, bBoxXYZ.Max));

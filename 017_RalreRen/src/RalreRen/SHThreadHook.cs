@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using System.Diagnostics;
 using System;
+using DrareRex;
 using System.Runtime.InteropServices;
 
 namespace RalreRen

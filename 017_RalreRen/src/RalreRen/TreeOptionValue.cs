@@ -13,11 +13,8 @@ using Autodesk.Revit.UI;
 
 using Welvidor;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Document;
 
 using System.Windows.Forms;
-using Welvidor.RevitAPI.UI;
-using static Welvidor.RevitAPI.UI.TreeData;
 
 
 using Autodesk.Revit.DB.ExtensibleStorage;

@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Category;
 
 namespace RalreRen
 {

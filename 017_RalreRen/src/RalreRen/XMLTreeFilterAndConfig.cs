@@ -453,27 +453,27 @@ namespace RalreRen
                 }
                 if (dictionary.ContainsKey("ToleranceOfVentilation"))
                 {
-                    configureData.m_softClashToleranceOfVentilation = Module1.lpt(dictionary["ToleranceOfVentilation"].Value);
+                    configureData.m_softClashToleranceOfVentilation = Module1.ParseDecimalString(dictionary["ToleranceOfVentilation"].Value);
                 }
                 if (dictionary.ContainsKey("ToleranceOfPiping"))
                 {
-                    configureData.m_softClashToleranceOfPiping = Module1.lpt(dictionary["ToleranceOfPiping"].Value);
+                    configureData.m_softClashToleranceOfPiping = Module1.ParseDecimalString(dictionary["ToleranceOfPiping"].Value);
                 }
                 if (dictionary.ContainsKey("ToleranceOfConduit"))
                 {
-                    configureData.m_softClashToleranceOfConduit = Module1.lpt(dictionary["ToleranceOfConduit"].Value);
+                    configureData.m_softClashToleranceOfConduit = Module1.ParseDecimalString(dictionary["ToleranceOfConduit"].Value);
                 }
                 if (dictionary.ContainsKey("ToleranceOfElectricalA"))
                 {
-                    configureData.m_softClashToleranceOfElectrical_a = Module1.lpt(dictionary["ToleranceOfElectricalA"].Value);
+                    configureData.m_softClashToleranceOfElectrical_a = Module1.ParseDecimalString(dictionary["ToleranceOfElectricalA"].Value);
                 }
                 if (dictionary.ContainsKey("ToleranceOfElectricalB"))
                 {
-                    configureData.m_softClashToleranceOfElectrical_b = Module1.lpt(dictionary["ToleranceOfElectricalB"].Value);
+                    configureData.m_softClashToleranceOfElectrical_b = Module1.ParseDecimalString(dictionary["ToleranceOfElectricalB"].Value);
                 }
                 if (dictionary.ContainsKey("ToleranceOfElectricalC"))
                 {
-                    configureData.m_softClashToleranceOfElectrical_c = Module1.lpt(dictionary["ToleranceOfElectricalC"].Value);
+                    configureData.m_softClashToleranceOfElectrical_c = Module1.ParseDecimalString(dictionary["ToleranceOfElectricalC"].Value);
                 }
                 else
                 {
@@ -483,11 +483,11 @@ namespace RalreRen
                 }
                 if (dictionary.ContainsKey("PipingLessThan"))
                 {
-                    configureData.m_softClashPipingLessThan = Module1.lpt(dictionary["PipingLessThan"].Value);
+                    configureData.m_softClashPipingLessThan = Module1.ParseDecimalString(dictionary["PipingLessThan"].Value);
                 }
                 if (dictionary.ContainsKey("ConduitLessThan"))
                 {
-                    configureData.m_softClashConduitLessThan = Module1.lpt(dictionary["ConduitLessThan"].Value);
+                    configureData.m_softClashConduitLessThan = Module1.ParseDecimalString(dictionary["ConduitLessThan"].Value);
                 }
                 if (dictionary.ContainsKey("IsSupportSoftClash"))
                 {
@@ -525,7 +525,7 @@ namespace RalreRen
                 }
                 if (dictionary.ContainsKey("HardClashTolerance"))
                 {
-                    configureData.m_hardClashTolerance = Module1.lpt(dictionary["HardClashTolerance"].Value);
+                    configureData.m_hardClashTolerance = Module1.ParseDecimalString(dictionary["HardClashTolerance"].Value);
                 }
             }
             catch (Exception)

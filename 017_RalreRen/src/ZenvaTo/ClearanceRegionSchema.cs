@@ -317,7 +317,7 @@ namespace ZenvaTo {
 
             // The resolver is hooked only for this one read so serialized type names can find
             // their assemblies.
-            ResolveEventHandler eventHandler = new ResolveEventHandler(AssemblyResolver.MyResolveEventHandler);
+            ResolveEventHandler eventHandler = new ResolveEventHandler(Module1.ResolveAssemblyByName);
             AppDomain.CurrentDomain.AssemblyResolve += eventHandler;
 
             MemoryStream ms = new MemoryStream(bytes.ToArray());

@@ -20,6 +20,8 @@ namespace Autodesk.Revit.DB
         public bool IsEmpty => items.Count == 0;
         public void Append(Edge item) => items.Add(item);
         public Edge get_Item(int index) => items[index];
+        [System.Runtime.CompilerServices.IndexerName("Items")]
+        public Edge this[int index] => items[index];
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 }

@@ -19,6 +19,8 @@ namespace Autodesk.Revit.DB
         public int Size => items.Count;
         public bool IsEmpty => items.Count == 0;
         public EdgeArray get_Item(int index) => items[index];
+        [System.Runtime.CompilerServices.IndexerName("Items")]
+        public EdgeArray this[int index] => items[index];
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 }

@@ -20,6 +20,7 @@ namespace Autodesk.Revit.DB
         public bool IsValidObject => true;
         internal abstract bool Test(Element element);
         public bool PassesElement(Element element) => Test(element) != Inverted;
+        public bool PassesFilter(Element element) => PassesElement(element);
         public bool PassesElement(Document document, ElementId elementId) => PassesElement(document.GetElement(elementId));
         public void Dispose() { }
     }

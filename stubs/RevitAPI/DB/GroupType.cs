@@ -16,5 +16,6 @@ namespace Autodesk.Revit.DB
     public class GroupType : ElementType
     {
         internal GroupType() { }
+        public GroupSet Groups { get { var set = new GroupSet(); foreach (var g in Document.elements.Values.OfType<Group>().Where(g => g.GroupType == this)) set.Insert(g); return set; } }
     }
 }

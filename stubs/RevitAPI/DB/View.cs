@@ -28,6 +28,9 @@ namespace Autodesk.Revit.DB
         public Level GenLevel => Document?.GetElement(levelId) as Level;
         public SketchPlane SketchPlane { get; set; }
         public DisplayStyle DisplayStyle { get; set; } = DisplayStyle.Wireframe;
+        private ViewDisplayModel displayModel = new ViewDisplayModel();
+        public ViewDisplayModel GetViewDisplayModel() => displayModel.Copy();
+        public void SetViewDisplayModel(ViewDisplayModel model) => displayModel = model.Copy();
         public ViewDiscipline Discipline { get; set; } = ViewDiscipline.Coordination;
         public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Coarse;
         public ElementId ViewTemplateId { get; set; } = ElementId.InvalidElementId;

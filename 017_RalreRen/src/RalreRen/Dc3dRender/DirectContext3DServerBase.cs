@@ -6,6 +6,7 @@ namespace RalreRen.Dc3dRender {
 	using System.Collections.Generic;
 	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
+	using View = Autodesk.Revit.DB.View;
 
 
 	/// <summary>

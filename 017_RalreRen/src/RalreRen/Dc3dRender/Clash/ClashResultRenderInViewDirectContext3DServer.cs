@@ -71,6 +71,18 @@ namespace RalreRen.Dc3dRender.Clash {
             System.GC.KeepAlive(this);
             return outline;
         }
+        /// <summary>
+        /// Gives each clash mesh the colour of its kind; the buffers are rebuilt by the caller.
+        /// </summary>
+        public virtual void SetColor(ColorWithTransparency softColor, ColorWithTransparency hardColor) {
+            foreach (MeshInfo meshInfo in this._renderId2MeshInfo.Values) {
+                MeshInfoClashResult clashMesh = meshInfo as MeshInfoClashResult;
+                if (clashMesh != null) {
+                    clashMesh.SetColor(clashMesh.IfSoftCollision ? softColor : hardColor);
+                }
+            }
+        }
+
         public virtual void SetRenderEnabled([MarshalAs(UnmanagedType.U1)] bool ifRenderEnabled) {
             _ifRenderEnabled = ifRenderEnabled;
         }
