@@ -111,6 +111,34 @@ internal unsafe partial class Module1
     [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void* ltr(Blob010Size16* self, long* key);
     [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void rjj(bam* self);
     [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rlf(Block16E* left, Block16E* right);
+    // The clash kernel: element and pair containers, element geometry as boxes, the broad and the narrow phase.
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern ElementContainer* ConstructElementContainer(ElementContainer* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern ClashPairContainer* ConstructClashPairContainer(ClashPairContainer* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern BroadPhaseInterface* ConstructBroadPhaseInterface(BroadPhaseInterface* self, ElementContainer* elements, ClashPairContainer* pairs);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void DestroyElementContainer(ElementContainer* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void DestroyClashPairContainer(ClashPairContainer* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern ClashPrimitives* CreateClashPrimitives();
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void ClashPrimitivesAddBox(ClashPrimitives* self, double x0, double y0, double z0, double x1, double y1, double z1);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern int ClashPrimitivesCount(ClashPrimitives* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern ClashElement* ElementContainerAdd(ElementContainer* self, int index, int group, ClashPrimitives* primitives);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern int ElementContainerRemove(ElementContainer* self, ClashPairContainer* pairs, int index);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern long ElementContainerCount(ElementContainer* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern ClashElement* ElementContainerAt(ElementContainer* self, long i);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern ClashPrimitives* ToClashPrimitives(ClashElement* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern int ClashElementIndex(ClashElement* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern long ClashPairCount(ClashPairContainer* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern ClashPair* ClashPairAt(ClashPairContainer* self, long i);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern int ClashPairElementIndex(ClashPair* self, int which);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern int ClashPairType(ClashPair* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern double ClashPairDistance(ClashPair* self);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern long BroadPhaseRun(BroadPhaseInterface* self, double expand);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern int NarrowPhaseTest(ClashPair* pair, double hardTolerance, double softTolerance, int supportSoft);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern long ClashPairContainerCompact(ClashPairContainer* self);
+
+    // The clearance maps of the narrow phase (their bodies were native code of the module).
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void DestroyInsulationMap(Record16Bytes88* self, NativeInsulationMapBase* map);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void DestroySymbolBoxList(Record16Bytes94* self, NativeSymbolBoxListBase* list);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void DestroyProfileList(Record16Bytes90* self, NativeProfileListBase* list);
 }
 
 /// <summary>How far the native start-up of the module has come.</summary>

@@ -1,7 +1,7 @@
 // Host runner standing in for Revit: reads the runner's model file into a stand-in Document.
 // One element a line, fields separated by blanks (quote a value that holds blanks):
 //   <id> <class> [name="..."] [category=OST_... or its number] [level=<id>] [type=<id>] [family=<id>]
-//        [point=x,y,z] [curve=x,y,z;x,y,z] [elevation=<feet>] [active] [p:<name>=<value>] ...
+//        [point=x,y,z] [curve=x,y,z;x,y,z] [box=x,y,z;x,y,z (a solid's corners)] [elevation=<feet>] [active] [p:<name>=<value>] ...
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
 // A parameter value is a number (stored as double), i:<int>, id:<element id>, or text; a parameter
 // named after a BuiltInParameter is that built-in parameter. Lengths are in feet, as Revit keeps them.
@@ -67,6 +67,10 @@ namespace RevitHost
                     case "family": ((FamilySymbol)e).familyId = Id(value); break;
                     case "elevation": ((Level)e).Elevation = Number(value); break;
                     case "point": e.location = new LocationPoint(Point(value), 0); break;
+                    case "box":
+                        var corners = value.Split(';').Select(Point).ToList();
+                        e.shapeBox = new BoundingBoxXYZ { Min = corners[0], Max = corners[1] };
+                        break;
                     case "curve":
                         var pts = value.Split(';').Select(Point).ToList();
                         curve = pts.Count == 3 ? (Curve)Arc.Create(pts[0], pts[1], pts[2]) : Line.CreateBound(pts[0], pts[1]);

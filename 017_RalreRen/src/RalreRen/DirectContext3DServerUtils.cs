@@ -73,10 +73,10 @@ namespace RalreRen
         }
 
         /// <summary>
-        /// Unregister one server from the active server.
+        /// Unregister one server from the active server; true when it was found and removed.
         /// <para>If also want to remove it from the scene, you should invoke Document.Regenerate to do that.</para>
         /// </summary>
-        public static void UnregisterDirectContext3DServer(Guid serverId, bool updateViews)
+        public static bool UnregisterDirectContext3DServer(Guid serverId, bool updateViews)
         {
             ExternalService externalService = ExternalServiceRegistry.GetService(ExternalServices.BuiltInExternalServices.DirectContext3DService);
             MultiServerService multiServerService = externalService as MultiServerService;
@@ -108,7 +108,9 @@ namespace RalreRen
                     UIDocument uiDocument = new UIDocument(document);
                     uiDocument.UpdateAllOpenViews();
                 }
+                return document != null;
             }
+            return false;
         }
 
         /// <summary>

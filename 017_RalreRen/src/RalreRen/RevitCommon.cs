@@ -3128,7 +3128,7 @@ namespace RalreRen
         /// </summary>
         /// <param name="curves"></param>
         /// <returns></returns>
-        public static BoundingBoxXYZ CalculateBoundingBoxForCurves(List<Curve> curves)
+        public static BoundingBoxXYZ CalculateBoundingBoxForCurves(IList<Curve> curves)
         {
             if (curves != null && curves.Count > 0)
             {

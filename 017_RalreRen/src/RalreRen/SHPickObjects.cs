@@ -21,7 +21,7 @@ namespace RalreRen
     /// so only one pick session can run at a time. Each entry point calls Initialize first and End
     /// on every exit path.
     /// </summary>
-    public class SHPickObjects
+    public partial class SHPickObjects
     {
         #region 外部属性
         /// <summary>

@@ -51,8 +51,25 @@ namespace Autodesk.Revit.DB
         public ElementId ChangeTypeId(ElementId typeId) { var old = this.typeId; Document?.Change(this, "Type", () => this.typeId = old); this.typeId = typeId; return Id; }
         public bool IsHidden(View view) => view != null && view.hidden.Contains(Id);
         public bool CanBeHidden(View view) => true;
+        /// <summary>The box of an element's solid: given by the model file (box=), or a curve element's curve
+        /// grown by half its diameter, width or height. The stand-in keeps solids as boxes.</summary>
+        internal BoundingBoxXYZ shapeBox;
+        internal BoundingBoxXYZ ShapeBox()
+        {
+            if (shapeBox != null) return shapeBox;
+            if (!(location is LocationCurve lc)) return null;
+            double Size(BuiltInParameter p) => get_Parameter(p)?.AsDouble() ?? 0;
+            double d = Math.Max(Math.Max(Size(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM), Size(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER)),
+                Math.Max(Size(BuiltInParameter.RBS_CURVE_WIDTH_PARAM), Size(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM)));
+            if (d <= 0) return null;
+            var pts = lc.Curve.Tessellate();
+            var r = new XYZ(d / 2, d / 2, d / 2);
+            return new BoundingBoxXYZ { Min = new XYZ(pts.Min(p => p.X), pts.Min(p => p.Y), pts.Min(p => p.Z)) - r, Max = new XYZ(pts.Max(p => p.X), pts.Max(p => p.Y), pts.Max(p => p.Z)) + r };
+        }
         public virtual BoundingBoxXYZ get_BoundingBox(View view)
         {
+            var shape = ShapeBox();
+            if (shape != null) return new BoundingBoxXYZ { Min = shape.Min, Max = shape.Max };
             if (location is LocationPoint lp) return new BoundingBoxXYZ { Min = lp.Point, Max = lp.Point };
             if (location is LocationCurve lc)
             {
@@ -61,7 +78,17 @@ namespace Autodesk.Revit.DB
             }
             return null;
         }
-        public GeometryElement get_Geometry(Options options) => new GeometryElement();
+        public GeometryElement get_Geometry(Options options)
+        {
+            var geometry = new GeometryElement();
+            var box = ShapeBox();
+            if (box != null)
+            {
+                var d = box.Max - box.Min;
+                geometry.objects.Add(new Solid { box = new BoundingBoxXYZ { Min = box.Min, Max = box.Max }, volume = d.X * d.Y * d.Z }.WithBoxFaces());
+            }
+            return geometry;
+        }
         public Entity GetEntity(Schema schema) => entities.TryGetValue(schema.GUID, out var e) ? new Entity(e) : new Entity();
         public void SetEntity(Entity entity)
         {

@@ -4,7 +4,7 @@ using Autodesk.Revit.DB.ExternalService;
 
 namespace RalreRen.Dc3dRender
 {
-    public class DirectContext3DServerService
+    public partial class DirectContext3DServerService
     {
         private static DirectContext3DServerService _instance;
 

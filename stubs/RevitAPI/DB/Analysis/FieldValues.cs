@@ -17,6 +17,8 @@ namespace Autodesk.Revit.DB.Analysis
     public class FieldValues
     {
         public FieldValues(IList<ValueAtPoint> values) { Values = values; }
+        public FieldValues(IList<VectorAtPoint> vectors) { Vectors = vectors; }
+        public IList<VectorAtPoint> Vectors { get; }
         public IList<ValueAtPoint> Values { get; }
     }
 }

@@ -54,6 +54,13 @@ namespace Autodesk.Revit.UI.Selection
             }
             return list;
         }
+        /// <summary>The preselected references stay picked, with the picks added.</summary>
+        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt, IList<Reference> pPreSelected)
+        {
+            var list = new List<Reference>(pPreSelected ?? new List<Reference>());
+            list.AddRange(PickObjects(objectType, selectionFilter, statusPrompt));
+            return list;
+        }
         public IList<Element> PickElementsByRectangle() => PickElementsByRectangle(null, "");
         public IList<Element> PickElementsByRectangle(string statusPrompt) => PickElementsByRectangle(null, statusPrompt);
         public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter) => PickElementsByRectangle(selectionFilter, "");
