@@ -915,14 +915,14 @@ namespace Welvidor.BelviLix.ClashDetection
             //  开启冲突BCF报告弹窗界面
             ClashRangeDirector newClashBFCTool = new ClashRangeDirector(_uidoc, GetClashManager().GetClashSettingData());
             // 获取文档名称
-            Dictionary<String, String> projectNames = ClashInteractionManager.GetProjectNames(_uidoc);
-            Dictionary<String, String> guidToName = ClashInteractionManager.GetProjectGUIDToNames(_uidoc);
+            Dictionary<String, String> projectNames = ClearanceInteractionManager.GetProjectNames(_uidoc);
+            Dictionary<String, String> guidToName = ClearanceInteractionManager.GetProjectGUIDToNames(_uidoc);
 
             //获取视图中的标高名称
-            List<String> levels = ClashInteractionManager.GetLevelNames(_uidoc);
+            List<String> levels = ClearanceInteractionManager.GetLevelNames(_uidoc);
 
             // 是否存在预选对象
-            bool hasPreselectedObject = ClashInteractionManager.HasPreselectedObject(_uidoc);
+            bool hasPreselectedObject = ClearanceInteractionManager.HasPreselectedObject(_uidoc);
             // 打开BCF界面
             bool result = newClashBFCTool.showDialog(projectNames,
                                                                         guidToName,

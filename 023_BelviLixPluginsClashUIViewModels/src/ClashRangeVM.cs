@@ -81,10 +81,10 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             {
                 TreeFilterCollector docTreeFilterCollector = m_clashSettingData.GetTreeFilterCollector(m_iDocHashCode);
                 if(docTreeFilterCollector != null && docTreeFilterCollector.m_allFilters != null 
-                    && docTreeFilterCollector.m_allFilters.ContainsKey(TreeIndex.ProjectIndex))
+                    && docTreeFilterCollector.m_allFilters.ContainsKey(TreeIndex.SelectionProject))
                 {
-                    TreeFilter projectTreeFilter = docTreeFilterCollector.m_allFilters[TreeIndex.ProjectIndex];
-                    List<string> valuesOption = projectTreeFilter.GetValuesByTreeOption(TreeOption.Include);
+                    TreeFilter projectTreeFilter = docTreeFilterCollector.m_allFilters[TreeIndex.SelectionProject];
+                    List<string> valuesOption = projectTreeFilter.GetValuesByTreeOption(TreeOption.Project);
                     if(valuesOption != null && valuesOption.Count > 0 && m_ProjectGUIDToNames != null)
                     {
                         List<string> validNames = new List<string>();

@@ -154,10 +154,10 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
     private void InitTreeIndex()
     {
       //注意此处的顺序要与扫描的结果对应,注意
-      m_mepTreeIndex = new List<TreeIndex> { TreeIndex.TREE_VENTIALTION, TreeIndex.TREE_PIPING, TreeIndex.TREE_ELECTRICAL, TreeIndex.TREE_GENERIC_MODEL };
+      m_mepTreeIndex = new List<TreeIndex> { TreeIndex.SelectionAVentilation, TreeIndex.SelectionAPiping, TreeIndex.SelectionAElectrical, TreeIndex.SelectionAGenericModel };
       // These are the Selection B slots. The *_SYSTEM names here are whole-discipline trees, not
       // the system check lists, which use the *_SYSTEM_FILTER slots.
-      m_allTreeIndex = new List<TreeIndex> { TreeIndex.TREE_VENTIALTION_SYSTEM, TreeIndex.TREE_PIPING_SYSTEM, TreeIndex.TREE_ELE_SYSTEM, TreeIndex.TREE_ARCHITECTURAL, TreeIndex.TREE_STRUCTURE, TreeIndex.TREE_GENERIC_MODEL_FILTER};
+      m_allTreeIndex = new List<TreeIndex> { TreeIndex.SelectionBVentilation, TreeIndex.SelectionBPiping, TreeIndex.SelectionBElectrical, TreeIndex.SelectionBArchitectural, TreeIndex.SelectionBStructural, TreeIndex.SelectionBGenericModel};
     }
 
     #region property
@@ -238,13 +238,13 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
 
         // Assigning this property before LoadSystemData has created m_dicTreeIndexToSystemData
         // would fail. Assign the lists only after the dictionary exists.
-        if (!m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.TREE_PIPING_SYSTEM_FILTER))
+        if (!m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.SystemPiping))
         {
-          m_dicTreeIndexToSystemData.Add(TreeIndex.TREE_PIPING_SYSTEM_FILTER, value);
+          m_dicTreeIndexToSystemData.Add(TreeIndex.SystemPiping, value);
         }
         else
         {
-          m_dicTreeIndexToSystemData[TreeIndex.TREE_PIPING_SYSTEM_FILTER] = value;
+          m_dicTreeIndexToSystemData[TreeIndex.SystemPiping] = value;
         }
 
         OnPropertyChanged("PipingSystemTreeItems");
@@ -259,13 +259,13 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
 
         // Like the piping setter, this replaces the dictionary entry, so ClashSelectionIsOK and
         // ConvertSystemStatusToFilters see the same list as the UI.
-        if (!m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.TREE_VENTIALTION_SYSTEM_FILTER))
+        if (!m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.SystemVentilation))
         {
-          m_dicTreeIndexToSystemData.Add(TreeIndex.TREE_VENTIALTION_SYSTEM_FILTER, value);
+          m_dicTreeIndexToSystemData.Add(TreeIndex.SystemVentilation, value);
         }
         else
         {
-          m_dicTreeIndexToSystemData[TreeIndex.TREE_VENTIALTION_SYSTEM_FILTER] = value;
+          m_dicTreeIndexToSystemData[TreeIndex.SystemVentilation] = value;
         }
         OnPropertyChanged("VentilationSystemItems");
       }
@@ -809,28 +809,28 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
       // A checked ventilation or piping tree with every system unchecked would filter everything
       // out, so that case is rejected. When no system list exists for the discipline, the flag
       // stays true.
-      List<TreeIndex> sysTreeIdx = new List<TreeIndex> { TreeIndex.TREE_PIPING, TreeIndex.TREE_VENTIALTION, TreeIndex.TREE_PIPING_SYSTEM, TreeIndex.TREE_VENTIALTION_SYSTEM };
+      List<TreeIndex> sysTreeIdx = new List<TreeIndex> { TreeIndex.SelectionAPiping, TreeIndex.SelectionAVentilation, TreeIndex.SelectionBPiping, TreeIndex.SelectionBVentilation };
       bool bHasVentiSys = true;
       bool bHasPipeSys = true;
       foreach (TreeIndex idx in sysTreeIdx)
       {
-        if (idx == TreeIndex.TREE_VENTIALTION || idx == TreeIndex.TREE_VENTIALTION_SYSTEM)
+        if (idx == TreeIndex.SelectionAVentilation || idx == TreeIndex.SelectionBVentilation)
         {
           if (dicTreeIndexToIsChecked.ContainsKey(idx) && dicTreeIndexToIsChecked[idx] == true)
           {
-            if (m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.TREE_VENTIALTION_SYSTEM_FILTER))
+            if (m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.SystemVentilation))
             {
-              bHasVentiSys = SystemFilterIsChecked(m_dicTreeIndexToSystemData[TreeIndex.TREE_VENTIALTION_SYSTEM_FILTER]);
+              bHasVentiSys = SystemFilterIsChecked(m_dicTreeIndexToSystemData[TreeIndex.SystemVentilation]);
             }
           }
         }
-        else if (idx == TreeIndex.TREE_PIPING || idx == TreeIndex.TREE_PIPING_SYSTEM)
+        else if (idx == TreeIndex.SelectionAPiping || idx == TreeIndex.SelectionBPiping)
         {
           if (dicTreeIndexToIsChecked.ContainsKey(idx) && dicTreeIndexToIsChecked[idx] == true)
           {
-            if (m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.TREE_PIPING_SYSTEM_FILTER))
+            if (m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.SystemPiping))
             {
-              bHasPipeSys = SystemFilterIsChecked(m_dicTreeIndexToSystemData[TreeIndex.TREE_PIPING_SYSTEM_FILTER]);
+              bHasPipeSys = SystemFilterIsChecked(m_dicTreeIndexToSystemData[TreeIndex.SystemPiping]);
             }
           }
         }
@@ -915,9 +915,9 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
     {
       // Category data is keyed by project, then by discipline. The system maps are keyed by
       // project. GetElementTree filters all three by the checked projects.
-      m_CataAndFamliyData = ClashInteractionManager.GetCategoryAndFamilyData(_uiDoc);
-      m_ventiSystems = ClashInteractionManager.GetMepSystems(_uiDoc, ClashDiscipline.CLASH_DISCIPLINE_VENTILATION);
-      m_pipeSystems = ClashInteractionManager.GetMepSystems(_uiDoc, ClashDiscipline.CLASH_DISCIPLINE_PIPING);
+      m_CataAndFamliyData = ClearanceInteractionManager.GetCategoryAndFamilyData(_uiDoc);
+      m_ventiSystems = ClearanceInteractionManager.GetMepSystems(_uiDoc, ClashDiscipline.Ventilation);
+      m_pipeSystems = ClearanceInteractionManager.GetMepSystems(_uiDoc, ClashDiscipline.Piping);
     }
 
     /// <summary>
@@ -962,15 +962,15 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         }
 
         m_dicDisciToElementTree = new Dictionary<ClashDiscipline, TreeEleNode>();
-        List<TreeOption> MepFilterOption = new List<TreeOption>() {TreeOption.TREE_OPTION_STYLISH, TreeOption.TREE_OPTION_FAMILY};
-        List<TreeOption> ArchFilterOption = new List<TreeOption>() { TreeOption.TREE_OPTION_STYLISH };
+        List<TreeOption> MepFilterOption = new List<TreeOption>() {TreeOption.Category, TreeOption.Family};
+        List<TreeOption> ArchFilterOption = new List<TreeOption>() { TreeOption.Category };
         List<TreeOption> tmpOption = null;
         foreach (KeyValuePair<ClashDiscipline, List<TreeElement>> elementCatory in m_dicDisciTotreeElements)
         {
           // Structure and architecture are grouped by the stylish option only. Every other
           // discipline is grouped by both stylish and family, which matches the options
           // CreatTreeFilter gives each slot.
-          if (elementCatory.Key == ClashDiscipline.CLASH_DISCIPLINE_STRUCTURE || elementCatory.Key == ClashDiscipline.CLASH_DISCIPLINE_ARCHITECTURAL)
+          if (elementCatory.Key == ClashDiscipline.Structural || elementCatory.Key == ClashDiscipline.Architectural)
           {
             tmpOption = ArchFilterOption;           
           }
@@ -980,27 +980,27 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
           }
 
           String rootDisplay = MCClashRes.Discipline_Unkown;
-          if (elementCatory.Key == ClashDiscipline.CLASH_DISCIPLINE_STRUCTURE)
+          if (elementCatory.Key == ClashDiscipline.Structural)
           {
             rootDisplay = MCClashRes.Discipline_Structural;
           }
-          else if (elementCatory.Key == ClashDiscipline.CLASH_DISCIPLINE_ARCHITECTURAL)
+          else if (elementCatory.Key == ClashDiscipline.Architectural)
           {
             rootDisplay = MCClashRes.Discipline_Architectural;
           }
-          else if (elementCatory.Key == ClashDiscipline.CLASH_DISCIPLINE_PIPING)
+          else if (elementCatory.Key == ClashDiscipline.Piping)
           {
             rootDisplay = MCClashRes.Discipline_Piping;
           }
-          else if (elementCatory.Key == ClashDiscipline.CLASH_DISCIPLINE_VENTILATION)
+          else if (elementCatory.Key == ClashDiscipline.Ventilation)
           {
             rootDisplay = MCClashRes.Discipline_Ventilation;
           }
-          else if (elementCatory.Key == ClashDiscipline.CLASH_DISCIPLINE_ELECTRICAL)
+          else if (elementCatory.Key == ClashDiscipline.Electrical)
           {
             rootDisplay = MCClashRes.Discipline_Electrical;
           }
-          else if (elementCatory.Key == ClashDiscipline.CLASH_DISCIPLINE_GENERIC_MODEL)
+          else if (elementCatory.Key == ClashDiscipline.GenericModel)
           {
             rootDisplay = MCClashRes.Discipline_GenericModel;
           }
@@ -1026,7 +1026,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             treeElements.AddRange(item.Value);
           }
         }
-        m_dicDisciToSystemTreeElements.Add(ClashDiscipline.CLASH_DISCIPLINE_VENTILATION, treeElements);
+        m_dicDisciToSystemTreeElements.Add(ClashDiscipline.Ventilation, treeElements);
       }
 
       if (m_pipeSystems != null && m_pipeSystems.Count > 0)
@@ -1039,11 +1039,11 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             treeElements.AddRange(item.Value);
           }
         }
-        m_dicDisciToSystemTreeElements.Add(ClashDiscipline.CLASH_DISCIPLINE_PIPING, treeElements);
+        m_dicDisciToSystemTreeElements.Add(ClashDiscipline.Piping, treeElements);
       }
 
       m_dicSystemDisciToElementTree = new Dictionary<ClashDiscipline, TreeEleNode>();
-      List<TreeOption> systemTreeOptions = new List<TreeOption>() { TreeOption.TREE_OPTION_SYSTEM };
+      List<TreeOption> systemTreeOptions = new List<TreeOption>() { TreeOption.System };
       foreach (KeyValuePair<ClashDiscipline, List<TreeElement>> item in m_dicDisciToSystemTreeElements)
       {
         TreeEleNode treeEleNode = null;
@@ -1062,7 +1062,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
     /// <returns></returns>
     private bool InitProjectInfo()
     {
-      Dictionary<string, string> projectToNames = ClashInteractionManager.GetProjectGUIDToNames(m_uiDoc);
+      Dictionary<string, string> projectToNames = ClearanceInteractionManager.GetProjectGUIDToNames(m_uiDoc);
       m_ClashProjectItems = new List<CheckBoxItem>();
       m_projectCheckedStatus = new Dictionary<string, bool>();
       foreach (KeyValuePair<string, string> item in projectToNames)
@@ -1098,7 +1098,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
       {
         return;
       }
-      if (allFilters == null || !allFilters.ContainsKey(TreeIndex.TREE_PROJECT))
+      if (allFilters == null || !allFilters.ContainsKey(TreeIndex.SelectionProject))
       {
         return;
       }
@@ -1108,12 +1108,12 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         m_projectCheckedStatus[item.CheckValue] = false;
         item.IsChecked = false;
       }
-      TreeFilter projectFilter = allFilters[TreeIndex.TREE_PROJECT];
+      TreeFilter projectFilter = allFilters[TreeIndex.SelectionProject];
       if (projectFilter == null)
       {
         return;
       }
-      List<string> clashProjectList = projectFilter.GetValuesByTreeOption(TreeOption.TREE_OPTION_PROJECT);
+      List<string> clashProjectList = projectFilter.GetValuesByTreeOption(TreeOption.Project);
       List<CheckBoxItem> projectItems = new List<CheckBoxItem>();
       CheckBoxItem firstSelectItem = null;
       foreach (CheckBoxItem item in m_ClashProjectItems)
@@ -1159,48 +1159,48 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
 
           archTreeNodes.AddRange(retTreeNodes);
 
-          if (item.Key == ClashDiscipline.CLASH_DISCIPLINE_ARCHITECTURAL)
+          if (item.Key == ClashDiscipline.Architectural)
           {
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_ARCHITECTURAL, retTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBArchitectural, retTreeNodes);
             continue;
           }
-          else if (item.Key == ClashDiscipline.CLASH_DISCIPLINE_STRUCTURE)
+          else if (item.Key == ClashDiscipline.Structural)
           {
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_STRUCTURE, retTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBStructural, retTreeNodes);
             continue;
           }
-          else if (item.Key == ClashDiscipline.CLASH_DISCIPLINE_VENTILATION)
+          else if (item.Key == ClashDiscipline.Ventilation)
           {
             // The original ventilation tree is stored in the Selection B slot, and the copy in the
             // Selection A slot.
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_VENTIALTION_SYSTEM, retTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBVentilation, retTreeNodes);
             List<TreeNode> copyTreeNodes = DeepCopyTreeNodeList(retTreeNodes);
             mepTreeNodes.AddRange(copyTreeNodes);
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_VENTIALTION, copyTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionAVentilation, copyTreeNodes);
             continue;
           }
-          else if (item.Key == ClashDiscipline.CLASH_DISCIPLINE_PIPING)
+          else if (item.Key == ClashDiscipline.Piping)
           {
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_PIPING_SYSTEM, retTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBPiping, retTreeNodes);
             List<TreeNode> copyTreeNodes = DeepCopyTreeNodeList(retTreeNodes);
             mepTreeNodes.AddRange(copyTreeNodes);
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_PIPING, copyTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionAPiping, copyTreeNodes);
             continue;
           }
-          else if (item.Key == ClashDiscipline.CLASH_DISCIPLINE_ELECTRICAL)
+          else if (item.Key == ClashDiscipline.Electrical)
           {
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_ELE_SYSTEM, retTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBElectrical, retTreeNodes);
             List<TreeNode> copyTreeNodes = DeepCopyTreeNodeList(retTreeNodes);
             mepTreeNodes.AddRange(copyTreeNodes);
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_ELECTRICAL, copyTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionAElectrical, copyTreeNodes);
             continue;
           }
-          else if (item.Key == ClashDiscipline.CLASH_DISCIPLINE_GENERIC_MODEL)
+          else if (item.Key == ClashDiscipline.GenericModel)
           {
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_GENERIC_MODEL_FILTER, retTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBGenericModel, retTreeNodes);
             List<TreeNode> copyTreeNodes = DeepCopyTreeNodeList(retTreeNodes);
             mepTreeNodes.AddRange(copyTreeNodes);
-            m_dicTreeIndexToTrees.Add(TreeIndex.TREE_GENERIC_MODEL, copyTreeNodes);
+            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionAGenericModel, copyTreeNodes);
             continue;
           }
         }
@@ -1209,14 +1209,14 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         allRoot.DisplayName = MCClashRes.UI_SelectionB;
         // The value is a fixed key and is independent of the localized display name.
         allRoot.Value = "Selection B";
-        allRoot.Option = TreeOption.TREE_OPTION_NULL;
+        allRoot.Option = TreeOption.Invalid;
         allRoot.Children = archTreeNodes;
         m_AllCategoryTreeNodes.Add(allRoot);
 
         TreeNode mepRoot = new TreeNode();
         mepRoot.DisplayName = MCClashRes.UI_SelectionA;
         mepRoot.Value = "Selection A";
-        mepRoot.Option = TreeOption.TREE_OPTION_NULL;
+        mepRoot.Option = TreeOption.Invalid;
         mepRoot.Children = mepTreeNodes;
         m_MepCategoryTreeNodes.Add(mepRoot);
 
@@ -1244,16 +1244,16 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             }
           }
 
-          if (item.Key == ClashDiscipline.CLASH_DISCIPLINE_VENTILATION)
+          if (item.Key == ClashDiscipline.Ventilation)
           {
             // The key is added here, and the setter on the next line then finds it and replaces
             // the entry with the same list.
-            m_dicTreeIndexToSystemData.Add(TreeIndex.TREE_VENTIALTION_SYSTEM_FILTER, systemItems);
+            m_dicTreeIndexToSystemData.Add(TreeIndex.SystemVentilation, systemItems);
             VentilationSystemItems = systemItems;
           }
-          if (item.Key == ClashDiscipline.CLASH_DISCIPLINE_PIPING)
+          if (item.Key == ClashDiscipline.Piping)
           {
-            m_dicTreeIndexToSystemData.Add(TreeIndex.TREE_PIPING_SYSTEM_FILTER, systemItems);
+            m_dicTreeIndexToSystemData.Add(TreeIndex.SystemPiping, systemItems);
             PipingSystemTreeItems = systemItems;
           }
         }
@@ -1336,7 +1336,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         {
           bool bHasCheckItem = false;
           List<CheckBoxItem> systemItems = m_dicTreeIndexToSystemData[item.Key];
-          List<String> systemValues = treeFilter.GetValuesByTreeOption(TreeOption.TREE_OPTION_SYSTEM);
+          List<String> systemValues = treeFilter.GetValuesByTreeOption(TreeOption.System);
           foreach (CheckBoxItem systemItem in systemItems)
           {
             if (systemValues.Contains(systemItem.CheckValue))
@@ -1350,11 +1350,11 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
           {
             // A new list reference is assigned so that binding refreshes the check boxes.
             systemItems = UpdateSystemItems(systemItems);
-            if (item.Key == TreeIndex.TREE_VENTIALTION_SYSTEM_FILTER)
+            if (item.Key == TreeIndex.SystemVentilation)
             {
               VentilationSystemItems = systemItems;
             }
-            if (item.Key == TreeIndex.TREE_PIPING_SYSTEM_FILTER)
+            if (item.Key == TreeIndex.SystemPiping)
             {
               PipingSystemTreeItems = systemItems;
             }
@@ -1370,7 +1370,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         return;
       }
       
-      if (treeNode.Option == TreeOption.TREE_OPTION_NULL && treeNode.Children.Count > 0)
+      if (treeNode.Option == TreeOption.Invalid && treeNode.Children.Count > 0)
       {
         foreach (TreeNode child in treeNode.Children)
         {
@@ -1405,7 +1405,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
       {
         return;
       }
-      if (treeNode.Children.Count > 0 && treeNode.Children[0].Option == TreeOption.TREE_OPTION_NULL)
+      if (treeNode.Children.Count > 0 && treeNode.Children[0].Option == TreeOption.Invalid)
       {
         treeNode.IsExtended = true;
       }
@@ -1578,7 +1578,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         {
           allFilters = new Dictionary<TreeIndex, TreeFilter>();
         }
-        allFilters.Add(TreeIndex.TREE_PROJECT, projectFilter);
+        allFilters.Add(TreeIndex.SelectionProject, projectFilter);
       }
       TreeFilterCollector treeFilterCollector = new TreeFilterCollector();
       treeFilterCollector.m_allFilters = allFilters;
@@ -2034,15 +2034,15 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
       // Architecture and structure filter on the stylish option only. The other tree slots filter
       // on stylish and family. Any other slot gets null options.
       Dictionary<TreeOption, Boolean> option = null;
-      if (treeIndex == TreeIndex.TREE_ARCHITECTURAL || treeIndex == TreeIndex.TREE_STRUCTURE 
-        || treeIndex == TreeIndex.TREE_VENTIALTION || treeIndex == TreeIndex.TREE_PIPING || treeIndex == TreeIndex.TREE_ELECTRICAL || treeIndex == TreeIndex.TREE_GENERIC_MODEL
-        || treeIndex == TreeIndex.TREE_VENTIALTION_SYSTEM || treeIndex == TreeIndex.TREE_PIPING_SYSTEM || treeIndex == TreeIndex.TREE_ELE_SYSTEM || treeIndex == TreeIndex.TREE_GENERIC_MODEL_FILTER)
+      if (treeIndex == TreeIndex.SelectionBArchitectural || treeIndex == TreeIndex.SelectionBStructural 
+        || treeIndex == TreeIndex.SelectionAVentilation || treeIndex == TreeIndex.SelectionAPiping || treeIndex == TreeIndex.SelectionAElectrical || treeIndex == TreeIndex.SelectionAGenericModel
+        || treeIndex == TreeIndex.SelectionBVentilation || treeIndex == TreeIndex.SelectionBPiping || treeIndex == TreeIndex.SelectionBElectrical || treeIndex == TreeIndex.SelectionBGenericModel)
       {
-        option = new Dictionary<TreeOption, bool>() {{TreeOption.TREE_OPTION_STYLISH, true},{TreeOption.TREE_OPTION_FAMILY, true}};
+        option = new Dictionary<TreeOption, bool>() {{TreeOption.Category, true},{TreeOption.Family, true}};
       }
-      if (treeIndex == TreeIndex.TREE_ARCHITECTURAL || treeIndex == TreeIndex.TREE_STRUCTURE)
+      if (treeIndex == TreeIndex.SelectionBArchitectural || treeIndex == TreeIndex.SelectionBStructural)
       {
-        option = new Dictionary<TreeOption, Boolean>() { { TreeOption.TREE_OPTION_STYLISH, true } };
+        option = new Dictionary<TreeOption, Boolean>() { { TreeOption.Category, true } };
       }
 
       TreeFilterValueNode valueRoot = CreateFilterValueRoot(treeRoot);
@@ -2234,7 +2234,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         {
           systemFilter = new TreeFilter();
           systemFilter.m_treeIdx = treeIdx;
-          systemFilter.m_options = new Dictionary<TreeOption, Boolean>() { { TreeOption.TREE_OPTION_SYSTEM, true } };
+          systemFilter.m_options = new Dictionary<TreeOption, Boolean>() { { TreeOption.System, true } };
           systemFilter.m_valueRoot = valueRoot;          
         }
 
@@ -2263,7 +2263,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
       {
         return null;
       }
-      TreeIndex treeIdx = TreeIndex.TREE_PROJECT;
+      TreeIndex treeIdx = TreeIndex.SelectionProject;
       List<CheckBoxItem> treeItems = ClashProjectItems;
 
       TreeFilterValueNode valueRoot = new TreeFilterValueNode();
@@ -2281,7 +2281,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
       {
         projectFilter = new TreeFilter();
         projectFilter.m_treeIdx = treeIdx;
-        projectFilter.m_options = new Dictionary<TreeOption, Boolean>() { { TreeOption.TREE_OPTION_PROJECT, true } };
+        projectFilter.m_options = new Dictionary<TreeOption, Boolean>() { { TreeOption.Project, true } };
         projectFilter.m_valueRoot = valueRoot;
       }
       if (projectFilter != null)

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using BelviLix.Clash.Utility.Services;
 using BelviLix.Plugins.Clash.UI;
 using static Welvidor.RevitAPI.Element.ElemId;
 

@@ -1,14 +1,7 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using BelviLix.Clash.Entities;
-using BelviLix.Clash.Utility.Services;
-using BelviLix.GlobalSettings;
 using BelviLix.Plugins.Clash.UI.Controls;
 using BelviLix.Plugins.Clash.UI.ViewModels;
-using BelviLix.Properties;
-using Welvidor.RevitAPI.Document;
-using Welvidor.RevitAPI.ProductInfo;
-using WelvidorRevit;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;

@@ -97,12 +97,12 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         {
             m_allTreeIndex = new List<TreeIndex>
             {
-                TreeIndex.TIDX_VENTILATION,
-                TreeIndex.TIDX_PIPING,
-                TreeIndex.TIDX_ELEC,
-                TreeIndex.TIDX_OTHER,
-                TreeIndex.TIDX_ARCH,
-                TreeIndex.TIDX_STRU
+                TreeIndex.SelectionBVentilation,
+                TreeIndex.SelectionBPiping,
+                TreeIndex.SelectionBElectrical,
+                TreeIndex.SelectionBOther,
+                TreeIndex.SelectionBArchitectural,
+                TreeIndex.SelectionBStructural
             };
         }
 
@@ -147,13 +147,13 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             set
             {
                 m_PipingSystemTreeItems = value;
-                if (!m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.TIDX_SYSTEM_PIPING))
+                if (!m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.SystemPiping))
                 {
-                    m_dicTreeIndexToSystemData.Add(TreeIndex.TIDX_SYSTEM_PIPING, value);
+                    m_dicTreeIndexToSystemData.Add(TreeIndex.SystemPiping, value);
                 }
                 else
                 {
-                    m_dicTreeIndexToSystemData[TreeIndex.TIDX_SYSTEM_PIPING] = value;
+                    m_dicTreeIndexToSystemData[TreeIndex.SystemPiping] = value;
                 }
                 OnPropertyChanged("PipingSystemTreeItems");
             }
@@ -169,13 +169,13 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             set
             {
                 m_VentilationSystemItems = value;
-                if (!m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.TIDX_SYSTEM_VENTILATION))
+                if (!m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.SystemVentilation))
                 {
-                    m_dicTreeIndexToSystemData.Add(TreeIndex.TIDX_SYSTEM_VENTILATION, value);
+                    m_dicTreeIndexToSystemData.Add(TreeIndex.SystemVentilation, value);
                 }
                 else
                 {
-                    m_dicTreeIndexToSystemData[TreeIndex.TIDX_SYSTEM_VENTILATION] = value;
+                    m_dicTreeIndexToSystemData[TreeIndex.SystemVentilation] = value;
                 }
                 OnPropertyChanged("VentilationSystemItems");
             }
@@ -593,34 +593,34 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             #region 若存在暖通filter则其System子树中需要存在对应filter
             List<TreeIndex> systemTreeIndex = new List<TreeIndex>
             {
-                TreeIndex.TIDX_VENTILATION,
-                TreeIndex.TIDX_PIPING
+                TreeIndex.SelectionBVentilation,
+                TreeIndex.SelectionBPiping
             };
 
             bool bVentiSytemFilter = true;
             bool bPipeSystemFilter = true;
             foreach (TreeIndex item in systemTreeIndex)
             {
-                if (item == TreeIndex.TIDX_VENTILATION)
+                if (item == TreeIndex.SelectionBVentilation)
                 {
                     // A system list is required only when its discipline has a checked element. If
                     // no system data exists for that discipline, the check passes, because
                     // bVentiSytemFilter keeps its initial true.
                     if (dicFilterExistingStatus.ContainsKey(item) && dicFilterExistingStatus[item])
                     {
-                        if (m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.TIDX_SYSTEM_VENTILATION))
+                        if (m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.SystemVentilation))
                         {
-                            bVentiSytemFilter = SystemFilterIsChecked(m_dicTreeIndexToSystemData[TreeIndex.TIDX_SYSTEM_VENTILATION]);
+                            bVentiSytemFilter = SystemFilterIsChecked(m_dicTreeIndexToSystemData[TreeIndex.SystemVentilation]);
                         }
                     }
                 }
-                else if (item == TreeIndex.TIDX_PIPING)
+                else if (item == TreeIndex.SelectionBPiping)
                 {
                     if (dicFilterExistingStatus.ContainsKey(item) && dicFilterExistingStatus[item])
                     {
-                        if (m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.TIDX_SYSTEM_PIPING))
+                        if (m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.SystemPiping))
                         {
-                            bPipeSystemFilter = SystemFilterIsChecked(m_dicTreeIndexToSystemData[TreeIndex.TIDX_SYSTEM_PIPING]);
+                            bPipeSystemFilter = SystemFilterIsChecked(m_dicTreeIndexToSystemData[TreeIndex.SystemPiping]);
                         }
                     }
                 }
@@ -695,7 +695,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         {
             m_CataAndFamliyData = ClearanceInteractionManager.GetCategoryAndFamilyData(_uiDoc);
             m_ventiSystems = ClearanceInteractionManager.GetMepSystems(_uiDoc, ClashDiscipline.Ventilation);
-            m_pipeSystems = ClearanceInteractionManager.GetMepSystems(_uiDoc, ClashDiscipline.Plumbing);
+            m_pipeSystems = ClearanceInteractionManager.GetMepSystems(_uiDoc, ClashDiscipline.Piping);
         }
 
         /// <summary>
@@ -784,7 +784,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                     {
                         displayName = MCClashRes.Discipline_Architectural;
                     }
-                    else if (item.Key == ClashDiscipline.Plumbing)
+                    else if (item.Key == ClashDiscipline.Piping)
                     {
                         displayName = MCClashRes.Discipline_Piping;
                     }
@@ -840,7 +840,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                         pipeSystemTreeNotes.AddRange(item.Value);
                     }
                 }
-                m_dicDisciToSystemTreeElements.Add(ClashDiscipline.Plumbing, pipeSystemTreeNotes);
+                m_dicDisciToSystemTreeElements.Add(ClashDiscipline.Piping, pipeSystemTreeNotes);
             }
 
             m_dicSystemDisciToElementTree = new Dictionary<ClashDiscipline, TreeEleNode>();
@@ -907,7 +907,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                 return;
             }
 
-            if (allTreeFilters == null || !allTreeFilters.ContainsKey(TreeIndex.TIDX_AUTHOR))
+            if (allTreeFilters == null || !allTreeFilters.ContainsKey(TreeIndex.SelectionProject))
             {
                 return;
             }
@@ -918,7 +918,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                 item.IsChecked = false;
             }
 
-            TreeFilter authorFilter = allTreeFilters[TreeIndex.TIDX_AUTHOR];
+            TreeFilter authorFilter = allTreeFilters[TreeIndex.SelectionProject];
             if (authorFilter == null)
             {
                 return;
@@ -968,27 +968,27 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
 
                         if (item.Key == ClashDiscipline.Architectural)
                         {
-                            m_dicTreeIndexToTrees.Add(TreeIndex.TIDX_ARCH, itemTree);
+                            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBArchitectural, itemTree);
                         }
                         else if (item.Key == ClashDiscipline.Structural)
                         {
-                            m_dicTreeIndexToTrees.Add(TreeIndex.TIDX_STRU, itemTree);
+                            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBStructural, itemTree);
                         }
                         else if (item.Key == ClashDiscipline.Ventilation)
                         {
-                            m_dicTreeIndexToTrees.Add(TreeIndex.TIDX_VENTILATION, itemTree);
+                            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBVentilation, itemTree);
                         }
-                        else if (item.Key == ClashDiscipline.Plumbing)
+                        else if (item.Key == ClashDiscipline.Piping)
                         {
-                            m_dicTreeIndexToTrees.Add(TreeIndex.TIDX_PIPING, itemTree);
+                            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBPiping, itemTree);
                         }
                         else if (item.Key == ClashDiscipline.Electrical)
                         {
-                            m_dicTreeIndexToTrees.Add(TreeIndex.TIDX_ELEC, itemTree);
+                            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBElectrical, itemTree);
                         }
                         else if (item.Key == ClashDiscipline.Other)
                         {
-                            m_dicTreeIndexToTrees.Add(TreeIndex.TIDX_OTHER, itemTree);
+                            m_dicTreeIndexToTrees.Add(TreeIndex.SelectionBOther, itemTree);
                         }
                     }
                 }
@@ -999,7 +999,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                     // The root uses the NotDefine option, and SetTreeNodeStatus treats that option
                     // as "root" when restoring the saved state.
                     rootNode.Value = "Selection B";
-                    rootNode.Option = TreeOption.NotDefine;
+                    rootNode.Option = TreeOption.Invalid;
                     rootNode.Children = treeNodes;
                     m_AllCategoryTreeNodes.Add(rootNode);
                     AllCategoryTreeNodes = m_AllCategoryTreeNodes;
@@ -1031,12 +1031,12 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
 
                     if (item.Key == ClashDiscipline.Ventilation)
                     {
-                        m_dicTreeIndexToSystemData.Add(TreeIndex.TIDX_SYSTEM_VENTILATION, systemItems);
+                        m_dicTreeIndexToSystemData.Add(TreeIndex.SystemVentilation, systemItems);
                         VentilationSystemItems = systemItems;
                     }
-                    if (item.Key == ClashDiscipline.Plumbing)
+                    if (item.Key == ClashDiscipline.Piping)
                     {
-                        m_dicTreeIndexToSystemData.Add(TreeIndex.TIDX_SYSTEM_PIPING, systemItems);
+                        m_dicTreeIndexToSystemData.Add(TreeIndex.SystemPiping, systemItems);
                         PipingSystemTreeItems = systemItems;
                     }
                 }
@@ -1134,11 +1134,11 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                         // property setter also keeps m_dicTreeIndexToSystemData pointing at the
                         // shown list.
                         systemItems = UpdateSystemItems(systemItems);
-                        if (treeIndex == TreeIndex.TIDX_SYSTEM_VENTILATION)
+                        if (treeIndex == TreeIndex.SystemVentilation)
                         {
                             VentilationSystemItems = systemItems;
                         }
-                        if (treeIndex == TreeIndex.TIDX_SYSTEM_PIPING)
+                        if (treeIndex == TreeIndex.SystemPiping)
                         {
                             PipingSystemTreeItems = systemItems;
                         }
@@ -1159,7 +1159,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             }
             // The root's children are visited here. The code then still looks up the root's own
             // NotDefine value below.
-            if (treeNode.Option == TreeOption.NotDefine)//说明是根节点
+            if (treeNode.Option == TreeOption.Invalid)//说明是根节点
             {
                 if (treeNode.Children.Count > 0)
                 {
@@ -1198,7 +1198,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                 return;
             }
 
-            if (treeNode.Children.Count > 0 && treeNode.Children[0].Option == TreeOption.NotDefine)//类别节点
+            if (treeNode.Children.Count > 0 && treeNode.Children[0].Option == TreeOption.Invalid)//类别节点
             {
                 treeNode.IsExtended = true;
             }
@@ -1379,7 +1379,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                 {
                     allTreeFilters = new Dictionary<TreeIndex, TreeFilter>();
                 }
-                allTreeFilters.Add(TreeIndex.TIDX_AUTHOR, projectFilter);
+                allTreeFilters.Add(TreeIndex.SelectionProject, projectFilter);
             }
 
             TreeFilterCollector treeFilterCollector = new TreeFilterCollector();
@@ -1922,17 +1922,17 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             // MEP trees filter on Type and Family; architectural and structural trees filter on
             // Type only. This matches the tree depths chosen in GetElementTree.
             Dictionary<TreeOption, bool> options = null;
-            if (treeIndex == TreeIndex.TIDX_VENTILATION ||
-                treeIndex == TreeIndex.TIDX_PIPING ||
-                treeIndex == TreeIndex.TIDX_ELEC ||
-                treeIndex == TreeIndex.TIDX_OTHER)
+            if (treeIndex == TreeIndex.SelectionBVentilation ||
+                treeIndex == TreeIndex.SelectionBPiping ||
+                treeIndex == TreeIndex.SelectionBElectrical ||
+                treeIndex == TreeIndex.SelectionBOther)
             {
                 options = new Dictionary<TreeOption, bool> {
                         { TreeOption.Type,   true },  { TreeOption.Family, true }
                 };
             }
-            else if (treeIndex == TreeIndex.TIDX_ARCH ||
-                   treeIndex == TreeIndex.TIDX_STRU)
+            else if (treeIndex == TreeIndex.SelectionBArchitectural ||
+                   treeIndex == TreeIndex.SelectionBStructural)
             {
                 options = new Dictionary<TreeOption, bool> {
                         { TreeOption.Type,   true }
@@ -2161,7 +2161,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                 return null;
             }
 
-            TreeIndex treeIndex = TreeIndex.TIDX_AUTHOR;
+            TreeIndex treeIndex = TreeIndex.SelectionProject;
             List<CheckBoxItem> projectItems = ClashProjectItems;
             TreeFilterValueNode root = new TreeFilterValueNode();
             root.m_childs = new Dictionary<string, TreeFilterValueNode>();

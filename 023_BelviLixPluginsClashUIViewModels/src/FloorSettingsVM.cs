@@ -7,7 +7,6 @@ using Autodesk.Revit.UI;
 using System.Data;
 using System.Windows.Input;
 using BelviLix.Plugins.Clash.UI.Views;
-using BelviLix.Clash.Utility;
 using Data = System.Data;
 
 namespace BelviLix.Plugins.Clash.UI.ViewModels

@@ -41,6 +41,7 @@ namespace RalreRen
         }
 
         private readonly ClashSettingData m_clashSettingData = new ClashSettingData();
+        private readonly ClearanceSettingData m_clearanceSettingData = new ClearanceSettingData();
         private readonly Dictionary<int, DocumentClashes> m_documents = new Dictionary<int, DocumentClashes>();
 
         public RevitClashManager()
@@ -62,6 +63,46 @@ namespace RalreRen
         public ClashSettingData GetClashSettingData()
         {
             return m_clashSettingData;
+        }
+
+        public ClearanceSettingData GetClearanceSettingData()
+        {
+            return m_clearanceSettingData;
+        }
+
+        /// <summary>
+        /// The clearance bookkeeping of the document: drawn regions and expected heights.
+        /// </summary>
+        private ClearanceAnalysisContainer GetClearanceContainer(Document doc)
+        {
+            DocumentClashes clashes;
+            if (!m_documents.TryGetValue(doc.GetHashCode(), out clashes))
+            {
+                clashes = new DocumentClashes { m_database = new ClashDatabase(doc) };
+                m_documents[doc.GetHashCode()] = clashes;
+            }
+            return clashes.m_database.m_clearanceAnalysisContainer;
+        }
+
+        /// <summary>
+        /// Redraws the colour regions and height texts of the changed regions and removes those of the
+        /// deleted ones, coloured by the document's clearance settings.
+        /// </summary>
+        public void UpdateColorRegionAndHeightText(Document doc, Dictionary<string, List<string>> updatedRegions, Dictionary<string, List<string>> deletedRegions,
+            Dictionary<string, Dictionary<string, double>> regionClearanceHeight, bool startTransaction)
+        {
+            ClearanceConfigureData config = m_clearanceSettingData.GetConfigureData(doc.GetHashCode()) ?? new ClearanceConfigureData();
+            ClearanceDrawInterface.UpdateColorRegionAndHeightText(doc, updatedRegions, deletedRegions, regionClearanceHeight,
+                GetClearanceContainer(doc), config.m_colorRegionValues, startTransaction);
+        }
+
+        /// <summary>
+        /// Keeps the regions' expected heights in the model and in the clearance bookkeeping.
+        /// </summary>
+        public void StoreExpectHeightToRevit(Document doc, Dictionary<string, Dictionary<string, double>> expectedHeights)
+        {
+            ClearanceRegionSchema.StoreRegionDatasToRevit(doc, expectedHeights);
+            GetClearanceContainer(doc).updateExpectedHeights(expectedHeights);
         }
 
         public void SetProgressOperation(IProgressOperation progress)

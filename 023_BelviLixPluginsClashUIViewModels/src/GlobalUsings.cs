@@ -1,0 +1,3 @@
+// The view-model base and the command of the dialogs stand in WelvidorWPFAPI under these names.
+global using CBaseViewModel = Welvidor.WPFAPI.ViewModels.VMBase;
+global using RelayCommand = Welvidor.WPFAPI.Utils.RelayCommand;
