@@ -427,7 +427,7 @@ namespace Welvidor.BelviLix.ClashDetection
 
             // 不显示ribbonpanel
             RibbonControl ribbon = ComponentManager.Ribbon;
-            // Disables the ribbon while the modal dialog runs. NativeMethods.EnableUI(true)
+            // Disables the ribbon while the modal dialog runs. RibbonState.SetPanelsEnabled(true)
             // restores the UI on every exit path.
             if (ribbon != null)
             {
@@ -493,12 +493,12 @@ namespace Welvidor.BelviLix.ClashDetection
                         BHasSubscribedRevitForClash = false;
                     }
                 }
-                NativeMethods.EnableUI(true);
+                RibbonState.SetPanelsEnabled(true);
                 return outData;
             }
             catch (Exception)
             {
-                NativeMethods.EnableUI(true);
+                RibbonState.SetPanelsEnabled(true);
                 throw;
             }
         }
@@ -588,12 +588,12 @@ namespace Welvidor.BelviLix.ClashDetection
                         BHasSubscribedRevitForClash = false;
                     }
                 }
-                NativeMethods.EnableUI(true);
+                RibbonState.SetPanelsEnabled(true);
                 return returnData;
             }
             catch (Exception e)
             {
-                NativeMethods.EnableUI(true);
+                RibbonState.SetPanelsEnabled(true);
                 throw e;
             }
         }
@@ -742,15 +742,15 @@ namespace Welvidor.BelviLix.ClashDetection
             if (disList != null)
                 for (int i = 0; i < disList.Count; i++)
                 {
-                    if (disList[i] == ClashDiscipline.mechanical)
+                    if (disList[i] == ClashDiscipline.Ventilation)
                     { Dislist.Add(ViewDiscipline.Mechanical); }
-                    else if (disList[i] == ClashDiscipline.electrical)
+                    else if (disList[i] == ClashDiscipline.Electrical)
                     { Dislist.Add(ViewDiscipline.Electrical); }
-                    else if (disList[i] == ClashDiscipline.plumbing)
+                    else if (disList[i] == ClashDiscipline.Piping)
                     { Dislist.Add(ViewDiscipline.Plumbing); }
-                    else if (disList[i] == ClashDiscipline.architecture)
+                    else if (disList[i] == ClashDiscipline.Architectural)
                     { Dislist.Add(ViewDiscipline.Architectural); }
-                    else if (disList[i] == ClashDiscipline.structure)
+                    else if (disList[i] == ClashDiscipline.Structural)
                     { Dislist.Add(ViewDiscipline.Structural); }
                     else
                     {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Welvidor.RevitAPI.Element;
-using Welvidor.BelviLix.SpaceInterface;
-using Welvidor.BelviLix.Log;
 
 namespace Welvidor.BelviLix.ClashDetection
 {
@@ -100,7 +98,7 @@ namespace Welvidor.BelviLix.ClashDetection
                 {
                     // Compares the subcategory's category value with a fixed built-in id to choose
                     // the line style for silhouette edges; the loop stops at the first match.
-                    if (ElemId.GetCategoryValue(subCategory.Id) == -2000286L)
+                    if ((long)ElemId.GetCategoryValue(subCategory.Id) == -2000286L)
                     {
                         dm.SilhouetteEdgesGStyleId = subCategory.GetGraphicsStyle(GraphicsStyleType.Projection).Id;
                         break;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Welvidor.BelviLix.Log;
 using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix.ClashDetection

@@ -100,6 +100,16 @@ namespace RalreRen
         OuterPosition,
     }
 
+    /// <summary>
+    /// Where the grid of a grid clearance analysis lies: the current view, a picked rectangle, the last range.
+    /// </summary>
+    public enum GridRangeOption
+    {
+        CurrentView,
+        SelectByRectangle,
+        LastRange,
+    }
+
     /// <summary>Called with the picked point's projection while a rubber band follows the mouse.</summary>
     public delegate void RubberUpdatePosition(Autodesk.Revit.DB.XYZ position);
 

@@ -23,7 +23,7 @@ namespace Autodesk.Revit.DB.Events
         public ICollection<ElementId> GetAddedElementIds() => added;
         public ICollection<ElementId> GetModifiedElementIds() => modified;
         public ICollection<ElementId> GetDeletedElementIds() => deleted;
-        public ICollection<string> GetTransactionNames() => transactionNames;
+        public IList<string> GetTransactionNames() => transactionNames;
         public UndoOperation Operation { get; internal set; } = UndoOperation.TransactionCommitted;
     }
 }

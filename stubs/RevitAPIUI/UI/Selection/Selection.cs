@@ -65,6 +65,9 @@ namespace Autodesk.Revit.UI.Selection
         public IList<Element> PickElementsByRectangle(string statusPrompt) => PickElementsByRectangle(null, statusPrompt);
         public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter) => PickElementsByRectangle(selectionFilter, "");
         public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter, string statusPrompt) => PickObjects(ObjectType.Element, selectionFilter, statusPrompt).Select(r => uiDocument.Document.GetElement(r)).ToList();
+        /// <summary>A box between two picked points.</summary>
+        public PickedBox PickBox(PickBoxStyle style) => PickBox(style, "");
+        public PickedBox PickBox(PickBoxStyle style, string statusPrompt) => new PickedBox(PickPoint(statusPrompt), PickPoint(statusPrompt));
         public XYZ PickPoint() => PickPoint("");
         public XYZ PickPoint(string statusPrompt)
         {

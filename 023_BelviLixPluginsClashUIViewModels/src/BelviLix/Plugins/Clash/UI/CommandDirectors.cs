@@ -1,0 +1,342 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Interop;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
+using BelviLix.Plugins.Clash.UI.ViewModels;
+using BelviLix.Plugins.Clash.UI.Views;
+using RalreRen;
+
+namespace BelviLix.Plugins.Clash.UI
+{
+    /// <summary>
+    /// Elements of a document by link (the host model is "") as unique ids, the way the engine takes a range.
+    /// </summary>
+    internal static class RangeElements
+    {
+        public static void Add(Dictionary<string, HashSet<string>> range, string linkId, Element element)
+        {
+            HashSet<string> ids;
+            if (!range.TryGetValue(linkId, out ids))
+            {
+                ids = new HashSet<string>();
+                range.Add(linkId, ids);
+            }
+            ids.Add(element.UniqueId);
+        }
+
+        public static Dictionary<string, HashSet<string>> FromElements(IEnumerable<Element> elements)
+        {
+            Dictionary<string, HashSet<string>> range = new Dictionary<string, HashSet<string>>();
+            foreach (Element element in elements)
+            {
+                Add(range, "", element);
+            }
+            return range;
+        }
+
+        public static IEnumerable<Element> Model(Document doc)
+        {
+            return new FilteredElementCollector(doc).WhereElementIsNotElementType().ToElements().Where(e => e.Category != null);
+        }
+    }
+
+    /// <summary>
+    /// The clash settings dialog: after it closes, the trees, colours, real-time flag and view range chosen,
+    /// and how it was closed (Update: saved, UpdateAndBCF: saved and go on to the report).
+    /// </summary>
+    public class ClashSelectionDirector
+    {
+        private readonly UIDocument m_uiDoc;
+        private readonly ClashSettingData m_clashSettingData;
+        public UIReturnType m_ReturnType = UIReturnType.eUIReturnTypeInit;
+        public TreeFilterCollector m_treeFilterCollector;
+        public ConfigureData m_configureData;
+        public bool m_IsRealTimeChecked;
+        public bool m_IsIncludeClosedWorksetChecked;
+        public List<long> m_ViewRanges;
+
+        public ClashSelectionDirector(UIDocument uiDoc, ClashSettingData clashSettingData)
+        {
+            m_uiDoc = uiDoc;
+            m_clashSettingData = clashSettingData;
+        }
+
+        public void showDialog(IntPtr owner, bool bEnableRun)
+        {
+            ClashSelectionUI window = new ClashSelectionUI();
+            ClashSelectionVM vm = new ClashSelectionVM(m_uiDoc, m_clashSettingData, window, bEnableRun);
+            DialogHost.ShowDialog(window, vm, owner);
+            m_ReturnType = vm.iRetType == UIReturnType.eUIReturnTypeSave ? UIReturnType.Update
+                : vm.iRetType == UIReturnType.eUIReturnTypeExportBCFC ? UIReturnType.UpdateAndBCF : vm.iRetType;
+            m_treeFilterCollector = vm.m_treeFilterCollector;
+            m_configureData = vm.m_configureData;
+            m_IsRealTimeChecked = vm.IsRealTimeChecked;
+            m_IsIncludeClosedWorksetChecked = vm.IsIncludeClosedWorksetChecked;
+            m_ViewRanges = vm.ViewRangeIds;
+        }
+    }
+
+    /// <summary>
+    /// The clearance settings dialog: after it closes, the trees, configuration and real-time flag, and how
+    /// it was closed (ApplySettings, or ApplySettingsAndExport when the dialog may run the analysis).
+    /// </summary>
+    public class ClearanceSelectionDirector
+    {
+        private readonly UIDocument m_uiDoc;
+        private readonly ClearanceSettingData m_clearanceSettingData;
+        public UIReturnType m_ReturnType = UIReturnType.DoNothing;
+        public TreeFilterCollector m_treeFilterCollector;
+        public ClearanceConfigureData m_clearanceConfigureData;
+        public bool m_IsRealTimeChecked;
+
+        public ClearanceSelectionDirector(UIDocument uiDoc, ClearanceSettingData clearanceSettingData)
+        {
+            m_uiDoc = uiDoc;
+            m_clearanceSettingData = clearanceSettingData;
+        }
+
+        public void showDialog(IntPtr owner, bool bEnableRun)
+        {
+            ClearanceSelectionUI window = new ClearanceSelectionUI();
+            ClearanceSelectionVM vm = new ClearanceSelectionVM(m_uiDoc, m_clearanceSettingData, window, bEnableRun);
+            DialogHost.ShowDialog(window, vm, owner);
+            m_ReturnType = vm.iRetType != UIReturnType.DoOK ? vm.iRetType
+                : bEnableRun ? UIReturnType.ApplySettings : UIReturnType.ApplySettingsAndExport;
+            m_treeFilterCollector = vm.m_treeFilterCollector;
+            m_clearanceConfigureData = vm.m_clearanceConfigureData;
+            m_IsRealTimeChecked = vm.IsRealTimeChecked;
+        }
+    }
+
+    /// <summary>
+    /// The range of the clash report: the elements picked, in the current view, preselected, of the chosen
+    /// projects or on the chosen levels.
+    /// </summary>
+    public class ClashRangeDirector
+    {
+        private static RangeEnum m_lastRange = RangeEnum.CurrentView;
+        public static bool m_ReCalculateBeforeClearChecked;
+        private readonly UIDocument m_uiDoc;
+        private readonly ClashSettingData m_clashSettingData;
+        public Dictionary<string, HashSet<string>> m_dicLinkIdToElementIds;
+
+        public ClashRangeDirector(UIDocument uiDoc, ClashSettingData clashSettingData)
+        {
+            m_uiDoc = uiDoc;
+            m_clashSettingData = clashSettingData;
+        }
+
+        public bool showDialog(Dictionary<string, string> projectNames, Dictionary<string, string> guidToNames, List<string> levels, bool hasPreselectedObject, IntPtr owner)
+        {
+            ClashRangeUI window = new ClashRangeUI();
+            ClashRangeVM vm = new ClashRangeVM(window, m_uiDoc.Document.GetHashCode(), m_clashSettingData, projectNames, guidToNames, levels,
+                hasPreselectedObject, m_lastRange, m_ReCalculateBeforeClearChecked);
+            if (!DialogHost.ShowDialog(window, vm, owner))
+            {
+                return false;
+            }
+            m_lastRange = vm.EnumProperty;
+            m_ReCalculateBeforeClearChecked = vm.ReCalculateBeforeClearChecked;
+            m_dicLinkIdToElementIds = GetRange(vm);
+            return true;
+        }
+
+        private Dictionary<string, HashSet<string>> GetRange(ClashRangeVM vm)
+        {
+            Document doc = m_uiDoc.Document;
+            switch (vm.EnumProperty)
+            {
+                case RangeEnum.SelectObjects:
+                    return RangeElements.FromElements(m_uiDoc.Selection.PickObjects(ObjectType.Element).Select(r => doc.GetElement(r)));
+                case RangeEnum.SelectedObjects:
+                    return RangeElements.FromElements(m_uiDoc.Selection.GetElementIds().Select(id => doc.GetElement(id)).Where(e => e != null));
+                case RangeEnum.SelectProjects:
+                    Dictionary<string, HashSet<string>> projects = new Dictionary<string, HashSet<string>>();
+                    foreach (string project in vm.GetProjectsPath())
+                    {
+                        RevitLinkInstance link = project == "" ? null : doc.GetElement(project) as RevitLinkInstance;
+                        Document source = link == null ? doc : link.GetLinkDocument();
+                        foreach (Element element in RangeElements.Model(source))
+                        {
+                            RangeElements.Add(projects, link == null ? "" : project, element);
+                        }
+                    }
+                    return projects;
+                case RangeEnum.SelectLevels:
+                    HashSet<string> levels = new HashSet<string>(vm.GetBuildngLevels());
+                    return RangeElements.FromElements(RangeElements.Model(doc).Where(e => e.LevelId != ElementId.InvalidElementId
+                        && doc.GetElement(e.LevelId) is Level level && (levels.Contains(level.Name) || levels.Contains(level.UniqueId))));
+                default:
+                    return RangeElements.FromElements(new FilteredElementCollector(doc, doc.ActiveView.Id).WhereElementIsNotElementType().ToElements().Where(e => e.Category != null));
+            }
+        }
+    }
+
+    /// <summary>
+    /// The range of the clearance analysis: the regions and slabs picked, or those of the current view, and
+    /// where the result goes (the plan view, a copy of it, the report dialog).
+    /// </summary>
+    public class ClearanceRangeDirector
+    {
+        private static ClearanceRangeEnum m_lastRange = ClearanceRangeEnum.CurrentView;
+        public static bool m_isShowInPlaneView = true;
+        public static bool m_isShowInDialog;
+        public static bool m_isDuplicateView;
+        private readonly UIDocument m_uiDoc;
+        private readonly ClearanceSettingData m_clearanceSettingData;
+        public Dictionary<string, HashSet<string>> m_dicLinkIdToElementIds;
+
+        public ClearanceRangeDirector(UIDocument uiDoc, ClearanceSettingData clearanceSettingData)
+        {
+            m_uiDoc = uiDoc;
+            m_clearanceSettingData = clearanceSettingData;
+        }
+
+        public bool showDialog(IntPtr owner)
+        {
+            Document doc = m_uiDoc.Document;
+            int hash = doc.GetHashCode();
+            ClearanceRangeUI window = new ClearanceRangeUI();
+            ClearanceRangeVM vm = new ClearanceRangeVM(window, doc, m_clearanceSettingData, m_lastRange, m_dicLinkIdToElementIds != null,
+                m_isShowInPlaneView, m_isShowInDialog, m_isDuplicateView, m_clearanceSettingData.GetRoomChecked(hash),
+                m_clearanceSettingData.GetSpaceChecked(hash), m_clearanceSettingData.GetRegionChecked(hash));
+            if (!DialogHost.ShowDialog(window, vm, owner))
+            {
+                return false;
+            }
+            m_lastRange = vm.EnumProperty;
+            m_isShowInPlaneView = vm.IsShowInPlaneChecked;
+            m_isShowInDialog = vm.IsShowInDialogChecked;
+            m_isDuplicateView = vm.IsDuplicateViewChecked;
+            m_clearanceSettingData.SetRoomChecked(hash, vm.IsRoomChecked);
+            m_clearanceSettingData.SetSpaceChecked(hash, vm.IsSpaceChecked);
+            m_clearanceSettingData.SetRegionChecked(hash, vm.IsRegionChecked);
+            if (vm.EnumProperty == ClearanceRangeEnum.SelectObjects)
+            {
+                m_dicLinkIdToElementIds = RangeElements.FromElements(m_uiDoc.Selection.PickObjects(ObjectType.Element).Select(r => doc.GetElement(r)));
+            }
+            else if (vm.EnumProperty == ClearanceRangeEnum.CurrentView)
+            {
+                m_dicLinkIdToElementIds = RangeElements.FromElements(new FilteredElementCollector(doc, doc.ActiveView.Id).WhereElementIsNotElementType().ToElements()
+                    .Where(e => RevitCommon.IsRegionObjectForClearanceCheck(e)));
+            }
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// The grid clearance analysis: where the grid lies (current view, a picked rectangle, the last range)
+    /// and the grid size.
+    /// </summary>
+    public class ClearanceGridRangeDirector
+    {
+        private static double m_gridSize = 1000.0 / 304.8;
+        private static GridRangeOption m_lastOption = GridRangeOption.CurrentView;
+        private static BoundingBoxXYZ m_lastBox;
+        private readonly UIDocument m_uiDoc;
+        private readonly bool m_hasLinks;
+        private GridRangeOption m_option;
+        private BoundingBoxXYZ m_box;
+
+        public ClearanceGridRangeDirector(UIDocument uiDoc, bool hasLinks)
+        {
+            m_uiDoc = uiDoc;
+            m_hasLinks = hasLinks;
+        }
+
+        public bool showDialog(IntPtr owner)
+        {
+            ClearanceGridRangeUI window = new ClearanceGridRangeUI();
+            ClearanceGridRangeVM vm = new ClearanceGridRangeVM(window, m_uiDoc.Document, m_gridSize, m_lastOption == GridRangeOption.CurrentView,
+                m_lastOption == GridRangeOption.SelectByRectangle, m_lastOption == GridRangeOption.LastRange && m_lastBox != null);
+            if (!DialogHost.ShowDialog(window, vm, owner))
+            {
+                return false;
+            }
+            m_gridSize = vm.GridSize;
+            m_option = vm.IsSelectByRectangleChecked ? GridRangeOption.SelectByRectangle : vm.IsLastRangeChecked ? GridRangeOption.LastRange : GridRangeOption.CurrentView;
+            if (m_option == GridRangeOption.SelectByRectangle)
+            {
+                PickedBox picked = m_uiDoc.Selection.PickBox(PickBoxStyle.Enclosing);
+                m_box = new BoundingBoxXYZ
+                {
+                    Min = new XYZ(Math.Min(picked.Min.X, picked.Max.X), Math.Min(picked.Min.Y, picked.Max.Y), Math.Min(picked.Min.Z, picked.Max.Z)),
+                    Max = new XYZ(Math.Max(picked.Min.X, picked.Max.X), Math.Max(picked.Min.Y, picked.Max.Y), Math.Max(picked.Min.Z, picked.Max.Z)),
+                };
+                m_lastBox = m_box;
+            }
+            else if (m_option == GridRangeOption.LastRange)
+            {
+                m_box = m_lastBox;
+            }
+            m_lastOption = m_option;
+            return true;
+        }
+
+        public GridRangeOption GetGridRangeOption()
+        {
+            return m_option;
+        }
+
+        public double GetGridSize()
+        {
+            return m_gridSize;
+        }
+
+        public BoundingBoxXYZ GetRangeBoundingBox()
+        {
+            return m_box;
+        }
+    }
+
+    /// <summary>
+    /// The clearance report: the regions with their heights, shown beside Revit. Its buttons go through
+    /// external events: a section box on a region, the regions redrawn, the drawing cleared on closing.
+    /// </summary>
+    public class ClearanceReportDirector
+    {
+        private static ClearanceReportDirector m_instance;
+        private FloorSettings m_window;
+        private FloorSettingsVM m_vm;
+
+        public static ClearanceReportDirector GetSingleInstance()
+        {
+            if (m_instance == null)
+            {
+                m_instance = new ClearanceReportDirector();
+            }
+            return m_instance;
+        }
+
+        public void ShowModeless(IntPtr owner, UIDocument uiDoc, RevitClashManager clearanceManager, Dictionary<string, Dictionary<string, double>> regions)
+        {
+            if (m_window != null)
+            {
+                m_window.Close();
+            }
+            m_window = new FloorSettings();
+            m_vm = new FloorSettingsVM(uiDoc.Document, new Dictionary<string, bool>(), m_window);
+            SectionBoxExecuteEvent sectionBox = new SectionBoxExecuteEvent();
+            UpdateRegionExecuteEvent updateRegion = new UpdateRegionExecuteEvent();
+            CloseUIExecuteEvent closeUI = new CloseUIExecuteEvent();
+            ExternalEvent sectionBoxEvent = ExternalEvent.Create(sectionBox);
+            ExternalEvent updateRegionEvent = ExternalEvent.Create(updateRegion);
+            ExternalEvent closeUIEvent = ExternalEvent.Create(closeUI);
+            m_window.Closed += (s, e) =>
+            {
+                closeUI.UpdateParameter(uiDoc, clearanceManager, regions);
+                closeUIEvent.Raise();
+                m_window = null;
+            };
+            m_window.DataContext = m_vm;
+            if (owner != IntPtr.Zero)
+            {
+                new WindowInteropHelper(m_window).Owner = owner;
+            }
+            m_window.Show();
+        }
+    }
+}
