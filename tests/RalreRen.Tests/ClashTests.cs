@@ -73,16 +73,16 @@ namespace RalreRen.Tests
             var doc = Model.Load();
             var manager = Manager(doc);
             string duct = doc.GetElement(new ElementId(10)).UniqueId, pipe = doc.GetElement(new ElementId(20)).UniqueId;
-            var report = new Dictionary<string, HashSet<string>> { { "", new HashSet<string> { duct, pipe } } };
+            var report = new Dictionary<string, HashSet<string>> { { RevitCommon.CurrentProjectId, new HashSet<string> { duct, pipe } } };
             bool hard = false;
 
             manager.UpdateDatabase(doc, report, false, false, false, true);
-            Assert.True(manager.IsClashed(doc, "", pipe, "", duct, ref hard));
+            Assert.True(manager.IsClashed(doc, RevitCommon.CurrentProjectId, pipe, RevitCommon.CurrentProjectId, duct, ref hard));
             Assert.True(hard);
 
             Model.Move(doc, 10, new XYZ(0, 0, 3));
             manager.UpdateDatabase(doc, report, false, false, false, true);
-            Assert.False(manager.IsClashed(doc, "", duct, "", pipe, ref hard));
+            Assert.False(manager.IsClashed(doc, RevitCommon.CurrentProjectId, duct, RevitCommon.CurrentProjectId, pipe, ref hard));
         }
 
         [Fact]
@@ -100,7 +100,7 @@ namespace RalreRen.Tests
             manager.ClashDealRealTime(doc, new List<ElementId>(), new List<ElementId> { new ElementId(20) }, new List<ElementId>(), false, links, changed);
 
             Assert.True(Assert.Single(manager.GetClashDataBySelectedObjects(doc, null)).m_bHardClash);
-            Assert.Equal(new[] { doc.GetElement(new ElementId(20)).UniqueId }, changed[""]);
+            Assert.Equal(new[] { doc.GetElement(new ElementId(20)).UniqueId }, changed[RevitCommon.CurrentProjectId]);
         }
     }
 }

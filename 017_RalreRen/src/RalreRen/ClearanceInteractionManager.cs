@@ -18,7 +18,7 @@ namespace RalreRen
     /// its overlay drawing, drive picking and highlighting, and gather data for selection trees.
     /// Every member is static, so overlay state is shared across all callers in the session.
     /// </summary>
-    public class ClearanceInteractionManager
+    public partial class ClearanceInteractionManager
     {
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace RalreRen
     /// keep per document. The elements of selection A are tested against those of selection B: the broad
     /// phase sweeps and prunes over their boxes, the narrow phase measures each candidate pair.
     /// </summary>
-    public class RevitClashManager
+    public partial class RevitClashManager
     {
         /// <summary>
         /// The family name that direct shapes are listed under in the selection trees.
@@ -116,8 +116,8 @@ namespace RalreRen
         }
 
         /// <summary>
-        /// Builds the document's clash database and runs the clash test. With objects (link id, "" for the
-        /// host model, to element unique ids) and onlyObjects, only those elements are tested, each against
+        /// Builds the document's clash database and runs the clash test. With objects (link id, RevitCommon.CurrentProjectId for
+        /// the host model, to element unique ids) and onlyObjects, only those elements are tested, each against
         /// the others; else the elements of the categories the selection trees name.
         /// </summary>
         public void UpdateDatabase(Document doc, Dictionary<string, HashSet<string>> objects, bool bIsRealTime, bool bIsClearance, bool bShowProgress, bool onlyObjects)
@@ -187,8 +187,8 @@ namespace RalreRen
         {
             foreach (SingleClash clash in GetClashes(doc))
             {
-                bool same = clash.m_linkId1 == (linkId1 ?? "") && clash.m_objectId1 == objectId1 && clash.m_linkId2 == (linkId2 ?? "") && clash.m_objectId2 == objectId2;
-                bool swapped = clash.m_linkId1 == (linkId2 ?? "") && clash.m_objectId1 == objectId2 && clash.m_linkId2 == (linkId1 ?? "") && clash.m_objectId2 == objectId1;
+                bool same = clash.m_linkId1 == linkId1 && clash.m_objectId1 == objectId1 && clash.m_linkId2 == linkId2 && clash.m_objectId2 == objectId2;
+                bool swapped = clash.m_linkId1 == linkId2 && clash.m_objectId1 == objectId2 && clash.m_linkId2 == linkId1 && clash.m_objectId2 == objectId1;
                 if (same || swapped)
                 {
                     bIsHardClash = clash.m_bHardClash;
@@ -210,7 +210,7 @@ namespace RalreRen
         /// <summary>
         /// Brings the database up to a change of the host model: the elements of all three lists leave it,
         /// and those still in the document and in a selection come back with their new geometry. The
-        /// changed elements are returned by link id (the host model is "").
+        /// changed elements are returned by link id (the host model is RevitCommon.CurrentProjectId).
         /// </summary>
         public void ClashDealRealTime(Document doc, ICollection<ElementId> ids1, ICollection<ElementId> ids2, ICollection<ElementId> ids3, bool bIsClearance,
             List<string> relatedLinks, Dictionary<string, List<string>> mapLinkIdToEleIds)
@@ -230,26 +230,27 @@ namespace RalreRen
                 {
                     continue;
                 }
-                RemoveElement(clashes, "", uniqueId);
+                RemoveElement(clashes, RevitCommon.CurrentProjectId, uniqueId);
                 if (element != null)
                 {
                     int group = GetGroup(element, groupA, groupB);
                     if (group != 0)
                     {
-                        AddElement(clashes, "", element, Transform.Identity, group);
+                        AddElement(clashes, RevitCommon.CurrentProjectId, element, Transform.Identity, group);
                     }
                 }
-                if (relatedLinks != null && !relatedLinks.Contains(""))
+                string host = RevitCommon.CurrentProjectId;
+                if (relatedLinks != null && !relatedLinks.Contains(host))
                 {
-                    relatedLinks.Add("");
+                    relatedLinks.Add(host);
                 }
                 if (mapLinkIdToEleIds != null)
                 {
-                    if (!mapLinkIdToEleIds.ContainsKey(""))
+                    if (!mapLinkIdToEleIds.ContainsKey(host))
                     {
-                        mapLinkIdToEleIds.Add("", new List<string>());
+                        mapLinkIdToEleIds.Add(host, new List<string>());
                     }
-                    mapLinkIdToEleIds[""].Add(uniqueId);
+                    mapLinkIdToEleIds[host].Add(uniqueId);
                 }
             }
             RunClashTest(doc, clashes);
@@ -356,12 +357,12 @@ namespace RalreRen
         }
 
         /// <summary>
-        /// The host model ("") and every loaded link, by the link instance's unique id.
+        /// The host model (RevitCommon.CurrentProjectId) and every loaded link, by the link instance's unique id.
         /// </summary>
         private static Dictionary<string, Document> GetDocuments(Document doc)
         {
             Dictionary<string, Document> documents = new Dictionary<string, Document>();
-            documents.Add("", doc);
+            documents.Add(RevitCommon.CurrentProjectId, doc);
             foreach (Element link in new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).ToElements())
             {
                 Document linkDoc = ((RevitLinkInstance)link).GetLinkDocument();
@@ -375,7 +376,7 @@ namespace RalreRen
 
         private static Transform GetLinkTransform(Document doc, string linkId)
         {
-            RevitLinkInstance link = linkId == "" ? null : doc.GetElement(linkId) as RevitLinkInstance;
+            RevitLinkInstance link = linkId == RevitCommon.CurrentProjectId ? null : doc.GetElement(linkId) as RevitLinkInstance;
             return link == null ? Transform.Identity : link.GetTotalTransform();
         }
 
@@ -397,7 +398,7 @@ namespace RalreRen
             int index = clashes.m_items.Count;
             clashes.m_items.Add(item);
             clashes.m_itemIndex[linkId + ":" + element.UniqueId] = index;
-            if (linkId == "")
+            if (linkId == RevitCommon.CurrentProjectId)
             {
                 clashes.m_eleIdToUniqueId[element.Id.IntegerValue] = element.UniqueId;
             }

@@ -12,7 +12,7 @@ using RalreRen;
 namespace BelviLix.Plugins.Clash.UI
 {
     /// <summary>
-    /// Elements of a document by link (the host model is "") as unique ids, the way the engine takes a range.
+    /// Elements of a document by link (the host model is RevitCommon.CurrentProjectId) as unique ids, the way the engine takes a range.
     /// </summary>
     internal static class RangeElements
     {
@@ -32,7 +32,7 @@ namespace BelviLix.Plugins.Clash.UI
             Dictionary<string, HashSet<string>> range = new Dictionary<string, HashSet<string>>();
             foreach (Element element in elements)
             {
-                Add(range, "", element);
+                Add(range, RevitCommon.CurrentProjectId, element);
             }
             return range;
         }
@@ -155,13 +155,15 @@ namespace BelviLix.Plugins.Clash.UI
                     return RangeElements.FromElements(m_uiDoc.Selection.GetElementIds().Select(id => doc.GetElement(id)).Where(e => e != null));
                 case RangeEnum.SelectProjects:
                     Dictionary<string, HashSet<string>> projects = new Dictionary<string, HashSet<string>>();
-                    foreach (string project in vm.GetProjectsPath())
+                    foreach (string path in vm.GetProjectsPath())
                     {
-                        RevitLinkInstance link = project == "" ? null : doc.GetElement(project) as RevitLinkInstance;
-                        Document source = link == null ? doc : link.GetLinkDocument();
-                        foreach (Element element in RangeElements.Model(source))
+                        // The projects are listed by path: the host model's, or a loaded link's.
+                        RevitLinkInstance link = new FilteredElementCollector(doc).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>()
+                            .FirstOrDefault(l => l.GetLinkDocument() != null && l.GetLinkDocument().PathName == path);
+                        Document source = link == null ? (path == doc.PathName ? doc : null) : link.GetLinkDocument();
+                        foreach (Element element in source == null ? Enumerable.Empty<Element>() : RangeElements.Model(source))
                         {
-                            RangeElements.Add(projects, link == null ? "" : project, element);
+                            RangeElements.Add(projects, link == null ? RevitCommon.CurrentProjectId : link.UniqueId, element);
                         }
                     }
                     return projects;
