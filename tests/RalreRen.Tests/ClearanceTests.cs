@@ -33,5 +33,21 @@ namespace RalreRen.Tests
             Assert.Equal(8.75, heights[host][lower], 9);
             Assert.Equal(new[] { lower }, changed[host]);
         }
+
+        [Fact]
+        public void TheGridClearanceIsMeasuredPerCellAndWrittenIntoAViewOfItsOwn()
+        {
+            var doc = Model.Load();
+            var manager = new RevitClashManager();
+            // Four 5 ft cells beside the supply duct: the pipe runs over the middle two, the return duct over all.
+            var range = new BoundingBoxXYZ { Min = new XYZ(0, 1, 0), Max = new XYZ(20, 5, 0) };
+            var cells = manager.GridClearanceHeightAnalysis(new UIDocument(doc), GridRangeOption.SelectByRectangle, 5, range, false);
+
+            Assert.Equal(new[] { 10.5, 8.75, 8.75, 10.5 }, Enumerable.Range(0, 4).Select(c => cells[new Grid(0, c)].m_clearHeight));
+            var view = doc.ActiveView;
+            Assert.Equal("Level 1 - Grid Clearance", view.Name);
+            var texts = new FilteredElementCollector(doc, view.Id).OfClass(typeof(TextNote)).Cast<TextNote>().Select(t => t.Text).ToList();
+            Assert.Equal(new[] { "3200", "2667", "2667", "3200" }, texts);
+        }
     }
 }
