@@ -41,6 +41,10 @@ namespace RalreRen.Tests
             var manager = new RevitClashManager();
             // Four 5 ft cells beside the supply duct: the pipe runs over the middle two, the return duct over all.
             var range = new BoundingBoxXYZ { Min = new XYZ(0, 1, 0), Max = new XYZ(20, 5, 0) };
+            // Red up to 9 ft, green above.
+            var config = new ClearanceConfigureData();
+            config.m_colorRegionValues = new List<ColorRegionData> { new ColorRegionData(9, 255, 0, 0), new ColorRegionData(100000, 0, 255, 0) };
+            manager.GetClearanceSettingData().SetConfigureData(doc.GetHashCode(), config);
             var cells = manager.GridClearanceHeightAnalysis(new UIDocument(doc), GridRangeOption.SelectByRectangle, 5, range, false);
 
             Assert.Equal(new[] { 10.5, 8.75, 8.75, 10.5 }, Enumerable.Range(0, 4).Select(c => cells[new Grid(0, c)].m_clearHeight));
@@ -48,6 +52,9 @@ namespace RalreRen.Tests
             Assert.Equal("Level 1 - Grid Clearance", view.Name);
             var texts = new FilteredElementCollector(doc, view.Id).OfClass(typeof(TextNote)).Cast<TextNote>().Select(t => t.Text).ToList();
             Assert.Equal(new[] { "3200", "2667", "2667", "3200" }, texts);
+            var fills = new FilteredElementCollector(doc, view.Id).OfClass(typeof(FilledRegion)).Cast<FilledRegion>()
+                .Select(f => ((FilledRegionType)doc.GetElement(f.GetTypeId())).ForegroundPatternColor.Green).ToList();
+            Assert.Equal(new byte[] { 255, 0, 0, 255 }, fills);
         }
     }
 }
