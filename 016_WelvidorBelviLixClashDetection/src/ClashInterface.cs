@@ -25,6 +25,11 @@ namespace Welvidor.BelviLix.ClashDetection
         public static RalreRen.RevitClashManager GetClashManager()
         {
             m_clashManager = RevitClashManager.GetClashManager();
+            // The selection trees list direct shapes under this family name, on the clash path as on the clearance one.
+            if (RevitClashManager.m_familyNameForDirectShape == null)
+            {
+                RevitClashManager.m_familyNameForDirectShape = MCClashRes.UI_Other;
+            }
             return m_clashManager;
         }
 
