@@ -295,14 +295,14 @@ namespace BelviLix.Plugins.Clash.UI
     }
 
     /// <summary>
-    /// The clearance report: the regions with their heights, shown beside Revit. Its buttons go through
-    /// external events: a section box on a region, the regions redrawn, the drawing cleared on closing.
+    /// The clearance report beside Revit: a row per region with its lowest clearance. A double click zooms to
+    /// the region through an external event; on closing, the regions are redrawn and their expected heights
+    /// stored, through the other two.
     /// </summary>
     public class ClearanceReportDirector
     {
         private static ClearanceReportDirector m_instance;
-        private FloorSettings m_window;
-        private FloorSettingsVM m_vm;
+        private ClearanceReportUI m_window;
 
         public static ClearanceReportDirector GetSingleInstance()
         {
@@ -319,21 +319,42 @@ namespace BelviLix.Plugins.Clash.UI
             {
                 m_window.Close();
             }
-            m_window = new FloorSettings();
-            m_vm = new FloorSettingsVM(uiDoc.Document, new Dictionary<string, bool>(), m_window);
+            Document doc = uiDoc.Document;
+            List<RegionDetailInfo> rows = new List<RegionDetailInfo>();
+            foreach (ClearanceData data in clearanceManager.GetClearanceDataBySelectedObjects(doc, regions))
+            {
+                RevitLinkInstance link = doc.GetElement(data.m_linkId) as RevitLinkInstance;
+                Element region = (link == null ? doc : link.GetLinkDocument()).GetElement(data.m_objectId);
+                rows.Add(new RegionDetailInfo
+                {
+                    RvtLinkId = data.m_linkId, RvtObjectId = data.m_objectId, RvtElementID = region == null ? ElementId.InvalidElementId : region.Id,
+                    Column_No = rows.Count + 1, Column_Name = region == null ? data.m_objectId : region.Name, Column_MinHeight = data.m_clearanceHeight,
+                });
+            }
             SectionBoxExecuteEvent sectionBox = new SectionBoxExecuteEvent();
             UpdateRegionExecuteEvent updateRegion = new UpdateRegionExecuteEvent();
             CloseUIExecuteEvent closeUI = new CloseUIExecuteEvent();
             ExternalEvent sectionBoxEvent = ExternalEvent.Create(sectionBox);
             ExternalEvent updateRegionEvent = ExternalEvent.Create(updateRegion);
             ExternalEvent closeUIEvent = ExternalEvent.Create(closeUI);
+            m_window = new ClearanceReportUI(rows);
+            m_window.RowActivated += row =>
+            {
+                sectionBox.UpdateParameter(uiDoc, null, 0, null, null, null, true, row.RvtElementID);
+                sectionBoxEvent.Raise();
+            };
             m_window.Closed += (s, e) =>
             {
+                Dictionary<string, List<string>> updated = regions.ToDictionary(p => p.Key, p => p.Value.Keys.ToList());
+                Dictionary<string, Dictionary<string, double>> heights = rows.GroupBy(r => r.RvtLinkId)
+                    .ToDictionary(g => g.Key, g => g.ToDictionary(r => r.RvtObjectId, r => r.Column_MinHeight));
+                updateRegion.UpdateParameter(uiDoc, clearanceManager, updated, new Dictionary<string, List<string>>(), heights,
+                    regions.ToDictionary(p => p.Key, p => new HashSet<string>(p.Value.Keys)));
+                updateRegionEvent.Raise();
                 closeUI.UpdateParameter(uiDoc, clearanceManager, regions);
                 closeUIEvent.Raise();
                 m_window = null;
             };
-            m_window.DataContext = m_vm;
             if (owner != IntPtr.Zero)
             {
                 new WindowInteropHelper(m_window).Owner = owner;

@@ -32,6 +32,12 @@ namespace BelviLix.Plugins.Clash.UI.Views
             return button;
         }
 
+        /// <summary>Fills the window above the buttons.</summary>
+        protected void AddContent(UIElement content)
+        {
+            m_root.Children.Add(content);
+        }
+
         /// <summary>A tree of the view model's nodes under that property, with check boxes on IsChecked.</summary>
         protected TreeView AddTree(string itemsSource, string childrenPath, string textPath, string checkPath = "IsChecked")
         {
