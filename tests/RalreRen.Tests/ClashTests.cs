@@ -45,6 +45,7 @@ namespace RalreRen.Tests
             Assert.Contains(doc.GetElement(new ElementId(10)).UniqueId, ids);
             Assert.Contains(doc.GetElement(new ElementId(20)).UniqueId, ids);
             Assert.True(clash.m_bHardClash);
+            Assert.True(clash.m_viewPoint.IsAlmostEqualTo(new XYZ(10, 0, 9)));
 
             Model.Move(doc, 20, new XYZ(0, 0, -3));
             manager.UpdateDatabase(doc, null, false, false, true, false);

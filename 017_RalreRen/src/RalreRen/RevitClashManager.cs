@@ -200,11 +200,17 @@ namespace RalreRen
 
         /// <summary>
         /// The clashes of the document that involve one of the given elements (all of them without a
-        /// selection).
+        /// selection), each with the point where its elements meet.
         /// </summary>
         public List<SingleClash> GetClashDataBySelectedObjects(Document doc, Dictionary<string, HashSet<string>> objects)
         {
-            return GetClashes(doc).Where(c => objects == null || Contains(objects, c.m_linkId1, c.m_objectId1) || Contains(objects, c.m_linkId2, c.m_objectId2)).ToList();
+            List<SingleClash> clashes = GetClashes(doc).Where(c => objects == null || Contains(objects, c.m_linkId1, c.m_objectId1) || Contains(objects, c.m_linkId2, c.m_objectId2)).ToList();
+            // The report places each issue where its two elements meet.
+            foreach (SingleClash clash in clashes)
+            {
+                clash.m_viewPoint = GetClashCenterPoint(doc, clash.m_linkId1, clash.m_objectId1, clash.m_linkId2, clash.m_objectId2);
+            }
+            return clashes;
         }
 
         /// <summary>
