@@ -25,6 +25,11 @@ namespace Welvidor.BelviLix.ClashDetection
         public static RalreRen.RevitClashManager GetClashManager()
         {
             m_clashManager = RevitClashManager.GetClashManager();
+            // The selection trees list direct shapes under this family name, on the clash path as on the clearance one.
+            if (RevitClashManager.m_familyNameForDirectShape == null)
+            {
+                RevitClashManager.m_familyNameForDirectShape = MCClashRes.UI_Other;
+            }
             return m_clashManager;
         }
 
@@ -427,7 +432,7 @@ namespace Welvidor.BelviLix.ClashDetection
 
             // 不显示ribbonpanel
             RibbonControl ribbon = ComponentManager.Ribbon;
-            // Disables the ribbon while the modal dialog runs. NativeMethods.EnableUI(true)
+            // Disables the ribbon while the modal dialog runs. RibbonState.SetPanelsEnabled(true)
             // restores the UI on every exit path.
             if (ribbon != null)
             {
@@ -493,12 +498,12 @@ namespace Welvidor.BelviLix.ClashDetection
                         BHasSubscribedRevitForClash = false;
                     }
                 }
-                NativeMethods.EnableUI(true);
+                RibbonState.SetPanelsEnabled(true);
                 return outData;
             }
             catch (Exception)
             {
-                NativeMethods.EnableUI(true);
+                RibbonState.SetPanelsEnabled(true);
                 throw;
             }
         }
@@ -588,12 +593,12 @@ namespace Welvidor.BelviLix.ClashDetection
                         BHasSubscribedRevitForClash = false;
                     }
                 }
-                NativeMethods.EnableUI(true);
+                RibbonState.SetPanelsEnabled(true);
                 return returnData;
             }
             catch (Exception e)
             {
-                NativeMethods.EnableUI(true);
+                RibbonState.SetPanelsEnabled(true);
                 throw e;
             }
         }
@@ -742,15 +747,15 @@ namespace Welvidor.BelviLix.ClashDetection
             if (disList != null)
                 for (int i = 0; i < disList.Count; i++)
                 {
-                    if (disList[i] == ClashDiscipline.mechanical)
+                    if (disList[i] == ClashDiscipline.Ventilation)
                     { Dislist.Add(ViewDiscipline.Mechanical); }
-                    else if (disList[i] == ClashDiscipline.electrical)
+                    else if (disList[i] == ClashDiscipline.Electrical)
                     { Dislist.Add(ViewDiscipline.Electrical); }
-                    else if (disList[i] == ClashDiscipline.plumbing)
+                    else if (disList[i] == ClashDiscipline.Piping)
                     { Dislist.Add(ViewDiscipline.Plumbing); }
-                    else if (disList[i] == ClashDiscipline.architecture)
+                    else if (disList[i] == ClashDiscipline.Architectural)
                     { Dislist.Add(ViewDiscipline.Architectural); }
-                    else if (disList[i] == ClashDiscipline.structure)
+                    else if (disList[i] == ClashDiscipline.Structural)
                     { Dislist.Add(ViewDiscipline.Structural); }
                     else
                     {
@@ -915,14 +920,14 @@ namespace Welvidor.BelviLix.ClashDetection
             //  开启冲突BCF报告弹窗界面
             ClashRangeDirector newClashBFCTool = new ClashRangeDirector(_uidoc, GetClashManager().GetClashSettingData());
             // 获取文档名称
-            Dictionary<String, String> projectNames = ClashInteractionManager.GetProjectNames(_uidoc);
-            Dictionary<String, String> guidToName = ClashInteractionManager.GetProjectGUIDToNames(_uidoc);
+            Dictionary<String, String> projectNames = ClearanceInteractionManager.GetProjectNames(_uidoc);
+            Dictionary<String, String> guidToName = ClearanceInteractionManager.GetProjectGUIDToNames(_uidoc);
 
             //获取视图中的标高名称
-            List<String> levels = ClashInteractionManager.GetLevelNames(_uidoc);
+            List<String> levels = ClearanceInteractionManager.GetLevelNames(_uidoc);
 
             // 是否存在预选对象
-            bool hasPreselectedObject = ClashInteractionManager.HasPreselectedObject(_uidoc);
+            bool hasPreselectedObject = ClearanceInteractionManager.HasPreselectedObject(_uidoc);
             // 打开BCF界面
             bool result = newClashBFCTool.showDialog(projectNames,
                                                                         guidToName,

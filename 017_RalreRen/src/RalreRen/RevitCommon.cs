@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using Welvidor;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Element;
-using BelviLix.Clash.Interop;
 using RalreRen;
 using System.Collections.Generic;
 using System.IO;
@@ -3129,7 +3128,7 @@ namespace RalreRen
         /// </summary>
         /// <param name="curves"></param>
         /// <returns></returns>
-        public static BoundingBoxXYZ CalculateBoundingBoxForCurves(List<Curve> curves)
+        public static BoundingBoxXYZ CalculateBoundingBoxForCurves(IList<Curve> curves)
         {
             if (curves != null && curves.Count > 0)
             {

@@ -54,10 +54,20 @@ namespace Autodesk.Revit.UI.Selection
             }
             return list;
         }
+        /// <summary>The preselected references stay picked, with the picks added.</summary>
+        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt, IList<Reference> pPreSelected)
+        {
+            var list = new List<Reference>(pPreSelected ?? new List<Reference>());
+            list.AddRange(PickObjects(objectType, selectionFilter, statusPrompt));
+            return list;
+        }
         public IList<Element> PickElementsByRectangle() => PickElementsByRectangle(null, "");
         public IList<Element> PickElementsByRectangle(string statusPrompt) => PickElementsByRectangle(null, statusPrompt);
         public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter) => PickElementsByRectangle(selectionFilter, "");
         public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter, string statusPrompt) => PickObjects(ObjectType.Element, selectionFilter, statusPrompt).Select(r => uiDocument.Document.GetElement(r)).ToList();
+        /// <summary>A box between two picked points.</summary>
+        public PickedBox PickBox(PickBoxStyle style) => PickBox(style, "");
+        public PickedBox PickBox(PickBoxStyle style, string statusPrompt) => new PickedBox(PickPoint(statusPrompt), PickPoint(statusPrompt));
         public XYZ PickPoint() => PickPoint("");
         public XYZ PickPoint(string statusPrompt)
         {
