@@ -17,7 +17,9 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
         public DoubleElectricalProperty DeltaUMax { get; } = new DoubleElectricalProperty("EC.DC.ATT.DeltaUMax", 5);
         public StringElectricalProperty PEConductorType { get; } = new StringElectricalProperty("EC.CBL.ATT.PEConductorType");
         public StringElectricalProperty SizingCurrentChoice { get; } = new StringElectricalProperty("EC.DC.ATT.SizingCurrentChoice");
-        public DoubleElectricalProperty Thdi3 { get; } = new DoubleElectricalProperty("EC.DC.ATT.Thdi3");
+        public DoubleElectricalProperty Thdi3 { get; } = new DoubleElectricalProperty("EC.CMP.ATT.THDi3");
+        /// <summary>The largest phase cross-section the sizing may choose, mm² (0: any).</summary>
+        public CableCsaProperty CsaMaxRequested { get; } = new CableCsaProperty("EC.CBL.ATT.CSAMaxRequested");
         public DoubleElectricalProperty KUser { get; } = new DoubleElectricalProperty("EC.DC.ATT.KUser", 1);
     }
 }

@@ -12,6 +12,6 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalTopology
     /// <summary>A connection between terminals; before it is placed it carries the phase connection choice.</summary>
     public class Connection
     {
-        public StringElectricalProperty PhaseConnection { get; } = new StringElectricalProperty("CNX.ATT.PhaseConnection", "L1L2L3N", "L1L2L3N", "L1N", "L2N", "L3N") { DefaultValue = "L1L2L3N" };
+        public StringElectricalProperty PhaseConnection { get; } = new StringElectricalProperty("CON.ATT.PhasesConnection", "L1L2L3N", "L1L2L3N", "L1N", "L2N", "L3N") { DefaultValue = "L1L2L3N" };
     }
 }

@@ -6,7 +6,13 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.DisplayResults
     /// <summary>The result fields shown for a component's solution.</summary>
     public abstract class DisplayResult
     {
-        public StringElectricalProperty SolutionLabel { get; } = new StringElectricalProperty("DR.ATT.SolutionLabel");
-        public StringElectricalProperty Polarity { get; } = new StringElectricalProperty("DR.ATT.Polarity");
+        /// <param name="prefix">The start of the keys of this kind of result (ES.DPS.CB a breaker's).</param>
+        protected DisplayResult(string prefix = "DR.ATT")
+        {
+            SolutionLabel = new StringElectricalProperty(prefix + ".SolutionLabel");
+            Polarity = new StringElectricalProperty(prefix + ".Polarity");
+        }
+        public StringElectricalProperty SolutionLabel { get; }
+        public StringElectricalProperty Polarity { get; }
     }
 }

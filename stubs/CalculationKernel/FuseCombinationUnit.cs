@@ -5,5 +5,5 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
     using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalProperties;
     using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.Neutral.MethodOfInstallation;
 
-    public class FuseCombinationUnit : Switchgear { }
+    public class FuseCombinationUnit : Switchgear { public FuseCombinationUnit() : base("FCU") { } }
 }

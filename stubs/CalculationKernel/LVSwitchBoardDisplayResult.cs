@@ -5,6 +5,8 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.DisplayResults
 
     public class LVSwitchBoardDisplayResult : DisplayResult
     {
-        public DoubleElectricalProperty Current { get; } = new DoubleElectricalProperty("DR.LVS.Current");
+        public LVSwitchBoardDisplayResult() : base("ES.DPS.LVS") { }
+        public DoubleElectricalProperty Rating { get; } = new DoubleElectricalProperty("ES.DPS.LVS.Rating");
+        public DoubleElectricalProperty Current { get; } = new DoubleElectricalProperty("ES.DPS.LVS.Current");
     }
 }

@@ -8,15 +8,18 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
     /// <summary>A passive load; the other loads share its properties.</summary>
     public class Load : ElectricalComponent
     {
-        public DoubleElectricalProperty CosPhiRated { get; } = new DoubleElectricalProperty("EC.LD.ATT.CosPhiRated", 0.9);
-        public DoubleElectricalProperty Ku { get; } = new DoubleElectricalProperty("EC.LD.ATT.Ku", 1);
+        public DoubleElectricalProperty CosPhiRated { get; } = new DoubleElectricalProperty("EC.CMP.ATT.CosPhiRated", 0.9);
+        public DoubleElectricalProperty Ku { get; } = new DoubleElectricalProperty("EC.ALO.ATT.Ku", 1);
         /// <summary>Rated power of one load, W.</summary>
-        public DoubleElectricalProperty Pr { get; } = new DoubleElectricalProperty("EC.LD.ATT.Pr", 10000);
-        public IntegerElectricalProperty LoadsNumber { get; } = new IntegerElectricalProperty("EC.LD.ATT.LoadsNumber", 1);
-        public BooleanElectricalProperty IsTerminal { get; } = new BooleanElectricalProperty("EC.LD.ATT.IsTerminal", true);
-        public BooleanElectricalProperty ContainsMotor { get; } = new BooleanElectricalProperty("EC.LD.ATT.ContainsMotor");
-        public BooleanElectricalProperty IsHarmonicDistorting { get; } = new BooleanElectricalProperty("EC.LD.ATT.IsHarmonicDistorting");
-        public DoubleElectricalProperty Thdi3 { get; } = new DoubleElectricalProperty("EC.LD.ATT.Thdi3");
-        public DoubleElectricalProperty DeltaUMax { get; } = new DoubleElectricalProperty("EC.LD.ATT.DeltaUMax", 5);
+        public DoubleElectricalProperty Pr { get; } = new DoubleElectricalProperty("EC.CMP.ATT.Pr", 10000);
+        /// <summary>Rated apparent power, VA, and rated current, A; 0 until given (the plug-in then works them out from Pr).</summary>
+        public DoubleElectricalProperty Sr { get; } = new DoubleElectricalProperty("EC.CMP.ATT.Sr");
+        public DoubleElectricalProperty Ir { get; } = new DoubleElectricalProperty("EC.CMP.ATT.Ir");
+        public IntegerElectricalProperty LoadsNumber { get; } = new IntegerElectricalProperty("EC.CMP.ATT.ComponentCount", 1);
+        public BooleanElectricalProperty IsTerminal { get; } = new BooleanElectricalProperty("EC.APL.IsTerminal", true);
+        public BooleanElectricalProperty ContainsMotor { get; } = new BooleanElectricalProperty("EC.APL.ContainsMotor");
+        public BooleanElectricalProperty IsHarmonicDistorting { get; } = new BooleanElectricalProperty("EC.APL.IsHarmonicDistorting");
+        public DoubleElectricalProperty Thdi3 { get; } = new DoubleElectricalProperty("EC.CMP.ATT.THDi3");
+        public DoubleElectricalProperty DeltaUMax { get; } = new DoubleElectricalProperty("EC.ALO.ATT.DeltaUMax", 5);
     }
 }

@@ -8,9 +8,11 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment
     /// <summary>Switching device: switch, circuit breaker or fuse combination unit.</summary>
     public abstract class Switchgear : ElectricalComponent
     {
-        public BooleanElectricalProperty HasRcd { get; } = new BooleanElectricalProperty("EC.SWG.ATT.HasRcd");
-        public StringElectricalProperty StandardTypeOf { get; } = new StringElectricalProperty("EC.CB.ATT.StandardTypeOf", "Industrial");
-        public DoubleElectricalProperty DistanceFromOrigin { get; } = new DoubleElectricalProperty("EC.SWG.ATT.DistanceFromOrigin");
+        public BooleanElectricalProperty HasRcd { get; } = new BooleanElectricalProperty("EC.SWG.ATT.HasRCD");
+        public StringElectricalProperty StandardTypeOf { get; } = new StringElectricalProperty("EC.SWG.ATT.StandardTypeOf", "Industrial");
+        /// <param name="kind">The kind of device in the key of its own properties (CBR a breaker, FCU a fuse unit).</param>
+        protected Switchgear(string kind = "SWG") { DistanceFromOrigin = new DoubleElectricalProperty("EC." + kind + ".ATT.DistanceFromOrigin"); }
+        public DoubleElectricalProperty DistanceFromOrigin { get; }
         public StringElectricalProperty EarthLeakageImplementation { get; } = new StringElectricalProperty("EC.SWG.ATT.EarthLeakageImplementation");
         public StringElectricalProperty EarthLeakageClass { get; } = new StringElectricalProperty("EC.SWG.ATT.EarthLeakageClass");
     }

@@ -14,7 +14,7 @@ namespace JaldeMex.Tests
 
             var container = new CalculationEngine().GetPropertyContainer(param);
 
-            var standard = container.PropertyList.Single(p => p.Id == "EC.CB.ATT.StandardTypeOf");
+            var standard = container.PropertyList.Single(p => p.Id == "EC.SWG.ATT.StandardTypeOf");
             Assert.Equal("Industrial", standard.Value.DefaultValue);
         }
 
