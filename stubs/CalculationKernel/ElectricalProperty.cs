@@ -10,15 +10,17 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment.ElectricalPropert
     /// <summary>One value of a component or a catalogue selection: key, labels, allowed values and the value itself.</summary>
     public abstract class ElectricalProperty
     {
-        protected ElectricalProperty(string key) { Key = key; ShortLabel = key; }
+        /// <summary>The short label is the last part of the key (Ks for EC.DC.ATT.Ks).</summary>
+        protected ElectricalProperty(string key) { Key = key; ShortLabel = key.Substring(key.LastIndexOf('.') + 1); }
         public string Key { get; set; }
         public string ShortLabel { get; set; }
         public string HelpText { get; set; } = string.Empty;
         public string UnitLabel { get; set; } = string.Empty;
         public MksaUnitEnumeration MksaUnit { get; set; }
         public int Power10Ratio { get; set; }
-        public double Minimum { get; set; } = double.MinValue;
-        public double Maximum { get; set; } = double.MaxValue;
+        /// <summary>No limit by default: the widest bounds whose text reads back as a number (double.MaxValue's does not).</summary>
+        public double Minimum { get; set; } = -1e308;
+        public double Maximum { get; set; } = 1e308;
         public bool IsLocked { get; set; }
         /// <summary>The allowed values, keyed by stored value, with the text shown for each.</summary>
         protected abstract System.Collections.IDictionary Listed { get; }

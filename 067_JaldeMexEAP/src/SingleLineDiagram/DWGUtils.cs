@@ -51,7 +51,8 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
         public Dictionary<string, string> GetAttributes(Database db, ObjectId blockId)
         {
-            var result = new Dictionary<string, string>();
+            // Tags are read in any case (the plug-in looks some up in upper case, as AutoCAD keeps them).
+            var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 var br = tr.GetObject(blockId, OpenMode.ForRead) as BlockReference;

@@ -406,8 +406,8 @@ namespace JaldeMex.EAP.SingleLineDiagram
         {
             string _oldVisiblity = Utils.Instance.Dwg.GetDynamicProperty(db, ComponentId.Value, visibility1).ToString();
             // The "_TNC" suffix is stripped first, so non-TN systems always end up without it. For
-            // example, "Cable_OnePhase_TNC" becomes "Cable_OnePhase".
-            string _newVisiblity = _oldVisiblity.Before(underscoreTNC);
+            // example, "Cable_OnePhase_TNC" becomes "Cable_OnePhase"; a name without it stays.
+            string _newVisiblity = _oldVisiblity.Replace(underscoreTNC, "");
             if (sourceEarthingSystem == SystemEarthingArrangementEnumeration.TNS)
             {
                 if (_oldVisiblity.Contains(onephase) || _oldVisiblity.Contains(neutral))

@@ -190,6 +190,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 var blocks = (BlockTable)Find(BlockTableId);
                 if (blocks.Has(definition.Name)) return map[sourceId] = blocks[definition.Name];
                 var record = new BlockTableRecord { Name = definition.Name };
+                foreach (var parameter in definition.DynamicDefaults) record.DynamicDefaults[parameter.Key] = parameter.Value;
                 ObjectId recordId = blocks.Add(record);
                 map[sourceId] = recordId;
                 foreach (ObjectId child in definition.EntityIds)
