@@ -16,9 +16,9 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalManualChoiceController
     public class BtsManualChoiceController : ManualChoiceController
     {
         public BtsManualChoiceController(ElectricalNetworkComponent owner, List<BtsApplicationTypeOf> applications) : base(owner) { }
-        public SelectionProperty Range { get; } = new SelectionProperty("MC.BTS.Range", "TrunkRange");
-        public SelectionProperty Designation { get; } = new SelectionProperty("MC.BTS.Designation", "TR160", "TR400", "TR800");
-        public SelectionProperty Constitution { get; } = new SelectionProperty("MC.BTS.Constitution", "Aluminium", "Copper");
+        public SelectionProperty Range { get; } = new SelectionProperty("SOL.MAN.ATT.Range", "TrunkRange");
+        public SelectionProperty Designation { get; } = new SelectionProperty("SOL.MAN.ATT.Designation", "TR160", "TR400", "TR800");
+        public SelectionProperty Constitution { get; } = new SelectionProperty("SOL.MAN.ATT.Constitution", "Aluminium", "Copper");
 
         public override Solution BuildSolution()
         {
