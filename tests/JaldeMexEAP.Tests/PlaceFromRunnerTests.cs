@@ -74,11 +74,14 @@ namespace JaldeMexEAP.Tests
             string drawing = (string)runner.GetData("drawing");
             AppDomain.Unload(runner);
 
-            Database db = AcadStandIn.Host.OpenDrawing(drawing).Database;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-                foreach (ObjectId id in (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead))
-                    if (tr.GetObject(id, OpenMode.ForRead) is BlockReference block)
-                        run.Blocks.Add((block.Name, block.Position, Utils.Instance.Dwg.GetAttributes(db, id)));
+            using (var db = new Database(false, true))
+            {
+                db.ReadDwgFile(drawing, FileShare.Read, true, "");
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                    foreach (ObjectId id in (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForRead))
+                        if (tr.GetObject(id, OpenMode.ForRead) is BlockReference block)
+                            run.Blocks.Add((block.Name, block.Position, Utils.Instance.Dwg.GetAttributes(db, id)));
+            }
             return run;
         }
 
