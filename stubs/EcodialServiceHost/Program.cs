@@ -1,5 +1,7 @@
 // Stand-in for the calculation service's host (the installed Windows service, not in the code base):
 // serves 064's CalculationService over a basic HTTP binding on a local address until StopService or Enter.
+// Its address is the one the client is set to: 054's ServiceAddress setting (the default here), or the AutoCAD
+// plug-in's CalculationServiceAddress (http://127.0.0.1:8733/CalculationService).
 using System;
 using System.IO;
 using System.ServiceModel;
@@ -27,6 +29,8 @@ namespace EcodialServiceHost
                 SendTimeout = TimeSpan.FromMinutes(10),
                 ReceiveTimeout = TimeSpan.FromMinutes(10),
             };
+            binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
+            binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
             var host = new ServiceHost(service, new Uri(address));
             host.AddServiceEndpoint(typeof(ICalculationService), binding, "");
             host.Open();

@@ -119,8 +119,9 @@ namespace JaldeMexEAP.Tests
 
             public ServiceHost()
             {
-                string exe = Path.Combine(Path.GetDirectoryName(typeof(ServiceHost).Assembly.Location), "CalculationServiceHost.exe");
-                host = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+                string exe = Path.Combine(Path.GetDirectoryName(typeof(ServiceHost).Assembly.Location), "EcodialServiceHost.exe");
+                // The plug-in's setting CalculationServiceAddress.
+                host = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" http://127.0.0.1:8733/CalculationService") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
                 host.StandardOutput.ReadLine();
             }
 
