@@ -17,6 +17,19 @@ namespace Qdraw
 		/// <summary>False: an empty geometry draws no picture.</summary>
 		public bool drawPng(ref MemoryStream png, short width, short height) => false;
 
+		public C3dGmodel pictureModel { get; private set; } = new C3dGmodel();
+		public bool textInRenderedMode { get; private set; }
+		public double viewAngleH { get; private set; }
+		public double viewAngleV { get; private set; }
+
+		public void getPictureModel(ref C3dGmodel model) { model = pictureModel; }
+
+		public void setPictureModel(C3dGmodel model) { pictureModel = model; }
+
+		public void enableTextVisibilityInRenderedMode(bool on) { textInRenderedMode = on; }
+
+		public void setViewAngle(double horizontal, double vertical) { viewAngleH = horizontal; viewAngleV = vertical; }
+
 		public void Dispose() { }
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
-using BelviLixPluginsBelviLixUtil;
 using BrabeRex;
 using System.Windows.Forms;
 

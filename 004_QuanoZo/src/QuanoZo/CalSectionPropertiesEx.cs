@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BrabeRex;
-using BelviLixPluginsBelviLixUtil;
 using AlveVia;
 
 

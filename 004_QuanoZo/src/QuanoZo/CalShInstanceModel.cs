@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IFCExchangerData;
 using CalculateDataConvert;
-using BelviLixPluginsBelviLixUtil;
 using BrabeRex;
 using AlveVia;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using ZalveZo;
 using BrabeRex;
-using AlveVia.SH;
 
 namespace QuanoZo
 {

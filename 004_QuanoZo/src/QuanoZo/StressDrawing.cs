@@ -1,7 +1,4 @@
-using BelviLixDrawHelper;
-using BelviLixPluginsCalUtil;
 using BrabeRex;
-using AlveVia.SH;
 
 
 

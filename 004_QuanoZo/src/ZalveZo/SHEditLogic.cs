@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BrabeRex;
-using BelviLixPluginsBelviLixUtil;
 using System.Resources;
 using AlveVia;
 

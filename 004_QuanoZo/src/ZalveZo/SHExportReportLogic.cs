@@ -1,4 +1,3 @@
-using BelviLixPluginsBelviLixUtil;
 using BelviLix.Log;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

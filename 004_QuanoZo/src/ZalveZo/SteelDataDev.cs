@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using System.Windows.Forms;
-using BelviLixPluginsBelviLixUtil;
 using BrabeRex;
 
 namespace ZalveZo

@@ -1,0 +1,33 @@
+namespace QuanoZo
+{
+    /// <summary>Design code of a stress check. The Check_*, SHC_*, Standard_* and *_S names are the callers' spellings of the same codes.</summary>
+    public enum SHCheckStandard
+    {
+        Check_GB50017_2003 = 0, SHC_GB50017_Low = 0, Standard_GB50017 = 0, GB50017_S = 0,
+        Check_03S402 = 1, SHC_03S402 = 1, Standard_03S402 = 1, G458_S = 1,
+        Check_AllowStress = 2, SHC_AllowStress = 2, Standard_AllowStress = 2, Allow_S = 2,
+        Check_GB50017_2017 = 3, SHC_GB50017_Hight = 3,
+        Check_18R4172 = 4, SHC_18R4172 = 4, Standard_18R4172 = 4, G640_S = 4,
+    }
+
+    /// <summary>Orientation of a calculation element.</summary>
+    public enum ElementDiretion { HoriEle, VertiEle, ObliqueEle, SpaceEle }
+
+    /// <summary>Shape family of a steel section.</summary>
+    public enum SectionType { Other, Channel, Angle, IBeam, HBeam, Tube, RectTube, Round, Flat }
+
+    /// <summary>Load case that a partial factor applies to.</summary>
+    public enum SHLoadCaseNo { Dead, Live, Seismic }
+
+    /// <summary>Kind of member check.</summary>
+    public enum CheckType { Strength, Stability, Deflection, Slenderness, RigidDisplacement }
+
+    /// <summary>Outcome of one member check: the ratio of effect to limit (pass when at most 1).</summary>
+    public class CheckResult
+    {
+        public double Value;
+        public double Limit;
+        public double Ratio => Limit == 0 ? 0 : Value / Limit;
+        public bool Passed => Ratio <= 1.0;
+    }
+}
