@@ -90,9 +90,9 @@ namespace QuanoZo
     {
         private SHInstance m_sh;
         //SH调整后模型
-        private CQmodelRfa m_cQmodelRfa = new CQmodelRfa();
-        private CQmodelRfa m_cQmodelRfaOriginal = new CQmodelRfa();
-        private CQmodel m_cQmodel = new CQmodel();
+        private unsafe CQmodelRfa* m_cQmodelRfa = ZalveZo.Module1.NewQmodelRfa();
+        private unsafe CQmodelRfa* m_cQmodelRfaOriginal = ZalveZo.Module1.NewQmodelRfa();
+        private unsafe CQmodel* m_cQmodel = ZalveZo.Module1.NewQmodel();
         //SH原始模型
 
         //生成计算模型所用到的管部件信息，减少循环查找
@@ -148,7 +148,7 @@ namespace QuanoZo
         /// Each handle is set to null after it is destroyed, so calling this a second time destroys
         /// nothing twice.
         /// </summary>
-        private void DestructMagiSharpCpp()
+        private unsafe void DestructMagiSharpCpp()
         {
             if (null != m_cQmodel)
             {

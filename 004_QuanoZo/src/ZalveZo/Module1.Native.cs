@@ -1,0 +1,115 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace ZalveZo
+{
+/// <summary>
+/// Module1's native functions that the decompiled files call and no file declared: the kernel's
+/// memory, string and container helpers and the destructors of its models. Their bodies were native
+/// code of the module; they reach the kernel stand-in in stubs/QuanoZoKernel.
+/// </summary>
+internal unsafe partial class Module1
+{
+    internal const string Kernel = "QuanoZoKernel";
+
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* bga(ulong a0, ulong a1, bool a2);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bgb(void* a0, ulong a1, ulong a2);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bjk(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* bmg(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* bmh(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* bmi(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bno(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern CGmPoint* bns(void* a0, void* a1, void* a2, void* a3);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bnu(void* a0, void* a1, void* a2);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern std.cj* bpm(void* a0, void* a1, void* a2);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern char* bpn(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* bpp(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* bpq(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bpw(void* a0, ulong a1);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bqa(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bqb(void* a0, ulong a1, void* a2);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bqi(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bqr(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void bsc(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern std.la* bse(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* bsg(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* bsj(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void crt(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void cry(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void cte(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void ctn(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void @delete(void* a0, ulong a1);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* dps(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern char* dqa(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* dqb(void* a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern double fabs(double a0);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* memcpy(void* a0, void* a1, ulong a2);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* memmove(void* a0, void* a1, ulong a2);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern void* @new(ulong a0, void* a1);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    internal static extern ulong wcslen(char* a0);
+}
+}
+
+namespace ZalveZo
+{
+internal partial class Module1
+{
+    // The screen's device capabilities (Windows).
+    [DllImport("user32.dll")] internal static extern bool SetProcessDPIAware();
+    [DllImport("user32.dll")] internal static extern IntPtr GetDC(IntPtr hWnd);
+    [DllImport("user32.dll")] internal static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+    [DllImport("gdi32.dll")] internal static extern int GetDeviceCaps(IntPtr hdc, int nIndex);
+
+    /// <summary>Distance between two calculation nodes.</summary>
+    internal static double bre(BrabeRex.NodeData a, BrabeRex.NodeData b)
+    {
+        double dx = a.NodePos.X - b.NodePos.X, dy = a.NodePos.Y - b.NodePos.Y, dz = a.NodePos.Z - b.NodePos.Z;
+        return Math.Sqrt(dx * dx + dy * dy + dz * dz);
+    }
+}
+}
+
+namespace ZalveZo
+{
+internal unsafe partial class Module1
+{
+    /// <summary>The kernel's constructors of an empty model and an empty family model.</summary>
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern CQmodel* NewQmodel();
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern CQmodelRfa* NewQmodelRfa();
+}
+}
