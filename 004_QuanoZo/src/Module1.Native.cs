@@ -40,17 +40,17 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void* ccs(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern void* cct(void* a0);
+    internal static extern std.nc* cct(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern void* cdg(void* a0);
+    internal static extern std.mq** cdg(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern void* cdh(void* a0);
+    internal static extern std.mq** cdh(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern SByte* cdi(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void* cdk(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern void* cdl(void* a0);
+    internal static extern std.mq* cdl(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern std.mw** cdv(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
@@ -72,7 +72,7 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void cfk(void* a0, void* a1);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern void cfl(void* a0, void* a1);
+    internal static extern void cfl(void* a0, std._Zero_then_variadic_args_t a1);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void cfm(void* a0, void* a1);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
@@ -82,7 +82,8 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void cfp(void* a0, void* a1);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern void* cft(void* a0, void* a1, void* a2);
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static extern bool cft(void* a0, void* a1, void* a2);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void* cgh(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
@@ -104,7 +105,7 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void cgv(void* a0, void* a1);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern void* cgx(void* a0);
+    internal static extern std.nh* cgx(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void cgz(void* a0, void* a1);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]

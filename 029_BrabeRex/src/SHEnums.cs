@@ -300,8 +300,10 @@ namespace BrabeRex
         TEXT = SingleText
     }
 
-    public enum SectionForce
+    /// <summary>Internal forces at one section of an element: forces dFx..dFz (N) and moments dMx..dMz (N·mm).</summary>
+    public class SectionForce
     {
+        public double dFx, dFy, dFz, dMx, dMy, dMz;
     }
 
     public enum SHUsageFlag

@@ -46,6 +46,16 @@ namespace QuanoZo
         
         SHOutPut m_shOutputData;
 
+        /// <summary>The report of one support's check, written from the templates of the given design code.</summary>
+        public SHOutputDoc(SHCheckStandard eCode, SHOutPut shOutputData)
+        {
+            m_eCode = eCode;
+            m_shOutputData = shOutputData;
+        }
+
+        /// <summary>The screen's resolution in dots per inch, which pictures are sized by.</summary>
+        public static double GetDPI() => ZalveZo.Module1.GetScreenDpi();
+
         /// <summary>
         /// Picks the template folder by design code. Allowable-stress checks and both GB 50017
         /// editions share the GB_50017 templates. Any other code returns an empty string, so

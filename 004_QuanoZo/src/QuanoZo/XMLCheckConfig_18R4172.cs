@@ -40,6 +40,22 @@ namespace QuanoZo
         [XmlElement(ElementName = "CheckConfig")]
         public List<XMLCheckConfig_18R4172> CheckConfigs { get => m_checkConfigs; set => m_checkConfigs = value; }
 
+        /// <summary>Reads the config from xmlPath; null when the file is missing or unreadable.</summary>
+        public static XMLConfig_18R4172 Deserialize(string xmlPath)
+        {
+            if (!System.IO.File.Exists(xmlPath))
+                return null;
+            try
+            {
+                using (var stream = new System.IO.FileStream(xmlPath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    return (XMLConfig_18R4172)new XmlSerializer(typeof(XMLConfig_18R4172)).Deserialize(stream);
+            }
+            catch (System.InvalidOperationException)
+            {
+                return null;
+            }
+        }
+
         /// <summary>
         /// Loads the file returned by FilePath(); the one-argument overload that does the reading
         /// lives in another part of the program.

@@ -422,6 +422,12 @@ namespace SytaRa
         private ValueType type;
         private ParaValueBase Value;
 
+        public int GetIntValue() => ((ParaIntValue)Value).IntValue;
+        public bool GetBoolValue() => ((ParaIntValue)Value).IntValue != 0;
+        public double GetDoubleValue() => ((ParaDoubleValue)Value).DoubleValue;
+        public string GetStringValue() => ((ParaStringValue)Value).StringValue;
+        public List<byte> GetBinaryValue() => ((ParaBinValue)Value).BinValue;
+
         /// <summary>
         /// Scales by 10^precision, keeps the integer part if the remainder is under 0.01 and
         /// otherwise rounds up, then formats with that many decimals. Example: value 2.3412,

@@ -23,7 +23,7 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void* bmh(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern void* bmi(void* a0);
+    internal static extern std.hr* bmi(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void bno(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
@@ -31,7 +31,7 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void bnu(void* a0, void* a1, void* a2);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern std.cj* bpm(void* a0, void* a1, void* a2);
+    internal static extern std.cj* bpm(void* a0, void* a1, ulong a2);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern char* bpn(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
@@ -43,7 +43,7 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void bqa(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
-    internal static extern void bqb(void* a0, ulong a1, void* a2);
+    internal static extern void bqb(void* a0, ulong a1, ulong a2);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void bqi(void* a0);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
