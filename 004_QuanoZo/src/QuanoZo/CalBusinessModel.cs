@@ -86,7 +86,7 @@ namespace QuanoZo
 
     }
 
-    public class CalShInstanceModel : IDisposable
+    public partial class CalShInstanceModel : IDisposable
     {
         private SHInstance m_sh;
         //SH调整后模型

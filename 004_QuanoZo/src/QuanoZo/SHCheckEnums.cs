@@ -13,21 +13,6 @@ namespace QuanoZo
     /// <summary>Orientation of a calculation element.</summary>
     public enum ElementDiretion { HoriEle, VertiEle, ObliqueEle, SpaceEle }
 
-    /// <summary>Shape family of a steel section.</summary>
-    public enum SectionType { Other, Channel, Angle, IBeam, HBeam, Tube, RectTube, Round, Flat }
-
     /// <summary>Load case that a partial factor applies to.</summary>
     public enum SHLoadCaseNo { Dead, Live, Seismic }
-
-    /// <summary>Kind of member check.</summary>
-    public enum CheckType { Strength, Stability, Deflection, Slenderness, RigidDisplacement }
-
-    /// <summary>Outcome of one member check: the ratio of effect to limit (pass when at most 1).</summary>
-    public class CheckResult
-    {
-        public double Value;
-        public double Limit;
-        public double Ratio => Limit == 0 ? 0 : Value / Limit;
-        public bool Passed => Ratio <= 1.0;
-    }
 }

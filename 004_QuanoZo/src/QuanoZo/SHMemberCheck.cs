@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 
 using BrabeRex;
+using CheckType = Verification.verfiCheckType;
+using CheckResult = Verification.XMLCheckResult;
 
 namespace QuanoZo
 {

@@ -1,4 +1,5 @@
 using BrabeRex;
+using SectionType = Verification.verfiSectionType;
 
 namespace QuanoZo
 {

@@ -113,3 +113,13 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern CQmodelRfa* NewQmodelRfa();
 }
 }
+
+namespace ZalveZo
+{
+internal unsafe partial class Module1
+{
+    /// <summary>The members of a family model: how many, and one member's axis (start, end) with its part number as the result.</summary>
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern int QmodelRfaMemberCount(CQmodelRfa* model);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern int QmodelRfaMember(CQmodelRfa* model, int index, double* start, double* end);
+}
+}
