@@ -123,3 +123,12 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern int QmodelRfaMember(CQmodelRfa* model, int index, double* start, double* end);
 }
 }
+
+namespace ZalveZo
+{
+internal unsafe partial class Module1
+{
+    /// <summary>The profile curve of a solid of a family model; null when the solid has none.</summary>
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern CQmrProfileCurve* QmodelRfaSolidProfile(CQmodelRfa* model, int solidId);
+}
+}

@@ -3,7 +3,7 @@ namespace ZalveZo
     /// <summary>
     /// Holds no state or behavior here.
     /// </summary>
-    public class StressCalLogic
+    public partial class StressCalLogic
     {
         public StressCalLogic()
         {
