@@ -109,7 +109,7 @@ namespace ZalveZo
 
     #region SHSettingsLogic
 
-    public class SHSettingsLogic
+    public partial class SHSettingsLogic
     {
         public SHSettingsLogic()
         {
