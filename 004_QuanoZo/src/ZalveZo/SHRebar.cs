@@ -14,7 +14,7 @@ namespace ZalveZo
     /// renaming one drops that value from existing settings files.
     /// </summary>
     [XmlRoot("SHNumberingData")]
-    public class SHNumberingData
+    public partial class SHNumberingData
     {
         #region variables
         private string preFix;
