@@ -224,7 +224,7 @@ namespace SytaRa
     /// <summary>
     /// Holds the template the report is built from.
     /// </summary>
-    public class SHBOMConfig
+    public partial class SHBOMConfig
     {
         private XMLTemplate m_xmlTemplate;
         private Dictionary<string, BrabeRex.ConditionMatch> m_filterConditon;
@@ -550,7 +550,7 @@ namespace SytaRa
     /// <summary>
     /// Holds the input rows, the config and the instances by ID that the report is built from.
     /// </summary>
-    public class SHBOMEngine
+    public partial class SHBOMEngine
     {
         public SHBOMEngine(List<SHBOMRowParameters> inputDatas, SHBOMConfig bomConfig, Dictionary<string, BrabeRex.SHInstance> shInstances)
         {

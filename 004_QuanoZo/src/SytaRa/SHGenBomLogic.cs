@@ -91,7 +91,7 @@ namespace SytaRa
         }
     }
 
-    public class SHGenBOMLogic
+    public partial class SHGenBOMLogic
     {
     }
 }
