@@ -53,6 +53,19 @@ namespace QuanoZo
             m_shOutputData = shOutputData;
         }
 
+        /// <summary>
+        /// Opens the design code's main report template and replaces its placeholders with the
+        /// report's texts. False when the template cannot be opened.
+        /// </summary>
+        public bool Fill()
+        {
+            if (!SHExportReportLogic.OpenTemplateFileNoDoc(ConstructCheckTempFileByKey(SHDocTempfileParam.Tempfile_Main)))
+                return false;
+            if (m_shOutputData.ReplaceStrList != null)
+                SHExportReportLogic.ChangeTextForAll(m_shOutputData.ReplaceStrList);
+            return true;
+        }
+
         /// <summary>The screen's resolution in dots per inch, which pictures are sized by.</summary>
         public static double GetDPI() => ZalveZo.Module1.GetScreenDpi();
 
