@@ -80,7 +80,7 @@ internal unsafe partial class Module1
     internal static extern void* memmove(void* a0, void* a1, ulong a2);
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
     internal static extern void* @new(ulong a0, void* a1);
-    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)]
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl, EntryPoint = "wcslen16")]
     internal static extern ulong wcslen(char* a0);
 }
 }
