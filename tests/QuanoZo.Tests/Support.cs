@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using BrabeRex;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace QuanoZo.Tests
 {
     /// <summary>
