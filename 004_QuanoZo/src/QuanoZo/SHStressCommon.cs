@@ -274,7 +274,7 @@ namespace QuanoZo
         }
     }
    
-    public class SHDenComfig
+    public partial class SHDenComfig
     {
         private XMLDenTem m_xmlTemplate;
         public SHDenComfig(XMLDenTem xmlTemplate)
@@ -454,7 +454,7 @@ namespace QuanoZo
 
     }
    
-    public class SHDefaDenComfig
+    public partial class SHDefaDenComfig
     {
         private XMLDefaDenTem m_xmlTemplate;
         public SHDefaDenComfig(XMLDefaDenTem xmlTemplate)
@@ -549,7 +549,7 @@ namespace QuanoZo
 
     }
 
-    public class SHMepLoadComfig
+    public partial class SHMepLoadComfig
     {
         private XMLMepLoadTem m_xmlTemplate;
         public SHMepLoadComfig(XMLMepLoadTem xmlTemplate)
@@ -703,7 +703,7 @@ namespace QuanoZo
         }
     }
 
-    public class SHMepLengthComfig
+    public partial class SHMepLengthComfig
     {
         private XMLMepLengthTem m_xmlTemplate;
         public SHMepLengthComfig(XMLMepLengthTem xmlTemplate)
