@@ -9,8 +9,8 @@ namespace ZalveZo
     public partial class AutoIntergratedDraw
     {
         private MEPDataList m_lstMep = null;
-        private Point3D m_ptRef = null;
-        private Vector3D m_vtRef = null;
+        private Point3D m_ptRef;
+        private Vector3D m_vtRef;
         private int m_iSupportHanger = 0;
         private double m_dScale = 0;
         private double m_dMinz = Double.MaxValue;
@@ -769,7 +769,7 @@ namespace ZalveZo
         private Vector3D GetDefaultUpDir()
         {
             // m_lstMep must not be null.
-            Vector3D vResult = null;
+            Vector3D vResult = default(Vector3D);
             MEPModelData pipe = null;
             bool b0 = false;
             DuctData ducDat = null;
