@@ -2,17 +2,20 @@
  * Stand-in for the native geometry kernel of the support-hanger logic (004_QuanoZo). The module
  * was mixed-mode C++/CLI; its native side (memory, the family and geometry models, profile
  * curves) had no source. This library keeps the models plainly in memory: a family model is a
- * list of members (axis and part number) and of solids with their profile curves; a profile curve
- * is a closed polygon or a circle in a plane. Nothing here reads the kernel's own files, so the
- * models a caller creates are empty. Only the functions that the managed code reaches are here.
+ * list of members (axis and part number), of root points and of solids with their profile curves;
+ * a profile curve is a closed polygon or a circle in a plane. The kernel's own model format is not
+ * known: a family's model buffer is read here in a plain text form of this stand-in, one item a
+ * line ("member x0 y0 z0 x1 y1 z1 partNo", "root x y z dx dy dz"). Only the functions that the
+ * managed code reaches are here.
  */
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
 #include <math.h>
+#include <stdio.h>
 
 /* ---- memory ---- */
-void *bga(uint64_t count, uint64_t size, int zero) { return zero ? calloc(count ? count : 1, size) : malloc(count * size ? count * size : 1); }
+void *bga(uint64_t count, uint64_t size, int zero) { return zero ? calloc(count ? count : 1, size) : malloc((count * size) ? count * size : 1); }
 void bgb(void *p, uint64_t count, uint64_t size) { (void)count; (void)size; free(p); }
 void *new(uint64_t size, void *where) { (void)size; return where; } /* placement new */
 void delete(void *p, uint64_t size) { (void)size; free(p); }
@@ -81,8 +84,10 @@ void cte(ProfileCurve *c) { DestroyCurve(c); } /* ~CQmrProfileCurve */
 /* ---- models ---- */
 typedef struct { double start[3], end[3]; int32_t partNo; } Member;
 typedef struct { int32_t id; ProfileCurve *profile; } Solid;
+typedef struct { double pt[3], dir[3]; } Root;
 typedef struct {
     Member *members; int32_t memberCount;
+    Root *roots; int32_t rootCount;
     Solid *solids; int32_t solidCount;
 } QmodelRfa;
 typedef struct { QmodelRfa *family; } Qmodel;
@@ -90,6 +95,43 @@ typedef struct { void *items; int64_t count; } GmModel;
 
 QmodelRfa *NewQmodelRfa(void) { return calloc(1, sizeof(QmodelRfa)); }
 Qmodel *NewQmodel(void) { return calloc(1, sizeof(Qmodel)); }
+
+/* Reads a family's model buffer (the stand-in's text form) into m, after what it held; the number of
+   members, or -1 for a line that is neither a member nor a root. */
+int32_t QmodelRfaLoad(QmodelRfa *m, const uint8_t *buf, int32_t len)
+{
+    if (!m) return -1;
+    char *text = malloc((size_t)len + 1);
+    memcpy(text, buf, (size_t)len);
+    text[len] = 0;
+    int32_t result = 0;
+    for (char *line = strtok(text, "\n"); line; line = strtok(NULL, "\n")) {
+        Member mb; Root rt;
+        if (sscanf(line, "member %lf %lf %lf %lf %lf %lf %d", &mb.start[0], &mb.start[1], &mb.start[2],
+                   &mb.end[0], &mb.end[1], &mb.end[2], &mb.partNo) == 7) {
+            m->members = realloc(m->members, sizeof(Member) * (size_t)(m->memberCount + 1));
+            m->members[m->memberCount++] = mb;
+        } else if (sscanf(line, "root %lf %lf %lf %lf %lf %lf", &rt.pt[0], &rt.pt[1], &rt.pt[2], &rt.dir[0], &rt.dir[1], &rt.dir[2]) == 6) {
+            m->roots = realloc(m->roots, sizeof(Root) * (size_t)(m->rootCount + 1));
+            m->roots[m->rootCount++] = rt;
+        } else if (strspn(line, " \t\r") != strlen(line)) {
+            result = -1;
+            break;
+        }
+    }
+    free(text);
+    return result < 0 ? -1 : m->memberCount;
+}
+
+int32_t QmodelRfaRootCount(QmodelRfa *m) { return m ? m->rootCount : 0; }
+
+int QmodelRfaRoot(QmodelRfa *m, int32_t i, double *pt, double *dir)
+{
+    if (!m || i < 0 || i >= m->rootCount) return 0;
+    memcpy(pt, m->roots[i].pt, 24);
+    memcpy(dir, m->roots[i].dir, 24);
+    return 1;
+}
 
 int32_t QmodelRfaMemberCount(QmodelRfa *m) { return m ? m->memberCount : 0; }
 
@@ -113,8 +155,8 @@ void cry(QmodelRfa *m)
 {
     if (!m) return;
     for (int i = 0; i < m->solidCount; i++) { DestroyCurve(m->solids[i].profile); free(m->solids[i].profile); }
-    free(m->solids); free(m->members);
-    m->solids = NULL; m->members = NULL; m->solidCount = m->memberCount = 0;
+    free(m->solids); free(m->members); free(m->roots);
+    m->solids = NULL; m->members = NULL; m->roots = NULL; m->solidCount = m->memberCount = m->rootCount = 0;
 }
 void crt(Qmodel *m) { if (m) m->family = NULL; }
 void ctn(GmModel *m) { if (m) { free(m->items); m->items = NULL; m->count = 0; } }

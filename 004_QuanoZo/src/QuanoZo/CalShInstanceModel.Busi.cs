@@ -11,12 +11,14 @@ namespace QuanoZo
         }
 
         /// <summary>
-        /// One calculation element per member of the support's family model, held by the geometry
-        /// kernel: its axis from start to end, the steel of its part and the part number. False when
-        /// the model holds no member.
+        /// One calculation element per member of the support's family model (its 3D model buffer,
+        /// read by the geometry kernel): its axis from start to end, the steel of its part and the
+        /// part number. False when the model holds no member.
         /// </summary>
         public unsafe bool GetBusiModel(ref List<ElementData> eles)
         {
+            if (!ZalveZo.Module1.LoadFamilyModel(m_cQmodelRfa, m_sh.FamilyData.QmodelBufferfor3D))
+                return false;
             int count = ZalveZo.Module1.QmodelRfaMemberCount(m_cQmodelRfa);
             if (count <= 0)
                 return false;

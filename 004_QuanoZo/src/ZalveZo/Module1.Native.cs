@@ -132,3 +132,26 @@ internal unsafe partial class Module1
     [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern CQmrProfileCurve* QmodelRfaSolidProfile(CQmodelRfa* model, int solidId);
 }
 }
+
+namespace ZalveZo
+{
+internal unsafe partial class Module1
+{
+    /// <summary>Reads a family's model buffer (SHFamilyProperty.QmodelBufferfor3D) into a family model; the number of members, -1 when unreadable.</summary>
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern int QmodelRfaLoad(CQmodelRfa* model, byte* buffer, int length);
+
+    /// <summary>The root (connect) points of a family model: how many, and one point with its direction.</summary>
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern int QmodelRfaRootCount(CQmodelRfa* model);
+    [DllImport(Kernel, CallingConvention = CallingConvention.Cdecl)] internal static extern int QmodelRfaRoot(CQmodelRfa* model, int index, double* point, double* dir);
+
+    /// <summary>Loads the family's model buffer into model; false when there is none or it cannot be read.</summary>
+    internal static bool LoadFamilyModel(CQmodelRfa* model, System.Collections.Generic.List<byte> buffer)
+    {
+        if (buffer == null || buffer.Count == 0)
+            return false;
+        byte[] bytes = buffer.ToArray();
+        fixed (byte* p = bytes)
+            return QmodelRfaLoad(model, p, bytes.Length) >= 0;
+    }
+}
+}
