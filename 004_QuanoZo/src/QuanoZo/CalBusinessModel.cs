@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
+using BelviLixPluginsBelviLixUtil;
 using BrabeRex;
 using System.Windows.Forms;
 

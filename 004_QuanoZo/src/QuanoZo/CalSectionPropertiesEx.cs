@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BrabeRex;
+using BelviLixPluginsBelviLixUtil;
 using AlveVia;
 
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IFCExchangerData;
 using CalculateDataConvert;
+using BelviLixPluginsBelviLixUtil;
 using BrabeRex;
 using AlveVia;
 

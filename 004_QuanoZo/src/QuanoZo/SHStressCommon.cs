@@ -6,6 +6,7 @@ using BrabeRex;
 using System.Windows.Forms;
 using TordaRen;
 using System.Resources;
+using BelviLixPluginsBelviLixUtil;
 using AlveVia;
 using System.Xml;
 using System.Xml.Serialization;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BrabeRex;
 
 namespace ZalveZo
@@ -9,6 +10,12 @@ namespace ZalveZo
         public static bool GetActiveViewDirection(ref Vector3D viewDir)
         {
             return AlveVia.SHInteractionManager.GetInstance().SHInteraction.GetCurrentSectionViewDirection(ref viewDir);
+        }
+
+        /// <summary>The steel families of a catalogue file, by family code; false when it cannot be read.</summary>
+        public static bool getSteelFamiliesByPath(string qstlPath, ref Dictionary<string, SHSteelFamily> families)
+        {
+            return new BelviLixPluginsBelviLixUtil.BelviLixUtil().readSecSteelDatas(qstlPath, SHCommonSettings.SHSteelDdqFullName(), ref families);
         }
     }
 }

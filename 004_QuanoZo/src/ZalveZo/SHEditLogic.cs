@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BrabeRex;
+using BelviLixPluginsBelviLixUtil;
 using System.Resources;
 using AlveVia;
 

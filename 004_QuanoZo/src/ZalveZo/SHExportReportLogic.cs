@@ -1,3 +1,4 @@
+using BelviLixPluginsBelviLixUtil;
 using BelviLix.Log;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using System.Windows.Forms;
+using BelviLixPluginsBelviLixUtil;
 using BrabeRex;
 
 namespace ZalveZo
