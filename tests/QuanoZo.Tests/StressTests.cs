@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BrabeRex;
+using NPOI.HSSF.UserModel;
 using NPOI.XWPF.UserModel;
 using Verification;
 using Xunit;
@@ -47,7 +48,7 @@ namespace QuanoZo.Tests
         }
 
         [Fact]
-        public void StressReportFillsTheDesignCodeTemplate()
+        public void StressReportFillsTheWordAndSpreadsheetTemplates()
         {
             string config = Path.Combine(Path.GetTempPath(), "QuanoZoReport" + Path.GetRandomFileName()) + "/";
             SHCommonSettings.SHConfigurationsPath = config;
@@ -72,6 +73,28 @@ namespace QuanoZo.Tests
                 string text = string.Join("\n", new XWPFDocument(stream).Paragraphs.Select(p => p.Text));
                 // Factored with 1.35: the hogging end moment -2.5e5 · 1.35 = -337500 N·mm.
                 Assert.Equal("Support SH-1: OK, M max -337500.0 N.mm", text);
+            }
+
+            // The spreadsheet form, from the template the stress output config names.
+            XMLCheckConfig config2 = Support.CheckConfig();
+            config2.ManufacturerCode = "M1";
+            config2.StressOutputConfig = new XMLStressOutput { FileConfig = "Report.xls" };
+            Directory.CreateDirectory(config + "Stress/M1");
+            using (var book = new HSSFWorkbook())
+            {
+                var row = book.CreateSheet("SH").CreateRow(0);
+                row.CreateCell(0).SetCellValue("[SH_ID]");
+                row.CreateCell(1).SetCellValue("[SH_CheckConclusion]");
+                row.CreateCell(2).SetCellValue(7.5);
+                using (var stream = File.Create(config + "Stress/M1/Report.xls"))
+                    book.Write(stream);
+            }
+            Assert.True(StressCalLogic.ExportCalculationExcel(model, result, checks, config2, "SH-1", false, config + "report.xls", null, true));
+            using (var stream = File.OpenRead(config + "report.xls"))
+            {
+                var row = new HSSFWorkbook(stream).GetSheet("SH").GetRow(0);
+                Assert.Equal(new[] { "SH-1", "OK" }, new[] { row.GetCell(0).StringCellValue, row.GetCell(1).StringCellValue });
+                Assert.Equal(7.5, row.GetCell(2).NumericCellValue);
             }
             Directory.Delete(config, true);
         }

@@ -66,8 +66,16 @@ namespace QuanoZo
             return true;
         }
 
-        /// <summary>The screen's resolution in dots per inch, which pictures are sized by.</summary>
-        public static double GetDPI() => ZalveZo.Module1.GetScreenDpi();
+        /// <summary>
+        /// The screen's resolution in dots per inch, which pictures are sized by: the average of
+        /// its horizontal and vertical resolution, as Module1.GetScreenDpi reads them from the
+        /// Windows API, here through System.Drawing so that it is had on every platform.
+        /// </summary>
+        public static double GetDPI()
+        {
+            using (var g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+                return (g.DpiX + g.DpiY) * 0.5;
+        }
 
         /// <summary>
         /// Picks the template folder by design code. Allowable-stress checks and both GB 50017

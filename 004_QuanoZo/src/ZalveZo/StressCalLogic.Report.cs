@@ -11,16 +11,16 @@ namespace ZalveZo
     public partial class StressCalLogic
     {
         /// <summary>
-        /// Writes the calculation report of a support to path: the Word report from the current
-        /// design code's template, its placeholders replaced by the check settings of config, the
-        /// forces of the calculation and each element's check results. The spreadsheet form
-        /// (isExportExcel) is not written yet: false.
+        /// Writes the calculation report of a support to path, its placeholders replaced by the
+        /// check settings of config, the forces of the calculation and each element's check
+        /// results: the spreadsheet (isExportExcel) from the template the config's stress output
+        /// names, else the Word report from the current design code's template.
         /// </summary>
         public static bool ExportCalculationExcel(CalculationModel calModel, CalculationResult calResult, Dictionary<int, XMLElemCheckResult> checkResults,
             object config, string elementID, bool bSeismic, string path, IProgressBase progress, bool isExportExcel)
         {
             var checkConfig = config as XMLCheckConfig;
-            if (isExportExcel || calModel == null || calResult == null || checkResults == null || checkConfig == null)
+            if (calModel == null || calResult == null || checkResults == null || checkConfig == null)
                 return false;
             var output = new SHOutPut
             {
@@ -60,6 +60,9 @@ namespace ZalveZo
             output.ReplaceStrList.Add("[SH_MaxShear]", maxShear.ToString("F1", c));
             output.ReplaceStrList.Add("[SH_MaxAxisForce]", maxAxis.ToString("F1", c));
 
+            if (isExportExcel)
+                return new SHOutputExcel(output, new Dictionary<int, MEPOutPut>(), new Dictionary<int, ElementOutPut>(), checkConfig.StressOutputConfig,
+                    checkConfig.ManufacturerCode, null).SaveAs(path);
             using (var doc = new SHOutputDoc((SHCheckStandard)SHCommonSettings.CurrentCheckCode, output))
                 return doc.Fill() && doc.SaveAs(path);
         }
