@@ -30,5 +30,21 @@ namespace QuanoZo.Tests
             SHCommonSettings.SeismicCalculate = true;
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void StartUpWritesTheRunningSettingsWhenThereIsNoFileAndFailsOnAnUnreadableOne()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            Directory.CreateDirectory(dir);
+            SHCommonSettings.SHConfigurationsPath = dir;
+            Assert.Null(SHSettingsLogic.ReadSettings(SHCommonSettings.SHConfigFileName()));
+            Assert.True(SHSettingsLogic.initSHSettingsValues());
+            Assert.Equal(SHCommonSettings.CurrentCheckCode, SHSettingsLogic.ReadSettings(SHCommonSettings.SHConfigFileName()).CurrentCheckCode);
+
+            File.WriteAllText(SHCommonSettings.SHConfigFileName(), "not settings");
+            Assert.Null(SHSettingsLogic.ReadSettings(SHCommonSettings.SHConfigFileName()));
+            Assert.False(SHSettingsLogic.initSHSettingsValues());
+            Directory.Delete(dir, true);
+        }
     }
 }
