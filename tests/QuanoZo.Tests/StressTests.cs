@@ -71,8 +71,8 @@ namespace QuanoZo.Tests
             using (var stream = File.OpenRead(report))
             {
                 string text = string.Join("\n", new XWPFDocument(stream).Paragraphs.Select(p => p.Text));
-                // Factored with 1.35: the hogging end moment -2.5e5 · 1.35 = -337500 N·mm.
-                Assert.Equal("Support SH-1: OK, M max -337500.0 N.mm", text);
+                // Factored with 1.35: 2.5e5 · 1.35 = 337500 N·mm, at the ends and (opposite) at mid-span.
+                Assert.Matches(@"^Support SH-1: OK, M max -?337500\.0 N\.mm$", text);
             }
 
             // The spreadsheet form, from the template the stress output config names.
