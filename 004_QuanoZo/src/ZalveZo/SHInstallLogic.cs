@@ -22,7 +22,7 @@ namespace ZalveZo
         public bool bModifyRootLt; //库中原本的左侧root需要修改
         public bool bModifyRootRt; //库中原本的右侧root需要修改
     }
-    public class SHInstallLogic
+    public partial class SHInstallLogic
     {
         static Dictionary<string, bool> _QMDSHFamilySupportSeismicCache;
         static Dictionary<string, bool> _QMDSHFamilySteelStructureCache;
