@@ -13,12 +13,9 @@ namespace RenroTix
         public static bool GetPipeIntersectPt(MEPModelData mep, Point3D pt, ref Point3D result)
         {
             Point3D s = mep.StartPoint, e = mep.EndPoint;
-            double dx = e.X - s.X, dy = e.Y - s.Y, dz = e.Z - s.Z;
-            double len2 = dx * dx + dy * dy + dz * dz;
-            if (len2 < 1e-12)
+            if (SHGeometryUitl.Distance(s, e) < 1e-6)
                 return false;
-            double t = ((pt.X - s.X) * dx + (pt.Y - s.Y) * dy + (pt.Z - s.Z) * dz) / len2;
-            result = new Point3D(s.X + t * dx, s.Y + t * dy, s.Z + t * dz);
+            result = ZalveZo.SHEditLogic.GetClosePoint(s, e, pt);
             return true;
         }
 

@@ -6,7 +6,7 @@ using AlveVia;
 
 namespace ZalveZo
 {
-    public class SHEditLogic
+    public partial class SHEditLogic
     {
         /// <summary>
         /// Returns 0 when the interaction service is unavailable; otherwise returns what the batch
