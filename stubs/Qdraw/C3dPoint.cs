@@ -5,6 +5,10 @@ namespace Qdraw
 	{
 		public double x, y, z;
 
+		public C3dPoint() { }
+
+		public C3dPoint(double x, double y, double z) { set(x, y, z); }
+
 		public void set(double x, double y, double z) { this.x = x; this.y = y; this.z = z; }
 	}
 }

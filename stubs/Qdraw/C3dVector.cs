@@ -1,4 +1,4 @@
-// Stand-in for the Qdraw 3D drawing library (not served): a direction of a drawing model.
+// Stand-in for the Qdraw 3D drawing library (not served): a direction of a drawing model, or a translation.
 namespace Qdraw
 {
 	public class C3dVector

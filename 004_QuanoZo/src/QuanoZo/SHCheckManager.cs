@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using ZalveZo;
 using BrabeRex;
-using AlveVia.SH;
 
 namespace QuanoZo
 {
@@ -46,6 +45,37 @@ namespace QuanoZo
         SHCheckStandard m_eCode;
         
         SHOutPut m_shOutputData;
+
+        /// <summary>The report of one support's check, written from the templates of the given design code.</summary>
+        public SHOutputDoc(SHCheckStandard eCode, SHOutPut shOutputData)
+        {
+            m_eCode = eCode;
+            m_shOutputData = shOutputData;
+        }
+
+        /// <summary>
+        /// Opens the design code's main report template and replaces its placeholders with the
+        /// report's texts. False when the template cannot be opened.
+        /// </summary>
+        public bool Fill()
+        {
+            if (!SHExportReportLogic.OpenTemplateFileNoDoc(ConstructCheckTempFileByKey(SHDocTempfileParam.Tempfile_Main)))
+                return false;
+            if (m_shOutputData.ReplaceStrList != null)
+                SHExportReportLogic.ChangeTextForAll(m_shOutputData.ReplaceStrList);
+            return true;
+        }
+
+        /// <summary>
+        /// The screen's resolution in dots per inch, which pictures are sized by: the average of
+        /// its horizontal and vertical resolution, as Module1.GetScreenDpi reads them from the
+        /// Windows API, here through System.Drawing so that it is had on every platform.
+        /// </summary>
+        public static double GetDPI()
+        {
+            using (var g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+                return (g.DpiX + g.DpiY) * 0.5;
+        }
 
         /// <summary>
         /// Picks the template folder by design code. Allowable-stress checks and both GB 50017

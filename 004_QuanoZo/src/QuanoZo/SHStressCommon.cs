@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
-using BelviLixPluginsSHStress;
 using BrabeRex;
 using System.Windows.Forms;
 using TordaRen;
-using BelviLixPluginsBelviLixUtil;
 using System.Resources;
+using BelviLixPluginsBelviLixUtil;
 using AlveVia;
 using System.Xml;
 using System.Xml.Serialization;
@@ -276,7 +275,7 @@ namespace QuanoZo
         }
     }
    
-    public class SHDenComfig
+    public partial class SHDenComfig
     {
         private XMLDenTem m_xmlTemplate;
         public SHDenComfig(XMLDenTem xmlTemplate)
@@ -456,7 +455,7 @@ namespace QuanoZo
 
     }
    
-    public class SHDefaDenComfig
+    public partial class SHDefaDenComfig
     {
         private XMLDefaDenTem m_xmlTemplate;
         public SHDefaDenComfig(XMLDefaDenTem xmlTemplate)
@@ -551,7 +550,7 @@ namespace QuanoZo
 
     }
 
-    public class SHMepLoadComfig
+    public partial class SHMepLoadComfig
     {
         private XMLMepLoadTem m_xmlTemplate;
         public SHMepLoadComfig(XMLMepLoadTem xmlTemplate)
@@ -705,7 +704,7 @@ namespace QuanoZo
         }
     }
 
-    public class SHMepLengthComfig
+    public partial class SHMepLengthComfig
     {
         private XMLMepLengthTem m_xmlTemplate;
         public SHMepLengthComfig(XMLMepLengthTem xmlTemplate)

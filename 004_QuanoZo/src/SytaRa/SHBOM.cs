@@ -224,7 +224,7 @@ namespace SytaRa
     /// <summary>
     /// Holds the template the report is built from.
     /// </summary>
-    public class SHBOMConfig
+    public partial class SHBOMConfig
     {
         private XMLTemplate m_xmlTemplate;
         private Dictionary<string, BrabeRex.ConditionMatch> m_filterConditon;
@@ -422,6 +422,12 @@ namespace SytaRa
         private ValueType type;
         private ParaValueBase Value;
 
+        public int GetIntValue() => ((ParaIntValue)Value).IntValue;
+        public bool GetBoolValue() => ((ParaIntValue)Value).IntValue != 0;
+        public double GetDoubleValue() => ((ParaDoubleValue)Value).DoubleValue;
+        public string GetStringValue() => ((ParaStringValue)Value).StringValue;
+        public List<byte> GetBinaryValue() => ((ParaBinValue)Value).BinValue;
+
         /// <summary>
         /// Scales by 10^precision, keeps the integer part if the remainder is under 0.01 and
         /// otherwise rounds up, then formats with that many decimals. Example: value 2.3412,
@@ -544,7 +550,7 @@ namespace SytaRa
     /// <summary>
     /// Holds the input rows, the config and the instances by ID that the report is built from.
     /// </summary>
-    public class SHBOMEngine
+    public partial class SHBOMEngine
     {
         public SHBOMEngine(List<SHBOMRowParameters> inputDatas, SHBOMConfig bomConfig, Dictionary<string, BrabeRex.SHInstance> shInstances)
         {
