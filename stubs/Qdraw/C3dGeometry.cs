@@ -12,7 +12,7 @@ namespace Qdraw
 
 		public void setViewMode(viewMode mode) { this.mode = mode; }
 
-		public C3dGmodel pictureModel { get; private set; }
+		public C3dGmodel pictureModel { get; private set; } = new C3dGmodel();
 		public double[] viewAngle { get; private set; } = { 0, 0 };
 		public bool textVisibleInRenderedMode { get; private set; }
 
@@ -31,18 +31,7 @@ namespace Qdraw
 		/// <summary>False: the stand-in renders no picture.</summary>
 		public bool drawPng(ref MemoryStream png, short width, short height) => false;
 
-		public C3dGmodel pictureModel { get; private set; } = new C3dGmodel();
-		public bool textInRenderedMode { get; private set; }
-		public double viewAngleH { get; private set; }
-		public double viewAngleV { get; private set; }
-
 		public void getPictureModel(ref C3dGmodel model) { model = pictureModel; }
-
-		public void setPictureModel(C3dGmodel model) { pictureModel = model; }
-
-		public void enableTextVisibilityInRenderedMode(bool on) { textInRenderedMode = on; }
-
-		public void setViewAngle(double horizontal, double vertical) { viewAngleH = horizontal; viewAngleV = vertical; }
 
 		public void Dispose() { }
 	}
