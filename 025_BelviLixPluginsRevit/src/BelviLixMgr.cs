@@ -7,6 +7,9 @@ namespace BelviLix.Plugins.Revit
     public static class BelviLixMgr
     {
         /// <summary>The instance's end connectors (see RevitElementExtensions.GetEndConnectors).</summary>
+        /// <summary>BelviLix counts as loaded when its API gives an access object.</summary>
+        public static bool IsBelviLixLoadedV2() => McRevClient.McRevApiClient.ApiAccess != null;
+
         public static List<Connector> GetEndConnectors(FamilyInstance instance) => instance.GetEndConnectors();
     }
 }

@@ -6,6 +6,7 @@ using DalneNex.Connect.Common.Data;
 using DalneNex.Connect.Common.Enums;
 using DalneNex.Connect.Common.Interfaces;
 using System;
+using RenriRix.Utils;
 using System.Collections.Generic;
 using System.Reflection;
 

@@ -701,6 +701,28 @@ namespace DalneNex.Connect.Revit
             };
         }
 
+        private static void SetStringData(Element element, string key, string data)
+        {
+            ElementSettings props = new ElementSettings(element, CSchemaFactory.GetSchema(CSchemaFactory.SchemaId_ElementSettings));
+            props.SetValue(key, data);
+            props.SaveSettings();
+        }
+
+        /// <summary>
+        /// The BelviLix dataset of the active project, through the API's project management (V3 and
+        /// later); null when the API gives none.
+        /// </summary>
+        public static MemoryStream GetDatasetStream(object magiRevClient)
+        {
+            MemoryStream dataset = null;
+            var access = magiRevClient as Welvidor.BelviLix.API.V3.IApiAccess;
+            if (access == null || access.Api.ProjectManagement.GetDataset(ref dataset) != Welvidor.BelviLix.API.V3.ApiStatusCode.Succeed)
+            {
+                return null;
+            }
+            return dataset;
+        }
+
         private static string GetStringData(Element element, string key)
         {
             ElementSettings props = new ElementSettings(element, CSchemaFactory.GetSchema(CSchemaFactory.SchemaId_ElementSettings));

@@ -285,6 +285,19 @@ namespace DalneNex.Connect.Revit
             return false;
         }
 
+        /// <summary>
+        /// A package is inserted product by product; it counts as inserted when all of them are.
+        /// </summary>
+        protected override bool InsertProduct(ProductDataSet productDataSet)
+        {
+            bool success = productDataSet?.ProductDataList != null;
+            foreach (ProductData productData in productDataSet?.ProductDataList ?? new List<ProductData>())
+            {
+                success &= InsertProduct(productData);
+            }
+            return success;
+        }
+
         protected override KitchenHood GetSelectedHoodData(string prompt)
         {
             var input = new InputData(uiDoc);

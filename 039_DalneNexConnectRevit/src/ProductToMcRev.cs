@@ -38,7 +38,7 @@ namespace DalneNex.Connect.Revit
             // parameter name.
             if (!productData.HasQpdStream) throw new System.ArgumentNullException($"this.{nameof(productData)}.{productData.QpdStream}");
 
-            int partClassId = productData.PartClassID;
+            int partClassId = (int)productData.PartClassID;
             string deviceType = productData.DeviceType;
 
             var api = new BelviLixAPIAccessWrapper(settings.MagiRevClient);
@@ -100,7 +100,7 @@ namespace DalneNex.Connect.Revit
 
             if (!productData.HasQpdStream) throw new System.ArgumentNullException($"this.{nameof(productData)}.{productData.QpdStream}");
 
-            int partClassId = productData.PartClassID;
+            int partClassId = (int)productData.PartClassID;
             string deviceType = productData.DeviceType;
 
             if (settings.MagiRevClient is IApiAccess apiAccess)
@@ -169,7 +169,7 @@ namespace DalneNex.Connect.Revit
             
             if (!productData.HasMrvStream) throw new System.ArgumentNullException($"this.{ nameof(productData) }.{ productData.MrvStream }");
 
-            int partClassId = productData.PartClassID;
+            int partClassId = (int)productData.PartClassID;
             string deviceType = productData.DeviceType;
 
             var api = new BelviLixAPIAccessWrapper(settings.MagiRevClient);
@@ -206,7 +206,7 @@ namespace DalneNex.Connect.Revit
             
             if (!productData.HasMrvStream) throw new System.ArgumentNullException($"this.{ nameof(productData) }.{ productData.MrvStream }");
 
-            int partClassId = productData.PartClassID;
+            int partClassId = (int)productData.PartClassID;
             string deviceType = productData.DeviceType;
 
             if (settings.MagiRevClient is IApiAccess apiAccess)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DalneNex.Connect.Common;
 using DalneNex.Connect.Revit.Enums;
 using RenriRix;
@@ -16,5 +17,8 @@ namespace DalneNex.Connect.Revit
         public ConnectionSettings ConnSettings { get; set; }
 
         public override DalneNexConnectionInfo ConnInfo { get { return ConnSettings; } }
+
+        /// <summary>The part classes whose products this button inserts; none means any.</summary>
+        public List<PartProperty> PartProperties { get; set; } = new List<PartProperty>();
     }
 }

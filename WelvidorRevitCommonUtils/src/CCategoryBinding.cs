@@ -17,6 +17,20 @@ namespace Welvidor.RevitCommonUtils
             this.formula = formula;
         }
 
+        public CCategoryBinding(BuiltInCategory category, bool isInstance, bool variesAcrossGroups, string defaultValue)
+            : this(category, isInstance, variesAcrossGroups, defaultValue, null)
+        {
+        }
+
+        /// <summary>A number default, with the unit it is given in.</summary>
+        public CCategoryBinding(BuiltInCategory category, bool isInstance, bool variesAcrossGroups, double defaultValue, ForgeTypeId unit, string formula)
+            : this(category, isInstance, variesAcrossGroups, defaultValue.ToString(System.Globalization.CultureInfo.InvariantCulture), formula)
+        {
+            this.unit = unit;
+        }
+
+        public ForgeTypeId unit { get; }
+
         public BuiltInCategory category { get; }
         public bool isInstance { get; }
         public bool variesAcrossGroups { get; }

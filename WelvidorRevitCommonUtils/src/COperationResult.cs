@@ -9,7 +9,9 @@ namespace Welvidor.RevitCommonUtils
         {
             Success,
             Failed,
-            eError = Failed
+            eError = Failed,
+            Error = Failed,
+            apiOperationFailure = Failed
         }
 
         public ResultType result { get; set; } = ResultType.Success;

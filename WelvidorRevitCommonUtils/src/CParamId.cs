@@ -7,6 +7,7 @@ namespace Welvidor.RevitCommonUtils
     {
         AI_partClassID,
         BELVILIX_PRODUCT_CLASSID,
-        PCMCQpdPartTypesCommon_PCMCQpdPartType_KeyInDescriptor_Int
+        PCMCQpdPartTypesCommon_PCMCQpdPartType_KeyInDescriptor_Int,
+        IgsPartClassId
     }
 }

@@ -24,5 +24,14 @@ namespace Welvidor.RevitCommonUtils
         public string AdditionalSymbolId { get; set; }
     
         public string ParametricSymbolRfaPath { get; set; }
+
+        /// <summary>
+        /// Makes the product's database stream ready to be read for its dimensions, from the start.
+        /// </summary>
+        public void GetProductDimensions()
+        {
+            if (SourceQb != null && SourceQb.CanSeek)
+                SourceQb.Position = 0;
+        }
     }
 }

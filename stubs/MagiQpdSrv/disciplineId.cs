@@ -11,5 +11,6 @@ namespace MagiQpdSrv
 		DTUNDEFINED = 5,
 		HVAC = 6,
 		PPiping = 7,
+		ELECTRICAL = 8,
 	}
 }

@@ -41,6 +41,10 @@ namespace RenriRix.Data
 
         public bool UseBelviLixDialogs { get; set; }
 
+        public bool HasPlainEndpoint { get; set; }
+
+        public string FeatureStackKey { get; set; }
+
         public virtual DalneNexConnectionInfo ConnInfo { get; set; }
     }
 }

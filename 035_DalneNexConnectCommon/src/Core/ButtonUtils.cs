@@ -55,6 +55,8 @@ namespace DalneNex.Connect.Common
             button.IsVisible = info.IsVisible;
             button.FeatureGroupKey = info.FeatureGroupKey ?? button.FeatureGroupKey;
             button.UseBelviLixDialogs = info.UseBelviLixDialogs;
+            button.HasPlainEndpoint = info.HasPlainEndpoint;
+            button.FeatureStackKey = info.FeatureStackKey ?? button.FeatureStackKey;
         }
     }
 }

@@ -21,6 +21,31 @@ namespace DalneNex.Connect.Common
         public bool IsLoaded { get; protected set; }
 
         /// <summary>
+        /// The module runs on its own (started by the host from its own manifest): no Connect
+        /// application listens to its features.
+        /// </summary>
+        public bool IsStandalone => !ConnectFeatureBase.HasFeatureListener;
+
+        /// <summary>The module's features with the command type that runs each.</summary>
+        public Dictionary<ConnectFeatureInfo, Type> Features { get; set; } = new Dictionary<ConnectFeatureInfo, Type>();
+
+        /// <summary>
+        /// Takes the configuration's state (enabled, visible, name) onto the module's features of
+        /// the same key.
+        /// </summary>
+        protected void ApplyChanges(List<ConnectFeatureInfo> featureInfos)
+        {
+            foreach (var info in featureInfos ?? new List<ConnectFeatureInfo>())
+            {
+                var own = Features.Keys.FirstOrDefault(f => f.Key == info.Key);
+                if (own == null || own == info) continue;
+                own.IsEnabled = info.IsEnabled;
+                own.IsVisible = info.IsVisible;
+                own.FeatureName = info.FeatureName ?? own.FeatureName;
+            }
+        }
+
+        /// <summary>
         /// The module's feature commands: the concrete types of its assembly that are a T and
         /// a feature, without the ignored ones.
         /// </summary>

@@ -34,9 +34,9 @@ namespace DalneNex.Connect.Common
         /// <summary>
         /// Logs a Connect error; shown to the user as well when showMessage is set.
         /// </summary>
-        public static void LogError(MCConnectException exception, bool showMessage)
+        public static void LogError(MCConnectException exception, bool showErrMessage = false)
         {
-            if (showMessage)
+            if (showErrMessage)
                 HandleError(exception, false, MessageViewMethod.ForceDialog);
             else
                 LogMessage(exception.DeveloperMessage + " " + exception.InnerException, exception.Level, exception.ErrorCode);
@@ -47,6 +47,22 @@ namespace DalneNex.Connect.Common
         /// </summary>
         public static void LogError(MCCException exception) =>
             ErrorHandler.LogError(exception);
+
+        public static void LogError(string message, Exception exception, ConnectErrorLevel level, int errorCode) =>
+            LogError(message, exception, level, (ConnectErrorCode)errorCode);
+
+        public static void HandleError(Exception exception) =>
+            HandleError(exception, ConnectErrorLevel.Error, ConnectErrorCode.General);
+
+        /// <summary>
+        /// Shows the given friendly message (or the default one) and logs the developer message.
+        /// </summary>
+        public static void HandleError(Exception exception, ConnectErrorCode errorCode, string friendlyMessage, string developerMessage, bool throwErrorException)
+        {
+            ErrorHandler.HandleError(Code(errorCode), friendlyMessage ?? GetDefaultErrorMessage(true),
+                (developerMessage + " " + exception).Trim(), ErrorLevel.ERROR, true);
+            if (throwErrorException) throw exception;
+        }
 
         public static void HandleError(Exception exception, bool throwErrorException) =>
             HandleError(exception, ConnectErrorLevel.Error, ConnectErrorCode.General, throwErrorException);
@@ -63,10 +79,10 @@ namespace DalneNex.Connect.Common
             if (throwErrorException) throw exception;
         }
 
-        public static void HandleError(MCConnectException exception, bool throwErrorException, MessageViewMethod method)
+        public static void HandleError(MCConnectException exception, bool throwErrorException = false, MessageViewMethod messageMethod = MessageViewMethod.DefaultForLevel)
         {
             ErrorHandler.HandleError(Code(exception.ErrorCode), exception.FriendlyMessage, exception.DeveloperMessage, ToErrorLevel(exception.Level),
-                exception.Level >= ConnectErrorLevel.Error, method);
+                exception.Level >= ConnectErrorLevel.Error, messageMethod);
             if (throwErrorException) throw exception;
         }
 

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using MagiQpdSrv;
 using System.Reflection;
 
 namespace DalneNex.Connect.Common
@@ -12,6 +14,11 @@ namespace DalneNex.Connect.Common
         /// The assembly's version as major.minor.build.
         /// </summary>
         public static string GetVersionNumber(Assembly assembly) => assembly.GetName().Version.ToString(3);
+
+        /// <summary>
+        /// The disciplines whose products are electrical.
+        /// </summary>
+        public static List<disciplineId> GetElectricalDisciplines() => new List<disciplineId> { disciplineId.ELECTRICAL };
 
         /// <summary>
         /// The manufacturer's folder for the selection tool's files under the temp folder; made

@@ -1,4 +1,5 @@
 using System;
+using RenriRix.Utils;
 using System.Linq;
 using System.Windows;
 using Autodesk.Revit.Attributes;

@@ -22,7 +22,7 @@ namespace DalneNex.Connect.Revit.Extensions
             {
                 Welvidor.BelviLix.API.V1.ApiStatusCode.Succeed => RenriRix.Enums.BelviLixApiResultType.Succeeded,
                 Welvidor.BelviLix.API.V1.ApiStatusCode.Canceled => RenriRix.Enums.BelviLixApiResultType.Cancelled,
-                Welvidor.BelviLix.API.V1.ApiStatusCode.FailToPlace => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
+                Welvidor.BelviLix.API.V1.ApiStatusCode.ProductClassNotSupported => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
                 _ => RenriRix.Enums.BelviLixApiResultType.Failed,
             };
         }
@@ -32,9 +32,9 @@ namespace DalneNex.Connect.Revit.Extensions
             {
                 Welvidor.BelviLix.API.V2.ApiStatusCode.Succeed => RenriRix.Enums.BelviLixApiResultType.Succeeded,
                 Welvidor.BelviLix.API.V2.ApiStatusCode.Canceled => RenriRix.Enums.BelviLixApiResultType.Cancelled,
-                Welvidor.BelviLix.API.V2.ApiStatusCode.FailToPlace => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
-                Welvidor.BelviLix.API.V2.ApiStatusCode.CheckBIMParameters => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
-                Welvidor.BelviLix.API.V2.ApiStatusCode.SelectionSuitablePlacingArea => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
+                Welvidor.BelviLix.API.V2.ApiStatusCode.ProductClassNotSupported => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
+                Welvidor.BelviLix.API.V2.ApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
+                Welvidor.BelviLix.API.V2.ApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
                 _ => RenriRix.Enums.BelviLixApiResultType.Failed
             };
         }
@@ -45,10 +45,10 @@ namespace DalneNex.Connect.Revit.Extensions
             {
                 Welvidor.BelviLix.API.V3.ApiStatusCode.Succeed => RenriRix.Enums.BelviLixApiResultType.Succeeded,
                 Welvidor.BelviLix.API.V3.ApiStatusCode.Canceled => RenriRix.Enums.BelviLixApiResultType.Cancelled,
-                Welvidor.BelviLix.API.V3.ApiStatusCode.FailToPlace => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
-                Welvidor.BelviLix.API.V3.ApiStatusCode.CheckBIMParameters => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
-                Welvidor.BelviLix.API.V3.ApiStatusCode.SelectionSuitablePlacingArea => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
-                Welvidor.BelviLix.API.V3.ApiStatusCode.NoApiAccess => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
+                Welvidor.BelviLix.API.V3.ApiStatusCode.ProductClassNotSupported => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
+                Welvidor.BelviLix.API.V3.ApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
+                Welvidor.BelviLix.API.V3.ApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
+                Welvidor.BelviLix.API.V3.ApiStatusCode.OperationFailed => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
                 _ => RenriRix.Enums.BelviLixApiResultType.Failed
             };
         }
@@ -63,10 +63,10 @@ namespace DalneNex.Connect.Revit.Extensions
             {
                 Welvidor.BelviLix.API.V4.ApiStatusCode.Succeed => RenriRix.Enums.BelviLixApiResultType.Succeeded,
                 Welvidor.BelviLix.API.V4.ApiStatusCode.Canceled => RenriRix.Enums.BelviLixApiResultType.Cancelled,
-                Welvidor.BelviLix.API.V4.ApiStatusCode.FailToPlace => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
-                Welvidor.BelviLix.API.V4.ApiStatusCode.CheckBIMParameters => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
-                Welvidor.BelviLix.API.V4.ApiStatusCode.SelectionSuitablePlacingArea => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
-                Welvidor.BelviLix.API.V4.ApiStatusCode.NoApiAccess => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
+                Welvidor.BelviLix.API.V4.ApiStatusCode.ProductClassNotSupported => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
+                Welvidor.BelviLix.API.V4.ApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
+                Welvidor.BelviLix.API.V4.ApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
+                Welvidor.BelviLix.API.V4.ApiStatusCode.OperationFailed => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
                 Welvidor.BelviLix.API.V4.ApiStatusCode.ApiLicenseLimit => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
                 Welvidor.BelviLix.API.V4.ApiStatusCode.ApiProductLimit => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
                 _ => RenriRix.Enums.BelviLixApiResultType.Failed

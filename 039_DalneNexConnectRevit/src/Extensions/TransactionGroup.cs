@@ -9,7 +9,7 @@ namespace DalneNex.Connect.Revit.Extensions
         /// Inner transactions are merged into one undo step. A TransactionCancelledException rolls
         /// everything back silently; any other exception rolls back and is rethrown.
         /// </summary>
-        public static void MakeTransaction(Document document, string name, Action action)
+        public static void MakeTransaction(this Document document, string name, Action action)
         {
             using (var transactionGroup = new TransactionGroup(document, name))
             {

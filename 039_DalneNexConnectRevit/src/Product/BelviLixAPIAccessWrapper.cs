@@ -113,27 +113,27 @@ namespace DalneNex.Connect.Revit.Product
 
         private MCREVApiStatusCode AddProductToDatasetV1(MemoryStream qpdFile, int productClass, string deviceType, ref string productId)
         {
-            return AccessV1.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId);
+            return (MCREVApiStatusCode)AccessV1.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId);
         }
 
         private MCREVApiStatusCode AddProductToDatasetV2(MemoryStream qpdFile, int productClass, string deviceType, ref string productId)
         {
-            return AccessV2.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId);
+            return (MCREVApiStatusCode)AccessV2.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId);
         }
 
         private MCREVApiStatusCode AddProductToDatasetV3(MemoryStream qpdFile, int productClass, string deviceType, ref string productId)
         {
-            return AccessV3.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId);
+            return (MCREVApiStatusCode)AccessV3.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId);
         }
 
         private MCREVApiStatusCode AddProductToDatasetV4(MemoryStream qpdFile, int productClass, string deviceType, ref string productId, string xmlAttributes = "", bool hideDialog = false)
         {
-            return AccessV4.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId, xmlAttributes, hideDialog);
+            return (MCREVApiStatusCode)AccessV4.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId, xmlAttributes, hideDialog);
         }
 
         private MCREVApiStatusCode AddProductToDatasetV5(MemoryStream qpdFile, int productClass, string deviceType, ref string productId, string xmlAttributes = "", bool hideDialog = false)
         {
-            return AccessV5.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId, xmlAttributes, hideDialog);
+            return (MCREVApiStatusCode)AccessV5.Api.ProductManagement.AddProductToDataset(qpdFile, productClass, deviceType, ref productId, xmlAttributes, hideDialog);
         }
 
         /// <summary>
@@ -162,27 +162,27 @@ namespace DalneNex.Connect.Revit.Product
 
         private MCREVApiStatusCode StartProductInstallationV1(int productClass, string id)
         {
-            return AccessV1.Api.ProductManagement.StartProductInstallation(productClass, id);
+            return (MCREVApiStatusCode)AccessV1.Api.ProductManagement.StartProductInstallation(productClass, id);
         }
 
         private MCREVApiStatusCode StartProductInstallationV2(int productClass, string id)
         {
-            return AccessV2.Api.ProductManagement.StartProductInstallation(productClass, id);
+            return (MCREVApiStatusCode)AccessV2.Api.ProductManagement.StartProductInstallation(productClass, id);
         }
 
         private MCREVApiStatusCode StartProductInstallationV3(int productClass, string id)
         {
-            return AccessV3.Api.ProductManagement.StartProductInstallation(productClass, id);
+            return (MCREVApiStatusCode)AccessV3.Api.ProductManagement.StartProductInstallation(productClass, id);
         }
 
         private MCREVApiStatusCode StartProductInstallationV4(int productClass, string id)
         {
-            return AccessV4.Api.ProductManagement.StartProductInstallation(productClass, id);
+            return (MCREVApiStatusCode)AccessV4.Api.ProductManagement.StartProductInstallation(productClass, id);
         }
 
         private MCREVApiStatusCode StartProductInstallationV5(int productClass, string id)
         {
-            return AccessV5.Api.ProductManagement.StartProductInstallation(productClass, id);
+            return (MCREVApiStatusCode)AccessV5.Api.ProductManagement.StartProductInstallation(productClass, id);
         }
     }
 }

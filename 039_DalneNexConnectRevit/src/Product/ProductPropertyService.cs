@@ -8,6 +8,7 @@ using DalneNex.Connect.Revit.Utils;
 using RenriRix.Data;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Unit;
+using ForgeSupport = Welvidor.RevitAPI.Unit.ForgeSupport;
 using Welvidor.RevitCommonUtils;
 using System;
 using System.Collections.Generic;

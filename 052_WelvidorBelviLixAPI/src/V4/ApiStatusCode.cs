@@ -21,5 +21,7 @@ namespace Welvidor.BelviLix.API.V4
         /// Incorrect XML format in productdata.cpd file. Productdata.cpd is input file for 'AddProductToDataset' method.
         /// </summary>
         InvalidXMLProductData,
+        ApiLicenseLimit,
+        ApiProductLimit,
     }
 }

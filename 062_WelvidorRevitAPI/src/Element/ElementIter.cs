@@ -25,6 +25,15 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// The types of the family in the category.
     /// </summary>
+    /// <summary>
+    /// The first element of the document whose type is the given one; null when none is placed.
+    /// </summary>
+    public static Autodesk.Revit.DB.Element FirstInstanceOfType(Document document, ElementType type)
+    {
+      return new FilteredElementCollector(document).WhereElementIsNotElementType()
+        .FirstOrDefault(e => e.GetTypeId() == type.Id);
+    }
+
     public static List<FamilySymbol> FamilySymbols(this Document document, BuiltInCategory category, ElementId familyId)
     {
       return new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).OfCategory(category)

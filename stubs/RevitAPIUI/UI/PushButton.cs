@@ -13,8 +13,8 @@ namespace Autodesk.Revit.UI
     public class PushButton : RibbonButton
     {
         internal PushButton(ButtonData data) : base(data) { if (data is PushButtonData p) { ClassName = p.ClassName; AssemblyName = p.AssemblyName; AvailabilityClassName = p.AvailabilityClassName; } }
-        public string ClassName { get; }
-        public string AssemblyName { get; }
+        public string ClassName { get; set; }
+        public string AssemblyName { get; set; }
         public string AvailabilityClassName { get; set; }
     }
 }

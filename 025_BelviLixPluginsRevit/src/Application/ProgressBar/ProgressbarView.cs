@@ -13,8 +13,9 @@ namespace BelviLix.Plugins.Application.ProgressBar
         private readonly System.Windows.Controls.ProgressBar progressBar;
         private readonly Func<ProgressbarView, bool> work;
     
-        public ProgressbarView(string title, string text, int steps, Func<ProgressbarView, bool> work)
+        public ProgressbarView(string title, string text, int steps, Func<ProgressbarView, bool> work, bool closeWhenDone = true)
         {
+            CloseWhenDone = closeWhenDone;
             this.work = work;
             Title = title;
             Width = 400;
@@ -33,6 +34,12 @@ namespace BelviLix.Plugins.Application.ProgressBar
             progressBar.Value = progress;
         }
     
+        /// <summary>The dialog closes by itself once the job reports it is done.</summary>
+        public bool CloseWhenDone { get; }
+
+        /// <summary>The job is done: the dialog ends with its result.</summary>
+        public void Completed(bool result) => CloseView(result);
+
         public void CloseView(bool result)
         {
             DialogResult = result;

@@ -1,6 +1,7 @@
 using System;
 using DalneNex.Connect.Common.Enums;
 using DalneNex.Connect.Common.Interfaces;
+using DalneNex.Connect.Common.Product;
 
 namespace DalneNex.Connect.Common.Data
 {
@@ -14,6 +15,9 @@ namespace DalneNex.Connect.Common.Data
         public static event Action<IConnectFeature> OnFeatureCreated;
 
         public event FeatureInvokeHandler OnFeatureInvoked;
+
+        /// <summary>A Connect application listens to the features as they are made.</summary>
+        public static bool HasFeatureListener => OnFeatureCreated != null;
 
         public virtual ConnectFeatureInfo Info { get; set; }
 
@@ -40,11 +44,14 @@ namespace DalneNex.Connect.Common.Data
 
         public abstract bool StartPostOperation(params object[] parameters);
 
+        /// <summary>The product selection the feature works with; none unless a command has one.</summary>
+        public virtual ProductSelectionBase GetProductSelectionBase() => null;
+
         protected void InvokeOnFeatureCreated() => OnFeatureCreated?.Invoke(this as IConnectFeature);
 
         protected void InvokeOnFeatureInvoked(FeatureInvokeEventArgs args) => OnFeatureInvoked?.Invoke(this as IConnectFeature, args);
 
-        protected void HandleError(Exception exception) =>
-            ErrorUtils.HandleError(exception, ConnectErrorLevel.Error, ConnectErrorCode.Cmd);
+        protected void HandleError(Exception exception, ConnectErrorLevel level = ConnectErrorLevel.Error, ConnectErrorCode errorCode = ConnectErrorCode.Cmd, bool throwErrorException = false) =>
+            ErrorUtils.HandleError(exception, level, errorCode, throwErrorException);
     }
 }

@@ -19,6 +19,17 @@ namespace DalneNex.Connect.Common.Data
 
         public bool UseBelviLixDialogs { get; set; }
 
+        /// <summary>Class name of the command that runs the feature.</summary>
+        public string ClassName => CommandType?.FullName;
+
+        /// <summary>Features with the same key stand in one stack on the ribbon.</summary>
+        public string FeatureStackKey { get; set; }
+
+        /// <summary>The command reads the handles of the objects it inserts.</summary>
+        public bool CollectObjectHandles { get; set; }
+
+        public bool IsEnabledByUser { get; set; }
+
         /// <summary>The feature reads the BelviLix dataset stream from the document before browsing.</summary>
         public bool ShouldGetDatasetStream { get; set; }
 

@@ -8,7 +8,12 @@ namespace DalneNex.Connect.Common.Exceptions
     /// </summary>
     public class MCConnectException : Exception
     {
-        public MCConnectException(ConnectErrorCode errorCode, string friendlyMessage, string developerMessage, ConnectErrorLevel level, Exception innerException = null)
+        public MCConnectException(ConnectErrorCode errorCode, string message, ConnectErrorLevel level, Exception innerException = null)
+            : this(errorCode, message, message, level, innerException)
+        {
+        }
+
+        public MCConnectException(ConnectErrorCode errorCode, string friendlyMessage, string developerMessage, ConnectErrorLevel level = ConnectErrorLevel.Error, Exception innerException = null)
             : base(friendlyMessage, innerException)
         {
             ErrorCode = errorCode;

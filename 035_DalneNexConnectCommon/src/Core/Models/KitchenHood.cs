@@ -54,7 +54,7 @@ namespace DalneNex.Connect.Common.Models
         /// <summary>Dimensions and top level, mm.</summary>
         public double Width { get; set; }
         public double Height { get; set; }
-        public double TopLevelOfTheHood { get; set; }
+        public int TopLevelOfTheHood { get; set; }
 
         /// <summary>Airflows of the whole hood, l/s.</summary>
         public double ExtractAirflow { get; set; }

@@ -32,6 +32,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows;
+using BelviLix.Plugins.Application.ProgressBar;
 
 namespace DalneNex.Connect.Revit.Product.Hood
 {
@@ -564,7 +565,7 @@ namespace DalneNex.Connect.Revit.Product.Hood
                 var instance = uiDocument.Document.Create.NewFamilyInstance(newLocationPoint, familySymbol, this.hoodLevel, StructuralType.NonStructural);
 
                 XYZ instanceHandDir = new XYZ(1, 0, 0);
-                XYZ newXYZ = kitchenHood.Direction.ToXYZ();
+                XYZ newXYZ = global::BelviLix.Plugins.Products.Revit.Extensions.ToXYZ(kitchenHood.Direction);
                 // AngleTo returns an unsigned angle between 0 and pi. The sign is restored below
                 // from the Y component, so that directions below the X axis rotate clockwise.
                 double rotationAngle = instanceHandDir.AngleTo(newXYZ);
@@ -689,7 +690,7 @@ namespace DalneNex.Connect.Revit.Product.Hood
                 if (this.isImport)
                 {
                     XYZ instanceHandDir = new XYZ(1, 0, 0);
-                    XYZ newXYZ = this.kitchenHood.Direction.ToXYZ();
+                    XYZ newXYZ = global::BelviLix.Plugins.Products.Revit.Extensions.ToXYZ(this.kitchenHood.Direction);
                     double rotationAngle = instanceHandDir.AngleTo(newXYZ);
 
                     XYZ point = xYZ;

@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Application = Autodesk.Revit.ApplicationServices.Application;
 using Document = Autodesk.Revit.DB.Document;
+using BelviLix.Plugins.Application.ProgressBar;
 
 namespace DalneNex.Connect.Revit.Product.VentilationCeiling
 {

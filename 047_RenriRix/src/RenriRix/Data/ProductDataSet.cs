@@ -13,6 +13,8 @@ namespace RenriRix.Data
 
 		public int ProductDataCount() => ProductDataList?.Count ?? 0;
 
+		public ProductData this[int index] => ProductDataList[index];
+
 		public string DalneNexToken { get; set; }
 
 		public string DalneNexTokenSchema { get; set; }

@@ -11,6 +11,12 @@ namespace RenriRix.Enums
         NotSupported = 3,
         NotFound = 4,
         Cancelled = 5,
-        Aborted = 6
+        Aborted = 6,
+        BIMParametersNotSet = 7,
+        SuitablePlacingAreaNotSelected = 8,
+        HasNoAPIAccess = 9,
+        Succeeded = Successful,
+        ProductClassNotSupported = NotSupported,
+        Cancel = Cancelled
     }
 }

@@ -13,6 +13,11 @@ namespace RenriRix.Enums
         Finalized = 5,
         Inserting = 6,
         InsertFailed = 7,
-        Inserted = 8
+        Inserted = 8,
+        InProgress = Inserting,
+        InProcess = Inserting,
+        Success = Inserted,
+        Fail = InsertFailed,
+        Failed = InsertFailed
     }
 }

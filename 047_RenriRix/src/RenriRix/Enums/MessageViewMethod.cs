@@ -12,6 +12,7 @@ namespace RenriRix.Enums
         PreferDialog = 3,
         ForceInfoBar = 4,
         ForceDialog = 5,
-        BelviLixContainedDialog = 6
+        BelviLixContainedDialog = 6,
+        MessageBox = ForceDialog
     }
 }

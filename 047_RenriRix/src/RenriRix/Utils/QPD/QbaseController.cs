@@ -18,6 +18,10 @@ namespace RenriRix.Utils.QPD
     {
         private List<Entry> entries;
 
+        public QbaseController() : this(null)
+        {
+        }
+
         public QbaseController(string ddqFile)
         {
             DdqFile = ddqFile;

@@ -1,0 +1,12 @@
+namespace Welvidor.RevitCommonUtils
+{
+    /// <summary>
+    /// The type of a dataset attribute's value.
+    /// </summary>
+    public enum AttributeDataTypeEnum
+    {
+        DataTypeString,
+        DataTypeInteger,
+        DataTypeDouble
+    }
+}
