@@ -45,7 +45,7 @@ namespace DalneNex.Connect.Revit.ELTEZA
         /// Shows a message and throws on empty data or family failure; otherwise returns true, with
         /// the insert result reaching only the message.
         /// </summary>
-        public bool Install(Type commandType)
+        public bool Install(System.Type commandType)
         {
             string resultMessage;
             var customData = ProductDataSet.CustomData;

@@ -7,7 +7,6 @@ using System.Windows.Interop;
 using DalneNex.Connect.Common;
 using DalneNex.Connect.Common.Data;
 using DalneNex.Connect.Common.Interfaces;
-using DalneNex.Connect.Revit.Common;
 using DalneNex.Connect.Revit.TalleLor.Settings;
 
 using Autodesk.Revit.Attributes;

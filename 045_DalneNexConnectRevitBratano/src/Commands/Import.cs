@@ -6,6 +6,7 @@ using Autodesk.Revit.UI;
 using BelviLix.Plugins;
 using DalneNex.Connect.Common;
 using DalneNex.Connect.Common.Enums;
+using DalneNex.Connect.Common.Data;
 using DalneNex.Connect.Common.Interfaces;
 using DalneNex.Connect.Common.Product;
 using DalneNex.Connect.Revit.Commands;
