@@ -37,6 +37,15 @@ namespace BelviLix.Plugins.Revit
                 .Select(system => ToProjectSystem(system, withFluidData)).ToList();
         }
 
+        /// <summary>
+        /// The ventilation systems, then the heating and cooling systems, of the document in view
+        /// (with fluid data unless told otherwise).
+        /// </summary>
+        public static List<BelviLixProjectSystem> GetVentilationAndHeatingAndCoolingSystems(Autodesk.Revit.UI.UIDocument uiDoc, bool? withFluidData)
+        {
+            return GetVentilationSystems(uiDoc.Document).Concat(GetHeatingAndCoolingSystems(uiDoc.Document, withFluidData ?? true)).ToList();
+        }
+
         /// <summary>The hydronic system with the unique id as a project system, or null.</summary>
         public static BelviLixProjectSystem GetPipingSystem(Document doc, string uniqueId)
         {

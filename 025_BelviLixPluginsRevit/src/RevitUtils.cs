@@ -122,6 +122,19 @@ namespace BelviLix.Plugins.Revit
                 .FirstOrDefault(symbol => symbol.FamilyName == familyName && symbol.Name == variantName);
         }
 
+        public static List<Element> SelectSingleOrMultiple(UIDocument uiDoc, Autodesk.Revit.UI.Selection.ISelectionFilter filter, string caption, string prompt,
+            out bool cancelOperation, Autodesk.Revit.UI.Selection.ObjectType objectType) =>
+            uiDoc.SelectSingleOrMultiple(filter, caption, prompt, out cancelOperation, objectType);
+
+        /// <summary>The family instances of the category whose type names the manufacturer.</summary>
+        public static List<Element> GetFamilyInstancesByCategoryAndManufacturer(UIDocument uiDoc, BuiltInCategory category, string manufacturer) =>
+            new FilteredElementCollector(uiDoc.Document).OfCategory(category).OfClass(typeof(FamilyInstance))
+                .Cast<FamilyInstance>().Where(i => i.Symbol?.get_Parameter(BuiltInParameter.ALL_MODEL_MANUFACTURER)?.AsString() == manufacturer)
+                .Cast<Element>().ToList();
+
+        /// <summary>Two points given in millimetres stand in the same place when less than a millimetre apart.</summary>
+        public static bool PointsInSamePositionMillimeters(XYZ first, XYZ second) => first.DistanceTo(second) < 1.0;
+
         public static List<Element> GetFamilyInstancesFromRevit(UIDocument uiDoc, List<BuiltInCategory> categories)
         {
             return new FilteredElementCollector(uiDoc.Document).OfClass(typeof(FamilyInstance))

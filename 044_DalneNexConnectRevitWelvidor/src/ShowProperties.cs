@@ -3,6 +3,7 @@ using DalneNex.Connect.Common;
 using DalneNex.Connect.Common.Data;
 using DalneNex.Connect.Common.Interfaces;
 using DalneNex.Connect.Revit.Commands;
+using DalneNex.Connect.Revit.Welvidor.Properties;
 using RenriRix.Enums;
 using Autodesk.Revit.UI;
 using RenriRix;

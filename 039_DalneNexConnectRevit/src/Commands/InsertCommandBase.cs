@@ -33,4 +33,18 @@ public abstract class InsertCommandBase : CommandBase
     {
         return productSelection.InsertProducts();
     }
+
+    /// <summary>
+    /// Inserts a product picked while the catalogue stays open (several inserts in one browse).
+    /// </summary>
+    protected RenriRix.Data.Cloud.InsertResult InsertProductWithoutClosingHandler(BrowseResult result)
+    {
+        productSelection.BrowseResult = result;
+        bool success = productSelection.InsertProducts();
+        return new RenriRix.Data.Cloud.InsertResult
+        {
+            Success = success,
+            State = success ? RenriRix.Enums.InsertState.Inserted : RenriRix.Enums.InsertState.InsertFailed
+        };
+    }
 }

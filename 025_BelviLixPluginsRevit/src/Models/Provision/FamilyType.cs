@@ -10,6 +10,8 @@ namespace BelviLix.Plugins.Revit.ProvisionForVoid
         CircularRes,
         Rectangular,
         RectangularRes,
-        RectangularCircular
+        RectangularCircular,
+        CircularRevisable = CircularRes,
+        RectangularRevisable = RectangularRes
     }
 }

@@ -14,5 +14,8 @@ namespace BelviLix.Plugins.Models.Provision
         public double HeightMm { get; set; }
     
         public double LengthMm { get; set; }
+
+        /// <summary>A round size has a diameter; a rectangular one has width and height instead.</summary>
+        public bool IsCircular => DiameterMm > 0;
     }
 }

@@ -9,6 +9,8 @@ namespace RenriRix.Enums
         Success = 1,
         Failed = 2,
         Switch = 3,
-        Cancel = 4
+        Cancel = 4,
+        UrlToEmbed = 5,
+        External = 6
     }
 }

@@ -11,5 +11,6 @@ namespace RenriRix.Enums
         PartialSuccess = 3,
         Switch = 4,
         Cancel = 5,
+        Error = Failed,
     }
 }
