@@ -38,12 +38,17 @@ namespace BelviLix.Plugins.Revit
         }
 
         /// <summary>
-        /// The ventilation systems, then the heating and cooling systems, of the document in view
-        /// (with fluid data unless told otherwise).
+        /// The ventilation systems, then the heating and cooling systems, of the document in view;
+        /// with an instance, only those its connectors are joined to.
         /// </summary>
-        public static List<BelviLixProjectSystem> GetVentilationAndHeatingAndCoolingSystems(Autodesk.Revit.UI.UIDocument uiDoc, bool? withFluidData)
+        public static List<BelviLixProjectSystem> GetVentilationAndHeatingAndCoolingSystems(Autodesk.Revit.UI.UIDocument uiDoc, Instance instance)
         {
-            return GetVentilationSystems(uiDoc.Document).Concat(GetHeatingAndCoolingSystems(uiDoc.Document, withFluidData ?? true)).ToList();
+            var systems = GetVentilationSystems(uiDoc.Document).Concat(GetHeatingAndCoolingSystems(uiDoc.Document)).ToList();
+            if (!(instance is FamilyInstance familyInstance) || familyInstance.MEPModel?.ConnectorManager == null)
+                return systems;
+            var joined = familyInstance.MEPModel.ConnectorManager.Connectors.Cast<Connector>()
+                .Where(c => c.MEPSystem != null).Select(c => c.MEPSystem.UniqueId).ToList();
+            return systems.Where(s => joined.Contains(s.ID)).ToList();
         }
 
         /// <summary>The hydronic system with the unique id as a project system, or null.</summary>

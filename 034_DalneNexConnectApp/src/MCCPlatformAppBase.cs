@@ -12,6 +12,7 @@ using DalneNex.Connect.Common.Exceptions;
 using DalneNex.Connect.Common.Enums;
 using DalneNex.Connect.App.Managers.UI;
 using RenriRix;
+using RenriRix.Utils;
 using RenriRix.Data;
 using RenriRix.Data.Config;
 using RenriRix.Exceptions;

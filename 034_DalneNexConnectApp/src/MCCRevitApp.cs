@@ -9,6 +9,7 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 using DalneNex.Connect.App.Managers.UI;
 using RenriRix;
+using RenriRix.Utils;
 using RenriRix.Data;
 using RenriRix.Data.Config;
 using DalneNex.Connect.Common;
@@ -184,7 +185,7 @@ namespace DalneNex.Connect.App
             // for loading UI on Idle, load remote config ( = update ConfigParameter values) and UI
             if (LoadUIOnIdle)
             {
-                UpdateConfigAndUIAsync(loadFromRemoteConfig: true);
+                UpdateConfigAndUIAsync();
             }
         }
 

@@ -47,6 +47,9 @@ namespace DalneNex.Connect.Revit
             }
         }
 
+        /// <summary>The model's systems a hood is connected to, gathered before it is inserted.</summary>
+        public List<BelviLix.Plugins.BelviLixProjectSystem> BelviLixSystems { get; set; }
+
         private ProductData ProductDataForIncrementalInsert { get; set; }
         private ProductCreator ProductCreatorForIncrementalInsert { get; set; }
 

@@ -2,8 +2,10 @@
 // calls each IExternalApplication.OnStartup with the stand-in UIControlledApplication (the ribbon it
 // builds is printed as it is made), and, when a command is named, reads a model file into a stand-in
 // Document, runs the command's Execute and prints the Result, the message and what changed.
+// Given an .addin manifest instead of an assembly, it starts only the applications the manifest
+// names, as Revit does; a command is looked for in the add-in's assembly, then in those loaded.
 //
-//   mono RevitHost.exe <add-in assembly> [--command <full class name>] [--model <model file>] [--pick <ids>]
+//   mono RevitHost.exe <add-in assembly or .addin> [--command <full class name>] [--model <model file>] [--pick <ids>]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +40,13 @@ namespace RevitHost
                 var file = Path.Combine(Path.GetDirectoryName(addin), new AssemblyName(e.Name).Name + ".dll");
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
+            List<string> named = null;
+            if (addin.EndsWith(".addin", StringComparison.OrdinalIgnoreCase))
+            {
+                var entries = System.Xml.Linq.XDocument.Load(addin).Descendants("AddIn").ToList();
+                named = entries.Where(e => (string)e.Attribute("Type") == "Application").Select(e => (string)e.Element("FullClassName")).ToList();
+                addin = Path.Combine(Path.GetDirectoryName(addin), (string)entries.First().Element("Assembly"));
+            }
             var assembly = Assembly.LoadFrom(addin);
             var types = LoadableTypes(assembly);
 
@@ -45,7 +54,8 @@ namespace RevitHost
             var uiApplication = new UIApplication(application);
             var controlled = new UIControlledApplication(uiApplication);
             var started = new List<IExternalApplication>();
-            foreach (var t in types.Where(t => typeof(IExternalApplication).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
+            foreach (var t in types.Where(t => typeof(IExternalApplication).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null
+                && (named == null || named.Contains(t.FullName))))
             {
                 Console.WriteLine("OnStartup " + t.FullName);
                 var app = (IExternalApplication)Activator.CreateInstance(t);
@@ -57,7 +67,8 @@ namespace RevitHost
             int exit = 0;
             if (command != null)
             {
-                var type = assembly.GetType(command) ?? types.FirstOrDefault(t => t.FullName == command);
+                var type = assembly.GetType(command) ?? types.FirstOrDefault(t => t.FullName == command)
+                    ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(command)).FirstOrDefault(t => t != null);
                 if (type == null || !typeof(IExternalCommand).IsAssignableFrom(type))
                 {
                     Console.Error.WriteLine("no IExternalCommand named " + command + " in " + assembly.GetName().Name);

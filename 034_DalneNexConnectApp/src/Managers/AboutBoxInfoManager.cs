@@ -1,3 +1,4 @@
+using RenriRix;
 using RenriRix.Data;
 using System;
 using System.Reflection;

@@ -1,11 +1,12 @@
 using Autodesk.Revit.UI;
 using DalneNex.Connect.Common;
-using DalneNex.Connect.Common.CommonSettings;
+using static DalneNex.Connect.Common.CommonSettings;
 using DalneNex.Connect.Common.Data;
 using DalneNex.Connect.Common.Enums;
 using DalneNex.Connect.Common.Extensions;
 using DalneNex.Connect.Revit;
 using RenriRix;
+using RenriRix.Utils;
 using RenriRix.Data.Config;
 using RenriRix.Data.Report;
 using RenriRix.Enums;

@@ -64,6 +64,19 @@ namespace DalneNex.Connect.Common
             if (throwErrorException) throw exception;
         }
 
+        public static void HandleError(Exception exception, ConnectErrorCode errorCode, bool throwErrorException) =>
+            HandleError(exception, ConnectErrorLevel.Error, errorCode, throwErrorException);
+
+        /// <summary>
+        /// Shows the friendly message and logs the developer message, at the given level.
+        /// </summary>
+        public static void HandleError(Exception exception, ConnectErrorLevel level, ConnectErrorCode errorCode, string friendlyMessage, string developerMessage, bool throwErrorException)
+        {
+            ErrorHandler.HandleError(Code(errorCode), friendlyMessage ?? GetDefaultErrorMessage(true),
+                (developerMessage + " " + exception).Trim(), ToErrorLevel(level), level >= ConnectErrorLevel.Error);
+            if (throwErrorException) throw exception;
+        }
+
         public static void HandleError(Exception exception, bool throwErrorException) =>
             HandleError(exception, ConnectErrorLevel.Error, ConnectErrorCode.General, throwErrorException);
 

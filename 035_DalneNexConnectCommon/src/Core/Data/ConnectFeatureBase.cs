@@ -47,6 +47,8 @@ namespace DalneNex.Connect.Common.Data
         /// <summary>The product selection the feature works with; none unless a command has one.</summary>
         public virtual ProductSelectionBase GetProductSelectionBase() => null;
 
+        public T GetProductSelection<T>() where T : ProductSelectionBase => GetProductSelectionBase() as T;
+
         protected void InvokeOnFeatureCreated() => OnFeatureCreated?.Invoke(this as IConnectFeature);
 
         protected void InvokeOnFeatureInvoked(FeatureInvokeEventArgs args) => OnFeatureInvoked?.Invoke(this as IConnectFeature, args);

@@ -1,4 +1,5 @@
 using DalneNex.Connect.Common.Data;
+using DalneNex.Connect.Common.Product;
 
 namespace DalneNex.Connect.Common.Interfaces
 {
@@ -31,5 +32,8 @@ namespace DalneNex.Connect.Common.Interfaces
         bool TryStartOperation(params object[] parameters);
 
         bool TryStartPostOperation(params object[] parameters);
+
+        /// <summary>The feature's product selection as T; null when it has none of that kind.</summary>
+        T GetProductSelection<T>() where T : ProductSelectionBase;
     }
 }

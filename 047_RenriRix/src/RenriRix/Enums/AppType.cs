@@ -47,5 +47,9 @@ namespace RenriRix.Enums
 
         ConnectForBricsCAD = 10,
 
+        AutodeskRevit = Revit,
+
+        BelvilixConnectForRevit = ConnectForRevit,
+
     }
 }

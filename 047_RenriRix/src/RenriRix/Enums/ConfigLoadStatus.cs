@@ -7,6 +7,7 @@ namespace RenriRix.Enums
     {
         NotLoaded =0,
         Offline=1,
-        Online=2
+        Online=2,
+        Complete = Online
     }
 }

@@ -13,6 +13,7 @@ namespace RenriRix.Enums
         Controller = 2,
         MultiInsert = 3,
         KeepOpen = 4,
-        Connect = 5
+        Connect = 5,
+        DownloadAndBrowse = 6
     }
 }

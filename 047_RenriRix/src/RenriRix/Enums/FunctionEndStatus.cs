@@ -12,5 +12,8 @@ namespace RenriRix.Enums
         Switch = 4,
         Cancel = 5,
         Error = Failed,
+        Installed = 6,
+        NoStatus = Unknown,
+        Cancelled = Cancel,
     }
 }

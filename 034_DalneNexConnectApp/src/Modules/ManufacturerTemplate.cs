@@ -1,0 +1,10 @@
+using DalneNex.Connect.App.Modules;
+
+namespace DalneNex.Connect.Revit.ManufacturerTemplate
+{
+    /// <summary>The ManufacturerTemplate module (no features of its own).</summary>
+    public class MCCApp : FeaturelessModule
+    {
+        public override string Key { get; protected set; } = "ManufacturerTemplate";
+    }
+}
