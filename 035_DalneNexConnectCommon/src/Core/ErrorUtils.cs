@@ -64,8 +64,16 @@ namespace DalneNex.Connect.Common
             if (throwErrorException) throw exception;
         }
 
-        public static void HandleError(Exception exception, ConnectErrorCode errorCode, bool throwErrorException) =>
-            HandleError(exception, ConnectErrorLevel.Error, errorCode, throwErrorException);
+        /// <summary>
+        /// Shows the default message for the error and logs it; reportError offers the user to
+        /// report it.
+        /// </summary>
+        public static void HandleError(Exception exception, ConnectErrorCode errorCode, bool reportError)
+        {
+            var connectException = exception as MCConnectException;
+            ErrorHandler.HandleError(Code(connectException?.ErrorCode ?? errorCode), connectException?.FriendlyMessage ?? GetDefaultErrorMessage(true),
+                connectException?.DeveloperMessage ?? exception.ToString(), ErrorLevel.ERROR, reportError);
+        }
 
         /// <summary>
         /// Shows the friendly message and logs the developer message, at the given level.
