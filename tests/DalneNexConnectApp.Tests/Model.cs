@@ -25,6 +25,14 @@ namespace DalneNexConnectApp.Tests
         public static UIControlledApplication Controlled(Document document) =>
             (UIControlledApplication)Activator.CreateInstance(typeof(UIControlledApplication), Flags, null, new object[] { new UIDocument(document).Application }, null);
 
+        /// <summary>The element the user clicks next (its location is the point picked), as the runner's --pick gives it.</summary>
+        public static void Pick(long id)
+        {
+            var picks = (System.Collections.Generic.Queue<ElementId>)typeof(Autodesk.Revit.UI.Selection.Selection)
+                .GetField("Picks", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            picks.Enqueue(new ElementId(id));
+        }
+
         public static ExternalCommandData CommandData(Document document)
         {
             var uiApplication = new UIDocument(document).Application;
