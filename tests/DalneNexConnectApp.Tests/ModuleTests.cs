@@ -67,5 +67,20 @@ namespace DalneNexConnectApp.Tests
             Assert.Null(typeof(DalneNex.Connect.Revit.MagiNewsHandler)
                 .GetField("maginews", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(withoutBelviLix));
         }
+
+        [Fact]
+        public void TheUpdateCheckIsSetUpForTheRunningRevitAndOffersNothingWithoutAnUpdateService()
+        {
+            var document = Model.Load(EmptyModel);
+            var checker = new DalneNex.Connect.Revit.Utils.UpdateChecker(Model.Controlled(document));
+
+            checker.Initialize();
+
+            Assert.True(checker.IsInitialized);
+            Assert.Equal("Revit" + document.Application.VersionNumber.Substring(2) + "00", checker.Target);
+            Assert.Equal("CurrentGuidForRev" + document.Application.VersionNumber, checker.AppId);
+            Assert.False(checker.TryCheckForUpdateAsync().Result);
+            Assert.False(DalneNex.Connect.Common.UpdateCheckerBase.UpdateAvailable);
+        }
     }
 }
