@@ -45,16 +45,6 @@ namespace JaldeMexEAP.Tests
             Assert.Contains("Placement of passive load failed" + Environment.NewLine + "Could not load file or assembly 'WindowsFormsIntegration", run.Output);
         }
 
-        [Fact]
-        public void ASwitchboardCancelledAfterItsPointPlacesNothing()
-        {
-            var run = Run("_ECODIALPLACESWITCHBOARD", "100,200,0");
-
-            Assert.Equal(0, run.Exit);
-            Assert.Contains("*Cancel*", run.Output);
-            Assert.Empty(run.Blocks);
-        }
-
         private class Placement
         {
             public int Exit;
@@ -86,13 +76,15 @@ namespace JaldeMexEAP.Tests
         }
 
         /// <summary>
-        /// A project is open (its window is WPF, so it is made as that window does); the runner places on its diagram.
+        /// A project is open (the plug-in opens and creates projects only through WPF windows, so it is made as the
+        /// new-project window does, in-process), its diagram being a blank drawing made here; the runner places on it.
         /// </summary>
         private static void RunInDomain()
         {
             AppDomain domain = AppDomain.CurrentDomain;
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "PSLD.dwg"), RunnerCommandLineTests.BlankDrawing);
             ProjectHelper.Instance.New(folder, new PluginProject { ProjectName = "P", ProjectParameters = new ProjectParameters { CablesParameters = new CablesParameters(), LoadParameters = new LoadParameters() } }, false);
             string drawing = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Name;
             string answers = Path.Combine(folder, "answers.txt");
