@@ -76,8 +76,8 @@ namespace JaldeMexEAP.Tests
         }
 
         /// <summary>
-        /// A project is open (the plug-in opens and creates projects only through WPF windows, so it is made as the
-        /// new-project window does, in-process), its diagram being a blank drawing made here; the runner places on it.
+        /// A project is open: the plug-in opens and creates projects only through WPF windows, so it is made in-process
+        /// by the plug-in's ProjectHelper.New, which opens a blank drawing made here as its diagram; the runner places on it.
         /// </summary>
         private static void RunInDomain()
         {
