@@ -3,6 +3,7 @@
 //   <id> <class> [name="..."] [category=OST_... or its number] [level=<id>] [type=<id>] [family=<id>]
 //        [point=x,y,z] [curve=x,y,z;x,y,z] [box=x,y,z;x,y,z (a solid's corners)] [elevation=<feet>]
 //        [shape=Round|Rectangular|Oval] [active] [p:<name>=<value>] ...
+//        [outline=x,y,z;x,y,z;...] (a space's or room's boundary loop, closed back to its first corner)
 //        [connector=<Domain>:<ElectricalSystemType>] (a family instance's connector, e.g. DomainElectrical:PowerBalanced)
 //        [panel=<id>] [members=<id>,<id>,...] (an ElectricalSystem's base equipment and elements, given before it)
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
@@ -81,6 +82,10 @@ namespace RevitHost
                         e.location = new LocationCurve(curve);
                         break;
                     case "active": document.ActiveView = (View)e; break;
+                    case "outline":
+                        var loop = value.Split(';').Select(Point).ToList();
+                        ((SpatialElement)e).boundary.Add(loop.Select((p, i) => new BoundarySegment(Line.CreateBound(p, loop[(i + 1) % loop.Count]), ElementId.InvalidElementId)).ToList());
+                        break;
                     case "connector":
                         var fi = (FamilyInstance)e;
                         var kinds = value.Split(':');

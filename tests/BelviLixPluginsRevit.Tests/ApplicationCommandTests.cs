@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Media.Media3D;
+using Autodesk.Revit.DB;
+using BelviLix.Plugins.Models;
+using BelviLix.Plugins.Models.CustomerData;
+using BelviLix.Plugins.Models.Spaces;
+using BelviLix.Plugins.Models.Ventilation;
+using BelviLix.Plugins.Revit.Ventilation;
+using Xunit;
+
+namespace BelviLixPluginsRevit.Tests
+{
+    /// <summary>The applications' commands, started as the hosting add-in starts them, on models made here.</summary>
+    public class ApplicationCommandTests
+    {
+        // A level, its plan, a 5 m x 3 m office space 3 m high and a supply duct system.
+        private static readonly string[] Office =
+        {
+            "1 Level name=\"Level 1\" category=OST_Levels elevation=0",
+            "2 ViewPlan name=\"Level 1 plan\" level=1 active",
+            "30 Space name=\"Office\" category=OST_MEPSpaces level=1 outline=0,0,0;16.4042,0,0;16.4042,9.8425,0;0,9.8425,0 box=0,0,0;16.4042,9.8425,9.8425 p:ROOM_HEIGHT=9.8425 p:ROOM_DESIGN_SUPPLY_AIRFLOW_PARAM=1.76573",
+            "40 MechanicalSystem name=\"Supply 1\" category=OST_DuctSystem",
+        };
+
+        private static VentilationRevitApplication Start(Autodesk.Revit.DB.Document document)
+        {
+            CustomerSpecificData.Current = new CustomerData { ApplicationName = "BelviLixTests", XRecordVariableName = "ProductXml" };
+            var application = new VentilationRevitApplication("Ventilation");
+            Assert.Equal(0, application.InitCommand(Model.Start(document, application.OnStartup)));
+            return application;
+        }
+
+        private static AirDevice Terminal()
+        {
+            var variant = new AirDeviceVariant { ID = "AT-125-A", Selected = "1", AirFlow = 50, PressureDrop = 30 };
+            variant.ProductCodes.Add(new ProductCode { Area = "ALL", Value = "AT-125-A" });
+            return new AirDevice { ID = "AT-125", Class = "dSupplyType", Variants = new List<AirDeviceVariant> { variant } };
+        }
+
+        [Fact]
+        public void SpacesAreReadWithTheirOutlinesAndHeightsByFloor()
+        {
+            var application = Start(Model.Load(Office.Concat(new[] { "31 Space name=\"Unbounded\" category=OST_MEPSpaces level=1" }).ToArray()));
+
+            var project = application.SpaceService.ReadSpacesFromActiveProject();
+
+            var floor = Assert.Single(project.Floors);
+            Assert.Equal((1L, "Level 1"), (floor.Id, floor.Name));
+            var office = Assert.Single(floor.SpaceList);
+            Assert.Equal(("Office", 3000.0, 3000.0), (office.Name, System.Math.Round(office.Height, 1), System.Math.Round(office.CeilingHeight, 1)));
+            Assert.Equal(50.0, office.SupplyAirFlow, 1);
+            Assert.Equal(new[] { (0.0, 0.0), (5000.0, 0.0), (5000.0, 3000.0), (0.0, 3000.0) },
+                office.Curves.Select(c => (System.Math.Round(c.StartPoint.X, 1), System.Math.Round(c.StartPoint.Y, 1))));
+        }
+
+        [Fact]
+        public void AnAirDeviceInsertedIntoASpaceIsBuiltPlacedAndGetsItsParameters()
+        {
+            var document = Model.Load(Office);
+            var application = Start(document);
+            var space = application.SpaceService.ReadSpacesFromActiveProject().Floors[0].SpaceList[0];
+            var instance = new AirDeviceInstance
+            {
+                VariantId = "AT-125-A", Position = new Point3D(2000, 1500, 2700), Direction = new Vector3D(1, 0, 0), Normal = new Vector3D(0, 1, 0),
+                AirFlow = 50, PressureDrop = 30, Operation = ProductInstance.OperationType.Insert,
+            };
+
+            Assert.Equal("AT-125-A", application.SpaceService.PlaceAirDevice(space, Terminal(), instance, application.VentilationService));
+
+            var placed = Assert.Single(new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>());
+            Assert.Equal(("AT-125", "AT-125-A"), (placed.Symbol.Family.Name, placed.Symbol.Name));
+            Assert.True(((LocationPoint)placed.Location).Point.IsAlmostEqualTo(new XYZ(6.5617, 4.9213, 8.8583), 1e-3));
+            Assert.Equal(50.0, UnitUtils.ConvertFromInternalUnits(placed.LookupParameter("Flow").AsDouble(), UnitTypeId.LitersPerSecond), 3);
+        }
+
+        private class ShuntApplication : BelviLix.Plugins.Revit.Shunt.ShuntRevitApplication
+        {
+            public ShuntApplication() : base("Shunt") { }
+
+            /// <summary>The shunts the recalculation hands to the shunt web application (not in the tree).</summary>
+            public BelviLix.Plugins.Models.Shunt.Shunts Picked() => ShuntSelections("Select the shunt unit(s) for recalculation");
+        }
+
+        [Fact]
+        public void ShuntsPickedForRecalculationAreReadFromTheirStoredDimensioningAndParameters()
+        {
+            var shuntClass = BelviLix.Plugins.QPD.QPDManager.MagiQpdSrvClassId("hShuntStationType");
+            var document = Model.Load(
+                "1 Level name=\"Level 1\" category=OST_Levels elevation=0",
+                "2 ViewPlan name=\"Level 1 plan\" level=1 active",
+                "10 Family name=\"Shunt\" category=OST_MechanicalEquipment",
+                "11 FamilySymbol name=\"SH-20\" family=10 category=OST_MechanicalEquipment p:PCMCQpdPartTypesCommon_PCMCQpdPartType_KeyInDescriptor_Int=i:" + shuntClass,
+                "12 FamilySymbol name=\"Pump\" family=10 category=OST_MechanicalEquipment p:PCMCQpdPartTypesCommon_PCMCQpdPartType_KeyInDescriptor_Int=i:1",
+                "20 FamilyInstance name=\"Shunt 1\" category=OST_MechanicalEquipment type=11 level=1 point=3,3,0 connector=DomainPiping" +
+                    " p:MC_VALVE_PRIMARY_FLOW=0.0105944 p:MC_VALVE_SECONDARY_FLOW=0.0176573 p:MC_VALVE_CONFIGURATION=i:0 p:MC_CONTROL_VALVE_KV=2.5",
+                "21 FamilyInstance name=\"Pump 1\" category=OST_MechanicalEquipment type=12 level=1 point=6,3,0 connector=DomainPiping");
+            using (var t = new Transaction(document, "stored dimensioning"))
+            {
+                t.Start();
+                var settings = new Welvidor.RevitAPI.ExtStorage.ElementSettings(document.GetElement(new ElementId(20L)),
+                    Welvidor.RevitCommonUtils.CSchemaFactory.GetSchema(Welvidor.RevitCommonUtils.CSchemaFactory.SchemaId_ElementSettings));
+                var stored = new BelviLix.Plugins.Models.Shunt.Shunt();
+                stored.BValve.KV = 1.6;
+                settings.SetValue("ShuntDimensioningXml", BelviLix.Plugins.Revit.XmlSerializeUtils.SerializeObject(stored));
+                settings.SaveSettings();
+                t.Commit();
+            }
+            var application = new ShuntApplication();
+            Assert.Equal(0, application.InitCommand(Model.Start(document, application.OnStartup)));
+            Model.Pick(21);
+            Model.Pick(20);
+
+            var shunt = Assert.Single(application.Picked());
+            Assert.Equal(document.GetElement(new ElementId(20L)).UniqueId, shunt.Handle);
+            Assert.Equal((0.3, 0.5), (System.Math.Round(shunt.PrimCircuit.Flow_ls, 3), System.Math.Round(shunt.SecCircuit.Flow_ls, 3)));
+            Assert.Equal(((int)MagiDefines.VALVE_TYPE.INDEPENDENT_CONTROL_AND_BALANCING_VALVE, 2.5), (shunt.CValve.Type, shunt.CValve.KVS));
+            Assert.Equal(1.6, shunt.BValve.KV);
+        }
+    }
+}
