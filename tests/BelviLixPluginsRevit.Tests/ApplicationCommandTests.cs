@@ -33,7 +33,7 @@ namespace BelviLixPluginsRevit.Tests
 
         private static AirDevice Terminal()
         {
-            var variant = new AirDeviceVariant { ID = "AT-125-A", Selected = "1", AirFlow = 50, PressureDrop = 30 };
+            var variant = new AirDeviceVariant { ID = "AT-125-A", Selected = "1", AirFlow = 40, PressureDrop = 25 };
             variant.ProductCodes.Add(new ProductCode { Area = "ALL", Value = "AT-125-A" });
             return new AirDevice { ID = "AT-125", Class = "dSupplyType", Variants = new List<AirDeviceVariant> { variant } };
         }
@@ -71,7 +71,11 @@ namespace BelviLixPluginsRevit.Tests
             var placed = Assert.Single(new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>());
             Assert.Equal(("AT-125", "AT-125-A"), (placed.Symbol.Family.Name, placed.Symbol.Name));
             Assert.True(((LocationPoint)placed.Location).Point.IsAlmostEqualTo(new XYZ(6.5617, 4.9213, 8.8583), 1e-3));
+            Assert.Equal(30L, placed.Space.Id.Value);
+            // the flow and pressure drop of the product instance, not of its variant (40 l/s, 25 Pa)
             Assert.Equal(50.0, UnitUtils.ConvertFromInternalUnits(placed.LookupParameter("Flow").AsDouble(), UnitTypeId.LitersPerSecond), 3);
+            Assert.Equal(30.0, UnitUtils.ConvertFromInternalUnits(placed.LookupParameter("Ventilation Pressure Drop").AsDouble(), UnitTypeId.Pascals), 3);
+            Assert.Equal(2700.0, UnitUtils.ConvertFromInternalUnits(placed.get_Parameter(BuiltInParameter.RBS_OFFSET_PARAM).AsDouble(), UnitTypeId.Millimeters), 3);
         }
 
         private class ShuntApplication : BelviLix.Plugins.Revit.Shunt.ShuntRevitApplication

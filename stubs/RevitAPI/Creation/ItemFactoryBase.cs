@@ -23,7 +23,10 @@ namespace Autodesk.Revit.Creation
             var f = new FamilyInstance { typeId = symbol.Id, name = symbol.Name, category = symbol.Family?.FamilyCategory ?? symbol.Category, location = new LocationPoint(location, 0), levelId = level?.Id ?? ElementId.InvalidElementId, Host = host };
             if (viewId != null) f.OwnerViewId = viewId;
             foreach (var p in symbol.parameters.Where(p => p.Definition.Name.StartsWith("Instance:")).ToList()) f.parameters.Add(new Parameter(f, p.Definition, p.StorageType, p.value));
+            foreach (var p in symbol.instanceParameters) f.parameters.Add(new Parameter(f, p.Definition, p.StorageType, p.value) { GUID = p.GUID });
             f.MEPModel = new MechanicalEquipment { owner = f };
+            // an instance placed on a level keeps its height above it (Offset)
+            if (level != null) f.AddParameter("Offset", BuiltInParameter.RBS_OFFSET_PARAM, StorageType.Double, location.Z - level.Elevation);
             return document.AddElement(f);
         }
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType) => Place(location, symbol, null, null, null);

@@ -146,6 +146,9 @@ namespace Autodesk.Revit.DB
         {
             var d = Application.Open(null);
             d.IsFamilyDocument = true; d.Title = loadedFamily.Name; d.OwnerFamily = loadedFamily; d.source = loadedFamily;
+            // the family's types open with it, the first one current
+            foreach (var symbol in elements.Values.OfType<FamilySymbol>().Where(s => s.familyId == loadedFamily.Id)) d.FamilyManager.types.Add(new FamilyType(symbol.Name));
+            if (d.familyManager != null) d.familyManager.CurrentType = d.familyManager.types.FirstOrDefault();
             return d;
         }
         internal Family source;
@@ -174,6 +177,7 @@ namespace Autodesk.Revit.DB
                 if (familyManager != null)
                     foreach (var t in familyManager.types.Where(t => !targetDocument.elements.Values.OfType<FamilySymbol>().Any(s => s.familyId == existing.Id && s.Name == t.Name)))
                         targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = existing.Id, category = existing.FamilyCategory });
+                CarryParameters(targetDocument, existing);
                 return existing;
             }
             // the family keeps the category its family document gives it
@@ -182,7 +186,26 @@ namespace Autodesk.Revit.DB
             var family = targetDocument.AddElement(new Family { name = name, category = category });
             if (familyManager != null)
                 foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id, category = category });
+            CarryParameters(targetDocument, family);
             return family;
+        }
+        /// <summary>The family's parameters with each type's values: type parameters on its types, instance parameters as their instances' defaults.</summary>
+        private void CarryParameters(Document target, Family family)
+        {
+            if (familyManager == null) return;
+            foreach (var t in familyManager.types)
+            {
+                var symbol = target.elements.Values.OfType<FamilySymbol>().FirstOrDefault(s => s.familyId == family.Id && s.Name == t.Name);
+                if (symbol == null) continue;
+                foreach (var fp in familyManager.parameters)
+                {
+                    t.values.TryGetValue(fp, out var value);
+                    var list = fp.IsInstance ? symbol.instanceParameters : symbol.parameters;
+                    var p = list.FirstOrDefault(x => x.Definition.Name == fp.Definition.Name);
+                    if (p == null) list.Add(new Parameter(symbol, fp.Definition, fp.StorageType, value) { GUID = fp.GUID });
+                    else p.value = value;
+                }
+            }
         }
         public void Paint(ElementId elementId, Face face, ElementId materialId) => painted.Add(elementId);
         public bool IsPainted(ElementId elementId, Face face) => painted.Contains(elementId);

@@ -17,6 +17,8 @@ namespace Autodesk.Revit.DB
     {
         internal ElementId familyId = ElementId.InvalidElementId;
         internal FamilySymbol() { }
+        /// <summary>The family's instance parameters with this type's values, which its new instances take.</summary>
+        internal readonly List<Parameter> instanceParameters = new List<Parameter>();
         public Family Family => Document?.GetElement(familyId) as Family;
         public bool IsActive { get; internal set; } = true;
         public void Activate() => IsActive = true;

@@ -57,6 +57,9 @@ namespace Autodesk.Revit.DB
             var old = value;
             Element.Document?.Change(Element, Definition.Name, () => value = old);
             value = newValue;
+            // an instance's offset moves it to that height above its level
+            if (Definition.builtIn == BuiltInParameter.RBS_OFFSET_PARAM && Element.location is LocationPoint lp && Element.Document?.GetElement(Element.levelId) is Level level)
+                lp.Point = new XYZ(lp.Point.X, lp.Point.Y, level.Elevation + AsDouble());
             return true;
         }
         public bool IsBuiltIn => Definition.builtIn != BuiltInParameter.INVALID;
