@@ -78,6 +78,38 @@ namespace BelviLixPluginsRevit.Tests
             Assert.Equal(2700.0, UnitUtils.ConvertFromInternalUnits(placed.get_Parameter(BuiltInParameter.RBS_OFFSET_PARAM).AsDouble(), UnitTypeId.Millimeters), 3);
         }
 
+        [Fact]
+        public void EditingARoomReadsTheSpacePickedWithTheProductsPlacedInIt()
+        {
+            // a placed terminal of the plug-in's own family (its product kept on the family) inside the office, one outside
+            var document = Model.Load(Office.Concat(new[]
+            {
+                "10 Family name=\"AT-125\" category=OST_DuctTerminal",
+                "11 FamilySymbol name=\"AT-125-A\" family=10 category=OST_DuctTerminal",
+                "20 FamilyInstance name=\"In\" category=OST_DuctTerminal type=11 level=1 point=6.5617,4.9213,8.8583",
+                "21 FamilyInstance name=\"Out\" category=OST_DuctTerminal type=11 level=1 point=30,4,8.8583",
+            }).ToArray());
+            var application = Start(document);
+            using (var t = new Transaction(document, "product"))
+            {
+                t.Start();
+                BelviLix.Plugins.Revit.RevitUtils.SetElementMetaData(document.GetElement(new ElementId(10L)), "ProductXml", BelviLix.Plugins.Utils.SerializeProductToXml(Terminal()));
+                t.Commit();
+            }
+            application.RoomSelectionElements = new List<Element> { document.GetElement(new ElementId(30L)) };
+
+            // EditRoom's selection; its insert dialog (WPF) then shows this project
+            var project = application.SpaceService.SpaceSelection("Select room", true, RoomSelectionType.RoomSelectionCommand, 0,
+                BelviLix.Plugins.Services.SupportedRoomShapes.RectangleOnly, false);
+
+            var office = Assert.Single(project.SpaceList);
+            Assert.Equal(("Office", 4), (office.Name, office.Curves.Count));
+            var instance = Assert.IsType<AirDeviceInstance>(Assert.Single(office.ProductInstances));
+            Assert.Equal((document.GetElement(new ElementId(20L)).UniqueId, "AT-125-A"), (instance.ElementId, instance.VariantId));
+            Assert.Equal((2000.0, 1500.0, 2700.0), (System.Math.Round(instance.Position.X), System.Math.Round(instance.Position.Y), System.Math.Round(instance.Position.Z)));
+            Assert.Equal("AT-125", Assert.Single(project.AirDevices).ID);
+        }
+
         private class ShuntApplication : BelviLix.Plugins.Revit.Shunt.ShuntRevitApplication
         {
             public ShuntApplication() : base("Shunt") { }

@@ -29,7 +29,9 @@ namespace BelviLixPluginsRevit.Tests
 
             var placed = Assert.Single(new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(i => i.Id.Value != 5));
             Assert.Equal(("P-25", "P-25-40"), (placed.Symbol.Family.Name, placed.Symbol.Name));
-            Assert.True(((LocationPoint)placed.Location).Point.IsAlmostEqualTo(new XYZ(10, 5, 0)));
+            // at the click, on the plan's level, raised by the variant's offset (300 mm)
+            Assert.True(((LocationPoint)placed.Location).Point.IsAlmostEqualTo(new XYZ(10, 5, 0.984252), 1e-6));
+            Assert.Equal(1L, placed.LevelId.Value);
         }
     }
 }

@@ -36,7 +36,10 @@ namespace Autodesk.Revit.UI
             using (var t = new Transaction(Document, "Place " + familySymbol.Name))
             {
                 t.Start();
-                Document.Create.NewFamilyInstance(point, familySymbol, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+                // on the level of the plan it is placed in
+                var level = ActiveView?.GenLevel;
+                if (level != null) Document.Create.NewFamilyInstance(point, familySymbol, level, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+                else Document.Create.NewFamilyInstance(point, familySymbol, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
                 t.Commit();
             }
         }
