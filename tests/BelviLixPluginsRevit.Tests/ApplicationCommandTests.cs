@@ -110,6 +110,24 @@ namespace BelviLixPluginsRevit.Tests
             Assert.Equal("AT-125", Assert.Single(project.AirDevices).ID);
         }
 
+        [Fact]
+        public void EditingARoomOnAnOutlineThatDoesNotCloseRefusesItAndDeletesItsLines()
+        {
+            var document = Model.Load(Office.Concat(new[]
+            {
+                "50 DetailLine category=OST_Lines curve=0,0,0;10,0,0",
+                "51 DetailLine category=OST_Lines curve=10,0,0;10,8,0",
+                "52 DetailLine category=OST_Lines curve=10,8,0;0,8,0",
+            }).ToArray());
+            var application = Start(document);
+            application.RoomSelectionElements = new[] { 50L, 51L, 52L }.Select(id => document.GetElement(new ElementId(id))).ToList();
+
+            application.EditRoom(new System.Version(1, 0), RoomSelectionType.PolygonArea);
+
+            Assert.Empty(new FilteredElementCollector(document).OfClass(typeof(DetailLine)));
+            Assert.NotNull(document.GetElement(new ElementId(30L)));
+        }
+
         private class ShuntApplication : BelviLix.Plugins.Revit.Shunt.ShuntRevitApplication
         {
             public ShuntApplication() : base("Shunt") { }
