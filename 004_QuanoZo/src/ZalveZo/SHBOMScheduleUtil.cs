@@ -15,7 +15,7 @@ namespace ZalveZo
         public int PlotScale;
     }
 
-    public class SHDrawingLogic
+    public partial class SHDrawingLogic
     {
         /// <summary>
         /// Splits text into chunks of at most bytelength bytes, counting chars above 255 as two
