@@ -5,6 +5,12 @@ namespace SytaRa
 {
     public partial class SHBOMConfig
     {
+        /// <summary>The report type of the config's template (General, Summary, Detailed).</summary>
+        public string GetReportType() => m_xmlTemplate?.ReportType;
+
+        /// <summary>The manufacturer the config's template is for.</summary>
+        public string GetManufacturerCode() => m_xmlTemplate?.ManufacturerCode;
+
         /// <summary>
         /// The document's shared parameters (by the host, grouped by category) offered to the
         /// report templates as "[name]" with their group; the token's parameter GUID is kept for the
@@ -31,6 +37,28 @@ namespace SytaRa
 
     public partial class SHGenBOMLogic
     {
+        /// <summary>
+        /// The BOM of groups of supports, each put under its manufacturer (the first support's) as
+        /// the manufacturer form does; false when no manufacturer has a config.
+        /// </summary>
+        public static bool GetOutBOMData(List<List<BrabeRex.SHInstance>> groups, Dictionary<string, SHBOMConfig> bomConfig,
+            ref Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData>> allBomData,
+            ref Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.ColumnHeaderDef>> allColumnHeaders, ref bool hasGLic)
+        {
+            var factoryToSHs = new Dictionary<string, List<List<BrabeRex.SHInstance>>>();
+            foreach (var group in groups)
+            {
+                if (group.Count == 0)
+                    continue;
+                string code = group[0].FamilyData.ManufacturerCode ?? "";
+                if (!factoryToSHs.ContainsKey(code))
+                    factoryToSHs[code] = new List<List<BrabeRex.SHInstance>>();
+                factoryToSHs[code].Add(group);
+            }
+            GetOutBOMData(factoryToSHs, bomConfig, ref allBomData, ref allColumnHeaders, ref hasGLic);
+            return allBomData.Count > 0;
+        }
+
         /// <summary>
         /// The manufacturers' BOM files (the zip made of them) written as the .BOM file sent with
         /// the product data. The product database's own container and its encryption can't be had:

@@ -11,6 +11,10 @@ namespace ZalveZo
     /// <summary>What the stress check dialog (031) shows and chooses: force diagrams, systems, the lightest passing sections.</summary>
     public partial class StressCalLogic
     {
+        /// <summary>The calculation model of the supports from their members and the services' loads (SHGenCalModel).</summary>
+        public static CalculationModel GetCalculationModel(List<SHInstance> shList, List<ElementData> elements, List<MEPLoad> loads)
+            => new SHGenCalModel(shList, elements, loads).GetCalculationModel();
+
         /// <summary>The host's systems of a material template (pipe types, piping systems, insulations, duct types).</summary>
         public static Dictionary<string, string> GetMepSystemList(string templateName, ref List<MaterialProperty> materials, ref Dictionary<string, string> materialSetting, ref Dictionary<string, int> shapeSetting)
             => AlveVia.SHInteractionManager.GetInstance().SHInteraction.GetMepSystemList(templateName, ref materials, ref materialSetting, ref shapeSetting);
