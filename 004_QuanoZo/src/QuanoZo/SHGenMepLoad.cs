@@ -9,7 +9,7 @@ namespace QuanoZo
     /// <summary>
     /// 计算管道/风管/电气荷载类(包含力学信息：内部介质、外部介质、集 中恒载、工作压力、导热系数等）
     /// </summary>
-    public class SHGenMepLoad
+    public partial class SHGenMepLoad
     {
         private List<SHInstance> m_shList = null;
         private Dictionary<string, XMLMaterial> m_dicMaterialName = null;
