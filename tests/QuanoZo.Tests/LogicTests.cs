@@ -101,5 +101,40 @@ namespace QuanoZo.Tests
             meps.Add(new PipeData { Id = "third", StartPoint = upper.StartPoint, EndPoint = upper.EndPoint });
             Assert.Throws<SHOutOfRangeException>(() => SHInstallLogic.GetMEPPipeLayersBySH(sh, meps));
         }
+
+        [Fact]
+        public void SupportIsSizedToItsRootsAndItsBoltHolesLaidOut()
+        {
+            SHInstance sh = Support.Hanger();
+            sh.FamilyData.QmodelBufferfor3D = Encoding.ASCII.GetBytes("root -400 0 500 0 0 1\nroot 400 0 500 0 0 1\n").ToList();
+            Placement plc = sh.InstancePlacement;
+            plc.AxisX = new Vector3D(1, 0, 0);
+            sh.InstancePlacement = plc;
+
+            // Both roots under a ceiling 800 mm above the pipe: left and right 300 mm.
+            var ceiling = new Plane { OrginalPt = new Point3D(0, 0, 800), Normal = new Vector3D(0, 0, -1) };
+            var roots = new Dictionary<RootPoint, PlaneReference>
+            {
+                [new RootPoint(new Point3D(-400, 0, 500), new Vector3D(0, 0, 1), true) { Code = "0" }] = new PlaneReference { GeometryPlane = ceiling, RootType = RootPartType.Ceiling },
+                [new RootPoint(new Point3D(400, 0, 500), new Vector3D(0, 0, 1), true) { Code = "1" }] = new PlaneReference { GeometryPlane = ceiling, RootType = RootPartType.Ceiling },
+            };
+            var pipe = new PipeData { Id = "p", StartPoint = new Point3D(0, -500, 0), EndPoint = new Point3D(0, 500, 0) };
+            var across = new Plane { OrginalPt = new Point3D(0, 0, 0), Normal = new Vector3D(0, 1, 0) };
+            Assert.True(SHInstallLogic.CalculateSH(new MEPDataList { pipe }, roots, across, false, sh));
+            Assert.Equal(300, sh.GetAllParameters()["LT"], 6);
+            Assert.Equal(300, sh.GetAllParameters()["RT"], 6);
+            Assert.Equal(RootPartType.Ceiling, sh.InstanceData.RootPlanes["1"].RootType);
+
+            // The left root is bolted with two holes 100 mm apart, the right one welded.
+            sh.InstanceData.InstallPointsList["0"] = new RootInstallInfo(InstallConnectionMode.BoltConnection,
+                new BoltRectangleLayout(2, 1, 100, 0, new Vector3D(), 0, "", "", 0, 0, 0, 0));
+            Assert.True(new BeldeNia.SHCalculateRootInstallInfo(sh).CalRootInstallInfo());
+            List<ShRootInstallInfo> points = sh.ShRootInstallInfoList;
+            Assert.Equal(2, points.Count);
+            Assert.Equal(new[] { -50.0, 50.0 }, points[0].DrillPointsList.Select(p => p.Y).OrderBy(y => y));
+            Assert.All(points[0].DrillPointsList, p => Assert.Equal(new[] { -400.0, 500.0 }, new[] { p.X, p.Z }));
+            Assert.Equal(InstallConnectionMode.Welding, points[1].m_RootInstallInfo.CurConnectionMode);
+            Assert.Null(points[1].DrillPointsList);
+        }
     }
 }

@@ -296,6 +296,18 @@ namespace ZalveZo
 
         #region roots
 
+        /// <summary>
+        /// The side parameter a root point sets: the first root (code 0) is the left (LT), the
+        /// second (code 1) the right (RT); a code already naming a side keeps it.
+        /// </summary>
+        internal static string SideOf(string code)
+        {
+            if (code == null) return null;
+            if (code.StartsWith("LT") || code == "0") return "LT";
+            if (code.StartsWith("RT") || code == "1") return "RT";
+            return null;
+        }
+
         /// <summary>Whether the left and right root planes (LT, RT) stand on a beam.</summary>
         public static void GetLtRtPlaneIsBeam(SHInstance sh, ref bool bLtIsBeam, ref bool bRtIsBeam, Dictionary<RootPoint, PlaneReference> rootPlanes, MEPDataList meps)
         {
@@ -305,8 +317,9 @@ namespace ZalveZo
             foreach (var kv in rootPlanes)
             {
                 bool beam = kv.Value != null && (kv.Value.RootType == RootPartType.SteelBeam || kv.Value.RootType == RootPartType.eBeam);
-                if (kv.Key.Code != null && kv.Key.Code.StartsWith("LT")) bLtIsBeam |= beam;
-                if (kv.Key.Code != null && kv.Key.Code.StartsWith("RT")) bRtIsBeam |= beam;
+                string side = SideOf(kv.Key.Code);
+                if (side == "LT") bLtIsBeam |= beam;
+                if (side == "RT") bRtIsBeam |= beam;
             }
         }
 
@@ -331,10 +344,11 @@ namespace ZalveZo
                 PlaneReference pl;
                 if (info.RootPt?.Code == null || info.AvRootPlanes == null || !info.AvRootPlanes.TryGetValue(info.CurRootType, out pl) || pl == null)
                     continue;
-                if (!(info.RootPt.Code.StartsWith("LT") || info.RootPt.Code.StartsWith("RT")))
+                string side = SideOf(info.RootPt.Code);
+                if (side == null)
                     continue;
-                sh.RemoveParameter(info.RootPt.Code);
-                sh.AddInstanceParameter(info.RootPt.Code, pl.CalRTOrLT);
+                sh.RemoveParameter(side);
+                sh.AddInstanceParameter(side, pl.CalRTOrLT);
             }
             sh.LtOrRtIsFromCalcuate = true;
         }

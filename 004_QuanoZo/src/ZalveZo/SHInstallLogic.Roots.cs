@@ -8,8 +8,17 @@ namespace ZalveZo
 {
     public partial class SHRootOp
     {
-        /// <summary>The family's root points, placed at the pipe point.</summary>
-        internal List<RootPoint> RootPoints => m_rootPointList;
+        /// <summary>The family's root points, placed at the pipe point; a point's code is its index.</summary>
+        internal List<RootPoint> RootPoints
+        {
+            get
+            {
+                for (int i = 0; i < m_rootPointList.Count; i++)
+                    if (m_rootPointList[i].Code == null)
+                        m_rootPointList[i].Code = i.ToString();
+                return m_rootPointList;
+            }
+        }
     }
 
     /// <summary>The roots a support stands on, found by the host around its root points, and the support sized to them.</summary>
@@ -121,8 +130,9 @@ namespace ZalveZo
             => PickRoots(new SHRootOp(sh, avRootSHIds, types, meps, shPt, meps[0].GetMEPNormal()), meps, types, shPt, ref rootInfos, ref secPlane);
 
         /// <summary>
-        /// The support sized to its roots: placed at the pipe point, across the services, each root
-        /// code's parameter the distance from the root point to its plane.
+        /// The support sized to its roots: placed at the pipe point, across the services, its
+        /// roots' planes kept by root code, and the left and right (LT, RT) the distance from each
+        /// root point to its plane.
         /// </summary>
         public static bool CalculateSH(MEPDataList meps, Dictionary<RootPoint, PlaneReference> rootPlanes, Plane secPlane, bool bCanReverse, SHInstance sh, SHInstance assemblyRootSH = null)
         {
@@ -144,8 +154,11 @@ namespace ZalveZo
                     continue;
                 kv.Value.CalRTOrLT = DistanceToPlane(kv.Key.Basepoint, kv.Value.GeometryPlane);
                 sh.InstanceData.RootPlanes[kv.Key.Code] = kv.Value;
-                sh.RemoveParameter(kv.Key.Code);
-                sh.AddInstanceParameter(kv.Key.Code, kv.Value.CalRTOrLT);
+                string side = SideOf(kv.Key.Code);
+                if (side == null)
+                    continue;
+                sh.RemoveParameter(side);
+                sh.AddInstanceParameter(side, kv.Value.CalRTOrLT);
             }
             sh.MEPPipeNoList = GetMEPPipeLayersBySH(sh, meps);
             if (assemblyRootSH != null && assemblyRootSH != sh)
