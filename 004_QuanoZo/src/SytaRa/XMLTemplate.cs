@@ -67,5 +67,6 @@ namespace SytaRa
     {
         [XmlAttribute] public string Name { get; set; }
         [XmlAttribute] public int SortOp { get; set; }
+        [XmlAttribute] public int GroupOp { get; set; }
     }
 }
