@@ -67,6 +67,5 @@ namespace SytaRa
     {
         [XmlAttribute] public string Name { get; set; }
         [XmlAttribute] public int SortOp { get; set; }
-        [XmlAttribute] public int GroupOp { get; set; }
     }
 }
