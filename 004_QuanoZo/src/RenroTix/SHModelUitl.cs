@@ -135,5 +135,26 @@ namespace RenroTix
                     model.addBox(P(new Point3D(p.X - size / 2, p.Y - size / 2, p.Z - size / 2)), V(1, 0, 0), V(0, 0, 1), size, size, size, 3, 0);
             return true;
         }
+
+        /// <summary>
+        /// The support's reference lines to the wall or column on its left and right (as
+        /// SHSideLocationLogic keeps them), with their lengths written at their ends; false when
+        /// it keeps none. The lines of the support selected go on their own layer.
+        /// </summary>
+        public static bool AddLTRTWallColumnModel(ref Qdraw.C3dGmodel model, SHInstance sh, ZalveZo.SHSideLocationData data, SHInstance selected = null)
+        {
+            if (model == null || data == null || data.ReferenceLines.Count == 0)
+                return false;
+            short layer = (short)(selected != null && selected == sh ? 3 : 4);
+            for (int i = 0; i < data.ReferenceLines.Count; i++)
+            {
+                double[] l = data.ReferenceLines[i];
+                model.addPolyLine(new[] { new Qdraw.C3dPoint(l[0], l[1], l[2]), new Qdraw.C3dPoint(l[3], l[4], l[5]) }, layer);
+                double value = i == 0 && data.LtDistance > 0 ? data.LtDistance : data.RtDistance;
+                model.addTextLine(new Qdraw.C3dPoint(l[3], l[4], l[5]), V(l[3] - l[0], l[4] - l[1], l[5] - l[2]), V(0, 0, 1), 30,
+                    value.ToString("0", System.Globalization.CultureInfo.InvariantCulture), 0, 0, 0, layer);
+            }
+            return true;
+        }
     }
 }
