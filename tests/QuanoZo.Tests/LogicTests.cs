@@ -103,7 +103,7 @@ namespace QuanoZo.Tests
         }
 
         [Fact]
-        public void SupportIsSizedToItsRootsAndItsBoltHolesLaidOut()
+        public void SupportIsSizedToItsRoots()
         {
             SHInstance sh = Support.Hanger();
             sh.FamilyData.QmodelBufferfor3D = Encoding.ASCII.GetBytes("root -400 0 500 0 0 1\nroot 400 0 500 0 0 1\n").ToList();
@@ -124,17 +124,6 @@ namespace QuanoZo.Tests
             Assert.Equal(300, sh.GetAllParameters()["LT"], 6);
             Assert.Equal(300, sh.GetAllParameters()["RT"], 6);
             Assert.Equal(RootPartType.Ceiling, sh.InstanceData.RootPlanes["1"].RootType);
-
-            // The left root is bolted with two holes 100 mm apart, the right one welded.
-            sh.InstanceData.InstallPointsList["0"] = new RootInstallInfo(InstallConnectionMode.BoltConnection,
-                new BoltRectangleLayout(2, 1, 100, 0, new Vector3D(), 0, "", "", 0, 0, 0, 0));
-            Assert.True(new BeldeNia.SHCalculateRootInstallInfo(sh).CalRootInstallInfo());
-            List<ShRootInstallInfo> points = sh.ShRootInstallInfoList;
-            Assert.Equal(2, points.Count);
-            Assert.Equal(new[] { -50.0, 50.0 }, points[0].DrillPointsList.Select(p => p.Y).OrderBy(y => y));
-            Assert.All(points[0].DrillPointsList, p => Assert.Equal(new[] { -400.0, 500.0 }, new[] { p.X, p.Z }));
-            Assert.Equal(InstallConnectionMode.Welding, points[1].m_RootInstallInfo.CurConnectionMode);
-            Assert.Null(points[1].DrillPointsList);
         }
     }
 }

@@ -6,7 +6,7 @@ namespace BeldeNia
     /// <summary>
     /// Holds the support instance whose root install information is calculated.
     /// </summary>
-    public partial class SHCalculateRootInstallInfo
+    public class SHCalculateRootInstallInfo
     {
         public SHCalculateRootInstallInfo(BrabeRex.SHInstance SHSingle)
         {

@@ -239,7 +239,7 @@ namespace SytaRa
     /// <summary>
     /// Predefined values for easier use.
     /// </summary>
-    public partial class SHBOMPredefinedParam
+    public class SHBOMPredefinedParam
     {
         // ------------------------SH src param------------------------
         public static string SHID = "SHID";

@@ -73,7 +73,7 @@ namespace ZalveZo
             foreach (MEPModelData m in meps)
             {
                 Point3D c = new Point3D();
-                if (!RenroTix.SHModelUitl.PipeIntersectPlane(m, plane, ref c))
+                if (!Cross(m, plane, ref c))
                     continue;
                 double ins = m.HasInsualthick() ? m.Insualthickness : 0;
                 var duct = m as DuctData;
@@ -83,6 +83,19 @@ namespace ZalveZo
                 result.Add(Tuple.Create(m, x, c.Z, halfW, halfH));
             }
             return result;
+        }
+
+        /// <summary>Where the service's axis crosses the plane; false when it runs along it.</summary>
+        static bool Cross(MEPModelData m, Plane plane, ref Point3D pt)
+        {
+            Point3D s = m.StartPoint, e = m.EndPoint;
+            Vector3D n = plane.Normal;
+            double d = (e.X - s.X) * n.X + (e.Y - s.Y) * n.Y + (e.Z - s.Z) * n.Z;
+            if (Math.Abs(d) < 1e-9)
+                return false;
+            double t = ((plane.OrginalPt.X - s.X) * n.X + (plane.OrginalPt.Y - s.Y) * n.Y + (plane.OrginalPt.Z - s.Z) * n.Z) / d;
+            pt = new Point3D(s.X + (e.X - s.X) * t, s.Y + (e.Y - s.Y) * t, s.Z + (e.Z - s.Z) * t);
+            return true;
         }
 
         /// <summary>
