@@ -125,5 +125,26 @@ namespace QuanoZo.Tests
             Assert.Equal(300, sh.GetAllParameters()["RT"], 6);
             Assert.Equal(RootPartType.Ceiling, sh.InstanceData.RootPlanes["1"].RootType);
         }
+
+        [Fact]
+        public void ServiceLoadsAreTheUnitMassOverTheSpanAtTheSupport()
+        {
+            string config = TempDir() + "/";
+            Directory.CreateDirectory(config);
+            SHCommonSettings.SHConfigurationsPath = config;
+            SHInstance sh = Support.Hanger();
+            var pipe = new PipeData { Id = "p", StartPoint = new Point3D(300, -1000, 3000), EndPoint = new Point3D(300, 1000, 3000) };
+            sh.MEPPipeNoList[0] = pipe;
+            // No host: the pipe's mass comes from the unit mass the user kept for it (kg/m).
+            AlveVia.SHInteractionManager.GetInstance().SHInteraction = null;
+            SHMepLoadComfig.SaveAllMepLoadTemplates(new List<XMLMepLoadTem> { new XMLMepLoadTem { MepElementId = "p", UserDefineValue = 20 } },
+                StressCalLogic.SHHistoryLoadConfigFileName());
+
+            List<MEPLoad> loads = new SHGenMepLoad(new List<SHInstance> { sh }, 0, false, 0).GetMepLoads();
+            MEPLoad load = Assert.Single(loads);
+            Assert.Equal(40, load.m_loadList[(int)MepLoadType.MepLoadType_SL].LoadMass, 6);
+            Assert.Equal(new Point3D(300, 0, 3000), load.LoadPos);
+            Assert.Same(pipe, load.MepModelData);
+        }
     }
 }
