@@ -14,6 +14,8 @@ namespace QuanoZo.Tests
     /// <summary>The logic the dialogs and commands call: section choice, drawings, family choice.</summary>
     public class LogicTests
     {
+        private delegate bool GetSH(string id, ref SHInstance sh, bool dealPart);
+
         private static string TempDir() => Path.Combine(Path.GetTempPath(), "QuanoZoLogic" + Path.GetRandomFileName());
 
         [Fact]
@@ -145,6 +147,38 @@ namespace QuanoZo.Tests
             Assert.Equal(40, load.m_loadList[(int)MepLoadType.MepLoadType_SL].LoadMass, 6);
             Assert.Equal(new Point3D(300, 0, 3000), load.LoadPos);
             Assert.Same(pipe, load.MepModelData);
+        }
+
+        [Fact]
+        public void ArrayPlacesAlongTheSupportsServicesAndASupportLosingAllServicesIsDeleted()
+        {
+            var host = new Moq.Mock<AlveVia.ISHInteraction>();
+            SHInstance sh = Support.Hanger();
+            Placement plc = sh.InstancePlacement;
+            plc.Location = new Point3D(100, 0, 3000);
+            sh.InstancePlacement = plc;
+            host.Setup(h => h.getSHInstance("SH-1", ref Moq.It.Ref<SHInstance>.IsAny, Moq.It.IsAny<bool>()))
+                .Returns(new GetSH((string id, ref SHInstance found, bool deal) => { found = sh; return true; }));
+            var meps = new MEPDataList { new PipeData { Id = "p1", LinkInstanceID = "" }, new PipeData { Id = "p2", LinkInstanceID = "" } };
+            host.Setup(h => h.getMepDatasBySH(sh)).Returns(meps);
+            List<ElementIdentify> asked = null;
+            host.Setup(h => h.CalculateArraySHNum(Moq.It.IsAny<List<ElementIdentify>>(), sh.InstancePlacement.Location, Moq.It.IsAny<SHArrayData>(),
+                    Moq.It.IsAny<Dictionary<Point3D, List<ElementIdentify>>>()))
+                .Callback((List<ElementIdentify> ids, Point3D at, SHArrayData d, Dictionary<Point3D, List<ElementIdentify>> pos) => asked = ids)
+                .Returns(true);
+            AlveVia.SHInteractionManager.GetInstance().SHInteraction = host.Object;
+
+            Assert.True(SHEditLogic.getArraySHPosition("SH-1", new SHArrayData(500, 3, false), new Dictionary<Point3D, List<ElementIdentify>>()));
+            Assert.Equal(2, asked.Count);
+
+            // Both services deleted: the support goes; one kept: it is laid again.
+            host.Setup(h => h.deleteSHInTransaction("SH-1", true)).Returns(true);
+            host.Setup(h => h.resetSHInTransaction(sh, null)).Returns(true);
+            Assert.True(SHEditLogic.deleteOrResetSH("SH-1", new HashSet<string> { "p1", "p2" }));
+            host.Verify(h => h.deleteSHInTransaction("SH-1", true), Moq.Times.Once());
+            Assert.True(SHEditLogic.deleteOrResetSH("SH-1", new HashSet<string> { "p1" }));
+            host.Verify(h => h.resetSHInTransaction(sh, null), Moq.Times.Once());
+            AlveVia.SHInteractionManager.GetInstance().SHInteraction = null;
         }
     }
 }
