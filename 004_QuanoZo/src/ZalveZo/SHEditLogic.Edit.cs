@@ -32,17 +32,16 @@ namespace ZalveZo
         }
 
         /// <summary>
-        /// The support copied to the point (moved by the difference from its own place) and given
-        /// the services there; the copy's id goes into copiedSHIds. A service whose direction turns
-        /// against the previous one's (pipeDir) keeps the copy facing along it.
+        /// The support copied by the host to the point (moved by the difference from its own
+        /// place); the copy's id goes into copiedSHIds and pipeDir gets the direction of the first
+        /// service there. A support that cannot be copied is listed in failedIds.
         /// </summary>
         public static bool copySHToPipeList(SHInstance sh, Point3D pickPt, List<ElementIdentify> mepIds, List<string> copiedSHIds, ref Vector3D pipeDir,
-            bool bInTransaction, List<string> failedIds)
+            bool bPicked, List<string> failedIds)
         {
             Point3D from = sh.InstancePlacement.Location;
             var move = new Vector3D(pickPt.X - from.X, pickPt.Y - from.Y, pickPt.Z - from.Z);
-            string id = bInTransaction ? (Host.copySHInstanceInTransaction(sh.InstanceID, move, null) ? sh.InstanceID : null)
-                                       : Host.copySHInstance(sh.InstanceID, move);
+            string id = Host.copySHInstance(sh.InstanceID, move);
             if (string.IsNullOrEmpty(id))
             {
                 failedIds?.Add(sh.InstanceID);
