@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MagiQpdSrv;
-using BelviLix.Plugins.SH.CommonData;
+using BrabeRex;
 namespace BelviLix.Plugins.SH.UI
 {
     using System;

@@ -5,8 +5,8 @@ namespace BelviLix.Plugins.SH.UI
     using System.IO;
     using MagiQpdSrv;
     using BelviLix.Plugins.SH.UI.ViewModels;
-    using BelviLix.Plugins.SH.CommonData;
-    using BelviLix.Plugins.SH.BusinessLogic;
+    using BrabeRex;
+    using ZalveZo;
 
     /// <summary>
     /// Process-wide cache of product preview images keyed by family id, filled from the QSH source

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using BelviLix.Plugins.SH.UI.ViewModels;
 using BrabeRex;
-using BelviLix.Plugins.SH.UI.Resources;
 
 namespace BelviLix.Plugins.SH.UI
 {

@@ -9,10 +9,10 @@ namespace BelviLix.Plugins.SH.UI
     using System.Windows.Forms;
     using System.Windows.Interop;
     using System.Resources;
-    using BelviLix.Plugins.SH.CommonData;
+    using BrabeRex;
     using BelviLix.Plugins.SH.UI.ViewModels;
     using BelviLix.Plugins.SH.UI.Views;
-    using BelviLix.Plugins.SH.BusinessLogic;
+    using ZalveZo;
     using Newtonsoft.Json;
 
     /// <summary>
@@ -188,7 +188,7 @@ namespace BelviLix.Plugins.SH.UI
         /// </summary>
         public bool showDialog(SHInstance selectedSH,IntPtr parentWnd)
         {
-            System.Resources.ResourceManager resMgr = BelviLix.Plugins.SH.CommonData.SHCommonSettings.SHResourceManager;
+            System.Resources.ResourceManager resMgr = BrabeRex.SHCommonSettings.SHResourceManager;
             if (resMgr == null)
                 return false;
             if (selectedSH == null)
@@ -365,7 +365,7 @@ namespace BelviLix.Plugins.SH.UI
             // Batch variant. It builds one group per selected part by the same rules as the single
             // showDialog, then shows a status list and the check view. Returns false on abort or
             // on a handled error.
-            System.Resources.ResourceManager resMgr = BelviLix.Plugins.SH.CommonData.SHCommonSettings.SHResourceManager;
+            System.Resources.ResourceManager resMgr = BrabeRex.SHCommonSettings.SHResourceManager;
             if (resMgr == null)
                 return false;
             if (selectedSHList == null)
@@ -604,7 +604,7 @@ namespace BelviLix.Plugins.SH.UI
         /// </summary>
         public bool showCloudDialog(SHInstance selectedSH,IntPtr parentWnd)        /*only for one instance*/
         {
-            System.Resources.ResourceManager resMgr = BelviLix.Plugins.SH.CommonData.SHCommonSettings.SHResourceManager;
+            System.Resources.ResourceManager resMgr = BrabeRex.SHCommonSettings.SHResourceManager;
             if (resMgr == null)
                 return false;
             if (selectedSH == null)

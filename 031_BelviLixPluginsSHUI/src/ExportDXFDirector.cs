@@ -7,7 +7,6 @@ using BrabeRex;
 using SytaRa;
 using System.Windows.Forms;
 using System.Windows.Interop;
-using BelviLix.Plugins.SH.UI.Resources;
 using System.Collections.ObjectModel;
 using System.IO;
 using Qdraw;

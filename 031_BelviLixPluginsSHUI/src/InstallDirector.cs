@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Resources;
-using CBrs = BelviLix.Plugins.BrowserControls;
 using CQpdSrv = MagiQpdSrv;
 using BelviLix.Plugins.SH.UI.Views;
 using BelviLix.Plugins.SH.UI.ViewModels;

@@ -7,11 +7,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using BelviLix.Plugins.SH.UI.Views;
-using RenroTix = BelviLix.Plugins.SH.BLDataTransfer.SHCalculateUtil;
-using BrabeRex = BelviLix.Plugins.SH.CommonData;
 using System.ComponentModel;
-using BeldeNia = BelviLix.Plugins.SH.BusinessLogic.CalculateRootInstallInfo;
-using ZalveZo = BelviLix.Plugins.SH.BusinessLogic;
 
 namespace BelviLix.Plugins.SH.UI.ViewModels
 {

@@ -13,7 +13,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using static RenroTix.SHGeometryUitl;
 using static ZalveZo.SHInstallLogic;
-using BelviLix.Plugins.SH.UI.Models;
 using BeldeNia;
 using Qdraw;
 using BelviLix.Plugins.SH.UI.XmlSerialization;

@@ -1,5 +1,5 @@
-using BelviLix.Plugins.SH.CommonData;
-using BelviLix.Plugins.SH.BusinessLogic;
+using BrabeRex;
+using ZalveZo;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,15 +1,8 @@
-using BelviLix.Plugins.SH.UI.Controllers;
 using BelviLix.Plugins.SH.UI.Views;
 using ZalveZo;
-using BelviLixPluginsSHCacheMgr;
-using BelviLixPluginsSHCalculateModel;
 using RenroTix;
 using BeldeNia;
 using BrabeRex;
-using BelviLixPluginsSHHelperUtil;
-using BelviLixPluginsSHLogger;
-using MagiQCLib;
-using MagiQCLib.Entities;
 using System;
 using System.Collections.Generic;
 using System.IO;

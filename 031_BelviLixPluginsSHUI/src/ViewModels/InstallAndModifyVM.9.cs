@@ -1,14 +1,7 @@
-using BelviLix.Plugins.SH.Interaction;
 using ZalveZo;
-using ZalveZo.Util;
-using ZalveZo.Util.InstallUtil;
 using RenroTix;
 using BeldeNia;
 using BrabeRex;
-using SH.Calculate.Model.BaseElements;
-using SH.Calculate.Model.LogicElements;
-using SH.Calculate.Model.LogicElements.Coords;
-using SH.Calculate.Model.Symbols;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,15 +1,9 @@
 using BelviLix.Cloud.Account;
-using BelviLix.Cloud.Account.SOAP;
-using BelviLix.Plugins.BrowserControls.Controls;
-using BelviLix.Plugins.SH.BusinessLogic;
-using BelviLix.Plugins.SH.Interaction;
+using ZalveZo;
 using BelviLix.Plugins.SH.UI.Views;
 using BelviLix.Plugins.SH.UI.XmlSerialization;
 using BrabeRex;
-using BelviLixQpdApp;
-using BelviLixQpdData;
 using MagiQpdSrv;
-using MBCloudProductInformation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
-using BelviLix.Plugins.SH.CommonData;
-using BelviLix.Plugins.SH.StressUtil;
+using BrabeRex;
 using BelviLix.Plugins.SH.UI.ViewModels;
 using BelviLix.Plugins.SH.UI.Views;
 

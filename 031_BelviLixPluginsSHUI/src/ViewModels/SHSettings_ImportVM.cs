@@ -2,11 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.IO;
 using System.Security.Cryptography;
-using BelviLix.Localization;
-using BelviLix.LibraryData.Common.Data;
-using BelviLix.Plugins.SH.Data;
-using BelviLix.Plugins.SH.Common;
-using BelviLix.UI.Common;
 using System.Windows.Media.Imaging;
 
 namespace BelviLix.Plugins.SH.UI.ViewModels

@@ -1,4 +1,3 @@
-using BelviLix.Plugins.SH.Interaction;
 using BelviLix.Plugins.SH.UI.Views;
 using ZalveZo;
 using BrabeRex;

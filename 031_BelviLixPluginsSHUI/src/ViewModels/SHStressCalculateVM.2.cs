@@ -2,22 +2,12 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 {
     using EO.WebBrowser;
     using libxl;
-    using BelviLix.Plugins.BrowserControls;
-    using BelviLix.Plugins.SH.BusinessLogic;
-    using BelviLix.Plugins.SH.CommonData;
-    using BelviLix.Plugins.SH.Interaction;
+    using ZalveZo;
+    using BrabeRex;
     using BelviLix.Plugins.SH.UI;
-    using BelviLix.Plugins.SH.UI.Controls;
-    using BelviLix.Plugins.SH.UI.ConverterAndValidation;
-    using BelviLix.Plugins.SH.UI.Helpers;
     using BelviLix.Plugins.SH.UI.Views;
-    using BelviLix.Plugins.SH.StressUtil;
-    using BelviLix.Plugins.SH.UI.Models.Piping;
-    using BelviLix.Plugins.SH.UI.Properties;
     using Newtonsoft.Json;
-    using BelviLix.Plugins.SH.UI.Utilities;
     using Newtonsoft.Json.Linq;
-    using SHCalculateModel;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -35,8 +25,6 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
     using System.Xml.Serialization;
     using Xceed.Wpf.DataGrid;
     using Xceed.Wpf.DataGrid.Converters;
-    using Xceed.Wpf.DataGrid.Settings;
-    using Xceed.Wpf.DataGrid.Views;
 
     internal partial class SHStressCalculateVM : CBaseViewModel
 {

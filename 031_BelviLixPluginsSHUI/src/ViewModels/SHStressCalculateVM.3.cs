@@ -1,5 +1,4 @@
 using BrabeRex;
-using BelviLixPluginsSHUtil;
 using ZalveZo;
 using System.Windows.Controls;
 using System.Data;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Windows;
-using LibXL;
 using ZalveZo;
 using BrabeRex;
 using QuanoZo;

@@ -8,9 +8,8 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Xceed.Wpf.DataGrid;
-using BelviLix.Plugins.SH.BusinessLogic;
-using BelviLix.Plugins.SH.CommonData;
-using BelviLix.Plugins.SH.Interaction ;
+using ZalveZo;
+using BrabeRex;
 
 
 namespace BelviLix.Plugins.SH.UI.ViewModels

@@ -1,5 +1,5 @@
-using BelviLix.Plugins.SH.BusinessLogic;
-using BelviLix.Plugins.SH.CommonData;
+using ZalveZo;
+using BrabeRex;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -9,7 +9,6 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
     using System.Windows.Input;
     using System.Windows;
     using System.Windows.Controls;
-    using CommonUILib;
     using System.Resources;
     using System.Collections.ObjectModel;
     using BelviLix.Plugins.SH.UI.Views;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using BelviLix.Plugins.SH.CommonData;
-using BelviLix.Plugins.SH.StressUtil;
+using BrabeRex;
 
 namespace BelviLix.Plugins.SH.UI.ViewModels
 {
