@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using CQpdSrv = MagiQpdSrv;
+using MagiQpdSrv;
 using BelviLix.Plugins.SH.UI.Common;
 
 namespace BelviLix.Plugins.SH.UI
@@ -15,7 +16,7 @@ namespace BelviLix.Plugins.SH.UI
         /// Supplies the unit ids that prefix every numeric criterion string; a new instance is
         /// created on each reset.
         /// </summary>
-        private CUnits m_units;
+        private Common.CUnits m_units;
 
         public CProductSearchFilter()
         {

@@ -13,6 +13,7 @@ namespace BelviLix.Plugins.SH.UI
     using BelviLix.Plugins.SH.UI.ViewModels;
     using BelviLix.Plugins.SH.UI.Views;
     using ZalveZo;
+    using QuanoZo;
     using Newtonsoft.Json;
 
     /// <summary>

@@ -29,6 +29,17 @@ namespace BrowserControlLib
 
 		public TabControl tabControl { get; }
 
+		/// <summary>The geometry view's 3D panel, solid/dimension switch and temporary picture.</summary>
+		public Panel view3DControl => geometryControl.view3DControl;
+
+		public event EventHandler solidDimStateChanged { add => geometryControl.solidDimStateChanged += value; remove => geometryControl.solidDimStateChanged -= value; }
+
+		public bool dimValuesForSolid => geometryControl.dimValuesForSolid;
+
+		public bool temporary3DImageVisible { get => geometryControl.temporary3DImageVisible; set => geometryControl.temporary3DImageVisible = value; }
+
+		public void reset() => geometryControl.reset();
+
 		/// <summary>Called when the user asks for the view to fill the window.</summary>
 		public Action maximizeDelegate { get; set; }
 	}

@@ -7,7 +7,6 @@ using System.Text;
 using System.ComponentModel;
 using System.Windows.Input;
 using System.Data;
-using XmlUtil = ZalveZo.XmlUtil;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using ZalveZo;

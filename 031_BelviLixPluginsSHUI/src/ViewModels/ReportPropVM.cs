@@ -1,7 +1,6 @@
 using SytaRa;
 using ZalveZo;
 using BrabeRex;
-using AlveVia.SettingPara;
 using BelviLix.Plugins.SH.UI.Views;
 using System;
 using System.Collections.Generic;

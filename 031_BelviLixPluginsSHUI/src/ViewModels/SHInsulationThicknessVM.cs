@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using BrabeRex;
+using QuanoZo;
 using BelviLix.Plugins.SH.UI.ViewModels;
 using BelviLix.Plugins.SH.UI.Views;
 

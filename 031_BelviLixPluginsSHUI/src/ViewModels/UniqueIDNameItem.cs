@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BrabeRex;
+using QuanoZo;
 
 namespace BelviLix.Plugins.SH.UI.ViewModels
 {
