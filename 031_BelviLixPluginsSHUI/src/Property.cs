@@ -26,6 +26,11 @@ namespace BelviLix.Plugins.SH.UI
         /// Rows built here are editable and visible. The constructors set the field directly, so no
         /// PropertyChangedReaction runs for the initial value.
         /// </summary>
+        public Property(String sName, object sValue)
+            : this(sName, sValue, null)
+        {
+        }
+
         public Property(String sName, object sValue, object sourceObject)
         {
             _name = sName;
