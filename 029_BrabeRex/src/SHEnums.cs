@@ -454,8 +454,13 @@ namespace BrabeRex
         TransSeismic
     }
 
-    public enum JointLayout
+    /// <summary>Where a joint's bolts lie on its board: margins to the first bolt and the distances between rows and columns.</summary>
+    public class JointLayout
     {
+        public double dLeftMargin;
+        public double dTopMargin;
+        public double iRowDis;
+        public double iColDis;
     }
 
     public enum InsulationType

@@ -20,6 +20,9 @@ namespace Xceed.Wpf.DataGrid
 
         public object CurrentItem { get; set; }
 
+        /// <summary>The row whose detail rows this context holds (null at the top level).</summary>
+        public object ParentItem { get; set; }
+
         /// <summary>Whether the rows have detail rows (child contexts).</summary>
         public bool HasDetails { get; set; }
 

@@ -4,6 +4,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
     using libxl;
     using ZalveZo;
     using BrabeRex;
+    using QuanoZo;
     using BelviLix.Plugins.SH.UI;
     using BelviLix.Plugins.SH.UI.Views;
     using Newtonsoft.Json;

@@ -144,7 +144,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             m_mepLoadDetailDataChanged = false;
         }
 
-        private void SaveMepLengthHistoryData(int iLoadNo, string pipeId, int loadType, bool saveDefValue, bool saveUserValue)
+        private void SaveMepLengthHistoryData(int iLoadNo, string pipeId, int loadType, bool saveDefValue = false, bool saveUserValue = true)
         {
 
             List<XMLMepLengthTem> listMepLengthTem = SHMepLengthComfig.GetAllMepLengthTemplates(StressCalLogic.SHHistoryLengthConfigFileName());

@@ -22,6 +22,8 @@ using RenroTix;
 using System.Diagnostics;
 using Newtonsoft.Json;
 using CloudData;
+using XMLCheckConfig = QuanoZo.XMLCheckConfig;
+using XMLCheckMaterial = QuanoZo.XMLCheckMaterial;
 
 namespace BelviLix.Plugins.SH.UI.ViewModels
 {

@@ -2,10 +2,11 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using BrabeRex;
 
 namespace BelviLix.Plugins.SH.UI.Views
 {
-    public class ProgressForm : Form
+    public class ProgressForm : Form, IProgressBase
     {
         private readonly ProgressBar m_bar = new ProgressBar { Dock = DockStyle.Top, Height = 24 };
         private readonly Label m_text = new Label { Dock = DockStyle.Top, Height = 20, TextAlign = ContentAlignment.MiddleCenter };

@@ -81,5 +81,7 @@ namespace BelviLix.Plugins.SH.UI.Views
         public const string SH_SUPPORT_FORCE_NODE_NO = "SH_SUPPORT_FORCE_NODE_NO";
         public const string SH_SUPPORT_FORCE_TABLE_NAME = "SH_SUPPORT_FORCE_TABLE_NAME";
         public const string SH_SUPPORT_FORCE_VERTICAL_VALUE = "SH_SUPPORT_FORCE_VERTICAL_VALUE";
+        public const string MEP_BASIC_LOAD_Type = "MEP_BASIC_LOAD_Type";
+        public const string MEP_BASIC_LOAD_Name = "MEP_BASIC_LOAD_Name";
     }
 }
