@@ -54,14 +54,19 @@ namespace libxl
         }
 
         // A new format of this book, with the look of initFormat (which may belong to another book).
-        public Format addFormat(Format initFormat)
+        public Format addFormat(Format initFormat = null)
         {
             ICellStyle style = workbook.CreateCellStyle();
             if (initFormat != null)
             {
                 style.CloneStyleFrom(initFormat.style);
             }
-            return new Format(style);
+            return new Format(style, workbook);
+        }
+
+        public Font addFont()
+        {
+            return new Font(workbook.CreateFont());
         }
 
         // Adds a PNG or JPEG picture to the book and gives its id for Sheet.setPicture.

@@ -95,13 +95,25 @@ namespace libxl
             return cell != null && cell.BooleanCellValue;
         }
 
+        public void setCellFormat(int row, int col, Format format)
+        {
+            SetFormat(GetCell(row, col, true), format);
+        }
+
+        // The text printed at the top of each page.
+        public string header
+        {
+            get { return sheet.Header.Center; }
+            set { sheet.Header.Center = value; }
+        }
+
         public Format cellFormat(int row, int col)
         {
             ICell cell = GetCell(row, col, false);
-            return cell == null ? null : new Format(cell.CellStyle);
+            return cell == null ? null : new Format(cell.CellStyle, book.workbook);
         }
 
-        public bool writeStr(int row, int col, string value, Format format)
+        public bool writeStr(int row, int col, string value, Format format = null)
         {
             ICell cell = GetCell(row, col, true);
             cell.SetCellValue(value);

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Qdraw
 {
-	public class C3dGeometry : IDisposable
+	public partial class C3dGeometry : IDisposable
 	{
 		public viewMode mode { get; private set; }
 		public byte[] background { get; private set; } = { 255, 255, 255 };
