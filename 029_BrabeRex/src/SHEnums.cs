@@ -265,6 +265,7 @@ namespace BrabeRex
         Circle = Round,
         Rectangular = Rectangle,
         RECTANGULAR = Rectangle,
+        RECTANGLE = Rectangle,
         Rec = Rectangle,
         MSRect = Rectangle,
         ROUND_SHAPE = Round

@@ -33,5 +33,8 @@ namespace Xceed.Wpf.DataGrid
         public void CollapseDetails(object item) => m_expanded.Remove(item);
 
         public IEnumerable<DataGridContext> GetChildContexts() => m_children;
+
+        /// <summary>Commits the row being edited; the stand-in edits the bound item directly, so nothing is pending.</summary>
+        public void EndEdit() { }
     }
 }

@@ -17,6 +17,9 @@ namespace BelviLix.Plugins.SH.UI
 
         public NodeProperty NodePro { get; set; }
 
+        /// <summary>The name shown.</summary>
+        public string Name => NodePro?.Name;
+
         public TreeNode Parent { get; set; }
 
         public List<TreeNode> Children { get; } = new List<TreeNode>();

@@ -187,7 +187,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
                 // A lost connection only shows a warning. Every other failure also opens the login
                 // page in the default browser.
-                if (res == ResponseStatus.Error_LostConnection)
+                if (res == ResponseStatus.NetworkError)
                 {
                     System.Windows.Forms.MessageBox.Show
                       (resMan.GetString("Warning_NetworkConnectionError"),

@@ -1175,10 +1175,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             String token = null;
             BelviLix.Cloud.Account.Client.ResponseStatus resStatus =
                 ZalveZo.SHAccount.PrivateDBFromServer(this.AccountStr, this.PasswordStr,
-                manuCodeAuthorized, ref bSupport, ref userid, ref token);
+                manuCodeAuthorized, out bSupport, out userid, out token);
             // On success the session is pushed into SHCommonSettings at once. It does not wait for
             // OK, and Cancel does not undo it.
-            if (resStatus == BelviLix.Cloud.Account.Client.ResponseStatus.SUCCEED)
+            if (resStatus == BelviLix.Cloud.Account.Client.ResponseStatus.Success)
             {
                 SHCommonSettings.ManuCodeAuthorized = manuCodeAuthorized;
                 SHCommonSettings.IsLogIn = true;
@@ -1203,7 +1203,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             {
                 SHCommonSettings.IsLogIn = false;
 
-                if (resStatus == BelviLix.Cloud.Account.Client.ResponseStatus.NETWORKERROR)
+                if (resStatus == BelviLix.Cloud.Account.Client.ResponseStatus.NetworkError)
                 {
                     System.Windows.Forms.MessageBox.Show(resourceManager.GetString("Warning_NetworkConnectionError"),
                     resourceManager.GetString("UI_WaringTitle"));

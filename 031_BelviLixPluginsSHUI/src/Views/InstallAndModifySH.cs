@@ -5,6 +5,8 @@ namespace BelviLix.Plugins.SH.UI.Views
 {
     public partial class InstallAndModifySH : Window
     {
+        public System.Windows.Controls.ListBox productList = new System.Windows.Controls.ListBox();
+
         public InstallAndModifySH()
         {
             Title = "InstallAndModifySH";

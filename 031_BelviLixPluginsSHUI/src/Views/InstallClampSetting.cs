@@ -5,6 +5,9 @@ namespace BelviLix.Plugins.SH.UI.Views
 {
     public partial class InstallClampSetting : Window
     {
+        public Xceed.Wpf.DataGrid.DataGridControl grid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl grid2 = new Xceed.Wpf.DataGrid.DataGridControl();
+
         public InstallClampSetting()
         {
             Title = "InstallClampSetting";

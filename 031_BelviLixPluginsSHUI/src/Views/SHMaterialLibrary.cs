@@ -5,6 +5,14 @@ namespace BelviLix.Plugins.SH.UI.Views
 {
     public partial class SHMaterialLibrary : Window
     {
+        public Xceed.Wpf.DataGrid.DataGridControl PipeGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl PipeInsulationGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl PipeMediumGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl DuctGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl DuctThicknessGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl DuctInsulationGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl ElectricalUnitMassGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+
         public SHMaterialLibrary()
         {
             Title = "SHMaterialLibrary";

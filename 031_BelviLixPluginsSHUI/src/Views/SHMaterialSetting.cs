@@ -5,6 +5,13 @@ namespace BelviLix.Plugins.SH.UI.Views
 {
     public partial class SHMaterialSetting : Window
     {
+        public Xceed.Wpf.DataGrid.DataGridControl PipeGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl PipeInsulationGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl PipeMediumGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl DuctGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl DuctInsulationGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl CableTraysGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+
         public SHMaterialSetting()
         {
             Title = "SHMaterialSetting";
