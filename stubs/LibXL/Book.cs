@@ -75,5 +75,13 @@ namespace libxl
             bool jpeg = data.Length > 1 && data[0] == 0xFF && data[1] == 0xD8;
             return workbook.AddPicture(data, jpeg ? PictureType.JPEG : PictureType.PNG);
         }
+
+        // The same, for the first size bytes of data.
+        public int addPicture2(byte[] data, int size)
+        {
+            byte[] picture = new byte[size];
+            System.Array.Copy(data, picture, size);
+            return addPicture2(picture);
+        }
     }
 }

@@ -205,6 +205,21 @@ namespace libxl
             drawing.CreatePicture(anchor, pictureId).Resize();
         }
 
+        // Places picture pictureId with its top left corner in the cell, scaled to width x height pixels.
+        public void setPicture(int row, int col, int pictureId, int width, int height)
+        {
+            if (drawing == null)
+            {
+                drawing = sheet.CreateDrawingPatriarch();
+            }
+            IClientAnchor anchor = book.workbook.GetCreationHelper().CreateClientAnchor();
+            anchor.Row1 = row;
+            anchor.Col1 = col;
+            IPicture picture = drawing.CreatePicture(anchor, pictureId);
+            var size = picture.GetImageDimension();
+            picture.Resize(width / (double)System.Math.Max(1, size.Width), height / (double)System.Math.Max(1, size.Height));
+        }
+
         // Page break after the given row.
         public bool setHorPageBreak(int row)
         {

@@ -1,23 +1,27 @@
+using System.Windows.Media.Imaging;
+using BrabeRex;
+
 namespace BelviLix.Plugins.BrowserControls
 {
-    /// <summary>One entry of a picture product list: the product it stands for and its preview.</summary>
+    /// <summary>One entry of a picture product list: the family it stands for and its preview.</summary>
     public class CListItemVM : CBaseViewModel
     {
-        private System.Windows.Media.ImageSource m_preview;
+        private BitmapImage m_productImage;
 
-        public CListItemVM(object model)
+        public CListItemVM(SHFamily model)
         {
             Model = model;
         }
 
-        public object Model { get; }
+        public SHFamily Model { get; }
 
         public string Name => Model?.ToString();
 
-        public System.Windows.Media.ImageSource Preview
+        /// <summary>The family's preview picture (from the image manager's cache or the product library).</summary>
+        public BitmapImage ProductImage
         {
-            get { return m_preview; }
-            set { m_preview = value; OnPropertyChanged("Preview"); }
+            get { return m_productImage; }
+            set { m_productImage = value; OnPropertyChanged("ProductImage"); }
         }
     }
 }

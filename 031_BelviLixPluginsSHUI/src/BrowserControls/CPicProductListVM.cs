@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BrabeRex;
 
 namespace BelviLix.Plugins.BrowserControls
 {
@@ -38,13 +39,13 @@ namespace BelviLix.Plugins.BrowserControls
             }
         }
 
-        public void addItem(object model)
+        public void addItem(SHFamily model)
         {
             m_items.Add(new CListItemVM(model));
         }
 
         /// <summary>Selects the item of the model without calling ProductChangeDelegate.</summary>
-        public void setSelected(object model)
+        public void setSelected(SHFamily model)
         {
             m_selected = m_items.FirstOrDefault(i => Equals(i.Model, model));
             OnPropertyChanged("SelectedListItem");

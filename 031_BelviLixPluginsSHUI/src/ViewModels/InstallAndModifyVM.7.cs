@@ -293,7 +293,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 bool bContainsPipeInsulation = m_selectedSH.InstanceData.PartNo <= 0;
                 bContainsPipeInsulation = bContainsPipeInsulation && SHCommonSettings.InsulationCanBeIgnored;
                 bContainsPipeInsulation = bContainsPipeInsulation && m_selectedSH.FamilyData.InstallMode != SHInstallMode.NotUse;
-                Property[] pArry = CProductPropertys.ConvertToProperties(m_selRootInfos, m_selectedSH, m_pipeDatas, m_outPipePt, productParamNames, m_calParentData, bContainsPipeInsulation, m_otherSHs,m_installWnd);
+                List<Property> pArry = CProductPropertys.ConvertToProperties(m_selRootInfos, m_selectedSH, m_pipeDatas, m_outPipePt, productParamNames, m_calParentData, bContainsPipeInsulation, m_otherSHs,m_installWnd);
                 foreach (var p in pArry)
                 {
                     m_productInfo.Add(p);
@@ -533,7 +533,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
             if (m_selRootInfos != null && m_selRootInfos.Count > 0)
             {
-                Property[] pArry = CRootPropertys.ConvertToProperties(m_selRootInfos,m_selectedSH,m_otherSHs);
+                List<Property> pArry = CRootPropertys.ConvertToProperties(m_selRootInfos,m_selectedSH,m_otherSHs);
                 foreach (var p in pArry)
                 {
                     m_rootProperties.Add(p);

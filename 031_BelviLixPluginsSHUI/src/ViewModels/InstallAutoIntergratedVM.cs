@@ -9,6 +9,8 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using ZalveZo;
 using BrabeRex;
+using RenroTix;
+using BeldeNia;
 using BelviLix.Plugins.SH.UI.Views;
 using Qdraw;
 using BelviLix.Plugins.SH.UI.XmlSerialization;

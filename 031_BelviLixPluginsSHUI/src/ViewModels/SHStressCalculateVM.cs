@@ -425,7 +425,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
                 double value = 0;
                 string units = "";
-                if (basicLoad.GetLoadValue(load.LoadRange, out value, out units))
+                if (basicLoad.GetLoadValue(load.LoadRange, ref value, ref units))
                 {
                     row[TK.MEP_LOAD_VALUE] = Math.Round(value, 3) + units;
                 }
@@ -466,7 +466,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
                     double value = 0;
                     string units = "";
-                    if (basicLoad.GetLoadValue(load.LoadRange, out value, out units))
+                    if (basicLoad.GetLoadValue(load.LoadRange, ref value, ref units))
                     {
                         row[TK.MEP_LOAD_VALUE] = Math.Round(value, 3) + units;
                     }

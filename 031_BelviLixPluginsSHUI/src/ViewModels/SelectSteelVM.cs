@@ -822,6 +822,20 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         /// Only changes to the listed section values mark the library modified. Names are matched
         /// by substring, so any property name containing one of them counts.
         /// </summary>
+        /// <summary>
+        /// Takes a section's edited sizes: every size must be a positive number, or the edit is
+        /// refused (false) and the caller puts the old value back.
+        /// </summary>
+        private bool resetSectionData(SHSteelSymbolProperty symbol)
+        {
+            foreach (double value in symbol.ParaValues.Values)
+            {
+                if (double.IsNaN(value) || double.IsInfinity(value) || value <= 0)
+                    return false;
+            }
+            return true;
+        }
+
         private void resetSteelInfoByPropertyGrid(Property property)
         {
             // 根据指标进行判断是否修改Flag置为true
