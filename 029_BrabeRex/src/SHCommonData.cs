@@ -59,6 +59,10 @@ namespace BrabeRex
 			BoundPts = new List<Point3D>();
 		}
 
+		public Plane(Point3D pt, Vector3D normal) : this(ref pt, ref normal)
+		{
+		}
+
 		public Plane()
 		{
 			BoundPts = new List<Point3D>();

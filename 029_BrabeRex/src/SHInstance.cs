@@ -600,6 +600,12 @@ namespace BrabeRex
             }
             return false;
         }
+        /// <summary>Clears the instance data with the current root-info setting, removing no root codes.</summary>
+        public void ClearInstanceData()
+        {
+            ClearInstanceData(SHCommonSettings.IsOriginalRootInfo, null);
+        }
+
         public void ClearInstanceData(bool isOriginalRootInfo, List<string> removedRootCodes)
         {
             // Without original root info every root plane is dropped; with it only the filtered

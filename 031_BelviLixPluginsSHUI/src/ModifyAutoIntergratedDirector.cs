@@ -24,7 +24,7 @@ namespace BelviLix.Plugins.SH.UI
         private bool m_bDocking = false;
         private float m_fAngel = 270.0f;
         private bool m_bSide = false;
-        private Point3D m_ptRef = null;
+        private Point3D m_ptRef;
         private MEPDataList m_pipeDatas = new MEPDataList();
         private SortedDictionary<int, SHInstance> m_dictVerticalSH = new SortedDictionary<int, SHInstance>();
         private SortedDictionary<int, SHInstance> m_dictHorizonSH = new SortedDictionary<int, SHInstance>();

@@ -38,7 +38,7 @@ namespace BelviLix.Plugins.SH.UI
             _sourceObject = sourceObject;
         }
 
-        public Property(String sName, object sValue, bool sReadonly, bool sVisible, object sourceObject)
+        public Property(String sName, object sValue, bool sReadonly, bool sVisible, object sourceObject = null)
         {
             _name = sName;
             _value = sValue;

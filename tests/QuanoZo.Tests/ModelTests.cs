@@ -53,10 +53,10 @@ namespace QuanoZo.Tests
             Assert.Equal(1, model.m_calElements.Values.Sum(e => e.LoadIndexs.Count));
             Assert.Equal(new List<int> { 0 }, beamStretches[0].LoadIndexs);
 
-            Assert.Equal(ElementDiretion.HoriEle, ZalveZo.StressCalLogic.GetElementDir(new Point3D(0, 0, 0), new Point3D(100, 50, 0.05)));
-            Assert.Equal(ElementDiretion.VertiEle, ZalveZo.StressCalLogic.GetElementDir(new Point3D(0, 0, 0), new Point3D(0.05, 0, 100)));
-            Assert.Equal(ElementDiretion.ObliqueEle, ZalveZo.StressCalLogic.GetElementDir(new Point3D(0, 0, 0), new Point3D(0, 100, 100)));
-            Assert.Equal(ElementDiretion.SpaceEle, ZalveZo.StressCalLogic.GetElementDir(new Point3D(0, 0, 0), new Point3D(50, 100, 100)));
+            Assert.Equal(ElementDiretion.HoriEle, ZalveZo.StressCalLogic.GetElementDirType(new Point3D(0, 0, 0), new Point3D(100, 50, 0.05)));
+            Assert.Equal(ElementDiretion.VertiEle, ZalveZo.StressCalLogic.GetElementDirType(new Point3D(0, 0, 0), new Point3D(0.05, 0, 100)));
+            Assert.Equal(ElementDiretion.ObliqueEle, ZalveZo.StressCalLogic.GetElementDirType(new Point3D(0, 0, 0), new Point3D(0, 100, 100)));
+            Assert.Equal(ElementDiretion.SpaceEle, ZalveZo.StressCalLogic.GetElementDirType(new Point3D(0, 0, 0), new Point3D(50, 100, 100)));
         }
     }
 }

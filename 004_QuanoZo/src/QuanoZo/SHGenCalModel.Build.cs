@@ -30,7 +30,7 @@ namespace QuanoZo
             OriginalAllElements = new List<CalModelElementLocal>();
             foreach (ElementData ele in busiEles)
             {
-                var local = new CalModelElementLocal(StressCalLogic.GetElementDir(ele.StartNode.NodePos, ele.EndNode.NodePos));
+                var local = new CalModelElementLocal(StressCalLogic.GetElementDirType(ele.StartNode.NodePos, ele.EndNode.NodePos));
                 local.BusiEle = ele;
                 local.OriStartNode = ele.StartNode;
                 local.OriEndNode = ele.EndNode;

@@ -50,7 +50,7 @@ namespace SytaRa
         [XmlAttribute] public string Value { get; set; }
         [XmlAttribute] public int MergeOP { get; set; }
         [XmlAttribute] public int GroupOp { get; set; }
-        [XmlAttribute] public bool IsReadOnly { get; set; }
+        [XmlAttribute] public int IsReadOnly { get; set; }
         [XmlAttribute] public string Description { get; set; }
         [XmlAttribute] public string TypeDesc { get; set; }
     }

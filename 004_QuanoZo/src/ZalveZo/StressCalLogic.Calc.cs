@@ -27,7 +27,7 @@ namespace ZalveZo
         /// Horizontal when the ends are level, vertical when one is above the other, oblique when
         /// the element lies in a vertical plane along X or Y, otherwise in space (0.1 mm tolerance).
         /// </summary>
-        public static ElementDiretion GetElementDir(Point3D start, Point3D end)
+        public static ElementDiretion GetElementDirType(Point3D start, Point3D end)
         {
             const double tol = 0.1;
             double dx = Math.Abs(end.X - start.X), dy = Math.Abs(end.Y - start.Y), dz = Math.Abs(end.Z - start.Z);
@@ -38,6 +38,14 @@ namespace ZalveZo
             if (dx < tol || dy < tol)
                 return ElementDiretion.ObliqueEle;
             return ElementDiretion.SpaceEle;
+        }
+
+        /// <summary>The unit direction from start to end (zero when they meet).</summary>
+        public static Vector3D GetElementDir(Point3D start, Point3D end)
+        {
+            double dx = end.X - start.X, dy = end.Y - start.Y, dz = end.Z - start.Z;
+            double l = Math.Sqrt(dx * dx + dy * dy + dz * dz);
+            return l == 0 ? new Vector3D(0, 0, 0) : new Vector3D(dx / l, dy / l, dz / l);
         }
 
         /// <summary>

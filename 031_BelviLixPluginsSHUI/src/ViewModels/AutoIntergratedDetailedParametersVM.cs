@@ -1511,7 +1511,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
             if (dictRootP.ContainsKey(strPlaneName))
             {
-                BrabeRex.Point3D ptNormal = dictRootP[strPlaneName].GeometryPlane.Normal;
+                BrabeRex.Vector3D ptNormal = dictRootP[strPlaneName].GeometryPlane.Normal;
                 BrabeRex.Point3D ptPt = dictRootP[strPlaneName].GeometryPlane.OrginalPt;
                 // Mode 0 lowers the plane as FH grows and mode 1 raises it. Example: FH 300 to 350
                 // in mode 0 moves the plane down by 50.

@@ -352,7 +352,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             m_calParentData = calParentData;
             // The assembly root is set only when the parent is not itself an assembly part.
             if (shParent.IsAssemblyPart() == false)
-                this.AssemblyRootSH = shParent;
+                AssemblyRootSH = shParent;
             if (!shParent.PartToSHInstanceList.ContainsKey(partNo))
                 return;
             m_isModifying = true;

@@ -206,7 +206,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                                 code,
                                 m_backupSH,
                                 m_pipeDatas,
-                                out shList))
+                                ref shList))
                         {
                             SHFamilyList reselctArray = new SHFamilyList();
                             if (SHEditLogic.filterSHListByMutiMEPDataList(shList, m_otherMEPs, m_backupSH.FamilyData.SupportInsulation == InsulationType.Yes, reselctArray))
@@ -228,7 +228,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                                     code,
                                     m_pipeDatas,
                                     m_familyConditions,
-                                    out shList))
+                                    ref shList))
                         {
                             shList.Sort();
                             //can not add the original family list;
@@ -716,9 +716,9 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             if (m_uiXml != null)
             {
                 if (m_uiXml.GenericStandard != null)
-                    initFamilyListFromXml(m_genericProviders, m_uiXml.GenericStandard, out m_genericItem);
+                    initFamilyListFromXml(m_genericProviders, m_uiXml.GenericStandard, ref m_genericItem);
                 if (m_uiXml.DefaultManufacturer != null)
-                    initFamilyListFromXml(m_manufacturerProviders, m_uiXml.DefaultManufacturer, out m_manufacturerItem);
+                    initFamilyListFromXml(m_manufacturerProviders, m_uiXml.DefaultManufacturer, ref m_manufacturerItem);
             }
 
             if (m_showGenericFilters)
@@ -830,7 +830,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     code,
                     m_pipeDatas,
                     m_familyConditions,
-                    out shArrays))
+                    ref shArrays))
             {
                 SHFamilyList reselctArray = new SHFamilyList();
                 if (null != m_otherSHs && m_otherSHs.Count > 0 && SHEditLogic.filterSHListByMutiMEPDataList(shArrays, m_otherMEPs, m_otherSHs[0].FamilyData.SupportInsulation == InsulationType.Yes, reselctArray))
@@ -867,7 +867,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     m_LocalFactoryToCodeList[manufacturer],
                     m_pipeDatas,
                     m_familyConditions,
-                    out shFamilyList);
+                    ref shFamilyList);
 
             // add it into manufacurer and familyset
             if(success)

@@ -17,7 +17,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         static private string FilterStrNone = "None";
         static private string FilterStrAll = "All";
        
-        private void calculateLTRTDis(bool bUpdatePlane)
+        private void calculateLTRTDis(bool bUpdatePlane = false)
         {
             if (m_selectedSH == null || m_selectedSH.IsAssemblyPart())
             {
@@ -195,7 +195,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
         }
 
-        private void calculateParameters(bool bCanReverse)
+        private void calculateParameters(bool bCanReverse = false)
         {
             if (m_selectedSH != null)
             {

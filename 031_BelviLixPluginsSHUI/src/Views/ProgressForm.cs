@@ -10,6 +10,7 @@ namespace BelviLix.Plugins.SH.UI.Views
     {
         private readonly ProgressBar m_bar = new ProgressBar { Dock = DockStyle.Top, Height = 24 };
         private readonly Label m_text = new Label { Dock = DockStyle.Top, Height = 20, TextAlign = ContentAlignment.MiddleCenter };
+        private readonly Label m_estimate = new Label { Dock = DockStyle.Top, Height = 20 };
         private readonly Button m_abortButton = new Button { Text = "Cancel", Dock = DockStyle.Bottom };
         private readonly string m_unitText;
         private bool m_abort;
@@ -26,8 +27,9 @@ namespace BelviLix.Plugins.SH.UI.Views
             StartPosition = FormStartPosition.CenterScreen;
             m_abortButton.Click += (s, e) => m_abort = true;
             Controls.Add(m_abortButton);
-            if (!string.IsNullOrEmpty(estimateText))
-                Controls.Add(new Label { Text = estimateText, Dock = DockStyle.Top, Height = 20 });
+            m_estimate.Text = estimateText;
+            m_estimate.Visible = !string.IsNullOrEmpty(estimateText);
+            Controls.Add(m_estimate);
             Controls.Add(m_text);
             Controls.Add(m_bar);
             ShowValue();
@@ -43,6 +45,14 @@ namespace BelviLix.Plugins.SH.UI.Views
         {
             m_bar.Value = Math.Max(0, Math.Min(m_bar.Maximum, m_bar.Value + step));
             ShowValue();
+        }
+
+        /// <summary>One more unit done, with the time estimate shown anew.</summary>
+        public void Increment(string estimateText)
+        {
+            m_estimate.Text = estimateText;
+            m_estimate.Visible = !string.IsNullOrEmpty(estimateText);
+            Increment(1);
         }
 
         public void IncrementToEnd() => Increment(m_bar.Maximum - m_bar.Value);
