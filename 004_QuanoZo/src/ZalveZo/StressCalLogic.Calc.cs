@@ -40,7 +40,7 @@ namespace ZalveZo
             return ElementDiretion.SpaceEle;
         }
 
-        /// <summary>The unit direction from start to end (zero when they meet).</summary>
+        /// <summary>The element's direction: the unit vector from start to end (zero when they meet).</summary>
         public static Vector3D GetElementDir(Point3D start, Point3D end)
         {
             double dx = end.X - start.X, dy = end.Y - start.Y, dz = end.Z - start.Z;
