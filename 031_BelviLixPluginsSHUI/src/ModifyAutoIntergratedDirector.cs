@@ -77,7 +77,7 @@ namespace BelviLix.Plugins.SH.UI
                 string shId = avRootSHIds[i];
                 SHInstance sh1 = null;
                 // An id listed twice adds its instance only once.
-                if (SHCommonLogic.getSHInstance(shId, out sh1) && !shInstances.Contains(sh1))
+                if (SHCommonLogic.getSHInstance(shId, ref sh1) && !shInstances.Contains(sh1))
                 {
                     shInstances.Add(sh1);
                 }

@@ -84,12 +84,12 @@ namespace ZalveZo
             return nameToCode.Count > 0;
         }
 
-        /// <summary>Whether the manufacturer is a private (non generic) one.</summary>
-        public static bool getSHCurLocalFactoryType(string manuCode)
+        /// <summary>Where the manufacturer's families come from (its source type); NOTDEFINED when it is not listed.</summary>
+        public static SHSourceType getSHCurLocalFactoryType(string manuCode)
         {
             SHManufacturer m;
             return SHCommonSettings.ManuCodeToManufacturerData != null && manuCode != null
-                && SHCommonSettings.ManuCodeToManufacturerData.TryGetValue(manuCode, out m) && m.SourceType != SHSourceType.SH_GENERIC_FACTORY;
+                && SHCommonSettings.ManuCodeToManufacturerData.TryGetValue(manuCode, out m) ? m.SourceType : SHSourceType.NOTDEFINED;
         }
 
         /// <summary>The text of a resource id (SHCommonSettings.SHResourceManager); null when it has none.</summary>

@@ -267,7 +267,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             SHSubPartProperty subPartPP = shInstance.GetSubPartPP(partNo);
             // Specs are looked up by the sub-part's manufacturer code and part family. If none are
             // found, a message naming the family is shown and the dialog gets no rows.
-            if (!SHCommonLogic.getAllPartSpecDatas(subPartPP.PartManufacturerCode, subPartPP.PartFamily, out partFamily))
+            if (!SHCommonLogic.getAllPartSpecDatas(subPartPP.PartManufacturerCode, subPartPP.PartFamily, ref partFamily))
             {
                 System.Windows.Forms.MessageBox.Show(shResManager.GetString("UI_NoPartFamily") + " " + subPartPP.PartFamily, title);
                 // After this return the spec list stays empty, the header and title lists stay
