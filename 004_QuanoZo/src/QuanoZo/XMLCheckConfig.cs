@@ -306,7 +306,7 @@ namespace QuanoZo
     /// Reads an XML root named Config that holds repeated CheckConfig elements of the GB50017 type.
     /// </summary>
     [XmlRoot("Config")]
-    public class XMLConfig_GB50017
+    public partial class XMLConfig_GB50017
     {
         public XMLConfig_GB50017()
         {
@@ -350,7 +350,7 @@ namespace QuanoZo
     /// class chosen for deserialization.
     /// </summary>
     [XmlRoot("Config")]
-    public class XMLConfig_03S402
+    public partial class XMLConfig_03S402
     {
         public XMLConfig_03S402()
         {
@@ -391,7 +391,7 @@ namespace QuanoZo
     /// Uses the same Config root layout, holding CheckConfig elements of the allowable-stress type.
     /// </summary>
     [XmlRoot("Config")]
-    public class XMLConfig_AllowStress
+    public partial class XMLConfig_AllowStress
     {
         public XMLConfig_AllowStress()
         {

@@ -186,7 +186,7 @@ namespace QuanoZo
     /// list is empty, never null, when there are none.
     /// </summary>
     [XmlRoot("Config")]
-    public class XMLCheckMaterialConfig
+    public partial class XMLCheckMaterialConfig
     {
         private List<XMLCheckMaterial> m_checkConfigs;
 

@@ -12,7 +12,7 @@ namespace ZalveZo
 
         public double RtDistance { get; set; }
 
-        /// <summary>Start and end points of the reference lines (x, y, z each).</summary>
+        /// <summary>The reference lines, each its start and end point (x, y, z, x, y, z).</summary>
         public List<double[]> ReferenceLines { get; } = new List<double[]>();
     }
 }
