@@ -8,6 +8,7 @@ namespace libxl
         String,
         Boolean,
         Blank,
-        Error
+        Error,
+        CELLTYPE_EMPTY = Empty
     }
 }

@@ -115,6 +115,14 @@ namespace MagiQpdSrv
 			return true;
 		}
 
+		/// <summary>One node per manufacturer of the families found (its name as id, code and description), in the order first met.</summary>
+		public bool getManufacturerNodes(ref CProductSearchItem[] manufacturerNodes)
+		{
+			manufacturerNodes = Families().Select(f => f.Manufacturer).Where(m => !string.IsNullOrEmpty(m)).Distinct()
+				.Select(m => new CProductSearchItem { id = m, code = m, desc = m }).ToArray();
+			return true;
+		}
+
 		public bool getSizeNodesOf(ref CProductSearchItem item, ref CProductSearchItem[] sizeNodes)
 		{
 			if (!item.isProductFamily()) return Fail(item, "Not a product family.");

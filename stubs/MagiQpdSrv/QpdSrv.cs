@@ -8,7 +8,7 @@ using System.Net;
 
 namespace MagiQpdSrv
 {
-	public static class QpdSrv
+	public static partial class QpdSrv
 	{
 		private const uint QpdClassIdBase = 1000;
 		private static string contentFolder;

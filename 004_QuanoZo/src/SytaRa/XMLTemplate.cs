@@ -66,6 +66,7 @@ namespace SytaRa
     public class XMLMergeAndSort
     {
         [XmlAttribute] public string Name { get; set; }
+        [XmlAttribute] public int GroupOp { get; set; }
         [XmlAttribute] public int SortOp { get; set; }
     }
 }
