@@ -1,12 +1,14 @@
 using BrabeRex;
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace BeldeNia
 {
     /// <summary>
     /// Holds the support instance whose root install information is calculated.
     /// </summary>
-    public class SHCalculateRootInstallInfo
+    public partial class SHCalculateRootInstallInfo
     {
         public SHCalculateRootInstallInfo(BrabeRex.SHInstance SHSingle)
         {

@@ -279,6 +279,43 @@ namespace SytaRa
         public static string SumOfPartWeight = "SumOfPartWeight";
         public static string SumOfPartPrice = "SumOfPartPrice";
         private static List<string> PreParamList;
+
+        /// <summary>The names of the predefined parameters (every name above).</summary>
+        private static List<string> PreParams()
+        {
+            return PreParamList ?? (PreParamList = typeof(SHBOMPredefinedParam).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(null)).ToList());
+        }
+
+        /// <summary>Each predefined parameter with its description (its resource text, or its name when it has none).</summary>
+        public static Dictionary<string, string> SHBomPreParamDescs()
+        {
+            System.Resources.ResourceManager res = SHCommonSettings.SHResourceManager;
+            return PreParams().Distinct().ToDictionary(p => p, p => res?.GetString(p) ?? p);
+        }
+
+        /// <summary>The shared (host) parameters by their [token], with description and group; none until the host's are added.</summary>
+        public static Dictionary<string, KeyValuePair<string, string>> SHSharedParamDescs()
+        {
+            return new Dictionary<string, KeyValuePair<string, string>>();
+        }
+
+        /// <summary>
+        /// The parameters a column's value names: each [token] in it, and a predefined parameter
+        /// written bare as the whole value.
+        /// </summary>
+        public static List<string> ParsePreParams(string value)
+        {
+            var result = new List<string>();
+            if (string.IsNullOrWhiteSpace(value))
+                return result;
+            if (PreParams().Contains(value.Trim()))
+                result.Add(value.Trim());
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(value, @"\[[^\]]+\]"))
+                if (!result.Contains(m.Value))
+                    result.Add(m.Value);
+            return result;
+        }
     }
 
     /// <summary>
