@@ -12,7 +12,7 @@ namespace BeldeNia
         /// <summary>
         /// Fills the support's root install list: one entry for each root that has install info
         /// (the instance's own, else its symbol's) and a plane, at the plane's point and normal,
-        /// with the bolt positions of a drilled root laid out on its plane. False when no root has both.
+        /// with the bolt positions of a drilled or bolted root laid out on its plane. False when no root has both.
         /// </summary>
         public bool CalRootInstallInfo()
         {
@@ -32,7 +32,8 @@ namespace BeldeNia
                     Basepoint = plane.GeometryPlane.OrginalPt,
                     Direction = plane.GeometryPlane.Normal,
                 };
-                if (info.Value.CurConnectionMode == InstallConnectionMode.Drill && info.Value.CurBoltLayout != null)
+                if ((info.Value.CurConnectionMode == InstallConnectionMode.Drill || info.Value.CurConnectionMode == InstallConnectionMode.BoltConnection)
+                    && info.Value.CurBoltLayout != null)
                     root.DrillPointsList = BoltPoints(info.Value.CurBoltLayout, root.Basepoint, root.Direction);
                 result.Add(root);
             }
