@@ -143,6 +143,23 @@ namespace BelviLix.Plugins.SH.UI
             return m_autoIntegratedVM.getUIInformation();
         }
 
+        /// <summary>How many of the supports the dialog made are to be installed: all of them.</summary>
+        public int uiselectionCount() => InstalledSHInstance?.Count ?? 0;
+
+        /// <summary>The index of the j-th support to install among those made.</summary>
+        public int selectionIndex(int j) => j;
+
+        /// <summary>
+        /// After the command installed the supports: unless it stopped, the first one installed is
+        /// the integrated support's root and the others become its children.
+        /// </summary>
+        public void installSH(bool isAbort)
+        {
+            if (isAbort || SHHasInstalled == null || SHHasInstalled.Count < 2)
+                return;
+            AlveVia.SHInteractionManager.GetInstance().SHInteraction.appendChildIdIntoIntegratedRootInTransaction(SHHasInstalled[0], SHHasInstalled.GetRange(1, SHHasInstalled.Count - 1));
+        }
+
         public bool CalculatedEverySH(MEPDataList lstMEP, ref SHInstance newInstance)
         {
             return m_autoIntegratedVM.CalculatedEverySH(lstMEP, ref newInstance);

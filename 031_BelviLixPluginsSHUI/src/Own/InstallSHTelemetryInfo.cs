@@ -19,5 +19,8 @@ namespace BelviLix.Plugins.SH.UI
         public int MEPShape { get; set; }
 
         public string MEPSize { get; set; } = "";
+
+        /// <summary>Whether the family's symbol was already in the model.</summary>
+        public bool IsSymbolExisted { get; set; }
     }
 }
