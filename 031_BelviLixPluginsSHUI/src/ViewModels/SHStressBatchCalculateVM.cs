@@ -21,9 +21,12 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             m_progressView = progressView;
             IsCloud = isCloud;
             System.Resources.ResourceManager resMgr = SHCommonSettings.SHResourceManager;
-            foreach (List<SHInstance> group in groups.Where(g => g != null && g.Count > 0))
+            var calculated = groups.Where(g => g != null && g.Count > 0).ToList();
+            foreach (List<SHInstance> group in calculated)
             {
-                var vm = new SHStressCalculateVM(group);
+                // Each group's view model drives the calculation window's grids; with several
+                // groups it is a batch calculation.
+                var vm = new SHStressCalculateVM(group, view, calculated.Count > 1);
                 var father = new SHCalculateInfo { SH = group[0], SHCalculateVM = vm };
                 // The view model calculates and checks the group when it is made; a result exists only when that succeeded.
                 bool ok = vm.CanDiagrams();
