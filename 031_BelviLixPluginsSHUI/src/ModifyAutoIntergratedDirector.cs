@@ -24,7 +24,7 @@ namespace BelviLix.Plugins.SH.UI
         private bool m_bDocking = false;
         private float m_fAngel = 270.0f;
         private bool m_bSide = false;
-        private Point3D m_ptRef = null;
+        private Point3D m_ptRef;
         private MEPDataList m_pipeDatas = new MEPDataList();
         private SortedDictionary<int, SHInstance> m_dictVerticalSH = new SortedDictionary<int, SHInstance>();
         private SortedDictionary<int, SHInstance> m_dictHorizonSH = new SortedDictionary<int, SHInstance>();
@@ -77,7 +77,7 @@ namespace BelviLix.Plugins.SH.UI
                 string shId = avRootSHIds[i];
                 SHInstance sh1 = null;
                 // An id listed twice adds its instance only once.
-                if (SHCommonLogic.getSHInstance(shId, out sh1) && !shInstances.Contains(sh1))
+                if (SHCommonLogic.getSHInstance(shId, ref sh1) && !shInstances.Contains(sh1))
                 {
                     shInstances.Add(sh1);
                 }

@@ -95,13 +95,25 @@ namespace libxl
             return cell != null && cell.BooleanCellValue;
         }
 
+        public void setCellFormat(int row, int col, Format format)
+        {
+            SetFormat(GetCell(row, col, true), format);
+        }
+
+        // The text printed at the top of each page.
+        public string header
+        {
+            get { return sheet.Header.Center; }
+            set { sheet.Header.Center = value; }
+        }
+
         public Format cellFormat(int row, int col)
         {
             ICell cell = GetCell(row, col, false);
-            return cell == null ? null : new Format(cell.CellStyle);
+            return cell == null ? null : new Format(cell.CellStyle, book.workbook);
         }
 
-        public bool writeStr(int row, int col, string value, Format format)
+        public bool writeStr(int row, int col, string value, Format format = null)
         {
             ICell cell = GetCell(row, col, true);
             cell.SetCellValue(value);
@@ -191,6 +203,21 @@ namespace libxl
             anchor.Row1 = row;
             anchor.Col1 = col;
             drawing.CreatePicture(anchor, pictureId).Resize();
+        }
+
+        // Places picture pictureId with its top left corner in the cell, scaled to width x height pixels.
+        public void setPicture(int row, int col, int pictureId, int width, int height)
+        {
+            if (drawing == null)
+            {
+                drawing = sheet.CreateDrawingPatriarch();
+            }
+            IClientAnchor anchor = book.workbook.GetCreationHelper().CreateClientAnchor();
+            anchor.Row1 = row;
+            anchor.Col1 = col;
+            IPicture picture = drawing.CreatePicture(anchor, pictureId);
+            var size = picture.GetImageDimension();
+            picture.Resize(width / (double)System.Math.Max(1, size.Width), height / (double)System.Math.Max(1, size.Height));
         }
 
         // Page break after the given row.
