@@ -54,14 +54,19 @@ namespace libxl
         }
 
         // A new format of this book, with the look of initFormat (which may belong to another book).
-        public Format addFormat(Format initFormat)
+        public Format addFormat(Format initFormat = null)
         {
             ICellStyle style = workbook.CreateCellStyle();
             if (initFormat != null)
             {
                 style.CloneStyleFrom(initFormat.style);
             }
-            return new Format(style);
+            return new Format(style, workbook);
+        }
+
+        public Font addFont()
+        {
+            return new Font(workbook.CreateFont());
         }
 
         // Adds a PNG or JPEG picture to the book and gives its id for Sheet.setPicture.
@@ -69,6 +74,14 @@ namespace libxl
         {
             bool jpeg = data.Length > 1 && data[0] == 0xFF && data[1] == 0xD8;
             return workbook.AddPicture(data, jpeg ? PictureType.JPEG : PictureType.PNG);
+        }
+
+        // The same, for the first size bytes of data.
+        public int addPicture2(byte[] data, int size)
+        {
+            byte[] picture = new byte[size];
+            System.Array.Copy(data, picture, size);
+            return addPicture2(picture);
         }
     }
 }

@@ -1,14 +1,7 @@
-using BelviLix.Plugins.SH.Interaction;
 using ZalveZo;
-using ZalveZo.Util;
-using ZalveZo.Util.InstallUtil;
 using RenroTix;
 using BeldeNia;
 using BrabeRex;
-using SH.Calculate.Model.BaseElements;
-using SH.Calculate.Model.LogicElements;
-using SH.Calculate.Model.LogicElements.Coords;
-using SH.Calculate.Model.Symbols;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -24,7 +17,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         static private string FilterStrNone = "None";
         static private string FilterStrAll = "All";
        
-        private void calculateLTRTDis(bool bUpdatePlane)
+        private void calculateLTRTDis(bool bUpdatePlane = false)
         {
             if (m_selectedSH == null || m_selectedSH.IsAssemblyPart())
             {
@@ -202,7 +195,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
         }
 
-        private void calculateParameters(bool bCanReverse)
+        private void calculateParameters(bool bCanReverse = false)
         {
             if (m_selectedSH != null)
             {

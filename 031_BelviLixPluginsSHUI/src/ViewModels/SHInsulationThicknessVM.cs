@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
-using BelviLix.Plugins.SH.CommonData;
-using BelviLix.Plugins.SH.StressUtil;
+using BrabeRex;
+using QuanoZo;
 using BelviLix.Plugins.SH.UI.ViewModels;
 using BelviLix.Plugins.SH.UI.Views;
 

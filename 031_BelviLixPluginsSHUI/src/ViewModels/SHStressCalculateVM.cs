@@ -22,6 +22,8 @@ using RenroTix;
 using System.Diagnostics;
 using Newtonsoft.Json;
 using CloudData;
+using XMLCheckConfig = QuanoZo.XMLCheckConfig;
+using XMLCheckMaterial = QuanoZo.XMLCheckMaterial;
 
 namespace BelviLix.Plugins.SH.UI.ViewModels
 {
@@ -423,7 +425,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
                 double value = 0;
                 string units = "";
-                if (basicLoad.GetLoadValue(load.LoadRange, out value, out units))
+                if (basicLoad.GetLoadValue(load.LoadRange, ref value, ref units))
                 {
                     row[TK.MEP_LOAD_VALUE] = Math.Round(value, 3) + units;
                 }
@@ -464,7 +466,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
                     double value = 0;
                     string units = "";
-                    if (basicLoad.GetLoadValue(load.LoadRange, out value, out units))
+                    if (basicLoad.GetLoadValue(load.LoadRange, ref value, ref units))
                     {
                         row[TK.MEP_LOAD_VALUE] = Math.Round(value, 3) + units;
                     }

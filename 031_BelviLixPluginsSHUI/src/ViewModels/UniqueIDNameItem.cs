@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using BelviLix.Plugins.SH.CommonData;
-using BelviLix.Plugins.SH.StressUtil;
+using BrabeRex;
+using QuanoZo;
 
 namespace BelviLix.Plugins.SH.UI.ViewModels
 {

@@ -1,0 +1,15 @@
+// Own view (the part's windows were not in the first commit): a plain window whose DataContext the director sets.
+using System.Windows;
+
+namespace BelviLix.Plugins.SH.UI.Views
+{
+    public partial class InstallAndModifySH : Window
+    {
+        public System.Windows.Controls.ListBox productList = new System.Windows.Controls.ListBox();
+
+        public InstallAndModifySH()
+        {
+            Title = "InstallAndModifySH";
+        }
+    }
+}

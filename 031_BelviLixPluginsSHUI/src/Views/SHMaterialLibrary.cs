@@ -1,0 +1,21 @@
+// Own view (the part's windows were not in the first commit): a plain window whose DataContext the director sets.
+using System.Windows;
+
+namespace BelviLix.Plugins.SH.UI.Views
+{
+    public partial class SHMaterialLibrary : Window
+    {
+        public Xceed.Wpf.DataGrid.DataGridControl PipeGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl PipeInsulationGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl PipeMediumGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl DuctGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl DuctThicknessGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl DuctInsulationGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+        public Xceed.Wpf.DataGrid.DataGridControl ElectricalUnitMassGrid = new Xceed.Wpf.DataGrid.DataGridControl();
+
+        public SHMaterialLibrary()
+        {
+            Title = "SHMaterialLibrary";
+        }
+    }
+}
