@@ -1,0 +1,1 @@
+namespace CQpd { internal static class ZZMarker { } }

@@ -1,0 +1,1 @@
+namespace MCPARTS { internal static class ZZMarker { } }

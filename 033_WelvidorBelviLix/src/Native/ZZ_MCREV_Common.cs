@@ -1,0 +1,1 @@
+namespace MCREV_Common { internal static class ZZMarker { } }

@@ -1,0 +1,1 @@
+namespace MCREV_Electrical { internal static class ZZMarker { } }

@@ -1,0 +1,1 @@
+namespace MCREV_Hvac { internal static class ZZMarker { } }

@@ -1,0 +1,1 @@
+namespace MCREV_Interop { internal static class ZZMarker { } }

@@ -1,0 +1,1 @@
+namespace MCRevitUtils { internal static class ZZMarker { } }

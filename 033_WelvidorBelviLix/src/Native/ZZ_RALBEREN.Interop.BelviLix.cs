@@ -1,0 +1,1 @@
+namespace RALBEREN.Interop.BelviLix { internal static class ZZMarker { } }

@@ -1,0 +1,1 @@
+namespace RALBEREN { internal static class ZZMarker { } }

@@ -1,0 +1,11 @@
+// Layout of the BelviLix native core's partOfSubline (C++/CLI); its functions are in the native core's stand-in, stubs/BelviLixNative.
+using System.Runtime.InteropServices;
+
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+unsafe public struct partOfSubline
+{
+    /// <summary>
+    /// This field only pads the struct to the declared 8 bytes.
+    /// </summary>
+    private long ptr;
+}
