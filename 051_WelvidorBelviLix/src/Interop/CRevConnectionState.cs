@@ -1,13 +1,15 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix.Interop): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-
+// BelviLix element and calculation layer (Welvidor.BelviLix.Interop): whether a connector is joined to another.
 namespace Welvidor.BelviLix.Interop
 {
     public enum CRevConnectionState
     {
-        None = 0,
+        Free = 0,
+        Open = Free,
+        OPEN = Free,
+        Disconnected = Free,
+        End = Free,
+        Connected = 1,
+        kConnected = Connected,
+        RigidPipeConnection = 2,
     }
 }

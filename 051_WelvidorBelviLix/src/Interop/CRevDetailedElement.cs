@@ -1,12 +1,62 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
+// BelviLix element and calculation layer (Welvidor.BelviLix): an element with parts and sizes (a curve or a product), over the Revit API.
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Common.Element;
+using Welvidor.BelviLix.Common.Product;
+using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevDetailedElement : CRevElement
+    public class CRevDetailedElement : CRevElement, IPartDimensions
     {
+        public CRevDetailedElement(Element element) : base(element)
+        {
+        }
+
+        /// <summary>The part record of the element (family, type, manufacturer, flanges, volume).</summary>
+        public MEPPart PartData => new MEPPart(new ElementBase(element));
+
+        public ConnectorProfileType Shape => endConnectors.connectorAt(0)?.shape ?? ConnectorProfileType.Round;
+
+        public DimensionData size => endConnectors.connectorAt(0)?.size ?? new DimensionData();
+
+        /// <summary>The element's length along its main run; a product has none.</summary>
+        public virtual double length => 0;
+
+        /// <summary>The main run: the first end's size and the run's length.</summary>
+        public DimensionExtent MainDimension => new DimensionExtent(size, length);
+
+        /// <summary>Ends past the first two are branches (a tee has one, a cross two).</summary>
+        public short BranchCount => (short)Math.Max(0, endConnectors.Count - 2);
+
+        public short ClosedEndCount => (short)(endConnectors.Count == 1 ? 1 : 0);
+
+        public DimensionExtent BranchDimension(short branchIndex) => new DimensionExtent(endConnectors.connectorAt(branchIndex + 2)?.size ?? new DimensionData(), 0);
+
+        public DimensionData EndDimension(short endIndex) => endConnectors.connectorAt(endIndex)?.size ?? new DimensionData();
+
+        public double DiameterMM => ToMM(MainDimension.Dimensions.Diameter);
+
+        public double WidthMM => ToMM(MainDimension.Dimensions.Width);
+
+        public double HeightMM => ToMM(MainDimension.Dimensions.Height);
+
+        public string FamilyName => Symbol?.FamilyName ?? (TypeElement as ElementType)?.FamilyName;
+
+        public string FamilyTypeName => TypeElement?.Name;
+
+        /// <summary>Turns the element about its own origin so that its connector faces the host connector.</summary>
+        public bool rotate(CRevConnector ownerConnector, CRevConnector hostConnector)
+        {
+            var from = ownerConnector.direction.Normalize();
+            var to = hostConnector.direction.Negate().Normalize();
+            var axis = from.CrossProduct(to);
+            if (axis.GetLength() < 1e-9) return from.DotProduct(to) > 0;
+            var origin = locationPoint ?? ownerConnector.origin;
+            return element.Location.Rotate(Line.CreateUnbound(origin, axis.Normalize()), from.AngleTo(to));
+        }
+
+        protected static double ToMM(double internalValue) => UnitUtils.ConvertFromInternalUnits(internalValue, UnitTypeId.Millimeters);
     }
 }

@@ -1,12 +1,12 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
+// BelviLix element and calculation layer (Welvidor.BelviLix): a duct type, offered by the duct connection tool.
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevDuctType
+    public class CRevDuctType : CRevCurveType
     {
+        public CRevDuctType(MEPCurveType curveType) : base(curveType)
+        {
+        }
     }
 }

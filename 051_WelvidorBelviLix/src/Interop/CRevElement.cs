@@ -1,12 +1,153 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
+// BelviLix element and calculation layer (Welvidor.BelviLix): an element of the model, over the Revit API's Element.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix
 {
     public class CRevElement
     {
+        public CRevElement(Element element)
+        {
+            this.element = element;
+        }
+
+        public Element element { get; protected set; }
+
+        public Element ApiElement => element;
+
+        public bool isValid => element != null && element.IsValidObject;
+
+        public long Id64 => element.Id.Value;
+
+        public ElementId ElemID => element.Id;
+
+        public long Category64 => element.Category?.Id.Value ?? -1;
+
+        public long category64 => Category64;
+
+        public Document OwnerDocument => element.Document;
+
+        /// <summary>Whether the element may be changed: the stand-in keeps no worksharing, so any element of a writable document.</summary>
+        public bool PermissionToEdit => element.Document != null && !element.Document.IsReadOnly;
+
+        public FamilyInstance famInstance => element as FamilyInstance;
+
+        public FamilySymbol Symbol => famInstance?.Symbol;
+
+        public MEPModel MEPModel => famInstance?.MEPModel;
+
+        public Element TypeElement => element.Document?.GetElement(element.GetTypeId());
+
+        public Level level => element.Document?.GetElement(element.LevelId) as Level ?? (element as MEPCurve)?.ReferenceLevel;
+
+        public XYZ locationPoint => (element.Location as LocationPoint)?.Point;
+
+        public CElementParameters Parameters => new CElementParameters(element);
+
+        public CElementParameters TypeParameters => new CElementParameters(TypeElement);
+
+        public ConnectorManager connectorManager => (element as MEPCurve)?.ConnectorManager ?? famInstance?.MEPModel?.ConnectorManager;
+
+        /// <summary>The element's end connectors (logical ones left out).</summary>
+        public CRevConnectorSet endConnectors
+        {
+            get
+            {
+                var set = new CRevConnectorSet();
+                var cm = connectorManager;
+                if (cm == null) return set;
+                foreach (Connector c in cm.Connectors)
+                    if (c.ConnectorType == ConnectorType.End || c.ConnectorType == ConnectorType.Curve)
+                        set.Add(new CRevConnector(c));
+                return set;
+            }
+        }
+
+        public CRevConnectorSet endConnectorsNonElectrical => endConnectors.connectorsExcludingDomain(Domain.DomainElectrical);
+
+        public CRevConnectorSet endConnectorsMechanical => endConnectors.connectorsByDomain(Domain.DomainHvac);
+
+        public CRevConnectorSet electricalConnectors => endConnectors.connectorsByDomain(Domain.DomainElectrical);
+
+        public CRevConnector electricalConnector => electricalConnectors.connectorAt(0);
+
+        public CRevConnectorSet connectorSet() => endConnectors;
+
+        /// <summary>The connectors of other elements joined to this one's end connectors.</summary>
+        public CRevConnectorSet endNeighbours => new CRevConnectorSet(endConnectors.Select(c => c.neighbour()).Where(n => n != null));
+
+        /// <summary>The elements joined to this one, without the one whose id is given.</summary>
+        public List<CRevElement> neighbourElements(long excludedId)
+            => endNeighbours.Where(n => n.ownerId64 != excludedId).GroupBy(n => n.ownerId64).Select(g => new CRevElement(g.First().owner)).ToList();
+
+        public bool isCurve() => element is MEPCurve;
+
+        public bool isDuct() => element is Duct;
+
+        public bool isFlexCurve() => element is FlexDuct || element is FlexPipe;
+
+        public bool isDirectShape() => element is DirectShape;
+
+        public bool isDuctPart() => Is(BuiltInCategory.OST_DuctCurves, BuiltInCategory.OST_FlexDuctCurves, BuiltInCategory.OST_DuctFitting, BuiltInCategory.OST_DuctAccessory);
+
+        public bool isPipePart() => Is(BuiltInCategory.OST_PipeCurves, BuiltInCategory.OST_FlexPipeCurves, BuiltInCategory.OST_PipeFitting, BuiltInCategory.OST_PipeAccessory);
+
+        public bool isCableTray() => Is(BuiltInCategory.OST_CableTray);
+
+        public bool isFitting() => Is(BuiltInCategory.OST_DuctFitting, BuiltInCategory.OST_PipeFitting, BuiltInCategory.OST_CableTrayFitting, BuiltInCategory.OST_ConduitFitting);
+
+        public bool isAccessory() => Is(BuiltInCategory.OST_DuctAccessory, BuiltInCategory.OST_PipeAccessory);
+
+        public bool isElectricalPanel() => Is(BuiltInCategory.OST_ElectricalEquipment);
+
+        public bool isElectricalDevice() => Is(BuiltInCategory.OST_ElectricalFixtures, BuiltInCategory.OST_LightingFixtures, BuiltInCategory.OST_LightingDevices);
+
+        public bool isDataDevice() => Is(BuiltInCategory.OST_DataDevices, BuiltInCategory.OST_CommunicationDevices);
+
+        public bool isElectricalCircuit() => element is ElectricalSystem;
+
+        /// <summary>The kind of a fitting, from its family's part type.</summary>
+        public PartType partType => (Symbol?.Family?.get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE)?.AsInteger() is int p) ? (PartType)p : PartType.Undefined;
+
+        public bool isElbow() => partType == PartType.Elbow;
+
+        public bool isTap() => partType == PartType.Tap || partType == PartType.TapAdjustable || partType == PartType.TapPerpendicular || partType == PartType.SpudAdjustable || partType == PartType.SpudPerpendicular;
+
+        public bool isReducer() => partType == PartType.Transition;
+
+        public bool isFlange() => partType == PartType.PipeFlange;
+
+        public void refresh()
+        {
+            if (element?.Document != null) element = element.Document.GetElement(element.Id) ?? element;
+        }
+
+        public void refreshOnDemand()
+        {
+            if (!isValid) refresh();
+        }
+
+        /// <summary>Breaks every joint of the element's connectors.</summary>
+        public void disconnect()
+        {
+            foreach (var c in endConnectors) c.disconnect();
+        }
+
+        public bool moveTo(XYZ point)
+        {
+            var current = locationPoint;
+            if (current == null) return false;
+            return element.Location.Move(point - current);
+        }
+
+        public void setValue(BuiltInParameter parameter, double value) => element.get_Parameter(parameter)?.Set(value);
+
+        private bool Is(params BuiltInCategory[] categories) => categories.Any(c => (long)c == Category64);
     }
 }

@@ -1,12 +1,59 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
+// BelviLix element and calculation layer (Welvidor.BelviLix): a product (fitting, accessory, device) placed as a family instance.
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
     public class CRevProductElement : CRevDetailedElement
     {
+        public CRevProductElement(Element element) : base(element)
+        {
+        }
+
+        public CRevConnectorSet connectors => endConnectors;
+
+        /// <summary>The main run's connectors: the first two ends.</summary>
+        public CRevConnectorSet mainConnectors() => new CRevConnectorSet(endConnectors.Take(2));
+
+        /// <summary>The branch connectors: the ends past the main run.</summary>
+        public CRevConnectorSet branchConnectors() => new CRevConnectorSet(endConnectors.Skip(2));
+
+        public CRevConnector primaryConnector(bool electrical) => electrical ? electricalConnector : endConnectorsNonElectrical.connectorAt(0);
+
+        /// <summary>The angle between the main run's two ends, in radians (an elbow's bend).</summary>
+        public double angle
+        {
+            get
+            {
+                var m = mainConnectors();
+                return m.Count < 2 ? 0 : Math.PI - m[0].direction.AngleTo(m[1].direction);
+            }
+        }
+
+        public XYZ normal => famInstance?.FacingOrientation ?? XYZ.BasisY;
+
+        /// <summary>Copies the other element's values into the parameters that both have and that this one may set.</summary>
+        public void inheritParameters(CRevElement other)
+        {
+            foreach (Parameter source in other.element.Parameters)
+            {
+                var target = element.LookupParameter(source.Definition.Name);
+                if (target == null || target.IsReadOnly || target.StorageType != source.StorageType) continue;
+                switch (source.StorageType)
+                {
+                    case StorageType.Double: target.Set(source.AsDouble()); break;
+                    case StorageType.Integer: target.Set(source.AsInteger()); break;
+                    case StorageType.String: target.Set(source.AsString()); break;
+                    case StorageType.ElementId: target.Set(source.AsElementId()); break;
+                }
+            }
+        }
+
+        public bool moveToXy(XYZ point)
+        {
+            var current = locationPoint;
+            return current != null && element.Location.Move(new XYZ(point.X - current.X, point.Y - current.Y, 0));
+        }
     }
 }

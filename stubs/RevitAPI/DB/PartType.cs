@@ -27,6 +27,9 @@ namespace Autodesk.Revit.DB
         Transition = 109,
         TransitionPiece = 110,
         Undefined = 0,
-        Union = 111
+        Union = 111,
+        Tap = 112,
+        SpudPerpendicular = 113,
+        PipeFlange = 114
     }
 }
