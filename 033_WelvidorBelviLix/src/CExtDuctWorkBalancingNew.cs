@@ -23,7 +23,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Result of the shared calculation driver is the command result.
     /// </summary>
-    protected override bool performCommandTasks()
+    private protected override bool performCommandTasks()
     {
       var calculationCommon = new CalculationsCommon<CRevDuctWorkBalancing>(m_uiApplication);
       return calculationCommon.Do();

@@ -23,7 +23,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The generic type argument selects the flow map calculation.
     /// </summary>
-    protected override bool performCommandTasks()
+    private protected override bool performCommandTasks()
     {
       var calculationCommon = new CalculationsCommon<CRevDuctWorkFlowAnalysis>(m_uiApplication);
       return calculationCommon.Do();

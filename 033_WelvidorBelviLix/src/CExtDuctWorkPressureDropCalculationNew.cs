@@ -24,7 +24,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The generic type argument selects the pressure-drop calculation run by the shared driver.
     /// </summary>
-    protected override bool performCommandTasks()
+    private protected override bool performCommandTasks()
     {
       var calculationCommon = new CalculationsCommon<CRevDuctWorkPressureDropCalculation>(m_uiApplication);
       return calculationCommon.Do();

@@ -40,7 +40,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Always reports success; the outcome of run is not checked.
     /// </summary>
-    protected override bool performCommandTasks()
+    private protected override bool performCommandTasks()
     {
       CRevSynchParameters synchParameters = new CRevSynchParameters(m_uiDocument);
       synchParameters.run();

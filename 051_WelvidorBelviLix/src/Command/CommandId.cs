@@ -869,7 +869,527 @@ namespace Welvidor.BelviLix.Command
         /// one.
         /// </summary>
         [XmlEnum(Name = "API.StartProductInstallationV5")]
-        API_StartProductInstallationV5 = 10009
+        API_StartProductInstallationV5 = 10009,
+        #endregion
+
+        #region ---------------------------- OTHER NAMES ----------------------------
+
+        /// <summary>
+        /// The names the command classes, the ribbon and the features use for the members above.
+        /// Each stands for the same number, so a button and its command keep one id.
+        /// </summary>
+        [XmlEnum(Name = "AddCirculationPoint")]
+        AddCirculationPoint = CirculationPoint,
+
+        [XmlEnum(Name = "AddPlug")]
+        AddPlug = Plug,
+
+        [XmlEnum(Name = "AddPressureSensor")]
+        AddPressureSensor = PressureSensor,
+
+        [XmlEnum(Name = "AddSchematicSymbol")]
+        AddSchematicSymbol = AddSchmcSymbol,
+
+        [XmlEnum(Name = "AddSoundSource")]
+        AddSoundSource = SoundSource,
+
+        [XmlEnum(Name = "AlignSchematicObject")]
+        AlignSchematicObject = SchematicAlignObject,
+
+        [XmlEnum(Name = "AngleToHorizontal")]
+        AngleToHorizontal = AtoH,
+
+        [XmlEnum(Name = "BATCHMANAGER")]
+        BATCHMANAGER = BatchManager,
+
+        [XmlEnum(Name = "BATCH_BILLOFMATERIAL_EXPORT")]
+        BATCH_BILLOFMATERIAL_EXPORT = BatchExportBom,
+
+        [XmlEnum(Name = "BCF_Manager")]
+        BCF_Manager = BcfManager,
+
+        [XmlEnum(Name = "BILLOFMATERIAL")]
+        BILLOFMATERIAL = Bom,
+
+        [XmlEnum(Name = "CABLE_LAYOUT")]
+        CABLE_LAYOUT = CableTrayFilling,
+
+        [XmlEnum(Name = "CABLE_TRAYS")]
+        CABLE_TRAYS = CableTraySeries,
+
+        [XmlEnum(Name = "CABLE_TRAY_3D_ROUTE")]
+        CABLE_TRAY_3D_ROUTE = CableTrayRoutingTool,
+
+        [XmlEnum(Name = "CABLE_TRAY_DRAWING")]
+        CABLE_TRAY_DRAWING = DrawCableTray,
+
+        [XmlEnum(Name = "CABLE_TRAY_OPTIONS")]
+        CABLE_TRAY_OPTIONS = DrawCableTrayOptions,
+
+        [XmlEnum(Name = "CLEARANCE_ANALYSIS_FOR_GRIDS")]
+        CLEARANCE_ANALYSIS_FOR_GRIDS = ClearanceAnalysisForGrids,
+
+        [XmlEnum(Name = "CLEARANCE_ANALYSIS_FOR_REGIONS")]
+        CLEARANCE_ANALYSIS_FOR_REGIONS = ClearanceAnalysisForRegions,
+
+        [XmlEnum(Name = "CLEARANCE_ANALYSIS_SETTINGS")]
+        CLEARANCE_ANALYSIS_SETTINGS = ClearanceAnalysisSettings,
+
+        [XmlEnum(Name = "CMD_CROSSING")]
+        CMD_CROSSING = Crossing,
+
+        [XmlEnum(Name = "CMD_START_VIEW_MANAGER")]
+        CMD_START_VIEW_MANAGER = ViewManager,
+
+        [XmlEnum(Name = "CMD_ZOOM_TO_LINK_OBJECT")]
+        CMD_ZOOM_TO_LINK_OBJECT = ZoomToLinkedObject,
+
+        [XmlEnum(Name = "COMPONENTSIZING_PIPING")]
+        COMPONENTSIZING_PIPING = ComponentSizingPiping,
+
+        [XmlEnum(Name = "COMPONENTSIZING_VEN")]
+        COMPONENTSIZING_VEN = ComponentSizingVent,
+
+        [XmlEnum(Name = "CONDUITS")]
+        CONDUITS = ConduitSeries,
+
+        [XmlEnum(Name = "CONDUIT_3D_ROUTE")]
+        CONDUIT_3D_ROUTE = ConduitRoutingTool,
+
+        [XmlEnum(Name = "CONDUIT_DRAWING")]
+        CONDUIT_DRAWING = DrawConduit,
+
+        [XmlEnum(Name = "CONDUIT_OPTIONS")]
+        CONDUIT_OPTIONS = DrawConduitOptions,
+
+        [XmlEnum(Name = "CONNECTNODEPIPE_LINK")]
+        CONNECTNODEPIPE_LINK = ConnectionNodePipeLink,
+
+        [XmlEnum(Name = "CONNECTNODE_LINK")]
+        CONNECTNODE_LINK = ConnectionNodeLink,
+
+        [XmlEnum(Name = "COPYBRANCH")]
+        COPYBRANCH = CopyBranch,
+
+        [XmlEnum(Name = "CSaCloudUpdateProperty")]
+        CSaCloudUpdateProperty = CloudProperties,
+
+        [XmlEnum(Name = "CableLayout")]
+        CableLayout = CreateCablePacketConnection,
+
+        [XmlEnum(Name = "CableLayoutHideConn")]
+        CableLayoutHideConn = HideCablePacketConnection,
+
+        [XmlEnum(Name = "CableLayoutPacketRoute")]
+        CableLayoutPacketRoute = CablePacketRoute,
+
+        [XmlEnum(Name = "CableLayoutRouteHide")]
+        CableLayoutRouteHide = HideConduit,
+
+        [XmlEnum(Name = "CableLayoutRouteShow")]
+        CableLayoutRouteShow = UnhideConduit,
+
+        [XmlEnum(Name = "CableLayoutShowConn")]
+        CableLayoutShowConn = ShowCablePacketConnection,
+
+        [XmlEnum(Name = "CableTrayDrawing")]
+        CableTrayDrawing = DrawCableTray,
+
+        [XmlEnum(Name = "CableTrayDrawingOptions")]
+        CableTrayDrawingOptions = DrawCableTrayOptions,
+
+        [XmlEnum(Name = "CcHvacBalance")]
+        CcHvacBalance = DuctBalancing,
+
+        [XmlEnum(Name = "CcHvacCreateFlowMap")]
+        CcHvacCreateFlowMap = DuctFlowAnalysis,
+
+        [XmlEnum(Name = "CcHvacPressureDrop")]
+        CcHvacPressureDrop = DuctPressureDrop,
+
+        [XmlEnum(Name = "CeDistributionBoardCreate")]
+        CeDistributionBoardCreate = DistributionBox,
+
+        [XmlEnum(Name = "CeDistributionBoardEdit")]
+        CeDistributionBoardEdit = DistributionBoxUpdate,
+
+        [XmlEnum(Name = "CeProductInstall")]
+        CeProductInstall = InstallProduct,
+
+        [XmlEnum(Name = "CfCreateVAVZones")]
+        CfCreateVAVZones = VAVZones,
+
+        [XmlEnum(Name = "CfDuctingToUnion")]
+        CfDuctingToUnion = DuctToUnion,
+
+        [XmlEnum(Name = "CfgSynchParameters")]
+        CfgSynchParameters = SynchParameters,
+
+        [XmlEnum(Name = "CgGenericAHU")]
+        CgGenericAHU = GenericAHU,
+
+        [XmlEnum(Name = "CgProjectWizard")]
+        CgProjectWizard = ProjectWizard,
+
+        [XmlEnum(Name = "CheckForUpdates")]
+        CheckForUpdates = Cfu,
+
+        [XmlEnum(Name = "CircuitLinking")]
+        CircuitLinking = ManageLinks,
+
+        [XmlEnum(Name = "CmdElectricalDistributionCalculation")]
+        CmdElectricalDistributionCalculation = ElectricalCalculation,
+
+        [XmlEnum(Name = "CmdIDSearchProducts")]
+        CmdIDSearchProducts = DalneNexConnect,
+
+        [XmlEnum(Name = "CmdIdBelviLixOptions")]
+        CmdIdBelviLixOptions = Options,
+
+        [XmlEnum(Name = "CmdIdCableTray")]
+        CmdIdCableTray = CableTraySeries,
+
+        [XmlEnum(Name = "CmdIdCalculationNewSprinkler")]
+        CmdIdCalculationNewSprinkler = SprCalculation,
+
+        [XmlEnum(Name = "CmdIdCrossingWrapper")]
+        CmdIdCrossingWrapper = Crossing,
+
+        [XmlEnum(Name = "CmdIdDrawWire")]
+        CmdIdDrawWire = DrawWire,
+
+        [XmlEnum(Name = "CmdIdDuctSeriesUpdate")]
+        CmdIdDuctSeriesUpdate = DuctSeriesUpdater,
+
+        [XmlEnum(Name = "CmdIdIfcExport")]
+        CmdIdIfcExport = IfcExport,
+
+        [XmlEnum(Name = "CmdIdMCVentilationDevice")]
+        CmdIdMCVentilationDevice = ConnectionNodeV,
+
+        [XmlEnum(Name = "CmdIdPropertyManager")]
+        CmdIdPropertyManager = PropSetManager,
+
+        [XmlEnum(Name = "CmdIdPropertyManagerLayered")]
+        CmdIdPropertyManagerLayered = ChangeProperties,
+
+        [XmlEnum(Name = "CmdIdSpaceSound")]
+        CmdIdSpaceSound = SpaceSoundCalc,
+
+        [XmlEnum(Name = "CmdIdSpecialReducer")]
+        CmdIdSpecialReducer = EccentricReducer,
+
+        [XmlEnum(Name = "CmdIdSprinklerDesignArea")]
+        CmdIdSprinklerDesignArea = SprDesignArea,
+
+        [XmlEnum(Name = "CmdIdValveInstallation")]
+        CmdIdValveInstallation = ValveTool,
+
+        [XmlEnum(Name = "CmdLoadCalculation")]
+        CmdLoadCalculation = ElectricalCalculationWithCircuits,
+
+        [XmlEnum(Name = "CmdSymbolOrganizer")]
+        CmdSymbolOrganizer = SymbolOrganizer,
+
+        [XmlEnum(Name = "CmdWireAndInstallations")]
+        CmdWireAndInstallations = WireTypeMngt,
+
+        [XmlEnum(Name = "CommandDrySprinklerCalculation")]
+        CommandDrySprinklerCalculation = DrySprCalculation,
+
+        [XmlEnum(Name = "ConduitDrawing")]
+        ConduitDrawing = DrawConduit,
+
+        [XmlEnum(Name = "ConduitDrawingOptions")]
+        ConduitDrawingOptions = DrawConduitOptions,
+
+        [XmlEnum(Name = "ConduitTags")]
+        ConduitTags = ConduitSeries,
+
+        [XmlEnum(Name = "ConnectionStandard")]
+        ConnectionStandard = StdConnection,
+
+        [XmlEnum(Name = "CreateAndUpdateDeviceGroups")]
+        CreateAndUpdateDeviceGroups = CreateAndUpdateDeviceGroup,
+
+        [XmlEnum(Name = "CreateGenericDrainageManhole")]
+        CreateGenericDrainageManhole = DrainageManholeCreator,
+
+        [XmlEnum(Name = "CreateSchematicLinkObject")]
+        CreateSchematicLinkObject = CreateSchematicLink,
+
+        [XmlEnum(Name = "CreateSewerSeries")]
+        CreateSewerSeries = SewerSeries,
+
+        [XmlEnum(Name = "CreateSwbPrints")]
+        CreateSwbPrints = CreateSwbPrintout,
+
+        [XmlEnum(Name = "CreateSwbSchematic")]
+        CreateSwbSchematic = CreateSchmtc,
+
+        [XmlEnum(Name = "CvShowHvacProperties")]
+        CvShowHvacProperties = ProductProperties,
+
+        [XmlEnum(Name = "DIALUX_EXPORT")]
+        DIALUX_EXPORT = DialuxExport,
+
+        [XmlEnum(Name = "DIALUX_IMPORT")]
+        DIALUX_IMPORT = DialuxImport,
+
+        [XmlEnum(Name = "DRAW_CABLE_PACKET")]
+        DRAW_CABLE_PACKET = CablePacketRoute,
+
+        [XmlEnum(Name = "DeleteSchematicObject")]
+        DeleteSchematicObject = SchematicDeleteObject,
+
+        [XmlEnum(Name = "DescriptionManager")]
+        DescriptionManager = ManageDscs,
+
+        [XmlEnum(Name = "DescriptionTool")]
+        DescriptionTool = SetDscs,
+
+        [XmlEnum(Name = "DetailSymbol")]
+        DetailSymbol = AddDetailSmb,
+
+        [XmlEnum(Name = "DuctConnection")]
+        DuctConnection = AirDeviceCon,
+
+        [XmlEnum(Name = "DuctDrawing")]
+        DuctDrawing = DrawDuct,
+
+        [XmlEnum(Name = "DuctDrawingOptions")]
+        DuctDrawingOptions = DrawDuctOptions,
+
+        [XmlEnum(Name = "DuctLineDrawing")]
+        DuctLineDrawing = DuctLine,
+
+        [XmlEnum(Name = "DuctProductionModelUpdaterNew")]
+        DuctProductionModelUpdaterNew = Prodmodelupdater,
+
+        [XmlEnum(Name = "DuctSeriesCreation")]
+        DuctSeriesCreation = DuctSeries,
+
+        [XmlEnum(Name = "DuctWorkSizingNew")]
+        DuctWorkSizingNew = DuctSizing,
+
+        [XmlEnum(Name = "DuctWorkSoundCalcNew")]
+        DuctWorkSoundCalcNew = DuctSoundCalc,
+
+        [XmlEnum(Name = "EDIT_CABLE_LAYOUT")]
+        EDIT_CABLE_LAYOUT = EditCableTrayFilling,
+
+        [XmlEnum(Name = "ELECTRICAL_CONNECTIONSNODES")]
+        ELECTRICAL_CONNECTIONSNODES = ManageElecConnNodes,
+
+        [XmlEnum(Name = "ELEC_CALCULATION")]
+        ELEC_CALCULATION = ElectricalCalculationWithCircuits,
+
+        [XmlEnum(Name = "ELEC_DIST_CALCULATION")]
+        ELEC_DIST_CALCULATION = ElectricalCalculation,
+
+        [XmlEnum(Name = "ERASEBRANCH")]
+        ERASEBRANCH = EraseBranch,
+
+        [XmlEnum(Name = "ERRORS_PIP")]
+        ERRORS_PIP = ErrorsAndWarningsPiping,
+
+        [XmlEnum(Name = "ERRORS_VEN")]
+        ERRORS_VEN = ErrorsAndWarningsVent,
+
+        [XmlEnum(Name = "FittingPipeSeries")]
+        FittingPipeSeries = PipeSeries,
+
+        [XmlEnum(Name = "FloorHeatInstall")]
+        FloorHeatInstall = Floorheat,
+
+        [XmlEnum(Name = "GENERICSELECTIONFILTER")]
+        GENERICSELECTIONFILTER = SelectionFilter,
+
+        [XmlEnum(Name = "HIDE_CABLE_LAYOUT_CONNECTIONS")]
+        HIDE_CABLE_LAYOUT_CONNECTIONS = HideCableLayoutConnections,
+
+        [XmlEnum(Name = "HIDE_CONDUIT")]
+        HIDE_CONDUIT = HideConduit,
+
+        [XmlEnum(Name = "HIDE_PACKET_CIRCUIT_CONNECTIONS")]
+        HIDE_PACKET_CIRCUIT_CONNECTIONS = HideCablePacketConnection,
+
+        [XmlEnum(Name = "HIDE_RISE_ARROWS")]
+        HIDE_RISE_ARROWS = HideRiseArrows,
+
+        [XmlEnum(Name = "HelpBelviLix")]
+        HelpBelviLix = LocalHelp,
+
+        [XmlEnum(Name = "INSTALL_PRODUCT")]
+        INSTALL_PRODUCT = InstallProduct,
+
+        [XmlEnum(Name = "LINK_SPACES")]
+        LINK_SPACES = LinkSpacesToSwitchboards,
+
+        [XmlEnum(Name = "LODSELECTION")]
+        LODSELECTION = LODSelection,
+
+        [XmlEnum(Name = "LicenseManagement")]
+        LicenseManagement = Lmu,
+
+        [XmlEnum(Name = "LinkSpacesToSwbs")]
+        LinkSpacesToSwbs = LinkSpacesToSwitchboards,
+
+        [XmlEnum(Name = "MAGIC_COORDINATION_TOOL")]
+        MAGIC_COORDINATION_TOOL = ClashTool,
+
+        [XmlEnum(Name = "MAGIC_COORDINATION_TOOL_HTML_EXPORT")]
+        MAGIC_COORDINATION_TOOL_HTML_EXPORT = ClashReport,
+
+        [XmlEnum(Name = "MANAGECONNECTNODEPIPE_LINK")]
+        MANAGECONNECTNODEPIPE_LINK = ManageConnectionNodePipeLink,
+
+        [XmlEnum(Name = "MANAGECONNECTNODE_LINK")]
+        MANAGECONNECTNODE_LINK = ManageConnectionNodeLink,
+
+        [XmlEnum(Name = "MANAGEDEVICEGROUPS")]
+        MANAGEDEVICEGROUPS = ManageDeviceGroup,
+
+        [XmlEnum(Name = "MANAGESYMBOLGROUPS")]
+        MANAGESYMBOLGROUPS = ManageSymbolGroup,
+
+        [XmlEnum(Name = "MANAGE_BACKBOXES")]
+        MANAGE_BACKBOXES = ManageBackBoxes,
+
+        [XmlEnum(Name = "MEPCCableTrayFillerEdit")]
+        MEPCCableTrayFillerEdit = EditCableTrayFilling,
+
+        [XmlEnum(Name = "MEPCCableTrayUpdateFiller")]
+        MEPCCableTrayUpdateFiller = UpdateCableTrayFilling,
+
+        [XmlEnum(Name = "MEPCDirectShapeFiller")]
+        MEPCDirectShapeFiller = CableTrayFilling,
+
+        [XmlEnum(Name = "MoveSchematicObject")]
+        MoveSchematicObject = SchematicMoveObject,
+
+        [XmlEnum(Name = "MultiVerticalCrossing")]
+        MultiVerticalCrossing = MultiCrossing,
+
+        [XmlEnum(Name = "OnlineHelpBelviLix")]
+        OnlineHelpBelviLix = OnlineHelp,
+
+        [XmlEnum(Name = "PACKET_CIRCUIT_CONNECTIONS")]
+        PACKET_CIRCUIT_CONNECTIONS = CreateCablePacketConnection,
+
+        [XmlEnum(Name = "PANEL_BORDER_ARROWS")]
+        PANEL_BORDER_ARROWS = PanelBorderArrows,
+
+        [XmlEnum(Name = "PipeDrawing")]
+        PipeDrawing = DrawPipe,
+
+        [XmlEnum(Name = "PipeDrawingOptions")]
+        PipeDrawingOptions = DrawPipeOptions,
+
+        [XmlEnum(Name = "PipeLineDrawing")]
+        PipeLineDrawing = PipeLine,
+
+        [XmlEnum(Name = "PipeWorkSizingNew")]
+        PipeWorkSizingNew = HeatingSizing,
+
+        [XmlEnum(Name = "PipeWorkWaterBalancingNew")]
+        PipeWorkWaterBalancingNew = WaterBalancing,
+
+        [XmlEnum(Name = "ProductInfoRemoval")]
+        ProductInfoRemoval = 1273,
+
+        [XmlEnum(Name = "RiserDiagram")]
+        RiserDiagram = SchematicRiserDiagram,
+
+        [XmlEnum(Name = "RiserDiagramSystem")]
+        RiserDiagramSystem = SchematicELVSystemDiagram,
+
+        [XmlEnum(Name = "SEGMENTOFFSET")]
+        SEGMENTOFFSET = ChangeSegmentOffset,
+
+        [XmlEnum(Name = "SHOW_CABLE_LAYOUT_CONNECTIONS")]
+        SHOW_CABLE_LAYOUT_CONNECTIONS = ShowCableLayoutConnections,
+
+        [XmlEnum(Name = "SHOW_RISE_ARROWS")]
+        SHOW_RISE_ARROWS = ShowRiseArrows,
+
+        [XmlEnum(Name = "SYMBOL_ORGANIZER")]
+        SYMBOL_ORGANIZER = SymbolOrganizer,
+
+        [XmlEnum(Name = "SchematicAlign")]
+        SchematicAlign = SchematicAlignObject,
+
+        [XmlEnum(Name = "SchematicHideLink")]
+        SchematicHideLink = HideSchematicLink,
+
+        [XmlEnum(Name = "SchematicInstallation")]
+        SchematicInstallation = SchematicSymbolInstallation,
+
+        [XmlEnum(Name = "SchematicShowLink")]
+        SchematicShowLink = ShowSchematicLink,
+
+        [XmlEnum(Name = "SchematicShowUnlink")]
+        SchematicShowUnlink = ShowSchematicUnlink,
+
+        [XmlEnum(Name = "SchematicSynchParameters")]
+        SchematicSynchParameters = SynchParameters,
+
+        [XmlEnum(Name = "SetSystemTypeToConnector")]
+        SetSystemTypeToConnector = ChangeSystem,
+
+        [XmlEnum(Name = "SprinklerSizingNew")]
+        SprinklerSizingNew = SprSizing,
+
+        [XmlEnum(Name = "UNHIDE_CONDUIT")]
+        UNHIDE_CONDUIT = UnhideConduit,
+
+        [XmlEnum(Name = "UNLINK_SPACES")]
+        UNLINK_SPACES = UnlinkSpacesToSwitchboards,
+
+        [XmlEnum(Name = "UPDATE_CABLE_LAYOUT")]
+        UPDATE_CABLE_LAYOUT = UpdateCableTrayFilling,
+
+        [XmlEnum(Name = "UPDATE_POWER")]
+        UPDATE_POWER = UpdatePowerDataFromSpaces,
+
+        [XmlEnum(Name = "UnlinkSpacesToSwbs")]
+        UnlinkSpacesToSwbs = UnlinkSpacesToSwitchboards,
+
+        [XmlEnum(Name = "UpdateGenericDrainageManhole")]
+        UpdateGenericDrainageManhole = DrainageManholeUpdater,
+
+        [XmlEnum(Name = "UpdateSchematic")]
+        UpdateSchematic = UpdateCircuits,
+
+        [XmlEnum(Name = "UserSymbolTool")]
+        UserSymbolTool = CreateUserSymbol,
+
+        [XmlEnum(Name = "VerticalCrossing")]
+        VerticalCrossing = Crossing,
+
+        [XmlEnum(Name = "WIRE")]
+        WIRE = DrawWire,
+
+        [XmlEnum(Name = "WIRE_MANAGEMENT")]
+        WIRE_MANAGEMENT = WireTypeMngt,
+
+        [XmlEnum(Name = "WhatsNewBelviLix")]
+        WhatsNewBelviLix = WhatsNew,
+
+        [XmlEnum(Name = "WireLineDrawing")]
+        WireLineDrawing = WireLine,
+
+        [XmlEnum(Name = "ZoomToLinkedObjects")]
+        ZoomToLinkedObjects = ZoomToLinkedObject,
+
+        [XmlEnum(Name = "_213_ELEMENTPARAMS")]
+        _213_ELEMENTPARAMS = UpdateParameters,
+
+        [XmlEnum(Name = "_214_MERGE_PARAM")]
+        _214_MERGE_PARAM = MergeParameters,
+
+        [XmlEnum(Name = "_215_MERGE_CONFIG")]
+        _215_MERGE_CONFIG = ParamMergeConf
         #endregion
     }
 }

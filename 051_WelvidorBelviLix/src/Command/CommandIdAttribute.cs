@@ -17,6 +17,11 @@ namespace Welvidor.BelviLix.Command
             CommandId = id;
         }
 
+        public CommandIdAttribute(int id)
+            : this((CommandId)id)
+        {
+        }
+
         public CommandId CommandId { get; set; }
     }    
 }

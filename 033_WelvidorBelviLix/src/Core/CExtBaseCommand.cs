@@ -1,0 +1,106 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
+using Welvidor.BelviLix.Command.Batch;
+using Welvidor.BelviLix.Interfaces;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// Base of the BelviLix commands. Execute checks the demands that the command's ARev*
+    /// attributes state (dataset, view type, 3D view, work plane, ...) and refuses the command with
+    /// the message of the first unmet demand; otherwise it runs performCommandTasks through the
+    /// command executer (telemetry, batch triggers) and finishCommand after it.
+    /// </summary>
+    public abstract class CExtBaseCommand : IExternalCommand, IRevitCommand
+    {
+        private protected UIApplication m_uiApplication;
+
+        private protected UIDocument m_uiDocument;
+
+        private protected Document m_document;
+
+        /// <summary>Why the command did not finish, reported to Revit when it fails.</summary>
+        private protected string m_message;
+
+        public CommandId Id => CommandUtils.SeekForCommandId(GetType());
+
+        /// <summary>The demands checked before the command runs; by default the class's attributes.</summary>
+        private protected virtual IRevEnvironmentDemandProvider environmentDemands => new CRevAttributeEnvDemandProvider(GetType());
+
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            m_uiApplication = commandData.Application;
+            m_uiDocument = m_uiApplication.ActiveUIDocument;
+            m_document = m_uiDocument?.Document;
+
+            IRevEnvironmentDemandProvider demands = environmentDemands;
+            var environment = new CRevMCEnvironmentManager(m_document);
+            if (!environment.initApplication(demands) || !environment.initProject() || !environment.initOperation(demands))
+            {
+                message = environment.lastMessage;
+                return Result.Failed;
+            }
+
+            ITriggerEventSource trigger = commandTrigger();
+            if (trigger != null)
+            {
+                BatchReactor.Default.SubscribeTriggeringEvents(trigger);
+            }
+
+            bool done;
+            try
+            {
+                done = CommandExecuter.Instance.ExecuteCommand(this, m_document);
+            }
+            finally
+            {
+                environment.finishOperation();
+            }
+            if (done)
+            {
+                return Result.Succeeded;
+            }
+            if (m_message == null)
+            {
+                return Result.Cancelled;
+            }
+            message = m_message;
+            return Result.Failed;
+        }
+
+        /// <summary>Runs the command's tasks, then its clean-up.</summary>
+        public bool Run()
+        {
+            try
+            {
+                return performCommandTasks();
+            }
+            finally
+            {
+                finishCommand();
+            }
+        }
+
+        /// <summary>
+        /// The command's work. A command class that does not override it has no work in this build,
+        /// and says so.
+        /// </summary>
+        private protected virtual bool performCommandTasks()
+        {
+            m_message = CRevString.localStr(21042, "The command " + GetType().Name + " is not available in this build.");
+            return false;
+        }
+
+        /// <summary>Clean-up after the command's tasks, run also when they fail.</summary>
+        private protected virtual void finishCommand()
+        {
+        }
+
+        /// <summary>The source of the events that start batch runs on this command, if any.</summary>
+        protected virtual ITriggerEventSource commandTrigger()
+        {
+            return null;
+        }
+    }
+}
