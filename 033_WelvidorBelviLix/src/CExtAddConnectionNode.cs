@@ -7,10 +7,7 @@ namespace Welvidor.BelviLix
     using Welvidor;
     using Welvidor.BelviLix.Command;
     using Welvidor.BelviLix.Interop.Diagnostics;
-    using Welvidor.Progless.Utils;
     using Welvidor.RevitAPI.Element;
-    using Welvidor.RevitAPI.Enum;
-    using Welvidor.Win;
     using System;
 
     /// <summary>

@@ -7,7 +7,6 @@ namespace Welvidor.BelviLix
     using Welvidor;
     using Welvidor.BelviLix.Command;
     using Welvidor.BelviLix.Interop.Diagnostics;
-    using Welvidor.Progless.Utils;
     using Welvidor.RevitAPI.Element;
     using Welvidor.RevitCommonUtils;
     using Welvidor.WPFAPI;

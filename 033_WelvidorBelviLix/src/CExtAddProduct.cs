@@ -1,12 +1,10 @@
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.GUI;
-using Welvidor.BelviLix.Resources;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Common;
 using Welvidor.RevitCommonUtils;
-using Welvidor.RevitCommonUtils.Transaction;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

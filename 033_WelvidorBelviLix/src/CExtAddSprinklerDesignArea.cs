@@ -3,14 +3,9 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
-using Welvidor.BelviLix.Core;
-using Welvidor.BelviLix.Options;
-using Welvidor.BelviLix.ResourceManager;
-using Welvidor.BelviLix.Validation;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI;
 using Welvidor.RevitCommonUtils;
-using Welvidor.RevitCommonUtils.Core;
 using Welvidor.WPFAPI;
 namespace Welvidor.BelviLix
 {

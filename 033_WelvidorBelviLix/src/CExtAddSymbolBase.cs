@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Welvidor.SymbolUtils;
 
 namespace Welvidor.BelviLix
 {

@@ -3,9 +3,7 @@ using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Command.Batch;
-using Welvidor.BelviLix.Features.BatchManager;
 using Welvidor.BelviLix.Features.Common;
-using Welvidor.BelviLix.Utility;
 
 namespace Welvidor.BelviLix;
 

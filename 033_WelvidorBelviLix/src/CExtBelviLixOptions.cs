@@ -3,8 +3,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
 using Welvidor.RevitAPI;
-using Welvidor.BelviLix.ResourceManager;
-using Welvidor.BelviLix.Core;
 using System.Windows.Controls;
 using Welvidor.WPFAPI;
 using Welvidor.BelviLix.ViewModels;

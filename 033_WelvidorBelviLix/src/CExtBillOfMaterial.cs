@@ -1,13 +1,9 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
-using Welvidor.BelviLix.BillOfMaterial;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Command.Batch;
-using Welvidor.BelviLix.Export.Common;
 using Welvidor.BelviLix.Features.Common;
-using Welvidor.BelviLix.Resources;
-using Welvidor.BelviLix.Utility;
 
 namespace Welvidor.BelviLix;
 

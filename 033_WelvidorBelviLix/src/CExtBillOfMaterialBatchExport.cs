@@ -3,13 +3,9 @@ using System.Windows.Threading;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
-using Welvidor.BelviLix.BillOfMaterial;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Command.Batch;
-using Welvidor.BelviLix.Export.Common;
 using Welvidor.BelviLix.Features.Common;
-using Welvidor.BelviLix.Resources;
-using Welvidor.BelviLix.Utility;
 using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix;

@@ -3,11 +3,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.Core;
-using Welvidor.BelviLix.ResourceManager;
-using Welvidor.BelviLix.Validation;
-using Welvidor.BelviLix.Options;
-using Welvidor.BelviLix.UI_Options;
 using Welvidor.WPFAPI;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Element;
@@ -15,7 +10,6 @@ using Welvidor.BelviLix.Interoperations;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.Common.Element;
 
-using Welvidor.BelviLix.Features.ValueConverterEngines;
 using Welvidor.RevitAPI;
 using Welvidor.RevitCommonUtils;
 

@@ -3,8 +3,6 @@ using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.GUI;
-using Welvidor.BelviLix.ModifyTools.SegmentOffset;
-using Welvidor.BelviLix.Selection;
 using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix;

@@ -1,11 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Welvidor.BelviLix.Clashes.Transfer;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.Export.HTML;
-using Welvidor.BelviLix.Resources;
-using Welvidor.BelviLix.Utility;
-using Welvidor.RevitCommonUtils.Transaction;
 using System.Windows;
 
 namespace Welvidor.BelviLix;

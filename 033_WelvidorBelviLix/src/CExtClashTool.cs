@@ -1,11 +1,7 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
-using Welvidor.BelviLix.Clashes;
-using Welvidor.BelviLix.Clashes.Transfer;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.Resources;
-using Welvidor.BelviLix.Utility;
 
 namespace Welvidor.BelviLix;
 

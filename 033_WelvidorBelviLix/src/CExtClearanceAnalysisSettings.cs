@@ -1,6 +1,3 @@
-using Welvidor.BelviLix.ClearanceAnalysis;
-using Welvidor.BelviLix.Resources;
-using Welvidor.BelviLix.ClearanceAnalysis.Model;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;

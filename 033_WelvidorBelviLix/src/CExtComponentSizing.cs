@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.SizingTools;
 
 namespace Welvidor.BelviLix;
 

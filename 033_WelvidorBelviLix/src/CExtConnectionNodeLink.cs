@@ -2,8 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.ModifyTools.MEPConnect;
-using Welvidor.BelviLix.Selection;
 
 namespace Welvidor.BelviLix;
 

@@ -6,7 +6,6 @@ using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.Services;
-using Welvidor.BelviLix.Symbols;
 using Welvidor.BelviLix.ViewModels;
 
 namespace Welvidor.BelviLix

@@ -4,8 +4,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Interfaces;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.RevUtility;
 
 namespace Welvidor.BelviLix
 {

@@ -2,9 +2,7 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.Log;
 using Welvidor.BelviLix.Services;
-using Welvidor.BelviLix.Tracking;
 
 namespace Welvidor.BelviLix
 {

@@ -5,10 +5,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.RevUtility;
 using Welvidor.BelviLix.Services;
-using Welvidor.BelviLix.Tracking;
 using Welvidor.BelviLix.ViewModels;
 using Element = Autodesk.Revit.DB.Element;
 

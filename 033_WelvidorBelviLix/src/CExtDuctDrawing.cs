@@ -7,8 +7,6 @@ using Autodesk.Revit.UI;
 using Welvidor;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.RevUtility;
 using Welvidor.BelviLix.Services;
 using Welvidor.BelviLix.ViewModels;
 

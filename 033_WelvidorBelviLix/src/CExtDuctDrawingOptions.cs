@@ -5,7 +5,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Services;
-using Welvidor.BelviLix.Symbols;
 
 namespace Welvidor.BelviLix
 {

@@ -1,7 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.ResourceManager;
 using Welvidor.BelviLix.ViewModels;
 
 namespace Welvidor.BelviLix

@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.GuiExtensions;
 using Autodesk.Revit.DB.Mechanical;
 using Welvidor;
 

@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Interop;
 using Welvidor.BelviLix.Interop.Calculation;
-using Welvidor.Calculation;
 using Welvidor.BelviLix.Features.Calculation;
 
 namespace Welvidor.BelviLix

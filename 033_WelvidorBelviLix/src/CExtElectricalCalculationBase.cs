@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using System.Windows;
 using Welvidor.ProgTools;
 using Welvidor.Revit;
-using Welvidor.Revit.Element;
 using Welvidor.BelviLix.Electrical.Ecodial;
 using Welvidor.BelviLix.Command;
 

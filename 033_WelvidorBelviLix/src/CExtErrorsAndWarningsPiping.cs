@@ -1,5 +1,4 @@
 using Welvidor.BelviLix;
-using Welvidor.BelviLix.Resources;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;

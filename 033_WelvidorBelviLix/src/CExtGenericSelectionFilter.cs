@@ -3,7 +3,6 @@ using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Command;
 using Welvidor.RevitCommonUtils;
-using Welvidor.RevitCommonUtils.Transaction;
 
 namespace Welvidor.BelviLix;
 

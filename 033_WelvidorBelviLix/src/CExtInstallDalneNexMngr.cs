@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
 
-using Welvidor.BelviLix.RevitLog;
 using Welvidor.BelviLix.Common;
 using Welvidor;
 using Welvidor.RevitCommonUtils;

@@ -1,7 +1,5 @@
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.ModifyTools.MEPConnect;
-using Welvidor.BelviLix.Resources;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 

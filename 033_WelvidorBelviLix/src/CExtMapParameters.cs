@@ -3,15 +3,9 @@ using Autodesk.Revit;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Welvidor;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.RevitLog;
 using Welvidor.BelviLix.Command;
 
-using Welvidor.BelviLix.Common.Log;
-using Welvidor.BelviLix.FamilyIssues;
-using Welvidor.BelviLix.MEPCreator;
 using System.Windows;
-using Welvidor.BelviLix.Common.Data.Options;
 using Welvidor.BelviLix.Features.Common;
 using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.Common.Data.Parameters;
@@ -22,8 +16,6 @@ using Autodesk.Revit.DB.Electrical;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Element;
 using Autodesk.Revit.DB.ExtensibleStorage;
-using Welvidor.BelviLix.Common.Data.Systems;
-using Welvidor.BelviLix.Common.Data.Categories;
 
 
 namespace Welvidor.BelviLix

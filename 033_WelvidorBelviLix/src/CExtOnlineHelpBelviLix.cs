@@ -2,9 +2,6 @@ using Autodesk.Revit;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Welvidor;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.Common.Log;
-using Welvidor.BelviLix.RevitLog;
 using Welvidor.BelviLix.Command;
 
 

@@ -4,7 +4,6 @@ namespace Welvidor.BelviLix
     using Autodesk.Revit.DB.Plumbing;
     using Autodesk.Revit.UI;
     using Welvidor.BelviLix.Command;
-    using Welvidor.Prg1Pm;
     using Welvidor.RevitAPI.Element;
     using Welvidor.RevitCommonUtils;
     using System.Windows.Forms;

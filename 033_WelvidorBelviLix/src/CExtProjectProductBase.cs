@@ -9,8 +9,6 @@ using Autodesk.Revit.UI;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Interfaces;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.RevUtility;
 using Welvidor.BelviLix.Services;
 using Welvidor.BelviLix.ViewModels;
 

@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
-using Welvidor.SymbolUtils;
 
 namespace Welvidor.BelviLix
 {

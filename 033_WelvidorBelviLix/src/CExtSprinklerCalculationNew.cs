@@ -2,15 +2,11 @@ using System.Windows.Shapes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.ResourceManager;
-using Welvidor.BelviLix.Core;
 using Path = System.IO.Path;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.BelviLix.Interoperations;
-using Welvidor.BelviLix.Options;
 using Welvidor.RevitAPI;
 using Welvidor.WPFAPI;
-using Welvidor.BelviLix.Validation;
 using Welvidor.BelviLix.Features.Calculation;
 using Welvidor.BelviLix.Interop.Calculation;
 

@@ -2,12 +2,8 @@ using System;
 using Autodesk.Revit;
 using Autodesk.Revit.UI;
 using Welvidor;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.RevitLog;
-using Welvidor.Electrical;
 
 using Welvidor.BelviLix.Features.Calculation;
-using Welvidor.BelviLix.Features.Calculation.Drains;
 
 using Autodesk.Revit.DB;
 using Welvidor.RevitCommonUtils;
@@ -17,8 +13,6 @@ using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Electrical;
 
-using Welvidor.Calculation;
-using Welvidor.BelviLix.MEPCreator;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI.Selection;
 using Welvidor.BelviLix;
@@ -29,24 +23,13 @@ using System.Windows;
 using Welvidor.BelviLix.Interop.Calculation;
 using Welvidor.BelviLix.Features.Calculation;
 using Welvidor.BelviLix.Features.Common;
-using Welvidor.Grayscale;
 using Welvidor.RevitAPI;
-using Welvidor.BelviLix.RevitImpl.Common;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.ModelPath;
-using Welvidor.RevitAPI.ElementArray;
 using Welvidor.RevitAPI.View;
 
-using Welvidor.RevitAPI.Plumbing;
-using Welvidor.RevitAPI.Mechanical;
 using Welvidor.RevitAPI.Electrical;
-using Welvidor.RevitAPI.ElementInfo;
 using Autodesk.Revit.DB.Structure;
-using Welvidor.RevitAPI.Category;
-using Welvidor.RevitAPI.BuiltInParameter;
 using Welvidor.RevitAPI.Geometry;
-using Welvidor.BelviLix.MagiQpdWrapper;
-using Welvidor.BelviLix.Common.Data.Categories;
 using Welvidor.BelviLix.Command;
 namespace Welvidor.BelviLix {
   /// <summary>

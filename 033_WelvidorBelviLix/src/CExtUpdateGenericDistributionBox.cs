@@ -3,8 +3,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.Maintenance;
-using Welvidor.BelviLix.CircuitValueCalculations;
 
 
 namespace Welvidor.BelviLix

@@ -2,26 +2,18 @@ using Autodesk.Revit;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Welvidor;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.RevitLog;
 using Welvidor.BelviLix.Command;
 
-using Welvidor.Electrical;
 
-using Welvidor.BelviLix.Common.Log;
 using Welvidor.BelviLix.Features.Calculation;
-using Welvidor.BelviLix.Features.Calculation.Drains;
 
 using Autodesk.Revit.DB;
 using Welvidor.RevitCommonUtils;
 using System.Resources;
 using System.Windows;
-using Welvidor.Grayscale;
 
-using Welvidor.BelviLix.RevitImpl.Drains;
 using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.Interop.Calculation;
-using Welvidor.MEPCreator;
 using System.Security.Policy;
 using Autodesk.Revit.DB.ExtensibleStorage;
 
@@ -29,21 +21,13 @@ using Welvidor.RevitAPI;
 
 using Autodesk.Revit.DB.Plumbing;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.BuiltInParameter;
-using Welvidor.RevitAPI.Mechanical;
 using Welvidor.RevitAPI.Electrical;
 
-using Welvidor.BelviLix.Common.Data.Systems;
-using Welvidor.BelviLix.Common.Data.Categories;
 using Autodesk.Revit.DB.Structure;
 using System.Runtime.Versioning;
-using Welvidor.RevitAPI.ElementInfo;
-using Welvidor.BelviLix.ElementInformation;
 using Welvidor.RevitAPI.Geometry;
 using Welvidor.BelviLix.Electrical;
-using Welvidor.RevitAPI.ElementArray;
 
-using Welvidor.BelviLix.Common.EventsArgs;
 
 
 

@@ -2,8 +2,6 @@ namespace Welvidor.BelviLix
 {
     using Welvidor.BelviLix.Command;
     using Welvidor.BelviLix.Features.Piping;
-    using Welvidor.BelviLix.Piping;
-    using Welvidor.BelviLix.RevitAPI;
     using Welvidor.WelvidorWPFAPI;
     using Welvidor.RevitAPI.Element;
     using System.Collections.Generic;

@@ -2,8 +2,6 @@ using Autodesk.Revit.Attributes;
 using Welvidor.BelviLix.Command;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Welvidor.BelviLix.Maintenance;
-using Welvidor.BelviLix.UnitsLibrary;
 
 namespace Welvidor.BelviLix
 {

@@ -3,17 +3,12 @@ using Autodesk.Revit;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Welvidor;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.RevitLog;
 using Welvidor.BelviLix.Command;
 
 using System.Windows.Forms;
 using Autodesk.Revit.DB.Electrical;
 
-using Welvidor.BelviLix.Features.Calculation.Electrics;
 using Welvidor.BelviLix.Interop.Calculation;
-using Welvidor.BelviLix.Common.Data.Electrical;
-using Welvidor.Electrical;
 
 using Welvidor.BelviLix.Features.Calculation;
 
@@ -30,51 +25,23 @@ using System.Reflection.Emit;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using System.Windows.Controls;
-using Welvidor.Grayscale;
-using Welvidor.BelviLix.RevitImpl.Drains;
 using Welvidor.BelviLix.Interfaces;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Electrical;
-using Welvidor.RevitAPI.ElementCollector;
 
-using Welvidor.BelviLix.Common.Data.Systems;
-using Welvidor.BelviLix.Common.Data.Categories;
 
-using Welvidor.RevitAPI.ElementArray;
 
-using Welvidor.DrawingToolsGraphics;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI.Selection;
 using Welvidor.RevitAPI.Geometry;
-using Welvidor.RevitAPI.BuiltInParameter;
-using Welvidor.Calculation;
-using Welvidor.BelviLix.RevitImpl.CommandStack;
-using Welvidor.BelviLix.MEPCreator;
-using Welvidor.BelviLix.RevitImpl.View;
-using Welvidor.RevitAPI.ViewInformation;
-using Welvidor.BelviLix.Systems;
-using Welvidor.BelviLix.RevitImpl.ELECTRICAL;
-using Welvidor.CommandStack;
 using Welvidor.BelviLix.Electrical;
-using Welvidor.RevitAPI.ElementInfo;
-using Welvidor.BelviLix.DimensionPrompt;
 using Welvidor.BelviLix.Features.Common;
-using Welvidor.BelviLix.RevitImpl.Common;
-using Welvidor.BelviLix.Features.Commands.Tags;
 using Welvidor.BelviLix.Common.Data;
-using Welvidor.BelviLix.Features.Calculation.WhereUsed;
-using Welvidor.BelviLix.Performance;
 
 
 
 
-using Welvidor.BelviLix.FamilyIssues;
-using Welvidor.BelviLix.UIComponentsModal;
-using Welvidor.BelviLix.Common.Data.Family;
-using Welvidor.BelviLix.MagiSketch;
-using Welvidor.BelviLix.Features.Common.EventsArgs;
-using Welvidor.BelviLix.Common.EventsArgs;
 
 
 namespace Welvidor.BelviLix

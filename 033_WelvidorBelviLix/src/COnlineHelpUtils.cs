@@ -1,5 +1,4 @@
 using Welvidor;
-using Welvidor.BelviLix.Localize.UI;
 
 using Welvidor.BelviLix.Features.Common;
 

@@ -1,13 +1,10 @@
 using Autodesk.Revit.DB;
-using Welvidor.BelviLix.CRevMCDConfig;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.RevitCommonUtils;
 using System;
 using System.Collections.Generic;
 using System.Resources;
 using PmResources;
-using Welvidor.BelviLix.CRevCommon;
-using Welvidor.RevitAPI.Utilities.Unit;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.Exceptions;
 using System.Runtime.CompilerServices;

@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using Welvidor.BelviLix.ResourceManager;
 using Welvidor.BelviLix.Common;
 using Welvidor.RevitAPI;
 using Welvidor.RevitCommonUtils;

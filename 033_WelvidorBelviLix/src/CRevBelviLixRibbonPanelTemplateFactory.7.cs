@@ -2,7 +2,6 @@ using Autodesk.Revit.UI;
 using QuateZo;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Install;
-using Welvidor.BelviLix.Schematics;
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB.ExtensibleStorage;

@@ -1,6 +1,4 @@
 using Autodesk.Revit.DB;
-using Welvidor.BelviLix.CRevCommon;
-using Welvidor.BelviLix.CRevMCDConfig;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitCommonUtils;

@@ -2,8 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using PmResources;
-using Welvidor.BelviLix.CRevCommon;
-using Welvidor.BelviLix.CRevMCDConfig;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitCommonUtils;

@@ -2,7 +2,6 @@ namespace Welvidor.BelviLix
 {
 	using Autodesk.Revit.DB;
 	using Welvidor.BelviLix.Common.Element;
-	using Welvidor.BelviLix.ModelData;
 	using System;
 	using System.Collections.Generic;
 

@@ -11,7 +11,6 @@ using System.Windows;
 using Welvidor.BelviLix.Interfaces;
 using System.Collections.Generic;
 using Autodesk.Revit.DB.Structure;
-using Welvidor.BelviLix.Systems;
 using System.Runtime.CompilerServices;
 
 namespace Welvidor.BelviLix

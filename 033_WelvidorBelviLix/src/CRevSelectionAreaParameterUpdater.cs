@@ -1,9 +1,7 @@
 namespace Welvidor.BelviLix
 {
 	using Autodesk.Revit.DB;
-	using Welvidor.BelviLix.Common.Config;
 	using Welvidor.BelviLix.Features.Common;
-	using Welvidor.BelviLix.ModelData;
 	using Welvidor.RevitAPI.Element;
 	using Welvidor.RevitCommonUtils;
 	using System;

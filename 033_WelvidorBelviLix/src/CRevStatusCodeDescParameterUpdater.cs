@@ -2,9 +2,7 @@ namespace Welvidor.BelviLix
 {
 	using Autodesk.Revit.DB;
 	using Welvidor.BelviLix.Common;
-	using Welvidor.BelviLix.Common.Config;
 	using Welvidor.BelviLix.Common.Element;
-	using Welvidor.BelviLix.ModelData;
 	using Welvidor.RevitCommonUtils;
 	using System;
 	using System.Collections.Generic;

@@ -1,7 +1,6 @@
 namespace Welvidor.BelviLix
 {
 	using Autodesk.Revit.DB;
-	using Welvidor.BelviLix.ModelData;
 	using System;
 	using System.Collections.Generic;
 

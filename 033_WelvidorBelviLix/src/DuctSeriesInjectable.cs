@@ -1,7 +1,5 @@
 using Welvidor.BelviLix.Interfaces;
-using Welvidor.BelviLix.ResourceManager;
 using Welvidor.RevitCommonUtils;
-using Welvidor.RevitCommonUtils.Core;
 using System;
 using System.Runtime.CompilerServices;
 

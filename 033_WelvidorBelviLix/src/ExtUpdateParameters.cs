@@ -1,7 +1,6 @@
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Command.Batch;
 using Welvidor.BelviLix.Features.Common;
-using Welvidor.RevitAPI.DB;
 using Welvidor.RevitCommonUtils;
 using Autodesk.Revit.DB;
 using System;

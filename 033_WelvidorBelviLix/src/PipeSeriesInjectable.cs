@@ -9,7 +9,6 @@ namespace Welvidor.BelviLix
     using Welvidor.BelviLix.Command;
     using Welvidor.BelviLix.Interop.Diagnostics;
     using Welvidor.BelviLix.Interfaces;
-    using Welvidor.Progless.Utils;
     using Welvidor.RevitAPI.Element;
     using Welvidor.RevitCommonUtils;
     using System;

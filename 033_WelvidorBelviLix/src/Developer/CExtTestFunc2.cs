@@ -5,10 +5,8 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Architecture;
-using Welvidor.RevitAPI.Utility;
 using Welvidor.ProgTools;
 
-using Welvidor.RevitAPI.Wrappers;
 
 namespace Welvidor.BelviLix.Developer
 {

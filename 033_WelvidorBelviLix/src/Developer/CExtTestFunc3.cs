@@ -5,17 +5,12 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Architecture;
-using Welvidor.RevitAPI.Utility;
 using Welvidor.ProgTools;
 
-using Welvidor.RevitAPI.Filter;
 using Welvidor.RevitAPI.Element;
-using Welvidor.Revit.Element;
 
 using Welvidor.RevitCommonUtils;
 
-using Welvidor.RevitAPI.Wrappers;
-using Welvidor.RevitAPI.Parameters;
 
 
 namespace Welvidor.BelviLix.Developer

@@ -10,13 +10,10 @@ using Autodesk.Revit.DB.Architecture;
 
 using Welvidor.ProgTools;
 
-using Welvidor.RevitAPI.Utility;
 using Welvidor.RevitCommonUtils;
-using Welvidor.RevitAPI.Wrappers;
 using Welvidor.RevitAPI.Element;
 
 using Welvidor.Revit;
-using Welvidor.RevitAPI.Parameters;
 
 using Welvidor.BelviLix.Features.Developer;
 

@@ -5,14 +5,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix;
 
-using Welvidor.Modeler;
-using Welvidor.Modeler.Network;
-using Welvidor.Modeler.General;
-using Welvidor.Modeler.DataDb;
-using Welvidor.Modeler.HVAC;
-using Welvidor.Modeler.Plumbing;
-using Welvidor.Modeler.SymbolHVAC;
-using Welvidor.Modeler.SymbolPlumbing;
 using Welvidor.RevitAPI.Element;
 
 using Element = Autodesk.Revit.DB.Element;

@@ -1,5 +1,4 @@
 using System;
-using BelviLix.Maintenance;
 using Welvidor.BelviLix;
 using System.IO;
 using System.Windows.Forms;

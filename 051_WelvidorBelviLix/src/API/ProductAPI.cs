@@ -2,7 +2,6 @@ using System.IO;
 
 using Autodesk.Revit.UI;
 using System;
-using Welvidor.BelviLix.RevitDB;
 using System.Collections.Generic;
 using Single = System.Single;
 

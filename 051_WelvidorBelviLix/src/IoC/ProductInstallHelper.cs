@@ -1,9 +1,7 @@
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Common.Geometry.OperationArea;
-using Welvidor.BelviLix.Common.Message;
 using Welvidor.BelviLix.Features.Common;
 using Welvidor.BelviLix.Features.Piping;
-using Welvidor.BelviLix.IDsForFramework.MessageData;
 using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.Telemetry;

@@ -4,13 +4,9 @@ using Autodesk.Revit.DB;
 using RALBEREN;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Interop.Utils;
-using Welvidor.RevitAPI.Auto;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Routing;
-using Welvidor.BelviLix.Common.Utils;
 using Welvidor.RevitAPI.Common;
 using Document = Autodesk.Revit.DB.Document;
-using Welvidor.Mcad.Revit;
 
 namespace Welvidor.BelviLix.Utils
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Common.Data.Serialization;
-using Welvidor.BelviLix.ViewModels.WaterDevices;
 using Welvidor.RevitAPI.Element;
 using Welvidor.WPFAPI.ViewModels;
 using Welvidor.WPFAPI.ViewModels.Generic;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Interop;
 using Welvidor.BelviLix.Features.Common;
 using Welvidor.BelviLix.GUI.Views;
-using Welvidor.BelviLix.Language;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.ViewModels;
 

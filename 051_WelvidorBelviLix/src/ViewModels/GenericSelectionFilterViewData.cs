@@ -1,4 +1,3 @@
-using Welvidor.BelviLix.Controls;
 using Welvidor.WPFAPI.ViewModels;
 
 namespace Welvidor.BelviLix.ViewModels

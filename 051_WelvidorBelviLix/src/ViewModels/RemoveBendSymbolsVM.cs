@@ -3,7 +3,6 @@ namespace Welvidor.BelviLix.ViewModels
     using System.Collections.Generic;
     using WPFAPI.Utils;
     using WPFAPI.ViewModels;
-    using Revit;
 
     /// <summary>
     /// Dialog for choosing where bend symbols are removed. The view grid is enabled only when the

@@ -1,9 +1,7 @@
-using BelviLix.Connects;
 using BelviLix.Plugins.RevitEx;
 using Welvidor.BelviLix;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using Welvidor.BelviLix.Common.Element.Connector;
 
 namespace CalleRia {
     /// <summary>

@@ -1,4 +1,3 @@
-using Welvidor.BelviLix.Debug;
 using System;
 using System.Collections.Generic;
 

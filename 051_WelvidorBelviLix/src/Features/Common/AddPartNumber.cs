@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Common.Product;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Param;
 using Welvidor.WPFAPI;
 using Welvidor.WPFAPI.ViewModels;
 

@@ -2,7 +2,6 @@ using System.Text;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Common.Product;
-using Welvidor.RevitAPI.Param;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitCommonUtils;
 using Welvidor.WPFAPI;

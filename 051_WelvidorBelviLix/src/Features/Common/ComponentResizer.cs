@@ -1,8 +1,5 @@
 using Autodesk.Revit.Exceptions;
-using Welvidor.BelviLix.Common.Axis;
 using Welvidor.BelviLix.Common.Element;
-using Welvidor.BelviLix.Common.Exceptions;
-using Welvidor.BelviLix.Common.Logic;
 using Welvidor.BelviLix.Common.Product;
 using Welvidor.BelviLix.Interop.Calculation;
 using Welvidor.BelviLix.Interop.Utils;

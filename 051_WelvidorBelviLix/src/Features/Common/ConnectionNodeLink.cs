@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Welvidor.BelviLix.ElectricalLib;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop;
 using Welvidor.BelviLix.Interop.Utils;

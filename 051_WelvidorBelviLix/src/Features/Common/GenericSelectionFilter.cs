@@ -8,15 +8,12 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.UI.Selection;
-using Welvidor.BelviLix.DataAccessMS;
-using Welvidor.BelviLix.Features.Start.Implementation;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Common;
 using Welvidor.RevitAPI.Electrical;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Selection.Filters;
 using Welvidor.RevitCommonUtils;
 using Welvidor.WPFAPI.Views.Utils;
 

@@ -6,7 +6,6 @@ using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Document;
-using Welvidor.RevitAPI.Document.Params;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitCommonUtils;
 using Welvidor.WPFAPI.Views.Utils;

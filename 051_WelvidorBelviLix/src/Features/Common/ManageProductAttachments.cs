@@ -9,7 +9,6 @@ using Welvidor.BelviLix.Common.Product;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.Interop.Utils;
-using Welvidor.BelviLix.Ribbon;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Common;
 using Welvidor.RevitAPI.Element;

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using MagiQpdSrv;
 using Welvidor.BelviLix.Common.Element;
-using Welvidor.BelviLix.Common.Utils;
 using Welvidor.BelviLix.GUI.Utility;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Calculation;

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
-using Welvidor.BelviLix.FeatureImplementation;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.Utils;
 using Welvidor.WPFAPI.ViewModels;

@@ -6,7 +6,6 @@ using Welvidor.BelviLix.Common.Utility.IO;
 using Welvidor.BelviLix.GUI.ViewModels.Utils;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Utils;
-using Welvidor.BelviLix.RevitAPI.Utils;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Parameter;
 using Welvidor.WPFAPI.ViewModels;

@@ -1,7 +1,6 @@
 namespace Welvidor.BelviLix.Features.Common
 {
     using Microsoft.Win32;
-    using Welvidor.BelviLix.Common.Space;
     using Welvidor.RevitCommonUtils;
     using System.Collections.Generic;
 

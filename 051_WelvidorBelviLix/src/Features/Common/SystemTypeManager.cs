@@ -5,7 +5,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
 using Welvidor.BelviLix.Interop.Utils;
-using Welvidor.BelviLix.Utilities;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Element;
 using Welvidor.WPFAPI.ViewModels;

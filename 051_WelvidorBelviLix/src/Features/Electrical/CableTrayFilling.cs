@@ -17,7 +17,6 @@ using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Calculation;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.Presentation.ViewModels;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Electrical;
 using Welvidor.RevitCommonUtils;

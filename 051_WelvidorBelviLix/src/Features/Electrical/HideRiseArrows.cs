@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Features.Common;
-using Welvidor.BelviLix.Features.Electrical.ElecTransaction;
 using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix.Features.Electrical

@@ -5,7 +5,6 @@ using Welvidor.WPFAPI.ViewModels;
 using Welvidor.WPFAPI.Views;
 using Welvidor.RevitAPI.Geometry;
 
-using Welvidor.BelviLix.Features.RevitLib.Common;
 
 namespace Welvidor.BelviLix.Features.Electrical
 {

@@ -10,7 +10,6 @@ using Autodesk.Revit.UI;
 
 using Welvidor;
 using Welvidor.BelviLix.Common.Element;
-using Welvidor.BelviLix.Features.Common.Element;
 using Welvidor.BelviLix.Features.Common;
 using Welvidor.BelviLix.GUI.Utility;
 using Welvidor.BelviLix.Interop.Utils;

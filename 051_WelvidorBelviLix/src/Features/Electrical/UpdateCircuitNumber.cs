@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor;
-using Welvidor.IO;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Features.Common;

@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Welvidor;
-using Welvidor.BelviLix.APITools;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Electrical;
@@ -14,8 +13,6 @@ using System.Collections.Generic;
 using System;
 using System.Reflection;
 using Element = Autodesk.Revit.DB.Element;
-using Welvidor.BelviLix.REV.UI;
-using Welvidor.BelviLix.Genie.UI;
 
 namespace Welvidor.BelviLix.Features.Electrical
 {

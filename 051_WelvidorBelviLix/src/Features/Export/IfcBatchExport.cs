@@ -5,13 +5,11 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Command.Batch;
-using Welvidor.BelviLix.Export;
 using Welvidor.BelviLix.Features.Common;
 using Welvidor.BelviLix.Features.Export;
 using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.Interop;
 using Welvidor.BelviLix.Interop.Utils;
-using Welvidor.BelviLix.QPD.Service;
 using Welvidor.RevitAPI.Element;
 
 namespace Welvidor.BelviLix.Features.Export

@@ -4,8 +4,6 @@ using Autodesk.Revit.UI;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Features.Common;
-using Welvidor.BelviLix.Features.Common.Filter;
-using Welvidor.BelviLix.Features.Piping.MEPPart;
 using Welvidor.BelviLix.GUI.Utility;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.RevitAPI.Element;

@@ -1,12 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Welvidor.BelviLix.Features.Common.Filter;
 using Welvidor.BelviLix.GUI.ViewModel.Piping;
-using Welvidor.BelviLix.PropertyStringMigration;
-using Welvidor.BelviLix.Settings;
-using Welvidor.MEP.MagiCASSharedKernel;
-using Welvidor.MEP.PipingSystemShared;
-using Welvidor.RevitAPI.Filter;
 using Welvidor.RevitCommonUtils;
 using System.Collections.Generic;
 

@@ -11,14 +11,12 @@ using Welvidor.BelviLix.Features.Common;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop;
 using Welvidor.BelviLix.Interop.Calculation;
-using Welvidor.BelviLix.ViewModels.Sprinkler;
 using Welvidor.RevitAPI.Element;
 using Welvidor.WPFAPI.Views.Utils;
 using System.Text;
 using System.Linq;
 using Welvidor.BelviLix.Interop.Utils;
 using System.Reflection;
-using Welvidor.BelviLix.Common.Utils;
 using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix.Features.Piping

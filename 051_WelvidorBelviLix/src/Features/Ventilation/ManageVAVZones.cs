@@ -8,8 +8,6 @@ using Welvidor.BelviLix.Features.Piping;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.BelviLix.ViewModels.Generic;
-using Welvidor.MagiICE_FD;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitCommonUtils.Trace;
 using System;

@@ -9,20 +9,10 @@ using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Features.Common;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Element.FamilyInstances;
-using Welvidor.RevitAPI.GeomUtils;
 using Welvidor.RevitAPI.Geometry;
-using Welvidor.RevitAPI.System;
-using Welvidor.RevitAPI.System.Elements.MEPCurves;
-using Welvidor.SpaceCads.Interop.Elements;
-using Welvidor.SpaceCads.Interop.Elements.Category;
-using Welvidor.SpaceCads.Interop.Systems;
-using Welvidor.SpaceCads.Interop.Systems.Classification;
-using Welvidor.UILoc;
 
 namespace Welvidor.BelviLix.Features.Common.BranchTools
 {
-    using Welvidor.BelviLix.RevitAPI;
     using Welvidor.RevitCommonUtils;
 
     public class BranchToolUtils

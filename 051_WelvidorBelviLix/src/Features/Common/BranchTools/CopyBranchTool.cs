@@ -19,16 +19,13 @@ using Welvidor.WPFAPI.Views.Interfaces;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.RevitAPI.View;
 using Welvidor.BelviLix.Interop.Utils;
-using Welvidor.Geometry;
 using Welvidor.RevitCommonUtils;
 using System.Collections;
-using Welvidor.BelviLix.Elec;
 using Welvidor.WPFAPI.Views.Utils;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.RevitAPI.Common;
 using Welvidor.BelviLix.Common.Project;
 using Welvidor.RevitAPI.Document;
-using Welvidor.BelviLix.Common.Utils;
 namespace Welvidor.BelviLix.Features.Common.BranchTools
 {
     public class CopyBranchTool : GuiFeatureImplementationBase, IEnterLeaveHandler

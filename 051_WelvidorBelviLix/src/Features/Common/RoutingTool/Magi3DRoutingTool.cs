@@ -19,21 +19,15 @@ using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Application;
 using Autodesk.Revit.DB.Structure;
 using System.Runtime.InteropServices;
-using Welvidor.AbsCurve;
-using Welvidor.Settings;
 using Autodesk.Revit.Creation;
 using Autodesk.Revit.DB.Mechanical;
 using MagiQpdSrv;
 using System.Linq;
-using Welvidor.ElectricalData;
-using Welvidor.BelviLix.Data;
-using Welvidor.GuidAllocator;
 using System.Windows.Controls;
 using Autodesk.Revit.DB.Plumbing;
 using Welvidor;
 using System.Windows.Media.Media3D;
 using Autodesk.Revit.DB.BelviLixCustomApi;
-using Welvidor.Utils;
 
 namespace Welvidor.BelviLix.Features.Common.RoutingTool
 {

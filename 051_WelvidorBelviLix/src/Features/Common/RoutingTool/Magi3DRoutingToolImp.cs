@@ -8,7 +8,6 @@ using Autodesk.Revit.UI.Selection;
 using Welvidor;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Features.Common.RoutingTool;
-using Welvidor.BelviLix.Features.Common.RoutingTool.Log;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.ViewModels;

@@ -10,15 +10,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Welvidor;
-using Welvidor.Revit_Interop.Base;
-using Welvidor.Revit_Interop.Elec;
-using Welvidor.Revit_Interop.BuildingModel;
-using Welvidor.Revit_Interop.BuildingModels;
-using Welvidor.WindowInterop;
-using Welvidor.BelviLix.Log;
-using Welvidor.ZalroRex;
 using Welvidor.BelviLix.GUI;
-using Welvidor.BelviLix.SketchSetup;
 using Grid = Welvidor.Revit_Interop.BuildingModel.Grid;
 using Point = System.Drawing.Point;
 

@@ -1,8 +1,4 @@
 using Autodesk.Revit.DB;
-using Welvidor.Revit_Interop.BuildingModels;
-using Welvidor.WindowInterop;
-using Welvidor.BelviLix.Log;
-using Welvidor.ZalroRex;
 using Welvidor.BelviLix.Utils;
 using Welvidor.BelviLix.GUI;
 

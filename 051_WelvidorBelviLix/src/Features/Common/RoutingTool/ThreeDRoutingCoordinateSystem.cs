@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Welvidor.RevitAPI.Geometry;
 using Autodesk.Revit.DB;
-using Welvidor.Extensions;
-using Welvidor.Utilities;
 
 namespace Welvidor.BelviLix.Features.Common.RoutingTool
 {

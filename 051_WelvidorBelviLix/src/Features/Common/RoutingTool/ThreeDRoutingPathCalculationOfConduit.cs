@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using WelvidorUILibrary.CachedData;
 
 namespace Welvidor.BelviLix.Features.Common.RoutingTool
 {

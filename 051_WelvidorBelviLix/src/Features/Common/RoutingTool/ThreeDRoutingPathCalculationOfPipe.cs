@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
-using WelvidorUILibrary.CachedData;
 using System.Collections.Generic;
 
 namespace Welvidor.BelviLix.Features.Common.RoutingTool

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Interop.Calculation;
 using Welvidor.BelviLix.Interop.Utils;
-using Welvidor.BelviLix.WelvidorRevitAPI;
 using Welvidor.RevitAPI.Element;
 
 

@@ -1,6 +1,5 @@
 using Autodesk.Revit.UI;
 using ZalroRex.Lib;
-using Welvidor.BelviLix.Common.ProjectUI;
 using Welvidor.RevitAPI;
 using System.Collections.Generic;
 using System.Windows;

@@ -4,24 +4,10 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using Welvidor;
-using Welvidor.BelviLix.ConnectivityInterface;
-using Welvidor.BelviLix.PipeSystems.Data;
-using Welvidor.BelviLix.PipeSystems.MEPSystem;
-using Welvidor.BelviLix.PipeSystems.Model;
 using Welvidor.RevitAPI;
-using Welvidor.BelviLix.ModelFeatureUtilities;
-using Welvidor.BelviLix.Integration.Common.Data;
 using RALBEREN.Interop.BelviLix;
-using Welvidor.Integration.Common;
-using Welvidor.BelviLix.DataInterface;
-using Welvidor.BelviLix.DataConversion;
-using Welvidor.BelviLix.MEPSystem;
-using Welvidor.RevitAPI.DataStorage;
 using Welvidor.BelviLix.Common.Project;
 using Welvidor.BelviLix.Common.Data;
-using Welvidor.BelviLix.Common.Addon;
-using Welvidor.BelviLix.Common.Project.DatasetManager;
-using Welvidor.BelviLix.Common.ProductSelection;
 using System.Windows;
 
 namespace Welvidor.BelviLix.Features.Common.Utils

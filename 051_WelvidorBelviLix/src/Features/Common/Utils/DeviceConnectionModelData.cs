@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Welvidor;
 using Welvidor.BelviLix.Common.Data;
-using Welvidor.BelviLix.PipeSystems.MEPSystem;
 using System.Collections.Generic;
 
 namespace Welvidor.BelviLix.Features.Common.Utils

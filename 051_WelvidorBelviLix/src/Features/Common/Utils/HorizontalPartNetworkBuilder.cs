@@ -5,7 +5,6 @@ using Welvidor.BelviLix.Features.Common.RoutingTool;
 using Welvidor.BelviLix.Interop;
 using Welvidor.BelviLix.Interop.Calculation;
 using Welvidor.BelviLix.Utils;
-using Welvidor.RevitAPI.Calculation;
 using Welvidor.RevitAPI.Common;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -4,14 +4,12 @@ using Welvidor;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.Utils;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.IFC;
 using Welvidor.RevitCommonUtils;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Linq;
-using Welvidor.BelviLix.UI.Common;
 
 namespace Welvidor.BelviLix.Features.Common.Utils
 {

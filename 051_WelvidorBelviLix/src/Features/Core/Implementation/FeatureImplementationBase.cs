@@ -3,7 +3,6 @@ namespace Welvidor.BelviLix.Features.Core.Implementation
   using System;
   using Autodesk.Revit.DB;
   using Autodesk.Revit.UI;
-  using Welvidor.BelviLix.Features.Core.Attributes;
 
   /// <summary>
   /// Base for add-in commands. The attributes limit the command to the listed plan, elevation,

@@ -1,6 +1,5 @@
 using Welvidor.BelviLix.Electrical.Ecodial;
 using Welvidor.BelviLix.ViewModels.ElectricalCalculation;
-using Welvidor.BelviLix.ViewModels.Home;
 using Welvidor.WPFAPI.Message;
 using System;
 

@@ -1,7 +1,6 @@
 using System;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using BelviLix.ViewManager.UI;
 using SelvaLin;
 
 namespace Welvidor.BelviLix.Features1

@@ -1,17 +1,11 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Structure;
-using BelviLix.AdinCommonForModify;
 using BelviLix.Plugins.RevitEx;
 using CalleRia;
 using Welvidor;
-using Welvidor.Exceptions;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.Common.Element;
-using Welvidor.BelviLix.Common.Element.Connector;
-using Welvidor.BelviLix.Common.Element.Duct;
-using Welvidor.BelviLix.Common.Element.Pipe;
-using Welvidor.BelviLix.LoadFamilyFunction;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

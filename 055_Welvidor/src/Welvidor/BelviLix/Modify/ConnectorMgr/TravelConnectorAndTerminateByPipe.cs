@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Plumbing;
-using Welvidor.RevitAPI.Phases;
 using Welvidor.BelviLix.Modify.ConnectorMgr;
 
 namespace Welvidor.BelviLix.Modify.ConnectorMgr
