@@ -30,6 +30,15 @@ namespace Welvidor.BelviLix
             }
         }
 
+        /// <summary>
+        /// The series is held by the native core, which is not part of this add-in: no series is
+        /// loaded, so nothing is written.
+        /// </summary>
+        public bool injectTo(Autodesk.Revit.DB.Element target)
+        {
+            return false;
+        }
+
         public void Dispose()
         {
             Dispose(true);

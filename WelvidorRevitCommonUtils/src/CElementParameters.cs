@@ -81,6 +81,23 @@ namespace Welvidor.RevitCommonUtils
 
         public static bool tryGetValue(Autodesk.Revit.DB.Element element, CSharedParamId id, ref string value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 
+        /// <summary>The parameters of the element's type; of nothing when the element has no type.</summary>
+        public static CElementParameters typeParameters(Autodesk.Revit.DB.Element element) => new CElementParameters(element?.Document?.GetElement(element.GetTypeId()));
+
+        public bool hasValue(CSharedParamId id) => element?.LookupParameter(id.ToString())?.HasValue == true;
+
+        /// <summary>Clears the value: empty text, or zero; false when the parameter is missing or read-only.</summary>
+        public bool resetValue(BuiltInParameter id) => Reset(element?.get_Parameter(id));
+
+        public bool resetValue(CSharedParamId id) => Reset(element?.LookupParameter(id.ToString()));
+
+        public bool resetValue(CParamId id) => Reset(element?.LookupParameter(id.ToString()));
+
+        /// <summary>Copies the named parameter's value from the source element; false when either side lacks it.</summary>
+        public bool copyValueFrom(string name, Autodesk.Revit.DB.Element source) => parameter(name).copyValueFrom(new CParameter(source?.LookupParameter(name)));
+
+        private static bool Reset(Parameter p) => Write(p, p?.StorageType == StorageType.String ? (object)string.Empty : 0, null);
+
         public void Dispose()
         {
             element = null;

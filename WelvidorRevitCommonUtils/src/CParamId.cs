@@ -7,6 +7,20 @@ namespace Welvidor.RevitCommonUtils
     {
         AI_partClassID,
         BELVILIX_PRODUCT_CLASSID,
-        PCMCQpdPartTypesCommon_PCMCQpdPartType_KeyInDescriptor_Int
+        PCMCQpdPartTypesCommon_PCMCQpdPartType_KeyInDescriptor_Int,
+        BasePoint,
+        ClassParameter,
+        DBMbelviLixObjectType,
+        DBMbelviLixPlugInVersion,
+        DBRconnectionAngle,
+        DBRconnectionHeightFromFloor,
+        DBRconnectionProtocolText,
+        DBRconnectionRadialAngle,
+        DBRgenericModelModelsInPart,
+        DBRtypeArticleNumber,
+        DBRtypeQuotePrice,
+        DBRtypeVolumePricing,
+        PartType,
+        kPartClass
     }
 }

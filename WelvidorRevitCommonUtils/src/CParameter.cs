@@ -17,6 +17,50 @@ namespace Welvidor.RevitCommonUtils
 
         public bool paramExists => ApiParameter != null;
 
+        /// <summary>The Revit parameter; null when it is missing.</summary>
+        public Parameter parameter => ApiParameter;
+
+        public string name => ApiParameter?.Definition?.Name ?? string.Empty;
+
+        public bool isReadOnly => ApiParameter == null || ApiParameter.IsReadOnly;
+
+        /// <summary>Sets the value (a number in the unit when one is given); false when missing or read-only.</summary>
+        public bool set(object value, ForgeTypeId unit = null)
+        {
+            if (isReadOnly || value == null)
+            {
+                return false;
+            }
+            switch (ApiParameter.StorageType)
+            {
+                case StorageType.Double:
+                    double d = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+                    return ApiParameter.Set(unit != null ? UnitUtils.ConvertToInternalUnits(d, unit) : d);
+                case StorageType.Integer:
+                    return ApiParameter.Set(Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture));
+                case StorageType.ElementId:
+                    return value is ElementId id && ApiParameter.Set(id);
+                default:
+                    return ApiParameter.Set(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+
+        /// <summary>Takes the source's value when both have the same storage; false otherwise.</summary>
+        public bool copyValueFrom(CParameter source)
+        {
+            if (source?.ApiParameter == null || !source.hasValue || isReadOnly || source.storageType != storageType)
+            {
+                return false;
+            }
+            switch (storageType)
+            {
+                case StorageType.Double: return ApiParameter.Set(source.ApiParameter.AsDouble());
+                case StorageType.Integer: return ApiParameter.Set(source.ApiParameter.AsInteger());
+                case StorageType.ElementId: return ApiParameter.Set(source.ApiParameter.AsElementId());
+                default: return ApiParameter.Set(source.ApiParameter.AsString() ?? string.Empty);
+            }
+        }
+
         public bool hasValue => ApiParameter != null && ApiParameter.HasValue;
 
         /// <summary>

@@ -47,5 +47,51 @@ namespace Welvidor.RevitCommonUtils
         {
             return bindings.FirstOrDefault(b => b.category == category) ?? new CCategoryBinding(category, true, false, null, string.Empty);
         }
+
+        /// <summary>
+        /// Binds the parameter to the category in the document: a binding of the same name gains the
+        /// category, else the definition is taken from the shared parameter file by its GUID.
+        /// False when the category or the definition is not found.
+        /// </summary>
+        public bool bindToCategory(Document document, BuiltInCategory category)
+        {
+            Category cat = Category.GetCategory(document, category);
+            if (cat == null)
+            {
+                return false;
+            }
+            DefinitionBindingMapIterator it = document.ParameterBindings.ForwardIterator();
+            while (it.MoveNext())
+            {
+                if (it.Key.Name == name && it.Current is ElementBinding existing)
+                {
+                    if (existing.Categories.Contains(cat))
+                    {
+                        return true;
+                    }
+                    existing.Categories.Insert(cat);
+                    return document.ParameterBindings.ReInsert(it.Key, existing, group);
+                }
+            }
+            ExternalDefinition definition = null;
+            DefinitionFile file = document.Application.OpenSharedParameterFile();
+            if (file != null)
+            {
+                foreach (DefinitionGroup g in file.Groups)
+                {
+                    definition = definition ?? g.Definitions.OfType<ExternalDefinition>().FirstOrDefault(d => d.GUID == guid);
+                }
+            }
+            if (definition == null)
+            {
+                return false;
+            }
+            CategorySet categories = document.Application.Create.NewCategorySet();
+            categories.Insert(cat);
+            Binding binding = categoryBinding(category).isInstance
+                ? (Binding)document.Application.Create.NewInstanceBinding(categories)
+                : document.Application.Create.NewTypeBinding(categories);
+            return document.ParameterBindings.Insert(definition, binding, group);
+        }
     }
 }

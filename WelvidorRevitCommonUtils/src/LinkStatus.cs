@@ -10,6 +10,10 @@ namespace Welvidor.RevitCommonUtils
         Incomplete,
         Broken,
         Temporary,
-        Permanent
+        Permanent,
+        /// <summary>The names the add-in's link tools read: a whole link in open projects, or one whose side lies in a linked project.</summary>
+        Ok = Permanent,
+        ok = Permanent,
+        ProjectNotOpen = Temporary
     }
 }

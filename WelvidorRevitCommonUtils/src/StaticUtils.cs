@@ -61,6 +61,17 @@ namespace Welvidor.RevitCommonUtils
         }
 
         /// <summary>
+        /// Removes the characters that Revit does not allow in element names (family and type names).
+        /// </summary>
+        public static void RemoveIllegalRevitCharacters(ref string name)
+        {
+            name = string.Concat(name.Split('{', '}', '[', ']', '|', ';', '<', '>', '?', '`', '~', ':', '\\'));
+        }
+
+        /// <summary>The user's temporary folder, ending with a separator.</summary>
+        public static string getTempPath() => System.IO.Path.GetTempPath();
+
+        /// <summary>
         /// Loads the family file into the document (needs an open transaction); the family of the
         /// category that was loaded, or null.
         /// </summary>

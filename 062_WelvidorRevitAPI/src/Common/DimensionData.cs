@@ -53,6 +53,38 @@ namespace Welvidor.RevitAPI.Common
     public double Height { get; set; }
     public double Diameter { get; set; }
 
+    /// <summary>The sizes in millimetres, the unit the product sizes are given in.</summary>
+    public double WidthMM => Width;
+    public double HeightMM => Height;
+    public double DiameterMM => Diameter;
+
+    public bool IsRectangle => Shape == ConnectorProfileType.Rectangular;
+
+    public bool IsRound()
+    {
+      return Shape == ConnectorProfileType.Round;
+    }
+
+    /// <summary>
+    /// Turns the section a quarter: width and height change places.
+    /// </summary>
+    public void Swap()
+    {
+      double width = Width;
+      Width = Height;
+      Height = width;
+    }
+
+    public double CalculateOffsetByJustification(VerticalJustification justification)
+    {
+      return DimensionUtils.CalculateOffsetByJustification(this, justification);
+    }
+
+    public double CalculateOffsetByJustification(HorizontalJustification justification)
+    {
+      return DimensionUtils.CalculateOffsetByJustification(this, justification);
+    }
+
     public bool IsZero => Width == 0 && Height == 0 && Diameter == 0;
 
     public double Perimeter => Shape == ConnectorProfileType.Round ? Math.PI * Diameter : 2 * (Width + Height);

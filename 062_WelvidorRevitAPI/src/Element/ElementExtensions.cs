@@ -114,6 +114,16 @@ namespace Welvidor.RevitAPI.Element
     {
       return document.Create.NewFamilyInstance(location, symbol, level, structuralType);
     }
+
+    /// <summary>
+    /// The element's id across documents: its unique id with its project's id, or with none for
+    /// the local document's scope.
+    /// </summary>
+    public static ObjectId GetObjectId(this Autodesk.Revit.DB.Element element, ObjectIdScope scope = ObjectIdScope.Project)
+    {
+      string projectId = scope == ObjectIdScope.LocalDoc ? string.Empty : element.Document?.ProjectInformation?.UniqueId;
+      return new ObjectId(projectId, element.UniqueId);
+    }
   }
   /* *********************************************************************************** */
 }

@@ -26,6 +26,23 @@ namespace Welvidor.RevitAPI.Element
     {
       return new FilteredElementCollector(document).OfClass(typeof(T));
     }
+
+    /// <summary>
+    /// All elements of the class in the document.
+    /// </summary>
+    public static List<T> Elements<T>(Document document) where T : Autodesk.Revit.DB.Element
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(T)).Cast<T>().ToList();
+    }
+
+    /// <summary>
+    /// The element types of the class, all or those of the category.
+    /// </summary>
+    public static List<T> ElementTypes<T>(Document document, BuiltInCategory? category = null) where T : ElementType
+    {
+      var collector = new FilteredElementCollector(document).OfClass(typeof(T));
+      return (category.HasValue ? collector.OfCategory(category.Value) : collector).Cast<T>().ToList();
+    }
   }
   /* *********************************************************************************** */
 }

@@ -52,6 +52,22 @@ namespace Welvidor.RevitAPI.Geometry
     }
 
     /// <summary>
+    /// True when the point lies in the box seen from above, the box grown by the tolerance.
+    /// </summary>
+    public bool IsPointInBoundingBoxXY(XYZ point, double tolerance)
+    {
+      return point.X >= MinX - tolerance && point.X <= MaxX + tolerance && point.Y >= MinY - tolerance && point.Y <= MaxY + tolerance;
+    }
+
+    /// <summary>
+    /// Grows the box to hold the other one as well.
+    /// </summary>
+    public void Merge(BoundingBox other)
+    {
+      Add(other);
+    }
+
+    /// <summary>
     /// The eight corners of the box.
     /// </summary>
     public List<XYZ> CornerPoints()

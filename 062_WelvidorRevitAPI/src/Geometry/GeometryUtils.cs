@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Geometry
@@ -30,6 +31,29 @@ namespace Welvidor.RevitAPI.Geometry
       transform.BasisX = basisX;
       transform.BasisZ = basisZ;
       transform.BasisY = basisZ.CrossProduct(basisX).Normalize();
+    }
+
+    /// <summary>
+    /// Adds the curves and solids of the geometry to the lists, going into instances: with their
+    /// placement when transformed is true, else as their family defines them.
+    /// </summary>
+    public static void CurvesAndSolidsFromInstance(IEnumerable<GeometryObject> geometry, ref CurveArray curves, ref List<Solid> solids, bool transformed)
+    {
+      foreach (GeometryObject g in geometry)
+      {
+        if (g is Curve curve)
+        {
+          curves.Append(curve);
+        }
+        else if (g is Solid solid)
+        {
+          solids.Add(solid);
+        }
+        else if (g is GeometryInstance instance)
+        {
+          CurvesAndSolidsFromInstance(transformed ? instance.GetInstanceGeometry() : instance.GetSymbolGeometry(), ref curves, ref solids, transformed);
+        }
+      }
     }
   }
   /* *********************************************************************************** */

@@ -9,6 +9,10 @@ namespace Welvidor.RevitAPI.Geometry
     Circle,
     Sector,
     Diamond,
-    Rectangle
+    Rectangle,
+    /// <summary>The names the operation area drawing reads for the same shapes.</summary>
+    Round = Circle,
+    RoundSector = Sector,
+    FourLeaf = Diamond
   }
 }

@@ -21,6 +21,7 @@ namespace Autodesk.Revit.DB
         public static string GetLabelFor(BuiltInCategory category) => CategoryNames.Of(category);
         public static string GetLabelForSpec(ForgeTypeId specTypeId) => Spell(specTypeId.TypeId.Substring(specTypeId.TypeId.IndexOf(':') + 1).Split('-')[0]);
         public static string GetLabelForUnit(ForgeTypeId unitTypeId) => Spell(unitTypeId.TypeId.Substring(unitTypeId.TypeId.IndexOf(':') + 1).Split('-')[0]);
+        public static string GetLabelForGroup(ForgeTypeId groupTypeId) => Spell(groupTypeId.TypeId.Substring(groupTypeId.TypeId.IndexOf(':') + 1).Split('-')[0]);
         public static string GetLabelForSymbol(ForgeTypeId symbolTypeId) => symbolTypeId.TypeId.Substring(symbolTypeId.TypeId.IndexOf(':') + 1).Split('-')[0];
     }
 }

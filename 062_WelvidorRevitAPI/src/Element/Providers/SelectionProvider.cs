@@ -18,11 +18,15 @@ namespace Welvidor.RevitAPI.Element.Providers
       this.uiDocument = uiDocument;
     }
 
+    /// <summary>When set, only the selected elements it allows are given.</summary>
+    public IElementFilter ElementFilter { get; set; }
+
     public IEnumerable<Autodesk.Revit.DB.Element> Elements
     {
       get
       {
-        return uiDocument.Selection.GetElementIds().Select(id => uiDocument.Document.GetElement(id)).Where(e => e != null).ToList();
+        return uiDocument.Selection.GetElementIds().Select(id => uiDocument.Document.GetElement(id))
+          .Where(e => e != null && (ElementFilter == null || ElementFilter.AllowsElement(e))).ToList();
       }
     }
   }

@@ -13,6 +13,24 @@ namespace Welvidor.RevitAPI.Unit.ForgeSupport
     {
       return familyManager.AddParameter(parameterName, groupTypeId, specTypeId, isInstance);
     }
+
+    /// <summary>The definition's data type (spec) id.</summary>
+    public static ForgeTypeId Definition_ParameterType(Definition definition)
+    {
+      return definition.GetDataType();
+    }
+
+    /// <summary>The definition's group id.</summary>
+    public static ForgeTypeId Definition_ParameterGroup(Definition definition)
+    {
+      return definition.GetGroupTypeId();
+    }
+
+    /// <summary>The user-visible name of the parameter group.</summary>
+    public static string LabelUtils_GetLabelForGroup(ForgeTypeId groupTypeId)
+    {
+      return LabelUtils.GetLabelForGroup(groupTypeId);
+    }
   }
   /* *********************************************************************************** */
 }

@@ -7,7 +7,7 @@ namespace Welvidor.RevitAPI.Element
   /// <summary>
   /// The types (symbols) of a family.
   /// </summary>
-  public static class FamilyExtensions
+  public static class FamilyExtension
   {
     public static List<FamilySymbol> Symbols(this Family family)
     {
@@ -21,6 +21,14 @@ namespace Welvidor.RevitAPI.Element
     {
       var symbols = family.Symbols();
       return symbols.FirstOrDefault(s => s.Name == family.Name) ?? symbols.FirstOrDefault();
+    }
+
+    /// <summary>
+    /// True when the family has at least one type.
+    /// </summary>
+    public static bool HasSymbols(this Family family)
+    {
+      return family.GetFamilySymbolIds().Count > 0;
     }
   }
 }

@@ -10,7 +10,7 @@ namespace Welvidor.RevitAPI.Common
   /// <summary>
   /// Selection functions.
   /// </summary>
-  public static class SelectionExtensions
+  public static class SelectionExtension
   {
     /// <summary>
     /// Empties the selection.
@@ -28,6 +28,22 @@ namespace Welvidor.RevitAPI.Common
       var ids = selection.GetElementIds().ToList();
       ids.AddRange(elements.Select(e => e.Id).Where(id => !ids.Contains(id)));
       selection.SetElementIds(ids);
+    }
+
+    /// <summary>
+    /// The selected elements of the document.
+    /// </summary>
+    public static List<Autodesk.Revit.DB.Element> SelectionElements(this Selection selection, Document document)
+    {
+      return selection.GetElementIds().Select(document.GetElement).Where(e => e != null).ToList();
+    }
+
+    /// <summary>
+    /// The number of selected elements.
+    /// </summary>
+    public static int Count(this Selection selection)
+    {
+      return selection.GetElementIds().Count;
     }
   }
   /* *********************************************************************************** */
