@@ -1,7 +1,5 @@
 using Autodesk.Revit.Attributes;
 using System.Windows;
-using Welvidor.ProgTools;
-using Welvidor.Revit;
 using Welvidor.BelviLix.Electrical.Ecodial;
 using Welvidor.BelviLix.Command;
 

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Architecture;
-using Welvidor.Revit;
 using Welvidor.RevitCommonUtils;
 using Welvidor.BelviLix.Command;
 

@@ -15,8 +15,6 @@ using Autodesk.Revit.DB.Structure;
 using System.IO;
 using Grabb = System.Windows.Forms.FolderBrowserDialog;
 using DialogResult = System.Windows.Forms.DialogResult;
-using Welvidor.Revit;
-using Welvidor.ProgTools;
 using Welvidor.RevitCommonUtils;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Unit.ForgeSupport;

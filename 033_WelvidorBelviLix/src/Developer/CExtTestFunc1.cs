@@ -8,11 +8,9 @@ using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Architecture;
 
-using Welvidor.ProgTools;
 
 using Welvidor.RevitCommonUtils;
 using Welvidor.RevitAPI.Element;
-using Welvidor.Revit;
 
 
 namespace Welvidor.BelviLix.Developer

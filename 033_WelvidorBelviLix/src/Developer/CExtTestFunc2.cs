@@ -5,7 +5,6 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Architecture;
-using Welvidor.ProgTools;
 
 
 namespace Welvidor.BelviLix.Developer

@@ -8,12 +8,10 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Architecture;
 
 
-using Welvidor.ProgTools;
 
 using Welvidor.RevitCommonUtils;
 using Welvidor.RevitAPI.Element;
 
-using Welvidor.Revit;
 
 using Welvidor.BelviLix.Features.Developer;
 

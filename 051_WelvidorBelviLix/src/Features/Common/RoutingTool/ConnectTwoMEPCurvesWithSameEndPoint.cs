@@ -9,7 +9,6 @@ using Welvidor.BelviLix.Utils;
 using Welvidor.RevitAPI.Common;
 using Welvidor.RevitAPI.Document;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Fitting;
 using System;
 using System.Linq;
 
@@ -75,7 +74,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             {
               // When the routing is done based on the current MEP curve, reposition the connector
               // in case the selected size has different justification to the current one.
-              if (threeDRoutingPathCalculation.CoordinateSystemOfRouting.RoutingPathStartFrom == RoutingPathStartFrom.StartPoint 
+              if (threeDRoutingPathCalculation.CoordinateSystemOfRouting.RoutingPathStartFrom == RoutingStartFrom.ConnectorOfMEPCurve 
                 && null != threeDRoutingPathCalculation.CurrentMEPCurve)
               {
                 // The size is converted from millimetres to feet, because Revit positions are

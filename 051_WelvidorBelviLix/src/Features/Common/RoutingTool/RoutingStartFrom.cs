@@ -8,6 +8,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
         ConnectorOfMEPCurve,
         PointOnMEPCurve,
         BlankPoint,
-        ConnectorOfDevice
+        ConnectorOfDevice,
+        BasisOrigin
     }
 }

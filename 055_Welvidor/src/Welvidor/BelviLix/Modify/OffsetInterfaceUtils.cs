@@ -6,7 +6,6 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB;
-using Welvidor.Revit;
 using Autodesk.Revit.UI;
 using CalleRia;
 using ElemId = Welvidor.RevitAPI.Element.ElemId;
