@@ -7,5 +7,11 @@ namespace Welvidor.RevitCommonUtils
     public static class CElementParametersExtensions
     {
         public static bool tryGetValue<T>(this CElementParameters parameters, string name, ref T value) => parameters.TryGetValueInto(name, ref value);
+
+        /// <summary>Writes the element's shared parameter; false when it is missing or read-only.</summary>
+        public static bool setValue(this Autodesk.Revit.DB.Element element, CSharedParamId id, object value) => new CElementParameters(element).setValue(id, value);
+
+        /// <summary>Writes the element's built-in parameter; false when it is missing or read-only.</summary>
+        public static bool setValue(this Autodesk.Revit.DB.Element element, Autodesk.Revit.DB.BuiltInParameter id, object value) => new CElementParameters(element).setValue(id, value);
     }
 }

@@ -38,5 +38,13 @@ namespace Welvidor.RevitAPI.Electrical
       }
       return (element as FamilyInstance)?.MEPModel?.GetAllElectricalSystems().FirstOrDefault(s => s.BaseEquipment?.Id != element.Id);
     }
+
+    /// <summary>
+    /// True for a power circuit.
+    /// </summary>
+    public static bool IsPowerCircuit(this ElectricalSystem system)
+    {
+      return system.SystemType == ElectricalSystemType.PowerCircuit || system.SystemType == ElectricalSystemType.PowerBalanced || system.SystemType == ElectricalSystemType.PowerUnBalanced;
+    }
   }
 }

@@ -64,6 +64,29 @@ namespace Welvidor.RevitAPI.Element
         return null;
       }
     }
+
+    /// <summary>
+    /// True for a workshared central model that has not been saved yet.
+    /// </summary>
+    public static bool IsUnsavedCentralModel(this Document document)
+    {
+      return document.IsWorkshared && string.IsNullOrEmpty(document.PathName);
+    }
+
+    /// <summary>
+    /// True for a model in the cloud; false also when the document cannot tell.
+    /// </summary>
+    public static bool IsModelInCloudSafe(this Document document)
+    {
+      try
+      {
+        return document.IsModelInCloud;
+      }
+      catch (System.Exception)
+      {
+        return false;
+      }
+    }
   }
   /* *********************************************************************************** */
 }

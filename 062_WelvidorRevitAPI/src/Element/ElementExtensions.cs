@@ -124,6 +124,39 @@ namespace Welvidor.RevitAPI.Element
       string projectId = scope == ObjectIdScope.LocalDoc ? string.Empty : element.Document?.ProjectInformation?.UniqueId;
       return new ObjectId(projectId, element.UniqueId);
     }
+
+    /// <summary>
+    /// The connectors of a family instance's MEP model or of an MEP curve; null for other elements.
+    /// </summary>
+    public static ConnectorManager ConnectorManager(this Autodesk.Revit.DB.Element element)
+    {
+      return (element as FamilyInstance)?.MEPModel?.ConnectorManager ?? (element as MEPCurve)?.ConnectorManager;
+    }
+
+    /// <summary>
+    /// The space the instance stands in; false when there is none.
+    /// </summary>
+    public static bool TryGetSpace(this FamilyInstance instance, out Autodesk.Revit.DB.Mechanical.Space space)
+    {
+      space = instance?.Space;
+      return space != null;
+    }
+
+    /// <summary>
+    /// True for an id that names an element.
+    /// </summary>
+    public static bool IsValidId(this ElementId id)
+    {
+      return id != null && id != ElementId.InvalidElementId;
+    }
+
+    /// <summary>
+    /// True when no view template governs the view.
+    /// </summary>
+    public static bool NotControlledByTemplate(this Autodesk.Revit.DB.View view)
+    {
+      return view.ViewTemplateId == null || view.ViewTemplateId == ElementId.InvalidElementId;
+    }
   }
   /* *********************************************************************************** */
 }

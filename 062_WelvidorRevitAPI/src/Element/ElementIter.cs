@@ -72,7 +72,7 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// The instances of the category in the document.
     /// </summary>
-    public static List<Autodesk.Revit.DB.Element> ElementInstances(Document document, BuiltInCategory category)
+    public static List<Autodesk.Revit.DB.Element> ElementInstances(this Document document, BuiltInCategory category)
     {
       return new FilteredElementCollector(document).OfCategory(category).WhereElementIsNotElementType().ToList();
     }
@@ -109,7 +109,7 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// The type with the family and type names in any category, or null.
     /// </summary>
-    public static FamilySymbol FamilySymbol(Document document, string familyName, string typeName)
+    public static FamilySymbol FamilySymbol(this Document document, string familyName, string typeName)
     {
       return new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
         .FirstOrDefault(s => s.FamilyName == familyName && s.Name == typeName);
@@ -118,7 +118,7 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// The families of the category.
     /// </summary>
-    public static List<Family> Families(Document document, BuiltInCategory category)
+    public static List<Family> Families(this Document document, BuiltInCategory category)
     {
       return new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>()
         .Where(f => f.FamilyCategory != null && f.FamilyCategory.Id.IntegerValue == (int)category).ToList();

@@ -22,7 +22,7 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// All elements of the class in the document.
     /// </summary>
-    public static FilteredElementCollector ElementsCollector<T>(Document document) where T : Autodesk.Revit.DB.Element
+    public static FilteredElementCollector ElementsCollector<T>(this Document document) where T : Autodesk.Revit.DB.Element
     {
       return new FilteredElementCollector(document).OfClass(typeof(T));
     }

@@ -56,6 +56,23 @@ namespace Welvidor.RevitAPI.Geometry
     {
       return value.Normalize().CrossProduct(other.Normalize()).GetLength() < 1e-9;
     }
+
+    /// <summary>
+    /// The point given in the unit, in Revit's internal units.
+    /// </summary>
+    public static XYZ ToInternalUnits(this XYZ value, ForgeTypeId unit)
+    {
+      return new XYZ(UnitUtils.ConvertToInternalUnits(value.X, unit), UnitUtils.ConvertToInternalUnits(value.Y, unit), UnitUtils.ConvertToInternalUnits(value.Z, unit));
+    }
+
+    /// <summary>
+    /// The vector turned by the angle about the axis through the origin, counter-clockwise seen
+    /// from the axis' tip, or clockwise when counterClockwise is false.
+    /// </summary>
+    public static XYZ RotateOnPlane(this XYZ value, XYZ origin, XYZ axis, double angle, bool counterClockwise)
+    {
+      return Transform.CreateRotationAtPoint(axis, counterClockwise ? angle : -angle, origin).OfPoint(value);
+    }
   }
   /* *********************************************************************************** */
 }

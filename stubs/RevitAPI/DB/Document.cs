@@ -37,6 +37,7 @@ namespace Autodesk.Revit.DB
         public bool IsFamilyDocument { get; internal set; }
         public bool IsLinked { get; internal set; }
         public bool IsWorkshared { get; internal set; }
+        public bool IsModelInCloud { get; internal set; }
         /// <summary>The central model's path of a workshared document (its own path here); null when not workshared.</summary>
         public ModelPath GetWorksharingCentralModelPath() => IsWorkshared ? ModelPathUtils.ConvertUserVisiblePathToModelPath(PathName) : null;
         public bool IsReadOnly { get; internal set; }
