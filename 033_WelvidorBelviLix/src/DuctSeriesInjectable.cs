@@ -1,7 +1,5 @@
 using Welvidor.BelviLix.Interfaces;
-using Welvidor.BelviLix.ResourceManager;
 using Welvidor.RevitCommonUtils;
-using Welvidor.RevitCommonUtils.Core;
 using System;
 using System.Runtime.CompilerServices;
 
@@ -30,6 +28,15 @@ namespace Welvidor.BelviLix
             {
                 releaseSeries();
             }
+        }
+
+        /// <summary>
+        /// The series is held by the native core, which is not part of this add-in: no series is
+        /// loaded, so nothing is written.
+        /// </summary>
+        public bool injectTo(Autodesk.Revit.DB.Element target)
+        {
+            return false;
         }
 
         public void Dispose()

@@ -9,7 +9,6 @@ namespace Welvidor.BelviLix
     using Welvidor.BelviLix.Command;
     using Welvidor.BelviLix.Interop.Diagnostics;
     using Welvidor.BelviLix.Interfaces;
-    using Welvidor.Progless.Utils;
     using Welvidor.RevitAPI.Element;
     using Welvidor.RevitCommonUtils;
     using System;
@@ -51,6 +50,15 @@ namespace Welvidor.BelviLix
             {
                 this.releaseSeries();
             }
+        }
+
+        /// <summary>
+        /// The series is held by the native core, which is not part of this add-in: no series is
+        /// loaded, so nothing is written.
+        /// </summary>
+        public bool injectTo(Autodesk.Revit.DB.Element target)
+        {
+            return false;
         }
 
         public void Dispose()
