@@ -4,6 +4,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Annotation
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// A dimension between two points of a view, made from two references.

@@ -5,6 +5,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Common
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// Document functions.

@@ -6,6 +6,7 @@ using Autodesk.Revit.UI.Selection;
 
 namespace Welvidor.RevitAPI.Common
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// Selection functions.

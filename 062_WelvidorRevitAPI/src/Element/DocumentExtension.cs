@@ -2,6 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Element
 {
+  using Document = Autodesk.Revit.DB.Document;
   /// <summary>
   /// Placing view-specific (detail) family instances.
   /// </summary>

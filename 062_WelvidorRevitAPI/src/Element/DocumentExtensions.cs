@@ -3,6 +3,7 @@ using System.Linq;
 
 namespace Welvidor.RevitAPI.Element
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// Document functions.

@@ -3,6 +3,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Element
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// Element functions.

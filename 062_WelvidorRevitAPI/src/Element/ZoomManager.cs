@@ -10,7 +10,9 @@ using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.RevitAPI.Element
 {
+  using Document = Autodesk.Revit.DB.Document;
   using View = Autodesk.Revit.DB.View;
+  using Application = System.Windows.Forms.Application;
 
   /// <summary>
   /// Finds a view that shows the given elements, activates it, and zooms to them. Subclasses supply

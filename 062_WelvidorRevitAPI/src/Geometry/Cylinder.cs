@@ -4,6 +4,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Geometry
 {
+  using Document = Autodesk.Revit.DB.Document;
   /// <summary>
   /// A cylinder from a base centre along a direction, with a radius and a length (internal units):
   /// a search volume or a body to draw.

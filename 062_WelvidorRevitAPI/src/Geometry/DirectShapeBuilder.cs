@@ -6,6 +6,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Geometry
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// Makes direct shapes of curves.

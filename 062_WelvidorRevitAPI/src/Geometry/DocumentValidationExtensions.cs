@@ -2,6 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Geometry
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// Document checks for drawn geometry.

@@ -4,6 +4,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Geometry
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// A named line style (a subcategory of Lines): colour, weight and pattern.
