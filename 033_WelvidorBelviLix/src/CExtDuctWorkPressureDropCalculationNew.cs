@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Interop;
 using Welvidor.BelviLix.Interop.Calculation;
-using Welvidor.Calculation;
 using Welvidor.BelviLix.Features.Calculation;
 
 namespace Welvidor.BelviLix
@@ -24,7 +23,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The generic type argument selects the pressure-drop calculation run by the shared driver.
     /// </summary>
-    protected override bool performCommandTasks()
+    private protected override bool performCommandTasks()
     {
       var calculationCommon = new CalculationsCommon<CRevDuctWorkPressureDropCalculation>(m_uiApplication);
       return calculationCommon.Do();

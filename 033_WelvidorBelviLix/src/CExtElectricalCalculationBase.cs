@@ -1,8 +1,5 @@
 using Autodesk.Revit.Attributes;
 using System.Windows;
-using Welvidor.ProgTools;
-using Welvidor.Revit;
-using Welvidor.Revit.Element;
 using Welvidor.BelviLix.Electrical.Ecodial;
 using Welvidor.BelviLix.Command;
 

@@ -3,6 +3,7 @@ using System.Linq;
 
 namespace Welvidor.RevitAPI.Element
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// Document functions.
@@ -62,6 +63,29 @@ namespace Welvidor.RevitAPI.Element
       catch (System.Exception)
       {
         return null;
+      }
+    }
+
+    /// <summary>
+    /// True for a workshared central model that has not been saved yet.
+    /// </summary>
+    public static bool IsUnsavedCentralModel(this Document document)
+    {
+      return document.IsWorkshared && string.IsNullOrEmpty(document.PathName);
+    }
+
+    /// <summary>
+    /// True for a model in the cloud; false also when the document cannot tell.
+    /// </summary>
+    public static bool IsModelInCloudSafe(this Document document)
+    {
+      try
+      {
+        return document.IsModelInCloud;
+      }
+      catch (System.Exception)
+      {
+        return false;
       }
     }
   }

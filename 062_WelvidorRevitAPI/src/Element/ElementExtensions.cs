@@ -3,6 +3,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Element
 {
+  using Document = Autodesk.Revit.DB.Document;
   /* *********************************************************************************** */
   /// <summary>
   /// Element functions.
@@ -113,6 +114,49 @@ namespace Welvidor.RevitAPI.Element
     public static FamilyInstance NewFamilyInstance(this Document document, XYZ location, FamilySymbol symbol, Level level, Autodesk.Revit.DB.Structure.StructuralType structuralType)
     {
       return document.Create.NewFamilyInstance(location, symbol, level, structuralType);
+    }
+
+    /// <summary>
+    /// The element's id across documents: its unique id with its project's id, or with none for
+    /// the local document's scope.
+    /// </summary>
+    public static ObjectId GetObjectId(this Autodesk.Revit.DB.Element element, ObjectIdScope scope = ObjectIdScope.Project)
+    {
+      string projectId = scope == ObjectIdScope.LocalDoc ? string.Empty : element.Document?.ProjectInformation?.UniqueId;
+      return new ObjectId(projectId, element.UniqueId);
+    }
+
+    /// <summary>
+    /// The connectors of a family instance's MEP model or of an MEP curve; null for other elements.
+    /// </summary>
+    public static ConnectorManager ConnectorManager(this Autodesk.Revit.DB.Element element)
+    {
+      return (element as FamilyInstance)?.MEPModel?.ConnectorManager ?? (element as MEPCurve)?.ConnectorManager;
+    }
+
+    /// <summary>
+    /// The space the instance stands in; false when there is none.
+    /// </summary>
+    public static bool TryGetSpace(this FamilyInstance instance, out Autodesk.Revit.DB.Mechanical.Space space)
+    {
+      space = instance?.Space;
+      return space != null;
+    }
+
+    /// <summary>
+    /// True for an id that names an element.
+    /// </summary>
+    public static bool IsValidId(this ElementId id)
+    {
+      return id != null && id != ElementId.InvalidElementId;
+    }
+
+    /// <summary>
+    /// True when no view template governs the view.
+    /// </summary>
+    public static bool NotControlledByTemplate(this Autodesk.Revit.DB.View view)
+    {
+      return view.ViewTemplateId == null || view.ViewTemplateId == ElementId.InvalidElementId;
     }
   }
   /* *********************************************************************************** */
