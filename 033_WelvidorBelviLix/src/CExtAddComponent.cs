@@ -10,7 +10,6 @@ using Welvidor.RevitCommonUtils;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
-using CQpd;
 
 namespace Welvidor.BelviLix;
 

@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows;
-using CQpd;
 
 namespace Welvidor.BelviLix;
 

@@ -1,6 +1,5 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using MCREV_Hvac;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.ViewModels;

@@ -1,7 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using MCREV_Interop;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.ViewModels;

@@ -8,7 +8,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using MCPARTS;
 
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.GUI.Views;

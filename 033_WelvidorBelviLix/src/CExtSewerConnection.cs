@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
-using MCPARTS;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.Common.Data;

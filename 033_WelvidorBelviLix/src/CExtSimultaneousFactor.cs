@@ -5,7 +5,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
-using MCPARTS;
 using Welvidor.BelviLix.Command;
 using Welvidor.WPFAPI.Views.Utils;
 using Welvidor.BelviLix.GUI.Views;

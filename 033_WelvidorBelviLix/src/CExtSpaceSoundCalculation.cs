@@ -9,7 +9,6 @@ using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitCommonUtils;
 using System.Windows;
-using MCREV_Common;
 
 namespace Welvidor.BelviLix
 {

@@ -2,7 +2,6 @@ using System;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using MCPARTS;
 using Welvidor.BelviLix.Command;
 using Welvidor.WPFAPI.Views.Utils;
 using Welvidor.BelviLix.GUI.Views;

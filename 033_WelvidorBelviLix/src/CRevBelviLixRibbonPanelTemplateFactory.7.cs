@@ -17,7 +17,6 @@ using System.Windows.Media;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Windows.Controls;
-using MCRevitUtils;
 
 namespace Welvidor.BelviLix
 {

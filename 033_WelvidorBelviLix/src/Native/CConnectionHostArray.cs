@@ -1,11 +1,10 @@
-// Layout of the BelviLix native core's CConnectionHostArray (C++/CLI); its functions are in the native core's stand-in, stubs/BelviLixNative.
+// Layout of the BelviLix native core's CConnectionHostArray (C++/CLI): the hosts of a connection; its functions are in the native core's stand-in, stubs/BelviLixNative.
 using System.Runtime.InteropServices;
 
-[StructLayout(LayoutKind.Sequential, Size = 8)]
+[StructLayout(LayoutKind.Sequential)]
 unsafe public struct CConnectionHostArray
 {
-    /// <summary>
-    /// This field only pads the struct to the declared 8 bytes.
-    /// </summary>
-    private long ptr;
+    public int number;
+
+    public CConnectionHost** array;
 }

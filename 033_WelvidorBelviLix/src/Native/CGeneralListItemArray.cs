@@ -8,4 +8,13 @@ unsafe public struct CGeneralListItemArray
     /// This field only pads the struct to the declared 8 bytes.
     /// </summary>
     private long ptr;
+
+    /// <summary>The native object's deleting destructor: frees the object and gives back its address.</summary>
+    public void* _vtype(uint flags)
+    {
+        fixed (CGeneralListItemArray * self = &this)
+        {
+            return NativeModule.deleteObject(self, flags);
+        }
+    }
 }

@@ -1,11 +1,10 @@
-// Layout of the BelviLix native core's CObjArray (C++/CLI); its functions are in the native core's stand-in, stubs/BelviLixNative.
+// Layout of the BelviLix native core's CObjArray (C++/CLI): the common head of its pointer arrays; its functions are in the native core's stand-in, stubs/BelviLixNative.
 using System.Runtime.InteropServices;
 
-[StructLayout(LayoutKind.Sequential, Size = 8)]
+[StructLayout(LayoutKind.Sequential)]
 unsafe public struct CObjArray
 {
-    /// <summary>
-    /// This field only pads the struct to the declared 8 bytes.
-    /// </summary>
-    private long ptr;
+    public int number;
+
+    public void** array;
 }

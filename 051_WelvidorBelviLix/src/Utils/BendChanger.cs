@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using RALBEREN;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.RevitAPI.Element;

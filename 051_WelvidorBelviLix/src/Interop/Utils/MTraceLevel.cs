@@ -1,13 +1,10 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix.Interop.Utils): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-
+// BelviLix element and calculation layer (Welvidor.BelviLix.Interop.Utils): the level of a trace line.
 namespace Welvidor.BelviLix.Interop.Utils
 {
     public enum MTraceLevel
     {
-        None = 0,
+        Error = 1,
+        Warning = 2,
+        Note = 3,
     }
 }

@@ -1,1 +1,0 @@
-namespace CQpd { internal static class ZZMarker { } }

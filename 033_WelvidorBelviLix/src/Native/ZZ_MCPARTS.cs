@@ -1,1 +1,0 @@
-namespace MCPARTS { internal static class ZZMarker { } }

@@ -1,1 +1,0 @@
-namespace MCREV_Common { internal static class ZZMarker { } }

@@ -1,1 +1,0 @@
-namespace MCREV_Electrical { internal static class ZZMarker { } }

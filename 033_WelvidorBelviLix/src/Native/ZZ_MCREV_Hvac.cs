@@ -1,1 +1,0 @@
-namespace MCREV_Hvac { internal static class ZZMarker { } }

@@ -1,1 +1,0 @@
-namespace MCREV_Interop { internal static class ZZMarker { } }

@@ -1,1 +1,0 @@
-namespace MCRevitUtils { internal static class ZZMarker { } }

@@ -1,1 +1,0 @@
-namespace RALBEREN.Interop.BelviLix { internal static class ZZMarker { } }

@@ -1,1 +1,0 @@
-namespace RALBEREN { internal static class ZZMarker { } }
