@@ -6,7 +6,6 @@ namespace Welvidor.BelviLix
     using Autodesk.Revit.DB.Plumbing;
     using Welvidor;
     using Welvidor.BelviLix.Command;
-    using Welvidor.BelviLix.Interop.Diagnostics;
     using Welvidor.RevitAPI.Element;
     using Welvidor.RevitCommonUtils;
     using Welvidor.WPFAPI;

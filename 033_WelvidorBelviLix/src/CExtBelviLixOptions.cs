@@ -6,7 +6,6 @@ using Welvidor.RevitAPI;
 using System.Windows.Controls;
 using Welvidor.WPFAPI;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.BelviLix.Interoperations;
 using System.Windows;
 using System.IO;
 using WF = System.Windows.Forms;

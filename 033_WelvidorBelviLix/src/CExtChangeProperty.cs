@@ -6,7 +6,6 @@ using Welvidor.BelviLix.Command;
 using Welvidor.WPFAPI;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Element;
-using Welvidor.BelviLix.Interoperations;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.Common.Element;
 

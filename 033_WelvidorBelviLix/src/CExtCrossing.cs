@@ -8,7 +8,6 @@ using Welvidor.BelviLix.ViewModels;
 using Welvidor.WPFAPI;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Element;
-using Welvidor.BelviLix.Interoperations;
 using Welvidor.BelviLix.Common;
 
 namespace Welvidor.BelviLix

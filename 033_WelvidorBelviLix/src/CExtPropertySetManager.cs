@@ -4,7 +4,6 @@ using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
 using Welvidor.WPFAPI;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.BelviLix.Interoperations;
 using Welvidor.BelviLix.Common;
 using Welvidor.RevitAPI;
 

@@ -6,8 +6,6 @@ namespace Welvidor.BelviLix
     using Welvidor;
     using Welvidor.BelviLix.Command;
     using Welvidor.BelviLix.Features.Piping;
-    using Welvidor.BelviLix.Interop.Resource;
-    using Welvidor.BelviLix.Interop.Sixdof3dPoint;
     using Welvidor.RevitAPI.Element;
     using System;
     using System.Collections.Generic;

@@ -3,7 +3,6 @@ namespace Welvidor.BelviLix
     using Autodesk.Revit.Attributes;
     using Welvidor;
     using Welvidor.BelviLix.Command;
-    using Welvidor.BelviLix.Interop.Resource;
     using Welvidor.RevitAPI.Element;
 
     /// <summary>

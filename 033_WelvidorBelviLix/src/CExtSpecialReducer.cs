@@ -5,7 +5,6 @@ using Welvidor.BelviLix.Command;
 using Welvidor.RevitAPI;
 using Welvidor.WPFAPI;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.BelviLix.Interoperations;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.RevitCommonUtils;
 using Welvidor.BelviLix.Common;

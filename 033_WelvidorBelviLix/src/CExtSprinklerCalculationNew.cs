@@ -4,7 +4,6 @@ using Autodesk.Revit.Attributes;
 using Welvidor.BelviLix.Command;
 using Path = System.IO.Path;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.BelviLix.Interoperations;
 using Welvidor.RevitAPI;
 using Welvidor.WPFAPI;
 using Welvidor.BelviLix.Features.Calculation;

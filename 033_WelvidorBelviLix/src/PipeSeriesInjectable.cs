@@ -7,7 +7,6 @@ namespace Welvidor.BelviLix
     using Autodesk.Revit.DB.Plumbing;
     using Welvidor;
     using Welvidor.BelviLix.Command;
-    using Welvidor.BelviLix.Interop.Diagnostics;
     using Welvidor.BelviLix.Interfaces;
     using Welvidor.RevitAPI.Element;
     using Welvidor.RevitCommonUtils;

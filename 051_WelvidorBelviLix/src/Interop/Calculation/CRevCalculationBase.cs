@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix.Interop.Calculation
 {
-    public static class CRevCalculationUtils
+    public class CRevCalculationBase
     {
     }
 }

@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix.Interop.MCCheckTool
 {
-    public static class CRevMCCheckTool
+    public class CRevDuctAccessPanel
     {
     }
 }

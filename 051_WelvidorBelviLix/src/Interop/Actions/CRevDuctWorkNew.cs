@@ -1,0 +1,12 @@
+// BelviLix element and calculation layer (Welvidor.BelviLix.Interop.Actions): managed code over the Revit API, written from its callers.
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace Welvidor.BelviLix.Interop.Actions
+{
+    public class CRevDuctWorkNew
+    {
+    }
+}

@@ -1,0 +1,12 @@
+// BelviLix element and calculation layer (Welvidor.BelviLix.Interop.Calculation): managed code over the Revit API, written from its callers.
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace Welvidor.BelviLix.Interop.Calculation
+{
+    public class CRevWarningElementData
+    {
+    }
+}
