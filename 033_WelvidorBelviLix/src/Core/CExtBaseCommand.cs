@@ -83,11 +83,16 @@ namespace Welvidor.BelviLix
         }
 
         /// <summary>
-        /// The command's work. A command class that does not override it has no work in this build,
-        /// and says so.
+        /// The command's work: by default the feature known for the command's id. A command with
+        /// neither its own tasks nor a feature has no work in this build, and says so.
         /// </summary>
         private protected virtual bool performCommandTasks()
         {
+            FeatureImplementationBase feature = CRevFeatureDispatcher.create(Id, m_uiApplication);
+            if (feature != null)
+            {
+                return feature.Do();
+            }
             m_message = CRevString.localStr(21042, "The command " + GetType().Name + " is not available in this build.");
             return false;
         }

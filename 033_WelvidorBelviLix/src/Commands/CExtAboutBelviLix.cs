@@ -1,0 +1,16 @@
+using Autodesk.Revit.Attributes;
+using Welvidor.BelviLix.Command;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// The ribbon command that shows the product's version information. No part holds its task, so the command base reports it as not available.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Journaling(JournalingMode.NoCommandData)]
+    [ARevIgnoreViewChecking(true)]
+    [CommandId(CommandId.About)]
+    public class CExtAboutBelviLix : CExtBaseCommand
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Autodesk.Revit.Attributes;
+using Welvidor.BelviLix.Command;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// The ribbon command that inserts running indexes. No part holds its task, so the command base reports it as not available.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Journaling(JournalingMode.NoCommandData)]
+    [CommandId(CommandId.RunningIndexInsert)]
+    public class CExtInstallRunningIndex : CExtBaseCommand
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Autodesk.Revit.Attributes;
+using Welvidor.BelviLix.Command;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// The ribbon command that resets node numbers. No part holds its task, so the command base reports it as not available.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Journaling(JournalingMode.NoCommandData)]
+    [CommandId(CommandId.ResetNodeNumbers)]
+    public class CExtResetNodeNumber : CExtBaseCommand
+    {
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command.Batch;
+using Welvidor.BelviLix.GUI.Utility;
+using Welvidor.BelviLix.Telemetry;
+using Welvidor.RevitCommonUtils;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// The BelviLix add-in's start: it builds the BelviLix ribbon tab from the panel templates,
+    /// binds the UI to Revit's main window, subscribes the batch triggers and starts the project
+    /// telemetry; once Revit has started, the features find the running add-in through
+    /// RALBERENInteropModule.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    public class BelviLixforRevit : IExternalApplication
+    {
+        public const string TabName = "BelviLix";
+
+        public static BelviLixforRevit instance { get; private set; }
+
+        public IntPtr WindowHandle { get; private set; }
+
+        /// <summary>The window that takes Revit's key messages (a posted Esc ends a pick).</summary>
+        public IntPtr MsgWindowHandle => WindowHandle;
+
+        public UIApplication UIApp { get; private set; }
+
+        /// <summary>Whether exceptions are reported to the user; tools turn it off for a while.</summary>
+        public bool reportExceptions { get; set; } = true;
+
+        public CParamDefs paramDefinitions => CParamDefs.instance(UIApp.Application);
+
+        public Result OnStartup(UIControlledApplication application)
+        {
+            instance = this;
+            WindowHandle = application.MainWindowHandle;
+            CRevUI.Initialize(WindowHandle);
+
+            application.CreateRibbonTab(TabName);
+            var factory = new CRevBelviLixRibbonPanelTemplateFactory();
+            foreach (CRevRibbonPanelTemplate template in panels(factory))
+            {
+                template.create(application, TabName);
+            }
+
+            BatchReactor.Default.SubscribeApplicationEvents(application.ControlledApplication);
+            ProjectUsageMonitor.InvokeInit();
+            application.ControlledApplication.ApplicationInitialized += onApplicationInitialized;
+            return Result.Succeeded;
+        }
+
+        public Result OnShutdown(UIControlledApplication application)
+        {
+            application.ControlledApplication.ApplicationInitialized -= onApplicationInitialized;
+            return Result.Succeeded;
+        }
+
+        private void onApplicationInitialized(object sender, ApplicationInitializedEventArgs e)
+        {
+            UIApp = new UIApplication((Application)sender);
+            RALBERENInteropModule.initialized(this);
+        }
+
+        /// <summary>The tab's panels, left to right.</summary>
+        private static CRevRibbonPanelTemplate[] panels(CRevBelviLixRibbonPanelTemplateFactory factory)
+        {
+            return new[]
+            {
+                factory.commonProjectPanelTemplate,
+                factory.commonCreatePanelTemplate,
+                factory.generalPanelTemplate,
+                factory.commonToolsPanelTemplate,
+                factory.modellingCoordinationTemplate,
+                factory.ventilationtPanelTemplate,
+                factory.ventilationSystemPanelTemplate,
+                factory.pipingPanelTemplate,
+                factory.pipingSystemPanelTemplate,
+                factory.electricalPanelTemplate,
+                factory.electricalCalcPanelTemplate,
+                factory.circuitPanelTemplate,
+                factory.contextualPanelTemplate,
+                factory.schematicGeneralPanelTemplate,
+                factory.schematicCreatePanelTemplate,
+                factory.schematicToolPanelTemplate,
+                factory.schematicEditPanelTemplate,
+                factory.schematicElectricalPanelTemplate,
+                factory.schematicLinkPanelTemplate,
+                factory.utilityToolsPanelTemplate,
+                factory.clashPanelTemplate,
+                factory.commonExportImportPanelTemplate,
+            };
+        }
+    }
+}
