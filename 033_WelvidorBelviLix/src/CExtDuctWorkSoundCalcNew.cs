@@ -2,6 +2,7 @@ using System;
 using Autodesk.Revit.Attributes;
 using Welvidor.BelviLix.Features.Calculation;
 using Welvidor.BelviLix.Interop.Calculation;
+using Welvidor.BelviLix.Command;
 using CommandId = Welvidor.BelviLix.Command.CommandId;
 
 namespace Welvidor.BelviLix

@@ -15,7 +15,7 @@ namespace Welvidor.BelviLix
   [Journaling(JournalingMode.NoCommandData)]
   [Transaction(TransactionMode.Manual)]
   [CommandId(CommandId.HelpBelviLix)]
-  public class CExtHelpBelviLix : IExternalCommand, IRevitCommand
+  public partial class CExtHelpBelviLix : IExternalCommand, IRevitCommand
   {
   }
 }

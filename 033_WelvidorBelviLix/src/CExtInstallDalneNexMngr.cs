@@ -16,7 +16,7 @@ namespace Welvidor.BelviLix
   [Transaction(TransactionMode.Manual)]
   [Journaling(JournalingMode.NoCommandData)]
   [ARevIgnoreViewChecking(true)] 
-  public class CExtInstallDalneNexMngr : IExternalCommand
+  public partial class CExtInstallDalneNexMngr : IExternalCommand
   {
   }
 }

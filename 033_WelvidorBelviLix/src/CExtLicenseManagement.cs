@@ -15,7 +15,7 @@ namespace Welvidor.BelviLix
   [Transaction(TransactionMode.Manual)]
   [Journaling(JournalingMode.NoCommandData)]
   [CommandId(CommandId.LicenseManagement)]
-  public class CExtLicenseManagement : IExternalCommand, IRevitCommand
+  public partial class CExtLicenseManagement : IExternalCommand, IRevitCommand
   {
 
     unsafe public virtual bool Run()

@@ -14,7 +14,7 @@ namespace Welvidor.BelviLix
   [Journaling(JournalingMode.NoCommandData)]
   [Transaction(TransactionMode.Manual)]
   [CommandId(CommandId.OnlineHelpBelviLix)]
-  public class CExtOnlineHelpBelviLix : IExternalCommand, IRevitCommand
+  public partial class CExtOnlineHelpBelviLix : IExternalCommand, IRevitCommand
   {
   }
 }

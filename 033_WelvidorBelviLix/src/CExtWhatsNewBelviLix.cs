@@ -13,7 +13,7 @@ namespace Welvidor.BelviLix
   [Journaling(JournalingMode.NoCommandData)]
   [Transaction(TransactionMode.Manual)]
   [CommandId(CommandId.WhatsNewBelviLix)]
-  public class CExtWhatsNewBelviLix : IExternalCommand, IRevitCommand
+  public partial class CExtWhatsNewBelviLix : IExternalCommand, IRevitCommand
   {
   }
 }

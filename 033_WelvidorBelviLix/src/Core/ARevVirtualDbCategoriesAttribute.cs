@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix
     /// The model categories that the command's virtual database must hold: Revit categories, or a
     /// set of virtual data categories (also given as their number).
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = true)]
     public class ARevVirtualDbCategoriesAttribute : Attribute
     {
         public ARevVirtualDbCategoriesAttribute(params BuiltInCategory[] categories)

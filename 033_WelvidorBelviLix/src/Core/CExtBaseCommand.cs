@@ -82,6 +82,20 @@ namespace Welvidor.BelviLix
             }
         }
 
+        /// <summary>Runs the command in a batch on the application's active document.</summary>
+        public CRevOperationResult Run(BatchCommandData commandData)
+        {
+            m_uiApplication = commandData.UiApplication;
+            m_uiDocument = m_uiApplication.ActiveUIDocument;
+            m_document = m_uiDocument?.Document;
+            var result = new CRevOperationResult { totalOperationCount = 1 };
+            if (!Run())
+            {
+                result.addResultMessage(m_message ?? CRevString.localStr(45550, "Failed"), 45550, CRevResultMessage.ResultType.error);
+            }
+            return result;
+        }
+
         /// <summary>
         /// The command's work: by default the feature known for the command's id. A command with
         /// neither its own tasks nor a feature has no work in this build, and says so.

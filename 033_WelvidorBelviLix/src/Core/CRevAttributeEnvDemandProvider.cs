@@ -44,17 +44,17 @@ namespace Welvidor.BelviLix
                 environmentDemands.Add(arrayDemand);
             }
 
-            var categories = commandType.GetCustomAttribute<ARevVirtualDbCategoriesAttribute>(true);
-            var content = commandType.GetCustomAttribute<ARevVirtualDbContentIdAttribute>(true);
-            if (categories != null || content != null)
+            var categories = commandType.GetCustomAttributes<ARevVirtualDbCategoriesAttribute>(true).ToList();
+            var contents = commandType.GetCustomAttributes<ARevVirtualDbContentIdAttribute>(true).ToList();
+            if (categories.Count != 0 || contents.Count != 0)
             {
                 var virtualDemand = new CRevVirtualDataCateroryDemand();
-                if (categories != null)
+                foreach (var category in categories)
                 {
-                    virtualDemand.categories.AddRange(categories.categories);
-                    virtualDemand.dataCategories = categories.dataCategories;
+                    virtualDemand.categories.AddRange(category.categories);
+                    virtualDemand.dataCategories |= category.dataCategories;
                 }
-                if (content != null)
+                foreach (var content in contents)
                 {
                     virtualDemand.contentIds.AddRange(content.contentIds);
                 }

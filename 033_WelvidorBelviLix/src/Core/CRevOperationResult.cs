@@ -39,6 +39,12 @@ namespace Welvidor.BelviLix
             : this.Any(m => m.type == CRevResultMessage.ResultType.warning) ? OperationResultCode.Warning
             : OperationResultCode.OK;
 
+        public CRevResultMessage addResultMessage(CRevResultMessage message)
+        {
+            Add(message);
+            return message;
+        }
+
         public CRevResultMessage addResultMessage(string message, int code, CRevResultMessage.ResultType type)
         {
             return addResultMessage(message, code, type, null);

@@ -50,6 +50,11 @@ namespace Welvidor.BelviLix
         {
         }
 
+        public CRevResultMessage(string message, int code)
+            : this(message, code, ResultType.INFO, null)
+        {
+        }
+
         public CRevResultMessage(string message, int code, ResultType type)
             : this(message, code, type, null)
         {

@@ -8,6 +8,7 @@ using System.Windows;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
+using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Command.Batch;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.Common.Element;

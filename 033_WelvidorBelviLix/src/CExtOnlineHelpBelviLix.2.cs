@@ -1,0 +1,28 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
+
+namespace Welvidor.BelviLix
+{
+    public partial class CExtOnlineHelpBelviLix
+    {
+        public CommandId Id => CommandUtils.SeekForCommandId(GetType());
+
+        /// <summary>Runs the command through the command executer, with no model demands.</summary>
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            return CommandExecuter.Instance.ExecuteCommand(this, commandData.Application.ActiveUIDocument?.Document) ? Result.Succeeded : Result.Failed;
+        }
+
+        /// <summary>Opens the help page that the help configuration names for this command.</summary>
+        public bool Run()
+        {
+            if (!ContextualHelpManager.Instance.TryGetContextualHelp(Id, out ContextualHelp help))
+            {
+                return false;
+            }
+            help.Launch();
+            return true;
+        }
+    }
+}
