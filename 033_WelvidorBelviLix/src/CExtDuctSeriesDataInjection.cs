@@ -14,7 +14,7 @@ namespace Welvidor.BelviLix
     [ARevDatasetDemand(true)]
     [Autodesk.Revit.Attributes.Journaling(Autodesk.Revit.Attributes.JournalingMode.NoCommandData)]
     [CommandId(CommandId.CmdIdDuctSeriesUpdate)]
-    public class CExtDuctSeriesDataInjection : CExtDataInjection
+    public partial class CExtDuctSeriesDataInjection : CExtDataInjection
     {
         /// <summary>
         /// Localized name of the transaction, as shown in the undo list.

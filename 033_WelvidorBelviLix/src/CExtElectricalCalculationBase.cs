@@ -10,7 +10,7 @@ namespace Welvidor.BelviLix
     /// Derived commands pick the calculation method. The distribution and circuit variants differ
     /// only in their command id and in what they return for this property.
     /// </summary>
-    public abstract class CExtElectricalCalculationBase : CExtBaseCommand
+    public abstract partial class CExtElectricalCalculationBase : CExtBaseCommand
     {
         #region Protected Properties
         protected abstract CalculationMethod calculationMethod { get; }
@@ -29,7 +29,7 @@ namespace Welvidor.BelviLix
     [ARevIgnoreViewChecking(true)]
     [ARevDatasetDemand(true)]
 
-    public class CExtElectricalDistributionCalculation : CExtElectricalCalculationBase
+    public partial class CExtElectricalDistributionCalculation : CExtElectricalCalculationBase
     {
         #region Protected Properties
         #endregion
@@ -49,7 +49,7 @@ namespace Welvidor.BelviLix
     [ARevIgnoreViewChecking(true)]
     [ARevDatasetDemand(true)]
 
-    public class CExtElectricalCalculationWithCircuits : CExtElectricalCalculationBase
+    public partial class CExtElectricalCalculationWithCircuits : CExtElectricalCalculationBase
     {
         #region Protected Properties
         #endregion

@@ -13,7 +13,7 @@ namespace Welvidor.BelviLix
     /// Needs the dataset and limits the data to pipes, flex pipes and pipe fittings.
     /// </summary>
     [CommandId(0xbbd), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(true), ARevVirtualDbCategories(BuiltInCategory.OST_PipeCurves, BuiltInCategory.OST_FlexPipeCurves, BuiltInCategory.OST_PipeFitting)]
-    public class CExtPipeSeriesDataInjection : CExtDataInjection
+    public partial class CExtPipeSeriesDataInjection : CExtDataInjection
     {
         /// <summary>
         /// The localized name the base class gives to the updater's transaction.

@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix
     /// Mirrors the show command, with its own command id.
     /// </summary>
     [Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), CommandId(0x4ce)]
-    public class CExtHideOperationArea : CExtShowHideOperationArea
+    public partial class CExtHideOperationArea : CExtShowHideOperationArea
     {
     }
 }

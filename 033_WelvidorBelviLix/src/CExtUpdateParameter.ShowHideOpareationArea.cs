@@ -12,7 +12,7 @@ namespace Welvidor.BelviLix
     /// Uses the same view restrictions as the node number show/hide base.
     /// </summary>
     [Transaction(TransactionMode.Manual), ARevViewLocked3D(true), ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.ThreeD }), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData)]
-    public abstract class CExtShowHideOperationArea : CExtUpdateParameter
+    public abstract partial class CExtShowHideOperationArea : CExtUpdateParameter
     {
         // Holds the shared show/hide logic that the show and hide subclasses use.
         protected OperationAreaCommon m_oprshowHide;

@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix
     /// Takes its view rules from the abstract base; only the command id is set here.
     /// </summary>
     [Journaling(JournalingMode.NoCommandData), CommandId(0x4cd), Transaction(TransactionMode.Manual), ARevDatasetDemand(false)]
-    public class CExtShowOperationArea : CExtShowHideOperationArea
+    public partial class CExtShowOperationArea : CExtShowHideOperationArea
     {
     }
 }

@@ -9,7 +9,7 @@ namespace Welvidor.BelviLix
     /// Base class for commands that first fetch elements and then update their parameters.
     /// </summary>
     [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData)]
-    public abstract class CExtUpdateParameter : CExtBaseCommand
+    public abstract partial class CExtUpdateParameter : CExtBaseCommand
     {
         /// <summary>
         /// Counters that subclasses raise while updating: elements changed, and elements that could

@@ -30,7 +30,7 @@ namespace Welvidor.BelviLix
     [ARevVirtualDbContentId(VirtualDataContentId.cdc_Common)]
     [ARevPropertyArray(PropertyArrayId.pai_ProductProducts, PropertyArrayId.pai_ProductClasses)]
 
-    public class CExtVentilationProductInstall : CExtProductInstall
+    public partial class CExtVentilationProductInstall : CExtProductInstall
     {
       public CExtVentilationProductInstall() { }
     }
@@ -43,7 +43,7 @@ namespace Welvidor.BelviLix
     [ARevVirtualDbContentId(VirtualDataContentId.cdc_Common)]
     [ARevPropertyArray(PropertyArrayId.pai_ProductProducts, PropertyArrayId.pai_ProductClasses)]
 
-    public class CExtPipingProductInstall : CExtProductInstall
+    public partial class CExtPipingProductInstall : CExtProductInstall
     {
       public CExtPipingProductInstall() { }
     }
@@ -60,7 +60,7 @@ namespace Welvidor.BelviLix
     [ARevVirtualDbContentId(VirtualDataContentId.cdc_Common)]
     [ARevPropertyArray(PropertyArrayId.pai_ProductProducts, PropertyArrayId.pai_ProductClasses)]
 
-    public class CExtElectricalProductInstall : CExtProductInstall
+    public partial class CExtElectricalProductInstall : CExtProductInstall
     {
       public CExtElectricalProductInstall() { }
     }

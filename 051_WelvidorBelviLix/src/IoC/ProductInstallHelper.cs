@@ -1,3 +1,4 @@
+using Welvidor.BelviLix.Features.General.OperationArea;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Common.Geometry.OperationArea;
 using Welvidor.BelviLix.Features.Common;

@@ -1,3 +1,4 @@
+using Welvidor.BelviLix.Features.Ventilation;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.GUI.ViewModel.Piping;

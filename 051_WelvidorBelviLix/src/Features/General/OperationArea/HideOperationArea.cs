@@ -1,3 +1,4 @@
+using Welvidor.BelviLix.Features.Piping;
 using System;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;

@@ -1,3 +1,4 @@
+using Welvidor.BelviLix.Features.Piping;
 using System;
 using System.Linq;
 using Autodesk.Revit.DB;
