@@ -82,12 +82,31 @@ namespace Welvidor.BelviLix
             }
         }
 
+        /// <summary>Runs the command in a batch on the application's active document.</summary>
+        public CRevOperationResult Run(BatchCommandData commandData)
+        {
+            m_uiApplication = commandData.UiApplication;
+            m_uiDocument = m_uiApplication.ActiveUIDocument;
+            m_document = m_uiDocument?.Document;
+            var result = new CRevOperationResult { totalOperationCount = 1 };
+            if (!Run())
+            {
+                result.addResultMessage(m_message ?? CRevString.localStr(45550, "Failed"), 45550, CRevResultMessage.ResultType.error);
+            }
+            return result;
+        }
+
         /// <summary>
-        /// The command's work. A command class that does not override it has no work in this build,
-        /// and says so.
+        /// The command's work: by default the feature known for the command's id. A command with
+        /// neither its own tasks nor a feature has no work in this build, and says so.
         /// </summary>
         private protected virtual bool performCommandTasks()
         {
+            FeatureImplementationBase feature = CRevFeatureDispatcher.create(Id, m_uiApplication);
+            if (feature != null)
+            {
+                return feature.Do();
+            }
             m_message = CRevString.localStr(21042, "The command " + GetType().Name + " is not available in this build.");
             return false;
         }
