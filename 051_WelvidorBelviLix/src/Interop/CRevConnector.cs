@@ -16,6 +16,8 @@ namespace Welvidor.BelviLix
 
         public Connector connector { get; private set; }
 
+        public static explicit operator bool(CRevConnector revConnector) => revConnector != null && revConnector.isValid;
+
         public bool isValid => connector != null && connector.IsValidObject;
 
         public int id => connector.Id;

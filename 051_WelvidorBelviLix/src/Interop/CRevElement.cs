@@ -6,6 +6,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
+using Welvidor.BelviLix.Common.Element;
 using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix
@@ -16,6 +17,13 @@ namespace Welvidor.BelviLix
         {
             this.element = element;
         }
+
+        public CRevElement(Document document, ElementId id)
+            : this(document.GetElement(id))
+        {
+        }
+
+        public static explicit operator bool(CRevElement revElement) => revElement != null && revElement.isValid;
 
         public Element element { get; protected set; }
 
@@ -47,6 +55,9 @@ namespace Welvidor.BelviLix
         public Level level => element.Document?.GetElement(element.LevelId) as Level ?? (element as MEPCurve)?.ReferenceLevel;
 
         public XYZ locationPoint => (element.Location as LocationPoint)?.Point;
+
+        /// <summary>The element's part class in the product data, from its type (0 when it has none).</summary>
+        public int PartTypeQpd => new ElementBase(element).PartTypeQpd;
 
         public CElementParameters Parameters => new CElementParameters(element);
 

@@ -1,12 +1,17 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-
+// BelviLix element and calculation layer (Welvidor.BelviLix): one rule of an element filter; a rule may be inversed.
 namespace Welvidor.BelviLix
 {
     public abstract class CRevElementFilterRuleBase
     {
+        /// <summary>When set, the rule lets through what it would otherwise stop.</summary>
+        public bool inversed { get; set; }
+
+        protected abstract bool checkElementMatch(CRevElement revElem);
+
+        protected abstract bool checkConnectorMatch(CRevConnector con);
+
+        public bool allowElement(CRevElement revElem) => checkElementMatch(revElem) != inversed;
+
+        public bool allowConnector(CRevConnector con) => checkConnectorMatch(con) != inversed;
     }
 }

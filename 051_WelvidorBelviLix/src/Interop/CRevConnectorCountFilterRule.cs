@@ -1,0 +1,34 @@
+// BelviLix element and calculation layer (Welvidor.BelviLix): lets through elements with a number of connectors in a connection state (at least that many, or exactly).
+using System.Linq;
+using Autodesk.Revit.DB;
+using Welvidor.BelviLix.Interop;
+
+namespace Welvidor.BelviLix
+{
+    public class CRevConnectorCountFilterRule : CRevElementFilterRuleBase
+    {
+        public CRevConnectorCountFilterRule(int count, CRevConnectionState state)
+        {
+            this.count = count;
+            this.state = state;
+        }
+
+        public int count { get; }
+
+        public CRevConnectionState state { get; }
+
+        public bool matchExactly { get; set; }
+
+        /// <summary>Only connectors of this domain are counted; DomainUndefined counts all.</summary>
+        public Domain connectorDomain { get; set; } = Domain.DomainUndefined;
+
+        protected override bool checkElementMatch(CRevElement revElem)
+        {
+            var connectors = revElem.endConnectors.Where(c => connectorDomain == Domain.DomainUndefined || c.connector.Domain == connectorDomain);
+            var n = connectors.Count(c => (state == CRevConnectionState.Connected || state == CRevConnectionState.RigidPipeConnection) == c.isConnected);
+            return matchExactly ? n == count : n >= count;
+        }
+
+        protected override bool checkConnectorMatch(CRevConnector con) => checkElementMatch(new CRevElement(con.owner));
+    }
+}

@@ -1,0 +1,24 @@
+// BelviLix element and calculation layer (Welvidor.BelviLix): lets through elements whose connectors have the given shape.
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Welvidor.BelviLix
+{
+    public class CRevElementShapeFilterRule : CRevElementFilterRuleBase
+    {
+        public CRevElementShapeFilterRule(ConnectorProfileType shape)
+        {
+            this.shape = shape;
+        }
+
+        public ConnectorProfileType shape { get; }
+
+        protected override bool checkElementMatch(CRevElement revElem)
+        {
+            var connectors = revElem.endConnectors;
+            return connectors.Count > 0 && connectors.Any(c => c.shape == shape);
+        }
+
+        protected override bool checkConnectorMatch(CRevConnector con) => con.shape == shape;
+    }
+}
