@@ -5,7 +5,6 @@ using Welvidor.BelviLix.ViewModels;
 using Welvidor.WPFAPI.Extensions;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.ViewModels;
-using Welvidor.WPFAPI.Views.Controls;
 
 namespace Welvidor.BelviLix
 {

@@ -6,7 +6,6 @@ using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.ViewModels;
-using Welvidor.WPFAPI.Views.Controls;
 
 namespace Welvidor.BelviLix
 {

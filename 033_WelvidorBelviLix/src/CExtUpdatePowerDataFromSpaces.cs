@@ -6,7 +6,6 @@ using Welvidor.BelviLix.GUI;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.ViewModels;
-using Welvidor.WPFAPI.Views.Controls;
 using System.Linq;
 
 namespace Welvidor.BelviLix

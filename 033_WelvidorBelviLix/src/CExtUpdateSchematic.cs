@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
 using Welvidor.WPFAPI.Utils;
-using Welvidor.WPFAPI.Views.Controls;
 
 namespace Welvidor.BelviLix
 {

@@ -16,6 +16,12 @@ namespace Welvidor.RevitCommonUtils.Trace
             MTrace.WriteLine(MTrace.Note, "> " + name);
         }
 
+        public MTraceFunc(string name)
+        {
+            this.name = name ?? "?";
+            MTrace.WriteLine(MTrace.Note, "> " + this.name);
+        }
+
         public void Dispose()
         {
             MTrace.WriteLine(MTrace.Note, "< " + name);

@@ -18,7 +18,6 @@ using Welvidor.WPFAPI.Views.Utils;
 using System.Diagnostics;
 using static Welvidor.RevitCommonUtils.CRevUICmd;
 using UIDialogManager = Welvidor.BelviLix.GUI.Views.Dialogs.UIDialogManager;
-using MTrace = Welvidor.RevitCommonUtils.Trace.MTrace;
 using System.Linq;
 using System.Windows;
 
