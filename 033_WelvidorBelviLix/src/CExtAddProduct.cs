@@ -16,7 +16,7 @@ namespace Welvidor.BelviLix;
 /// Base for commands that place a product: a subclass picks it, supplies installation data and may
 /// override the install, family and visibility steps.
 /// </summary>
-public abstract class CExtAddProduct : CExtBaseCommand
+public abstract partial class CExtAddProduct : CExtBaseCommand
 {
 	/// <summary>
 	/// Maps a part class id to true for project installation or false otherwise; an id with no

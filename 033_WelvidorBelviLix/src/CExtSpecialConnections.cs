@@ -1,6 +1,7 @@
 #if (INTEROP)
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.Common.Data;
 using Welvidor.BelviLix.Common.Data.Serialization;

@@ -6,6 +6,7 @@ using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command.Batch;
 using Welvidor.BelviLix.GUI.Utility;
 using Welvidor.BelviLix.Telemetry;
+using Welvidor.RevitAPI.Communication;
 using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix
@@ -34,6 +35,9 @@ namespace Welvidor.BelviLix
         /// <summary>Whether exceptions are reported to the user; tools turn it off for a while.</summary>
         public bool reportExceptions { get; set; } = true;
 
+        /// <summary>Runs the features' tasks when Revit next lets an add-in change the model.</summary>
+        public ExternalTaskManager taskManager { get; private set; }
+
         public CParamDefs paramDefinitions => CParamDefs.instance(UIApp.Application);
 
         public Result OnStartup(UIControlledApplication application)
@@ -41,6 +45,7 @@ namespace Welvidor.BelviLix
             instance = this;
             WindowHandle = application.MainWindowHandle;
             CRevUI.Initialize(WindowHandle);
+            taskManager = new ExternalTaskManager("BelviLix");
 
             application.CreateRibbonTab(TabName);
             var factory = new CRevBelviLixRibbonPanelTemplateFactory();
@@ -58,6 +63,7 @@ namespace Welvidor.BelviLix
         public Result OnShutdown(UIControlledApplication application)
         {
             application.ControlledApplication.ApplicationInitialized -= onApplicationInitialized;
+            taskManager.Dispose();
             return Result.Succeeded;
         }
 

@@ -1,0 +1,35 @@
+using Autodesk.Revit.DB;
+
+namespace Welvidor.BelviLix;
+
+public abstract partial class CExtAddProduct
+{
+	/// <summary>
+	/// Selects a product, asks its installation data where needed, loads its family, checks that
+	/// the product shows in the active view and installs it. Each step can end the command.
+	/// </summary>
+	private protected override unsafe bool performCommandTasks()
+	{
+		m_product = selectProduct();
+		if (m_product == null || !isInstallationPossible())
+		{
+			return false;
+		}
+		CMrvDeviceInstallationInfo installationInfo = default;
+		if (installationDataNeeded() && !getInstallationData(m_product, &installationInfo))
+		{
+			return false;
+		}
+		if (loadProduct(m_product) == null || !checkProductVisibility())
+		{
+			return false;
+		}
+		return installProduct(m_product);
+	}
+
+	/// <summary>The family type the product is installed as.</summary>
+	private protected virtual FamilySymbol loadProduct(CRevProduct product)
+	{
+		return product.familySymbol;
+	}
+}
