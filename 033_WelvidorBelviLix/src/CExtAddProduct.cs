@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows;
-using CQpd;
 
 namespace Welvidor.BelviLix;
 
@@ -17,7 +16,7 @@ namespace Welvidor.BelviLix;
 /// Base for commands that place a product: a subclass picks it, supplies installation data and may
 /// override the install, family and visibility steps.
 /// </summary>
-public abstract class CExtAddProduct : CExtBaseCommand
+public abstract partial class CExtAddProduct : CExtBaseCommand
 {
 	/// <summary>
 	/// Maps a part class id to true for project installation or false otherwise; an id with no
