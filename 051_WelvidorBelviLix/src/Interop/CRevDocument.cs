@@ -1,12 +1,40 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
+// BelviLix element and calculation layer (Welvidor.BelviLix): the add-in's view of a Revit document (one per document), with its levels and its dataset project.
 using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
     public class CRevDocument
     {
+        private static readonly ConditionalWeakTable<Document, CRevDocument> sm_documents = new ConditionalWeakTable<Document, CRevDocument>();
+
+        private CRevDocument(Document document)
+        {
+            this.document = document;
+        }
+
+        /// <summary>The add-in's document of the Revit document; the same object on every call.</summary>
+        public static CRevDocument get(Document document) => document == null ? null : sm_documents.GetValue(document, d => new CRevDocument(d));
+
+        public Document document { get; }
+
+        public View ActiveView => document.ActiveView;
+
+        public string title => document.Title;
+
+        /// <summary>The document's levels, lowest first.</summary>
+        public List<Level> allLevels => new FilteredElementCollector(document).OfClass(typeof(Level)).Cast<Level>().OrderBy(l => l.Elevation).ToList();
+
+        /// <summary>The level an elevation stands on: the highest level at or below it, else the lowest level.</summary>
+        public Level solveLevelOfElevation(double elevation)
+        {
+            var levels = allLevels;
+            return levels.LastOrDefault(l => l.Elevation <= elevation + 1e-9) ?? levels.FirstOrDefault();
+        }
+
+        /// <summary>The native dataset project the document is joined to; the native core's stand-in keeps none, so null.</summary>
+        public unsafe CMrvProject* datasetProject() => null;
     }
 }

@@ -1,12 +1,76 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
+// BelviLix element and calculation layer (Welvidor.BelviLix): picking elements through the user interface, limited by an element filter and using what was selected beforehand.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevSelection
+    public class CRevSelection : IDisposable
     {
+        public CRevSelection(UIDocument uiDocument)
+        {
+            this.uiDocument = uiDocument;
+        }
+
+        public UIDocument uiDocument { get; }
+
+        public Document document => uiDocument.Document;
+
+        public CRevElementFilter filter { get; } = new CRevElementFilter();
+
+        /// <summary>The prompt shown while picking.</summary>
+        public string statusBarTip { get; set; } = string.Empty;
+
+        /// <summary>The elements selected beforehand that pass the filter.</summary>
+        public List<Element> checkPreSelection() => uiDocument.Selection.GetElementIds().Select(id => document.GetElement(id)).Where(e => e != null && filter.AllowElement(e)).ToList();
+
+        public List<Element> checkPreSelection(List<Element> selectedElements)
+        {
+            selectedElements.Clear();
+            selectedElements.AddRange(checkPreSelection());
+            return selectedElements;
+        }
+
+        /// <summary>One element: one selected beforehand (when allowed and there is exactly one), else one the user picks.</summary>
+        public Element selectElement(bool usePreSelection = false, string tip = null)
+        {
+            if (usePreSelection)
+            {
+                var pre = checkPreSelection();
+                if (pre.Count == 1) return pre[0];
+            }
+            var reference = uiDocument.Selection.PickObject(ObjectType.Element, filter, tip ?? statusBarTip);
+            return reference == null ? null : document.GetElement(reference);
+        }
+
+        /// <summary>Elements: those selected beforehand (when allowed and there are any), else those the user picks.</summary>
+        public List<Element> selectElements(bool usePreSelection = true, string tip = null)
+        {
+            if (usePreSelection)
+            {
+                var pre = checkPreSelection();
+                if (pre.Count > 0) return pre;
+            }
+            return uiDocument.Selection.PickObjects(ObjectType.Element, filter, tip ?? statusBarTip).Select(r => document.GetElement(r)).Where(e => e != null).ToList();
+        }
+
+        public List<Element> selectElements(PreSelectionMode mode, string tip = null)
+        {
+            var elements = selectElements(mode != PreSelectionMode.NoPreSel, tip);
+            if (mode == PreSelectionMode.ActiveView && document.ActiveView != null)
+                elements = elements.Where(e => !e.ViewSpecific || e.OwnerViewId == document.ActiveView.Id).ToList();
+            return elements;
+        }
+
+        public Reference selectReference() => uiDocument.Selection.PickObject(ObjectType.Element, filter, statusBarTip);
+
+        public IList<Reference> selectReferences() => uiDocument.Selection.PickObjects(ObjectType.Element, filter, statusBarTip);
+
+        public void Dispose()
+        {
+        }
     }
 }
