@@ -15,7 +15,9 @@ namespace Welvidor.BelviLix
         }
 
         /// <summary>The part record of the element (family, type, manufacturer, flanges, volume).</summary>
-        public MEPPart PartData => new MEPPart(new ElementBase(element));
+        public MEPPart PartData => m_partData ?? (m_partData = new MEPPart(new ElementBase(element)));
+
+        private MEPPart m_partData;
 
         public ConnectorProfileType Shape => endConnectors.connectorAt(0)?.shape ?? ConnectorProfileType.Round;
 

@@ -1,12 +1,25 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix.Interop.Calculation): managed code over the Revit API, written from its callers.
-using System;
+// BelviLix element and calculation layer (Welvidor.BelviLix.Interop.Calculation): a network of joined elements, in the order they were reached.
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix.Interop.Calculation
 {
     public class CRevNetworkNew
     {
+        public CRevNetworkNew(IEnumerable<CRevDetailedElement> elements)
+        {
+            revElements = elements.ToList();
+        }
+
+        public List<CRevDetailedElement> revElements { get; }
+
+        public List<Element> elements => revElements.Select(e => e.element).ToList();
+
+        /// <summary>The elements whose end connectors all lie level.</summary>
+        public List<Element> elementsByHorizontalConnectors() => revElements.Where(e => e.endConnectors.nonHorizontalConnectors().Count == 0).Select(e => e.element).ToList();
+
+        /// <summary>The elements with an end connector that does not lie level.</summary>
+        public List<Element> elementsByNonHorizontalConnectors() => revElements.Where(e => e.endConnectors.nonHorizontalConnectors().Count > 0).Select(e => e.element).ToList();
     }
 }
