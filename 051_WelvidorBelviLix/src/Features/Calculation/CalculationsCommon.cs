@@ -1,4 +1,5 @@
 #nullable enable
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Features.Common;
@@ -25,6 +26,33 @@ namespace Welvidor.BelviLix.Features.Calculation
 
         public CalculationsCommon(UIApplication uiApp) : base(uiApp)
         {
+        }
+
+        /// <summary>
+        /// Runs the calculation on the network of the element selected beforehand (else one the
+        /// user picks), in one transaction that is kept only when the calculation succeeds.
+        /// </summary>
+        public override bool Do()
+        {
+            calculator ??= System.Activator.CreateInstance<TCalc>();
+            var start = new CRevSelection(UiDocument).selectElement(true, CRevString.localStr(0, "Select an element of the network"));
+            if (start == null)
+            {
+                return false;
+            }
+            using (var transaction = new Transaction(Document, typeof(TCalc).Name))
+            {
+                transaction.Start();
+                if (!calculator.calculate(new CRevElement(start)))
+                {
+                    transaction.RollBack();
+                    var first = calculator.warnings.SelectMany(w => w.warningsAndErrors).FirstOrDefault();
+                    Welvidor.BelviLix.Interop.Utils.CRevUIUtils.errMsg(first?.code ?? 0, first?.description ?? "The calculation failed.");
+                    return false;
+                }
+                transaction.Commit();
+                return true;
+            }
         }
     }
 }
