@@ -44,7 +44,6 @@ namespace Welvidor.BelviLix
         {
             instance = this;
             WindowHandle = application.MainWindowHandle;
-            CRevUI.Initialize(WindowHandle);
             taskManager = new ExternalTaskManager("BelviLix");
 
             application.CreateRibbonTab(TabName);
@@ -57,6 +56,10 @@ namespace Welvidor.BelviLix
             BatchReactor.Default.SubscribeApplicationEvents(application.ControlledApplication);
             ProjectUsageMonitor.InvokeInit();
             application.ControlledApplication.ApplicationInitialized += onApplicationInitialized;
+
+            // The add-in's windows (WPF) get Revit's main window as their owner; this comes last,
+            // as it is the one step that needs WPF.
+            CRevUI.Initialize(WindowHandle);
             return Result.Succeeded;
         }
 
