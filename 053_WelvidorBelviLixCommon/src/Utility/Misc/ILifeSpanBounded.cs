@@ -3,8 +3,8 @@ using System;
 namespace Welvidor.BelviLix.Common.Utility.Misc
 {
     /// <summary>
-    /// Something that lives for a while (a command run, the application): it tells when its life
-    /// starts and ends.
+    /// Something that tells when its life starts and ends (a command run, a session), so that
+    /// telemetry can follow it.
     /// </summary>
     public interface ILifeSpanBounded
     {
