@@ -1,12 +1,59 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
+// BelviLix element and calculation layer (Welvidor.BelviLix): the add-in's helpers for the host window and parameter texts.
 using System;
-using System.Collections.Generic;
+using System.Globalization;
+using System.Runtime.InteropServices;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
     public static class CRevUtil
     {
+        private const uint WM_KEYDOWN = 0x0100;
+        private const uint WM_KEYUP = 0x0101;
+        private const int VK_ESCAPE = 0x1B;
+
+        [DllImport("user32.dll")]
+        private static extern bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+
+        [DllImport("user32.dll")]
+        private static extern bool SetForegroundWindow(IntPtr hWnd);
+
+        private static IntPtr hostWindow => System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+
+        private static bool onWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+        /// <summary>Sends Escape to the host's main window, ending a pick the host is waiting on. Only Windows has the host window.</summary>
+        public static void sendEscToRevit()
+        {
+            if (!onWindows || hostWindow == IntPtr.Zero) return;
+            PostMessage(hostWindow, WM_KEYDOWN, (IntPtr)VK_ESCAPE, IntPtr.Zero);
+            PostMessage(hostWindow, WM_KEYUP, (IntPtr)VK_ESCAPE, IntPtr.Zero);
+        }
+
+        /// <summary>Gives the keyboard focus back to the host's main window. Only Windows has the host window.</summary>
+        public static void setFocusToRevit()
+        {
+            if (!onWindows || hostWindow == IntPtr.Zero) return;
+            SetForegroundWindow(hostWindow);
+        }
+
+        /// <summary>A parameter's value as text.</summary>
+        public static string parameterValueToString(Parameter parameter, UnitConversionMethod method, bool withUnit = false)
+        {
+            if (parameter == null) return string.Empty;
+            switch (parameter.StorageType)
+            {
+                case StorageType.String: return parameter.AsString() ?? string.Empty;
+                case StorageType.Integer: return parameter.AsInteger().ToString(CultureInfo.InvariantCulture);
+                case StorageType.ElementId: return parameter.AsElementId()?.Value.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
+                case StorageType.Double:
+                    if (method == UnitConversionMethod.DoNotConvertUnits) return parameter.AsDouble().ToString(CultureInfo.InvariantCulture);
+                    return parameter.AsValueString() ?? parameter.AsDouble().ToString(CultureInfo.InvariantCulture);
+                default: return string.Empty;
+            }
+        }
+
+        /// <summary>The name of a part class of the product data.</summary>
+        public static string getPartClassName(int partClass) => Enum.IsDefined(typeof(partClassId), partClass) ? ((partClassId)partClass).ToString() : partClass.ToString(CultureInfo.InvariantCulture);
     }
 }
