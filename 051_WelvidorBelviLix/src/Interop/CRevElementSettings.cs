@@ -1,12 +1,89 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
+// BelviLix element and calculation layer (Welvidor.BelviLix): named settings kept on an element (or a data storage), as texts in the element's extensible storage.
 using System;
-using System.Collections.Generic;
+using System.Globalization;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
+using Autodesk.Revit.DB.ExtensibleStorage;
+using Welvidor.RevitAPI.ExtStorage;
 
 namespace Welvidor.BelviLix
 {
     public class CRevElementSettings
     {
+        private static readonly Guid SchemaGuid = new Guid("5C0F3B8E-2B5A-4C47-9E0B-6D1E0A7B1C01");
+
+        private readonly Element m_element;
+
+        private ElementSettings m_settings;
+
+        public CRevElementSettings(Element element)
+        {
+            m_element = element;
+            m_settings = new ElementSettings(element, schema);
+        }
+
+        private static Schema schema
+        {
+            get
+            {
+                var found = Schema.Lookup(SchemaGuid);
+                if (found != null) return found;
+                var builder = new SchemaBuilder(SchemaGuid);
+                builder.SetSchemaName("BelviLix_ElementSettings");
+                builder.SetReadAccessLevel(AccessLevel.Public);
+                builder.SetWriteAccessLevel(AccessLevel.Public);
+                builder.AddMapField(ElementSettings.FieldName, typeof(string), typeof(string));
+                return builder.Finish();
+            }
+        }
+
+        /// <summary>The setting's text, or null when it is not set.</summary>
+        public string value(string name) => m_settings.GetValue(name);
+
+        public void setValue(string name, string text) => m_settings.SetValue(name, text);
+
+        public void setValue(string name, double number) => m_settings.SetValue(name, number.ToString("R", CultureInfo.InvariantCulture));
+
+        public void setValue(string name, int number) => m_settings.SetValue(name, number.ToString(CultureInfo.InvariantCulture));
+
+        public void setValue(string name, bool flag) => m_settings.SetValue(name, flag ? "1" : "0");
+
+        public bool tryGetValue(string name, ref string text)
+        {
+            var v = value(name);
+            if (v == null) return false;
+            text = v;
+            return true;
+        }
+
+        public bool tryGetValue(string name, ref double number)
+            => double.TryParse(value(name), NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+
+        public bool tryGetValue(string name, ref int number)
+            => int.TryParse(value(name), NumberStyles.Integer, CultureInfo.InvariantCulture, out number);
+
+        public bool tryGetValue(string name, ref bool flag)
+        {
+            var v = value(name);
+            if (v == null) return false;
+            flag = v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase);
+            return true;
+        }
+
+        /// <summary>Reads the settings from the element again.</summary>
+        public void load() => m_settings = new ElementSettings(m_element, schema);
+
+        /// <summary>Writes the settings to the element, inside the transaction already open.</summary>
+        public void saveWithoutCommit() => m_settings.SaveSettings();
+
+        /// <summary>Writes the settings to the element in a transaction of its own.</summary>
+        public void save(string transactionName)
+        {
+            using (var transaction = new Transaction(m_element.Document, transactionName))
+            {
+                transaction.Start();
+                m_settings.SaveSettings();
+                transaction.Commit();
+            }
+        }
     }
 }
