@@ -1,12 +1,29 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
+// BelviLix element and calculation layer (Welvidor.BelviLix): a product that can be placed in the model: a family type with its category.
 using System;
-using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevProduct
+    public class CRevProduct : IDisposable
     {
+        private CRevProduct(FamilySymbol familySymbol)
+        {
+            this.familySymbol = familySymbol;
+        }
+
+        /// <summary>The product of a family type already in the project.</summary>
+        public static CRevProduct create(FamilySymbol familySymbol) => familySymbol == null ? null : new CRevProduct(familySymbol);
+
+        public FamilySymbol familySymbol { get; }
+
+        public Category category => familySymbol.Category;
+
+        /// <summary>Whether the product's family type is in the document.</summary>
+        public bool isInProject(Document document)
+            => document.GetElement(familySymbol.UniqueId) != null;
+
+        public void Dispose()
+        {
+        }
     }
 }
