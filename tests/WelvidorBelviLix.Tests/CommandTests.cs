@@ -1,0 +1,35 @@
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix;
+using Xunit;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>What the command base checks before a command runs, through real commands.</summary>
+    public class CommandTests
+    {
+        [Fact]
+        public void DatasetDemandRefusesAProjectWithoutDataset()
+        {
+            var (result, message) = AddIn.Run(new CExtBillOfMaterial(), AddIn.Load("plan.txt"));
+            Assert.Equal(Result.Failed, result);
+            Assert.Contains("dataset", message);
+        }
+
+        [Fact]
+        public void ThreeDViewDemandRefusesAPlan()
+        {
+            var (result, message) = AddIn.Run(new CExtShowOperationArea(), AddIn.Load("plan.txt"));
+            Assert.Equal(Result.Failed, result);
+            Assert.Contains("3D view", message);
+        }
+
+        /// <summary>A command with no task of its own and no feature for its id says so.</summary>
+        [Fact]
+        public void CommandWithoutTaskSaysSo()
+        {
+            var (result, message) = AddIn.Run(new CExtAboutBelviLix(), AddIn.Load("plan.txt"));
+            Assert.Equal(Result.Failed, result);
+            Assert.Contains("not available", message);
+        }
+    }
+}
