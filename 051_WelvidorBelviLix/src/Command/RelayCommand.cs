@@ -2,12 +2,12 @@ using Autodesk.Revit.DB;
 using System;
 using Autodesk.Revit.Exceptions;
 using Welvidor.BelviLix.Features.Common;
-using CommandId = Welvidor.BelviLix.GUI.CommandId;
+using CommandId = Welvidor.BelviLix.Command.CommandId;
 using Exception = System.Exception;
 
 namespace Welvidor.BelviLix.Command
 {
-    // Before creating new CRevRelayCommand check that Welvidor.GUI.CommandId contains the id
+    // Before creating new CRevRelayCommand check that Welvidor.BelviLix.Command.CommandId contains the id
     // The commands are defined to command groups to make sure the telemetry log event ids never cross each other.
 
     /// <summary>
