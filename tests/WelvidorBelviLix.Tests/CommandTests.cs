@@ -11,7 +11,7 @@ namespace WelvidorBelviLix.Tests
         public void DatasetDemandRefusesAProjectWithoutDataset()
         {
             var (result, message) = AddIn.Run(new CExtBillOfMaterial(), AddIn.Load("plan.txt"));
-            Assert.Equal(Result.Failed, result);
+            Assert.Equal(Result.Cancelled, result);
             Assert.Contains("dataset", message);
         }
 
@@ -19,7 +19,7 @@ namespace WelvidorBelviLix.Tests
         public void ThreeDViewDemandRefusesAPlan()
         {
             var (result, message) = AddIn.Run(new CExtShowOperationArea(), AddIn.Load("plan.txt"));
-            Assert.Equal(Result.Failed, result);
+            Assert.Equal(Result.Cancelled, result);
             Assert.Contains("3D view", message);
         }
 

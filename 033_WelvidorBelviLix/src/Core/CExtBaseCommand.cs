@@ -8,8 +8,8 @@ namespace Welvidor.BelviLix
 {
     /// <summary>
     /// Base of the BelviLix commands. Execute checks the demands that the command's ARev*
-    /// attributes state (dataset, view type, 3D view, work plane, ...) and refuses the command with
-    /// the message of the first unmet demand; otherwise it runs performCommandTasks through the
+    /// attributes state (dataset, view type, 3D view, work plane, ...) and refuses the command
+    /// (cancelled, with the message of the first unmet demand); otherwise it runs performCommandTasks through the
     /// command executer (telemetry, batch triggers) and finishCommand after it.
     /// </summary>
     public abstract class CExtBaseCommand : IExternalCommand, IRevitCommand
@@ -38,8 +38,9 @@ namespace Welvidor.BelviLix
             var environment = new CRevMCEnvironmentManager(m_document);
             if (!environment.initApplication(demands) || !environment.initProject() || !environment.initOperation(demands))
             {
+                // The environment manager has shown why; the command does not run.
                 message = environment.lastMessage;
-                return Result.Failed;
+                return Result.Cancelled;
             }
 
             ITriggerEventSource trigger = commandTrigger();
