@@ -37,6 +37,8 @@ namespace Welvidor.BelviLix.Features.Common
 
         public string LevelName => Level?.Name ?? string.Empty;
 
+        public ElementId LevelId => Level?.Id ?? ElementId.InvalidElementId;
+
         public string SystemCode { get; set; }
 
         public string ProductClass { get; set; }

@@ -7,9 +7,9 @@ namespace Welvidor.RevitAPI.Element.Providers
 {
   /* *********************************************************************************** */
   /// <summary>
-  /// The elements currently selected in a document.
+  /// The elements currently selected in a document (those the element filter allows).
   /// </summary>
-  public class SelectionProvider : IElementProvider
+  public class SelectionProvider : FilteredElementProvider
   {
     private readonly UIDocument uiDocument;
 
@@ -18,15 +18,11 @@ namespace Welvidor.RevitAPI.Element.Providers
       this.uiDocument = uiDocument;
     }
 
-    /// <summary>When set, only the selected elements it allows are given.</summary>
-    public IElementFilter ElementFilter { get; set; }
-
-    public IEnumerable<Autodesk.Revit.DB.Element> Elements
+    public override IEnumerable<Autodesk.Revit.DB.Element> Elements
     {
       get
       {
-        return uiDocument.Selection.GetElementIds().Select(id => uiDocument.Document.GetElement(id))
-          .Where(e => e != null && (ElementFilter == null || ElementFilter.AllowsElement(e))).ToList();
+        return FilterElements(uiDocument.Selection.GetElementIds().Select(id => uiDocument.Document.GetElement(id)));
       }
     }
   }
