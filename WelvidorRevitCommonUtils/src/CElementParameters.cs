@@ -98,6 +98,12 @@ namespace Welvidor.RevitCommonUtils
 
         private static bool Reset(Parameter p) => Write(p, p?.StorageType == StorageType.String ? (object)string.Empty : 0, null);
 
+        public bool setValue(CParamIds id, double value, ForgeTypeId unit) => Write(element?.LookupParameter(id.ToString()), value, unit);
+
+        public bool setValue<T>(CParamIds id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
+        public bool setValue<T>(BuiltInParameter id, T value) => Write(element?.get_Parameter(id), value, null);
+
         public void Dispose()
         {
             element = null;
