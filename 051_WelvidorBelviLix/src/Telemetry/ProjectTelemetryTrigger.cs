@@ -1,12 +1,21 @@
 namespace Welvidor.BelviLix.Telemetry
 {
     /// <summary>
-    /// Why a project telemetry message is sent.
+    /// What made the project telemetry be sent; its value is the name sent with it.
     /// </summary>
-    public enum ProjectTelemetryTrigger
+    public struct ProjectTelemetryTrigger
     {
-        ApplicationStarted,
-        ApplicationClosed,
-        UnexpectedError
+        public static readonly ProjectTelemetryTrigger ApplicationStarted = new ProjectTelemetryTrigger("ApplicationStarted");
+
+        public static readonly ProjectTelemetryTrigger ApplicationClosed = new ProjectTelemetryTrigger("ApplicationClosed");
+
+        public static readonly ProjectTelemetryTrigger UnexpectedError = new ProjectTelemetryTrigger("UnexpectedError");
+
+        private ProjectTelemetryTrigger(string value)
+        {
+            Value = value;
+        }
+
+        public string Value { get; }
     }
 }
