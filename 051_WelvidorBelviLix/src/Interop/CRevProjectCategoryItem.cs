@@ -1,12 +1,14 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-
+// BelviLix element and calculation layer (Welvidor.BelviLix): a grouping node of the product tree (a category, a family, an assembly type).
 namespace Welvidor.BelviLix
 {
-    public class CRevProjectCategoryItem
+    public class CRevProjectCategoryItem : CRevProjectItem
     {
+        public CRevProjectCategoryItem(long id) : base(id, id.ToString())
+        {
+        }
+
+        public CRevProjectCategoryItem(long id, string name) : base(id, name)
+        {
+        }
     }
 }

@@ -1,12 +1,31 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
+// BelviLix element and calculation layer (Welvidor.BelviLix): a product node of the product tree: an element type of the project.
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
     public class CRevProjectProductItem : CRevProjectItem
     {
+        public CRevProjectProductItem(ElementType type) : base(type.Id.Value, type.Name)
+        {
+            this.type = type;
+        }
+
+        public ElementType type { get; private set; }
+
+        public string familyName => type?.FamilyName;
+
+        /// <summary>Takes the type again from the family (after the family was reloaded), by the type's name.</summary>
+        public void refreshFamily(Document document, ElementId familyId)
+        {
+            if (!(document.GetElement(familyId) is Family family)) return;
+            foreach (var id in family.GetFamilySymbolIds())
+            {
+                if (document.GetElement(id) is FamilySymbol symbol && symbol.Name == type.Name)
+                {
+                    type = symbol;
+                    return;
+                }
+            }
+        }
     }
 }
