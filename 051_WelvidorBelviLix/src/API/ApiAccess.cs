@@ -45,8 +45,8 @@ namespace Welvidor.BelviLix.API
         V4.IProductApi V4.IApi.ProductManagement => productManagementV4;
         V5.IProductApi V5.IApi.ProductManagement => productManagementV5;
         V3.IProjectApi V3.IApi.ProjectManagement => projectManagementV3;
-        V4.IProjectApi V4.IApi.ProjectManagement => projectManagementV4;
-        V5.IProjectApi V5.IApi.ProjectManagement => projectManagementV5;
+        V3.IProjectApi V4.IApi.ProjectManagement => projectManagementV4;
+        V3.IProjectApi V5.IApi.ProjectManagement => projectManagementV5;
     }
 
     public class ApiAccess : V1.IApiAccess, V2.IApiAccess, V3.IApiAccess, V4.IApiAccess, V5.IApiAccess
