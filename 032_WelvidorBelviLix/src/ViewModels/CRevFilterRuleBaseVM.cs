@@ -10,21 +10,21 @@ namespace Welvidor.BelviLix.ViewModels
         /// </summary>
         public enum LogicOperations
         {
-            ParameterExists = 74780,
+            Exists = 74780,
             Equals = 74781,
-            DoesNotEqual = 74782,
-            IsGreaterThan = 74783,
-            IsGreaterThanOrEqual = 74784,
-            IsLessThan = 74785,
-            IsLessThanOrEqual = 74786,
+            NotEquals = 74782,
+            GreaterThan = 74783,
+            GreaterThanOrEqual = 74784,
+            LessThan = 74785,
+            LessThanOrEqual = 74786,
             Contains = 74787,
-            DoesNotContain = 74788,
+            NotContains = 74788,
             BeginsWith = 74789,
-            DoesNotBeginsWith = 74790,
+            NotBeginWith = 74790,
             EndsWith = 74791,
-            DoesNotEndWith = 74792,
+            NotEndWith = 74792,
             HasValue = 74793,
-            HasNoValue = 74794
+            NoValue = 74794
         }
 
         /// <summary>
@@ -32,8 +32,8 @@ namespace Welvidor.BelviLix.ViewModels
         /// </summary>
         public enum LogicFilterRule
         {
-            AND = 74795,
-            OR = 74796,
+            And = 74795,
+            Or = 74796,
         }
 
         public FilterRuleItemVM MainFilterRule

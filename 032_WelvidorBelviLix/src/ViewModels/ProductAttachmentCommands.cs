@@ -16,6 +16,13 @@ namespace Welvidor.BelviLix.ViewModels
         Cancel = 92,
         Ok = 93,
         Abort = 94,
-        Close = 95
+        Close = 95,
+        // The names the attachment manager reads.
+        NONE = None,
+        ATTACH_CUSTOM = Attach,
+        ATTACH_DEFAULT = AttachDefault,
+        DETACH = Detach,
+        APPLY = Apply,
+        CANCEL = Cancel
     }
 }

@@ -14,6 +14,16 @@ namespace Welvidor.BelviLix.ViewModels
 	    eColHeatDry,
 	    eColCoolDry,
         eColTotSensible,
-        eColSupplyAirDry
+        eColSupplyAirDry,
+        // The names the space update reads.
+        Flow = eColSupply,
+        Exh = eColReturn,
+        Heat = eColHeat,
+        Cool = eColCool,
+        Exhaust = eColExhaust,
+        HeatDry = eColHeatDry,
+        CoolDry = eColCoolDry,
+        TotSensible = eColTotSensible,
+        SupplyAirDry = eColSupplyAirDry
     };
 }
