@@ -58,6 +58,21 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
     SplitToPartialCircuits,
 
     /// <summary>Specifies max number of devices that can be placed on one circuit schematic line </summary>
-    MaxNmbOfDevicesPerCircuit
+    MaxNmbOfDevicesPerCircuit,
+
+    // The keys the riser diagram command stores its dialog's choices under (by name).
+    SelectedPanelIds,
+    ELVSelectedPanels,
+    FloorLine,
+    WireType,
+    ELVSchematicType,
+    DirectionOption,
+    MaintainBaseDirection,
+    SeperatePanelsByFloor,
+    DrawFloorLine,
+    ShowNumberOfDevices,
+    GroupUpdateOnInsert,
+    DrawReturnWires,
+    MaxNumberOfDevices
   };
 }
