@@ -35,6 +35,13 @@ namespace Welvidor.RevitCommonUtils
             registered = definitions;
         }
 
+        /// <summary>The system type classification parameters.</summary>
+        public static CSharedParamId MCclassification => CSharedParamId.MCclassification;
+        public static CSharedParamId MCclass => CSharedParamId.MCclass;
+        public static CSharedParamId MCtype => CSharedParamId.MCtype;
+        public static CSharedParamId MCtypeCode => CSharedParamId.MCtypeCode;
+        public static CSharedParamId MCtypeAbbr => CSharedParamId.MCtypeAbbr;
+
         private static CParamDefs registered;
 
         /// <summary>

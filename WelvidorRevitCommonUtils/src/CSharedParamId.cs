@@ -277,6 +277,11 @@ namespace Welvidor.RevitCommonUtils
         eMcElectricalCircuitId,
         eMcMepIdentityMark,
         magiPartTypeDescription,
-        pipeHangerSuspensionType
+        pipeHangerSuspensionType,
+        MCclassification,
+        MCclass,
+        MCtype,
+        MCtypeCode,
+        MCtypeAbbr
     }
 }
