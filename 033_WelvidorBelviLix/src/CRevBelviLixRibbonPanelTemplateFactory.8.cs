@@ -185,7 +185,7 @@ namespace Welvidor.BelviLix
 			{
 				// Fallback install path; the release number from lcb() is embedded after "2023_r",
 				// so a release value of 1 gives a "2023_r1" folder.
-				m_dalneNexConnectAssemblyLocation = $"C:\\Program Files\\DalneNex Connect\\2023_r{global::Module1.lcb().ToString()}\\DalneNex.Connect.Revit.Welvidor.dll";
+				m_dalneNexConnectAssemblyLocation = $"C:\\Program Files\\DalneNex Connect\\2023_r{(global::Module1.lcb()).ToString()}\\DalneNex.Connect.Revit.Welvidor.dll";
 			}
 			// Checks only that the file exists, not that it loads; if the registry directory has a
 			// trailing backslash, the doubled separator is still accepted by Windows paths.

@@ -31,6 +31,9 @@ namespace Welvidor.BelviLix
 
         public Image image32Light { get; }
 
+        /// <summary>When the item shows on a contextual tab: the selection conditions it needs.</summary>
+        public CRevSelectionConditions visibilityConditions { get; } = new CRevSelectionConditions();
+
         /// <summary>Fills the Revit item made from data (sub-items of a pulldown).</summary>
         internal virtual void fill(RibbonItem item)
         {

@@ -4,8 +4,8 @@ using Autodesk.Revit.UI;
 namespace Welvidor.BelviLix
 {
     /// <summary>
-    /// A ribbon panel's title and items, in the order they were added; create makes the panel on
-    /// a ribbon tab.
+    /// A ribbon panel's title and items, in the order they were added (a null item is a
+    /// separator); create makes the panel on a ribbon tab.
     /// </summary>
     public class CRevRibbonPanelTemplate
     {
@@ -30,13 +30,22 @@ namespace Welvidor.BelviLix
             m_items.Add(item);
         }
 
+        public void addSeparator()
+        {
+            m_items.Add(null);
+        }
+
         /// <summary>Makes the panel and its buttons on the tab.</summary>
         public RibbonPanel create(UIControlledApplication application, string tabName)
         {
             RibbonPanel panel = application.CreateRibbonPanel(tabName, title);
             foreach (object item in m_items)
             {
-                if (item is CRevRibbonItemModel single)
+                if (item == null)
+                {
+                    panel.AddSeparator();
+                }
+                else if (item is CRevRibbonItemModel single)
                 {
                     single.fill(panel.AddItem(single.data));
                 }

@@ -1,0 +1,12 @@
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// How an item's selection conditions combine.
+    /// </summary>
+    public enum MultiConditionRule
+    {
+        BoolAnd,
+        BoolOr,
+        BoolXor,
+    }
+}
