@@ -2,8 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
-using BelviLix.Interoperations.Commands;
-using BelviLix.Interoperations.Commands.Mapping;
 
 
 namespace Welvidor.BelviLix

@@ -11,7 +11,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Welvidor;
 using Welvidor.BelviLix.GUI;
-using Grid = Welvidor.Revit_Interop.BuildingModel.Grid;
 using Point = System.Drawing.Point;
 
 namespace Welvidor.BelviLix.Features.Common.RoutingTool

@@ -5,7 +5,6 @@ using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using Welvidor;
 using Welvidor.RevitAPI;
-using RALBEREN.Interop.BelviLix;
 using Welvidor.BelviLix.Common.Project;
 using Welvidor.BelviLix.Common.Data;
 using System.Windows;
