@@ -17,8 +17,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using static Welvidor.BelviLix.Common.Data.Serialization.CRevLinkedElement;
-using static Welvidor.RevitCommonUtils.CRevElement;
 using MConfigurationRevit = Welvidor.BelviLix.ViewModels.MConfigurationRevit;
 using MessageBoxButton = Welvidor.BelviLix.Interop.Utils.MessageBoxButton;
 using MessageBoxImage = Welvidor.BelviLix.Interop.Utils.MessageBoxImage;
