@@ -1,5 +1,6 @@
 // BelviLix element and calculation layer (Welvidor.BelviLix.Interop.Utils): the add-in's messages to the user, shown through Revit's task dialog.
 using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Common.Utility.IO;
 using XATRULIB;
 
 namespace Welvidor.BelviLix.Interop.Utils
@@ -15,6 +16,20 @@ namespace Welvidor.BelviLix.Interop.Utils
         }
 
         public static void errMsg(CommonTxtId id, string text) => errMsg((int)id, text);
+
+        /// <summary>Tells the user what keeps a file from being read or written; nothing when the file is fine.</summary>
+        public static void GetFileStatus(FileStatus status)
+        {
+            switch (status)
+            {
+                case FileStatus.Success: return;
+                case FileStatus.ReadOnly: errMsg(0, "The file is read-only."); return;
+                case FileStatus.Locked: errMsg(0, "The file is in use by another program."); return;
+                case FileStatus.AccesNotAuthorized: errMsg(0, "You have no access to the file."); return;
+                case FileStatus.LocationInaccessible: errMsg(0, "The file's folder cannot be reached."); return;
+                default: errMsg(0, "The file cannot be used."); return;
+            }
+        }
 
         /// <summary>Asks a yes/no question; true for yes.</summary>
         public static bool yesNoMsg(int id, string defaultText)
