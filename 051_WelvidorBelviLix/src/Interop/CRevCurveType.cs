@@ -1,5 +1,7 @@
 // BelviLix element and calculation layer (Welvidor.BelviLix): a duct, pipe, cable tray or conduit type with its routing preferences.
+using System;
 using System.Linq;
+using Welvidor.RevitAPI.Common;
 using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
@@ -21,8 +23,33 @@ namespace Welvidor.BelviLix
 
         public Parameter get_Parameter(BuiltInParameter parameter) => curveType?.get_Parameter(parameter);
 
+        /// <summary>The category of the curves of this type.</summary>
+        public BuiltInCategory category
+            => curveType is Autodesk.Revit.DB.Mechanical.FlexDuctType ? BuiltInCategory.OST_FlexDuctCurves
+             : curveType is Autodesk.Revit.DB.Mechanical.DuctType ? BuiltInCategory.OST_DuctCurves
+             : curveType is Autodesk.Revit.DB.Plumbing.FlexPipeType ? BuiltInCategory.OST_FlexPipeCurves
+             : curveType is Autodesk.Revit.DB.Plumbing.PipeType ? BuiltInCategory.OST_PipeCurves
+             : curveType?.Category != null ? (BuiltInCategory)curveType.Category.Id.Value
+             : BuiltInCategory.INVALID;
+
+        /// <summary>The length a 90° elbow of the size takes from the corner along each run: its centre radius, one main size.</summary>
+        public double maxElbowSpace(DimensionData size) => mainSize(size);
+
+        /// <summary>The length a tee of the size takes from the branch axis along the main run: one main size.</summary>
+        public double maxTeeSpace(DimensionData size) => mainSize(size);
+
+        /// <summary>The length a tap of the size takes along the main run: half a size.</summary>
+        public double maxTapSpace(DimensionData size) => mainSize(size) / 2;
+
+        /// <summary>The length of a reducer between two sizes, narrowing at 15° on each side.</summary>
+        public double maxReducerSpace(DimensionData from, DimensionData to) => Math.Abs(mainSize(from) - mainSize(to)) / (2 * Math.Tan(Math.PI / 12));
+
+        public double maxReducerSpace(DimensionData from, CRevCurveElement curve) => maxReducerSpace(from, curve.dimensions);
+
+        private static double mainSize(DimensionData size) => size == null ? 0 : size.Shape == ConnectorProfileType.Round ? size.Diameter : Math.Max(size.Width, size.Height);
+
         /// <summary>The fitting type the routing preferences give first for the group.</summary>
-        public FamilySymbol activeFittingType(RoutingPreferenceRuleGroupType group, Welvidor.RevitAPI.Common.DimensionData size)
+        public FamilySymbol activeFittingType(RoutingPreferenceRuleGroupType group, DimensionData size)
         {
             var manager = RoutingPreferenceManager;
             if (manager == null || manager.GetNumberOfRules(group) == 0) return null;
