@@ -15,7 +15,7 @@ namespace Welvidor.BelviLix
         }
 
         /// <summary>The part record of the element (family, type, manufacturer, flanges, volume).</summary>
-        public MEPPart PartData => m_partData ?? (m_partData = new MEPPart(new ElementBase(element)));
+        public MEPPart PartData => m_partData ?? (m_partData = new MEPPart(this));
 
         private MEPPart m_partData;
 

@@ -11,38 +11,22 @@ using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevElement
+    /// <summary>The add-in's element: the common element (ids, category, parameters, part class) with its connectors and kinds.</summary>
+    public class CRevElement : ElementBase
     {
-        public CRevElement(Element element)
-        {
-            this.element = element;
-        }
-
-        public CRevElement(Document document, ElementId id)
-            : this(document.GetElement(id))
+        public CRevElement(Element element) : base(element)
         {
         }
 
-        public static explicit operator bool(CRevElement revElement) => revElement != null && revElement.isValid;
+        public CRevElement(Document document, ElementId id) : base(document, id)
+        {
+        }
 
-        public Element element { get; protected set; }
-
-        public Element ApiElement => element;
+        public Element element => ApiElement;
 
         public bool isValid => element != null && element.IsValidObject;
 
-        public long Id64 => element.Id.Value;
-
-        public ElementId ElemID => element.Id;
-
-        public long Category64 => element.Category?.Id.Value ?? -1;
-
         public long category64 => Category64;
-
-        public Document OwnerDocument => element.Document;
-
-        /// <summary>Whether the element may be changed: the stand-in keeps no worksharing, so any element of a writable document.</summary>
-        public bool PermissionToEdit => element.Document != null && !element.Document.IsReadOnly;
 
         public FamilyInstance famInstance => element as FamilyInstance;
 
@@ -50,18 +34,9 @@ namespace Welvidor.BelviLix
 
         public MEPModel MEPModel => famInstance?.MEPModel;
 
-        public Element TypeElement => element.Document?.GetElement(element.GetTypeId());
-
         public Level level => element.Document?.GetElement(element.LevelId) as Level ?? (element as MEPCurve)?.ReferenceLevel;
 
         public XYZ locationPoint => (element.Location as LocationPoint)?.Point;
-
-        /// <summary>The element's part class in the product data, from its type (0 when it has none).</summary>
-        public int PartTypeQpd => new ElementBase(element).PartTypeQpd;
-
-        public CElementParameters Parameters => new CElementParameters(element);
-
-        public CElementParameters TypeParameters => new CElementParameters(TypeElement);
 
         public ConnectorManager connectorManager => (element as MEPCurve)?.ConnectorManager ?? famInstance?.MEPModel?.ConnectorManager;
 
@@ -136,7 +111,7 @@ namespace Welvidor.BelviLix
 
         public void refresh()
         {
-            if (element?.Document != null) element = element.Document.GetElement(element.Id) ?? element;
+            if (element?.Document != null) ApiElement = element.Document.GetElement(element.Id) ?? element;
         }
 
         public void refreshOnDemand()

@@ -1,4 +1,6 @@
 // BelviLix element and calculation layer (Welvidor.BelviLix): makes the add-in's element of the right kind for a Revit element.
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
@@ -15,5 +17,9 @@ namespace Welvidor.BelviLix
             if (element is FamilyInstance) return new CRevProductElement(element);
             return new CRevDetailedElement(element);
         }
+
+        /// <summary>The add-in's elements of the given ones (with validOnly, deleted ones left out).</summary>
+        public static List<CRevDetailedElement> convertToRevDetailElements(List<Element> elements, bool validOnly)
+            => elements.Where(e => e != null && (!validOnly || e.IsValidObject)).Select(e => instance.createDetailedElement(e)).ToList();
     }
 }

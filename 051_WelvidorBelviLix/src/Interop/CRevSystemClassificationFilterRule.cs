@@ -23,6 +23,8 @@ namespace Welvidor.BelviLix
             m_classifications.UnionWith(classifications);
         }
 
+        public void addConditions(IEnumerable<MEPSystemClassification> classifications) => m_classifications.UnionWith(classifications);
+
         protected override bool checkElementMatch(CRevElement revElem) => revElem.endConnectors.Any(checkConnectorMatch);
 
         protected override bool checkConnectorMatch(CRevConnector con)
