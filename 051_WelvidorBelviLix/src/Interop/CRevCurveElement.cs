@@ -103,6 +103,33 @@ namespace Welvidor.BelviLix
             return true;
         }
 
+        /// <summary>Joins two connectors of different size with a transition; null when none could be made.</summary>
+        public static CRevProductElement connectWithTransition(CRevConnector a, CRevConnector b)
+        {
+            var fitting = a.owner.Document.Create.NewTransitionFitting(a.connector, b.connector);
+            return fitting == null ? null : new CRevProductElement(fitting);
+        }
+
+        /// <summary>The curve joined to the connector, or null.</summary>
+        public static CRevCurveElement neighbourCurve(CRevConnector connector)
+        {
+            var n = connector?.neighbour(CRevNeighbourFlags.eCurveNeighbour);
+            return n == null ? null : new CRevCurveElement(n.owner);
+        }
+
+        /// <summary>The curve a tap sits on: the curve joined to it through the curve's side (a connector that is not an end).</summary>
+        public static CRevCurveElement tapMainCurve(CRevElement tap)
+        {
+            foreach (var c in tap.endConnectors)
+            {
+                foreach (Connector other in c.connector.AllRefs)
+                {
+                    if (other.Owner is MEPCurve && other.ConnectorType != ConnectorType.End) return new CRevCurveElement(other.Owner);
+                }
+            }
+            return null;
+        }
+
         private (CRevConnector, CRevConnector) NearestEnds(CRevCurveElement other)
         {
             CRevConnector bestA = null, bestB = null;
