@@ -1,4 +1,6 @@
+using System.Linq;
 using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command.Batch;
 using Welvidor.BelviLix;
 using Xunit;
 
@@ -30,6 +32,17 @@ namespace WelvidorBelviLix.Tests
             var (result, message) = AddIn.Run(new CExtAboutBelviLix(), AddIn.Load("plan.txt"));
             Assert.Equal(Result.Failed, result);
             Assert.Contains("not available", message);
+        }
+    
+        /// <summary>In a batch run the refusal shows no dialog: it is collected in the run's result.</summary>
+        [Fact]
+        public void BatchRunCollectsTheRefusal()
+        {
+            var document = AddIn.Load("plan.txt");
+            BatchCommandContext context = new CExtBillOfMaterial().GetBatchExecutionContext();
+            var result = new CRevOperationResult();
+            Assert.False(context.Run(new BatchCommandData(new UIDocument(document).Application), result));
+            Assert.Contains(result, m => m.message.Contains("dataset"));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Interfaces;
 
 namespace Welvidor.BelviLix
@@ -13,9 +12,17 @@ namespace Welvidor.BelviLix
     {
         private readonly Document document;
 
+        private readonly CRevMsgHandler messages;
+
         public CRevMCEnvironmentManager(Document document)
+            : this(document, new CRevMsgHandler())
+        {
+        }
+
+        public CRevMCEnvironmentManager(Document document, CRevMsgHandler messages)
         {
             this.document = document;
+            this.messages = messages;
         }
 
         /// <summary>Why the last step failed.</summary>
@@ -37,12 +44,14 @@ namespace Welvidor.BelviLix
                 return true;
             }
             lastMessage = CRevString.localStr(21040, "This command needs an open project.");
+            messages.addMessage(21040, lastMessage);
             return false;
         }
 
         /// <summary>
         /// True when every demand is met. The first unmet demand is refused: its message is kept in
-        /// lastMessage and shown, unless the demand is silent.
+        /// lastMessage and reported to the message handler, unless the demand is silent and the
+        /// handler would show it in a dialog.
         /// </summary>
         public bool initOperation(IRevEnvironmentDemandProvider demands)
         {
@@ -51,9 +60,10 @@ namespace Welvidor.BelviLix
                 if (!demand.isMet(document, out string message))
                 {
                     lastMessage = message;
-                    if (!(demand is CRevDemandDecorator decorator && decorator.useSilentMode))
+                    bool silent = demand is CRevDemandDecorator decorator && decorator.useSilentMode;
+                    if (!(silent && messages.showsDialogs))
                     {
-                        TaskDialog.Show("BelviLix", message);
+                        messages.addMessage(0, message);
                     }
                     return false;
                 }
