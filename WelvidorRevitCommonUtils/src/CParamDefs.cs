@@ -56,5 +56,20 @@ namespace Welvidor.RevitCommonUtils
         {
             return definitions.FirstOrDefault(d => d.guid == guid);
         }
+
+        /// <summary>The definition named as the family parameter id, or null.</summary>
+        public CSharedParamDef definition(CParamId id)
+        {
+            return definitions.FirstOrDefault(d => d.name == id.ToString());
+        }
+
+        /// <summary>The definition named as the shared parameter id, or null.</summary>
+        public CSharedParamDef definition(CSharedParamId id)
+        {
+            return definitions.FirstOrDefault(d => d.name == id.ToString());
+        }
+
+        /// <summary>All the definitions.</summary>
+        public IEnumerable<CSharedParamDef> all => definitions;
     }
 }
