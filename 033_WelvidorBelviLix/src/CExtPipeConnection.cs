@@ -13,6 +13,7 @@ using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.WPFAPI.Utils;
+using RelayCommand = Welvidor.WPFAPI.Utils.RelayCommand;
 using Welvidor.WPFAPI.Views.Utils;
 using Welvidor.BelviLix.Common;
 

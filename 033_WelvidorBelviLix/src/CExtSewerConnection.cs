@@ -12,6 +12,7 @@ using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Element;
 using Welvidor.WPFAPI.Utils;
+using RelayCommand = Welvidor.WPFAPI.Utils.RelayCommand;
 using Welvidor.WPFAPI.Views.Utils;
 using Autodesk.Revit.DB;
 using Welvidor;

@@ -11,6 +11,7 @@ using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Common;
 using Welvidor.RevitAPI.Element;
 using Welvidor.WPFAPI.Utils;
+using RelayCommand = Welvidor.WPFAPI.Utils.RelayCommand;
 using Welvidor.WPFAPI.Views.Utils;
 using System;
 using System.Collections.Generic;

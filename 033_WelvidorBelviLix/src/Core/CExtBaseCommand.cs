@@ -20,6 +20,9 @@ namespace Welvidor.BelviLix
 
         private protected Document m_document;
 
+        /// <summary>The BelviLix data of the command's document.</summary>
+        private protected CRevDocument m_rdocument;
+
         /// <summary>Why the command did not finish, reported to Revit when it fails.</summary>
         private protected string m_message;
 
@@ -33,6 +36,7 @@ namespace Welvidor.BelviLix
             m_uiApplication = commandData.Application;
             m_uiDocument = m_uiApplication.ActiveUIDocument;
             m_document = m_uiDocument?.Document;
+            m_rdocument = CRevDocument.get(m_document);
 
             IRevEnvironmentDemandProvider demands = environmentDemands;
             var environment = new CRevMCEnvironmentManager(m_document);
@@ -89,6 +93,7 @@ namespace Welvidor.BelviLix
             m_uiApplication = commandData.UiApplication;
             m_uiDocument = m_uiApplication.ActiveUIDocument;
             m_document = m_uiDocument?.Document;
+            m_rdocument = CRevDocument.get(m_document);
             var result = new CRevOperationResult { totalOperationCount = 1 };
             if (!Run())
             {

@@ -8,6 +8,7 @@ using Welvidor.RevitAPI.Common;
 using Welvidor.RevitAPI.Element;
 using Welvidor.WPFAPI.Views.Utils;
 using Welvidor.WPFAPI.Utils;
+using RelayCommand = Welvidor.WPFAPI.Utils.RelayCommand;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Features.Electrical;
 using Welvidor.BelviLix.GUI.Views;
