@@ -16,6 +16,8 @@ namespace Welvidor.BelviLix
     {
         private protected UIApplication m_uiApplication;
 
+        private protected Autodesk.Revit.ApplicationServices.Application m_application;
+
         private protected UIDocument m_uiDocument;
 
         private protected Document m_document;
@@ -34,6 +36,7 @@ namespace Welvidor.BelviLix
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             m_uiApplication = commandData.Application;
+            m_application = m_uiApplication.Application;
             m_uiDocument = m_uiApplication.ActiveUIDocument;
             m_document = m_uiDocument?.Document;
             m_rdocument = CRevDocument.get(m_document);
@@ -91,6 +94,7 @@ namespace Welvidor.BelviLix
         public CRevOperationResult Run(BatchCommandData commandData)
         {
             m_uiApplication = commandData.UiApplication;
+            m_application = m_uiApplication.Application;
             m_uiDocument = m_uiApplication.ActiveUIDocument;
             m_document = m_uiDocument?.Document;
             m_rdocument = CRevDocument.get(m_document);
