@@ -16,9 +16,14 @@ namespace Welvidor.BelviLix
     {
         private protected UIApplication m_uiApplication;
 
+        private protected Autodesk.Revit.ApplicationServices.Application m_application;
+
         private protected UIDocument m_uiDocument;
 
         private protected Document m_document;
+
+        /// <summary>The BelviLix data of the command's document.</summary>
+        private protected CRevDocument m_rdocument;
 
         /// <summary>Why the command did not finish, reported to Revit when it fails.</summary>
         private protected string m_message;
@@ -31,8 +36,10 @@ namespace Welvidor.BelviLix
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             m_uiApplication = commandData.Application;
+            m_application = m_uiApplication.Application;
             m_uiDocument = m_uiApplication.ActiveUIDocument;
             m_document = m_uiDocument?.Document;
+            m_rdocument = CRevDocument.get(m_document);
 
             IRevEnvironmentDemandProvider demands = environmentDemands;
             var environment = new CRevMCEnvironmentManager(m_document);
@@ -87,8 +94,10 @@ namespace Welvidor.BelviLix
         public CRevOperationResult Run(BatchCommandData commandData)
         {
             m_uiApplication = commandData.UiApplication;
+            m_application = m_uiApplication.Application;
             m_uiDocument = m_uiApplication.ActiveUIDocument;
             m_document = m_uiDocument?.Document;
+            m_rdocument = CRevDocument.get(m_document);
             var result = new CRevOperationResult { totalOperationCount = 1 };
             if (!Run())
             {
