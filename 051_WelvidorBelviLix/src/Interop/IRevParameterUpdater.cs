@@ -1,9 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-
+// BelviLix element and calculation layer (Welvidor.BelviLix): one kind of parameter update run on elements (area, elevation, insulation, codes, ...). Its implementers' members are called by no code here, so it names none.
 namespace Welvidor.BelviLix
 {
     public interface IRevParameterUpdater

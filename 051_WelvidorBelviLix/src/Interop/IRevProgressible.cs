@@ -1,9 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-
+// BelviLix element and calculation layer (Welvidor.BelviLix): a task that reports its progress by events. No code here subscribes to them, so it names none.
 namespace Welvidor.BelviLix
 {
     public interface IRevProgressible
