@@ -1,12 +1,50 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
+// BelviLix element and calculation layer (Welvidor.BelviLix): an MEP system of the model, and the elements that belong to the system of an element.
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Interop.Calculation;
 
 namespace Welvidor.BelviLix
 {
     public class CRevSystem
     {
+        private CRevSystem(MEPSystem system)
+        {
+            this.system = system;
+        }
+
+        public static CRevSystem create(MEPSystem system) => system == null ? null : new CRevSystem(system);
+
+        public MEPSystem system { get; }
+
+        public MEPSystemType mepSystemType => system.GetSystemType();
+
+        /// <summary>Puts the connector (and its element) into the system.</summary>
+        public void add(CRevConnector connector)
+        {
+            var set = new ConnectorSet();
+            set.Insert(connector.connector);
+            system.Add(set);
+        }
+
+        /// <summary>
+        /// The elements joined to the start element in the domain that belong to its system (the
+        /// system of its first connector in the domain that has one; fittings without a system of
+        /// their own go with it); null when the element has no system there.
+        /// </summary>
+        public static List<Element> elementsBySystem(Element start, Domain domain, ref MEPSystem system) => elementsBySystem(start, new List<Domain> { domain }, ref system);
+
+        public static List<Element> elementsBySystem(Element start, List<Domain> domains, ref MEPSystem system)
+        {
+            if (start == null) return null;
+            var found = new CRevElement(start).endConnectors.FirstOrDefault(c => domains.Contains(c.connector.Domain) && c.system != null)?.system;
+            if (found == null) return null;
+            system = found;
+            var id = found.Id.Value;
+            var network = new CRevNetWorkBuilderNew().buildNetwork(new CRevElement(start), domains);
+            return network.revElements
+                .Where(e => e.endConnectors.Where(c => domains.Contains(c.connector.Domain)).All(c => c.system == null || c.system.Id.Value == id))
+                .Select(e => e.element).ToList();
+        }
     }
 }
