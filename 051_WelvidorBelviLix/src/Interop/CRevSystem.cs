@@ -29,8 +29,8 @@ namespace Welvidor.BelviLix
 
         /// <summary>
         /// The elements joined to the start element in the domain that belong to its system (the
-        /// system of its first connector in the domain that has one; fittings without a system of
-        /// their own go with it); null when the element has no system there.
+        /// system of its first connector in the domain that has one; elements with a connector in it,
+        /// and fittings without a system of their own); null when the element has no system there.
         /// </summary>
         public static List<Element> elementsBySystem(Element start, Domain domain, ref MEPSystem system) => elementsBySystem(start, new List<Domain> { domain }, ref system);
 
@@ -43,7 +43,11 @@ namespace Welvidor.BelviLix
             var id = found.Id.Value;
             var network = new CRevNetWorkBuilderNew().buildNetwork(new CRevElement(start), domains);
             return network.revElements
-                .Where(e => e.endConnectors.Where(c => domains.Contains(c.connector.Domain)).All(c => c.system == null || c.system.Id.Value == id))
+                .Where(e =>
+                {
+                    var connectors = e.endConnectors.Where(c => domains.Contains(c.connector.Domain)).ToList();
+                    return connectors.Any(c => c.system?.Id.Value == id) || connectors.All(c => c.system == null);
+                })
                 .Select(e => e.element).ToList();
         }
     }
