@@ -52,11 +52,13 @@ namespace Welvidor.BelviLix
 
         public bool isRound() => connector.Shape == ConnectorProfileType.Round;
 
+        /// <summary>The primary connector: the element's first one (connector ids start at 1).</summary>
         public bool isPrimary() => connector.Id == 1;
 
         public bool isConnected => connector.IsConnected;
 
-        public bool isOppositeDirection(XYZ other) => direction.Normalize().DotProduct(other.Normalize()) < -1 + 1e-9;
+        /// <summary>Whether the direction points the other way (within 0.1°).</summary>
+        public bool isOppositeDirection(XYZ other) => CRevGeomUtils.isOpposite(direction, other, 0.1);
 
         /// <summary>Two connectors are similar when they have the same shape and size.</summary>
         public bool isSimilar(CRevConnector other)
