@@ -6,7 +6,6 @@ public struct CPrjProduct
 {
     public enum productParameterFlag
     {
-        none = 0,
     }
 
     /// <summary>

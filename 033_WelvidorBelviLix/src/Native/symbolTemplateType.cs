@@ -1,5 +1,4 @@
 // Layout of the BelviLix native core's symbolTemplateType (C++/CLI): the template a symbol command starts its new symbol from.
 public enum symbolTemplateType
 {
-    stNone = 0,
 }

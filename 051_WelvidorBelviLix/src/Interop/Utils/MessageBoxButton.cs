@@ -8,6 +8,5 @@ namespace Welvidor.BelviLix.Interop.Utils
 {
     public enum MessageBoxButton
     {
-        None = 0,
     }
 }

@@ -8,6 +8,5 @@ namespace Welvidor.BelviLix.Interop.Utils
 {
     public enum MessageBoxImage
     {
-        None = 0,
     }
 }
