@@ -18,8 +18,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using MConfigurationRevit = Welvidor.BelviLix.ViewModels.MConfigurationRevit;
-using MessageBoxButton = Welvidor.BelviLix.Interop.Utils.MessageBoxButton;
-using MessageBoxImage = Welvidor.BelviLix.Interop.Utils.MessageBoxImage;
 
 namespace Welvidor.BelviLix.Features.Ventilation
 {
