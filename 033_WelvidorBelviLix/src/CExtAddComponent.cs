@@ -3,17 +3,13 @@ using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.GUI;
 using Welvidor.BelviLix.GUI.Views;
-using Welvidor.BelviLix.Resources;
-using Welvidor.BelviLix.Selection;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Common;
 using Welvidor.RevitCommonUtils;
-using Welvidor.RevitCommonUtils.Transaction;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
-using CQpd;
 
 namespace Welvidor.BelviLix;
 

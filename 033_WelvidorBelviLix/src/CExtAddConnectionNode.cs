@@ -6,11 +6,7 @@ namespace Welvidor.BelviLix
     using Autodesk.Revit.DB.Plumbing;
     using Welvidor;
     using Welvidor.BelviLix.Command;
-    using Welvidor.BelviLix.Interop.Diagnostics;
-    using Welvidor.Progless.Utils;
     using Welvidor.RevitAPI.Element;
-    using Welvidor.RevitAPI.Enum;
-    using Welvidor.Win;
     using System;
 
     /// <summary>

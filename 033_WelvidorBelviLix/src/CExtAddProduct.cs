@@ -1,17 +1,14 @@
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.GUI;
-using Welvidor.BelviLix.Resources;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Common;
 using Welvidor.RevitCommonUtils;
-using Welvidor.RevitCommonUtils.Transaction;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows;
-using CQpd;
 
 namespace Welvidor.BelviLix;
 
@@ -19,7 +16,7 @@ namespace Welvidor.BelviLix;
 /// Base for commands that place a product: a subclass picks it, supplies installation data and may
 /// override the install, family and visibility steps.
 /// </summary>
-public abstract class CExtAddProduct : CExtBaseCommand
+public abstract partial class CExtAddProduct : CExtBaseCommand
 {
 	/// <summary>
 	/// Maps a part class id to true for project installation or false otherwise; an id with no

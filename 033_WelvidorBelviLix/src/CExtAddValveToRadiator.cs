@@ -1,13 +1,7 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using MCREV_Hvac;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
-using Welvidor.BelviLix.Core;
-using Welvidor.BelviLix.Features.ValueConverterEngines;
-using Welvidor.BelviLix.Options;
-using Welvidor.BelviLix.ResourceManager;
-using Welvidor.BelviLix.Validation;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI;
 using Welvidor.RevitCommonUtils;

@@ -1,16 +1,10 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using MCREV_Interop;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
-using Welvidor.BelviLix.Core;
-using Welvidor.BelviLix.Options;
-using Welvidor.BelviLix.ResourceManager;
-using Welvidor.BelviLix.Validation;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitCommonUtils;
-using Welvidor.RevitCommonUtils.Core;
 using Welvidor.WPFAPI;
 using System;
 using System.Windows;

@@ -4,14 +4,10 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.ResourceManager;
-using Welvidor.BelviLix.Core;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.BelviLix.Options;
 using Welvidor.WPFAPI;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Element;
-using Welvidor.BelviLix.Interoperations;
 using Welvidor.BelviLix.Common;
 
 namespace Welvidor.BelviLix

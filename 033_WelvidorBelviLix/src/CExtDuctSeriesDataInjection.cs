@@ -1,7 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.ResourceManager;
 using Welvidor.BelviLix.ViewModels;
 
 namespace Welvidor.BelviLix
@@ -15,7 +14,7 @@ namespace Welvidor.BelviLix
     [ARevDatasetDemand(true)]
     [Autodesk.Revit.Attributes.Journaling(Autodesk.Revit.Attributes.JournalingMode.NoCommandData)]
     [CommandId(CommandId.CmdIdDuctSeriesUpdate)]
-    public class CExtDuctSeriesDataInjection : CExtDataInjection
+    public partial class CExtDuctSeriesDataInjection : CExtDataInjection
     {
         /// <summary>
         /// Localized name of the transaction, as shown in the undo list.

@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
 
-using Welvidor.BelviLix.RevitLog;
 using Welvidor.BelviLix.Common;
 using Welvidor;
 using Welvidor.RevitCommonUtils;
@@ -17,7 +16,7 @@ namespace Welvidor.BelviLix
   [Transaction(TransactionMode.Manual)]
   [Journaling(JournalingMode.NoCommandData)]
   [ARevIgnoreViewChecking(true)] 
-  public class CExtInstallDalneNexMngr : IExternalCommand
+  public partial class CExtInstallDalneNexMngr : IExternalCommand
   {
   }
 }

@@ -3,8 +3,6 @@ using Autodesk.Revit;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Welvidor;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.RevitLog;
 using Welvidor.BelviLix.Command;
 
 using System.Windows.Forms;
@@ -17,7 +15,7 @@ namespace Welvidor.BelviLix
   [Transaction(TransactionMode.Manual)]
   [Journaling(JournalingMode.NoCommandData)]
   [CommandId(CommandId.LicenseManagement)]
-  public class CExtLicenseManagement : IExternalCommand, IRevitCommand
+  public partial class CExtLicenseManagement : IExternalCommand, IRevitCommand
   {
 
     unsafe public virtual bool Run()

@@ -2,9 +2,6 @@ using Autodesk.Revit;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Welvidor;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.Common.Log;
-using Welvidor.BelviLix.RevitLog;
 using Welvidor.BelviLix.Command;
 
 
@@ -17,7 +14,7 @@ namespace Welvidor.BelviLix
   [Journaling(JournalingMode.NoCommandData)]
   [Transaction(TransactionMode.Manual)]
   [CommandId(CommandId.OnlineHelpBelviLix)]
-  public class CExtOnlineHelpBelviLix : IExternalCommand, IRevitCommand
+  public partial class CExtOnlineHelpBelviLix : IExternalCommand, IRevitCommand
   {
   }
 }

@@ -8,12 +8,12 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using MCPARTS;
 
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.WPFAPI.Utils;
+using RelayCommand = Welvidor.WPFAPI.Utils.RelayCommand;
 using Welvidor.WPFAPI.Views.Utils;
 using Welvidor.BelviLix.Common;
 

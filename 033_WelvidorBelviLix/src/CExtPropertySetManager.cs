@@ -2,13 +2,8 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.ResourceManager;
-using Welvidor.BelviLix.Core;
-using Welvidor.BelviLix.Validation;
-using Welvidor.BelviLix.Options;
 using Welvidor.WPFAPI;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.BelviLix.Interoperations;
 using Welvidor.BelviLix.Common;
 using Welvidor.RevitAPI;
 

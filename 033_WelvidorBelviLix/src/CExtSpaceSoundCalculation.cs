@@ -3,16 +3,12 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.ResourceManager;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.RevitCommonUtils.Core;
-using Welvidor.BelviLix.Features.ValueConverterEngines;
 using Welvidor.RevitCommonUtils;
 using System.Windows;
-using MCREV_Common;
 
 namespace Welvidor.BelviLix
 {

@@ -1,6 +1,7 @@
 #if (INTEROP)
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.Common.Data;
 using Welvidor.BelviLix.Common.Data.Serialization;
@@ -10,6 +11,7 @@ using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Common;
 using Welvidor.RevitAPI.Element;
 using Welvidor.WPFAPI.Utils;
+using RelayCommand = Welvidor.WPFAPI.Utils.RelayCommand;
 using Welvidor.WPFAPI.Views.Utils;
 using System;
 using System.Collections.Generic;

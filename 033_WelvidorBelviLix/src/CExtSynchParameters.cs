@@ -2,12 +2,10 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
-using Welvidor.BelviLix.Maintenance;
 using Welvidor;
 using Welvidor.BelviLix.ViewModels;
 using System.Windows.Controls;
 using System.Windows;
-using Welvidor.BelviLix.Windows;
 using Microsoft.Win32;
 using System.Xml.Serialization;
 using System.Resources;
@@ -40,7 +38,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Always reports success; the outcome of run is not checked.
     /// </summary>
-    protected override bool performCommandTasks()
+    private protected override bool performCommandTasks()
     {
       CRevSynchParameters synchParameters = new CRevSynchParameters(m_uiDocument);
       synchParameters.run();

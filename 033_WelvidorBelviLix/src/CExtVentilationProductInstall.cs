@@ -2,8 +2,6 @@ using Autodesk.Revit.Attributes;
 using Welvidor.BelviLix.Command;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Welvidor.BelviLix.Maintenance;
-using Welvidor.BelviLix.UnitsLibrary;
 
 namespace Welvidor.BelviLix
 {
@@ -32,7 +30,7 @@ namespace Welvidor.BelviLix
     [ARevVirtualDbContentId(VirtualDataContentId.cdc_Common)]
     [ARevPropertyArray(PropertyArrayId.pai_ProductProducts, PropertyArrayId.pai_ProductClasses)]
 
-    public class CExtVentilationProductInstall : CExtProductInstall
+    public partial class CExtVentilationProductInstall : CExtProductInstall
     {
       public CExtVentilationProductInstall() { }
     }
@@ -45,7 +43,7 @@ namespace Welvidor.BelviLix
     [ARevVirtualDbContentId(VirtualDataContentId.cdc_Common)]
     [ARevPropertyArray(PropertyArrayId.pai_ProductProducts, PropertyArrayId.pai_ProductClasses)]
 
-    public class CExtPipingProductInstall : CExtProductInstall
+    public partial class CExtPipingProductInstall : CExtProductInstall
     {
       public CExtPipingProductInstall() { }
     }
@@ -62,7 +60,7 @@ namespace Welvidor.BelviLix
     [ARevVirtualDbContentId(VirtualDataContentId.cdc_Common)]
     [ARevPropertyArray(PropertyArrayId.pai_ProductProducts, PropertyArrayId.pai_ProductClasses)]
 
-    public class CExtElectricalProductInstall : CExtProductInstall
+    public partial class CExtElectricalProductInstall : CExtProductInstall
     {
       public CExtElectricalProductInstall() { }
     }

@@ -2,9 +2,6 @@ using Autodesk.Revit;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Welvidor;
-using Welvidor.BelviLix.Log;
-using Welvidor.BelviLix.Common.Log;
-using Welvidor.BelviLix.RevitLog;
 using Welvidor.BelviLix.Command;
 
 
@@ -16,7 +13,7 @@ namespace Welvidor.BelviLix
   [Journaling(JournalingMode.NoCommandData)]
   [Transaction(TransactionMode.Manual)]
   [CommandId(CommandId.WhatsNewBelviLix)]
-  public class CExtWhatsNewBelviLix : IExternalCommand, IRevitCommand
+  public partial class CExtWhatsNewBelviLix : IExternalCommand, IRevitCommand
   {
   }
 }

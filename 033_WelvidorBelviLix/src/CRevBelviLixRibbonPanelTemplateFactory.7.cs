@@ -2,7 +2,6 @@ using Autodesk.Revit.UI;
 using QuateZo;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Install;
-using Welvidor.BelviLix.Schematics;
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB.ExtensibleStorage;
@@ -18,7 +17,6 @@ using System.Windows.Media;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Windows.Controls;
-using MCRevitUtils;
 
 namespace Welvidor.BelviLix
 {

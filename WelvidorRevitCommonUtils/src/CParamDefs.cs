@@ -35,6 +35,13 @@ namespace Welvidor.RevitCommonUtils
             registered = definitions;
         }
 
+        /// <summary>The system type classification parameters.</summary>
+        public static CSharedParamId MCclassification => CSharedParamId.MCclassification;
+        public static CSharedParamId MCclass => CSharedParamId.MCclass;
+        public static CSharedParamId MCtype => CSharedParamId.MCtype;
+        public static CSharedParamId MCtypeCode => CSharedParamId.MCtypeCode;
+        public static CSharedParamId MCtypeAbbr => CSharedParamId.MCtypeAbbr;
+
         private static CParamDefs registered;
 
         /// <summary>
@@ -49,5 +56,20 @@ namespace Welvidor.RevitCommonUtils
         {
             return definitions.FirstOrDefault(d => d.guid == guid);
         }
+
+        /// <summary>The definition named as the family parameter id, or null.</summary>
+        public CSharedParamDef definition(CParamId id)
+        {
+            return definitions.FirstOrDefault(d => d.name == id.ToString());
+        }
+
+        /// <summary>The definition named as the shared parameter id, or null.</summary>
+        public CSharedParamDef definition(CSharedParamId id)
+        {
+            return definitions.FirstOrDefault(d => d.name == id.ToString());
+        }
+
+        /// <summary>All the definitions.</summary>
+        public IEnumerable<CSharedParamDef> all => definitions;
     }
 }

@@ -8,6 +8,20 @@ namespace Welvidor.RevitCommonUtils
         AI_partClassID,
         BELVILIX_PRODUCT_CLASSID,
         PCMCQpdPartTypesCommon_PCMCQpdPartType_KeyInDescriptor_Int,
-        IgsPartClassId
+        IgsPartClassId,
+        BasePoint,
+        ClassParameter,
+        DBMbelviLixObjectType,
+        DBMbelviLixPlugInVersion,
+        DBRconnectionAngle,
+        DBRconnectionHeightFromFloor,
+        DBRconnectionProtocolText,
+        DBRconnectionRadialAngle,
+        DBRgenericModelModelsInPart,
+        DBRtypeArticleNumber,
+        DBRtypeQuotePrice,
+        DBRtypeVolumePricing,
+        PartType,
+        kPartClass
     }
 }

@@ -3,14 +3,12 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using Welvidor.Electrical;
 using Welvidor.BelviLix.Common.Data.Serialization;
 using Welvidor.BelviLix.Features.Common;
 using Welvidor.BelviLix.Features.Common.BranchTools;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.BelviLix.ViewModels.Generic;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitCommonUtils;
 using Welvidor.WPFAPI.Views.Utils;
@@ -19,11 +17,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using static Welvidor.BelviLix.Common.Data.Serialization.CRevLinkedElement;
-using static Welvidor.RevitCommonUtils.CRevElement;
 using MConfigurationRevit = Welvidor.BelviLix.ViewModels.MConfigurationRevit;
-using MessageBoxButton = Welvidor.BelviLix.Interop.Utils.MessageBoxButton;
-using MessageBoxImage = Welvidor.BelviLix.Interop.Utils.MessageBoxImage;
 
 namespace Welvidor.BelviLix.Features.Ventilation
 {

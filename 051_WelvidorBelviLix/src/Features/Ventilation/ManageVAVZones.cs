@@ -8,8 +8,6 @@ using Welvidor.BelviLix.Features.Piping;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.BelviLix.ViewModels.Generic;
-using Welvidor.MagiICE_FD;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitCommonUtils.Trace;
 using System;
@@ -20,7 +18,6 @@ using Welvidor.WPFAPI.Views.Utils;
 using System.Diagnostics;
 using static Welvidor.RevitCommonUtils.CRevUICmd;
 using UIDialogManager = Welvidor.BelviLix.GUI.Views.Dialogs.UIDialogManager;
-using MTrace = Welvidor.RevitCommonUtils.Trace.MTrace;
 using System.Linq;
 using System.Windows;
 

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Command;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// The features that the commands without their own tasks run, by the command's id.
+    /// </summary>
+    public static class CRevFeatureDispatcher
+    {
+        private static readonly Dictionary<CommandId, Func<UIApplication, FeatureImplementationBase>> features = new Dictionary<CommandId, Func<UIApplication, FeatureImplementationBase>>
+        {
+            { CommandId.CableTrayFilling, uiApp => new Features.Electrical.CableTrayFilling(uiApp) },
+            { CommandId.ConnectionNodeLink, uiApp => new Features.Common.ConnectionNodeLink(uiApp, Domain.DomainHvac) },
+            { CommandId.ConnectionNodePipeLink, uiApp => new Features.Common.ConnectionNodeLink(uiApp, Domain.DomainPiping) },
+            { CommandId.ManageConnectionNodeLink, uiApp => new Features.Common.ManageConnectionNodeLink(uiApp, Domain.DomainHvac) },
+            { CommandId.ManageConnectionNodePipeLink, uiApp => new Features.Common.ManageConnectionNodeLink(uiApp, Domain.DomainPiping) },
+            { CommandId.CreateCablePacketConnection, uiApp => new Features.Electrical.CreateCablePacketConnection(uiApp) },
+            { CommandId.ShowCablePacketConnection, uiApp => new Features.Electrical.ShowCablePacketConnection(uiApp) },
+            { CommandId.ExportElectricalNetwork, uiApp => new Features.Electrical.ExportElectricalNetwork(uiApp) },
+            { CommandId.ImportElectricalNetwork, uiApp => new Features.Electrical.ImportElectricalNetwork(uiApp) },
+            { CommandId.GenericAHU, uiApp => new Features.External.GenericAHU(uiApp) },
+            { CommandId.HideConduit, uiApp => new Features.Electrical.HideConduit(uiApp) },
+            { CommandId.HideRiseArrows, uiApp => new Features.Electrical.HideRiseArrows(uiApp) },
+            { CommandId.ShowRiseArrows, uiApp => new Features.Electrical.ShowRiseArrows(uiApp) },
+            { CommandId.ManageElecConnNodes, uiApp => new Features.Electrical.ManageElecConnNodes(uiApp) },
+            { CommandId.MergeParameters, uiApp => new Features.Common.MergeParameters(uiApp) },
+            { CommandId.PartNumbering, uiApp => new Features.Common.VentilationPartNumbering(uiApp) },
+            { CommandId.ProjectWizard, uiApp => new Features.External.ProjectWizard(uiApp) },
+            { CommandId.AddBendSymbols, uiApp => new Features.Piping.AddBendSymbols(uiApp, true) },
+            { CommandId.RemoveBendSymbols, uiApp => new Features.Piping.RemoveBendSymbols(uiApp, true) },
+            { CommandId.RigidToFlexPipe, uiApp => new Features.Piping.RigidToFlexPipe(uiApp) },
+            { CommandId.SchematicRiserDiagram, uiApp => new Features.Common.RiserDiagram(uiApp) },
+            { CommandId.SchematicAlignObject, uiApp => new Features.Common.SchematicAlign(uiApp) },
+            { CommandId.SchematicMatchProperties, uiApp => new Features.Common.SchematicMatchProperties(uiApp) },
+            { CommandId.SchematicMoveObject, uiApp => new Features.Common.SchematicMove(uiApp) },
+            { CommandId.SchematicSplitObject, uiApp => new Features.Common.SchematicSplit(uiApp) },
+            { CommandId.SegmentAdjustment, uiApp => new Features.External.SegmentAdjustment(uiApp) },
+            { CommandId.SelectionArea, uiApp => new Features.Common.SelectionArea(uiApp) },
+            { CommandId.SwapConnectors, uiApp => new Features.Common.SwapConnectors(uiApp) },
+            { CommandId.UpdatePowerDataFromSpaces, uiApp => new Features.Electrical.UpdatePowerDataFromSpaces(uiApp) },
+            { CommandId.ViewManager, uiApp => new Features.External.ViewManager(uiApp) },
+            { CommandId.FireHydrantDesignAreas, uiApp => new Features.Piping.FireHydrantToDesignAreas(uiApp) },
+            { CommandId.Eklimax, uiApp => new Features.Common.EKlimaxExportHandler(uiApp) },
+            { CommandId.ManageBackBoxes, uiApp => new Features.Electrical.ManageBackBoxes(uiApp) },
+            { CommandId.ManageDataset, uiApp => new Features.Common.ManageDataset(uiApp) },
+            { CommandId.BendChanger, uiApp => new Features.Piping.BendChangerManager(uiApp) },
+            { CommandId.CopyBranch, uiApp => new Features.Common.BranchTools.CopyBranchTool(uiApp) },
+            { CommandId.EraseBranch, uiApp => new Features.Common.BranchTools.EraseBranchTool(uiApp) },
+            { CommandId.LinkSpacesToSwitchboards, uiApp => new Features.Electrical.LinkSpacesToSwitchboard(uiApp) },
+            { CommandId.UnlinkSpacesToSwitchboards, uiApp => new Features.Electrical.UnlinkSpacesFromSwitchboard(uiApp) },
+            { CommandId.PipePartNumbering, uiApp => new Features.Common.PipingPartNumbering(uiApp) },
+            { CommandId.ShowCableLayoutConnections, uiApp => new Features.Electrical.ShowCableLayoutConnection(uiApp) },
+            { CommandId.VAVZones, uiApp => new Features.Ventilation.ManageVAVZones(uiApp) },
+            { CommandId.SchematicDeleteObject, uiApp => new Features.Common.SchematicDeletion(uiApp) },
+            { CommandId.BatchExportBom, uiApp => new Features.Export.BillOfMaterialsBatchExport(uiApp) },
+        };
+
+        /// <summary>The feature of the command, or null when no feature is known for it.</summary>
+        public static FeatureImplementationBase create(CommandId id, UIApplication uiApp)
+        {
+            return features.TryGetValue(id, out var create) ? create(uiApp) : null;
+        }
+    }
+}
