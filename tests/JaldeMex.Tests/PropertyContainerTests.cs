@@ -23,7 +23,7 @@ namespace JaldeMex.Tests
         {
             var container = new CalculationEngine().GetProjectParameter(new PropertyContainerParam { Language = "en-GB", RegulationArea = "IEC" });
 
-            Assert.Equal("50", container.PropertyList.Single(p => p.Id == "ED.ATT.Frequency").Value.DefaultValue);
+            Assert.Equal("50", container.PropertyList.Single(p => p.Id == "EC.NET.ATT.Frequency").Value.DefaultValue);
         }
 
         [Fact]

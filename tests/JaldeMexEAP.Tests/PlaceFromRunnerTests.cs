@@ -17,7 +17,7 @@ namespace JaldeMexEAP.Tests
     /// The placement commands run through the AutoCAD runner on a project's diagram, with the calculation service's
     /// host answering the component defaults at the plug-in's setting (this machine).
     /// </summary>
-    public class PlaceFromRunnerTests : IClassFixture<PlaceFromRunnerTests.ServiceHost>
+    public partial class PlaceFromRunnerTests : IClassFixture<PlaceFromRunnerTests.ServiceHost>
     {
         [Fact]
         public void ASwitchboardWithOnePassiveLoadIsDrawnWithTheServiceDefaults()
@@ -60,10 +60,18 @@ namespace JaldeMexEAP.Tests
             runner.SetData("command", command);
             runner.SetData("answers", answers);
             runner.DoCallBack(RunInDomain);
-            var run = new Placement { Exit = (int)runner.GetData("exit"), Output = (string)runner.GetData("output") };
             string drawing = (string)runner.GetData("drawing");
+            var run = ReadDrawing(drawing);
+            run.Exit = (int)runner.GetData("exit");
+            run.Output = (string)runner.GetData("output");
             AppDomain.Unload(runner);
+            return run;
+        }
 
+        /// <summary>The block references of the drawing's model space, with their attributes.</summary>
+        private static Placement ReadDrawing(string drawing)
+        {
+            var run = new Placement();
             using (var db = new Database(false, true))
             {
                 db.ReadDwgFile(drawing, FileShare.Read, true, "");
