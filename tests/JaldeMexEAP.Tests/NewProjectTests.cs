@@ -30,10 +30,10 @@ namespace JaldeMexEAP.Tests
             XElement project = XDocument.Load(eap).Root;
             Assert.Equal("Plant", project.Element("ProjectDesc").Value);
             string deltaU = project.Descendants("PassiveLoadsMaxDeltaU").Single().Value;
-            Assert.NotEqual("0", deltaU);
+            Assert.Equal("5", deltaU);
             // The load placed on the project's diagram takes its voltage drop limit from the project.
             var run = ReadDrawing(Path.Combine(Path.GetDirectoryName(eap), "PSLD.dwg"));
-            Assert.Equal(deltaU, run.Blocks.Single(b => b.Name == "NetLoad").Attributes["DeltaUMax"]);
+            Assert.Equal(deltaU, run.Label("NetLoadAtt")["DeltaUMax"]);
         }
 
         private static void CreateAndPlaceInDomain()
