@@ -66,11 +66,8 @@ namespace JaldeMex.EAP.Adapter.StorageAdapter
                 epProject.title = project.ProjectName;
                 epProject.description = project.ProjectName;
 
-                LazySingleton<ELMConnector>.Instance.Connector.CreateProject(epProject);
-
-                // Reads the id back from the same object after the call, so it relies on
-                // CreateProject filling in epProject.id.
-                project.ProjectId = epProject.id;
+                // The id is the one the server gives the created project.
+                project.ProjectId = LazySingleton<ELMConnector>.Instance.Connector.CreateProject(epProject).id;
             }
             catch
             {

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using JaldeMex.EAP.Plugin.ViewModels;
 
 namespace JaldeMex.EAP.Plugin.Views
 {
@@ -8,6 +9,14 @@ namespace JaldeMex.EAP.Plugin.Views
         public OpenPLMProjectView()
         {
             InitializeComponent();
+            // The window closes once its view model has opened the project.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is OpenPLMProjectViewModel viewModel)
+                {
+                    viewModel.ProjectOpened += Close;
+                }
+            };
         }
     }
 }
