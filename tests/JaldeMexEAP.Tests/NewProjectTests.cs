@@ -1,7 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Xml.Linq;
+using CloudServices;
+using JaldeMex.EAP.Adapter;
+using JaldeMex.EAP.Adapter.StorageAdapter;
+using JaldeMex.EAP.Plugin;
+using JaldeMex.EAP.Plugin.Helpers;
 using JaldeMex.EAP.Plugin.Ribbon;
 using JaldeMex.EAP.Plugin.Ribbon.Project;
 using JaldeMex.EAP.Plugin.ViewModels;
@@ -64,6 +71,102 @@ namespace JaldeMexEAP.Tests
             }
             domain.SetData("output", output.ToString());
             domain.SetData("eap", ProjectHelper.Instance.FullFileName);
+        }
+
+        [Fact]
+        public void AProjectMadeInPlmComesDownFromItsPlmProjectInAnotherSession()
+        {
+            var store = new CloudStore();
+            store.AddUser("alice", "secret");
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var server = new CloudServer(port, store))
+            {
+                server.Start();
+                // The PLM folder is the user's own: the project gets a name of its own, and its files go afterwards.
+                string name = "P" + Path.GetRandomFileName().Replace(".", "");
+                string eap = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PLM", name + ".eap");
+                bool hadFolder = Directory.Exists(Path.GetDirectoryName(eap));
+                try
+                {
+                    var made = InPlmSession(CreateInPlm, server.BaseUrl, name);
+                    Assert.True(made.Eap == eap && File.Exists(eap), made.Output);
+                    Assert.False(string.IsNullOrEmpty(made.ProjectId));
+                    File.Delete(eap);
+
+                    // Another session, where the project is not on this machine: the project file comes down from the PLM
+                    // project; then ProjectHelper.Open, whose version alert is a WPF window, can't be compiled here.
+                    var opened = InPlmSession(OpenFromPlm, server.BaseUrl, name);
+                    Assert.True(File.Exists(eap), opened.Output);
+                    Assert.StartsWith("Open project failed" + Environment.NewLine + "Could not load file or assembly 'PresentationFramework", opened.Output);
+                }
+                finally
+                {
+                    File.Delete(eap);
+                    File.Delete(Path.Combine(Path.GetDirectoryName(eap), name + "SLD.dwg"));
+                    if (!hadFolder) Directory.Delete(Path.GetDirectoryName(eap));
+                }
+            }
+        }
+
+        /// <summary>The user has chosen PLM storage and signed in (the login window's part); the windows' view models do the rest.</summary>
+        private static (string Output, string Eap, string ProjectId) InPlmSession(CrossAppDomainDelegate step, string plm, string name)
+        {
+            AppDomain session = AppDomain.CreateDomain("session", null, AppDomain.CurrentDomain.SetupInformation);
+            session.SetData("plm", plm);
+            session.SetData("name", name);
+            session.DoCallBack(step);
+            var run = ((string)session.GetData("output"), (string)session.GetData("eap"), (string)session.GetData("projectId"));
+            AppDomain.Unload(session);
+            return run;
+        }
+
+        private static void InPlmSession(Action job)
+        {
+            AppDomain domain = AppDomain.CurrentDomain;
+            string plm = (string)domain.GetData("plm");
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                LazySingleton<EAPSettings>.Instance.AdapterType = AdapterEnumeration.PLM;
+                ((IStorageProjectExplorer)PluginManager.Instance.AdapterManager.StorageAdapter).ELMLogin("alice", "secret", plm + "/plm/", plm + "/ims/token");
+                job();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            domain.SetData("output", output.ToString());
+            domain.SetData("eap", ProjectHelper.Instance.FullFileName);
+            domain.SetData("projectId", ProjectHelper.Instance.ElmProject?.ProjectId);
+        }
+
+        private static void CreateInPlm()
+        {
+            InPlmSession(() =>
+            {
+                var window = new SaveToPLMViewModel { ElmProjectName = "Site", ProjectName = (string)AppDomain.CurrentDomain.GetData("name"), ProjectDescription = "Plant" };
+                window.CreateCommand.Execute(null);
+            });
+        }
+
+        private static void OpenFromPlm()
+        {
+            InPlmSession(() =>
+            {
+                var window = new OpenPLMProjectViewModel();
+                window.SelectedProject = window.ElmProjects.Single(p => p.ProjectName == "Site");
+                Assert.Equal(new[] { AppDomain.CurrentDomain.GetData("name") + ".eap" }, window.ProjectFileNames);
+                window.OpenCommand.Execute(null);
+            });
         }
     }
 }
