@@ -5,11 +5,8 @@ using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.DB.Mechanical;
-using Welvidor.Revit;
 using Welvidor.RevitAPI.Element;
 using BrabeRex;
-using BelviLixPluginsSH.CommonData;
-using BelviLixPlugins.Revit.SH.Common;
 using Autodesk.Revit.DB.Fabrication;
 
 namespace DrareRex
@@ -50,6 +47,15 @@ namespace DrareRex
             // Only RevitLinkInstance is allowed; the stored data and caches are not read here.
             return element.GetType() == typeof(RevitLinkInstance);
 
+        }
+
+        /// <summary>A service inside a loaded link that a support can stand on.</summary>
+        public virtual bool AllowReference(Reference refer, XYZ point)
+        {
+            RevitLinkInstance link = m_curDoc.GetElement(refer.ElementId) as RevitLinkInstance;
+            Document linkDoc = link == null ? null : link.GetLinkDocument();
+            Element element = linkDoc == null ? null : linkDoc.GetElement(refer.LinkedElementId);
+            return element != null && SHRevitCommon.IsSHValidMepType(element);
         }
     }
 

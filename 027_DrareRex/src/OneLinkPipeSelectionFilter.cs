@@ -5,11 +5,8 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI.Selection;
-using Welvidor.Revit;
 using Welvidor.RevitAPI.Element;
 using BrabeRex;
-using BelviLixPluginsSH.CommonData;
-using BelviLixPlugins.Revit.SH.Common;
 
 namespace DrareRex
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using BrabeRex;
-using BelviLixPluginsSHDesigner;
 using AlveVia;
 using Welvidor.RevitAPI.Element;
 using Plane = BrabeRex.Plane;

@@ -6,7 +6,6 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using Welvidor.RevitAPI.Element;
-using BelviLixPluginsSHUI;
 using System;
 using System.Windows.Interop;
 using System.Windows;
@@ -52,7 +51,7 @@ namespace DrareRex
             m_pipedataEnd = null;
         }
 
-        private bool RunSelectedPipeCommand(MEPSystem sysType, int iSelectedWay)
+        private bool RunSelectedPipeCommand(BrabeRex.MEPSystem sysType, int iSelectedWay)
         {
             return RevitMEPNetSelection.RunSelectedPipeCommand(sysType, m_document, iSelectedWay);
         }

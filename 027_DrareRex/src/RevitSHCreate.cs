@@ -4,9 +4,6 @@ using System.Linq;
 using System.Xml.XPath;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using BelviLixInteraction;
-using BelviLixUtil;
-using BelviLixUtil.Project;
 using BrabeRex;
 
 using Autodesk.Revit.UI;

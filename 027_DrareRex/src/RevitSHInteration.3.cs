@@ -6,7 +6,6 @@ using Autodesk.Revit.UI;
 using System.Windows.Forms;
 using AlveVia;
 using BrabeRex;
-using BelviLixPluginsBelviLixUtil;
 using Autodesk.Revit.Exceptions;
 using System.IO;
 using Welvidor.RevitAPI;

@@ -5,7 +5,6 @@ using System.Text;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using AlveVia;
-using BelviLixPluginsBelviLixUtil;
 using BrabeRex;
 using System.Diagnostics;
 using System.Resources;
@@ -15,7 +14,6 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
 using System.Windows.Forms;
-using BelviLixPluginsUIClinetNotifier;
 
 namespace DrareRex
 {

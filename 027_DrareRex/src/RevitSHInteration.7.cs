@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using WelvidorRevitAPI.Element;
 using Welvidor.RevitAPI.Geometry;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -9,9 +8,7 @@ using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB.Structure;
 using AlveVia;
 using BrabeRex;
-using BelviLixPluginsSHUtilities;
 using System.Runtime.InteropServices;
-using BelviLixUtilities;
 using System.Diagnostics;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;

@@ -1,5 +1,4 @@
 using System;
-using RevitExchanger;
 using Autodesk.Revit.DB;
 
 

@@ -19,9 +19,7 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.Attributes;
-using UIFramework.Controls;
 using UIFrameworkServices;
-using WelvidorRevitCommandId;
 
 namespace DrareRex
 {

@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
-using BelviLixUtilitys;
 
 namespace DrareRex
 {

@@ -9,7 +9,6 @@ using ObjectType = Autodesk.Revit.UI.Selection.ObjectType;
 using Autodesk.Revit.Exceptions;
 using OperationCanceledException = Autodesk.Revit.Exceptions.OperationCanceledException;
 
-using DrareRex.Internal;
 
 namespace DrareRex
 {

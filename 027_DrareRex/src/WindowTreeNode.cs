@@ -7,7 +7,6 @@ using Autodesk.Revit.UI.Selection;
 using BrabeRex;
 using AlveVia;
 using Welvidor.RevitAPI.Element;
-using Welvidor.RevitAPI.Family;
 using Welvidor.RevitAPI.Unit;
 using System;
 using System.Collections.Generic;
