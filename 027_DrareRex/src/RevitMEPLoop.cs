@@ -1,6 +1,7 @@
 using Autodesk.Revit.DB;
 using System.Collections.Generic;
 using BrabeRex;
+using MEPSystem = BrabeRex.MEPSystem;
 using ZalveZo;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;

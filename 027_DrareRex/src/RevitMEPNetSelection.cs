@@ -17,6 +17,7 @@ using System.Timers;
 using System.Windows.Forms;
 using ElementType=Autodesk.Revit.DB.ElementType;
 using UIFrameworkServices;
+using Plane = Autodesk.Revit.DB.Plane;
 
 namespace DrareRex
 {

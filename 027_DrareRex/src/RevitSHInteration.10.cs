@@ -5,6 +5,7 @@ using System.Resources;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
+using Welvidor.RevitAPI.Element;
 using BrabeRex;
 using AlveVia;
 

@@ -26,7 +26,7 @@ namespace DrareRex
 	/// <summary>
 	/// 提供选择特定对象的方法
 	/// </summary>
-	public class SHPickObjects
+	public partial class SHPickObjects
 	{
         /// <summary>
         /// 标识是否在TransactionEnd中使用撤销
