@@ -5,6 +5,11 @@ using System.Runtime.InteropServices;
 public struct CGmPoint
 {
     public double x, y, z;
+
+    public CGmPoint(double x, double y, double z)
+    {
+        this.x = x; this.y = y; this.z = z;
+    }
 }
 
 /// <summary>Native layout of the kernel's vector (three doubles).</summary>
@@ -12,4 +17,9 @@ public struct CGmPoint
 public struct CGmVector
 {
     public double x, y, z;
+
+    public CGmVector(double x, double y, double z)
+    {
+        this.x = x; this.y = y; this.z = z;
+    }
 }

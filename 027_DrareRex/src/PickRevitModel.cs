@@ -533,7 +533,7 @@ namespace DrareRex
             bool flag;
             // Instances of category -2000100 are always treated as columns. Other categories need
             // StructuralType.Column.
-            if (ElemId.GetCategoryValue(column.Category.Id) != -2000100)
+            if ((long)ElemId.GetCategoryValue(column.Category.Id) != -2000100)
             {
                 flag = column.StructuralType == StructuralType.Column;
             }

@@ -65,7 +65,7 @@ namespace DrareRex
                     // A family with a matching name but outside Mechanical Equipment is skipped so
                     // that a default family is replaced. Family still keeps that family when no
                     // other match follows.
-                    if (Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(family.FamilyCategory.Id) != (int)BuiltInCategory.OST_MechanicalEquipment)//替代默认族。
+                    if ((int)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(family.FamilyCategory.Id) != (int)BuiltInCategory.OST_MechanicalEquipment)//替代默认族。
                         continue;
 
                     foreach (var sId in family.GetFamilySymbolIds())
@@ -179,7 +179,7 @@ namespace DrareRex
                 }
             }
             // Types are activated only on Revit 2016 and later; both branches return true.
-            if (AlveVia.SHInteractionManager.GetInstance().RevitVer >= 2016)
+            if ((int)AlveVia.SHInteractionManager.GetInstance().RevitVer >= 2016)
             {
                 //激活构件
                 foreach (var sId in soleSymbol.GetFamilySymbolIds())
@@ -225,7 +225,7 @@ namespace DrareRex
                 if (f.Name == pluginFamilyID)
                 {
                     family = f as Family;
-                    if (Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(family.FamilyCategory.Id) != (int)BuiltInCategory.OST_MechanicalEquipment)//替代默认族。
+                    if ((int)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(family.FamilyCategory.Id) != (int)BuiltInCategory.OST_MechanicalEquipment)//替代默认族。
                         continue;
                     isFamilyExisted = true;
                     break;

@@ -98,7 +98,8 @@ namespace DrareRex
 
                     if (mep != null)
                     {
-                        shInstance.InstancePlacement.Location = center;
+                        Placement placement = shInstance.InstancePlacement;
+                        placement.Location = center;
                         Vector3D normal = shInstance.InstancePlacement.AxisX;
                         XYZ vecX = ConvertUtility.ConvertXYZ(ref normal); 
                         Vector3D normal2 = shInstance.InstancePlacement.AxisY;
@@ -119,10 +120,11 @@ namespace DrareRex
                             vecX = transform1.OfVector(vecX);
                             VecY = transform1.OfVector(VecY);
                             Vector3D xv = new Vector3D(vecX.X, vecX.Y, vecX.Z);
-                            shInstance.InstancePlacement.AxisX = xv;
+                            placement.AxisX = xv;
                             Vector3D yv = new Vector3D(VecY.X, VecY.Y, VecY.Z);
-                            shInstance.InstancePlacement.AxisY = yv;
+                            placement.AxisY = yv;
                         }
+                        shInstance.InstancePlacement = placement;
                     }
                 }
             }

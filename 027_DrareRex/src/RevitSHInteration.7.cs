@@ -183,7 +183,7 @@ namespace DrareRex
                     family = (Family)enumerator.Current;
                     // Only families in this one category are considered; every other category is
                     // skipped before the component check.
-                    if (Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(family.FamilyCategory.Id) != -2001140L)
+                    if ((long)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(family.FamilyCategory.Id) != -2001140L)
                     {
                         continue;
                     }

@@ -18,7 +18,7 @@ namespace DrareRex
             if (null == s_inst)
                 return false;
 
-            if (s_inst.Category.Id.GetCategoryValue() != (long)BuiltInCategory.OST_MechanicalEquipment)
+            if ((long)s_inst.Category.Id.GetCategoryValue() != (long)BuiltInCategory.OST_MechanicalEquipment)
                 return false;
 
             Schema schema = RevitSchemaUtility.getSHInstanceSchema();
@@ -40,7 +40,7 @@ namespace DrareRex
             if (null == sf)
                 return false;
 
-            if (sf.FamilyCategory.Id.GetCategoryValue() != (long)BuiltInCategory.OST_MechanicalEquipment)
+            if ((long)sf.FamilyCategory.Id.GetCategoryValue() != (long)BuiltInCategory.OST_MechanicalEquipment)
                 return false;
 
             Schema schema = RevitSchemaUtility.getSHFamilySchema();

@@ -21,6 +21,11 @@ namespace BrabeRex
 			Z = z;
 		}
 
+		public void set(double x, double y, double z)
+		{
+			SetValues(x, y, z);
+		}
+
 		public void SetValues(double x, double y, double z)
 		{
 			X = x;
@@ -105,6 +110,14 @@ namespace BrabeRex
 		private Vector3D m_AxisX;
 		private Vector3D m_AxisY;
 		private bool m_isLeftHandCoordinate;
+
+		public Placement(ref Point3D location, ref Vector3D axisX, ref Vector3D axisY)
+		{
+			m_loaction = location;
+			m_AxisX = axisX;
+			m_AxisY = axisY;
+			m_isLeftHandCoordinate = false;
+		}
 
 		public Point3D Location
 		{

@@ -184,6 +184,17 @@ namespace BrabeRex
                 }
             }
         }
+        /// <summary>Removes the support of that unique id, with its element id entry.</summary>
+        public void RemoveSHInstance(int hashCode, string id)
+        {
+            if (id == null || !m_dbData.ContainsKey(hashCode))
+                return;
+            DBData dbData = m_dbData[hashCode];
+            foreach (long eleId in dbData.ElementIdToUniqueId.Where(kv => kv.Value == id).Select(kv => kv.Key).ToList())
+                dbData.ElementIdToUniqueId.Remove(eleId);
+            dbData.UniqueIdToInstance.Remove(id);
+        }
+
         public void RemoveSHInstance(int hashCode, long eleId)
         {
             // 注意此处移除元素会导致SH仓库中UniqueId对应的SHInstance信息与AllUniqueId和AllRootUniqueId需要同步更新

@@ -63,6 +63,18 @@ namespace BrabeRex
         [System.Runtime.Serialization.OptionalField(VersionAdded = 3)]
         public bool IgnoreInsulation;
 
+        public SHRelationShipWithMEP()
+        {
+        }
+
+        public SHRelationShipWithMEP(string shId, string mepModelId, string linkInstanceId, bool ignoreInsulation)
+        {
+            SHId = shId;
+            MEPModelId = mepModelId;
+            LinkInstanceID = linkInstanceId;
+            IgnoreInsulation = ignoreInsulation;
+        }
+
         /// <summary>
         /// Same rule as the structure link: link instance id first, otherwise the MEP model id.
         /// </summary>

@@ -19,6 +19,8 @@ namespace Autodesk.Revit.DB
         public int Size => map.Count;
         public bool IsEmpty => map.Count == 0;
         public bool Contains(Definition key) => map.Keys.Any(k => k.Name == key.Name);
+        [System.Runtime.CompilerServices.IndexerName("ItemOf")]
+        public Binding this[Definition key] => get_Item(key);
         public Binding get_Item(Definition key) => map.FirstOrDefault(kv => kv.Key.Name == key.Name).Value;
         public bool Insert(Definition key, Binding item) => Insert(key, item, null);
         public bool Insert(Definition key, Binding item, ForgeTypeId parameterGroup) { if (Contains(key)) return false; map[key] = item; return true; }
