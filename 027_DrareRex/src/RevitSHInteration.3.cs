@@ -6,6 +6,7 @@ using Autodesk.Revit.UI;
 using System.Windows.Forms;
 using AlveVia;
 using BrabeRex;
+using BelviLixPluginsBelviLixUtil;
 using Autodesk.Revit.Exceptions;
 using System.IO;
 using Welvidor.RevitAPI;
@@ -415,8 +416,8 @@ namespace DrareRex
                 // root's own list stays unchanged until it is cleared and re-appended.
                 HashSet<String> childrenIds = new HashSet<string>(((BrabeRex.RootSHRelationship)rootshr).ChildrenIds);
 
-                SHObjectContainer allShInstances = db.GetAllSHInDocument(documentId);
-                RegenSHObjectContainer regenContainer = new RegenSHObjectContainerWrapper(allShInstances, childrenIds);
+                Dictionary<string, SHInstance> allShInstances = db.GetAllSHInDocument(documentId);
+                RegenSHObjectContainerWrapper regenContainer = new RegenSHObjectContainerWrapper(allShInstances, childrenIds);
 
                 // Descendants are collected before anything is deleted, because the search runs
                 // over the live container and deleting first would hide the links it walks.

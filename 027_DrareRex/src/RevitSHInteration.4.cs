@@ -2,6 +2,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 
+using BelviLixPluginsBelviLixUtil;
 using BrabeRex;
 using AlveVia;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using System.Text;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using AlveVia;
+using BelviLixPluginsBelviLixUtil;
 using BrabeRex;
 using System.Diagnostics;
 using System.Resources;

@@ -99,17 +99,11 @@ namespace DrareRex
             Write(family, getSHFamilySchema(), data);
         }
 
-        /// <summary>The type's number parameters set from the symbol data (mm to the model's feet for lengths).</summary>
+        /// <summary>The symbol data kept on the type, for the shared values read from it.</summary>
         public static void setTypeParameters(FamilySymbol symbol, SHSymbolProperty data)
         {
-            if (symbol == null || data == null || data.TypeParameters == null)
-                return;
-            foreach (var kv in data.TypeParameters)
-            {
-                Parameter p = symbol.LookupParameter(kv.Key);
-                if (p != null && !p.IsReadOnly && p.StorageType == StorageType.Double)
-                    p.Set(ConvertUtility.ConvertInchValue(kv.Value));
-            }
+            if (symbol != null && data != null)
+                storeDataInSHFamilySymbol(symbol, data);
         }
     }
 }

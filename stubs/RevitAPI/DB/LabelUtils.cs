@@ -19,6 +19,7 @@ namespace Autodesk.Revit.DB
         private static string Spell(string s) => string.Join(" ", s.Split('_').Where(w => w.Length > 0).Select(w => w.Substring(0, 1).ToUpperInvariant() + w.Substring(1).ToLowerInvariant()));
         public static string GetLabelFor(BuiltInParameter parameter) => Spell(parameter.ToString());
         public static string GetLabelFor(BuiltInCategory category) => CategoryNames.Of(category);
+        public static string GetLabelForGroup(ForgeTypeId groupTypeId) => Spell(groupTypeId.TypeId.Substring(groupTypeId.TypeId.IndexOf(':') + 1).Split('-')[0]);
         public static string GetLabelForSpec(ForgeTypeId specTypeId) => Spell(specTypeId.TypeId.Substring(specTypeId.TypeId.IndexOf(':') + 1).Split('-')[0]);
         public static string GetLabelForUnit(ForgeTypeId unitTypeId) => Spell(unitTypeId.TypeId.Substring(unitTypeId.TypeId.IndexOf(':') + 1).Split('-')[0]);
         public static string GetLabelForSymbol(ForgeTypeId symbolTypeId) => symbolTypeId.TypeId.Substring(symbolTypeId.TypeId.IndexOf(':') + 1).Split('-')[0];

@@ -13,6 +13,24 @@ namespace Welvidor.RevitAPI.Unit.ForgeSupport
     {
       return familyManager.AddParameter(parameterName, groupTypeId, specTypeId, isInstance);
     }
+
+    /// <summary>The group a definition's parameter shows under.</summary>
+    public static ForgeTypeId Definition_ParameterGroup(Definition definition)
+    {
+      return definition.GetGroupTypeId();
+    }
+
+    /// <summary>The spec (data type) of a definition's parameter.</summary>
+    public static ForgeTypeId Definition_ParameterType(Definition definition)
+    {
+      return definition.GetDataType();
+    }
+
+    /// <summary>The user-visible name of a parameter group.</summary>
+    public static string LabelUtils_GetLabelForGroup(ForgeTypeId groupTypeId)
+    {
+      return LabelUtils.GetLabelForGroup(groupTypeId);
+    }
   }
   /* *********************************************************************************** */
 }
