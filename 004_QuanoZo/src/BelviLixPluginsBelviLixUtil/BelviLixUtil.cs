@@ -14,7 +14,7 @@ namespace BelviLixPluginsBelviLixUtil
     /// not used), can't be had: a catalogue file here holds its steel families, and a product
     /// library its support families, in the plain XML form of DataContractSerializer.
     /// </summary>
-    public class BelviLixUtil
+    public partial class BelviLixUtil
     {
         /// <summary>The families of the catalogue, by family code; false when the file is missing or unreadable.</summary>
         public bool readSecSteelDatas(string qstlFile, string ddqFile, ref Dictionary<string, SHSteelFamily> families)
