@@ -41,6 +41,8 @@ namespace IFCExchangerData
     /// </summary>
     public class FlowSegmentInsulation
     {
+        /// <summary>The insulation's oriented box.</summary>
+        public Box3D Box { get; set; } = new Box3D();
     }
 
     public class PipeInsulation : FlowSegmentInsulation

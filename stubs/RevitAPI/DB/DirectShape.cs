@@ -18,6 +18,7 @@ namespace Autodesk.Revit.DB
         internal readonly List<GeometryObject> shape = new List<GeometryObject>();
         internal DirectShape() { }
         public string ApplicationId { get; set; } = "";
+        public ElementId TypeId => GetTypeId();
         public string ApplicationDataId { get; set; } = "";
         public static DirectShape CreateElement(Document document, ElementId categoryId)
             => document.AddElement(new DirectShape { category = Category.GetCategory(document, categoryId) });

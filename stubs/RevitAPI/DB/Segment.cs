@@ -19,6 +19,7 @@ namespace Autodesk.Revit.DB
         public ElementId MaterialId { get; set; } = ElementId.InvalidElementId;
         public double Roughness { get; set; }
         public ICollection<MEPSize> GetSizes() => sizes.ToList();
+        public void AddSize(MEPSize size) => sizes.Add(size);
         internal readonly List<MEPSize> sizes = new List<MEPSize>();
     }
 }
