@@ -8,7 +8,6 @@ using BrabeRex;
 using AlveVia;
 using System;
 using System.Text;
-using BelviLixPluginsSHAutomaticallyTest;
 
 namespace AldaZa
 {

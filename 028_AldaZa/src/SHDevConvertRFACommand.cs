@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using BrabeRex;
 using ZalveZo;
 using AlveVia;
-using BelviLixPluginsSHAutomaticallyTest;
 using BelviLix.Plugins.SH.UI;
 using System.Collections.Generic;
 

@@ -31,6 +31,23 @@ namespace AldaZa
             return false;
         }
 
+        /// <summary>
+        /// The placement step of every install: the install dialog offers the families that meet
+        /// the conditions and places the chosen one on the picked services (on the picked
+        /// support, for the installs that pick one first). True once a support is placed.
+        /// </summary>
+        public bool execute(Dictionary<string, ConditionMatch> familyConditions)
+        {
+            var avRootSHIds = new List<string>();
+            if (m_shInstace != null && !string.IsNullOrEmpty(m_shInstace.InstanceID))
+                avRootSHIds.Add(m_shInstace.InstanceID);
+            var director = new BelviLix.Plugins.SH.UI.InstallDirector();
+            bool ok = director.showDialog(m_outPipeDatas, familyConditions, m_outPipePt, avRootSHIds, m_outSHPt, SHInteractionManager.GetInstance().RevitHwnd);
+            if (ok)
+                m_telemetryInfo = director.getUIInformation();
+            return ok;
+        }
+
         public override TelemetryBaseInfo getTelemetryStr()
         {
             return this.m_telemetryInfo;

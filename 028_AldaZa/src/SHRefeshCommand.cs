@@ -14,6 +14,36 @@ namespace AldaZa
             m_allSHInstances = new Dictionary<string, SHInstance>();
         }
 
+        /// <summary>
+        /// Refresh: the supports picked (or selected) are laid again on their services with the
+        /// current settings; the ones that fail are dropped from the refresh data.
+        /// </summary>
+        public override bool execute()
+        {
+            SHCommonSettings.setCurrentCulture();
+            SHTelemetrySettings.CurrentCommandName = SHCommandName.UpdateSHCommand;
+            if (!checkDocumentValid())
+            {
+                SHCommonSettings.restoreOldCulture();
+                return false;
+            }
+            ISHInteraction host = SHInteractionManager.GetInstance().SHInteraction;
+            var groups = ZalveZo.SHCommonLogic.GetPreSelectedSHs();
+            if (groups.Count == 0 && !host.PickSHObjectsInTransaction(ref groups, false))
+            {
+                SHCommonSettings.restoreOldCulture();
+                return false;
+            }
+            var shs = new List<SHInstance>();
+            foreach (var group in groups)
+                shs.AddRange(group);
+            var shDb = SHInstanceDB.GetDB().GetAllSHInDocument(host.GetDocumentHashCode()) ?? new Dictionary<string, SHInstance>();
+            updateRefreshData(null, new HashSet<string>(shs.ConvertAll(sh => sh.InstanceID)), new HashSet<string>(), shDb);
+            bool ok = new BelviLix.Plugins.SH.UI.RefreshSHDirector().refreshSH(new List<SHInstance>(m_allSHInstances.Values));
+            SHCommonSettings.restoreOldCulture();
+            return ok;
+        }
+
         public override TelemetryBaseInfo getTelemetryStr()
         {
             return null;

@@ -17,6 +17,15 @@ namespace AldaZa
         {
         }
 
+        /// <summary>The settings dialog, on its general page.</summary>
+        public override bool execute()
+        {
+            setRevitUICulture();
+            bool ok = new SHSettingsDirector().showDialog(SHInteractionManager.GetInstance().RevitHwnd, AvailableTabs.General);
+            restoreRevitUICulture();
+            return ok;
+        }
+
         public override TelemetryBaseInfo getTelemetryStr()
         {
             return null;
