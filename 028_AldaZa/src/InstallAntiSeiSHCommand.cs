@@ -77,7 +77,7 @@ namespace AldaZa
                     {
                         continue;
                     }
-                    SHFamilyData shFData = currentMainSh.FamilyData;
+                    SHFamilyProperty shFData = currentMainSh.FamilyData;
                     if (shFData.InstallMode != SHInstallMode.Bottom)
                     {
                         count++;

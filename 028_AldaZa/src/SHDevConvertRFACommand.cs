@@ -225,14 +225,14 @@ namespace AldaZa
                         Dictionary<string, SHInstance> outInfo = new Dictionary<string, SHInstance>();
                         Dictionary<string, long> outEleId = new Dictionary<string, long>();
 
-                        if (!shInterface.GetAllSHFromRvtFile(shProject.Value, out outInfo))
+                        if (!shInterface.GetAllSHFromRvtFile(shProject.Value, ref outInfo))
                         {
                             // One unreadable sample aborts the whole run with false, not just this
                             // project.
                             return false;
                         }
 
-                        if (!shInterface.GetAllSHEleIDFromRvtFile(shProject.Value, out outEleId))
+                        if (!shInterface.GetAllSHEleIDFromRvtFile(shProject.Value, ref outEleId))
                         {
                             return false;
                         }
@@ -333,7 +333,7 @@ namespace AldaZa
                         Dictionary<string, SHInstance> outInfo = null;
                         Dictionary<string, long> outEleId = null;
 
-                        if (!shInterface.GetAllSHFromCurRvtFile(out outInfo, out outEleId))
+                        if (!shInterface.GetAllSHFromCurRvtFile(ref outInfo, ref outEleId))
                         {
                             return false;
                         }

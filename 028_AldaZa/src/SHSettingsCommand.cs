@@ -1,5 +1,4 @@
 using AlveVia;
-using AlveVia.Settings;
 using BrabeRex;
 using ZalveZo;
 using SytaRa;

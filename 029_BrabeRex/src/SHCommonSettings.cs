@@ -264,6 +264,7 @@ namespace BrabeRex
         public static bool CanChangeManuSpec = true;                            //用户是否可以更改厂家规格，为true的时候为是
         public static bool SHUpdateAuto = false;
         public static bool SHContinuouslyInstall = false;                       //卡箍、吊杆连续安装
+        public static bool EnableTruncatePipe = false;                          //删除支架时可截断管道
         public static bool InsulationCanBeIgnored = false;                      //支架放置时保温可以忽略干涉
         public static bool InstallClampsAutomatically = true;                          //安装时自动创建锚杆
         public static bool IsConvertingFamily = false;                          //正在转换族文件
