@@ -7,6 +7,19 @@ namespace DrareRex
 {
     public partial class RevitSHInteration
     {
+        /// <summary>The host's main window takes no input (none to disable when the host shows no window).</summary>
+        public virtual void DisenableRevitUI()
+        {
+            if (Autodesk.Windows.ComponentManager.ApplicationWindow != System.IntPtr.Zero)
+                User32.EnableWindow(Autodesk.Windows.ComponentManager.ApplicationWindow, false);
+        }
+
+        public virtual void ReenableRevitUI()
+        {
+            if (Autodesk.Windows.ComponentManager.ApplicationWindow != System.IntPtr.Zero)
+                User32.EnableWindow(Autodesk.Windows.ComponentManager.ApplicationWindow, true);
+        }
+
         /// <summary>A beam's or column's box, from its geometry.</summary>
         public bool GetBeamColumnTiltBox(FamilyInstance familyInstance, ref IFCExchangerData.Box3D box3d)
         {

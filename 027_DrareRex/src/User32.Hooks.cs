@@ -21,6 +21,9 @@ namespace DrareRex
         public static extern bool UnhookWindowsHookEx(int idHook);
 
         [DllImport("user32.dll")]
+        public static extern bool EnableWindow(IntPtr hWnd, bool bEnable);
+
+        [DllImport("user32.dll")]
         public static extern int CallNextHookEx(int idHook, int nCode, int wParam, IntPtr lParam);
     }
 

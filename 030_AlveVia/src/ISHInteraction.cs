@@ -349,6 +349,9 @@ namespace AlveVia
         [return: MarshalAs(UnmanagedType.U1)]
         bool GetCurrentSectionViewDirection(ref Vector3D viewDirection);
         void SetRevitRibbonButtonEnable([MarshalAs(UnmanagedType.U1)] bool bEnable);
+        /// <summary>The host's main window takes no input while a long operation runs, and again after.</summary>
+        void DisenableRevitUI();
+        void ReenableRevitUI();
         /// <summary>
         /// The spellings Transcction, Uniue, Ingnore and Muti are part of the member names.
         /// Renaming any of them changes the interface contract for every implementer.
