@@ -5,7 +5,6 @@ namespace BelviLix.Plugins.Revit.SH.Commands
     using System.Linq;
     using System.Reflection;
     using Autodesk.Revit.UI;
-    using BelviLix.Plugins.SH.CommonData;
 
     /// <summary>
     /// The contextual help directives manager

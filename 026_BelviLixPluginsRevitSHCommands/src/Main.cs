@@ -5,6 +5,7 @@ using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Forms;
+using MessageBox = System.Windows.Forms.MessageBox;
 using ZalveZo;
 using AldaZa;
 using BrabeRex;

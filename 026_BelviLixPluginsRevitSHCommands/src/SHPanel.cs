@@ -11,7 +11,6 @@ using AlveVia;
 using DrareRex;
 using ZalroRex.Lib;
 using Welvidor.RevitAPI.Element;
-using Project;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

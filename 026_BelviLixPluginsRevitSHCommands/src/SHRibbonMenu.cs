@@ -6,7 +6,7 @@ using System.Resources;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using Autodesk.Revit.UI;
-using BelviLix.Plugins.SH.CommonData;
+using BrabeRex;
 
 namespace BelviLix.Plugins.Revit.SH.Commands
 {

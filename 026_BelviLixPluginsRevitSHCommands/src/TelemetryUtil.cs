@@ -5,6 +5,7 @@ using ZalveZo;
 using AldaZa;
 using BrabeRex;
 using AlveVia;
+using BelviLix.Plugins.SH.UI;
 
 namespace BelviLix.Plugins.Revit.SH.Commands
 {

@@ -20,6 +20,12 @@ namespace DrareRex
         /// </summary>
         /// <param name="e"></param>
         /// <returns></returns>
+        /// <summary>The state with the support data read from the element itself.</summary>
+        public static string GetSHElementState(Element e)
+        {
+            return GetSHElementState(e, null);
+        }
+
         public static string GetSHElementState(Element e, BrabeRex.SHInstance sh)
         {
             // When the element has no bounding box, result stays null and only the instance string

@@ -38,6 +38,26 @@ namespace DrareRex
             return groupSH(shIds, shdb);
         }
 
+        /// <summary>A support of the model, or an element a support stands on (a service or a structure root).</summary>
+        public static bool isAssociatedElementID(string uniqueId, Document doc)
+        {
+            Dictionary<string, SHInstance> shs = SHInstanceDB.GetDB().GetAllSHInDocument(doc.GetHashCode());
+            if (shs == null || string.IsNullOrEmpty(uniqueId))
+                return false;
+            if (shs.ContainsKey(uniqueId))
+                return true;
+            foreach (SHInstance sh in shs.Values)
+            {
+                if (sh == null)
+                    continue;
+                if (sh.MEPPipeNoList.Values.Any(m => m != null && m.Id == uniqueId))
+                    return true;
+                if (sh.InstanceData.Relationships.OfType<SHRelationshipWithStructure>().Any(r => r.StructureModelId == uniqueId))
+                    return true;
+            }
+            return false;
+        }
+
         /// <summary>The straight line of a pipe, duct, cable tray or conduit, in mm; null for anything else.</summary>
         public static Line3D getMEPCurveLocationLine(Element element)
         {

@@ -5,6 +5,11 @@ namespace BelviLix.Plugins.SH.UI
     /// <summary>What the stress calculation reports: the check configuration's factors it ran with.</summary>
     public class CalculateSHTelemetryInfo : TelemetryBaseInfo
     {
+        /// <summary>The calculated support's family code and its manufacturer.</summary>
+        public string Code { get; set; }
+
+        public string ManufactureID { get; set; }
+
         public double ConstantLoadFactor { get; set; }
 
         public double JointCoeff { get; set; }
