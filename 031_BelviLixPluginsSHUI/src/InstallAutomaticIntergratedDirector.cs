@@ -10,7 +10,7 @@ using System.Windows.Interop;
 
 namespace BelviLix.Plugins.SH.UI
 {
-    public class InstallAutomaticIntergratedDirector
+    public partial class InstallAutomaticIntergratedDirector
     {
         private CBrowseSettings m_settings;
         private InstallAutoIntergratedVM m_autoIntegratedVM;

@@ -8,6 +8,9 @@ namespace BelviLix.Plugins.SH.UI
     {
         public string FamilyName { get; set; }
 
+        /// <summary>Whether the support's family type was already in the model.</summary>
+        public bool IsSymbolExisted { get; set; }
+
         public string SymbolName { get; set; }
 
         public string ManufacturerCode { get; set; }
