@@ -26,13 +26,21 @@ namespace Autodesk.Revit.UI.Selection
         }
         public IList<Reference> GetReferences() => selected.Select(id => new Reference(uiDocument.Document.GetElement(id))).ToList();
         public void SetReferences(IList<Reference> references) => selected = references.Select(r => r.ElementId).ToList();
+        /// <summary>Where a pick of the element lands: its location point, the middle of its location curve, or the middle of its box.</summary>
+        private static XYZ PickPoint(Element e)
+        {
+            if (e.Location is LocationPoint lp) return lp.Point;
+            if (e.Location is LocationCurve lc) return lc.Curve.Evaluate(0.5, true);
+            var box = e.get_BoundingBox(null);
+            return box == null ? null : (box.Min + box.Max) / 2;
+        }
         private Reference Next(ISelectionFilter filter, string prompt)
         {
             StandInLog.Write("pick: " + prompt);
             while (Picks.Count > 0)
             {
                 var e = uiDocument.Document.GetElement(Picks.Dequeue());
-                if (e != null && (filter == null || filter.AllowElement(e))) return new Reference(e);
+                if (e != null && (filter == null || filter.AllowElement(e))) return new Reference(e) { GlobalPoint = PickPoint(e) };
             }
             throw new Autodesk.Revit.Exceptions.OperationCanceledException();
         }
