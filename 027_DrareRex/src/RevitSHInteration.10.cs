@@ -350,7 +350,7 @@ namespace DrareRex
             Dictionary<string, SHInstance> shs = SHInstanceDB.GetDB().GetAllSHInDocument(GetDocumentHashCode());
             if (shs == null)
                 return;
-            var affected = shs.Values.Where(sh => sh != null && sh.MEPPipeNoList.Values.Any(m => m != null && changed.Contains(m.Id))).ToList();
+            var affected = shs.Values.Where(sh => sh != null && sh.InstanceData.getRelationshipWithMep().Any(m => changed.Contains(m.MEPModelId))).ToList();
             if (affected.Count > 0)
                 updateSHToModelInTransaction(affected, null);
         }

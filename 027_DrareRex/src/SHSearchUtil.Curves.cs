@@ -50,7 +50,7 @@ namespace DrareRex
             {
                 if (sh == null)
                     continue;
-                if (sh.MEPPipeNoList.Values.Any(m => m != null && m.Id == uniqueId))
+                if (sh.InstanceData.getRelationshipWithMep().Any(m => m.MEPModelId == uniqueId))
                     return true;
                 if (sh.InstanceData.Relationships.OfType<SHRelationshipWithStructure>().Any(r => r.StructureModelId == uniqueId))
                     return true;
@@ -90,11 +90,11 @@ namespace DrareRex
         public static void getMEPLocationCurveInMEPFob(SHInstance sh, ref Dictionary<string, SHInstance> uniqueId2Instance, ref Dictionary<long, string> eleId2uniqueId,
             ref Dictionary<long, Line3D> eleID2MEPLocationCurve, ref Dictionary<long, Line3D> eleID2FittingLocationCurve, Document curDoc)
         {
-            foreach (MEPModelData mep in sh.MEPPipeNoList.Values)
+            foreach (SHRelationShipWithMEP mep in sh.InstanceData.getRelationshipWithMep())
             {
-                if (mep == null || mep.IsLinkedMEP() || string.IsNullOrEmpty(mep.Id))
+                if (!string.IsNullOrEmpty(mep.LinkInstanceID) || string.IsNullOrEmpty(mep.MEPModelId))
                     continue;
-                Element element = curDoc.GetElement(mep.Id);
+                Element element = curDoc.GetElement(mep.MEPModelId);
                 if (element == null)
                     continue;
                 long eleId = element.Id.GetValue();

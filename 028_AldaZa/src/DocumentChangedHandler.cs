@@ -52,8 +52,8 @@ namespace AldaZa
                 if (sh == null)
                     continue;
                 bool onChanged = changed.Contains(pair.Key);
-                foreach (MEPModelData mep in sh.MEPPipeNoList.Values)
-                    onChanged |= mep != null && changed.Contains(mep.Id);
+                foreach (SHRelationShipWithMEP mep in sh.InstanceData.getRelationshipWithMep())
+                    onChanged |= changed.Contains(mep.MEPModelId);
                 if (!onChanged)
                     continue;
                 toReset.Add(pair.Key);
@@ -81,9 +81,9 @@ namespace AldaZa
             {
                 if (pair.Value == null || deleted.Contains(pair.Key))
                     continue;
-                foreach (MEPModelData mep in pair.Value.MEPPipeNoList.Values)
+                foreach (SHRelationShipWithMEP mep in pair.Value.InstanceData.getRelationshipWithMep())
                 {
-                    if (mep != null && deleted.Contains(mep.Id))
+                    if (deleted.Contains(mep.MEPModelId))
                     {
                         affected.Add(pair.Key);
                         break;
