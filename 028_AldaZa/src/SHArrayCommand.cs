@@ -236,7 +236,7 @@ namespace AldaZa
                         Dictionary<Point3D, List<ElementIdentify>>();
 
 
-                    var shArrayData = new SHArrayData(offset, vm.ArrayNum, vm.AcrossFittingsFlag);
+                    var shArrayData = new SHArrayData(offset, (ushort)vm.ArrayNum, vm.AcrossFittingsFlag);
                     if (!SHEditLogic.getArraySHPosition(selSHInstance.InstanceID, shArrayData, shPositions))
                     {
                         ok = false;

@@ -8,52 +8,40 @@ using BrabeRex;
 namespace BelviLix.Plugins.SH.UI
 {
     /// <summary>
-    /// The batch arrangement dialog: the sample support and the arrangement settings; after it is
-    /// accepted, the supports to place along the services (one per position) come from its view
-    /// model, each recalculated where it goes.
+    /// Opens the batch arrangement dialog for a service and hands the supports it placed back to
+    /// the command, which installs them one by one (every placed support, in order).
     /// </summary>
     public class BatchArrangementDirector
     {
         private BatchArrangementSHVM m_viewModel;
 
-        public bool showDialog(MEPModelData pipeData, Point3D pipeDir, IntPtr parentWnd)
-        {
-            m_viewModel = new BatchArrangementSHVM(pipeData, pipeDir);
-            var window = new BatchArrangementSH { DataContext = m_viewModel };
-            window.Loaded += m_viewModel.Window_Loaded;
-            if (parentWnd != IntPtr.Zero)
-                new WindowInteropHelper(window).Owner = parentWnd;
-            return window.ShowDialog() == true;
-        }
-
-        /// <summary>The supports, services and positions of the arrangement computed from the accepted settings.</summary>
-        public int OnInstallSHInstance()
-        {
-            return m_viewModel.OnInstallSHInstance();
-        }
-
         public List<SHInstance> InstalledSHInstance => m_viewModel.InstalledSHInstance;
 
-        public List<MEPDataList> AllMEPDataList => m_viewModel.m_AllMEPDataList;
+        public List<MEPDataList> AllMEPDataList => m_viewModel.AllMEPDataList;
 
-        public List<Point3D> AllInsertPoint => m_viewModel.m_AllInsertPoint;
+        public List<Point3D> AllInsertPoint => m_viewModel.AllInsertPoint;
 
         public bool IsIgnoreSelected => m_viewModel.IsIgnoreSelected;
 
-        public bool CalculatedEverySH(MEPDataList meps, ref SHInstance sh, Point3D at)
+        public bool showDialog(MEPModelData pipeData, Point3D outPipePt, IntPtr parentWnd)
         {
-            return m_viewModel.CalculatedEverySH(meps, ref sh, at);
+            XceedDeploymentLicense.SetLicense();
+            m_viewModel = new BatchArrangementSHVM(pipeData, outPipePt);
+            var view = new BatchArrangementSH { DataContext = m_viewModel };
+            if (parentWnd != IntPtr.Zero)
+                new WindowInteropHelper(view).Owner = parentWnd;
+            return view.ShowDialog() == true;
         }
 
-        /// <summary>How many supports are placed: every computed position, in order.</summary>
-        public int uiselectionCount()
-        {
-            return InstalledSHInstance == null ? 0 : InstalledSHInstance.Count;
-        }
+        /// <summary>Places the supports along the service as the dialog set them (see the view model).</summary>
+        public int OnInstallSHInstance() => m_viewModel.OnInstallSHInstance();
 
-        public int selectionIndex(int j)
-        {
-            return j;
-        }
+        /// <summary>How many of the placed supports are to be installed: all of them.</summary>
+        public int uiselectionCount() => InstalledSHInstance?.Count ?? 0;
+
+        /// <summary>The index of the j-th support to install among those placed.</summary>
+        public int selectionIndex(int j) => j;
+
+        public bool CalculatedEverySH(MEPDataList meps, ref SHInstance sh, Point3D pickPt) => m_viewModel.CalculatedEverySH(meps, ref sh, pickPt);
     }
 }

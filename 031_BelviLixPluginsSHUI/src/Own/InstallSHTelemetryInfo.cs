@@ -8,9 +8,6 @@ namespace BelviLix.Plugins.SH.UI
     {
         public string FamilyName { get; set; }
 
-        /// <summary>Whether the support's family type was already in the model.</summary>
-        public bool IsSymbolExisted { get; set; }
-
         public string SymbolName { get; set; }
 
         public string ManufacturerCode { get; set; }
@@ -22,5 +19,8 @@ namespace BelviLix.Plugins.SH.UI
         public int MEPShape { get; set; }
 
         public string MEPSize { get; set; } = "";
+
+        /// <summary>Whether the family's symbol was already in the model.</summary>
+        public bool IsSymbolExisted { get; set; }
     }
 }

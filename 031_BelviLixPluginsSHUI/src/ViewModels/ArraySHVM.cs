@@ -1,91 +1,57 @@
 using System;
-using System.Windows;
 using System.Windows.Interop;
 using BelviLix.Plugins.SH.UI.Views;
-using BrabeRex;
 
 namespace BelviLix.Plugins.SH.UI.ViewModels
 {
     /// <summary>
-    /// The array of supports' modeless window: how many copies, how far apart (mm) and whether
-    /// the array goes on across fittings. One window at a time; the command picks while it shows.
+    /// The array dialog (one, kept open while supports are picked): the spacing and number of the
+    /// copies, and whether they go across fittings.
     /// </summary>
     public class ArraySHVM : CBaseViewModel
     {
-        /// <summary>The most copies one array places.</summary>
-        public const ushort MaxArrayNum = 1000;
+        /// <summary>The most copies one array makes.</summary>
+        public const int MaxArrayNum = 1000;
 
         private static ArraySHVM s_instance;
-        private ArraySH m_window;
-        private ushort m_arrayNum = 1;
-        private double m_arrayOffset = 1000;
-        private bool m_acrossFittingsFlag;
+        private ArraySH m_view;
 
-        public static ArraySHVM getInstance()
-        {
-            return s_instance ?? (s_instance = new ArraySHVM());
-        }
+        public static ArraySHVM getInstance() => s_instance ?? (s_instance = new ArraySHVM());
 
-        public ushort ArrayNum
-        {
-            get { return m_arrayNum; }
-            set { m_arrayNum = value; OnPropertyChanged("ArrayNum"); }
-        }
+        public double ArrayOffset { get; set; } = 1000;
 
-        public double ArrayOffset
-        {
-            get { return m_arrayOffset; }
-            set { m_arrayOffset = value; OnPropertyChanged("ArrayOffset"); }
-        }
+        public int ArrayNum { get; set; } = 1;
 
-        public bool AcrossFittingsFlag
-        {
-            get { return m_acrossFittingsFlag; }
-            set { m_acrossFittingsFlag = value; OnPropertyChanged("AcrossFittingsFlag"); }
-        }
+        public bool AcrossFittingsFlag { get; set; }
 
-        /// <summary>At least one copy, and no more than MaxArrayNum.</summary>
-        public bool ArrayNumDataValid()
-        {
-            return m_arrayNum >= 1 && m_arrayNum <= MaxArrayNum;
-        }
+        /// <summary>A spacing of zero would put the copies on the support.</summary>
+        public bool ArrayOffsetDataValid() => Math.Abs(ArrayOffset) > 1e-6;
 
-        /// <summary>The copies can't stand on top of each other.</summary>
-        public bool ArrayOffsetDataValid()
-        {
-            return Math.Abs(m_arrayOffset) > 1e-6;
-        }
+        public bool ArrayNumDataValid() => ArrayNum >= 1 && ArrayNum <= MaxArrayNum;
 
-        public void showUI(IntPtr parentWnd)
+        public void showUI(IntPtr hwnd)
         {
-            if (m_window == null)
+            if (m_view == null)
             {
-                m_window = new ArraySH { DataContext = this, Title = SHCommonSettings.SHResourceManager?.GetString("UI_ArraySHTitle") ?? "ArraySH" };
-                m_window.Closed += (s, e) => m_window = null;
-                if (parentWnd != IntPtr.Zero)
-                    new WindowInteropHelper(m_window).Owner = parentWnd;
+                m_view = new ArraySH { DataContext = this };
+                m_view.Closed += (s, e) => m_view = null;
             }
-            m_window.Show();
+            if (hwnd != IntPtr.Zero)
+                new WindowInteropHelper(m_view).Owner = hwnd;
+            m_view.Show();
         }
 
-        public bool isUIVisible()
+        /// <summary>Puts the dialog at the host's place for modeless windows.</summary>
+        public void adjustUIPos(double left, double top)
         {
-            return m_window != null && m_window.IsVisible;
-        }
-
-        public void closeUI()
-        {
-            m_window?.Close();
-            m_window = null;
-        }
-
-        /// <summary>The window placed with its top and left where the host's view leaves room (GetModelessWindowPos).</summary>
-        public void adjustUIPos(double top, double left)
-        {
-            if (m_window == null)
+            if (m_view == null)
                 return;
-            m_window.Left = left;
-            m_window.Top = top;
+            m_view.Left = left;
+            m_view.Top = top;
         }
+
+        public bool isUIVisible() => m_view != null && m_view.IsVisible;
+
+        public void closeUI() => m_view?.Close();
     }
 }

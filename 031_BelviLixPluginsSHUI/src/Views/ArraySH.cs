@@ -1,4 +1,4 @@
-// Own view (the part's windows were not in the first commit): a plain window whose DataContext the view model sets.
+// Own view (the part's windows were not in the first commit): a plain window whose DataContext the director sets.
 using System.Windows;
 
 namespace BelviLix.Plugins.SH.UI.Views
