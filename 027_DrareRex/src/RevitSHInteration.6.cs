@@ -15,7 +15,6 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
 using System.Windows.Forms;
-using BelviLixPluginsUIClinetNotifier;
 
 namespace DrareRex
 {

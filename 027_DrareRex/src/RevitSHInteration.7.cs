@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using WelvidorRevitAPI.Element;
 using Welvidor.RevitAPI.Geometry;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -9,9 +8,7 @@ using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB.Structure;
 using AlveVia;
 using BrabeRex;
-using BelviLixPluginsSHUtilities;
 using System.Runtime.InteropServices;
-using BelviLixUtilities;
 using System.Diagnostics;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
@@ -186,7 +183,7 @@ namespace DrareRex
                     family = (Family)enumerator.Current;
                     // Only families in this one category are considered; every other category is
                     // skipped before the component check.
-                    if (Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(family.FamilyCategory.Id) != -2001140L)
+                    if ((long)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(family.FamilyCategory.Id) != -2001140L)
                     {
                         continue;
                     }

@@ -19,16 +19,14 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.Attributes;
-using UIFramework.Controls;
 using UIFrameworkServices;
-using WelvidorRevitCommandId;
 
 namespace DrareRex
 {
 	/// <summary>
 	/// 提供选择特定对象的方法
 	/// </summary>
-	public class SHPickObjects
+	public partial class SHPickObjects
 	{
         /// <summary>
         /// 标识是否在TransactionEnd中使用撤销

@@ -1,5 +1,4 @@
 using AlveVia;
-using AlveVia.Settings;
 using BrabeRex;
 using ZalveZo;
 using SytaRa;
@@ -15,6 +14,15 @@ namespace AldaZa
     {
         public SHSettingsCommand()
         {
+        }
+
+        /// <summary>The settings dialog, on its general page.</summary>
+        public override bool execute()
+        {
+            setRevitUICulture();
+            bool ok = new SHSettingsDirector().showDialog(SHInteractionManager.GetInstance().RevitHwnd, AvailableTabs.General);
+            restoreRevitUICulture();
+            return ok;
         }
 
         public override TelemetryBaseInfo getTelemetryStr()

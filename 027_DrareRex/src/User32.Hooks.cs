@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace DrareRex
 {
     /// <summary>
-    /// The Windows hooks and mouse messages that the picking helpers of 017 use, beside 027's window functions.
+    /// The Windows hooks and mouse messages that the picking helpers (here and in 017) use, beside the window functions.
     /// </summary>
     public partial class User32
     {
@@ -15,10 +15,13 @@ namespace DrareRex
         public const int WM_RBUTTONDBLCLK = 0x0206;
 
         [DllImport("user32.dll")]
-        public static extern int SetWindowsHookEx(int idHook, RalreRen.HookProc lpfn, IntPtr hInstance, int threadId);
+        public static extern int SetWindowsHookEx(int idHook, [MarshalAs(UnmanagedType.FunctionPtr)] Delegate lpfn, IntPtr hInstance, int threadId);
 
         [DllImport("user32.dll")]
         public static extern bool UnhookWindowsHookEx(int idHook);
+
+        [DllImport("user32.dll")]
+        public static extern bool EnableWindow(IntPtr hWnd, bool bEnable);
 
         [DllImport("user32.dll")]
         public static extern int CallNextHookEx(int idHook, int nCode, int wParam, IntPtr lParam);
@@ -54,4 +57,10 @@ namespace DrareRex
 
     /// <summary>Called for each window that EnumChildWindows or EnumThreadWindows finds.</summary>
     public delegate bool WindowEnumProc(IntPtr hwnd, IntPtr lParam);
+
+    /// <summary>A Windows hook procedure (SetWindowsHookEx).</summary>
+    public delegate int HookProc(int nCode, int wParam, IntPtr lParam);
+
+    /// <summary>Called with each key that a keyboard hook sees; false stops the key.</summary>
+    public delegate bool KeyEventHandlerExt(object sender, System.Windows.Forms.KeyEventArgs e);
 }

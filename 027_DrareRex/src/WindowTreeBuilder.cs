@@ -3,15 +3,6 @@ using System.Collections.Generic;
 
 namespace DrareRex
 {
-    /// <summary>A window with its class name, rectangle and child windows.</summary>
-    public class WindowTreeNode
-    {
-        public IntPtr Hwnd;
-        public string WindowClassName = "";
-        public RECT WindowRec;
-        public List<WindowTreeNode> Nodes = new List<WindowTreeNode>();
-    }
-
     /// <summary>Builds the tree of a window's child windows, depth first.</summary>
     public class WindowTreeBuilder
     {
@@ -33,8 +24,7 @@ namespace DrareRex
 
         private static WindowTreeNode Build(IntPtr hwnd)
         {
-            var node = new WindowTreeNode { Hwnd = hwnd, WindowClassName = User32.GetClassName(hwnd) };
-            User32.GetWindowRect(hwnd, ref node.WindowRec);
+            var node = new WindowTreeNode(hwnd);
             for (IntPtr child = User32.GetWindow(hwnd, GW_CHILD); child != IntPtr.Zero; child = User32.GetWindow(child, GW_HWNDNEXT))
             {
                 node.Nodes.Add(Build(child));
