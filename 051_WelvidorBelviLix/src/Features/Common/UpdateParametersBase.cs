@@ -10,25 +10,6 @@ using Welvidor.RevitAPI.Element;
 namespace Welvidor.BelviLix.Features.Common
 {
 	/// <summary>
-	/// Outcome of one element's update; GetResultValues maps each value to a message id, default
-	/// text and result type.
-	/// </summary>
-	public enum UpdateParameterResultEnum
-	{
-		/// <summary>
-		/// Parameters updated successfully
-		/// </summary>
-		Updated,
-		/// <summary>
-		/// No access to update element
-		/// </summary>
-		NoAccess,
-		/// <summary>
-		/// Internal error occured when updating element parameters
-		/// </summary>
-		Error
-	}
-	/// <summary>
 	/// A Command provides common implementation for commands working with element updates
 	/// </summary>
 	public class UpdateParametersBase : FeatureImplementationBase

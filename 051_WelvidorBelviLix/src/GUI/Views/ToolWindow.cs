@@ -1,0 +1,30 @@
+using System;
+using System.Windows;
+using System.Windows.Interop;
+
+namespace Welvidor.BelviLix.GUI.Views
+{
+    /// <summary>
+    /// The small borderless toolbar window that the interactive tools show over the active view;
+    /// its content is the toolbar view model set as DataContext.
+    /// </summary>
+    public class ToolWindow : Window
+    {
+        public ToolWindow()
+        {
+            WindowStyle = WindowStyle.ToolWindow;
+            SizeToContent = SizeToContent.WidthAndHeight;
+            ShowInTaskbar = false;
+            Content = new System.Windows.Controls.ContentPresenter();
+            ((System.Windows.Controls.ContentPresenter)Content).SetBinding(System.Windows.Controls.ContentPresenter.ContentProperty, new System.Windows.Data.Binding());
+        }
+
+        /// <summary>
+        /// The toolbar stays above its owner, the host's main window.
+        /// </summary>
+        public ToolWindow(IntPtr owner) : this()
+        {
+            new WindowInteropHelper(this).Owner = owner;
+        }
+    }
+}
