@@ -6,6 +6,7 @@ namespace Welvidor.BelviLix.ViewModels
     public enum ContentChangeType
     {
         None,
-        SelectionChanged
+        SelectionChanged,
+        ITEM = SelectionChanged
     }
 }

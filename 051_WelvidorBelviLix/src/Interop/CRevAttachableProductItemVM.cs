@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevAttachableProductItemVM
+    public class CRevAttachableProductItemVM : Welvidor.WPFAPI.ViewModels.SimpleItemVM
     {
     }
 }

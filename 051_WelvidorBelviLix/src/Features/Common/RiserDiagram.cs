@@ -23,6 +23,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Xml.Linq;
+using Settings = Welvidor.BelviLix.Electrical.RiserDiagram.Settings;
 
 namespace Welvidor.BelviLix.Features.Common
 {

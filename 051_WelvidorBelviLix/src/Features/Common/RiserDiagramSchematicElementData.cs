@@ -1,14 +1,16 @@
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Electrical.Element;
+using Welvidor.WPFAPI.ViewModels.Interfaces;
 
 namespace Welvidor.BelviLix.Features.Common
 {
   /// <summary>
   /// One entry of a riser diagram update: an electrical element (panel, circuit or device) and the
-  /// schematic symbol it is drawn with, and what the update does with them.
+  /// schematic symbol it is drawn with, and what the update does with them. As a row of the
+  /// update dialog, it is active while it is enabled.
   /// </summary>
-  public class RiserDiagramSchematicElementData
+  public class RiserDiagramSchematicElementData : IItemVM
   {
     /// <summary>
     /// A schematic symbol found in the diagram; its electrical element is set once it is matched.
@@ -80,6 +82,26 @@ namespace Welvidor.BelviLix.Features.Common
     /// The type name shown in the update dialog; set by Read.
     /// </summary>
     public string ElementTypeName { get; private set; }
+
+    public long Id => ElectricalElement?.Id.Value ?? SchematicElement?.Id.Value ?? 0;
+
+    public bool IsSelected { get; set; }
+
+    public bool IsActive
+    {
+      get => IsEnabled;
+      set => IsEnabled = value;
+    }
+
+    public bool IsVisible { get; private set; } = true;
+
+    /// <summary>
+    /// Shows the row where its type name holds the text (any row for an empty text).
+    /// </summary>
+    public void ApplyFilter(string filterText)
+    {
+      IsVisible = string.IsNullOrEmpty(filterText) || (ElementTypeName ?? string.Empty).IndexOf(filterText, System.StringComparison.OrdinalIgnoreCase) >= 0;
+    }
 
     /// <summary>
     /// The supply line drawn for this element's circuit, if any.
