@@ -28,6 +28,17 @@ namespace Welvidor.BelviLix
     [ARevVirtualDbCategories(BuiltInCategory.OST_MechanicalEquipment)]
     public class CExtAddCirculationPoint : CExtAddProduct
     {
+        private protected override CRevProduct selectProduct()
+        {
+            return selectedProduct();
+        }
+
+        /// <summary>The installation data is taken as given.</summary>
+        private protected override unsafe bool getInstallationData(CRevProduct product, CMrvDeviceInstallationInfo* iData)
+        {
+            return true;
+        }
+
         /// <summary>
         /// Installation is handed to installProductNew.
         /// </summary>

@@ -43,6 +43,11 @@ namespace Welvidor.BelviLix
         /// <summary>
         /// Always false, so the base flow skips asking for installation data for connection nodes.
         /// </summary>
+        private protected override CRevProduct selectProduct()
+        {
+            return selectedProduct();
+        }
+
         private protected override bool installationDataNeeded()
         {
             bool flag = false;

@@ -9,7 +9,6 @@ namespace Welvidor.BelviLix
     using Welvidor.RevitAPI.Element;
     using Welvidor.RevitCommonUtils;
     using Welvidor.WPFAPI;
-    using Welvidor.WPFAPI.CollectionVM;
     using Welvidor.WPFAPI.ViewModels;
     using System;
     using System.Runtime.InteropServices;

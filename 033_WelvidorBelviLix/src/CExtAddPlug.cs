@@ -63,6 +63,20 @@ namespace Welvidor.BelviLix
             return true;
         }
 
+        /// <summary>
+        /// The plug installed is the type of the selected fitting; with nothing selected the user has
+        /// ended the placing, which ends the repeat loop.
+        /// </summary>
+        private protected override CRevProduct selectProduct()
+        {
+            CRevProduct product = selectedProduct();
+            if (product == null)
+            {
+                m_userCanceled = true;
+            }
+            return product;
+        }
+
         private protected override FamilySymbol loadProduct(CRevProduct product)
         {
             // The product's family symbol is used directly, with no loading step.

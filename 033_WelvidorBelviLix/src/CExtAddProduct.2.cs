@@ -27,6 +27,22 @@ public abstract partial class CExtAddProduct
 		return installProduct(m_product);
 	}
 
+	/// <summary>
+	/// The product of the family instance the user has selected before the command: its type is
+	/// installed again. Null when no family instance is selected.
+	/// </summary>
+	private protected CRevProduct selectedProduct()
+	{
+		foreach (ElementId id in m_uiDocument.Selection.GetElementIds())
+		{
+			if (m_document.GetElement(id) is FamilyInstance instance)
+			{
+				return CRevProduct.create(instance.Symbol);
+			}
+		}
+		return null;
+	}
+
 	/// <summary>The family type the product is installed as.</summary>
 	private protected virtual FamilySymbol loadProduct(CRevProduct product)
 	{

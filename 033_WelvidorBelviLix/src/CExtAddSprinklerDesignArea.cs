@@ -20,6 +20,17 @@ namespace Welvidor.BelviLix
     [CommandId(CommandId.CmdIdSprinklerDesignArea)]
     public class CExtAddSprinklerDesignArea : CExtAddProduct
     {
+        private protected override CRevProduct selectProduct()
+        {
+            return selectedProduct();
+        }
+
+        /// <summary>The installation data is taken as given.</summary>
+        private protected override unsafe bool getInstallationData(CRevProduct product, CMrvDeviceInstallationInfo* iData)
+        {
+            return true;
+        }
+
         private protected override void finishCommand()
         {
         }

@@ -14,14 +14,14 @@ namespace Welvidor.BelviLix
 	[ARevDatasetDemand(false)]
 	public abstract class CExtAddSymbolBase : CExtBaseCommand
 	{
-		protected abstract unsafe CMcSymbolModel* selectSymbol(CMcSymbolModel* selectedSymbol);
+		protected virtual unsafe CMcSymbolModel* selectSymbol(CMcSymbolModel* selectedSymbol) => selectedSymbol;
 
-		protected abstract unsafe FamilySymbol createSymbol(CMcSymbolModel* mcsSymbol);
+		protected virtual unsafe FamilySymbol createSymbol(CMcSymbolModel* mcsSymbol) => null;
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected abstract bool installSymbol(FamilySymbol createdSymbol);
 
-		protected abstract symbolTemplateType symbolTemplate();
+		protected virtual symbolTemplateType symbolTemplate() => symbolTemplateType.stNone;
 
 		protected abstract string transactionGroupText();
 

@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.ViewModels;
-using Welvidor.WPFAPI.Extensions;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.ViewModels;
 

@@ -34,17 +34,19 @@ namespace Welvidor.BelviLix
 		/// </summary>
 		private unsafe CRouteWizard* m_wizard;
 
-		protected abstract unsafe CConnectionHostArray* askHosts(CConnectionHostArray* systems);
+		protected virtual unsafe CConnectionHostArray* askHosts(CConnectionHostArray* systems) => systems;
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		protected abstract unsafe bool askSettings(CRouteSettings* settings);
+		protected virtual unsafe bool askSettings(CRouteSettings* settings) => settings != null;
 
-		protected abstract unsafe CRouteWizard* createRouteWizard();
+		protected virtual unsafe CRouteWizard* createRouteWizard() => m_wizard;
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		protected abstract unsafe bool drawRoute(CRouteArray* routes);
+		protected virtual unsafe bool drawRoute(CRouteArray* routes) => false;
 
-		protected abstract void postOperations();
+		protected virtual void postOperations()
+		{
+		}
 
 		public unsafe CExtConnectionBase()
 		{

@@ -33,6 +33,14 @@ namespace Welvidor.BelviLix
 			}
 		}
 
+		private protected override List<BuiltInCategory> prductCategories => CExtProjectProductCategories.products();
+
+		/// <summary>Shows the description manager over the shared descriptions view model.</summary>
+		private protected override bool showDialog()
+		{
+			return Welvidor.WPFAPI.Views.Utils.WindowManager.Instance.ShowWindow(new GUI.Views.DescriptionManageWindow(), CRevDescriptionsManageVM.instance, m_VmId, true);
+		}
+
 		private protected override string transactionName
 		{
 			get

@@ -3,7 +3,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;
 using Welvidor.BelviLix.Common;
-using Welvidor.BelviLix.GUI.Utils;
 using System;
 using Welvidor.RevitCommonUtils;
 using Welvidor.RevitAPI.Common;

@@ -35,6 +35,12 @@ namespace Welvidor.BelviLix
             }
         }
 
+        private protected override List<BuiltInCategory> prductCategories => CExtProjectProductCategories.products();
+
+        /// <summary>Shows the IFC type tool over the shared IFC type view model.</summary>
+        private protected override bool showDialog() =>
+            Welvidor.WPFAPI.Views.Utils.WindowManager.Instance.ShowWindow(new GUI.Views.SetIfcTypeWindow(), CRevSetIfcTypeManageVM.instance, m_VmId, true);
+
         private protected override string transactionName =>
             CRevString.localStr(0x541a, "Set IFC Type");
 

@@ -2,7 +2,6 @@ namespace Welvidor.BelviLix
 {
     using Welvidor.BelviLix.Command;
     using Welvidor.BelviLix.Features.Piping;
-    using Welvidor.WelvidorWPFAPI;
     using Welvidor.RevitAPI.Element;
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
@@ -15,7 +14,7 @@ namespace Welvidor.BelviLix
     /// to this command.
     /// </summary>
     [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), ARevViewLocked3D(true), ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.ThreeD })]
-    public abstract class CExtShowHideNodeNumber : CExtNodeNumberCommon
+    public abstract partial class CExtShowHideNodeNumber : CExtNodeNumberCommon
     {
         // Tags and the symbol library are kept per command instance between fetching and updating.
         protected FamilyTreeManager m_allTags;
@@ -31,7 +30,7 @@ namespace Welvidor.BelviLix
     }
 
     [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(0x47c)]
-    public class CExtShowNodeNumber : CExtShowHideNodeNumber
+    public partial class CExtShowNodeNumber : CExtShowHideNodeNumber
     {
         /// <summary>
         /// The localized string is looked up by id; the English text is the fallback.
@@ -41,7 +40,7 @@ namespace Welvidor.BelviLix
     }
 
     [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(0x47d)]
-    public class CExtHideNodeNumber : CExtShowHideNodeNumber
+    public partial class CExtHideNodeNumber : CExtShowHideNodeNumber
     {
         /// <summary>
         /// The hide command's name differs from the show command's name only in the verb.
