@@ -44,9 +44,17 @@ namespace Welvidor.BelviLix
         public MEPSystemClassification SystemClassification => systemClassification();
 
         /// <summary>The connector's size: its diameter, or width and height, in internal units.</summary>
-        public DimensionData size => connector.Shape == ConnectorProfileType.Round
-            ? new DimensionData(connector.Radius * 2) { Shape = ConnectorProfileType.Round }
-            : new DimensionData(connector.Width, connector.Height) { Shape = connector.Shape };
+        public DimensionData size
+        {
+            get => connector.Shape == ConnectorProfileType.Round
+                ? new DimensionData(connector.Radius * 2) { Shape = ConnectorProfileType.Round }
+                : new DimensionData(connector.Width, connector.Height) { Shape = connector.Shape };
+            set
+            {
+                if (connector.Shape == ConnectorProfileType.Round) connector.Radius = value.Diameter / 2;
+                else { connector.Width = value.Width; connector.Height = value.Height; }
+            }
+        }
 
         public DimensionData Dimensions => size;
 

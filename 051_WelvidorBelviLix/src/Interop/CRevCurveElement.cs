@@ -1,5 +1,6 @@
 // BelviLix element and calculation layer (Welvidor.BelviLix): a duct, pipe, cable tray or conduit, over the Revit API's MEPCurve.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
@@ -8,7 +9,7 @@ using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevCurveElement : CRevDetailedElement
+    public class CRevCurveElement : CRevDetailedElement, IDisposable
     {
         public CRevCurveElement(Element element) : base(element)
         {
@@ -24,10 +25,10 @@ namespace Welvidor.BelviLix
 
         public XYZ endPoint => line?.GetEndPoint(1);
 
-        public XYZ direction => line?.Direction;
+        public override XYZ direction => line?.Direction;
 
         /// <summary>The direction of the curve's height: up for a horizontal curve, else perpendicular to it in the vertical plane.</summary>
-        public XYZ normal
+        public override XYZ normal
         {
             get
             {
@@ -81,18 +82,107 @@ namespace Welvidor.BelviLix
             => endConnectors.Where(c => c.id != from.id).OrderByDescending(c => (c.origin - from.origin).DotProduct(towards)).FirstOrDefault();
 
         /// <summary>Joins two curves' nearest open ends with an elbow of the type's routing preferences.</summary>
-        public FamilyInstance connectWithElbow(CRevCurveElement other)
+        public CRevProductElement connectWithElbow(CRevCurveElement other)
         {
             var (a, b) = NearestEnds(other);
-            return a == null ? null : element.Document.Create.NewElbowFitting(a.connector, b.connector);
+            return Product(a == null ? null : element.Document.Create.NewElbowFitting(a.connector, b.connector));
         }
 
         /// <summary>Joins two curves of different size with a transition.</summary>
-        public FamilyInstance connectWithTransition(CRevCurveElement other)
+        public CRevProductElement connectWithTransition(CRevCurveElement other)
         {
             var (a, b) = NearestEnds(other);
-            return a == null ? null : element.Document.Create.NewTransitionFitting(a.connector, b.connector);
+            return Product(a == null ? null : element.Document.Create.NewTransitionFitting(a.connector, b.connector));
         }
+
+        /// <summary>Joins the branch curve's end nearest to this curve onto this curve's side with a tap.</summary>
+        public CRevProductElement connectWithTap(CRevCurveElement branch)
+        {
+            var end = branch.endConnectors.Where(c => !c.isConnected).OrderBy(c => projectOf(c.origin)?.DistanceTo(c.origin) ?? double.MaxValue).FirstOrDefault();
+            return Product(end == null ? null : element.Document.Create.NewTakeoffFitting(end.connector, mepCurve));
+        }
+
+        /// <summary>Joins this curve, as the branch, between the two main connectors with a tee.</summary>
+        public CRevProductElement connectWithLateralTee(CRevConnector main1, CRevConnector main2)
+        {
+            if (main1 == null || main2 == null) return null;
+            var mid = (main1.origin + main2.origin) / 2;
+            var end = endConnectors.Where(c => !c.isConnected).OrderBy(c => c.origin.DistanceTo(mid)).FirstOrDefault();
+            return Product(end == null ? null : element.Document.Create.NewTeeFitting(main1.connector, main2.connector, end.connector));
+        }
+
+        /// <summary>The name of the curve's insulation type, or null when it has none.</summary>
+        public string iSerie
+        {
+            get
+            {
+                var doc = element.Document;
+                foreach (var id in InsulationLiningBase.GetInsulationIds(doc, element.Id))
+                    if (doc.GetElement(id) is InsulationLiningBase insulation && (insulation is DuctInsulation || insulation is Autodesk.Revit.DB.Plumbing.PipeInsulation))
+                        return doc.GetElement(insulation.GetTypeId())?.Name;
+                return null;
+            }
+        }
+
+        public CRevConnectorSet connectors => endConnectors;
+
+        /// <summary>Turns a curve about its own axis by the angle (radians).</summary>
+        public bool locationRotate(double angle)
+        {
+            var l = line;
+            return l != null && element.Location.Rotate(Line.CreateUnbound(l.GetEndPoint(0), l.Direction), angle);
+        }
+
+        /// <summary>Copies the other element's values into the parameters that both have and that this one may set.</summary>
+        public void inheritParameters(CRevElement other) => new CRevProductElement(element).inheritParameters(other);
+
+        /// <summary>A new duct, pipe, cable tray or conduit of the type between two points, on the level (the type's first level when none is given).</summary>
+        public static CRevCurveElement createNewCurve(Element curveType, ElementId levelId, ElementId systemTypeId, XYZ start, XYZ end)
+        {
+            var doc = curveType.Document;
+            if (levelId == null || levelId == ElementId.InvalidElementId)
+                levelId = new FilteredElementCollector(doc).OfClass(typeof(Level)).Cast<Level>().OrderBy(l => Math.Abs(l.Elevation - Math.Min(start.Z, end.Z))).FirstOrDefault()?.Id ?? ElementId.InvalidElementId;
+            MEPCurve curve;
+            switch (curveType)
+            {
+                case Autodesk.Revit.DB.Plumbing.PipeType _: curve = Autodesk.Revit.DB.Plumbing.Pipe.Create(doc, systemTypeId, curveType.Id, levelId, start, end); break;
+                case DuctType _: curve = Duct.Create(doc, systemTypeId, curveType.Id, levelId, start, end); break;
+                default:
+                    var category = curveType.Category?.Id.Value;
+                    if (category == (long)BuiltInCategory.OST_CableTray) curve = CableTray.Create(doc, curveType.Id, start, end, levelId);
+                    else if (category == (long)BuiltInCategory.OST_Conduit) curve = Conduit.Create(doc, curveType.Id, start, end, levelId);
+                    else return null;
+                    break;
+            }
+            return curve == null ? null : new CRevCurveElement(curve);
+        }
+
+        /// <summary>
+        /// Breaks the curve at the point: this curve keeps its start up to the point, a new curve of the same type runs on to
+        /// the end and takes over the end's joint. Gives the two connectors that meet at the point.
+        /// </summary>
+        public List<CRevConnector> split(XYZ point)
+        {
+            var l = line;
+            var at = projectOf(point);
+            if (l == null || at == null || at.DistanceTo(l.GetEndPoint(0)) < 1e-6 || at.DistanceTo(l.GetEndPoint(1)) < 1e-6) return new List<CRevConnector>();
+            var end = l.GetEndPoint(1);
+            var endConnector = endConnectors.nearestConnector(end);
+            var joined = endConnector?.neighbour();
+            endConnector?.disconnect();
+            var piece = createNewCurve(element.Document.GetElement(element.GetTypeId()), element.LevelId, mepCurve?.MEPSystem?.GetTypeId(), at, end);
+            if (piece == null) return new List<CRevConnector>();
+            piece.inheritParameters(this);
+            ((LocationCurve)element.Location).Curve = Line.CreateBound(l.GetEndPoint(0), at);
+            if (joined != null) piece.endConnectors.nearestConnector(end)?.connector.ConnectTo(joined.connector);
+            return new List<CRevConnector> { endConnectors.nearestConnector(at), piece.endConnectors.nearestConnector(at) };
+        }
+
+        public void Dispose()
+        {
+        }
+
+        private static CRevProductElement Product(FamilyInstance fitting) => fitting == null ? null : new CRevProductElement(fitting);
 
         /// <summary>Joins the two curves' nearest ends directly.</summary>
         public bool join(CRevCurveElement other)

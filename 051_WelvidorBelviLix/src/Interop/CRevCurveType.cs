@@ -48,6 +48,9 @@ namespace Welvidor.BelviLix
 
         private static double mainSize(DimensionData size) => size == null ? 0 : size.Shape == ConnectorProfileType.Round ? size.Diameter : Math.Max(size.Width, size.Height);
 
+        /// <summary>The description a routing preference rule of the group is added under.</summary>
+        public static string routingPreferenceRuleDescription(RoutingPreferenceRuleGroupType group) => "BelviLix " + group;
+
         /// <summary>The fitting type the routing preferences give first for the group.</summary>
         public FamilySymbol activeFittingType(RoutingPreferenceRuleGroupType group, DimensionData size)
         {

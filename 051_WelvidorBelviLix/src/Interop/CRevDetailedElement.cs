@@ -14,6 +14,9 @@ namespace Welvidor.BelviLix
         {
         }
 
+        /// <summary>The integer part type the product's family carries (its "PartType" parameter); 0 when it has none.</summary>
+        public new int partType => (element.LookupParameter("PartType") ?? Symbol?.LookupParameter("PartType"))?.AsInteger() ?? 0;
+
         /// <summary>The part record of the element (family, type, manufacturer, flanges, volume).</summary>
         public MEPPart PartData => m_partData ?? (m_partData = new MEPPart(this));
 
@@ -58,6 +61,33 @@ namespace Welvidor.BelviLix
             var origin = locationPoint ?? ownerConnector.origin;
             return element.Location.Rotate(Line.CreateUnbound(origin, axis.Normalize()), from.AngleTo(to));
         }
+
+        /// <summary>Turns the element so that its first connector faces the first host connector, then about that axis so that its second connector faces the second.</summary>
+        public bool rotate(CRevConnector ownerConnector1, CRevConnector hostConnector1, CRevConnector ownerConnector2, CRevConnector hostConnector2)
+        {
+            if (!rotate(ownerConnector1, hostConnector1)) return false;
+            element.Document?.Regenerate();
+            ownerConnector1.refresh(element.Document);
+            ownerConnector2.refresh(element.Document);
+            var axis = ownerConnector1.direction.Normalize();
+            var from = ownerConnector2.direction - axis * ownerConnector2.direction.DotProduct(axis);
+            var to = hostConnector2.direction.Negate() - axis * hostConnector2.direction.Negate().DotProduct(axis);
+            if (from.GetLength() < 1e-9 || to.GetLength() < 1e-9) return true;
+            var angle = from.AngleTo(to);
+            if (angle < 1e-9) return true;
+            if (from.CrossProduct(to).DotProduct(axis) < 0) angle = -angle;
+            return rotate(axis, angle);
+        }
+
+        /// <summary>Turns the element about the axis through its origin by the angle (radians).</summary>
+        public bool rotate(XYZ axis, double angle)
+        {
+            var origin = locationPoint ?? endConnectors.connectorAt(0)?.origin ?? XYZ.Zero;
+            return element.Location.Rotate(Line.CreateUnbound(origin, axis.Normalize()), angle);
+        }
+
+        /// <summary>The element's type parameters that its sizes change are read again after the connectors were resized.</summary>
+        public void updateParameters() => element.Document?.Regenerate();
 
         protected static double ToMM(double internalValue) => UnitUtils.ConvertFromInternalUnits(internalValue, UnitTypeId.Millimeters);
     }

@@ -38,6 +38,12 @@ namespace Welvidor.BelviLix
 
         public XYZ locationPoint => (element.Location as LocationPoint)?.Point;
 
+        /// <summary>A curve's run direction, else the instance's hand orientation.</summary>
+        public virtual XYZ direction => ((element.Location as LocationCurve)?.Curve as Line)?.Direction ?? famInstance?.HandOrientation;
+
+        /// <summary>The element's facing direction (a curve's height direction).</summary>
+        public virtual XYZ normal => famInstance?.FacingOrientation ?? XYZ.BasisZ;
+
         public ConnectorManager connectorManager => (element as MEPCurve)?.ConnectorManager ?? famInstance?.MEPModel?.ConnectorManager;
 
         /// <summary>The element's end connectors (logical ones left out).</summary>

@@ -31,7 +31,7 @@ namespace Welvidor.BelviLix
             }
         }
 
-        public XYZ normal => famInstance?.FacingOrientation ?? XYZ.BasisY;
+        public override XYZ normal => famInstance?.FacingOrientation ?? XYZ.BasisY;
 
         /// <summary>Copies the other element's values into the parameters that both have and that this one may set.</summary>
         public void inheritParameters(CRevElement other)

@@ -1,6 +1,7 @@
 // BelviLix element and calculation layer (Welvidor.BelviLix): the add-in's helpers for the host window and parameter texts.
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Autodesk.Revit.DB;
 
@@ -21,6 +22,33 @@ namespace Welvidor.BelviLix
         private static IntPtr hostWindow => System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
 
         private static bool onWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+        /// <summary>
+        /// Insulates a duct or pipe part with the insulation type of the name (the first of its kind when none is named), at the
+        /// thickness; an insulation it already has takes the thickness. False when the element can't be insulated.
+        /// </summary>
+        public static bool insulate(Element element, double thickness, string insulationTypeName)
+        {
+            var doc = element?.Document;
+            if (doc == null) return false;
+            foreach (var id in InsulationLiningBase.GetInsulationIds(doc, element.Id))
+            {
+                if (doc.GetElement(id) is Autodesk.Revit.DB.Mechanical.DuctInsulation || doc.GetElement(id) is Autodesk.Revit.DB.Plumbing.PipeInsulation)
+                {
+                    ((InsulationLiningBase)doc.GetElement(id)).Thickness = thickness;
+                    return true;
+                }
+            }
+            var category = element.Category?.Id.Value;
+            bool isDuct = category == (long)BuiltInCategory.OST_DuctCurves || category == (long)BuiltInCategory.OST_DuctFitting || category == (long)BuiltInCategory.OST_DuctAccessory;
+            bool isPipe = category == (long)BuiltInCategory.OST_PipeCurves || category == (long)BuiltInCategory.OST_PipeFitting || category == (long)BuiltInCategory.OST_PipeAccessory;
+            var types = new FilteredElementCollector(doc).OfClass(isDuct ? typeof(Autodesk.Revit.DB.Mechanical.DuctInsulationType) : typeof(Autodesk.Revit.DB.Plumbing.PipeInsulationType)).ToElements();
+            var type = types.FirstOrDefault(t => t.Name == insulationTypeName) ?? types.FirstOrDefault();
+            if (type == null || !(isDuct || isPipe)) return false;
+            if (isDuct) Autodesk.Revit.DB.Mechanical.DuctInsulation.Create(doc, element.Id, type.Id, thickness);
+            else Autodesk.Revit.DB.Plumbing.PipeInsulation.Create(doc, element.Id, type.Id, thickness);
+            return true;
+        }
 
         /// <summary>Sends Escape to the host's main window, ending a pick the host is waiting on. Only Windows has the host window.</summary>
         public static void sendEscToRevit()

@@ -134,6 +134,14 @@ namespace CalleRia
         }
 
         /// <summary>
+        /// The piping system type of a pipe part, else the duct system type of a duct part; false when the element has neither.
+        /// </summary>
+        public static bool GetDuctPipeSystemTypeIdAndName(Document doc, Element ele, ref ElementId typeID, ref string typeName)
+        {
+            return GetPipingSystemTypeIdAndName(doc, ele, ref typeID, ref typeName) || GetDuctSystemTypeIdAndName(doc, ele, ref typeID, ref typeName);
+        }
+
+        /// <summary>
         /// Only a Pipe that belongs to a PipingSystem yields a classification; any other element,
         /// or a pipe with no system, returns false and leaves classification unchanged.
         /// </summary>

@@ -17,6 +17,7 @@ namespace Autodesk.Revit.DB.Mechanical
     {
         internal Duct() : base(Domain.DomainHvac) { }
         public DuctType DuctType { get => Document?.GetElement(typeId) as DuctType; set => ChangeTypeId(value.Id); }
+        public void SetSystemType(ElementId systemTypeId) => EnsureParameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM, StorageType.ElementId).Set(systemTypeId);
         public static Duct Create(Document document, ElementId systemTypeId, ElementId ductTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint)
         {
             var d = new Duct { typeId = ductTypeId, levelId = levelId, category = document.Settings.Categories.get_Item(BuiltInCategory.OST_DuctCurves) };

@@ -17,6 +17,7 @@ namespace Autodesk.Revit.DB.Plumbing
     {
         internal Pipe() : base(Domain.DomainPiping) { }
         public PipeType PipeType { get => Document?.GetElement(typeId) as PipeType; set => ChangeTypeId(value.Id); }
+        public void SetSystemType(ElementId systemTypeId) => EnsureParameter(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM, StorageType.ElementId).Set(systemTypeId);
         public static Pipe Create(Document document, ElementId systemTypeId, ElementId pipeTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint)
         {
             var p = new Pipe { typeId = pipeTypeId, levelId = levelId, category = document.Settings.Categories.get_Item(BuiltInCategory.OST_PipeCurves) };
