@@ -82,6 +82,16 @@ namespace Welvidor.BelviLix.ViewModels
 		}
 
 		/// <summary>
+		/// Shows the group where its header holds the filter text, case aside; an empty filter
+		/// shows it.
+		/// </summary>
+		public void ApplyFilter(string filterText)
+		{
+			IsVisible = string.IsNullOrEmpty(filterText)
+				|| (Header ?? string.Empty).IndexOf(filterText, StringComparison.CurrentCultureIgnoreCase) >= 0;
+		}
+
+		/// <summary>
 		/// Flag
 		/// </summary>
 		public bool HasSolutionLocked

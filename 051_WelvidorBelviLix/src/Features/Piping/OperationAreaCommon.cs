@@ -153,6 +153,20 @@ namespace Welvidor.BelviLix.Features.Piping
         }
 
         /// <summary>
+        ///     Run on its own: the preselected elements, else the elements the user picks, are
+        ///     updated. False when the user cancels.
+        /// </summary>
+        public override bool Do()
+        {
+            var range = UiDocument.Selection.GetElementIds().Count > 0 ? SelectionRange.sbkPreSelection : SelectionRange.sbkSelection;
+            List<Element> elems = FetchElements(range, out bool userCancel);
+            if (userCancel)
+                return false;
+            UpdateElements(elems);
+            return true;
+        }
+
+        /// <summary>
         ///     Update all given elements.
         /// </summary>
         /// <param name="elems">List of elements to update.</param>
