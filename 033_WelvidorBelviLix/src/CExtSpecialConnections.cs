@@ -1,4 +1,5 @@
 #if (INTEROP)
+using Welvidor.BelviLix.Interop;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Command;

@@ -1,3 +1,4 @@
+using Welvidor.BelviLix.Interop;
 using Autodesk.Revit.UI;
 using QuateZo;
 using Welvidor.BelviLix.Command;

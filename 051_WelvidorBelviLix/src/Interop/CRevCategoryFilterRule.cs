@@ -24,6 +24,13 @@ namespace Welvidor.BelviLix
 
         public void addCategory(BuiltInCategory category) => m_categories.Add((long)category);
 
+        public void addCondition(BuiltInCategory category) => addCategory(category);
+
+        public void addConditions(IEnumerable<BuiltInCategory> categories)
+        {
+            foreach (var c in categories) addCategory(c);
+        }
+
         protected override bool checkElementMatch(CRevElement revElem) => m_categories.Contains(revElem.Category64);
 
         protected override bool checkConnectorMatch(CRevConnector con) => m_categories.Contains(con.ownerCategory64);

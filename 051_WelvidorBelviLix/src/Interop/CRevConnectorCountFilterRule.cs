@@ -19,6 +19,9 @@ namespace Welvidor.BelviLix
 
         public bool matchExactly { get; set; }
 
+        /// <summary>When set, a connector joined to a component (a valve, a fitting) counts as connected through it.</summary>
+        public bool componentPassTrough { get; set; }
+
         /// <summary>Only connectors of this domain are counted; DomainUndefined counts all.</summary>
         public Domain connectorDomain { get; set; } = Domain.DomainUndefined;
 

@@ -27,6 +27,8 @@ namespace Welvidor.BelviLix
             m_partClasses.UnionWith(partClasses.Select(p => (int)p));
         }
 
+        public void addCondition(int partClass) => m_partClasses.Add(partClass);
+
         protected override bool checkElementMatch(CRevElement revElem)
         {
             var partClass = revElem.PartTypeQpd;

@@ -23,6 +23,8 @@ namespace Welvidor.BelviLix
             m_classifications.UnionWith(classifications);
         }
 
+        public void addCondition(MEPSystemClassification classification) => m_classifications.Add(classification);
+
         public void addConditions(IEnumerable<MEPSystemClassification> classifications) => m_classifications.UnionWith(classifications);
 
         protected override bool checkElementMatch(CRevElement revElem) => revElem.endConnectors.Any(checkConnectorMatch);
