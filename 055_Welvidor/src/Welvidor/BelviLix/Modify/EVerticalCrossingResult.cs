@@ -1,12 +1,13 @@
 namespace Welvidor.BelviLix.Modify
 {
     /// <summary>
-    /// The outcome of moving a segment group up or down round an obstacle.
+    /// The outcome of moving a segment group up or down round an obstacle: flags, combined with |, eUnknown the empty set.
     /// </summary>
+    [System.Flags]
     public enum EVerticalCrossingResult
     {
-        eOK,
-        eUnknown,
-        eFailedWithOtherException
+        eUnknown = 0,
+        eOK = 1,
+        eFailedWithOtherException = 2
     }
 }

@@ -7,14 +7,14 @@ namespace Welvidor.BelviLix.Modify
     /// <summary>
     /// 工具类
     /// </summary>
-    class Utility
+    static class Utility
     {
         /// <summary>
         /// 同一高度的管道和管件查询
         /// </summary>
         /// <param name="pipe">起始管道</param>
         /// <returns>相连的相同高度管道和管件</returns>
-        public static List<Element> GetPipeAndFittingByElevation(Element pipe)
+        public static List<Element> GetPipeAndFittingByElevation(this Element pipe)
         {
             List<Element> elementArray = new List<Element>();
 
@@ -36,6 +36,8 @@ namespace Welvidor.BelviLix.Modify
 
             return elementArray;
         }
+        /// <summary>Whether the element is a plain duct, pipe, cable tray or conduit segment.</summary>
+        public static bool isSupportedMEPSegment(this Element ele) => CalleRia.OffsetElementsGroupOp.isSupportedMEPSegment(ele);
     }
 
 }

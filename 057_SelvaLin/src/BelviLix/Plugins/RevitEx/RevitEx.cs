@@ -107,9 +107,9 @@ namespace BelviLix.Plugins.RevitEx
         }
     }
 
-    public class ElementEx
+    public static class ElementEx
     {
-        public static RevitElement GetRevitElementByReference(Reference reference, Document doc)
+        public static RevitElement GetRevitElementByReference(this Reference reference, Document doc)
         {
             // A positive LinkedElementId means the reference picked an element inside a link, and
             // ElementId then names the link instance.
