@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Autodesk.Revit.DB;
+using NorroVan.ViewModels.ViewManager;
+
+namespace Welvidor.BelviLix.Features1
+{
+    /// <summary>
+    /// The view manager's window: the document's views (templates left out), each dependent view after its primary,
+    /// in a grid; on OK the edited views' parameters are written back in one transaction.
+    /// </summary>
+    public partial class ViewManagerInterface
+    {
+        private bool showUI()
+        {
+            if (StaticData.RevitCulture == null)
+                StaticData.RevitCulture = CultureInfo.CurrentUICulture;
+
+            List<View> views = new FilteredElementCollector(_doc).OfClass(typeof(View)).Cast<View>().Where(v => !v.IsTemplate).ToList();
+            Dictionary<long, ViewManagerBaseModel> models = views.ToDictionary(v => v.Id.Value, v => new ViewManagerBaseModel(v));
+            foreach (View view in views)
+            {
+                ElementId primary = view.GetPrimaryViewId();
+                if (primary != null && primary != ElementId.InvalidElementId && models.TryGetValue(primary.Value, out ViewManagerBaseModel parent))
+                {
+                    models[view.Id.Value].Parent = parent;
+                    models[view.Id.Value].DuplicateOption = ViewDuplicateOption.AsDependent;
+                }
+            }
+            List<ViewManagerBaseModel> rows = models.Values.ToList();
+            rows.Sort(new DependencyComparer());
+
+            Window window = new Window { Title = "View Manager", Width = 900, Height = 600, Tag = _configPath };
+            DataGrid grid = new DataGrid { ItemsSource = rows, AutoGenerateColumns = true };
+            Button ok = new Button { Content = "OK", IsDefault = true, Width = 80, Margin = new Thickness(4) };
+            Button cancel = new Button { Content = "Cancel", IsCancel = true, Width = 80, Margin = new Thickness(4) };
+            ok.Click += (s, e) => window.DialogResult = true;
+            StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
+            buttons.Children.Add(ok);
+            buttons.Children.Add(cancel);
+            DockPanel panel = new DockPanel();
+            DockPanel.SetDock(buttons, Dock.Bottom);
+            panel.Children.Add(buttons);
+            panel.Children.Add(grid);
+            window.Content = panel;
+            if (window.ShowDialog() != true)
+                return false;
+
+            using (Transaction trans = new Transaction(_doc, "View Manager"))
+            {
+                trans.Start();
+                foreach (ViewManagerBaseModel model in rows.Where(m => m.IsExistEdited()))
+                    model.UpdateParameterToRevit();
+                trans.Commit();
+            }
+            return true;
+        }
+    }
+}
