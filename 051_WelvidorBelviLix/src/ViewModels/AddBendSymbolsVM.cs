@@ -1,6 +1,5 @@
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.ViewModels;
-using Welvidor.WPFAPI.ViewModels.Validation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

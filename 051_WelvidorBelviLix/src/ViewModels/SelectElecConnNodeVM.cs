@@ -2,7 +2,6 @@ using Welvidor.BelviLix.Features.Electrical;
 using Welvidor.BelviLix.GUI.Interfaces.Markers;
 using Welvidor.WPFAPI.Utils;
 using Welvidor.WPFAPI.ViewModels;
-using Welvidor.WPFAPI.ViewModels.Validation;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
@@ -83,6 +84,16 @@ namespace Welvidor.WPFAPI.ViewModels
         protected virtual string OnValidate(string propertyName)
         {
             return string.Empty;
+        }
+
+        /// <summary>
+        /// True when every public property of the view model is valid.
+        /// </summary>
+        protected bool ValidateProperties()
+        {
+            return GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
+                .Where(p => p.GetIndexParameters().Length == 0)
+                .All(p => string.IsNullOrEmpty(OnValidate(p.Name)));
         }
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)

@@ -33,7 +33,7 @@ namespace Autodesk.Revit.UI
         public event EventHandler<ApplicationClosingEventArgs> ApplicationClosing;
         internal void RaiseApplicationClosing() => ApplicationClosing?.Invoke(this, new ApplicationClosingEventArgs());
         internal readonly List<RevitCommandId> posted = new List<RevitCommandId>();
-        public void PostCommand(RevitCommandId commandId) { posted.Add(commandId); StandInLog.Write("post command: " + commandId.Name); }
+        public void PostCommand(RevitCommandId commandId) { posted.Add(commandId); StandInLog.Write("post command: " + commandId.Name); RaiseBeforeExecuted(commandId); }
         public bool CanPostCommand(RevitCommandId commandId) => true;
         internal readonly Dictionary<Guid, DockablePane> panes = new Dictionary<Guid, DockablePane>();
         public DockablePane GetDockablePane(DockablePaneId id) => panes.TryGetValue(id.Guid, out var p) ? p : throw new Autodesk.Revit.Exceptions.InvalidOperationException("The dockable pane is not registered.");

@@ -8,8 +8,6 @@ using Welvidor.RevitAPI.Element;
 using System;
 using System.Collections.Generic;
 using MCither = Welvidor.BelviLix.Interop;
-using MCout = Welvidor.BelviLix.Common.Element.Util.Utils;
-using RAutil = Welvidor.RevitAPI.Element.Util;
 
 namespace Welvidor.BelviLix.Features.Common
 {

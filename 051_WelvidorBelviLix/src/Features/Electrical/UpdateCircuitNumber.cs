@@ -15,7 +15,6 @@ using Welvidor.RevitCommonUtils;
 using Welvidor.WPFAPI.Utils;
 using Autodesk.Revit.DB.Electrical;
 using Welvidor.RevitAPI.Electrical;
-using static Welvidor.RevitCommonUtils.CLogging.ExceptionExtension;
 
 namespace Welvidor.BelviLix.Features.Electrical
 {

@@ -1,7 +1,6 @@
 using Welvidor.BelviLix.Features.Ventilation;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Welvidor.BelviLix.GUI.ViewModel.Piping;
 using Welvidor.RevitCommonUtils;
 using System.Collections.Generic;
 

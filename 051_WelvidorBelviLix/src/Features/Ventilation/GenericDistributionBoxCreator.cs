@@ -17,7 +17,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using MConfigurationRevit = Welvidor.BelviLix.ViewModels.MConfigurationRevit;
 
 namespace Welvidor.BelviLix.Features.Ventilation
 {

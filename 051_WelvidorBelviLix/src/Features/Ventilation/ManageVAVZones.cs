@@ -16,8 +16,6 @@ using Welvidor.WPFAPI.ViewModels;
 using Welvidor.WPFAPI.ViewModels.Generic;
 using Welvidor.WPFAPI.Views.Utils;
 using System.Diagnostics;
-using static Welvidor.RevitCommonUtils.CRevUICmd;
-using UIDialogManager = Welvidor.BelviLix.GUI.Views.Dialogs.UIDialogManager;
 using System.Linq;
 using System.Windows;
 

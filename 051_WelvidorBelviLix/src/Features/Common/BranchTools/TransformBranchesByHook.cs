@@ -7,7 +7,6 @@ using System.Drawing;
 using Welvidor.BelviLix.ViewModels;
 using Autodesk.Revit.UI.Events;
 using Welvidor;
-using static Welvidor.RalbeRenApi.GlobalVariablesRevit;
 using Welvidor.BelviLix.Interop.Utils;
 
 #nullable enable
