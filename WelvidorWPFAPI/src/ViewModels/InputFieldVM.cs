@@ -89,6 +89,13 @@ namespace Welvidor.WPFAPI.ViewModels
             }
         }
 
+        /// <summary>The text of the field (the name the property grids use).</summary>
+        public string ValueString
+        {
+            get => Text;
+            set => Text = value;
+        }
+
         public bool IsValid => error == null;
 
         public bool IsValueValid => IsValid;
