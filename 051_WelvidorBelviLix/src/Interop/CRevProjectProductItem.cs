@@ -10,6 +10,11 @@ namespace Welvidor.BelviLix
             this.type = type;
         }
 
+        /// <summary>A product node that stands for a family rather than one of its types.</summary>
+        protected CRevProjectProductItem(long id, string name) : base(id, name)
+        {
+        }
+
         public ElementType type { get; private set; }
 
         public string familyName => type?.FamilyName;
