@@ -16,6 +16,9 @@ namespace Autodesk.Revit.DB.Electrical
     public class CableTray : CableTrayConduitBase
     {
         public CableTray() { }
+        /// <summary>Channel unless set: the stand-in keeps the shape on the tray.</summary>
+        public CableTrayShape ShapeType { get; set; } = CableTrayShape.Channel;
+        public CableTrayShape GetShapeType() => ShapeType;
         public static CableTray Create(Document document, ElementId cableTrayType, XYZ startPoint, XYZ endPoint, ElementId levelId) => Make<CableTray>(document, cableTrayType, startPoint, endPoint, levelId, BuiltInCategory.OST_CableTray);
     }
 }
