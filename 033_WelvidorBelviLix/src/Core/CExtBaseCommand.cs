@@ -50,6 +50,9 @@ namespace Welvidor.BelviLix
                 return Result.Cancelled;
             }
 
+            // The modify tools (segment connect, vertical offset) are set up once for the running application.
+            Welvidor.BelviLix.Features1.PluginInit.Init(m_uiApplication);
+
             ITriggerEventSource trigger = commandTrigger();
             if (trigger != null)
             {
