@@ -174,6 +174,7 @@ namespace Welvidor.BelviLix
             if (piece == null) return new List<CRevConnector>();
             piece.inheritParameters(this);
             ((LocationCurve)element.Location).Curve = Line.CreateBound(l.GetEndPoint(0), at);
+            endConnector?.moveTo(at);
             if (joined != null) piece.endConnectors.nearestConnector(end)?.connector.ConnectTo(joined.connector);
             return new List<CRevConnector> { endConnectors.nearestConnector(at), piece.endConnectors.nearestConnector(at) };
         }

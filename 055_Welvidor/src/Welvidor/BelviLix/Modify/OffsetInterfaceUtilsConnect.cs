@@ -87,6 +87,7 @@ namespace Welvidor.BelviLix.Modify
                 {
                     XYZ moved = otherCon.origin + inward * back;
                     location.Curve = atEnd ? Line.CreateBound(start, moved) : Line.CreateBound(moved, end);
+                    otherCon.moveTo(moved);
                     otherCon.refresh(m_doc);
                 }
             }

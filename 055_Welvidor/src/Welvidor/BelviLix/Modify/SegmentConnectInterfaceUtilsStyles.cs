@@ -391,15 +391,13 @@ namespace Welvidor.BelviLix.Modify
             if (line == null)
                 return;
             XYZ start = line.GetEndPoint(0), end = line.GetEndPoint(1);
-            LocationCurve location = (LocationCurve)curve.element.Location;
-            if (start.DistanceTo(point) < end.DistanceTo(point))
-            {
-                if (point.DistanceTo(end) > 1e-6) location.Curve = Line.CreateBound(point, end);
-            }
-            else if (point.DistanceTo(start) > 1e-6)
-            {
-                location.Curve = Line.CreateBound(start, point);
-            }
+            bool atStart = start.DistanceTo(point) < end.DistanceTo(point);
+            if (point.DistanceTo(atStart ? end : start) < 1e-6)
+                return;
+            CRevConnector endConnector = curve.endConnectors.nearestConnector(atStart ? start : end);
+            ((LocationCurve)curve.element.Location).Curve = atStart ? Line.CreateBound(point, end) : Line.CreateBound(start, point);
+            // The end's connector goes with the end.
+            endConnector?.moveTo(point);
         }
     }
 }
