@@ -7,7 +7,7 @@ namespace Welvidor.WPFAPI.ViewModels
     /// Base of a window's view model: its title, whether it is open, and the result it closed with
     /// (0 while open, 1 after OK, 2 after a plain close).
     /// </summary>
-    public class WindowVM : VMBase
+    public class WindowVM : VMBase, IRestorableVM
     {
         public WindowVM()
         {

@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 using Welvidor.BelviLix.Common.Data.Parameters;
 using Welvidor.BelviLix.Common.Data.Serialization;
 using Welvidor.BelviLix.Common.Utility.IO;
-using Welvidor.BelviLix.GUI.ViewModels.Utils;
 using Welvidor.BelviLix.GUI.Views;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.ViewModels;
