@@ -21,7 +21,7 @@ namespace Welvidor.BelviLix
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected abstract bool installSymbol(FamilySymbol createdSymbol);
 
-		protected virtual symbolTemplateType symbolTemplate() => symbolTemplateType.stNone;
+		protected virtual symbolTemplateType symbolTemplate() => default(symbolTemplateType);
 
 		protected abstract string transactionGroupText();
 

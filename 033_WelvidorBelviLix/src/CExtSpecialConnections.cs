@@ -504,7 +504,7 @@ namespace Welvidor.BelviLix
 			GC.KeepAlive(this);
 		}
 
-		private unsafe List<BuiltInCategory> getPreviewCategories()
+		protected unsafe List<BuiltInCategory> getPreviewCategories()
 		{
 			var categoryTypes = new List<BuiltInCategory>();
 			BuiltInCategory curCategory;

@@ -1,8 +1,17 @@
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
+using Welvidor.RevitAPI.Element;
 
 namespace Welvidor.BelviLix {
   internal partial class CRevFamilyProducts
   {
+    //  the loadable families of the category, and the names given while generalizing
+    public CRevFamilyProducts(Document doc, BuiltInCategory cat) : base(doc, cat) {
+      m_families = ElementIter.Families(doc, cat);
+      m_typeNames = new Dictionary<string, int>();
+      m_familyNames = new Dictionary<string, int>();
+    }
+
     //  Generalize the family documents of the category
     // * the families are renamed and their types cleared in the project (generalizeFamilies,
     //   generalizeTypes); their family documents hold no product data of their own: true

@@ -59,6 +59,8 @@ namespace Welvidor.RevitCommonUtils
 
         public bool paramExists(CSharedParamId id) => element?.LookupParameter(id.ToString()) != null;
 
+        public bool paramExists(string name) => element?.LookupParameter(name) != null;
+
         /// <summary>Sets a parameter found by name, by built-in id or by shared id (a double given in the unit when one is given).</summary>
         public bool setValue(string name, object value, ForgeTypeId unit = null) => Write(element?.LookupParameter(name), value, unit);
 

@@ -42,6 +42,8 @@ namespace Welvidor.BelviLix
 
         public bool hasSystemClassification(MEPSystemClassification classification) => this.Any(c => c.systemClassification() == classification);
 
+        public CRevConnectorSet connectorsBySystemClassification(int classification) => connectorsBySystemClassification((MEPSystemClassification)classification);
+
         public CRevConnectorSet connectorsBySystemClassification(MEPSystemClassification classification) => new CRevConnectorSet(this.Where(c => c.systemClassification() == classification));
 
         public CRevConnector connectorBySystemClassification(MEPSystemClassification classification) => this.FirstOrDefault(c => c.systemClassification() == classification);

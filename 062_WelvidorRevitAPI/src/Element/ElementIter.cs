@@ -24,6 +24,14 @@ namespace Welvidor.RevitAPI.Element
     }
 
     /// <summary>
+    /// The views of the category of one view type, templates left out.
+    /// </summary>
+    public static List<Autodesk.Revit.DB.View> ViewInstances(this Document document, BuiltInCategory category, ViewType viewType)
+    {
+      return ViewInstances(document, category, new HashSet<ViewType> { viewType }, false);
+    }
+
+    /// <summary>
     /// The types of the family in the category.
     /// </summary>
     public static List<FamilySymbol> FamilySymbols(this Document document, BuiltInCategory category, ElementId familyId)

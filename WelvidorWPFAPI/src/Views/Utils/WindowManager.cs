@@ -42,6 +42,12 @@ namespace Welvidor.WPFAPI.Views.Utils
             window.Show();
         }
 
+        /// <summary>Shows the window modeless over the view model, with no saved window state.</summary>
+        public void ShowModelessWindow(Window window, object viewModel)
+        {
+            ShowModelessWindow(window, WindowConfiguration.Create(viewModel, null));
+        }
+
         private void Prepare(Window window, WindowConfiguration configuration, bool modal)
         {
             window.DataContext = configuration.ViewModel;
