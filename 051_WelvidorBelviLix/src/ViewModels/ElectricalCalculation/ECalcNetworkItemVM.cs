@@ -75,7 +75,7 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
         {
           ECalcPropertyItemVM prop = item.PropertyItems.FirstOrDefault(pi =>
             pi.Attachment.GroupId == p.Item1
-            && (pi.Attachment.ComponentType?.Id ?? ComponentTypeId.None) == p.Item2
+            && (pi.Attachment.ComponentType?.Id ?? ComponentTypeId.Undefined) == p.Item2
             && string.Equals(pi.Attachment.Name, p.Item3, StringComparison.Ordinal));
           if (prop == null)
             continue;
