@@ -17,7 +17,7 @@ namespace Welvidor.BelviLix
 	/// <summary>
 	/// Base for commands that build a product tree for a set of categories and then show a dialog.
 	/// </summary>
-	public abstract class CExtProjectProductBase : CExtBaseCommand
+	public abstract partial class CExtProjectProductBase : CExtBaseCommand
 	{
 		private protected List<CRevProjectItem> m_products;
 
