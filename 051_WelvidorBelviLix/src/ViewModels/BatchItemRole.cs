@@ -8,6 +8,12 @@ namespace Welvidor.BelviLix.ViewModels
 		Command = 200,
 		Process,
 		ProcessRef,
-		Incomplete = 299
+		Incomplete = 299,
+		// The roles of the rows in the batch lists (their Role values).
+		EmptyItem = 100,
+		ProcessItem,
+		ProcessRefItem,
+		CategoryItem,
+		NotUsed
 	}
 }

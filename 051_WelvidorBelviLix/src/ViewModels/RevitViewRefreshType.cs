@@ -7,6 +7,9 @@ namespace Welvidor.BelviLix.ViewModels
 	{
 		ResetPick,
 		Zoom,
-		HighLight
+		HighLight,
+		// The names the group managers read for a plain refresh (the pick is reset).
+		Undefined = ResetPick,
+		None = ResetPick
 	}
 }

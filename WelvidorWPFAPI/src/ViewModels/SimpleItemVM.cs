@@ -77,6 +77,8 @@ namespace Welvidor.WPFAPI.ViewModels
 
         public string Text3 { get; set; }
 
+        public string Text4 { get; set; }
+
         public bool IsHighlighted
         {
             get => PropertyValue(() => IsHighlighted);

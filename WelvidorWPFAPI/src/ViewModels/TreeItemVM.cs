@@ -31,7 +31,7 @@ namespace Welvidor.WPFAPI.ViewModels
 
         public object Tag { get; set; }
 
-        public ObservableCollection<TreeItemVM> Nodes { get; } = new ObservableCollection<TreeItemVM>();
+        public TreeItemCollection Nodes { get; } = new TreeItemCollection();
 
         public int CheckedNodeCount => (IsChecked ? 1 : 0) + Nodes.Sum(n => n.CheckedNodeCount);
 

@@ -26,7 +26,7 @@ namespace Welvidor.WPFAPI.ViewModels
 
         public bool ShowCheckBoxes { get; }
 
-        public ObservableCollection<TreeItemVM> Items { get; } = new ObservableCollection<TreeItemVM>();
+        public TreeItemCollection Items { get; } = new TreeItemCollection();
 
         public ICollectionView ItemsView
         {
@@ -45,6 +45,36 @@ namespace Welvidor.WPFAPI.ViewModels
         }
 
         public ICommand ExpandAllCmd { get; }
+
+        /// <summary>
+        /// Shows the items again after items were replaced.
+        /// </summary>
+        public void RefreshAll()
+        {
+            ItemsView?.Refresh();
+            OnPropertyChanged(nameof(Items));
+        }
+
+        /// <summary>
+        /// The first item of the type, at any depth, that the predicate accepts; null where none.
+        /// </summary>
+        public TreeItemVM SearchItem<T>(Func<T, bool> predicate) where T : TreeItemVM
+        {
+            return Search(Items, predicate);
+        }
+
+        private static TreeItemVM Search<T>(TreeItemCollection nodes, Func<T, bool> predicate) where T : TreeItemVM
+        {
+            foreach (TreeItemVM node in nodes)
+            {
+                if (node is T item && predicate(item))
+                    return node;
+                TreeItemVM found = Search(node.Nodes, predicate);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
 
         private static void Expand(ObservableCollection<TreeItemVM> nodes)
         {

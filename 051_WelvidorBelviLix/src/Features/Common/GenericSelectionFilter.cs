@@ -255,7 +255,7 @@ namespace Welvidor.BelviLix.Features.Common
             // element, so every tuple is expected to carry the same criteria set. FirstOrDefault
             // on an empty list would give null here; RunWindow calls this only after checking that
             // the list is not empty.
-            var containsProductClassOption = selectionFilterList.FirstOrDefault().Item2.Any(selection => selection.Id == (long)GenericSelectionFilterVM.SelectionOption.ProductClass);
+            var containsProductClassOption = selectionFilterList.FirstOrDefault().Item2.Any(selection => selection.Id == (long)GenericSelectionFilterVM.SelectionOptions.ProductClass);
             foreach (var element in allElements)
             {
                 CRevDetailedElement detailedElement = null;
@@ -306,7 +306,7 @@ namespace Welvidor.BelviLix.Features.Common
 
             // The chosen level is compared as a string (Text3) against the element's level or
             // owner-view id, so Text3 must hold the id in the same form ValueToStr produces.
-            var containsLevelOption = checkedItem.Item2.FirstOrDefault(x => x.Id == (long)GenericSelectionFilterVM.SelectionOption.Level)?.Text3;
+            var containsLevelOption = checkedItem.Item2.FirstOrDefault(x => x.Id == (long)GenericSelectionFilterVM.SelectionOptions.Level)?.Text3;
 
             var result = false;
             foreach (var item in checkedItem.Item2)
@@ -315,37 +315,37 @@ namespace Welvidor.BelviLix.Features.Common
                 {
                     switch (item.Id)
                     {
-                        case (long)GenericSelectionFilterVM.SelectionOption.Level:
+                        case (long)GenericSelectionFilterVM.SelectionOptions.Level:
                             result = isSchematic ? elementInView.OwnerViewId.ValueToStr() == containsLevelOption : GetLevelId(elementInView).ValueToStr() == containsLevelOption;
                             break;
-                        case (long)GenericSelectionFilterVM.SelectionOption.Category:
+                        case (long)GenericSelectionFilterVM.SelectionOptions.Category:
                             result = elementInView?.Category?.Id == checkedItem.Item1?.Category?.Id;
                             break;
-                        case (long)GenericSelectionFilterVM.SelectionOption.Family:
+                        case (long)GenericSelectionFilterVM.SelectionOptions.Family:
                             result = (doc.GetElement(elementInView.GetTypeId()) as ElementType)?.FamilyName == checkedItem.Item1?.Family;
                             break;
-                        case (long)GenericSelectionFilterVM.SelectionOption.Type:
+                        case (long)GenericSelectionFilterVM.SelectionOptions.Type:
                             result = elementInView?.GetTypeId() == checkedItem.Item1?.Type?.Id;
                             break;
-                        case (long)GenericSelectionFilterVM.SelectionOption.ProductClass:
+                        case (long)GenericSelectionFilterVM.SelectionOptions.ProductClass:
                             result = (GetPartTypeQpd(detailedElement)) == checkedItem.Item1?.ProductClass;
                             break;
-                        case (long)GenericSelectionFilterVM.SelectionOption.System:
+                        case (long)GenericSelectionFilterVM.SelectionOptions.System:
                             var systems = GetSystems(elementInView);
                             // An element with no systems matches only when the chosen System text
                             // is empty. This mirrors CreateSystemItem, which gives system-less
                             // elements an empty System.
                             result = systems.Any() ? systems.Select(x => x.Name.ToString()).Contains(checkedItem.Item1?.System) : item.Text1 == string.Empty;
                             break;
-                        case (long)GenericSelectionFilterVM.SelectionOption.UserCode:
+                        case (long)GenericSelectionFilterVM.SelectionOptions.UserCode:
                             string paramsuserCodeValue = ParamValue(elementInView, CSharedParamId.bsmUsercode, doc)?.ToString() ?? string.Empty;
                             result = paramsuserCodeValue == checkedItem.Item1?.UserCode;
                             break;
-                        case (long)GenericSelectionFilterVM.SelectionOption.SystemCode:
+                        case (long)GenericSelectionFilterVM.SelectionOptions.SystemCode:
                             var systemCodeValue = ParamValueInstance<string>(elementInView, CSharedParamId.bsmSystemcode)?.ToString() ?? string.Empty;
                             result = systemCodeValue == checkedItem.Item1?.SystemCode;
                             break;
-                        case (long)GenericSelectionFilterVM.SelectionOption.Size:
+                        case (long)GenericSelectionFilterVM.SelectionOptions.Size:
                             var sizeValue = ParamValueInstance<string>(elementInView, BuiltInParameter.RBS_CALCULATED_SIZE)?.ToString() ?? string.Empty;
                             result = sizeValue == checkedItem.Item1?.Size;
                             break;

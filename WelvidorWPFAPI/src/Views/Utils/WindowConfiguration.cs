@@ -12,6 +12,12 @@ namespace Welvidor.WPFAPI.Views.Utils
 
         public WindowConfigurationFLags Flags { get; private set; }
 
+        /// <summary>
+        /// Whether the window takes back the size and place it was closed with (a dialog may turn
+        /// it off).
+        /// </summary>
+        public bool RestoreState { get; set; } = true;
+
         public static WindowConfiguration Create(object viewModel, string vmIdentifier, WindowConfigurationFLags flags = WindowConfigurationFLags.Default)
         {
             return new WindowConfiguration { ViewModel = viewModel, VMIdentifier = vmIdentifier, Flags = flags };
