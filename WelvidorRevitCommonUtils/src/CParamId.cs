@@ -21,6 +21,9 @@ namespace Welvidor.RevitCommonUtils
         DBRtypeQuotePrice,
         DBRtypeVolumePricing,
         PartType,
-        kPartClass
+        kPartClass,
+        PRODUCT_CHANGE_COUNTER,
+        PRODUCT_FAMILY_INDEX,
+        PRODUCT_PROJECT_DATA
     }
 }

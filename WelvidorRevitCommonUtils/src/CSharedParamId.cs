@@ -282,6 +282,14 @@ namespace Welvidor.RevitCommonUtils
         MCclass,
         MCtype,
         MCtypeCode,
-        MCtypeAbbr
+        MCtypeAbbr,
+        MANUFACTURER_URL,
+        MANUFACTURER_NAME,
+        DUCT_LINING_ARTICLE_NUMBER,
+        ELECTRICAL_COMPONENT_CODE,
+        UNIFORMAT_CODE,
+        SCHNEIDER_CODE,
+        CITECTCODE,
+        LOCATION_FACILITY
     }
 }
