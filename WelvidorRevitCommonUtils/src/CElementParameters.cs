@@ -66,6 +66,8 @@ namespace Welvidor.RevitCommonUtils
 
         public bool setValue(BuiltInParameter id, object value, ForgeTypeId unit = null) => Write(element?.get_Parameter(id), value, unit);
 
+        public bool setValue(CParamId id, object value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
         public bool setValue(CSharedParamId id, object value) => Write(element?.LookupParameter(id.ToString()), value, null);
 
         public bool setValue(CSharedParamId id, string value) => Write(element?.LookupParameter(id.ToString()), value, null);

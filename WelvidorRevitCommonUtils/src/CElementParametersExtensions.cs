@@ -8,6 +8,14 @@ namespace Welvidor.RevitCommonUtils
     {
         public static bool tryGetValue<T>(this CElementParameters parameters, string name, ref T value) => parameters.TryGetValueInto(name, ref value);
 
+        public static bool tryGetValue<T>(this CElementParameters parameters, CParamId id, out T value)
+        {
+            T read = default(T);
+            bool found = parameters.tryGetValue(id, ref read);
+            value = read;
+            return found;
+        }
+
         /// <summary>Writes the element's shared parameter; false when it is missing or read-only.</summary>
         public static bool setValue(this Autodesk.Revit.DB.Element element, CSharedParamId id, object value) => new CElementParameters(element).setValue(id, value);
 
