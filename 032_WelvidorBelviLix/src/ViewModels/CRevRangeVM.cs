@@ -26,8 +26,8 @@ namespace Welvidor.BelviLix.ViewModels
             // finds one; visibility follows the flags in ranges, and all start enabled.
             foreach (RangeType rt in Enum.GetValues(typeof(RangeType)))
             {
-                RangeVisibilities.Add(rt, ranges.HasFlag(rt));
-                RangeEnables.Add(rt, true);
+                RangeVisibilities[rt] = ranges.HasFlag(rt);
+                RangeEnables[rt] = true;
             }
         }
 
