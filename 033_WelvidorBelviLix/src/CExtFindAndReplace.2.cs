@@ -17,6 +17,12 @@ namespace Welvidor.BelviLix
 
     private protected override string transactionName => CRevString.localStr(32010, "Find and replace");
 
+    /// <summary>Once the preview has loaded, its view is kept for zooming to the elements found.</summary>
+    private void onPreviewCtrlLoaded(object sender, System.Windows.RoutedEventArgs e)
+    {
+      m_previewView = (sender as Autodesk.Revit.UI.PreviewControl)?.UIView;
+    }
+
     /// <summary>Shows the find and replace dialog over the command's view model.</summary>
     private protected override bool showDialog()
     {

@@ -26,6 +26,8 @@ namespace Welvidor.BelviLix
 
         public void addCondition(BuiltInCategory category) => addCategory(category);
 
+        public bool hasCondition(long category) => m_categories.Contains(category);
+
         public void addConditions(IEnumerable<BuiltInCategory> categories)
         {
             foreach (var c in categories) addCategory(c);
