@@ -24,6 +24,17 @@ namespace Welvidor.BelviLix
         private static bool onWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
 
         /// <summary>
+        /// Whether elements of the category show in the document's active view, so that a product of it
+        /// can be placed there; hostChanged tells whether the view had to change for it (it never does here).
+        /// </summary>
+        public static bool checkVisibility(Document document, Category category, ref bool hostChanged)
+        {
+            hostChanged = false;
+            View view = document.ActiveView;
+            return view != null && category != null && category.get_Visible(view);
+        }
+
+        /// <summary>
         /// Insulates a duct or pipe part with the insulation type of the name (the first of its kind when none is named), at the
         /// thickness; an insulation it already has takes the thickness. False when the element can't be insulated.
         /// </summary>
