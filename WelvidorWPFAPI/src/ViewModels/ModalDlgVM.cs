@@ -19,6 +19,33 @@ namespace Welvidor.WPFAPI.ViewModels
         /// <summary>Set while a window of the window manager shows the dialog.</summary>
         internal bool IsHosted { get; set; }
 
+        /// <summary>
+        /// Runs the host's own dialog for a request and gives its result; set by the window
+        /// manager from the window's external UI callback.
+        /// </summary>
+        internal Func<object, int> ExternalUIHandler { get; set; }
+
+        /// <summary>The request the host's dialog is run for.</summary>
+        public object ExternalDialogAction { get; set; }
+
+        /// <summary>The result of the host's last dialog (a RevExternalDialogResult value).</summary>
+        public int ExternalDialogResult { get; set; }
+
+        /// <summary>
+        /// Set true to run the host's dialog for ExternalDialogAction; the setter returns when it
+        /// is closed, with its result in ExternalDialogResult.
+        /// </summary>
+        public bool ExecuteShowExternalUI
+        {
+            get => PropertyValue(() => ExecuteShowExternalUI);
+            set
+            {
+                SetPropertyValue(() => ExecuteShowExternalUI, value);
+                if (value)
+                    ExternalDialogResult = ExternalUIHandler?.Invoke(ExternalDialogAction) ?? (int)RevExternalDialogResult.Cancel;
+            }
+        }
+
         protected override void OnOpening()
         {
             Opener?.Invoke(this);

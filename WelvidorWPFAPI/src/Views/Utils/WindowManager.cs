@@ -58,7 +58,11 @@ namespace Welvidor.WPFAPI.Views.Utils
             if (configuration.ViewModel is IModalDlgVM dialog)
                 dialog.HostWindow = window;
             if (configuration.ViewModel is ModalDlgVM hosted)
+            {
                 hosted.IsHosted = true;
+                if (window is WindowBase windowBase && windowBase.ExternalUICallback != null)
+                    hosted.ExternalUIHandler = request => windowBase.ExternalUICallback(new WindowInteropHelper(windowBase).Handle, request);
+            }
             if (configuration.ViewModel is WindowVM vm)
             {
                 vm.IsOpen = true;
