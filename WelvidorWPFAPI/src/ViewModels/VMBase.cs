@@ -102,5 +102,7 @@ namespace Welvidor.WPFAPI.ViewModels
         }
 
         protected void NotifyPropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
+
+        protected void NotifyPropertyChanged<T>(Expression<Func<T>> property) => OnPropertyChanged(PropertyName(property));
     }
 }
