@@ -9,6 +9,10 @@ namespace Welvidor.BelviLix.Common.Data.Parameters
         Cut,
         CutOffAndRelated,
         Exclusion,
-        PPUpdate
+        PPUpdate,
+        // The kinds the electrical calculation window (051) acts on.
+        DataOverride,
+        InstallationMethodUpdate,
+        ProductSelection
     }
 }
