@@ -44,6 +44,10 @@ namespace Autodesk.Revit.DB
         public ElectricalSystemType ElectricalSystemType { get; internal set; }
         public MEPSystem MEPSystem { get; internal set; }
         public bool IsConnected => links.Count > 0;
+        public MEPSystemClassification SystemClassification { get; internal set; } = MEPSystemClassification.UndefinedSystemClassification;
+        internal readonly Dictionary<long, ParameterValue> parameterValues = new Dictionary<long, ParameterValue>();
+        /// <summary>The family connector's parameter values; null for a connector of a curve.</summary>
+        public MEPConnectorInfo GetMEPConnectorInfo() => Owner is FamilyInstance ? new MEPFamilyConnectorInfo(parameterValues) : null;
         public ConnectorSet AllRefs { get { var s = new ConnectorSet(); foreach (var c in links) s.Insert(c); return s; } }
         public bool IsConnectedTo(Connector connector) => links.Contains(connector);
         public void ConnectTo(Connector connector)
