@@ -85,6 +85,10 @@ namespace Welvidor.RevitCommonUtils
 
         public static bool tryGetValue(Autodesk.Revit.DB.Element element, CSharedParamId id, ref string value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 
+        public static bool tryGetValue<T>(Autodesk.Revit.DB.Element element, SpaceSharedParam id, ref T value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
+        public static bool setValue<T>(Autodesk.Revit.DB.Element element, SpaceSharedParam id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
         /// <summary>The parameters of the element's type; of nothing when the element has no type.</summary>
         public static CElementParameters typeParameters(Autodesk.Revit.DB.Element element) => new CElementParameters(element?.Document?.GetElement(element.GetTypeId()));
 
