@@ -59,10 +59,14 @@ namespace Welvidor.RevitCommonUtils
 
         public bool paramExists(CSharedParamId id) => element?.LookupParameter(id.ToString()) != null;
 
+        public bool paramExists(string name) => element?.LookupParameter(name) != null;
+
         /// <summary>Sets a parameter found by name, by built-in id or by shared id (a double given in the unit when one is given).</summary>
         public bool setValue(string name, object value, ForgeTypeId unit = null) => Write(element?.LookupParameter(name), value, unit);
 
         public bool setValue(BuiltInParameter id, object value, ForgeTypeId unit = null) => Write(element?.get_Parameter(id), value, unit);
+
+        public bool setValue(CParamId id, object value) => Write(element?.LookupParameter(id.ToString()), value, null);
 
         public bool setValue(CSharedParamId id, object value) => Write(element?.LookupParameter(id.ToString()), value, null);
 
@@ -80,6 +84,10 @@ namespace Welvidor.RevitCommonUtils
         public static bool tryGetValue(Autodesk.Revit.DB.Element element, string name, ref string value) => TryReadInto(element?.LookupParameter(name), null, ref value);
 
         public static bool tryGetValue(Autodesk.Revit.DB.Element element, CSharedParamId id, ref string value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
+        public static bool tryGetValue<T>(Autodesk.Revit.DB.Element element, SpaceSharedParam id, ref T value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
+        public static bool setValue<T>(Autodesk.Revit.DB.Element element, SpaceSharedParam id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
 
         /// <summary>The parameters of the element's type; of nothing when the element has no type.</summary>
         public static CElementParameters typeParameters(Autodesk.Revit.DB.Element element) => new CElementParameters(element?.Document?.GetElement(element.GetTypeId()));

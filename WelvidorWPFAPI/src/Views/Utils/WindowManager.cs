@@ -42,6 +42,12 @@ namespace Welvidor.WPFAPI.Views.Utils
             window.Show();
         }
 
+        /// <summary>Shows the window modeless over the view model, with no saved window state.</summary>
+        public void ShowModelessWindow(Window window, object viewModel)
+        {
+            ShowModelessWindow(window, WindowConfiguration.Create(viewModel, null));
+        }
+
         private void Prepare(Window window, WindowConfiguration configuration, bool modal)
         {
             window.DataContext = configuration.ViewModel;
@@ -52,7 +58,11 @@ namespace Welvidor.WPFAPI.Views.Utils
             if (configuration.ViewModel is IModalDlgVM dialog)
                 dialog.HostWindow = window;
             if (configuration.ViewModel is ModalDlgVM hosted)
+            {
                 hosted.IsHosted = true;
+                if (window is WindowBase windowBase && windowBase.ExternalUICallback != null)
+                    hosted.ExternalUIHandler = request => windowBase.ExternalUICallback(new WindowInteropHelper(windowBase).Handle, request);
+            }
             if (configuration.ViewModel is WindowVM vm)
             {
                 vm.IsOpen = true;
