@@ -58,7 +58,7 @@ namespace Welvidor.BelviLix
             return res;
         }
 
-        private protected virtual List<CRevProduct> selectProducts() => null;
-        private protected virtual bool installProducts(List<CRevProduct> productList) => false;
+        private protected abstract List<CRevProduct> selectProducts();
+        private protected abstract bool installProducts(List<CRevProduct> productList);
     }
 }

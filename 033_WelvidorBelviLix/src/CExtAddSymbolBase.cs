@@ -14,14 +14,14 @@ namespace Welvidor.BelviLix
 	[ARevDatasetDemand(false)]
 	public abstract class CExtAddSymbolBase : CExtBaseCommand
 	{
-		protected virtual unsafe CMcSymbolModel* selectSymbol(CMcSymbolModel* selectedSymbol) => selectedSymbol;
+		protected abstract unsafe CMcSymbolModel* selectSymbol(CMcSymbolModel* selectedSymbol);
 
-		protected virtual unsafe FamilySymbol createSymbol(CMcSymbolModel* mcsSymbol) => null;
+		protected abstract unsafe FamilySymbol createSymbol(CMcSymbolModel* mcsSymbol);
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected abstract bool installSymbol(FamilySymbol createdSymbol);
 
-		protected virtual symbolTemplateType symbolTemplate() => default(symbolTemplateType);
+		protected abstract symbolTemplateType symbolTemplate();
 
 		protected abstract string transactionGroupText();
 

@@ -34,19 +34,17 @@ namespace Welvidor.BelviLix
 		/// </summary>
 		private unsafe CRouteWizard* m_wizard;
 
-		protected virtual unsafe CConnectionHostArray* askHosts(CConnectionHostArray* systems) => systems;
+		protected abstract unsafe CConnectionHostArray* askHosts(CConnectionHostArray* systems);
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		protected virtual unsafe bool askSettings(CRouteSettings* settings) => settings != null;
+		protected abstract unsafe bool askSettings(CRouteSettings* settings);
 
-		protected virtual unsafe CRouteWizard* createRouteWizard() => m_wizard;
+		protected abstract unsafe CRouteWizard* createRouteWizard();
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		protected virtual unsafe bool drawRoute(CRouteArray* routes) => false;
+		protected abstract unsafe bool drawRoute(CRouteArray* routes);
 
-		protected virtual void postOperations()
-		{
-		}
+		protected abstract void postOperations();
 
 		public unsafe CExtConnectionBase()
 		{

@@ -41,6 +41,6 @@ namespace Welvidor.BelviLix
     /// A symbol is a supported line type when it has the parameter that marks a line type.
     /// </summary>
     protected abstract bool isSupportedLineType(FamilySymbol fs);
-    protected virtual Family loadLineFamilyFromDisk() => null;
+    protected abstract Family loadLineFamilyFromDisk();
   }
 }
