@@ -13,7 +13,7 @@ namespace Welvidor.BelviLix
 	[ARevDatasetDemand(false)]
 	[ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.EngineeringPlan, ViewType.AreaPlan, ViewType.Elevation, ViewType.Section, ViewType.DraftingView, ViewType.Legend, ViewType.Detail })]
 	[Transaction(TransactionMode.Manual)]
-	public class CExtAddSchematicSymbol : CExtAddSymbolBase
+	public partial class CExtAddSchematicSymbol : CExtAddSymbolBase
 	{
 		// The elements returned by the installer prompt are not used; the method always reports
 		// success.

@@ -20,7 +20,7 @@ namespace Welvidor.BelviLix
     [ARevDatasetSaveDemand(true, 21178)]
 
     [CommandId(CommandId.CmdIdValveInstallation)]
-    public class CExtAddValveToRadiator : CExtAddMultiProduct
+    public partial class CExtAddValveToRadiator : CExtAddMultiProduct
     {
 
         /// <summary>

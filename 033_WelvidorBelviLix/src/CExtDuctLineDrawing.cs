@@ -15,7 +15,7 @@ namespace Welvidor.BelviLix
   [CommandId(CommandId.DuctLineDrawing)]
   [ARevDatasetDemand(false)]
   [ARevIgnoreViewChecking(true)]
-  public class CExtDuctLineDrawing : CExtLineDrawing
+  public partial class CExtDuctLineDrawing : CExtLineDrawing
   {
     /// <summary>
     /// Generated once per process, so every run of this command passes the same window id.

@@ -21,7 +21,7 @@ namespace Welvidor.BelviLix
   [Journaling(JournalingMode.NoCommandData)]
   [ARevDatasetDemand(false)]
   [CommandId(CommandId.HorizontalCrossing)]
-  public class CExtHorizontalCrossing : CExtConnectionBase
+  public partial class CExtHorizontalCrossing : CExtConnectionBase
   {
     unsafe private CCrossingRouteWizard* m_crossingWizard;
     private CRevCrossingImp m_crossingImp;

@@ -11,7 +11,7 @@ namespace Welvidor.BelviLix
 	[ARevDatasetDemand(false)]
 	[Transaction(TransactionMode.Manual)]
 	[CommandId(CommandId.MultiHorizontalCrossing)]
-	public class CExtMultiHorizontalCrossing : CExtConnectionBase
+	public partial class CExtMultiHorizontalCrossing : CExtConnectionBase
 	{
 		private unsafe CCrossingRouteWizard* m_crossingWizard;
 

@@ -11,7 +11,7 @@ namespace Welvidor.BelviLix
 	[ARevDatasetDemand(false)]
 	[CommandId(CommandId.MultiVerticalCrossing)]
 	[Transaction(TransactionMode.Manual)]
-	public class CExtMultiVerticalCrossing : CExtConnectionBase
+	public partial class CExtMultiVerticalCrossing : CExtConnectionBase
 	{
 		private unsafe CCrossingRouteWizard* m_crossingWizard;
 

@@ -30,7 +30,7 @@ namespace Welvidor.BelviLix
 	[Transaction(TransactionMode.Manual)]
 	[CommandId((CommandId)3019)]
 	[ARevVirtualDbContentId((VirtualDataContentId)3)]
-	public class CExtPipeConnection : CExtConnectionBase
+	public partial class CExtPipeConnection : CExtConnectionBase
 	{
 		protected int m_connPartElbowCount;
 		protected ToolWindow m_toolWnd;

@@ -16,7 +16,7 @@ namespace Welvidor.BelviLix
   [CommandId(CommandId.PipeLineDrawing)]
   [ARevDatasetDemand(false)]
   [ARevIgnoreViewChecking(true)]
-  public class CExtPipeLineDrawing : CExtLineDrawing
+  public partial class CExtPipeLineDrawing : CExtLineDrawing
   {
     /// <summary>
     /// Generated once per process, so every run of this command passes the same window id.

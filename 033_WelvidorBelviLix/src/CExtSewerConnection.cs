@@ -29,7 +29,7 @@ namespace Welvidor.BelviLix
 	[Transaction(TransactionMode.Manual)]
 	[Journaling(JournalingMode.NoCommandData)]
 	[CommandId((CommandId)3020)]
-	public class CExtSewerConnection : CExtConnectionBase
+	public partial class CExtSewerConnection : CExtConnectionBase
 	{
 		private unsafe global::CStandardRouteWizard* m_scWizard;
 		private CRevSewerConnImp m_sewerConnImp;

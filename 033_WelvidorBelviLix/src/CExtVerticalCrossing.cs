@@ -8,7 +8,7 @@ namespace Welvidor.BelviLix
   [ARevDatasetDemand(false)]
   [Autodesk.Revit.Attributes.Regeneration(Autodesk.Revit.Attributes.RegenerationOption.Manual)]
   [CommandIdAttribute(CommandId.CMD_CROSSING)]
-  public unsafe class CExtVerticalCrossing : CExtConnectionBase
+  public unsafe partial class CExtVerticalCrossing : CExtConnectionBase
   {
     /// <summary>
     /// Unmanaged pointer, which is why the class is declared unsafe.

@@ -15,7 +15,7 @@ namespace Welvidor.BelviLix
   [Journaling(JournalingMode.NoCommandData)]
   [ARevDatasetDemand(false)]
   [CommandId(CommandId.WireLineDrawing)]
-  public class CExtWireLineDrawing : CExtLineDrawing
+  public partial class CExtWireLineDrawing : CExtLineDrawing
   {
     /// <summary>
     /// Generated once per process, so every run of this command passes the same window id.

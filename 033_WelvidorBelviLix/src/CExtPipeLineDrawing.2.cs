@@ -1,0 +1,31 @@
+using Autodesk.Revit.DB;
+using Welvidor.BelviLix.Interop.Utils;
+using Welvidor.RevitCommonUtils;
+
+namespace Welvidor.BelviLix
+{
+  public partial class CExtPipeLineDrawing
+  {
+    /// <summary>
+    /// Loads the pipe line family shipped in the content folder's Design folder into the document,
+    /// for a model that holds no pipe line family yet; null when the file is missing or holds no
+    /// detail family.
+    /// </summary>
+    protected override Family loadLineFamilyFromDisk()
+    {
+      string rfaPath = CRevAppUtils.contentFolder() + "\\Design\\MC Pipe Line.rfa";
+      using (var transaction = new Transaction(m_document, "Load pipe line family"))
+      {
+        transaction.Start();
+        Family family = StaticUtils.loadFamilyFromDisk(m_document, BuiltInCategory.OST_DetailComponents, rfaPath);
+        if (family == null)
+        {
+          transaction.RollBack();
+          return null;
+        }
+        transaction.Commit();
+        return family;
+      }
+    }
+  }
+}
