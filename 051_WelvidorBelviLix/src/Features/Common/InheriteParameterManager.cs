@@ -50,9 +50,9 @@ namespace Welvidor.BelviLix.Features.Common
         
         public InheriteParameterManager(UIApplication uiApp, Element source, Element target, ParameterFetchingMethod paramFetchingMethod, string currentColumnText, string newColumnText, string grpText, bool enableInheritAllOption) : base(uiApp)
         {
-            // Only the Instance fetching method fills availableParameters. For any other method
+            // Only the common-instance fetching method fills availableParameters. For any other method
             // the list stays null and Do returns false.
-            if (paramFetchingMethod == ParameterFetchingMethod.Instance)
+            if (paramFetchingMethod == ParameterFetchingMethod.allCommonInstanceParametersWithDifferentValue)
             {
                 var parameters =                    GetCommonInstanceParametersWithDifferentValue(source, target, false);
                 this.availableParameters = parameters;

@@ -7,6 +7,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 		/// </summary>
 		Manual,
 		Stop,
-		Continue
+		Continue,
+		System
 	}
 }

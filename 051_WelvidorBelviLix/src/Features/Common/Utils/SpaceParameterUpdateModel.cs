@@ -159,7 +159,7 @@ namespace Welvidor.BelviLix.Features.Common.Utils
             }
 
             // Check the import for error situations
-            if (result != ImportResult.Success)
+            if (result != ImportResult.Ok)
             {
                 CRevUIUtils.errMsg(25124, "No spaces imported!");
                 return false;
