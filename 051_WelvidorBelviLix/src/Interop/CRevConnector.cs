@@ -39,7 +39,7 @@ namespace Welvidor.BelviLix
 
         public ConnectorProfileType shape => connector.Shape;
 
-        public MEPSystem system => connector.MEPSystem;
+        public CRevSystem system => CRevSystem.create(connector.MEPSystem);
 
         public MEPSystemClassification SystemClassification => systemClassification();
 

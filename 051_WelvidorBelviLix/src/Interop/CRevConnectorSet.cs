@@ -55,9 +55,9 @@ namespace Welvidor.BelviLix
         public CRevConnectorSet connectorsByNeighbourType(CRevNeighbourFlags flags) => new CRevConnectorSet(this.Where(c => c.neighbour(flags) != null));
 
         public List<MEPSystem> get_domainSystems(Domain domain)
-            => this.Where(c => c.connector.Domain == domain && c.system != null).Select(c => c.system).GroupBy(s => s.Id.Value).Select(g => g.First()).ToList();
+            => this.Where(c => c.connector.Domain == domain && c.system != null).Select(c => c.system.system).GroupBy(s => s.Id.Value).Select(g => g.First()).ToList();
 
-        public List<MEPSystem> mepSystems => this.Where(c => c.system != null).Select(c => c.system).GroupBy(s => s.Id.Value).Select(g => g.First()).ToList();
+        public List<MEPSystem> mepSystems => this.Where(c => c.system != null).Select(c => c.system.system).GroupBy(s => s.Id.Value).Select(g => g.First()).ToList();
 
         public CRevConnectorSet parallelConnectors(XYZ direction) => new CRevConnectorSet(this.Where(c => Math.Abs(Math.Abs(c.direction.Normalize().DotProduct(direction.Normalize())) - 1) < 1e-6));
 

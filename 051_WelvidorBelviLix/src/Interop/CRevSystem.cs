@@ -19,6 +19,8 @@ namespace Welvidor.BelviLix
 
         public MEPSystemType mepSystemType => system.GetSystemType();
 
+        public string name => system.Name;
+
         /// <summary>Puts the connector (and its element) into the system.</summary>
         public void add(CRevConnector connector)
         {
@@ -37,7 +39,7 @@ namespace Welvidor.BelviLix
         public static List<Element> elementsBySystem(Element start, List<Domain> domains, ref MEPSystem system)
         {
             if (start == null) return null;
-            var found = new CRevElement(start).endConnectors.FirstOrDefault(c => domains.Contains(c.connector.Domain) && c.system != null)?.system;
+            var found = new CRevElement(start).endConnectors.FirstOrDefault(c => domains.Contains(c.connector.Domain) && c.system != null)?.system.system;
             if (found == null) return null;
             system = found;
             var id = found.Id.Value;
@@ -46,7 +48,7 @@ namespace Welvidor.BelviLix
                 .Where(e =>
                 {
                     var connectors = e.endConnectors.Where(c => domains.Contains(c.connector.Domain)).ToList();
-                    return connectors.Any(c => c.system?.Id.Value == id) || connectors.All(c => c.system == null);
+                    return connectors.Any(c => c.system?.system.Id.Value == id) || connectors.All(c => c.system == null);
                 })
                 .Select(e => e.element).ToList();
         }

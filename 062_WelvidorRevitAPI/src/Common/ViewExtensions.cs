@@ -39,6 +39,17 @@ namespace Welvidor.RevitAPI.Common
       }
       return false;
     }
+
+    /// <summary>
+    /// Gives the view a work plane through its origin, normal to its view direction, and returns it.
+    /// </summary>
+    public static SketchPlane CreateSketchPlane(this Autodesk.Revit.DB.View view)
+    {
+      var plane = Plane.CreateByNormalAndOrigin(view.ViewDirection, view.Origin);
+      var sketchPlane = SketchPlane.Create(view.Document, plane);
+      view.SketchPlane = sketchPlane;
+      return sketchPlane;
+    }
   }
   /* *********************************************************************************** */
 }

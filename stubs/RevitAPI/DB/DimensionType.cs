@@ -15,7 +15,11 @@ namespace Autodesk.Revit.DB
 {
     public class DimensionType : ElementType
     {
-        internal DimensionType() { }
+        internal DimensionType()
+        {
+            AddParameter("Color", BuiltInParameter.LINE_COLOR, StorageType.Integer, 0);
+            AddParameter("Text Size", BuiltInParameter.TEXT_SIZE, StorageType.Double, 2.5 / 304.8);
+        }
         public DimensionStyleType StyleType { get; internal set; } = DimensionStyleType.Linear;
     }
 }

@@ -22,7 +22,7 @@ namespace Welvidor.BelviLix.Interop.Calculation
 
         public string elemLevelName => element.Document?.GetElement(element.LevelId)?.Name ?? (element as MEPCurve)?.ReferenceLevel?.Name ?? string.Empty;
 
-        public List<string> systemTypeNames => new CRevElement(element).endConnectors.Where(c => c.system != null).Select(c => c.system.Name).Distinct().ToList();
+        public List<string> systemTypeNames => new CRevElement(element).endConnectors.Where(c => c.system != null).Select(c => c.system.name).Distinct().ToList();
 
         public List<CRevWarningItem> warningsAndErrors { get; } = new List<CRevWarningItem>();
     }
