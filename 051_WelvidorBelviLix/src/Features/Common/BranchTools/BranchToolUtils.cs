@@ -541,8 +541,8 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                     List<ElementId> elementInMainSegmentsInTrunkToConnect = null;
                     CRevBranchSelectionTools.GetPointOnMainSegment(revitDocument,
                                                                    new CRevConnector(startConnector),
-                                                                   ref elementIdsOnMainSegment,
-                                                                   ref elementInMainSegmentsInTrunkToConnect);
+                                                                   out elementIdsOnMainSegment,
+                                                                   out elementInMainSegmentsInTrunkToConnect);
                     //  delete old branches   
                     List<ElementId> elementIdsInOneBranch = elementIdsInBranches[idx];
                     // This adds to the caller's branch list, so after the call the list also
