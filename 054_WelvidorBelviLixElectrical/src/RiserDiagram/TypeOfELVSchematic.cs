@@ -15,5 +15,7 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
     PanelsAndDevices = HostsAndAllDevices,
     PanelsAndFirstAndLastDevices = HostsAndFirstAndLastDevice,
     PanelsAndEachObjectType = HostsAndEachObjectType,
+    // The riser diagram update (051): the kind that shows each object type and its number of devices.
+    Installation_ProcessDiagram = HostsAndEachObjectType,
   }
 }

@@ -4,6 +4,7 @@ using Welvidor;
 using Welvidor.BelviLix.Common;
 using Welvidor.BelviLix.Common.Data.Serialization;
 using Welvidor.BelviLix.Common.Element;
+using Welvidor.BelviLix.Features.Common.Utils;
 using Welvidor.BelviLix.GUI.Utility;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.RevitAPI.Element;

@@ -39,5 +39,17 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
     {
       return GroupList.FindAll(g => g.PartClassId == partClassId);
     }
+
+    /// <summary>
+    /// The unique ids of the devices in every group but the given one (matched by id).
+    /// </summary>
+    public List<string> OtherDeviceUniqueIds(ElementGroup group)
+    {
+      var ids = new List<string>();
+      foreach (var g in GroupList)
+        if (group == null || g.Id != group.Id)
+          ids.AddRange(g.DeviceList.ConvertAll(d => d.UniqueId));
+      return ids;
+    }
   }
 }

@@ -43,10 +43,11 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
             ref bool hasDuplicatedElementBetweenBranches, List<BuiltInCategory> acceptableCategories, string selectionText)
         {
             var branches = new List<List<ElementId>>();
-            startConnectorsOfBranches = startConnectorsOfBranches ?? new List<Connector>();
-            elementIdsFromBranchesToTrunks = elementIdsFromBranchesToTrunks ?? new List<List<ElementId>>();
-            oldMainSegmentIds = oldMainSegmentIds ?? new List<List<ElementId>>();
-            pointsOnMainSegments = pointsOnMainSegments ?? new List<XYZ>();
+            startConnectorsOfBranches = new List<Connector>();
+            elementIdsFromBranchesToTrunks = new List<List<ElementId>>();
+            oldMainSegmentIds = new List<List<ElementId>>();
+            pointsOnMainSegments = new List<XYZ>();
+            hasDuplicatedElementBetweenBranches = false;
             Document doc = uiDocument.Document;
             while (true)
             {

@@ -120,12 +120,12 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
 
             bool allBranchesAreSuccessfullySelected =
                 BranchToolUtils.SelectBranches(UiDocument,
-                                               out elementIdsInBranches,
-                                               out elementIdsFromBranchesToTrunks,
-                                               out oldMainSegmentIds,
-                                               out startConnectorsOfBranches,
-                                               out pointsOnMainSegments,
-                                               out hasDuplicatedElementBetweenBranches);
+                                               ref elementIdsInBranches,
+                                               ref elementIdsFromBranchesToTrunks,
+                                               ref oldMainSegmentIds,
+                                               ref startConnectorsOfBranches,
+                                               ref pointsOnMainSegments,
+                                               ref hasDuplicatedElementBetweenBranches);
             if (!allBranchesAreSuccessfullySelected)
             {
                 return result;
