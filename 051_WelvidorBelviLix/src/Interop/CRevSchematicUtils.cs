@@ -140,6 +140,14 @@ namespace Welvidor.BelviLix
             return true;
         }
 
+        /// <summary>True when any element of the group is linked.</summary>
+        public static bool isGroupLinked(Document doc, ElementGroup group)
+            => group.DeviceList.Select(d => doc.GetElement(d.UniqueId)).Any(e => e != null && !linkIdFromElement(e).IsEmpty);
+
+        /// <summary>The product database's name of the part class, or its number when it has none.</summary>
+        public static string getPartClassName(int partClassId)
+            => Enum.GetName(typeof(MagiQpdSrv.partClassId), partClassId) ?? partClassId.ToString();
+
         public static string getStatusText(SchematicLinkCreationStatus status)
         {
             switch (status)
