@@ -408,6 +408,34 @@ namespace Welvidor.BelviLix.Features.Common
             vmList.Sort();
             return vmList;
         }
+
+        /// <summary>
+        /// The item of one parameter: its name, its id as Id and as text (Text2), and its storage type as
+        /// Model, which picks the operators. A Yes/No parameter is a CheckBox and gets Yes and No as values.
+        /// </summary>
+        private SimpleItemVM CreateParameterItem(Parameter param, ref Dictionary<long, HashSet<string>> yesNoParameterCollected, ForgeTypeId yesNoParameterId, string yes, string no)
+        {
+            long paramId = ElemId.GetValue(param.Id);
+            SimpleItemVM vm = new SimpleItemVM(param.Definition.Name);
+            vm.Id = paramId;
+            vm.Text2 = ElemId.ValueToStr(param.Id);
+            FilterRuleStorageType storageType;
+            switch (param.StorageType)
+            {
+                case StorageType.Integer: storageType = FilterRuleStorageType.Integer; break;
+                case StorageType.Double: storageType = FilterRuleStorageType.Double; break;
+                case StorageType.String: storageType = FilterRuleStorageType.String; break;
+                case StorageType.ElementId: storageType = FilterRuleStorageType.ElementId; break;
+                default: storageType = FilterRuleStorageType.None; break;
+            }
+            if (param.StorageType == StorageType.Integer && ForgeCalls.Definition_ParameterType(param.Definition) == yesNoParameterId)
+            {
+                storageType = FilterRuleStorageType.CheckBox;
+                yesNoParameterCollected[paramId] = new HashSet<string> { yes, no };
+            }
+            vm.Model = storageType;
+            return vm;
+        }
         
         /// <summary>
         /// A null list gives a single "All" item that stands for every category. An empty list
