@@ -37,6 +37,8 @@ namespace Autodesk.Revit.DB
         public bool IsFamilyDocument { get; internal set; }
         public bool IsLinked { get; internal set; }
         public bool IsWorkshared { get; internal set; }
+        /// <summary>Makes the document workshared (worksets themselves are not modelled).</summary>
+        public void EnableWorksharing(string worksetNameGridLevel, string worksetName) => IsWorkshared = true;
         public bool IsModelInCloud { get; internal set; }
         /// <summary>The central model's path of a workshared document (its own path here); null when not workshared.</summary>
         public ModelPath GetWorksharingCentralModelPath() => IsWorkshared ? ModelPathUtils.ConvertUserVisiblePathToModelPath(PathName) : null;
