@@ -13,6 +13,7 @@ using Welvidor.BelviLix.ViewModels;
 using Welvidor.RevitAPI.Common;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Element.Providers;
+using Welvidor.RevitCommonUtils;
 using Welvidor.WPFAPI.Message;
 using Welvidor.WPFAPI.ViewModels;
 using Welvidor.WPFAPI.Views.Utils;
