@@ -8,5 +8,7 @@ namespace Welvidor.BelviLix
 {
     public class CRevRigidToFlexPipeVM
     {
+        /// <summary>The views its preview can show.</summary>
+        public CRevViewSelectorVM previewVm { get; } = new CRevViewSelectorVM();
     }
 }

@@ -2,11 +2,34 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
+using Welvidor.WPFAPI.ViewModels;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevViewSelectorVM
+    /// <summary>The views a preview can show, and the one it shows; choosing another raises ViewChanged.</summary>
+    public class CRevViewSelectorVM : VMBase
     {
+        private View selectedView;
+
+        public event EventHandler ViewChanged;
+
+        public List<View> Views
+        {
+            get { return PropertyValue(() => Views); }
+            set { SetPropertyValue(() => Views, value); }
+        }
+
+        public View SelectedView
+        {
+            get { return selectedView; }
+            set
+            {
+                if (selectedView == value)
+                    return;
+                selectedView = value;
+                NotifyPropertyChanged(() => SelectedView);
+                ViewChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
     }
 }
