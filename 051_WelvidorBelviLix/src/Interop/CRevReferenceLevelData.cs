@@ -1,12 +1,21 @@
 // BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
+using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.BelviLix
 {
+    /// <summary>
+    /// The routing tool's reference level and justifications, kept between runs of the tool in the
+    /// session: the last reference level (-1 before any) is offered again while it exists.
+    /// </summary>
     public class CRevReferenceLevelData
     {
+        public static long m_referenceLevelId = -1;
+        public static HorizontalJustification m_horizontalJustification = HorizontalJustification.Center;
+        public static VerticalJustification m_verticalJustification = VerticalJustification.Center;
+
+        public CRevReferenceLevelData(long referenceLevelId)
+        {
+            m_referenceLevelId = referenceLevelId;
+        }
     }
 }
