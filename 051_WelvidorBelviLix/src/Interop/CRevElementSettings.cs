@@ -4,13 +4,12 @@ using System.Globalization;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Welvidor.RevitAPI.ExtStorage;
+using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix
 {
     public class CRevElementSettings
     {
-        private static readonly Guid SchemaGuid = new Guid("5C0F3B8E-2B5A-4C47-9E0B-6D1E0A7B1C01");
-
         private readonly Element m_element;
 
         private ElementSettings m_settings;
@@ -21,20 +20,10 @@ namespace Welvidor.BelviLix
             m_settings = new ElementSettings(element, schema);
         }
 
-        private static Schema schema
-        {
-            get
-            {
-                var found = Schema.Lookup(SchemaGuid);
-                if (found != null) return found;
-                var builder = new SchemaBuilder(SchemaGuid);
-                builder.SetSchemaName("BelviLix_ElementSettings");
-                builder.SetReadAccessLevel(AccessLevel.Public);
-                builder.SetWriteAccessLevel(AccessLevel.Public);
-                builder.AddMapField(ElementSettings.FieldName, typeof(string), typeof(string));
-                return builder.Finish();
-            }
-        }
+        /// <summary>The element settings' schema, the one every part keeps element settings in.</summary>
+        public static Guid schemaId() => CSchemaFactory.SchemaId_ElementSettings;
+
+        private static Schema schema => CSchemaFactory.GetSchema(schemaId());
 
         /// <summary>The setting's text, or null when it is not set.</summary>
         public string value(string name) => m_settings.GetValue(name);
