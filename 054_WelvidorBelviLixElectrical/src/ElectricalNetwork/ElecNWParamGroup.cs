@@ -29,6 +29,10 @@ namespace Welvidor.BelviLix.Electrical.ElectricalNetwork
     /// <summary>
     /// Transformer
     /// </summary>
-    Transformer
+    Transformer,
+    /// <summary>
+    /// Switchboard
+    /// </summary>
+    SwitchBoard
   }
 }
