@@ -89,6 +89,12 @@ namespace Welvidor.RevitCommonUtils
 
         public static bool setValue<T>(Autodesk.Revit.DB.Element element, SpaceSharedParam id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
 
+        public static bool tryGetValue(Autodesk.Revit.DB.Element element, CSharedParamId id, ref double value, ForgeTypeId unit) => TryReadInto(element?.LookupParameter(id.ToString()), unit, ref value);
+
+        public static bool tryGetValue(Autodesk.Revit.DB.Element element, BuiltInParameter id, ref double value, ForgeTypeId unit) => TryReadInto(element?.get_Parameter(id), unit, ref value);
+
+        public static bool setValue(Autodesk.Revit.DB.Element element, CSharedParamId id, double value, ForgeTypeId unit) => Write(element?.LookupParameter(id.ToString()), value, unit);
+
         /// <summary>The parameters of the element's type; of nothing when the element has no type.</summary>
         public static CElementParameters typeParameters(Autodesk.Revit.DB.Element element) => new CElementParameters(element?.Document?.GetElement(element.GetTypeId()));
 

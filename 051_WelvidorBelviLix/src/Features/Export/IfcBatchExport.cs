@@ -38,7 +38,7 @@ namespace Welvidor.BelviLix.Features.Export
       VirtualDataCategory.MEPModelLink)]
    [ARevVirtualDbContentId(VirtualDataContentId.DefaultOpeningData)]
    [BatchableCommand("04219f2e-6213-4a70-a09c-92cb02c1aa45", CommandId.IfcBatchExport)]
-   public class IfcBatchExport : FeatureImplementationBase, IBatchFeature
+   public class IfcBatchExport : FeatureImplementationBase, IBatchFeature, IBatchCommand
    {
       private string defaultConfName;
       private bool uiRun;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.Exceptions;
+using ArgumentOutOfRangeException = System.ArgumentOutOfRangeException;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Welvidor.BelviLix.Common.Data.Serialization;
