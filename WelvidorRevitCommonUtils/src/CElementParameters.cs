@@ -52,6 +52,8 @@ namespace Welvidor.RevitCommonUtils
 
         public bool tryGetValue<T>(CParamId id, ref T value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 
+        public bool tryGetValue<T>(CSharedParamId id, ref T value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
         /// <summary>The value (a double in the unit when one is given); false when the parameter is missing or empty.</summary>
         public bool tryGetValue<T>(CSharedParamId id, out T value, ForgeTypeId unit = null) => TryRead(element?.LookupParameter(id.ToString()), unit, out value);
 
@@ -109,6 +111,10 @@ namespace Welvidor.RevitCommonUtils
 
         /// <summary>Copies the named parameter's value from the source element; false when either side lacks it.</summary>
         public bool copyValueFrom(string name, Autodesk.Revit.DB.Element source) => parameter(name).copyValueFrom(new CParameter(source?.LookupParameter(name)));
+
+        public bool copyValueFrom(CSharedParamId id, Autodesk.Revit.DB.Element source) => copyValueFrom(id.ToString(), source);
+
+        public bool copyValueFrom(CParamId id, Autodesk.Revit.DB.Element source) => copyValueFrom(id.ToString(), source);
 
         private static bool Reset(Parameter p) => Write(p, p?.StorageType == StorageType.String ? (object)string.Empty : 0, null);
 

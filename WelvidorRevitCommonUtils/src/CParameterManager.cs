@@ -93,7 +93,7 @@ namespace Welvidor.RevitCommonUtils
         }
 
         /// <summary>The family parameter of the shared parameter id (see addFamilyParameter).</summary>
-        public FamilyParameter addSharedFamilyParameter(CSharedParamId id, BuiltInCategory category, int group)
+        public FamilyParameter addSharedFamilyParameter(CSharedParamId id, BuiltInCategory category, int group = 0)
         {
             return addFamilyParameter(definitions.definition(id));
         }
