@@ -122,6 +122,10 @@ namespace Welvidor.RevitCommonUtils
 
         public bool setValue<T>(CParamIds id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
 
+        public bool setValue<T>(CSharedParamId id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
+        public bool setValue<T>(CParamId id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
         public bool setValue<T>(BuiltInParameter id, T value) => Write(element?.get_Parameter(id), value, null);
 
         public void Dispose()
