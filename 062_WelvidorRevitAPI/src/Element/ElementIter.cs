@@ -79,6 +79,14 @@ namespace Welvidor.RevitAPI.Element
     }
 
     /// <summary>
+    /// The instances of the categories in the document.
+    /// </summary>
+    public static List<Autodesk.Revit.DB.Element> ElementInstances(this Document document, List<BuiltInCategory> categories)
+    {
+      return new FilteredElementCollector(document).WherePasses(new ElementMulticategoryFilter(categories)).WhereElementIsNotElementType().ToList();
+    }
+
+    /// <summary>
     /// The instances of the category in the document.
     /// </summary>
     public static List<Autodesk.Revit.DB.Element> ElementInstances(this Document document, BuiltInCategory category)

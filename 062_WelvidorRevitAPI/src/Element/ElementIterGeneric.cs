@@ -13,6 +13,14 @@ namespace Welvidor.RevitAPI.Element
   public static class ElementIterGeneric
   {
     /// <summary>
+    /// The element of the id as the class, or null.
+    /// </summary>
+    public static T FetchElement<T>(Document document, ElementId elementId) where T : Autodesk.Revit.DB.Element
+    {
+      return document.FetchElement<T>(elementId);
+    }
+
+    /// <summary>
     /// The instances of the class in the category.
     /// </summary>
     public static List<T> Instances<T>(Document document, BuiltInCategory category) where T : Autodesk.Revit.DB.Element
