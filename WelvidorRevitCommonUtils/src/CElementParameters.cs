@@ -52,6 +52,8 @@ namespace Welvidor.RevitCommonUtils
 
         public bool tryGetValue<T>(CParamId id, ref T value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 
+        public bool tryGetValue<T>(CSharedParamId id, ref T value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
+
         /// <summary>The value (a double in the unit when one is given); false when the parameter is missing or empty.</summary>
         public bool tryGetValue<T>(CSharedParamId id, out T value, ForgeTypeId unit = null) => TryRead(element?.LookupParameter(id.ToString()), unit, out value);
 
@@ -89,6 +91,12 @@ namespace Welvidor.RevitCommonUtils
 
         public static bool setValue<T>(Autodesk.Revit.DB.Element element, SpaceSharedParam id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
 
+        public static bool tryGetValue(Autodesk.Revit.DB.Element element, CSharedParamId id, ref double value, ForgeTypeId unit) => TryReadInto(element?.LookupParameter(id.ToString()), unit, ref value);
+
+        public static bool tryGetValue(Autodesk.Revit.DB.Element element, BuiltInParameter id, ref double value, ForgeTypeId unit) => TryReadInto(element?.get_Parameter(id), unit, ref value);
+
+        public static bool setValue(Autodesk.Revit.DB.Element element, CSharedParamId id, double value, ForgeTypeId unit) => Write(element?.LookupParameter(id.ToString()), value, unit);
+
         /// <summary>The parameters of the element's type; of nothing when the element has no type.</summary>
         public static CElementParameters typeParameters(Autodesk.Revit.DB.Element element) => new CElementParameters(element?.Document?.GetElement(element.GetTypeId()));
 
@@ -104,11 +112,19 @@ namespace Welvidor.RevitCommonUtils
         /// <summary>Copies the named parameter's value from the source element; false when either side lacks it.</summary>
         public bool copyValueFrom(string name, Autodesk.Revit.DB.Element source) => parameter(name).copyValueFrom(new CParameter(source?.LookupParameter(name)));
 
+        public bool copyValueFrom(CSharedParamId id, Autodesk.Revit.DB.Element source) => copyValueFrom(id.ToString(), source);
+
+        public bool copyValueFrom(CParamId id, Autodesk.Revit.DB.Element source) => copyValueFrom(id.ToString(), source);
+
         private static bool Reset(Parameter p) => Write(p, p?.StorageType == StorageType.String ? (object)string.Empty : 0, null);
 
         public bool setValue(CParamIds id, double value, ForgeTypeId unit) => Write(element?.LookupParameter(id.ToString()), value, unit);
 
         public bool setValue<T>(CParamIds id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
+        public bool setValue<T>(CSharedParamId id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
+
+        public bool setValue<T>(CParamId id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);
 
         public bool setValue<T>(BuiltInParameter id, T value) => Write(element?.get_Parameter(id), value, null);
 
