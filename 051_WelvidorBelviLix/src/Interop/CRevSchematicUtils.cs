@@ -145,8 +145,7 @@ namespace Welvidor.BelviLix
             => group.DeviceList.Select(d => doc.GetElement(d.UniqueId)).Any(e => e != null && !linkIdFromElement(e).IsEmpty);
 
         /// <summary>The product database's name of the part class, or its number when it has none.</summary>
-        public static string getPartClassName(int partClassId)
-            => Enum.GetName(typeof(MagiQpdSrv.partClassId), partClassId) ?? partClassId.ToString();
+        public static string getPartClassName(int partClassId) => CRevUtil.getPartClassName(partClassId);
 
         public static string getStatusText(SchematicLinkCreationStatus status)
         {

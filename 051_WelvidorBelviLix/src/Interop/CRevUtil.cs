@@ -76,6 +76,22 @@ namespace Welvidor.BelviLix
             SetForegroundWindow(hostWindow);
         }
 
+        /// <summary>
+        /// Keeps the user interface running until the modeless window closes; false when the window
+        /// is not shown.
+        /// </summary>
+        public static bool waitForWindow(System.Windows.Window window)
+        {
+            if (window == null || !window.IsVisible) return false;
+            var frame = new System.Windows.Threading.DispatcherFrame();
+            window.Closed += (sender, e) => frame.Continue = false;
+            System.Windows.Threading.Dispatcher.PushFrame(frame);
+            return true;
+        }
+
+        /// <summary>Makes the view the document's active view.</summary>
+        public static void changeView(Autodesk.Revit.UI.UIDocument uiDocument, View view) => uiDocument.ActiveView = view;
+
         /// <summary>A parameter's value as text.</summary>
         public static string parameterValueToString(Parameter parameter, UnitConversionMethod method, bool withUnit = false)
         {
