@@ -20,5 +20,6 @@ namespace Welvidor.RevitCommonUtils
         public ForgeTypeId specTypeId { get; }
         public ForgeTypeId groupTypeId { get; }
         public List<CCategoryBinding> categoryBindings { get; } = new List<CCategoryBinding>();
+        public List<CPartClassBinding> partClassBindings { get; } = new List<CPartClassBinding>();
     }
 }
