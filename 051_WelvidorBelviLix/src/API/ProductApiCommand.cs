@@ -14,6 +14,7 @@ using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitCommonUtils;
+using CXmlSerializeUtils = Welvidor.RevitCommonUtils.CXmlSerializeUtils;
 
 namespace Welvidor.BelviLix.API
 {
@@ -27,7 +28,7 @@ namespace Welvidor.BelviLix.API
         
         public static V1.ApiStatusCode StartProductInstallation(int productClass, string preSel)
         {
-            V1.ApiStatusCode apiStatus = V1.ApiStatusCode.ERROR;
+            V1.ApiStatusCode apiStatus = V1.ApiStatusCode.Canceled;
             ProductApiCommand cmd = new ProductApiCommand(RALBERENInteropModule.activeAddIn.UIApp.ActiveUIDocument.Document, (Document doc) =>
             {
                 ViewDiscipline discipline = CRevCategory.viewDisciplineByPartClass(productClass);
@@ -48,7 +49,7 @@ namespace Welvidor.BelviLix.API
                     // The body returns true even when run reports failure. The executed command
                     // then counts as completed, and the failure reaches the caller only through
                     // apiStatus.
-                    apiStatus = install.run(discipline, false) ? V1.ApiStatusCode.OK : V1.ApiStatusCode.ERROR;
+                    apiStatus = install.run(discipline, false) ? V1.ApiStatusCode.Succeed : V1.ApiStatusCode.Canceled;
 
 
                     return true;
@@ -61,14 +62,14 @@ namespace Welvidor.BelviLix.API
                 }
             }, CommandId.API_StartProductInstallation);
             // apiStatus is set inside the command body, so it must be read after ExecuteCommand.
-            // If the body never runs or the environment fails to initialise, ERROR is returned.
+            // If the body never runs or the environment fails to initialise, Canceled is returned.
             CommandExecuter.Instance.ExecuteCommand(cmd, cmd.Document);
             return apiStatus;
         }
 
         public static V4.ApiStatusCode StartProductInstallation(int productClass, string preSel, string preSel2)
         {
-            V4.ApiStatusCode apiStatus = V4.ApiStatusCode.ERROR;
+            V4.ApiStatusCode apiStatus = V4.ApiStatusCode.OperationFailed;
             ProductApiCommand cmd = new ProductApiCommand(RALBERENInteropModule.activeAddIn.UIApp.ActiveUIDocument.Document, (Document doc) =>
             {
                 ViewDiscipline discipline = CRevCategory.viewDisciplineByPartClass(productClass);
@@ -90,7 +91,7 @@ namespace Welvidor.BelviLix.API
                     // This overload has no properties parameter, so an empty string is set
                     // explicitly and no preset properties are applied.
                     install.preDefinedPropertiesXML = string.Empty;
-                    apiStatus = install.run(discipline, false) ? V4.ApiStatusCode.OK : V4.ApiStatusCode.ERROR;
+                    apiStatus = install.run(discipline, false) ? V4.ApiStatusCode.Succeed : V4.ApiStatusCode.OperationFailed;
 
 
                     return true;
@@ -106,9 +107,9 @@ namespace Welvidor.BelviLix.API
 
         public static V5.ApiStatusCode StartProductInstallation(int productClass, string preSel, string preSel2, string preDefinedProperties)
         {
-            V5.ApiStatusCode apiStatus = V5.ApiStatusCode.ERROR;
+            V5.ApiStatusCode apiStatus = V5.ApiStatusCode.OperationFailed;
             // The properties XML is checked before any command is built. A malformed payload then
-            // returns INVALIDXMLDATA without touching the document or starting an environment.
+            // returns InvalidXMLProductData without touching the document or starting an environment.
             // Null or empty input skips the check and is passed on as is.
             if (!string.IsNullOrEmpty(preDefinedProperties))
             {
@@ -119,14 +120,14 @@ namespace Welvidor.BelviLix.API
                 }
                 catch (Exception)
                 {
-                    apiStatus = V5.ApiStatusCode.INVALIDXMLDATA;
+                    apiStatus = V5.ApiStatusCode.InvalidXMLProductData;
                     return apiStatus;
                 }
                 // Deserialisation can succeed and still yield null, for example on an empty root.
                 // That case is treated like a parse failure.
                 if (attValues == null)
                 {
-                    apiStatus = V5.ApiStatusCode.INVALIDXMLDATA;
+                    apiStatus = V5.ApiStatusCode.InvalidXMLProductData;
                     return apiStatus;
                 }
 
@@ -152,7 +153,7 @@ namespace Welvidor.BelviLix.API
                     // The raw XML string is handed on, not the deserialised array. The parse above
                     // serves only as validation.
                     install.preDefinedPropertiesXML = preDefinedProperties;
-                    apiStatus = install.run(discipline, false) ? V5.ApiStatusCode.OK : V5.ApiStatusCode.ERROR;
+                    apiStatus = install.run(discipline, false) ? V5.ApiStatusCode.Succeed : V5.ApiStatusCode.OperationFailed;
 
 
                     return true;
@@ -181,7 +182,7 @@ namespace Welvidor.BelviLix.API
 
             if (string.IsNullOrEmpty(newId)) { throw new ArgumentException("Product id is missing."); }
 
-            V1.ApiStatusCode status = V1.ApiStatusCode.ERROR;
+            V1.ApiStatusCode status = V1.ApiStatusCode.Canceled;
             
             // The lambda cannot assign a ref parameter, so the id travels through this local and
             // is copied back only when the command reports success.
@@ -192,7 +193,7 @@ namespace Welvidor.BelviLix.API
                 // command execution and returns false. newId is therefore left untouched.
                 if (!CRevCategory.allowedQpdPartClasses(qpdPartClassCheckCall.all).Contains(productClass))
                 {
-                    status = V1.ApiStatusCode.INVALIDPRODUCTCLASS;
+                    status = V1.ApiStatusCode.ProductClassNotSupported;
                     return false;
                 }
 
@@ -216,7 +217,7 @@ namespace Welvidor.BelviLix.API
                     {
                         if (CRevDocumentUtil.showPipeSeriesDlg(document, productClass, qpdFile) == -1)
                         {
-                            status = V1.ApiStatusCode.ERROR;
+                            status = V1.ApiStatusCode.Canceled;
                             return false;
                         }
                     }
@@ -224,11 +225,11 @@ namespace Welvidor.BelviLix.API
                     {
                         if (CRevDocumentUtil.showDatasetPropertiesNewDlg(document, productClass, deviceType, ref newIdLocal, qpdFile) == -1)
                         {
-                            status = V1.ApiStatusCode.ERROR;
+                            status = V1.ApiStatusCode.Canceled;
                             return false;
                         }
                     }
-                    status = V1.ApiStatusCode.OK;
+                    status = V1.ApiStatusCode.Succeed;
                     return true;
                 }
                 finally
@@ -254,10 +255,10 @@ namespace Welvidor.BelviLix.API
 
             if (!CRevCategory.allowedQpdPartClasses(qpdPartClassCheckCall.all).Contains(productClass))
             {
-                return V2.ApiStatusCode.INVALIDPRODUCTCLASS;
+                return V2.ApiStatusCode.ProductClassNotSupported;
             }
 
-            V2.ApiStatusCode status = V2.ApiStatusCode.ERROR;
+            V2.ApiStatusCode status = V2.ApiStatusCode.Canceled;
             // Null is normalised to empty here, unlike the qpd overloads, which reject an empty
             // id.
             string newIdLocal = newId ?? string.Empty;
@@ -271,7 +272,7 @@ namespace Welvidor.BelviLix.API
                 BuiltInCategory builtInCategory = BuiltInCategory.INVALID;
 
                 V2.ApiStatusCode statusTmpl = AddFamilyToDataset(doc, familyName, productClass, deviceType, ref newIdLocal, ref familyElem, ref builtInCategory, ref thirdPartyFilename);
-                if (statusTmpl != V2.ApiStatusCode.OK)
+                if (statusTmpl != V2.ApiStatusCode.Succeed)
                 {
                     status = statusTmpl;
                     return false;
@@ -282,7 +283,7 @@ namespace Welvidor.BelviLix.API
                 List<FamilySymbol> unchangableTypes = familyElem.SymbolsPermissionToEdit(false);
                 if (unchangableTypes?.Count > 0)
                 {
-                    status = V2.ApiStatusCode.ERRTPLINUSE;
+                    status = V2.ApiStatusCode.OperationAborted;
                     return false;
                 }
 
@@ -290,7 +291,7 @@ namespace Welvidor.BelviLix.API
                 FamilySymbol saveSym = familyElem.GetFamilySymbolIds().Select(id => doc.GetElement(id) as FamilySymbol).FirstOrDefault();
                 if (saveSym == null)
                 {
-                    status = V2.ApiStatusCode.ERRTPLINUSE;
+                    status = V2.ApiStatusCode.OperationAborted;
                     return false;
                 }
 
@@ -318,7 +319,7 @@ namespace Welvidor.BelviLix.API
                 // The family copy written to the temp folder by the private AddFamilyToDataset is
                 // removed only on this success path. Every earlier return leaves it on disk.
                 File.Delete(thirdPartyFilename);
-                status = V2.ApiStatusCode.OK;
+                status = V2.ApiStatusCode.Succeed;
                 return true;
             }, CommandId.API_AddExistingProductToDatasetAndLoadToProject);
             if (CommandExecuter.Instance.ExecuteCommand(cmd, cmd.Document))
@@ -336,10 +337,10 @@ namespace Welvidor.BelviLix.API
 
             if (!CRevCategory.allowedQpdPartClasses(qpdPartClassCheckCall.all).Contains(productClass))
             {
-                return V2.ApiStatusCode.INVALIDPRODUCTCLASS;
+                return V2.ApiStatusCode.ProductClassNotSupported;
             }
 
-            V2.ApiStatusCode status = V2.ApiStatusCode.ERROR;
+            V2.ApiStatusCode status = V2.ApiStatusCode.Canceled;
             string newIdLocal = newId ?? string.Empty;
 
             ProductApiCommand cmd = new ProductApiCommand(RALBERENInteropModule.activeAddIn.UIApp.ActiveUIDocument.Document, (Document doc) =>
@@ -351,15 +352,15 @@ namespace Welvidor.BelviLix.API
                 BuiltInCategory builtInCategory = BuiltInCategory.INVALID;
 
                 V2.ApiStatusCode statusTmpl = AddFamilyToDataset(doc, familyName, productClass, deviceType, ref newIdLocal, ref familyElem, ref builtInCategory, ref thirdPartyFilename);
-                if (statusTmpl != V2.ApiStatusCode.OK)
+                if (statusTmpl != V2.ApiStatusCode.Succeed)
                 {
                     status = statusTmpl;
                     return false;
                 }
-                // status is still ERROR at this point, because nothing set it to OK. The command
+                // status is still Canceled at this point, because nothing set it to Succeed. The command
                 // body therefore returns false, ExecuteCommand reports failure, and newId is never
                 // written back on this path.
-                return status == V2.ApiStatusCode.OK;
+                return status == V2.ApiStatusCode.Succeed;
 
             }, CommandId.API_AddExistingProductToDataset);
             if (CommandExecuter.Instance.ExecuteCommand(cmd, cmd.Document))
@@ -375,13 +376,13 @@ namespace Welvidor.BelviLix.API
             // check done by the public callers. A class may pass there and still be rejected here.
             if (!CRevCategory.allowedQpdPartClasses(qpdPartClassCheckCall.fabProNaming).Contains(productClass))
             {
-                return V2.ApiStatusCode.INVALIDPRODUCTCLASS;
+                return V2.ApiStatusCode.ProductClassNotSupported;
             }
 
             List<BuiltInCategory> builtInCategories = CRevCategory.allowedCategoriesByPartClass((MagiQpdSrv.partClassId)productClass);
             if (!builtInCategories.Any())
             {
-                return V2.ApiStatusCode.INVALIDPRODUCTCLASS;
+                return V2.ApiStatusCode.ProductClassNotSupported;
             }
             // When a class maps to several categories, only the first is searched initially. Class
             // 210 additionally falls back to the categories below.
@@ -393,9 +394,9 @@ namespace Welvidor.BelviLix.API
 
             if (!appInit || !prjInit || !operInit)
             {
-                // A failed environment initialisation is reported as ERRTPLINUSE here, not as
-                // ERROR. Callers only see that status code.
-                return V2.ApiStatusCode.ERRTPLINUSE;
+                // A failed environment initialisation is reported as OperationAborted here, not as
+                // Canceled. Callers only see that status code.
+                return V2.ApiStatusCode.OperationAborted;
             }
 
             try
@@ -422,7 +423,7 @@ namespace Welvidor.BelviLix.API
 
                 if (familyElement == null)
                 {
-                    return V2.ApiStatusCode.NOFAMILY;
+                    return V2.ApiStatusCode.NotFound;
                 }
 
                 string tmplPath = StaticUtils.getTempPath();
@@ -436,16 +437,16 @@ namespace Welvidor.BelviLix.API
                 // before the dialog is shown.
                 if (CRevUtil.saveFamilyToDisk(familyElement, tmplPath, tmplFile, true) != 1)
                 {
-                    return V2.ApiStatusCode.ERRTPLINUSE;
+                    return V2.ApiStatusCode.OperationAborted;
                 }
 
                 // The dialog gets the saved .rfa path instead of a stream. newId may be changed by
                 // it through the ref argument.
                 if (CRevDocumentUtil.showDatasetPropertiesNewDlg(document, productClass, deviceType, ref newId, thirdPartyFilename) == -1)
                 {
-                    return V2.ApiStatusCode.ERROR;
+                    return V2.ApiStatusCode.Canceled;
                 }
-                return V2.ApiStatusCode.OK;
+                return V2.ApiStatusCode.Succeed;
             }
             finally
             {
@@ -457,10 +458,10 @@ namespace Welvidor.BelviLix.API
         {
             if (!CRevCategory.allowedQpdPartClasses(qpdPartClassCheckCall.all).Contains(productClass))
             {
-                return V3.ApiStatusCode.INVALIDPRODUCTCLASS;
+                return V3.ApiStatusCode.ProductClassNotSupported;
             }
 
-            V3.ApiStatusCode status = V3.ApiStatusCode.NODATASET;
+            V3.ApiStatusCode status = V3.ApiStatusCode.NotFound;
             // Both the out value and the local start as false, so the caller gets false whenever
             // the lookup fails or never runs.
             bool doesExists = exists = false;
@@ -484,11 +485,11 @@ namespace Welvidor.BelviLix.API
                 }
                 return false;
             }, CommandId.API_ProductExistsInDataset);
-            // OK means only that the lookup ran. The actual answer is in exists, and NODATASET
+            // Succeed means only that the lookup ran. The actual answer is in exists, and NotFound
             // covers every failure, including an environment that could not be initialised.
             if (CommandExecuter.Instance.ExecuteCommand(cmd, cmd.Document))
             {
-                status = V3.ApiStatusCode.OK;
+                status = V3.ApiStatusCode.Succeed;
             }
             // exists is assigned even on failure. It then carries the initial false, or whatever
             // the lookup had set before it failed.
@@ -503,7 +504,7 @@ namespace Welvidor.BelviLix.API
         /// <returns>Operation status</returns>
         public static V3.ApiStatusCode GetDataset(ref MemoryStream dataset)
         {
-            V3.ApiStatusCode status = V3.ApiStatusCode.NODATASET;
+            V3.ApiStatusCode status = V3.ApiStatusCode.NotFound;
             MemoryStream ms = null;
             ProductApiCommand cmd = new ProductApiCommand(RALBERENInteropModule.activeAddIn.UIApp.ActiveUIDocument.Document, (Document doc) =>
             {
@@ -528,7 +529,7 @@ namespace Welvidor.BelviLix.API
             if (CommandExecuter.Instance.ExecuteCommand(cmd, cmd.Document))
             {
                 dataset = ms;
-                status = V3.ApiStatusCode.OK;
+                status = V3.ApiStatusCode.Succeed;
             }
             return status;
         }
@@ -548,14 +549,14 @@ namespace Welvidor.BelviLix.API
 
             if (string.IsNullOrEmpty(newId)) { throw new ArgumentException("Product id is missing."); }
 
-            V4.ApiStatusCode status = V4.ApiStatusCode.ERROR;
+            V4.ApiStatusCode status = V4.ApiStatusCode.OperationFailed;
 
             string newIdLocal = newId;
             ProductApiCommand cmd = new ProductApiCommand(RALBERENInteropModule.activeAddIn.UIApp.ActiveUIDocument.Document, (Document doc) =>
             {
                 if (!CRevCategory.allowedQpdPartClasses(qpdPartClassCheckCall.all).Contains(productClass))
                 {
-                    status = V4.ApiStatusCode.INVALIDPRODUCTCLASS;
+                    status = V4.ApiStatusCode.ProductClassNotSupported;
                     return false;
                 }
 
@@ -576,7 +577,7 @@ namespace Welvidor.BelviLix.API
                     {
                         if (CRevDocumentUtil.showPipeSeriesDlg(document, productClass, qpdFile) == -1)
                         {
-                            status = V4.ApiStatusCode.ERROR;
+                            status = V4.ApiStatusCode.OperationFailed;
                             return false;
                         }
                     }
@@ -614,13 +615,13 @@ namespace Welvidor.BelviLix.API
                                         }
                                         if (!foundAttribute) //additionalSymbolId
                                         {
-                                            status = V4.ApiStatusCode.ADDITIONALSYMBOLREQUIRED;
+                                            status = V4.ApiStatusCode.AdditionalSymbolWasNotFound;
                                             return false;
                                         }
                                     }
                                     catch (InvalidOperationException) //invalid xml
                                     {
-                                        status = V4.ApiStatusCode.INVALIDXMLDATA;
+                                        status = V4.ApiStatusCode.InvalidXMLProductData;
                                         return false;
                                     }
                                 }
@@ -642,20 +643,20 @@ namespace Welvidor.BelviLix.API
                                         }
                                         if (!foundAttribute) //refIcon
                                         {
-                                            status = V4.ApiStatusCode.REFICONREQUIRED;
+                                            status = V4.ApiStatusCode.SymbolWasNotFound;
                                             return false;
                                         }
                                     }
                                     catch (InvalidOperationException) //invalid xml
                                     {
-                                        status = V4.ApiStatusCode.INVALIDXMLDATA;
+                                        status = V4.ApiStatusCode.InvalidXMLProductData;
                                         return false;
                                     }
                                 }
                             }
                             else if (productClass != 309)
                             {
-                                status = V4.ApiStatusCode.INVALIDXMLDATA;
+                                status = V4.ApiStatusCode.InvalidXMLProductData;
                                 return false;
                             }
 
@@ -666,11 +667,11 @@ namespace Welvidor.BelviLix.API
                         // interactively.
                         if (CRevDocumentUtil.showDatasetPropertiesNewDlg(document, productClass, deviceType, ref newIdLocal, qpdFile, xmlAttributes, hideDialog) == -1)
                         {
-                            status = V4.ApiStatusCode.ERROR;
+                            status = V4.ApiStatusCode.OperationFailed;
                             return false;
                         }
                     }
-                    status = V4.ApiStatusCode.OK;
+                    status = V4.ApiStatusCode.Succeed;
                     return true;
                 }
                 finally
