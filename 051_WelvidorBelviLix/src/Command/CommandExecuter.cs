@@ -228,7 +228,7 @@ namespace Welvidor.BelviLix.Command
             MTrace.WriteLine(MTrace.Note, "Set license info: ProductID: " + productId);
             
             // Raise the event
-            var requestData = new TelemetryRequestEventArgs(data, TelemetryRequestEventArgs.RalbeRenCommandId);
+            var requestData = new TelemetryRequestEventArgs(data, TelemetryRequestEventArgs.McRevCommandId);
             TelemetryRequest?.Invoke(this, requestData);
         }
 

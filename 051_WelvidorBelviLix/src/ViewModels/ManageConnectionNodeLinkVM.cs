@@ -195,7 +195,7 @@ namespace Welvidor.BelviLix.ViewModels
             IsEdited = true;
             // Role switches the cell into edit mode. CancelEditLink and AcceptEditLink switch it
             // back to elementData.
-            item.Role = (int)LinkedCellStatus.linkEdit;
+            item.Role = (int)LinkedCellStatus.editLink;
         }
         public void EditLinks()
         {
