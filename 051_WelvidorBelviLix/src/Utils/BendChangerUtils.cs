@@ -547,7 +547,7 @@ namespace Welvidor.BelviLix.Utils
         /// <summary>
         /// Limits picking to piping elbows on domestic hot or cold water systems with two connected
         /// piping connectors. matchExactly is false, so "2" is not an exact count. The angle
-        /// conditions depend on the scenario, and None accepts all three angles.
+        /// conditions depend on the scenario, and none accepts all three angles.
         /// </summary>
         public static void SetSelectionFilters(CRevSelection selection, ReplacementScenario scenario)
         {

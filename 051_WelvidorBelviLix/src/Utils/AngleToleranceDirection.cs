@@ -1,0 +1,8 @@
+namespace Welvidor.BelviLix
+{
+    /// <summary>On which side of its nominal angle a fitting angle filter accepts the tolerance.</summary>
+    public enum AngleToleranceDirection
+    {
+        both
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Welvidor.BelviLix
+{
+    /// <summary>
+    /// Lets through fittings whose bend angle (in degrees) matches one of the conditions: a nominal
+    /// angle with a tolerance in degrees.
+    /// </summary>
+    public class CRevFittingAngleFilterRule : CRevElementFilterRuleBase
+    {
+        private readonly List<Tuple<double, double, AngleToleranceDirection>> m_conditions = new List<Tuple<double, double, AngleToleranceDirection>>();
+
+        public void addCondition(double angle, double tolerance, AngleToleranceDirection direction)
+        {
+            m_conditions.Add(Tuple.Create(angle, tolerance, direction));
+        }
+
+        protected override bool checkElementMatch(CRevElement revElem)
+        {
+            if (revElem == null || !revElem.isFitting())
+            {
+                return false;
+            }
+            double degrees = new CRevProductElement(revElem.element).angle * 180.0 / Math.PI;
+            return m_conditions.Any(c => Math.Abs(degrees - c.Item1) <= c.Item2);
+        }
+
+        protected override bool checkConnectorMatch(CRevConnector con) => checkElementMatch(new CRevElement(con.owner));
+    }
+}
