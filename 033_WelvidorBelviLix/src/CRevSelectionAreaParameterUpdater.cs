@@ -42,7 +42,7 @@ namespace Welvidor.BelviLix
 			}
 			catch (CRevBOM.CUserMessageException)
 			{
-				List<FamilyInstance> allMasses = Welvidor.RevitAPI.Element.ElementIterGeneric.Elements<FamilyInstance>(m_rdocument.document, BuiltInCategory.OST_Mass);
+				List<FamilyInstance> allMasses = Welvidor.RevitAPI.Element.ElementIterGeneric.Instances<FamilyInstance>(m_rdocument.document, BuiltInCategory.OST_Mass);
 				var duplicatedSelectionAreas = CRevBOM.getDuplicatedMassInstances(allMasses);
 				strSelectionAreaCode = CRevString.localStr(73033, "Some duplicated selection areas found. Selection area code was not written.");
 				foreach (var selectionAreaMass in duplicatedSelectionAreas)

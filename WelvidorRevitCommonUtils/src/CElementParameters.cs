@@ -85,6 +85,8 @@ namespace Welvidor.RevitCommonUtils
 
         public static bool tryGetValue(Autodesk.Revit.DB.Element element, CSharedParamId id, ref string value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 
+        public static bool tryGetValue(Autodesk.Revit.DB.Element element, BuiltInParameter id, ref string value) => TryReadInto(element?.get_Parameter(id), null, ref value);
+
         public static bool tryGetValue<T>(Autodesk.Revit.DB.Element element, SpaceSharedParam id, ref T value) => TryReadInto(element?.LookupParameter(id.ToString()), null, ref value);
 
         public static bool setValue<T>(Autodesk.Revit.DB.Element element, SpaceSharedParam id, T value) => Write(element?.LookupParameter(id.ToString()), value, null);

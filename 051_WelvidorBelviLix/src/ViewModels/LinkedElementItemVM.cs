@@ -120,7 +120,7 @@ namespace Welvidor.BelviLix.ViewModels
 		/// Role 1 marks the row as holding element data, which SetCellStatus will then leave alone.
 		/// Fields whose parameter cannot be read keep their previous values.
 		/// </summary>
-		public void Init(Element elem, bool updateView)
+		public void Init(Element elem, bool updateView = false)
 		{
 			ProjectName = CRevString.nameFromPath(elem.Document.PathName);
 			ElementName = elem.Name;

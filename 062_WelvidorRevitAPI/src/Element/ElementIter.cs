@@ -60,6 +60,14 @@ namespace Welvidor.RevitAPI.Element
     }
 
     /// <summary>
+    /// The elements of the category, only its instances when asked.
+    /// </summary>
+    public static List<Autodesk.Revit.DB.Element> Elements(Document document, BuiltInCategory category, bool instancesOnly)
+    {
+      return instancesOnly ? new FilteredElementCollector(document).OfCategory(category).WhereElementIsNotElementType().ToList() : Elements(document, category);
+    }
+
+    /// <summary>
     /// The data storage element with the name that holds an entity of the schema, or null.
     /// </summary>
     public static Autodesk.Revit.DB.ExtensibleStorage.DataStorage DataStorageByName(Document document, System.Guid schemaGuid, string name)
