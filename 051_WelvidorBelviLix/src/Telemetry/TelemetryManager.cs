@@ -71,7 +71,7 @@ namespace Welvidor.BelviLix.Telemetry
         {
             // Sessions always go to the production server.
             return ZalroRex.Lib.ZalroRexClient.CreateClient(id,
-                                                                        ZalroRex.Lib.Server.Prod,
+                                                                        ZalroRex.Lib.Server.Production,
                                                                         null);
         }
     }

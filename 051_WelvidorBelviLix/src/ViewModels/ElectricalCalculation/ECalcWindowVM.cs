@@ -891,7 +891,7 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
       // DialogResult is read right after opening, so this relies on IsOpen returning only once the
       // dialog has closed.
       SelectProduct.IsOpen = true;
-      if (SelectProduct.DialogResult == DialogResult.OK)
+      if (SelectProduct.DialogResult == 1)
       {
         List<ECalcPropertyItemVM> propItemvms =
           currentSource.Properties.SourceCollection.Cast<ECalcPropertyItemVM>().ToList();
