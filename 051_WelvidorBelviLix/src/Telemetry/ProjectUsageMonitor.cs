@@ -602,7 +602,7 @@ namespace Welvidor.BelviLix.Telemetry
                     {
                         // We're already in process of creating a project telemetry session (this actually happens now since
                         //  we (trying to) create a session document closing event).
-                        MTrace.WriteLine(MTrace.Note, $@"The document already has an active sesison open: ""{Welvidor.RevitAPI.Element.DocumentExtension.FileName(doc)}"" / {telemSessionCreated.Id}, exit");
+                        MTrace.WriteLine(MTrace.Note, $@"The document already has an active sesison open: ""{Welvidor.RevitAPI.Element.DocumentExtensions.FileName(doc)}"" / {telemSessionCreated.Id}, exit");
                         return false;
                     }
 
