@@ -52,6 +52,14 @@ namespace Welvidor.RevitAPI.Element
     }
 
     /// <summary>
+    /// The family with the name, of any category, or null.
+    /// </summary>
+    public static Family Family(Document document, string familyName)
+    {
+      return new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name == familyName);
+    }
+
+    /// <summary>
     /// The elements of the category, types included.
     /// </summary>
     public static List<Autodesk.Revit.DB.Element> Elements(Document document, BuiltInCategory category)
