@@ -195,7 +195,7 @@ namespace Welvidor.BelviLix.IoC
 
 		private void OnOperationAreaArrangement(GenericMessage<OperationAreaArrangement> msg)
 		{
-			OperationAreaArrangement operationAreaArrangement;
+			FamilyInstance operationAreaArrangement;
 			if (msg == null)
 			{
 				operationAreaArrangement = null;

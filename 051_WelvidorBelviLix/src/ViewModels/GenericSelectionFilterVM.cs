@@ -466,7 +466,7 @@ namespace Welvidor.BelviLix.ViewModels
         /// items whose earlier option values equal those of the parent node's item. A cancelled
         /// progress bar throws OperationCanceledException, which unwinds the whole recursion.
         /// </summary>
-        private void RecursiveCreateTree<TGenericOption>(TreeVM owner, TreeItemVM parentVm, List<TreeItemVM> treeItemCollection,
+        private void RecursiveCreateTree<TGenericOption>(TreeVM owner, TreeItemVM parentVm, TreeItemCollection treeItemCollection,
             List<SelectionFilterItem> selectionFilterCollection, List<int> options, int index, NaturalStringOrderComparer comparer, string unknownText)
         {
             // Both sets are local to this call, so duplicates are only suppressed among siblings.
@@ -846,7 +846,7 @@ namespace Welvidor.BelviLix.ViewModels
         /// Only checked leaves are recorded, each with its own copy of the path plus itself.
         /// Children of unchecked nodes are not visited.
         /// </summary>
-        public void GetCheckedNodes(List<TreeItemVM> nodes, List<GenericSelectionFilterViewData> parentNodes)
+        public void GetCheckedNodes(TreeItemCollection nodes, List<GenericSelectionFilterViewData> parentNodes)
         {
             foreach (var node in nodes)
             {
@@ -909,7 +909,7 @@ namespace Welvidor.BelviLix.ViewModels
         /// <summary>
         /// Unchecks every node at every depth, children before their parent.
         /// </summary>
-        public void UncheckAllCmd(List<TreeItemVM> nodes)
+        public void UncheckAllCmd(TreeItemCollection nodes)
         {
             foreach (var node in nodes)
             {
