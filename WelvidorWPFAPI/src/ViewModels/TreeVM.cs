@@ -26,7 +26,7 @@ namespace Welvidor.WPFAPI.ViewModels
 
         public bool ShowCheckBoxes { get; }
 
-        public TreeItemCollection Items { get; } = new TreeItemCollection();
+        public TreeItemCollection Items { get; set; } = new TreeItemCollection();
 
         public ICollectionView ItemsView
         {
