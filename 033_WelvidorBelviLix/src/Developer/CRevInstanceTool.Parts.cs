@@ -18,5 +18,21 @@ namespace Welvidor.BelviLix.Developer
       result.AddRange(CRevCategoryGroupUtils.electricalCategories(true));
       return result;
     }
+
+    /// <summary>
+    /// A long straight wall on the lowest level, for the families that need a wall host. The
+    /// caller's transaction holds it.
+    /// </summary>
+    private static Wall createBaseHostWall(Document document)
+    {
+      Level level= lowestLevel(document);
+      if (level == null)
+        return null;
+      XYZ start= new XYZ(0, 0, level.Elevation);
+      return Wall.Create(document, Line.CreateBound(start, start + new XYZ(BaseHostWallLength, 0, 0)), level.Id, false);
+    }
+
+    /// <summary>The base host wall's length, in feet.</summary>
+    private const double BaseHostWallLength= 1000d;
   }
 }
