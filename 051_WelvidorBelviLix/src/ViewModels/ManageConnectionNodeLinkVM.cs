@@ -14,6 +14,7 @@ using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.Utils;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Common.Utility.Misc;
+using Welvidor.RevitCommonUtils;
 
 using MagiQpdSrv;
 
