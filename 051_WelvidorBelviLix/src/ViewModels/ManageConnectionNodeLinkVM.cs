@@ -14,6 +14,7 @@ using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.Utils;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Common.Utility.Misc;
+using Welvidor.RevitCommonUtils;
 
 using MagiQpdSrv;
 
@@ -195,7 +196,7 @@ namespace Welvidor.BelviLix.ViewModels
             IsEdited = true;
             // Role switches the cell into edit mode. CancelEditLink and AcceptEditLink switch it
             // back to elementData.
-            item.Role = (int)LinkedCellStatus.linkEdit;
+            item.Role = (int)LinkedCellStatus.editLink;
         }
         public void EditLinks()
         {
