@@ -88,14 +88,14 @@ namespace Welvidor.BelviLix.Features.Common
                 // an element reference and the referenced element's name is used.
                 if (!part.Element.Parameters.tryGetValue<string>(
                                         paramId,
-                                        ref returnValue))
+                                        out returnValue))
                 {
                     //Is element id = revit id of level element
                     ElementId elementId = null;
                     Element el = null;
                     if (part.Element.Parameters.tryGetValue<ElementId>(
                                             paramId,
-                                            ref elementId))
+                                            out elementId))
                     {
                         el = ElementIterGeneric.FetchElement<Element>(part.Element.OwnerDocument, elementId);
                         if (el != null)
@@ -114,7 +114,7 @@ namespace Welvidor.BelviLix.Features.Common
                 part.Element.Parameters.tryGetValue<string>(paramId, ref returnValue);
             }
 
-            return returnValue;
+            return returnValue ?? string.Empty;
         }
 
         private bool IsPartNumber(SimpleItemVM option)

@@ -363,7 +363,7 @@ namespace Welvidor.BelviLix.Features.Common
                             if (part != null && exp == ExportResult.ExportSuccess)
                             {
                                 var addStatus = false;
-                                order.AddPart(part, out addStatus);
+                                order.AddPart(part, ref addStatus);
                                 if (addStatus == true)
                                 {
                                     // The counter advances only when the order accepts the part,

@@ -86,7 +86,7 @@ namespace Welvidor.BelviLix.Features.Common {
         }
 
         public virtual IEnumerable<Welvidor.WPFAPI.ViewModels.SimpleItemVM> Provide(DatasetVmRequest request) {
-            if(request == DatasetVmRequest.DocumentItemsForEsDataset) {
+            if(request == DatasetVmRequest.DocumentList) {
                 return DocumentItemsForEsDataset();
             }
             throw new ArgumentOutOfRangeException("request", request, null);
@@ -99,7 +99,7 @@ namespace Welvidor.BelviLix.Features.Common {
         private IEnumerable<Welvidor.WPFAPI.ViewModels.SimpleItemVM> DocumentItemsForEsDataset() {
             List<Welvidor.WPFAPI.ViewModels.SimpleItemVM> tabItems = new List<Welvidor.WPFAPI.ViewModels.SimpleItemVM>();
             Welvidor.WPFAPI.ViewModels.SimpleItemVM docItem = new Welvidor.WPFAPI.ViewModels.SimpleItemVM(Document.FileName(), CRevString.localStr(22726, "current project")) { Model = Project.DatasetReference.GetDatasetReference(Document, false) };
-            if(this.datasetRef.State == Project.DatasetReferenceState.DatasetAccessible) {
+            if(this.datasetRef.IsConnected) {
                 docItem.IsSelected = true;
             }
             tabItems.Add(docItem);
@@ -107,7 +107,7 @@ namespace Welvidor.BelviLix.Features.Common {
             List<RevitLinkInstance> rinsts = Welvidor.RevitAPI.Element.ElementIterGeneric.Instances<RevitLinkInstance>(Document, BuiltInCategory.OST_RvtLinks);
             // Unloaded links have a null link document and are skipped before any reference is
             // built.
-            IEnumerable<Welvidor.WPFAPI.ViewModels.SimpleItemVM> items = from l in rinsts select l.GetLinkDocument() into ldoc where ldoc != null let dsref = new Project.DatasetDocumentReference(ldoc) where dsref.State == Project.DatasetReferenceState.DatasetAccessible select ldoc into ldoc let linkRef = Project.DatasetReference.GetDatasetReference(ldoc, true) let selected = this.datasetRef.Reference.Equals(linkRef) select new Welvidor.WPFAPI.ViewModels.SimpleItemVM(ldoc.FileName(), CRevString.localStr(22728, "link")) { IsSelected = selected, Model = linkRef };
+            IEnumerable<Welvidor.WPFAPI.ViewModels.SimpleItemVM> items = from l in rinsts select l.GetLinkDocument() into ldoc where ldoc != null let dsref = new Project.DatasetDocumentReference(ldoc) where dsref.IsConnected select ldoc into ldoc let linkRef = Project.DatasetReference.GetDatasetReference(ldoc, true) let selected = this.datasetRef.Reference.Equals(linkRef) select new Welvidor.WPFAPI.ViewModels.SimpleItemVM(ldoc.FileName(), CRevString.localStr(22728, "link")) { IsSelected = selected, Model = linkRef };
             tabItems.AddRange(items);
 
             return tabItems;
@@ -212,7 +212,7 @@ namespace Welvidor.BelviLix.Features.Common {
                         newSelected = false;
                     }
                 }
-                else if(oper == DatasetOperationType.ImportExternal) {
+                else if(oper == DatasetOperationType.Import) {
                     CRevDatasetCreateVM content = vm.Content as CRevDatasetCreateVM;
                     if(content != null) {
                         // A null import path is passed on as an empty string.
@@ -241,7 +241,7 @@ namespace Welvidor.BelviLix.Features.Common {
             try {
                 if(transaction != null)
                     transaction.Start("Set dataset");
-                if(vm.Content.Type == DatasetOperationType.Apply) {
+                if(vm.Content.Type == DatasetOperationType.Select) {
                     if(CRevDatasetUtils.setDatasetForProject(windowHandle.Handle, Document, dsref)) {
                         result = DatasetOperationResult.Success;
                         // Apply and Create set newSelected and clear disconnected. The last
@@ -257,7 +257,7 @@ namespace Welvidor.BelviLix.Features.Common {
                         disconnected = false;
                     }
                 }
-                else if(vm.Content.Type == DatasetOperationType.ExportInternal) {
+                else if(vm.Content.Type == DatasetOperationType.Export) {
                     if(CRevDatasetUtils.exportInternalDataset(windowHandle.Handle, Document, dsref.Identifier)) {
                         result = DatasetOperationResult.Success;
                         vm.ShowLocalizedMessage(CRevString.localStr(22698, "Dataset exported successfully."));

@@ -730,7 +730,7 @@ namespace Welvidor.BelviLix.Features.Common
 					// Get type comments.
 					string typeComments = string.Empty;
 					// A symbol without type comments keeps the empty string as its second text.
-					CElementParameters.tryGetValue<string>(symbol, BuiltInParameter.ALL_MODEL_TYPE_COMMENTS, ref typeComments);
+					if (CElementParameters.tryGetValue<string>(symbol, BuiltInParameter.ALL_MODEL_TYPE_COMMENTS, out var comments)) typeComments = comments;
 					// Create item.
 					itemVmList.Add(
 						new CRevCommandItemVM(

@@ -170,7 +170,7 @@ namespace Welvidor.BelviLix.Features.Common
                     double collarLength = 0;
                     // When the parameter is missing, tryGetValue leaves collarLength unchanged, so
                     // the collar length stays 0.
-                    terminal.Parameters.tryGetValue("Collar_Length", ref collarLength);
+                    terminal.Parameters.tryGetValue("Collar_Length", out collarLength);
                     collarLength = UnitUtils.ConvertFromInternalUnits(collarLength, UnitTypeId.Millimeters);
                     var connector = terminal.endConnectors.connectorsByDomain(Domain.DomainHvac).connectorAt(0);
                     double terminalZ = 0.0;

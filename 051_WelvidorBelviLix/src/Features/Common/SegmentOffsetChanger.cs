@@ -624,7 +624,7 @@ namespace Welvidor.BelviLix.Features.Common
           }
 
           double collarLength = 0;
-          terminal.Parameters.tryGetValue("Collar_Length", ref collarLength);
+          terminal.Parameters.tryGetValue("Collar_Length", out collarLength);
           collarLength = UnitUtils.ConvertFromInternalUnits(collarLength, UnitTypeId.Millimeters);
 
           var terminalConn = terminal.endConnectors.connectorsExcludingDomain(Domain.DomainPiping).connectorAt(0);

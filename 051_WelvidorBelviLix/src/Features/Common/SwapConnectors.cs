@@ -1,5 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Interop.Utils;
 
 namespace Welvidor.BelviLix.Features.Common
 {

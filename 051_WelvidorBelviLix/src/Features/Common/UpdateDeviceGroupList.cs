@@ -1072,7 +1072,7 @@ namespace Welvidor.BelviLix.Features.Common
             string instanceMark = String.Empty;
             // The mark is read from the type (Symbol), not from the instance, so every instance of
             // one type lands in the same group. If the value cannot be read, the mark stays empty.
-            CElementParameters.tryGetValue<string>(device.Symbol, BuiltInParameter.DOOR_NUMBER, ref instanceMark);
+            if (CElementParameters.tryGetValue<string>(device.Symbol, BuiltInParameter.DOOR_NUMBER, out var mark)) instanceMark = mark;
             return instanceMark;
         }
 

@@ -312,7 +312,7 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                     ElementId systemTyperOfCurveElementId = ElementId.InvalidElementId;
                     // The current value is read only to check that the parameter exists, so
                     // elements without it are left unchanged.
-                    bool ok = revCurveElement.Parameters.tryGetValue<ElementId>(paramId, ref systemTyperOfCurveElementId);                   
+                    bool ok = revCurveElement.Parameters.tryGetValue<ElementId>(paramId, out systemTyperOfCurveElementId);                   
                     if(ok)
                     {
                         revCurveElement.Parameters.setValue<ElementId>(paramId, systemTypeId);

@@ -667,8 +667,8 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                             Transform trans1 = Transform.CreateRotationAtPoint(planeNormal, -Math.PI / 2, originPoint);
                             XYZ vector1 = trans1.OfVector(referenceDirection).Normalize();
 
-                            Transform trans2 = Transform.CreateRotationAtPoint(planeNormal, Math.PI / 2, originPoint);
-                            XYZ vector2 = trans2.OfVector(referenceDirection).Normalize();
+                            Transform transB = Transform.CreateRotationAtPoint(planeNormal, Math.PI / 2, originPoint);
+                            XYZ vectorB = transB.OfVector(referenceDirection).Normalize();
 
                             if (mousePosDirection.AngleTo(vector1) < (Math.PI / 2))
                             {
@@ -676,7 +676,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                             }
                             else
                             {
-                                mousePosDirection = vector2;
+                                mousePosDirection = vectorB;
                             }
                         }
                     }

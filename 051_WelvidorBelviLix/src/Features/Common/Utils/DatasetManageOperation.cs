@@ -19,7 +19,7 @@ namespace Welvidor.BelviLix.Features.Common.Utils
         /// </summary>
         public DatasetManageOperation(DatasetReference reference)
         {
-            Type = Welvidor.BelviLix.ViewModels.DatasetOperationType.Use;
+            Type = Welvidor.BelviLix.ViewModels.DatasetOperationType.Select;
             Reference = reference;
             Result = DatasetOperationResult.Unknown;
         }
