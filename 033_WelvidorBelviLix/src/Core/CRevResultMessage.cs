@@ -50,6 +50,9 @@ namespace Welvidor.BelviLix
         {
         }
 
+        /// <summary>A new message with nothing in it yet; each call gives its own.</summary>
+        public static CRevResultMessage empty => new CRevResultMessage();
+
         public CRevResultMessage(string message, int code)
             : this(message, code, ResultType.INFO, null)
         {

@@ -1,5 +1,5 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix.Interop): whether a connector is joined to another.
-namespace Welvidor.BelviLix.Interop
+// BelviLix element and calculation layer (Welvidor.BelviLix): whether a connector is joined to another.
+namespace Welvidor.BelviLix
 {
     public enum CRevConnectionState
     {

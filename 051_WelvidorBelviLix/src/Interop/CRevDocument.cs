@@ -34,6 +34,18 @@ namespace Welvidor.BelviLix
             return levels.LastOrDefault(l => l.Elevation <= elevation + 1e-9) ?? levels.FirstOrDefault();
         }
 
+        /// <summary>The domestic water standard of the document's dataset (CommonCalculation.eDomesticWaterStandard); 0 while no dataset sets one.</summary>
+        public int domesticWaterStandard { get; set; }
+
+        /// <summary>The gas standard of the document's dataset; 0 while no dataset sets one.</summary>
+        public int gasStandard { get; set; }
+
+        /// <summary>Whether a tag is placed with each new element.</summary>
+        public bool tagOnPlacement { get; set; }
+
+        /// <summary>The dataset data the document carries.</summary>
+        public CRevDatasetSource datasetSource() => new CRevDatasetSource(document);
+
         /// <summary>The native dataset project the document is joined to; the native core's stand-in keeps none, so null.</summary>
         public unsafe CMrvProject* datasetProject() => null;
     }

@@ -69,6 +69,24 @@ namespace Welvidor.BelviLix
 
         public IList<Reference> selectReferences() => uiDocument.Selection.PickObjects(ObjectType.Element, filter, statusBarTip);
 
+        /// <summary>
+        /// A point the user picks on an element that passes the filter, which tells the connector nearest it; with the pre-selection
+        /// allowed and one element selected beforehand, that element is taken without a point. False when nothing was picked.
+        /// </summary>
+        public bool selectConnector(bool usePreSelection, ref Reference reference)
+        {
+            reference = null;
+            if (usePreSelection)
+            {
+                var pre = checkPreSelection();
+                if (pre.Count == 1)
+                    reference = new Reference(pre[0]);
+            }
+            if (reference == null)
+                reference = uiDocument.Selection.PickObject(ObjectType.PointOnElement, filter, statusBarTip);
+            return reference != null;
+        }
+
         public void Dispose()
         {
         }

@@ -93,7 +93,7 @@ namespace Welvidor.BelviLix.Features.Piping
 
             CRevCategoryFilterRule category_filter = new CRevCategoryFilterRule(BuiltInCategory.OST_Sprinklers);
             filter.addRule(category_filter);
-            CRevConnectorCountFilterRule connector_count_filter = new CRevConnectorCountFilterRule(1, Welvidor.BelviLix.Interop.CRevConnectionState.Connected);
+            CRevConnectorCountFilterRule connector_count_filter = new CRevConnectorCountFilterRule(1, CRevConnectionState.Connected);
             // Non-exact match lets sprinklers with at least one connected connector pass, not only
             // exactly one.
             connector_count_filter.matchExactly = false;
