@@ -4,6 +4,8 @@ using Autodesk.Revit.Exceptions;
 using Welvidor.BelviLix.Features.Common;
 using CommandId = Welvidor.BelviLix.Command.CommandId;
 using Exception = System.Exception;
+using ArgumentException = System.ArgumentException;
+using InvalidOperationException = System.InvalidOperationException;
 
 namespace Welvidor.BelviLix.Command
 {

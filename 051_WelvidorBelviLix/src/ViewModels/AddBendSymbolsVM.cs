@@ -31,7 +31,7 @@ namespace Welvidor.BelviLix.ViewModels
             UpdateCurrentViewCommand = new RelayCommand(updateCurentView, CanUpdateCurrentViewExecute);
 
             DefineCommand = new RelayCommand(defineClicked);
-            SaveCommand = new RelayCommand(saveClicked, canSaveClicked);
+            SaveCommand = new RelayCommand(saveClicked, canSaveClicked.Invoke);
         }
 
         #region Properties

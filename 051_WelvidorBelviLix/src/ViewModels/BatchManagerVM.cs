@@ -31,7 +31,7 @@ namespace Welvidor.BelviLix.ViewModels
       currentBatchables = new ObservableCollection<BatchableItemVM>(batchables.Select(bi =>
                                                                                       {
                                                                                         bi.IsActive = false;
-                                                                                        bi.Role = BatchItemRole.NotUsed;
+                                                                                        bi.Role = (int)BatchItemRole.NotUsed;
                                                                                         return bi;
                                                                                       }));
 

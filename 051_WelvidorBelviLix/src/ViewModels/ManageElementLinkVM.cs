@@ -34,7 +34,7 @@ namespace Welvidor.BelviLix.ViewModels
             UpdateProjectCmd = new RelayCommand(new Action<object>(this.UpdateProjectData));            
 			// Accept and UpdateProjectCmd run the same subclass update; only Accept is gated by
 			// CanAccept.
-			AcceptCmd = new RelayCommand(new Action<object>(this.UpdateProjectData), new Predicate<object>(this.CanAccept));
+			AcceptCmd = new RelayCommand(new Action<object>(this.UpdateProjectData), new Func<object, bool>(this.CanAccept));
 
 			FixedItems = new LinkedList<LinkedElementPairItemVM>();
 			EditedItems = new List<LinkedElementPairItemVM>();

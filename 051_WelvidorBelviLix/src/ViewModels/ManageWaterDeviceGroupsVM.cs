@@ -119,10 +119,10 @@ namespace Welvidor.BelviLix.ViewModels
 
     protected virtual void InitCommands()
     {
-      this.EditGroup = new RelayCommand(new Action<object>(this.EditGroupExec), new Predicate<object>(this.CanEditGroupExec));
-      this.AddGroup = new RelayCommand(new Action<object>(this.AddGroupExec), new Predicate<object>(this.CanAddGroupExec));
-      this.RemoveGroup = new RelayCommand(new Action<object>(this.RemoveGroupExec), new Predicate<object>(this.CanRemoveGroupExec));
-      this.ZoomGroup = new RelayCommand(new Action<object>(this.ZoomGroupExec), new Predicate<object>(this.CanZoomGroupExec));
+      this.EditGroup = new RelayCommand(new Action<object>(this.EditGroupExec), new Func<object, bool>(this.CanEditGroupExec));
+      this.AddGroup = new RelayCommand(new Action<object>(this.AddGroupExec), new Func<object, bool>(this.CanAddGroupExec));
+      this.RemoveGroup = new RelayCommand(new Action<object>(this.RemoveGroupExec), new Func<object, bool>(this.CanRemoveGroupExec));
+      this.ZoomGroup = new RelayCommand(new Action<object>(this.ZoomGroupExec), new Func<object, bool>(this.CanZoomGroupExec));
     }
 
     /// <summary>
