@@ -15,6 +15,19 @@ namespace Welvidor.BelviLix
         {
         }
 
+        public CRevCurveElement(Document document, ElementId id) : this(document.GetElement(id))
+        {
+        }
+
+        /// <summary>The end of the curve that lies higher (the start when both lie as high).</summary>
+        public XYZ highPoint => startPoint == null ? null : startPoint.Z >= endPoint.Z ? startPoint : endPoint;
+
+        /// <summary>The end of the curve that lies lower (the end when both lie as high).</summary>
+        public XYZ lowPoint => startPoint == null ? null : startPoint.Z >= endPoint.Z ? endPoint : startPoint;
+
+        /// <summary>The id of the curve's reference level.</summary>
+        public long levelID64 => Welvidor.RevitAPI.Element.ElemId.GetValue(mepCurve?.ReferenceLevel?.Id ?? element.LevelId);
+
         public MEPCurve mepCurve => element as MEPCurve;
 
         public Line line => (element.Location as LocationCurve)?.Curve as Line;
