@@ -13,6 +13,11 @@ namespace Welvidor.BelviLix
             return defaultText;
         }
 
+        public static string localStr(Welvidor.BelviLix.Interop.Utils.CommonTxtId id, string defaultText)
+        {
+            return localStr((int)id, defaultText);
+        }
+
         /// <summary>The file name of a path without its folder and extension.</summary>
         public static string nameFromPath(string path)
         {

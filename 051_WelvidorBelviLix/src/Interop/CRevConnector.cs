@@ -41,7 +41,7 @@ namespace Welvidor.BelviLix
 
         public CRevSystem system => CRevSystem.create(connector.MEPSystem);
 
-        public MEPSystemClassification SystemClassification => systemClassification();
+        public MEPSystemClassification SystemClassification => (MEPSystemClassification)systemClassification();
 
         /// <summary>The connector's size: its diameter, or width and height, in internal units.</summary>
         public DimensionData size
@@ -85,8 +85,8 @@ namespace Welvidor.BelviLix
 
         public bool isFlexCurve() => owner is FlexDuct || owner is FlexPipe;
 
-        /// <summary>The classification named like the connector's duct, pipe or electrical system type.</summary>
-        public MEPSystemClassification systemClassification()
+        /// <summary>The classification named like the connector's duct, pipe or electrical system type, as its number.</summary>
+        public int systemClassification()
         {
             string name;
             switch (connector.Domain)
@@ -96,7 +96,7 @@ namespace Welvidor.BelviLix
                 case Domain.DomainElectrical: name = connector.ElectricalSystemType.ToString(); break;
                 default: name = null; break;
             }
-            return name != null && Enum.TryParse(name, out MEPSystemClassification c) ? c : MEPSystemClassification.UndefinedSystemClassification;
+            return (int)(name != null && Enum.TryParse(name, out MEPSystemClassification c) ? c : MEPSystemClassification.UndefinedSystemClassification);
         }
 
         /// <summary>The connector of another element that this one is joined to, or null.</summary>

@@ -40,13 +40,13 @@ namespace Welvidor.BelviLix
 
         public CRevConnectorSet connectorsExcludingDomain(Domain domain) => new CRevConnectorSet(this.Where(c => c.connector.Domain != domain));
 
-        public bool hasSystemClassification(MEPSystemClassification classification) => this.Any(c => c.systemClassification() == classification);
+        public bool hasSystemClassification(MEPSystemClassification classification) => this.Any(c => (MEPSystemClassification)c.systemClassification() == classification);
 
         public CRevConnectorSet connectorsBySystemClassification(int classification) => connectorsBySystemClassification((MEPSystemClassification)classification);
 
-        public CRevConnectorSet connectorsBySystemClassification(MEPSystemClassification classification) => new CRevConnectorSet(this.Where(c => c.systemClassification() == classification));
+        public CRevConnectorSet connectorsBySystemClassification(MEPSystemClassification classification) => new CRevConnectorSet(this.Where(c => (MEPSystemClassification)c.systemClassification() == classification));
 
-        public CRevConnector connectorBySystemClassification(MEPSystemClassification classification) => this.FirstOrDefault(c => c.systemClassification() == classification);
+        public CRevConnector connectorBySystemClassification(MEPSystemClassification classification) => this.FirstOrDefault(c => (MEPSystemClassification)c.systemClassification() == classification);
 
         public CRevConnectorSet connectorsByConnectionState(CRevConnectionState state)
             => new CRevConnectorSet(this.Where(c => (state == CRevConnectionState.Connected || state == CRevConnectionState.RigidPipeConnection) == c.isConnected));

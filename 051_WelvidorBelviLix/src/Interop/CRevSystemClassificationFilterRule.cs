@@ -31,7 +31,7 @@ namespace Welvidor.BelviLix
 
         protected override bool checkConnectorMatch(CRevConnector con)
         {
-            var c = con.systemClassification();
+            var c = (MEPSystemClassification)con.systemClassification();
             return m_classifications.Count == 0 ? c != MEPSystemClassification.UndefinedSystemClassification : m_classifications.Contains(c);
         }
     }
