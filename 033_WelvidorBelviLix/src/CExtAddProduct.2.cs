@@ -48,4 +48,14 @@ public abstract partial class CExtAddProduct
 	{
 		return product.familySymbol;
 	}
+
+	/// <summary>
+	/// Installs the product as its loaded family type, as many instances as the user places;
+	/// false when none is placed.
+	/// </summary>
+	private protected bool installProductNew(CRevProduct product)
+	{
+		FamilySymbol symbol = loadProduct(product);
+		return symbol != null && new CRevProductInstaller(m_uiDocument).promptToInstall(symbol, true) != null;
+	}
 }

@@ -124,7 +124,7 @@ namespace Welvidor.BelviLix.Utils
 
         private static void getSymbols(View view, List<ElementId> curvesToDel)
         {
-            List<Element> detailCurves = ElementIter.ElementInstances(view.Document, BuiltInCategory.OST_Lines, view.Id);
+            List<Element> detailCurves = ElementIter.ElementInstances(view.Document, new List<BuiltInCategory> { BuiltInCategory.OST_Lines }, view.Id);
             foreach (Element e in detailCurves)
             {
                 DetailCurve curveEl = e as DetailCurve;
