@@ -48,7 +48,7 @@ namespace Welvidor.BelviLix.Features.Common
       IEnumerable<BatchProcessItemVM> itemsFromConf = this.CreateProcessItems(this.batchConf);
       // Edits made in the dialog arrive as BatchUIOperationMessage and are applied to batchConf,
       // so batchConf has to be loaded before registering.
-      Messenger.Default.Register<BatchUIOperationMessage>((object) this, new Action<BatchUIOperationMessage>(this.HandleManagerVmMessage), false);
+      Messenger.Default.Register<BatchUIOperationMessage>((object) this, new Action<BatchUIOperationMessage>(this.HandleManagerVmMessage));
       BatchManagerVM itemsVM = new BatchManagerVM(itemsFromConf, (IEnumerable<BatchableItemVM>) batchableItems);
       // Everything, including the executors started from the dialog result, runs inside one
       // transaction that is committed whatever the dialog outcome.

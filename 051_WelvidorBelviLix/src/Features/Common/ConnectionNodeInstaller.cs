@@ -54,7 +54,7 @@ namespace Welvidor.BelviLix.Features.Common
 
             // A missing node family is created and loaded here, before this method's transaction
             // opens.
-            FamilySymbol family = CreateNodeFamily(hostConnector.connector.Domain, hostConnector.connector.Shape, hostConnector.connector.SystemClassification(), systemTypeQpd, ref result);
+            FamilySymbol family = CreateNodeFamily(hostConnector.connector.Domain, hostConnector.connector.Shape, hostConnector.connector.SystemClassification, systemTypeQpd, ref result);
             if (family is null)
             {
                 // A more specific message set during family creation is kept; only an empty result
@@ -150,7 +150,7 @@ namespace Welvidor.BelviLix.Features.Common
 
             Domain domain = fromConnector.connector.Domain;
             ConnectorProfileType shape = fromConnector.connector.Shape;
-            MEPSystemClassification systemClassification = fromConnector.connector.SystemClassification();
+            MEPSystemClassification systemClassification = fromConnector.connector.SystemClassification;
 
             createdNode = null;
             result = CRevResultMessage.empty;

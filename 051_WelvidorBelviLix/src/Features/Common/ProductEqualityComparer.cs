@@ -329,17 +329,17 @@ namespace Welvidor.BelviLix.Features.Common
             hash = hash * 11 + (int)obj.Shape;
             if (obj.Shape == ConnectorProfileType.Round)
             {
-                hash = hash * 11 + obj.DiameterMM;
+                hash = hash * 11 + obj.DiameterMM.GetHashCode();
             }
             else if (obj.Shape == ConnectorProfileType.Rectangular)
             {
-                hash = hash * 11 + obj.WidthMM;
-                hash = hash * 11 + obj.HeightMM;
+                hash = hash * 11 + obj.WidthMM.GetHashCode();
+                hash = hash * 11 + obj.HeightMM.GetHashCode();
             }
             else if (obj.Shape == ConnectorProfileType.Oval)
             {
-                hash = hash * 11 + obj.WidthMM;
-                hash = hash * 11 + obj.HeightMM;
+                hash = hash * 11 + obj.WidthMM.GetHashCode();
+                hash = hash * 11 + obj.HeightMM.GetHashCode();
             }
 
             return hash;

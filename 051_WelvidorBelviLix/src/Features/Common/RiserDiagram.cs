@@ -470,7 +470,7 @@ namespace Welvidor.BelviLix.Features.Common
                     {
                         Category signalsCategory = c.Parent;
 
-                        if (signalsCategory != null && ElemId.GetCategoryValue(signalsCategory.Id) == (int)BuiltInCategory.OST_Lines)
+                        if (signalsCategory != null && ElemId.GetCategoryValue(signalsCategory.Id) == BuiltInCategory.OST_Lines)
                         {
                             SimpleItemVM listItem = new SimpleItemVM(e.Name, e.UniqueId, ElemId.GetValue(e.Id));
                             List.Add(listItem);

@@ -186,7 +186,7 @@ namespace Welvidor.BelviLix.Features.Common
         IEnumerable<Parameter> source = primaryElement.Parameters.Cast<Parameter>().Where(p =>
         {
           if (!p.IsReadOnly)
-            return (!p.IsShared || p.IsShared && p.UserModifiable) && (!p.IsBuiltIn() && p.Id.GetValue() != 2030L && p.Definition.Name != "Gap" && (p.Definition.Name != "arcR1" && p.Definition.Name != "arcR2") && (p.Id.GetValue() != -1152385L && p.Id.GetValue() != -1001203L && (p.Id.GetValue() != 1015L && p.Definition.Name != "Gap Enabled")) && (p.Id.GetValue() != 2318L && p.Definition.Name != "arc1Flip") && p.Definition.Name != "arc2Flip");
+            return (!p.IsShared || p.IsShared && p.UserModifiable) && (!p.IsBuiltIn && p.Id.GetValue() != 2030L && p.Definition.Name != "Gap" && (p.Definition.Name != "arcR1" && p.Definition.Name != "arcR2") && (p.Id.GetValue() != -1152385L && p.Id.GetValue() != -1001203L && (p.Id.GetValue() != 1015L && p.Definition.Name != "Gap Enabled")) && (p.Id.GetValue() != 2318L && p.Definition.Name != "arc1Flip") && p.Definition.Name != "arc2Flip");
           return false;
         });
         count = 0;

@@ -94,7 +94,7 @@ namespace Welvidor.BelviLix.Features.Common.Utils
         {
             foreach (CRevDetailedElement terminal in HorizontalElements)
             {
-                if (ElemId.GetCategoryValue(terminal.element.Category.Id) == (long)BuiltInCategory.OST_DuctTerminal &&
+                if (ElemId.GetCategoryValue(terminal.element.Category.Id) == BuiltInCategory.OST_DuctTerminal &&
                     terminal.Parameters.paramExists("Collar_Length"))
                 {
                     bool collarConnected = false;
