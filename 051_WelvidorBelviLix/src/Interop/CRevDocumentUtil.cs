@@ -9,6 +9,8 @@ namespace Welvidor.BelviLix
     {
         public static Level solveLevelOfElevation(Document document, double elevation) => CRevDocument.get(document).solveLevelOfElevation(elevation);
 
+        public static Level solveLevelOfElevation(CRevDocument document, double elevation) => document.solveLevelOfElevation(elevation);
+
         /// <summary>
         /// The project's configuration file of the kind: in a BelviLix folder beside a saved
         /// project, else in the add-in's data folder.

@@ -20,6 +20,10 @@ namespace Welvidor.BelviLix
             this.document = document;
         }
 
+        public CRevParameterDataProvider(CRevDocument document) : this(document?.document)
+        {
+        }
+
         /// <summary>
         /// The parameters of the category's elements, one of each identifier.
         /// </summary>

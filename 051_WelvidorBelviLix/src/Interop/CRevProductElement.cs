@@ -1,5 +1,6 @@
 // BelviLix element and calculation layer (Welvidor.BelviLix): a product (fitting, accessory, device) placed as a family instance.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 
@@ -12,6 +13,19 @@ namespace Welvidor.BelviLix
         }
 
         public CRevConnectorSet connectors => endConnectors;
+
+        /// <summary>The fitting joined at the connector, when its family's part type is one of those given; else none.</summary>
+        public static List<CRevProductElement> neighbourFittingsByPartType(CRevConnector connector, List<PartType> partTypes)
+        {
+            var fittings = new List<CRevProductElement>();
+            if (connector?.neighbour()?.owner is FamilyInstance instance)
+            {
+                var fitting = new CRevProductElement(instance);
+                if (partTypes.Contains(((CRevElement)fitting).partType))
+                    fittings.Add(fitting);
+            }
+            return fittings;
+        }
 
         /// <summary>The main run's connectors: the first two ends.</summary>
         public CRevConnectorSet mainConnectors() => new CRevConnectorSet(endConnectors.Take(2));
