@@ -13,10 +13,13 @@ namespace Welvidor.BelviLix
 
         public ConnectorProfileType shape { get; }
 
+        /// <summary>When set, every end connector must have the shape; else one is enough.</summary>
+        public bool matchExactly { get; set; }
+
         protected override bool checkElementMatch(CRevElement revElem)
         {
             var connectors = revElem.endConnectors;
-            return connectors.Count > 0 && connectors.Any(c => c.shape == shape);
+            return connectors.Count > 0 && (matchExactly ? connectors.All(c => c.shape == shape) : connectors.Any(c => c.shape == shape));
         }
 
         protected override bool checkConnectorMatch(CRevConnector con) => con.shape == shape;

@@ -14,6 +14,35 @@ namespace Welvidor.BelviLix
 
         public CRevConnectorSet connectors => endConnectors;
 
+        /// <summary>
+        /// Turns a two-ended fitting end for end: the first connector takes the second's place and the second the first's, by a half
+        /// turn about the axis through their middle that carries one end's direction onto the other's (the vertical, or else the
+        /// horizontal across, for a straight fitting); each end is joined again to the neighbour that now stands at it.
+        /// </summary>
+        public static void swapConnectors(CRevConnector first, CRevConnector second)
+        {
+            Element fitting = first.owner;
+            Connector neighbourOfFirst = first.neighbour()?.connector;
+            Connector neighbourOfSecond = second.neighbour()?.connector;
+            first.disconnect();
+            second.disconnect();
+
+            XYZ middle = (first.origin + second.origin) / 2;
+            XYZ across = (second.origin - first.origin).Normalize();
+            XYZ axis = first.direction + second.direction;
+            if (axis.GetLength() < 1e-6)
+            {
+                XYZ up = Math.Abs(across.Z) < 0.9 ? XYZ.BasisZ : XYZ.BasisX;
+                axis = up - across * up.DotProduct(across);
+            }
+            ElementTransformUtils.RotateElement(fitting.Document, fitting.Id, Line.CreateUnbound(middle, axis.Normalize()), Math.PI);
+
+            if (neighbourOfSecond != null)
+                first.connector.ConnectTo(neighbourOfSecond);
+            if (neighbourOfFirst != null)
+                second.connector.ConnectTo(neighbourOfFirst);
+        }
+
         /// <summary>The fitting joined at the connector, when its family's part type is one of those given; else none.</summary>
         public static List<CRevProductElement> neighbourFittingsByPartType(CRevConnector connector, List<PartType> partTypes)
         {

@@ -70,6 +70,23 @@ namespace Welvidor.BelviLix
         public IList<Reference> selectReferences() => uiDocument.Selection.PickObjects(ObjectType.Element, filter, statusBarTip);
 
         /// <summary>
+        /// An element the user picks at a point, with the point and the picked reference; null when the pick is cancelled.
+        /// </summary>
+        public Element selectElementSmart(ref XYZ position, ref Reference faceReference)
+        {
+            try
+            {
+                faceReference = uiDocument.Selection.PickObject(ObjectType.PointOnElement, filter, statusBarTip);
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                faceReference = null;
+            }
+            position = faceReference?.GlobalPoint;
+            return faceReference == null ? null : document.GetElement(faceReference);
+        }
+
+        /// <summary>
         /// A point the user picks on an element that passes the filter, which tells the connector nearest it; with the pre-selection
         /// allowed and one element selected beforehand, that element is taken without a point. False when nothing was picked.
         /// </summary>
