@@ -46,7 +46,7 @@ namespace Welvidor.BelviLix
 
         public CRevConnectorSet connectorsBySystemClassification(MEPSystemClassification classification) => new CRevConnectorSet(this.Where(c => (MEPSystemClassification)c.systemClassification() == classification));
 
-        public CRevConnector connectorBySystemClassification(MEPSystemClassification classification) => this.FirstOrDefault(c => (MEPSystemClassification)c.systemClassification() == classification);
+        public CRevConnector connectorBySystemClassification(int classification) => this.FirstOrDefault(c => c.systemClassification() == classification);
 
         public CRevConnectorSet connectorsByConnectionState(CRevConnectionState state)
             => new CRevConnectorSet(this.Where(c => (state == CRevConnectionState.Connected || state == CRevConnectionState.RigidPipeConnection) == c.isConnected));
