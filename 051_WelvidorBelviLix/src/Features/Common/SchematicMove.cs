@@ -171,7 +171,7 @@ namespace Welvidor.BelviLix.Features.Common
     {
       this.currentScreenPt = Control.MousePosition;
       CRevView crevView = new CRevView(this.Document.ActiveView);
-      this.currentModelPoint = crevView.toModelCoordinatesInAllViews(this.UiDocument, (ValueType) this.currentScreenPt);
+      this.currentModelPoint = crevView.toModelCoordinatesInAllViews(this.UiDocument, this.currentScreenPt);
       if (this.currentModelPoint == (XYZ) null)
         return false;
       // The offset from the cursor to the element's location point is kept so the element follows
@@ -395,7 +395,7 @@ namespace Welvidor.BelviLix.Features.Common
       {
         this.currentScreenPt = mousePosition;
         CRevView crevView = new CRevView(this.Document.ActiveView);
-        this.currentModelPoint = crevView.toModelCoordinatesInAllViews(this.UiDocument, (ValueType) this.currentScreenPt);
+        this.currentModelPoint = crevView.toModelCoordinatesInAllViews(this.UiDocument, this.currentScreenPt);
         num = this.currentModelPoint != (XYZ) null ? 1 : 0;
       }
       else

@@ -386,7 +386,7 @@ namespace Welvidor.BelviLix.Features.Common
                             List<Element> forms = ElementIter.Elements(familyDocument, typeof(Form));
                             // The existing forms are removed before Mass.Create adds new geometry,
                             // so the family keeps only the new form.
-                            familyDocument.Delete(forms);
+                            familyDocument.Delete(forms.Select(f => f.Id).ToList());
                             try
                             {
                                 if (!Mass.Create(familyDocument, viewModel.CalculateHeight(), Loops, GetStartingPoint()))
@@ -861,7 +861,7 @@ namespace Welvidor.BelviLix.Features.Common
             Transaction transaction = new Transaction(Document, CRevString.localStr(73024, "Removing Selection Area drafts"));
             if (useTransaction)
                 transaction.Start();
-            Document.Delete(draftElements);
+            Document.Delete(draftElements.Select(e => e.Id).ToList());
             draftElements.Clear();
             if (transaction.HasStarted())
                 transaction.Commit();

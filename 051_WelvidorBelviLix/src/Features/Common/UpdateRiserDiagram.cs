@@ -196,7 +196,7 @@ namespace Welvidor.BelviLix.Features.Common
 		Dictionary<string, FamilyInstance> GetSchematicElementsInDiagram( out List<FamilyInstance> branchLines )
 		{
 			MTrace.WriteLine( MTrace.Note, "Collect already existing schematic elements in the view" );
-			IEnumerable<Element> foundInstances = ElementIter.ElementInstances( Document, BuiltInCategory.OST_DetailComponents, Document.ActiveView.Id );
+			IEnumerable<Element> foundInstances = ElementIter.ElementInstances( Document, new List<BuiltInCategory> { BuiltInCategory.OST_DetailComponents }, Document.ActiveView.Id );
 			if ( !foundInstances.Any() )
 			{
 				branchLines = null;
@@ -1045,7 +1045,7 @@ namespace Welvidor.BelviLix.Features.Common
 			// so each note serves one symbol only.
 			if ( textBoxesInSchematicDiagram == null )
 			{
-				textBoxesInSchematicDiagram = ElementIter.ElementInstances( Document, BuiltInCategory.OST_TextNotes, Document.ActiveView.Id ).ToDictionary( pi => pi.UniqueId, pi => false );
+				textBoxesInSchematicDiagram = ElementIter.ElementInstances( Document, new List<BuiltInCategory> { BuiltInCategory.OST_TextNotes }, Document.ActiveView.Id ).ToDictionary( pi => pi.UniqueId, pi => false );
 			}
 			pairedTextNote = null;
 			foreach ( string textNoteId in textBoxesInSchematicDiagram.Keys )
