@@ -13,6 +13,16 @@ namespace Welvidor.BelviLix
             => new FilteredElementCollector(document).OfCategory(category).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
                 .Where(f => new CRevElement(f).PartTypeQpd == partClass).ToList();
 
+        /// <summary>The electrical equipment instances whose part class is one of the given ones.</summary>
+        public static List<Element> electricalPanels(Document document, List<int> partClasses)
+            => new FilteredElementCollector(document).OfCategory(BuiltInCategory.OST_ElectricalEquipment).OfClass(typeof(FamilyInstance))
+                .Where(e => partClasses.Contains(new CRevElement(e).PartTypeQpd)).ToList();
+
+        /// <summary>The instances of the electrical device categories, with the electrical equipment when asked.</summary>
+        public static List<Element> electricalElements(Document document, bool withEquipment)
+            => new FilteredElementCollector(document).WhereElementIsNotElementType()
+                .WherePasses(new ElementMulticategoryFilter(CRevCategoryGroupUtils.electricalCategories(withEquipment))).ToList();
+
         /// <summary>
         /// The candidates that cross the element in the view: two curves where their lines meet
         /// (the meeting points noted per candidate when a list is given), else where their boxes
