@@ -54,6 +54,30 @@ namespace Welvidor.BelviLix
 
         public override double length => line?.Length ?? 0;
 
+        /// <summary>Turns the curve about its axis so that its cross section stands as the connector's does (a half turn counts as none).</summary>
+        public void rotateNormal(CRevConnector target) => rotateNormalTo(target?.connector.CoordinateSystem.BasisY);
+
+        /// <summary>Turns the curve about its axis so that its cross section stands as the other curve's does.</summary>
+        public void rotateNormal(CRevCurveElement other) => rotateNormalTo(other?.endConnectors.connectorAt(0)?.connector.CoordinateSystem.BasisY);
+
+        private void rotateNormalTo(XYZ targetUp)
+        {
+            XYZ axis = direction;
+            XYZ ownUp = endConnectors.connectorAt(0)?.connector.CoordinateSystem.BasisY;
+            if (axis == null || ownUp == null || targetUp == null)
+                return;
+            XYZ from = ownUp - axis * ownUp.DotProduct(axis);
+            XYZ to = targetUp - axis * targetUp.DotProduct(axis);
+            if (from.GetLength() < 1e-9 || to.GetLength() < 1e-9)
+                return;
+            double angle = Math.Atan2(axis.DotProduct(from.CrossProduct(to)), from.DotProduct(to));
+            if (angle > Math.PI / 2) angle -= Math.PI;
+            else if (angle < -Math.PI / 2) angle += Math.PI;
+            if (Math.Abs(angle) < 1e-9)
+                return;
+            ElementTransformUtils.RotateElement(element.Document, element.Id, Line.CreateUnbound(startPoint, axis), angle);
+        }
+
         public double length_mm => ToMM(length);
 
         public DimensionData dimensions => size;

@@ -69,6 +69,19 @@ namespace Welvidor.BelviLix
 
         public IList<Reference> selectReferences() => uiDocument.Selection.PickObjects(ObjectType.Element, filter, statusBarTip);
 
+        /// <summary>A point the user picks in the active view; null when the user presses ESC.</summary>
+        public static XYZ selectPoint(UIDocument uiDocument, string prompt)
+        {
+            try
+            {
+                return uiDocument.Selection.PickPoint(prompt);
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                return null;
+            }
+        }
+
         /// <summary>
         /// An element the user picks at a point, with the point and the picked reference; null when the pick is cancelled.
         /// </summary>
