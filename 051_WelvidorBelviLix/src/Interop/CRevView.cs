@@ -15,6 +15,11 @@ namespace Welvidor.BelviLix
             this.view = view;
         }
 
+        /// <summary>The view of the document with the id.</summary>
+        public CRevView(Document document, ElementId viewId) : this(document.GetElement(viewId) as View)
+        {
+        }
+
         public View view { get; }
 
         public XYZ ViewDirection => view.ViewDirection;
