@@ -457,7 +457,7 @@ namespace Welvidor.BelviLix.Features.Common
         private List<SimpleItemVM> GetListOfLinestyles()
         {
             List<SimpleItemVM> List = new List<SimpleItemVM>();
-            List<Element> elements = ElementIter.Elements(Document, typeof(GraphicsStyle));
+            List<Element> elements = CElementIter.findElements(Document, typeof(GraphicsStyle)).ToList();
             Category lineCategory = Document.Settings.Categories.get_Item(BuiltInCategory.OST_Lines);
             CategoryNameMap lineSubcategories = lineCategory.SubCategories;
             foreach (Element e in elements)
