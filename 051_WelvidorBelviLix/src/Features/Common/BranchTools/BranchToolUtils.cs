@@ -1212,7 +1212,7 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                         }
                         else
                         {
-                            resultBoundingBox.Merge(eleBoundingBox);
+                            resultBoundingBox.Merge(new Welvidor.RevitAPI.Geometry.BoundingBox(eleBoundingBox));
                         }
                     }
                 }
