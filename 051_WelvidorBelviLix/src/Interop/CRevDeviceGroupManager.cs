@@ -1,12 +1,14 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
+// BelviLix element and calculation layer (Welvidor.BelviLix): the device groups of the schematics, kept in the document's data storage.
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Common.Data;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevDeviceGroupManager
+    public class CRevDeviceGroupManager : CRevGroupManager
     {
+        public CRevDeviceGroupManager(Document document)
+            : base(document, DataStorageNames.SchematicDeviceGroups)
+        {
+        }
     }
 }
