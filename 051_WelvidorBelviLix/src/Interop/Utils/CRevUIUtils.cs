@@ -17,8 +17,8 @@ namespace Welvidor.BelviLix.Interop.Utils
 
         public static void errMsg(CommonTxtId id, string text) => errMsg((int)id, text);
 
-        /// <summary>Shows an error text as it is.</summary>
-        public static void errMsg(string text) => TaskDialog.Show(Title, text);
+        /// <summary>Shows the text of a result message, localized by its code.</summary>
+        public static void errMsg(CRevResultMessage message) => errMsg(message.code, message.message);
 
         /// <summary>Shows an error over the owner window; Revit's task dialog keeps its own owner, so the handle is not needed.</summary>
         public static void errMsg(System.IntPtr owner, int id, string defaultText) => errMsg(id, defaultText);
