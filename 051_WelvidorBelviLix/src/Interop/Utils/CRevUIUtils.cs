@@ -17,8 +17,8 @@ namespace Welvidor.BelviLix.Interop.Utils
 
         public static void errMsg(CommonTxtId id, string text) => errMsg((int)id, text);
 
-        /// <summary>Shows an error text as it is.</summary>
-        public static void errMsg(string text) => TaskDialog.Show(Title, text);
+        /// <summary>Shows the text of a result message, localized by its code.</summary>
+        public static void errMsg(CRevResultMessage message) => errMsg(message.code, message.message);
 
         /// <summary>Shows the message of an operation as an error, with the text of its code (its own text when the code has none).</summary>
         public static void errMsg(CRevResultMessage message) => errMsg(message.code, message.message);
