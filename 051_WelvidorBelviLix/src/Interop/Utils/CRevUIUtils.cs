@@ -20,9 +20,6 @@ namespace Welvidor.BelviLix.Interop.Utils
         /// <summary>Shows the text of a result message, localized by its code.</summary>
         public static void errMsg(CRevResultMessage message) => errMsg(message.code, message.message);
 
-        /// <summary>Shows the message of an operation as an error, with the text of its code (its own text when the code has none).</summary>
-        public static void errMsg(CRevResultMessage message) => errMsg(message.code, message.message);
-
         /// <summary>Shows an error over the owner window; Revit's task dialog keeps its own owner, so the handle is not needed.</summary>
         public static void errMsg(System.IntPtr owner, int id, string defaultText) => errMsg(id, defaultText);
 
