@@ -12,6 +12,8 @@ namespace Welvidor.BelviLix
 
         public bool allowElement(CRevElement revElem) => checkElementMatch(revElem) != inversed;
 
+        public bool AllowElement(Autodesk.Revit.DB.Element element) => allowElement(new CRevElement(element));
+
         public bool allowConnector(CRevConnector con) => checkConnectorMatch(con) != inversed;
     }
 }
