@@ -70,7 +70,7 @@ namespace Welvidor.BelviLix.ViewModels
          rootItem.Nodes.Sort();
          rootNodes.Add(rootItem);
 
-         SystemTree.Items = rootNodes;
+         rootNodes.ForEach(SystemTree.Items.Add);
          SystemTree.ExpandAllCmd.Execute(null);
          SelectAllAvailableCommand = new RelayCommand(SelectAllAvailableCmdExecute);
          DeselectAllCommand = new RelayCommand(DeselectAllExecute);
