@@ -34,7 +34,12 @@ namespace Welvidor.BelviLix
 
         public MEPModel MEPModel => famInstance?.MEPModel;
 
-        public Level level => element.Document?.GetElement(element.LevelId) as Level ?? (element as MEPCurve)?.ReferenceLevel;
+        /// <summary>The element's level; set, it is written to a curve's start level or an instance's schedule level.</summary>
+        public Level level
+        {
+            get => element.Document?.GetElement(element.LevelId) as Level ?? (element as MEPCurve)?.ReferenceLevel;
+            set => element.get_Parameter(element is MEPCurve ? BuiltInParameter.RBS_START_LEVEL_PARAM : BuiltInParameter.INSTANCE_SCHEDULE_ONLY_LEVEL_PARAM)?.Set(value.Id);
+        }
 
         public XYZ locationPoint => (element.Location as LocationPoint)?.Point;
 

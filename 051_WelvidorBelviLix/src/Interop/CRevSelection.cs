@@ -19,7 +19,7 @@ namespace Welvidor.BelviLix
 
         public Document document => uiDocument.Document;
 
-        public CRevElementFilter filter { get; } = new CRevElementFilter();
+        public CRevElementFilter filter { get; set; } = new CRevElementFilter();
 
         /// <summary>The prompt shown while picking.</summary>
         public string statusBarTip { get; set; } = string.Empty;
