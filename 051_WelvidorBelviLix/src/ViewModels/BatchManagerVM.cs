@@ -574,7 +574,7 @@ namespace Welvidor.BelviLix.ViewModels
                                      BatchProcess processAttachment = bivm.Attachment as BatchProcess;
                                      // A process becomes a reference item holding its GlobalId;
                                      // any other item is wrapped as a command.
-                                     BatchItem bi = (processAttachment != null) ? new BatchItem(processAttachment.Name, processAttachment.GlobalId) : new BatchItem(new BatchCommand(bivm.Attachment));
+                                     BatchItem bi = (processAttachment != null) ? new BatchItem(processAttachment.Name, processAttachment.GlobalId) : new BatchItem(new BatchCommand((IBatchable)bivm.Attachment));
                                      bi.OptionsInfo = new BatchOptionsInfo(bivm.EnableOptions, bivm.OptionsText);
                                      AddToCurrentConfig(bi);
                                      return new BatchItemVM(bi) { UniqueId = bi.ProcessRef};
