@@ -39,7 +39,7 @@ namespace Welvidor.BelviLix
             ElementId id = null;
             string parameterText = "";
             // If the source value can't be read, the element is left untouched.
-            if (!elem.Parameters.tryGetValue<string>((BuiltInParameter) (-1150430), ref parameterText))
+            if (!CElementParameters.tryGetValue<string>(elem.element, (BuiltInParameter) (-1150430), out parameterText))
             {
                 return false;
             }
