@@ -356,9 +356,9 @@ namespace Welvidor.BelviLix.Features.Common
           transaction.Start("Set parameters");
           if (firstParamsUpdated)
           {
-            CElementParameters.setValue(firstConnectionNode, CSharedParamId.LinkId, pairItem.FirstLinkItem.ParameterLinkId);
+            CElementParametersExtensions.setValue(firstConnectionNode, CSharedParamId.LinkId, pairItem.FirstLinkItem.ParameterLinkId);
           }
-          CElementParameters.setValue(firstConnectionNode, BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS, pairItem.FirstLinkItem.Comments);
+          CElementParametersExtensions.setValue(firstConnectionNode, BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS, pairItem.FirstLinkItem.Comments);
 
           if (TransactionStatus.Committed != transaction.Commit())
           {
@@ -380,9 +380,9 @@ namespace Welvidor.BelviLix.Features.Common
           transaction.Start("Set parameters");
           if (secondParamsUpdated)
           {
-            CElementParameters.setValue(secondConnectionNode, CSharedParamId.LinkId, pairItem.SecondLinkItem.ParameterLinkId);
+            CElementParametersExtensions.setValue(secondConnectionNode, CSharedParamId.LinkId, pairItem.SecondLinkItem.ParameterLinkId);
           }
-          CElementParameters.setValue(secondConnectionNode, BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS, pairItem.SecondLinkItem.Comments);
+          CElementParametersExtensions.setValue(secondConnectionNode, BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS, pairItem.SecondLinkItem.Comments);
           if (TransactionStatus.Committed != transaction.Commit())
           {
             MTrace.WriteLine(MTrace.Error, "Transaction commit failed. Parameter updating failed");
