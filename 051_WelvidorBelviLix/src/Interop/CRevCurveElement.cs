@@ -54,6 +54,28 @@ namespace Welvidor.BelviLix
 
         public override double length => line?.Length ?? 0;
 
+        /// <summary>
+        /// Where the curve's line, unbounded, meets the other curve's (the point on this line nearest the other's when they pass
+        /// each other); null for parallel lines, which overlap when they lie on one line.
+        /// </summary>
+        public XYZ intersectionWith(CRevCurveElement other, ref bool isOverlapping)
+        {
+            isOverlapping = false;
+            if (line == null || other?.line == null)
+                return null;
+            XYZ p1 = startPoint, d1 = direction, p2 = other.startPoint, d2 = other.direction;
+            XYZ between = p2 - p1;
+            double cross = d1.CrossProduct(d2).GetLength();
+            if (cross < 1e-9)
+            {
+                isOverlapping = between.CrossProduct(d1).GetLength() < 1e-6;
+                return null;
+            }
+            double b = d1.DotProduct(d2);
+            double t = (between.DotProduct(d1) - b * between.DotProduct(d2)) / (1 - b * b);
+            return p1 + d1 * t;
+        }
+
         /// <summary>Turns the curve about its axis so that its cross section stands as the connector's does (a half turn counts as none).</summary>
         public void rotateNormal(CRevConnector target) => rotateNormalTo(target?.connector.CoordinateSystem.BasisY);
 
