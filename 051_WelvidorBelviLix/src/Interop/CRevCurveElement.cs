@@ -82,7 +82,11 @@ namespace Welvidor.BelviLix
 
         public DimensionData dimensions => size;
 
-        public double diameter_mm => ToMM(mepCurve?.Diameter ?? 0);
+        public double diameter_mm
+        {
+            get => ToMM(mepCurve?.Diameter ?? 0);
+            set { if (mepCurve != null) mepCurve.Diameter = UnitUtils.ConvertToInternalUnits(value, UnitTypeId.Millimeters); }
+        }
 
         public double width_mm => ToMM(mepCurve?.Width ?? 0);
 
