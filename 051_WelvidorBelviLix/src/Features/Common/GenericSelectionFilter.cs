@@ -141,7 +141,7 @@ namespace Welvidor.BelviLix.Features.Common
                 MTrace.WriteLine(MTrace.Note, $"{selectedElements?.Count} items have passed filtering from selections in VM");
                 var sel = new ElementSet();
                 selectedElements.ForEach(element => sel.Insert(element));
-                UiDocument.Selection.SetSelection(sel);
+                UiDocument.Selection.SetElementIds(sel.Cast<Element>().Select(e => e.Id).ToList());
                 MTrace.WriteLine(MTrace.Note, $"Items are set to selection");
                 StepProgressBar();
                 StopProgressBar();
