@@ -69,6 +69,13 @@ namespace Welvidor.BelviLix
 
         public IList<Reference> selectReferences() => uiDocument.Selection.PickObjects(ObjectType.Element, filter, statusBarTip);
 
+        /// <summary>An element of a duct network (one with a duct connector) that passes the filter, to start the network from; null for any other element.</summary>
+        public Element selectDuctNetwork(bool usePreSelection)
+        {
+            var element = selectElement(usePreSelection);
+            return element != null && new CRevElement(element).endConnectors.Any(c => c.connector.Domain == Domain.DomainHvac) ? element : null;
+        }
+
         /// <summary>A point the user picks in the active view; null when the user presses ESC.</summary>
         public static XYZ selectPoint(UIDocument uiDocument, string prompt)
         {
