@@ -68,7 +68,7 @@ namespace Welvidor.BelviLix
         }
 
         /// <summary>Shows the element in the view's window.</summary>
-        public static void zoomToElement(Document document, View view, ElementId elementId) => zoomToElements(new UIDocument(document), view.Id, new List<ElementId> { elementId });
+        public static void zoomToElement(Document document, UIView view, ElementId elementId) => zoomToElements(new UIDocument(document), view.ViewId, new List<ElementId> { elementId });
 
         public static void zoomToElements(UIDocument uiDocument, ElementId viewId, ICollection<ElementId> elementIds)
         {
