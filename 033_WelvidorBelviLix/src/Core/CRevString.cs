@@ -3,14 +3,14 @@ using System.IO;
 namespace Welvidor.BelviLix
 {
     /// <summary>
-    /// The add-in's texts. A text is asked for by its id with its English default; no localized
-    /// text table ships with this build, so the default is the text shown.
+    /// The add-in's texts. A text is asked for by its id with its English default, and found as the
+    /// GUI's texts are (LocalString, through PmResources); the default is shown where none is found.
     /// </summary>
     public static class CRevString
     {
         public static string localStr(int id, string defaultText)
         {
-            return defaultText;
+            return Welvidor.BelviLix.GUI.Utility.LocalString.Get(id, defaultText);
         }
 
         public static string localStr(Welvidor.BelviLix.Interop.Utils.CommonTxtId id, string defaultText)

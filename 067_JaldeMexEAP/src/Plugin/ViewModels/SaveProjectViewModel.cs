@@ -57,17 +57,25 @@ namespace JaldeMex.EAP.Plugin.ViewModels
             get { return _createCommand; }
         }
 
+        /// <summary>
+        /// A new project with the network's defaults, as the project parameters' Reset and Update give them.
+        /// </summary>
+        internal static PluginProject NewProject(string projectName, string projectDescription)
+        {
+            PluginProject project = new PluginProject { ProjectName = projectName, ProjectDesc = projectDescription };
+            ElectricalDistributionNetwork edn = new ElectricalDistributionNetwork();
+            SLDElectricalDistributionNetwork sldEdn = new SLDElectricalDistributionNetwork(edn);
+            sldEdn.UpdateDefaultValues();
+            project.ProjectParameters = sldEdn.SaveProjectParameter(edn);
+            return project;
+        }
+
         private void ExecuteCreateCommand(object view)
         {
             try
             {
                 ELMProject elmProject = new ELMProject { ProjectName = ElmProjectName, ProjectDesc = ProjectDescription };
-                PluginProject project = new PluginProject { ProjectName = ProjectName, ProjectDesc = ProjectDescription };
-                // A new project starts with the network's defaults, as the project parameters' Reset and Update give them.
-                ElectricalDistributionNetwork edn = new ElectricalDistributionNetwork();
-                SLDElectricalDistributionNetwork sldEdn = new SLDElectricalDistributionNetwork(edn);
-                sldEdn.UpdateDefaultValues();
-                project.ProjectParameters = sldEdn.SaveProjectParameter(edn);
+                PluginProject project = NewProject(ProjectName, ProjectDescription);
                 ProjectHelper.Instance.CreateElmProject(elmProject, project);
                 ProjectHelper.Instance.ElmProject = elmProject;
             }

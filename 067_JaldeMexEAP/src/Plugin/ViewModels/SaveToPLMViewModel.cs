@@ -74,12 +74,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels
             {
                 ELMProject elmProject = ElmProjects.Find(x => x.ProjectName == ElmProjectName)
                     ?? Explorer.CreateProject(new ELMProject { ProjectName = ElmProjectName, ProjectDesc = ProjectDescription });
-                PluginProject project = new PluginProject { ProjectName = ProjectName, ProjectDesc = ProjectDescription };
-                // A new project starts with the network's defaults, as the project parameters' Reset and Update give them.
-                ElectricalDistributionNetwork edn = new ElectricalDistributionNetwork();
-                SLDElectricalDistributionNetwork sldEdn = new SLDElectricalDistributionNetwork(edn);
-                sldEdn.UpdateDefaultValues();
-                project.ProjectParameters = sldEdn.SaveProjectParameter(edn);
+                PluginProject project = SaveProjectViewModel.NewProject(ProjectName, ProjectDescription);
                 string folderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PLM");
                 Directory.CreateDirectory(folderPath);
                 ProjectHelper.Instance.New(folderPath, project, true);
