@@ -1,3 +1,4 @@
+using static NativeModule;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Command;

@@ -39,6 +39,13 @@ namespace Welvidor.BelviLix
 			endPick();
 		}
 
+		/// <summary>The window broke off for a pick in the model: the reference pair is picked next.</summary>
+		private void OnInterruptOccured()
+		{
+			m_eventId = StandardCommandEvents.referencePair;
+			endPick();
+		}
+
 		private void endPick()
 		{
 			CRevUtil.setFocusToRevit();

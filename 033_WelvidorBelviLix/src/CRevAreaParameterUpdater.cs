@@ -2,6 +2,7 @@ namespace Welvidor.BelviLix
 {
 	using Autodesk.Revit.DB;
 	using Welvidor.BelviLix.Common.Element;
+	using Welvidor.RevitAPI.Common;
 	using Welvidor.RevitAPI.Element;
 	using System;
 	using System.Collections.Generic;

@@ -10,7 +10,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitCommonUtils
 {
-    public class CFamilyCreator
+    public partial class CFamilyCreator
     {
         private readonly Application application;
         private readonly Document document;

@@ -89,3 +89,31 @@ int32_t mapSectypeIdToClassificationId(int32_t systemTypeId) { (void)systemTypeI
 /* ---- product version: no registry key segment of its own, release 1 ---- */
 const uint16_t *kyk(void) { return emptyText; }
 int32_t lcb(void) { return 1; }
+
+/* ---- shared design files: the folder a setting (BELVILIX_SERVER_PATH) names on this machine ---- */
+static uint16_t serverPathText[1024];
+const uint16_t *serverPath(void)
+{
+    const char *p = getenv("BELVILIX_SERVER_PATH");
+    size_t i = 0;
+    for (; p && p[i] && i < 1023; i++) serverPathText[i] = (unsigned char)p[i];
+    serverPathText[i] = 0;
+    return serverPathText;
+}
+
+/* ---- floor heating circuit: its codes and pipe diameter (mm) ---- */
+typedef struct { const uint16_t *installationCode; const uint16_t *standardCode; double diameter; } FloorHeatCircuit;
+const uint16_t *floorHeatInstallationCode(FloorHeatCircuit *c) { return c && c->installationCode ? c->installationCode : emptyText; }
+const uint16_t *floorHeatStandardCode(FloorHeatCircuit *c) { return c && c->standardCode ? c->standardCode : emptyText; }
+double floorHeatCircuitDiameter(FloorHeatCircuit *c) { return c ? c->diameter : 0; }
+
+/* ---- pointer arrays: the storage, and the array itself with flag 1 ---- */
+void *destroyObjArray(ObjArray *a, uint32_t flags)
+{
+    if (!a) return NULL;
+    free(a->array);
+    a->array = NULL;
+    a->number = 0;
+    if (flags & 1) free(a);
+    return a;
+}

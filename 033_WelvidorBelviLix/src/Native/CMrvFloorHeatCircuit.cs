@@ -2,7 +2,7 @@
 using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-unsafe public struct CMrvFloorHeatCircuit
+unsafe public partial struct CMrvFloorHeatCircuit
 {
     /// <summary>
     /// This field only pads the struct to the declared 8 bytes.

@@ -2,7 +2,7 @@
 using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Sequential)]
-unsafe public struct CObjArray
+unsafe public partial struct CObjArray
 {
     public int number;
 

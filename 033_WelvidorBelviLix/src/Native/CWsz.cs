@@ -2,7 +2,7 @@
 using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-unsafe public struct CWsz
+unsafe public partial struct CWsz
 {
     /// <summary>
     /// This field only pads the struct to the declared 8 bytes.

@@ -1,7 +1,7 @@
 // The BelviLix native core's helper functions (C++/CLI) that the commands and layouts call; they reach the native core's stand-in, stubs/BelviLixNative.
 using System.Runtime.InteropServices;
 
-internal static unsafe class NativeModule
+internal static unsafe partial class NativeModule
 {
     /// <summary>Text id of the connection wizard's title: the stand-in has no text table, so the default text shows.</summary>
     internal const int connectionWizardTextId = 0;

@@ -12,7 +12,7 @@ using Welvidor.RevitCommonUtils;
 namespace Welvidor.BelviLix
 {
     /// <summary>The add-in's element: the common element (ids, category, parameters, part class) with its connectors and kinds.</summary>
-    public class CRevElement : ElementBase
+    public partial class CRevElement : ElementBase
     {
         public CRevElement(Element element) : base(element)
         {
@@ -80,8 +80,8 @@ namespace Welvidor.BelviLix
         public CRevConnectorSet endNeighbours => new CRevConnectorSet(endConnectors.Select(c => c.neighbour()).Where(n => n != null));
 
         /// <summary>The elements joined to this one, without the one whose id is given.</summary>
-        public List<CRevElement> neighbourElements(long excludedId)
-            => endNeighbours.Where(n => n.ownerId64 != excludedId).GroupBy(n => n.ownerId64).Select(g => new CRevElement(g.First().owner)).ToList();
+        public List<Element> neighbourElements(long excludedId)
+            => endNeighbours.Where(n => n.ownerId64 != excludedId).GroupBy(n => n.ownerId64).Select(g => g.First().owner).ToList();
 
         public bool isCurve() => element is MEPCurve;
 

@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevProduct : IDisposable
+    public partial class CRevProduct : IDisposable
     {
         private CRevProduct(FamilySymbol familySymbol)
         {
@@ -18,9 +18,9 @@ namespace Welvidor.BelviLix
 
         public Category category => familySymbol.Category;
 
-        /// <summary>Whether the product's family type is in the document.</summary>
-        public bool isInProject(Document document)
-            => document.GetElement(familySymbol.UniqueId) != null;
+        /// <summary>Whether the product's family, and its type, are in the document.</summary>
+        public (bool familyInProject, bool typeInProject) isInProject(Document document)
+            => m_datasetItem != null ? datasetItemInProject(document) : (document.GetElement(familySymbol.Family.UniqueId) != null, document.GetElement(familySymbol.UniqueId) != null);
 
         public void Dispose()
         {

@@ -18,7 +18,7 @@ namespace Welvidor.BelviLix.ViewModels
   /// <summary>
   /// ViewModel for StandardConnection
   /// </summary>
-  public class StandardConnectionVM: ModelessWindowVM, IConfirmOnExitVM
+  public partial class StandardConnectionVM: ModelessWindowVM, IConfirmOnExitVM
   {
 
     /// <summary>

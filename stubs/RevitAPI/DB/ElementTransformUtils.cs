@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public static class ElementTransformUtils
+    public static partial class ElementTransformUtils
     {
         public static void MoveElement(Document document, ElementId elementToMove, XYZ translation) => MoveElements(document, new List<ElementId> { elementToMove }, translation);
         public static void MoveElements(Document document, ICollection<ElementId> elementsToMove, XYZ translation)

@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public class Viewport : Element
+    public partial class Viewport : Element
     {
         internal Viewport() { }
         public ElementId SheetId { get; internal set; } = ElementId.InvalidElementId;

@@ -1,7 +1,7 @@
 // Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Electrical.CableTrayType, written from the add-ins' calls.
 namespace Autodesk.Revit.DB.Electrical
 {
-    public class CableTrayType : MEPCurveType
+    public partial class CableTrayType : MEPCurveType
     {
     }
 }
