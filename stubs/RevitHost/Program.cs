@@ -41,10 +41,13 @@ namespace RevitHost
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
             List<string> named = null;
+            var addInIds = new Dictionary<string, AddInId>();
             if (addin.EndsWith(".addin", StringComparison.OrdinalIgnoreCase))
             {
                 var entries = System.Xml.Linq.XDocument.Load(addin).Descendants("AddIn").ToList();
                 named = entries.Where(e => (string)e.Attribute("Type") == "Application").Select(e => (string)e.Element("FullClassName")).ToList();
+                foreach (var e in entries.Where(e => Guid.TryParse((string)e.Element("AddInId"), out _)))
+                    addInIds[(string)e.Element("FullClassName")] = new AddInId(Guid.Parse((string)e.Element("AddInId")));
                 addin = Path.Combine(Path.GetDirectoryName(addin), (string)entries.First().Element("Assembly"));
             }
             var assembly = Assembly.LoadFrom(addin);
@@ -58,6 +61,8 @@ namespace RevitHost
                 && (named == null || named.Contains(t.FullName))))
             {
                 Console.WriteLine("OnStartup " + t.FullName);
+                // Revit runs each application's OnStartup under its manifest's add-in id
+                application.ActiveAddInId = addInIds.TryGetValue(t.FullName, out var addInId) ? addInId : null;
                 var app = (IExternalApplication)Activator.CreateInstance(t);
                 Console.WriteLine("OnStartup result: " + Run(() => app.OnStartup(controlled)));
                 started.Add(app);

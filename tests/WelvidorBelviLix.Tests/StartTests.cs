@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
 using Xunit;
 
@@ -9,8 +12,9 @@ namespace WelvidorBelviLix.Tests
     public class StartTests
     {
         /// <summary>
-        /// OnStartup builds the BelviLix tab: the factory's 22 panels, each with its buttons. Its
-        /// last step binds the WPF windows' owner, which fails where WPF is missing (Mono).
+        /// OnStartup builds the BelviLix tab: the factory's 22 panels, each with its buttons, and
+        /// registers the tag tool's updater. Its last step binds the WPF windows' owner, which fails
+        /// where WPF is missing (Mono).
         /// </summary>
         [Fact]
         public void OnStartupBuildsTheRibbon()
@@ -24,6 +28,11 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal("Project Management", panels[0].Name);
             Assert.All(panels, p => Assert.NotEmpty(p.GetItems()));
             Assert.NotNull(BelviLixforRevit.instance);
+
+            // The tag tool's updater is registered for the session (its id made from its name, as CRevUpdater makes it).
+            var tagUpdater = new UpdaterId(controlled.ControlledApplication.ActiveAddInId,
+                new Guid(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes("BelviLix for Revit tag tool updater"))));
+            Assert.True(UpdaterRegistry.IsUpdaterRegistered(tagUpdater));
         }
     }
 }

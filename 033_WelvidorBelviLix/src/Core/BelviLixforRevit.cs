@@ -13,8 +13,8 @@ namespace Welvidor.BelviLix
 {
     /// <summary>
     /// The BelviLix add-in's start: it builds the BelviLix ribbon tab from the panel templates,
-    /// binds the UI to Revit's main window, subscribes the batch triggers and starts the project
-    /// telemetry; once Revit has started, the features find the running add-in through
+    /// binds the UI to Revit's main window, subscribes the batch triggers, starts the project
+    /// telemetry and registers the tag tool's updater; once Revit has started, the features find the running add-in through
     /// RALBERENInteropModule.
     /// </summary>
     [Transaction(TransactionMode.Manual)]
@@ -56,6 +56,8 @@ namespace Welvidor.BelviLix
             BatchReactor.Default.SubscribeApplicationEvents(application.ControlledApplication);
             ProjectUsageMonitor.InvokeInit();
             application.ControlledApplication.ApplicationInitialized += onApplicationInitialized;
+            // The tag tool's updater tags new elements for the whole session.
+            CRevTagTool.init(application.ControlledApplication.ActiveAddInId);
 
             // The add-in's windows (WPF) get Revit's main window as their owner; this comes last,
             // as it is the one step that needs WPF.
@@ -66,6 +68,7 @@ namespace Welvidor.BelviLix
         public Result OnShutdown(UIControlledApplication application)
         {
             application.ControlledApplication.ApplicationInitialized -= onApplicationInitialized;
+            CRevTagTool.close();
             taskManager.Dispose();
             return Result.Succeeded;
         }
