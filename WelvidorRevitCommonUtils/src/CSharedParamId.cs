@@ -290,6 +290,8 @@ namespace Welvidor.RevitCommonUtils
         UNIFORMAT_CODE,
         SCHNEIDER_CODE,
         CITECTCODE,
-        LOCATION_FACILITY
+        LOCATION_FACILITY,
+        SpaceCads_Attribute,
+        SpaceCads_MEP_systemcode
     }
 }

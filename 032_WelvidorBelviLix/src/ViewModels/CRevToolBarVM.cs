@@ -10,7 +10,7 @@ namespace Welvidor.BelviLix.ViewModels
     /// Tool bar shown in a modeless tool window: a title, the name of the template that lays it
     /// out, its buttons and a close button. It remembers the id of the last button pressed.
     /// </summary>
-    public class CRevToolBarVM : ModelessWindowVM
+    public partial class CRevToolBarVM : ModelessWindowVM
     {
         private int selectedButtonId = -1;
 

@@ -9,10 +9,11 @@ using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevCurveElement : CRevDetailedElement, IDisposable
+    public partial class CRevCurveElement : CRevDetailedElement, IDisposable
     {
         public CRevCurveElement(Element element) : base(element)
         {
+            m_initialDirection = element == null ? null : direction;
         }
 
         public CRevCurveElement(Document document, ElementId id) : this(document.GetElement(id))

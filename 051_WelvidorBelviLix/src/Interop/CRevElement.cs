@@ -120,9 +120,11 @@ namespace Welvidor.BelviLix
 
         public bool isFlange() => partType == PartType.PipeFlange;
 
-        public void refresh()
+        /// <summary>Takes the element again from its document; false when it is no longer valid.</summary>
+        public bool refresh()
         {
             if (element?.Document != null) ApiElement = element.Document.GetElement(element.Id) ?? element;
+            return isValid;
         }
 
         public void refreshOnDemand()
@@ -130,10 +132,17 @@ namespace Welvidor.BelviLix
             if (!isValid) refresh();
         }
 
-        /// <summary>Breaks every joint of the element's connectors.</summary>
-        public void disconnect()
+        /// <summary>Breaks every joint of the element's connectors; gives the neighbours' connectors it was joined to.</summary>
+        public List<CRevConnector> disconnect()
         {
-            foreach (var c in endConnectors) c.disconnect();
+            var neighbours = new List<CRevConnector>();
+            foreach (var c in endConnectors)
+            {
+                var n = c.neighbour();
+                if (n != null) neighbours.Add(n);
+                c.disconnect();
+            }
+            return neighbours;
         }
 
         public bool moveTo(XYZ point)

@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevProductElement : CRevDetailedElement
+    public partial class CRevProductElement : CRevDetailedElement
     {
         public CRevProductElement(Element element) : base(element)
         {

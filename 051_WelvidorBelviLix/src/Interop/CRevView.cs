@@ -8,7 +8,7 @@ using Welvidor.RevitAPI.View;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevView
+    public partial class CRevView
     {
         public CRevView(View view)
         {

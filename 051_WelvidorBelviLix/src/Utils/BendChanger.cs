@@ -6,6 +6,7 @@ using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Common;
 using Document = Autodesk.Revit.DB.Document;
+using FittingType = Autodesk.Revit.DB.FamilySymbol;
 
 namespace Welvidor.BelviLix.Utils
 {

@@ -139,7 +139,7 @@ namespace Welvidor.BelviLix.Features.Common
       AlignmentTarget defAlignent)
     {
       toolWnd = new ToolWindow();
-      CRevView revitView = CRevView.activeView(this.uiDoc.Document).uiView(this.uiDoc);
+      UIView revitView = CRevView.activeView(this.uiDoc.Document).uiView(this.uiDoc);
       Rectangle rect = revitView.GetWindowRectangle();
       ((Window) toolWnd).Top = (double) rect.Top;
       ((Window) toolWnd).Left = (double) rect.Left;

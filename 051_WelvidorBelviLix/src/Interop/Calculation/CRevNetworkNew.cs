@@ -17,9 +17,9 @@ namespace Welvidor.BelviLix.Interop.Calculation
         public List<Element> elements => revElements.Select(e => e.element).ToList();
 
         /// <summary>The elements whose end connectors all lie level.</summary>
-        public List<Element> elementsByHorizontalConnectors() => revElements.Where(e => e.endConnectors.nonHorizontalConnectors().Count == 0).Select(e => e.element).ToList();
+        public List<CRevDetailedElement> elementsByHorizontalConnectors() => revElements.Where(e => e.endConnectors.nonHorizontalConnectors().Count == 0).ToList();
 
         /// <summary>The elements with an end connector that does not lie level.</summary>
-        public List<Element> elementsByNonHorizontalConnectors() => revElements.Where(e => e.endConnectors.nonHorizontalConnectors().Count > 0).Select(e => e.element).ToList();
+        public List<CRevDetailedElement> elementsByNonHorizontalConnectors() => revElements.Where(e => e.endConnectors.nonHorizontalConnectors().Count > 0).ToList();
     }
 }
