@@ -1,4 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): an element's logical joints and its turn about a given axis.
+// BelviLix element and calculation layer (Welvidor.BelviLix): an element's logical joints, its product and its turn about a given axis.
 using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
@@ -17,6 +17,15 @@ namespace Welvidor.BelviLix
                     c.DisconnectFrom(other);
             }
         }
+
+        /// <summary>The id of the element's product (its size) in the product database, carried by its type.</summary>
+        public string productId => TypeElement?.LookupParameter("magiProductId")?.AsString();
+
+        /// <summary>The code of the element's product in the product database, or null.</summary>
+        public string productCode => CRevProduct.productCode(productId);
+
+        /// <summary>The product and size a calculation chose for the element.</summary>
+        public CRevCalculationData calculationData { get; } = new CRevCalculationData();
 
         /// <summary>Turns the element about the axis line by the angle (radians).</summary>
         public void rotate(Line axis, double angle) => ElementTransformUtils.RotateElement(element.Document, element.Id, axis, angle);

@@ -4,9 +4,9 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevProduct : IDisposable
+    public partial class CRevProduct : IDisposable
     {
-        private CRevProduct(FamilySymbol familySymbol)
+        protected CRevProduct(FamilySymbol familySymbol)
         {
             this.familySymbol = familySymbol;
         }

@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix.Interop.Actions
 {
-    public class CRevDuctWorkNew
+    public partial class CRevDuctWorkNew
     {
     }
 }
