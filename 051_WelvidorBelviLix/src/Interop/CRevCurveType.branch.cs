@@ -11,11 +11,11 @@ namespace Welvidor.BelviLix
         /// Throws when the type has no junction fitting or the main curve is too short for the tap.
         /// </summary>
         public void maxTapSpace(CRevCurveElement main, DimensionData branchSize, ref double mainSpace, ref double branchSpace)
-            => junctionSpace(main, maxTapSpace(branchSize), maxTapSpace(main.dimensions), ref mainSpace, ref branchSpace);
+            => junctionSpace(main, maxTapSpace(branchSize), maxTapSpace(main.size), ref mainSpace, ref branchSpace);
 
         /// <summary>The length a tee for the branch size takes along the main curve (mainSpace) and along the branch (branchSpace).</summary>
         public void maxTeeSpace(CRevCurveElement main, DimensionData branchSize, ref double mainSpace, ref double branchSpace)
-            => junctionSpace(main, maxTeeSpace(branchSize), maxTeeSpace(main.dimensions), ref mainSpace, ref branchSpace);
+            => junctionSpace(main, maxTeeSpace(branchSize), maxTeeSpace(main.size), ref mainSpace, ref branchSpace);
 
         private void junctionSpace(CRevCurveElement main, double alongMain, double alongBranch, ref double mainSpace, ref double branchSpace)
         {
