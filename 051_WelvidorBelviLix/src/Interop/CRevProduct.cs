@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
 {
     public partial class CRevProduct : IDisposable
     {
-        private CRevProduct(FamilySymbol familySymbol)
+        protected CRevProduct(FamilySymbol familySymbol)
         {
             this.familySymbol = familySymbol;
         }
