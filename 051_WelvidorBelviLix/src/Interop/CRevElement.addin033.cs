@@ -1,4 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): an element's running indexes, discipline, and the parameters the updaters keep current (surface area, height, system code).
+// BelviLix element and calculation layer (Welvidor.BelviLix): an element's running indexes, discipline, and the parameters the updaters keep current (surface area, elevation, system code).
 using System;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -56,13 +56,13 @@ namespace Welvidor.BelviLix
             return Parameters.setValue(CSharedParamId.SURFACE_AREA, area, UnitTypeId.SquareMeters);
         }
 
-        /// <summary>Writes the element's height above its level (an instance's point, a curve's lower end) to MC_INSTANCE_HEIGHT.</summary>
+        /// <summary>Writes the element's height above its level, where its point stands now, into its elevation parameter; false for an element without a point or level.</summary>
         public bool updateElevation()
         {
-            double? z = element.Location is LocationPoint p ? p.Point.Z
-                : element.Location is LocationCurve c ? Math.Min(c.Curve.GetEndPoint(0).Z, c.Curve.GetEndPoint(1).Z) : (double?)null;
-            if (z == null) return false;
-            return Parameters.setValue(CSharedParamId.MC_INSTANCE_HEIGHT, z.Value - (level?.Elevation ?? 0));
+            var point = locationPoint;
+            var l = level;
+            var parameter = element.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
+            return point != null && l != null && parameter != null && !parameter.IsReadOnly && parameter.Set(point.Z - l.ProjectElevation);
         }
 
         /// <summary>Writes the abbreviation of the element's system type to bsmSystemcode; false when it has no system or the code is unchanged.</summary>

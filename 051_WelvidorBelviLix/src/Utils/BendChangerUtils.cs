@@ -623,7 +623,7 @@ namespace Welvidor.BelviLix.Utils
                 List<CRevProductElement> twoCenterBends = new List<CRevProductElement>();
                 foreach (CRevProductElement bend in centerBends)
                 {
-                    List<Element> neigbors = bend.neighbourElements(-1).ConvertAll(n => n.element);
+                    List<Element> neigbors = bend.neighbourElements(-1);
                     if (neigbors != null)
                     {
                         List<Element> neighbActual = neigbors.Where(e => ids.Contains(e.Id)).ToList();
