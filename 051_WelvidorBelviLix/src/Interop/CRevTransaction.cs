@@ -1,4 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): a Revit transaction that, while it runs, is the document's active transaction (CRevDocument.activeTransaction), so that code further down can end and restart it; started again after it ended, it runs as a new transaction of the same name.
+// BelviLix element and calculation layer (Welvidor.BelviLix): a Revit transaction that, while it runs, is the document's active transaction (CRevDocument.activeTransaction), so that code further down can end and restart it.
 using System;
 using Autodesk.Revit.DB;
 
@@ -6,20 +6,17 @@ namespace Welvidor.BelviLix
 {
     public class CRevTransaction : IDisposable
     {
-        private Transaction m_transaction;
+        private readonly Transaction m_transaction;
         private readonly CRevDocument m_document;
-        private readonly string m_name;
 
         public CRevTransaction(Document document, string name)
         {
             m_transaction = new Transaction(document, name);
             m_document = CRevDocument.get(document);
-            m_name = name;
         }
 
         public TransactionStatus Start()
         {
-            if (m_transaction.HasEnded()) m_transaction = new Transaction(m_document.document, m_name);
             var status = m_transaction.Start();
             m_document.activeTransaction = m_transaction;
             return status;

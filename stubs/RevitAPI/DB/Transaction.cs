@@ -29,7 +29,7 @@ namespace Autodesk.Revit.DB
         public TransactionStatus Start() => Start(name);
         public TransactionStatus Start(string transactionName)
         {
-            if (scope != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has already been started.");
+            if (status == TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has already been started.");
             if (document.scopes.Any(s => s.modifies && !(s.name is null) && s.name != "\u0001group")) throw new Autodesk.Revit.Exceptions.InvalidOperationException("Another transaction is already open in the document.");
             name = transactionName;
             scope = new TransactionScope { modifies = true, name = name ?? "" };
