@@ -1,3 +1,4 @@
+// Part of the plain stand-in for the product database's family builder (see CFamilyCreator.cs): a product family made into a family type.
 using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitCommonUtils
