@@ -6,6 +6,7 @@
 //        [outline=x,y,z;x,y,z;...] (a space's or room's boundary loop, closed back to its first corner)
 //        [connector=<Domain>:<ElectricalSystemType>] (a family instance's connector, e.g. DomainElectrical:PowerBalanced)
 //        [panel=<id>] [members=<id>,<id>,...] (an ElectricalSystem's base equipment and elements, given before it)
+//        [connect=<id>,<id>,...] (joins a free connector of this element to the nearest free one of each element given before it)
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
 // A parameter value is a number (stored as double), i:<int>, id:<element id>, or text; a parameter
 // named after a BuiltInParameter is that built-in parameter. Lengths are in feet, as Revit keeps them.
@@ -58,6 +59,7 @@ namespace RevitHost
             var e = (Element)Activator.CreateInstance(type, true);
             e.Id = new ElementId(long.Parse(f[0], CultureInfo.InvariantCulture));
             Curve curve = null;
+            var joined = new List<ElementId>();
             foreach (var field in f.Skip(2))
             {
                 int eq = field.IndexOf('=');
@@ -96,6 +98,7 @@ namespace RevitHost
                         break;
                     case "panel": ((MEPSystem)e).BaseEquipment = document.GetElement(Id(value)); break;
                     case "members": ((MEPSystem)e).members.AddRange(value.Split(',').Select(m => document.GetElement(Id(m)))); break;
+                    case "connect": joined.AddRange(value.Split(',').Select(Id)); break;
                     default:
                         if (!key.StartsWith("p:")) throw new InvalidDataException("unknown field " + key);
                         AddParameter(e, key.Substring(2), value);
@@ -104,6 +107,16 @@ namespace RevitHost
             }
             if (e is MEPCurve mep && curve != null) mep.Place(curve);
             document.AddElement(e);
+            foreach (var other in joined) Connect(e, document.GetElement(other));
+        }
+
+        /// <summary>Joins the closest pair of free connectors of the two elements.</summary>
+        private static void Connect(Element a, Element b)
+        {
+            IEnumerable<Connector> Free(Element x) => ((x as MEPCurve)?.ConnectorManager ?? (x as FamilyInstance)?.MEPModel?.ConnectorManager)?.Connectors.Cast<Connector>().Where(c => !c.IsConnected) ?? Enumerable.Empty<Connector>();
+            var pair = Free(a).SelectMany(c => Free(b).Select(d => (c, d))).OrderBy(p => p.c.Origin.DistanceTo(p.d.Origin)).FirstOrDefault();
+            if (pair.c == null) throw new InvalidDataException("no free connectors to join between " + a.Id + " and " + b.Id);
+            pair.c.ConnectTo(pair.d);
         }
 
         private static void AddParameter(Element e, string name, string value)

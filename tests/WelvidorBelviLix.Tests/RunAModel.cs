@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>What the user answers in runA's jobs: the picks, as the runner's --pick list gives them.</summary>
+    internal static class RunAModel
+    {
+        public static void Picks(params long[] ids)
+        {
+            var picks = (Queue<ElementId>)typeof(Autodesk.Revit.UI.Selection.Selection).GetField("Picks", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            picks.Clear();
+            foreach (var id in ids) picks.Enqueue(new ElementId(id));
+        }
+
+        /// <summary>Runs the command from the user's document, with what the user has selected in it.</summary>
+        public static (Result result, string message) Run(IExternalCommand command, UIDocument uiDocument)
+        {
+            var data = (ExternalCommandData)Activator.CreateInstance(typeof(ExternalCommandData), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { uiDocument.Application }, null);
+            string message = "";
+            Result result = command.Execute(data, ref message, new ElementSet());
+            return (result, message);
+        }
+
+        /// <summary>Connects the project to a file dataset, as the dataset tool leaves it.</summary>
+        public static void ConnectDataset(Document document)
+        {
+            var file = Path.Combine(Path.GetTempPath(), "runA-dataset.mrv");
+            File.WriteAllText(file, "");
+            using (var t = new Transaction(document, "Dataset"))
+            {
+                t.Start();
+                document.ProjectInformation.LookupParameter("Dataset_ReferenceString").Set(file);
+                t.Commit();
+            }
+        }
+
+        /// <summary>Sets a parameter of an element as the user would, in a transaction of its own.</summary>
+        public static void Set(Document document, long id, BuiltInParameter parameter, double value)
+        {
+            using (var t = new Transaction(document, "Edit"))
+            {
+                t.Start();
+                document.GetElement(new ElementId(id)).get_Parameter(parameter).Set(value);
+                t.Commit();
+            }
+        }
+    }
+}
