@@ -290,6 +290,9 @@ namespace Welvidor.RevitCommonUtils
         UNIFORMAT_CODE,
         SCHNEIDER_CODE,
         CITECTCODE,
-        LOCATION_FACILITY
+        LOCATION_FACILITY,
+        MCCableLength,
+        MCSupplyCableLength,
+        MCLongestBranchLength
     }
 }

@@ -8,7 +8,7 @@ using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevConnectorSet : List<CRevConnector>
+    public partial class CRevConnectorSet : List<CRevConnector>
     {
         public CRevConnectorSet() { }
 

@@ -9,7 +9,7 @@ using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevCurveElement : CRevDetailedElement, IDisposable
+    public partial class CRevCurveElement : CRevDetailedElement, IDisposable
     {
         public CRevCurveElement(Element element) : base(element)
         {

@@ -145,6 +145,6 @@ namespace Welvidor.BelviLix
 
         public void setValue(BuiltInParameter parameter, double value) => element.get_Parameter(parameter)?.Set(value);
 
-        private bool Is(params BuiltInCategory[] categories) => categories.Any(c => (long)c == Category64);
+        protected bool Is(params BuiltInCategory[] categories) => categories.Any(c => (long)c == Category64);
     }
 }

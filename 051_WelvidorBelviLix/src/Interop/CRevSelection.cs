@@ -67,7 +67,7 @@ namespace Welvidor.BelviLix
 
         public Reference selectReference() => uiDocument.Selection.PickObject(ObjectType.Element, filter, statusBarTip);
 
-        public IList<Reference> selectReferences() => uiDocument.Selection.PickObjects(ObjectType.Element, filter, statusBarTip);
+        public List<Reference> selectReferences() => uiDocument.Selection.PickObjects(ObjectType.Element, filter, statusBarTip)?.ToList();
 
         /// <summary>An element of a duct network (one with a duct connector) that passes the filter, to start the network from; null for any other element.</summary>
         public Element selectDuctNetwork(bool usePreSelection)

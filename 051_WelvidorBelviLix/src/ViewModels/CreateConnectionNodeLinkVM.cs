@@ -297,7 +297,7 @@ namespace Welvidor.BelviLix.ViewModels
             systemMgr.init();
             List<SimpleItemVM> list = new List<SimpleItemVM>();
             SimpleItemVM sameItem = null;
-            MEPSystemClassification sClass = connector.connector.SystemClassification();
+            MEPSystemClassification sClass = connector.connector.SystemClassification;
 
             if (domain == Domain.DomainHvac)
             {

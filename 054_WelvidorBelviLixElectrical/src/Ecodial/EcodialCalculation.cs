@@ -807,7 +807,8 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
     {
         Undefined = 0,
         EstimatedLoads = 1,
-        Circuits = 2
+        Circuits = 2,
+        EcodialServer
     }
     public enum ComponentTypeId
     {
@@ -916,7 +917,8 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
         Cable = 4,
         Load = 5,
         Project = 20,
-        ProductSelection = 21
+        ProductSelection = 21,
+        TieLine
     }
     public enum EcodialResultCriticality
     {

@@ -10,7 +10,7 @@ namespace Welvidor.RevitAPI.Element
   /// <summary>
   /// Element iteration functions.
   /// </summary>
-  public static class ElementIter
+  public static partial class ElementIter
   {
     /// <summary>
     /// The views of the category whose type is one of the given types; templates only when asked for.
@@ -62,7 +62,7 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// The elements of the category, types included.
     /// </summary>
-    public static List<Autodesk.Revit.DB.Element> Elements(Document document, BuiltInCategory category)
+    public static List<Autodesk.Revit.DB.Element> Elements(this Document document, BuiltInCategory category)
     {
       return new FilteredElementCollector(document).OfCategory(category).ToList();
     }

@@ -3,7 +3,7 @@ namespace Welvidor.RevitCommonUtils.Trace
     /// <summary>
     /// The add-ins' trace: lines with a level, written to the .NET trace listeners and the add-ins' log.
     /// </summary>
-    public static class MTrace
+    public static partial class MTrace
     {
         public const MTraceLevel Error = MTraceLevel.Error;
         public const MTraceLevel Warning = MTraceLevel.Warning;

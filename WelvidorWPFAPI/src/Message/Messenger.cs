@@ -7,7 +7,7 @@ namespace Welvidor.WPFAPI.Message
     /// <summary>
     /// Hands messages from senders to the recipients registered for the message's type.
     /// </summary>
-    public class Messenger
+    public partial class Messenger
     {
         private readonly List<Tuple<object, Type, Delegate>> registrations = new List<Tuple<object, Type, Delegate>>();
 

@@ -119,6 +119,7 @@ namespace Autodesk.Revit.DB
         OST_Wire = -2100102,
         OST_Materials = -2099000,
         OST_Dimensions = -2092727,
-        INVALID = -1
+        INVALID = -1,
+        OST_ReferenceLines = -2000082
     }
 }

@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public class Element : IDisposable
+    public partial class Element : IDisposable
     {
         internal readonly List<Parameter> parameters = new List<Parameter>();
         internal readonly Dictionary<Guid, Entity> entities = new Dictionary<Guid, Entity>();

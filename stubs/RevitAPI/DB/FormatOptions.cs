@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public class FormatOptions : APIObject
+    public partial class FormatOptions : APIObject
     {
         public FormatOptions() : this(UnitTypeId.General) { }
         public FormatOptions(ForgeTypeId unitTypeId) { unit = unitTypeId; }

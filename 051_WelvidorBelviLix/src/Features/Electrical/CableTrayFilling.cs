@@ -21,6 +21,7 @@ using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Electrical;
 using Welvidor.RevitCommonUtils;
 using Welvidor.WPFAPI.Views.Utils;
+using CXmlSerializeUtils = Welvidor.BelviLix.Interop.Utils.CXmlSerializeUtils;
 
 namespace Welvidor.BelviLix.Features.Electrical
 {
@@ -95,7 +96,7 @@ namespace Welvidor.BelviLix.Features.Electrical
                     if (!string.IsNullOrEmpty(configItem.ReferenceCableTrayId))
                     {
                         Autodesk.Revit.DB.Element cableTrayElement = Document.GetElement(configItem.ReferenceCableTrayId);
-                        if (cableTrayElement == null || ElemId.GetCategoryValue(cableTrayElement.Category.Id) != (long)BuiltInCategory.OST_CableTray)
+                        if (cableTrayElement == null || (long)ElemId.GetCategoryValue(cableTrayElement.Category.Id) != (long)BuiltInCategory.OST_CableTray)
                         {
                             // The cable tray has been removed from the project, layout object will be updated
                             // using the dimensions of the tray as they were last time when layout object was edited
@@ -579,7 +580,7 @@ namespace Welvidor.BelviLix.Features.Electrical
                             CRevElement resultElement = null;
                             // Fittings are linked as they are. Conduits are split at the clicked
                             // point, and it is the resulting union piece that gets linked.
-                            if (ElemId.GetCategoryValue(element.Category.Id) == (long)BuiltInCategory.OST_ConduitFitting)
+                            if ((long)ElemId.GetCategoryValue(element.Category.Id) == (long)BuiltInCategory.OST_ConduitFitting)
                             {
                                 linkedElements.Add(element);
                             }
@@ -902,10 +903,10 @@ namespace Welvidor.BelviLix.Features.Electrical
                     // its place, but only when that neighbour is a conduit.
                     if (packet.isFitting()) // Use the curve instead of the fitting
                     {
-                        Autodesk.Revit.DB.Element element = packet.neighbourElements(0).FirstOrDefault();
+                        Autodesk.Revit.DB.Element element = packet.neighbourElements(0).FirstOrDefault()?.element;
                         if (element != null)
                         {
-                            if (ElemId.GetCategoryValue(element.Category.Id) == (long)BuiltInCategory.OST_Conduit)
+                            if ((long)ElemId.GetCategoryValue(element.Category.Id) == (long)BuiltInCategory.OST_Conduit)
                             {
                                 packet = new CRevElement(element);
                             }
@@ -931,7 +932,7 @@ namespace Welvidor.BelviLix.Features.Electrical
                                 if (wt != null)
                                 {
                                     string circuitCode = string.Empty;
-                                    if (CElementParameters.tryGetValue<string>(system, CSharedParamId.LinkValueSystemCode, ref circuitCode))
+                                    if (CElementParameters.tryGetValue(system, CSharedParamId.LinkValueSystemCode, ref circuitCode))
                                     {
                                         if (string.IsNullOrEmpty(circuitCode))
                                         {

@@ -350,7 +350,7 @@ namespace Welvidor.BelviLix.Features.Electrical
 				string result = string.Empty;
 				if (linkedElem != null)
 				{
-					((ElementBase)linkedElem).TypeParameters.tryGetValue<string>((BuiltInParameter)(-1010103), ref result);
+					((ElementBase)linkedElem).TypeParameters.tryGetValue((BuiltInParameter)(-1010103), ref result);
 				}
 				return result;
 			}

@@ -166,7 +166,7 @@ namespace Welvidor.BelviLix.Features.Electrical
             // Panel does not exist in the project
             if (panelElem == null)
             {
-                vm.Role = (long)PanelImportStatus.NotExists;
+                vm.Role = (int)PanelImportStatus.NotExists;
                 panelList.Add(nwPanel.Name, vm);
                 // A panel that is missing from the project counts as one error. Its circuits and
                 // subpanels are not visited at all.
@@ -247,19 +247,19 @@ namespace Welvidor.BelviLix.Features.Electrical
             // Set panel status
             if (isUpdated & hasError)
             {
-                vm.Role = (long)PanelImportStatus.HasChangesWithErrors;
+                vm.Role = (int)PanelImportStatus.HasChangesWithErrors;
             }
             else if (hasError)
             {
-                vm.Role = (long)PanelImportStatus.ErrorOnly;
+                vm.Role = (int)PanelImportStatus.ErrorOnly;
             }
             else if (isUpdated)
             {
-                vm.Role = (long)PanelImportStatus.HasChanges;
+                vm.Role = (int)PanelImportStatus.HasChanges;
             }
             else
             {
-                vm.Role = (long)PanelImportStatus.NoChange;
+                vm.Role = (int)PanelImportStatus.NoChange;
             }
 
             // The panel is added before its subpanels, so a subpanel whose name repeats this

@@ -161,7 +161,7 @@ namespace Welvidor.BelviLix.Features.Electrical
         Autodesk.Revit.DB.Parameter param = obj as Autodesk.Revit.DB.Parameter;
         if (param != null)
         {
-          if (param.Definition.Definition_ParameterType() != FParameterType.GetId("Image") && param.IsVisible())
+          if (param.Definition.Definition_ParameterType() != FParameterType.GetId("Image") && param.IsVisible)
             items.Add(new ParameterAndValueItemVM(param));
         }
       }

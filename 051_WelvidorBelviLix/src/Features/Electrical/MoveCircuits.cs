@@ -166,7 +166,7 @@ namespace Welvidor.BelviLix.Features.Electrical
                     return Result.Failed;
                 // Category value -2000150 is compared against the element category; other elements
                 // reject the whole pre-selection.
-                if (ElemId.GetCategoryValue(preSelected.Category.Id) != -2000150)
+                if ((long)ElemId.GetCategoryValue(preSelected.Category.Id) != -2000150)
                     return Result.Failed;
                 if (CRevSwbSchematicSheets.rowType(preSelected) != CRevSwbSchematicRowType.DataRow)
                     return Result.Failed;

@@ -130,7 +130,7 @@ namespace Welvidor.BelviLix.Features.Electrical
                     foreach (Element spacesElement in spacesElementList)
                     {
                         string panelCode = string.Empty;
-                        if (!CElementParameters.tryGetValue<string>(spacesElement, CSharedParamId.MCPanelCode, ref panelCode))
+                        if (!CElementParameters.tryGetValue(spacesElement, CSharedParamId.MCPanelCode, ref panelCode))
                         {
                             MTrace.WriteLine(MTrace.Error, String.Format("MC Panel Code cannot be read for spaces instance {0}", ElemId.GetValue(spacesElement.Id)));
                         }
@@ -394,7 +394,7 @@ namespace Welvidor.BelviLix.Features.Electrical
                 // all three.
                 foreach (long linkedSpaceId in spaceIds)
                 {
-                    Element linkedSpace = ElementIterGeneric.FetchElement<Element>(Document, linkedSpaceId);
+                    Element linkedSpace = ElementIterGeneric.FetchElement<Element>(Document, ElemId.Create(linkedSpaceId));
 
                     double spaceEstimatedLoad;
                     string spacePhases;
@@ -559,7 +559,7 @@ namespace Welvidor.BelviLix.Features.Electrical
             // This returns null only when the parameter cannot be read. An empty name is returned
             // as is, so callers must treat null and empty differently.
             string panelName = string.Empty;
-            if (!CElementParameters.tryGetValue<string>(switchBoard, BuiltInParameter.RBS_ELEC_PANEL_NAME, ref panelName))
+            if (!CElementParameters.tryGetValue(switchBoard, BuiltInParameter.RBS_ELEC_PANEL_NAME, ref panelName))
             {
                 MTrace.WriteLine(MTrace.Error, String.Format("Panel name cannot be read for switchboard {0}", ElemId.GetValue(switchBoard.Id)));
                 return null;
@@ -640,7 +640,7 @@ namespace Welvidor.BelviLix.Features.Electrical
 
             // Phase(s)
             string tempPhases = string.Empty;
-            result = CElementParameters.tryGetValue<string>(spaceElement,
+            result = CElementParameters.tryGetValue(spaceElement,
                                                             CSharedParamId.MCPhases,
                                                             ref tempPhases);
             if (!result)
@@ -945,14 +945,14 @@ namespace Welvidor.BelviLix.Features.Electrical
             // sets 3.
             result = CElementParameters.tryGetValue<int>(switchboardElement,
                                                             CSharedParamId.MCNumberOfPoles,
-                                                            ref tempNumberOfPoles);
+                                                            out tempNumberOfPoles);
             if (!result)
             {
                 MTrace.WriteLine(MTrace.Note, String.Format("MC Number of Poles cannot be read for switchboard instance {0}", ElemId.GetValue(switchboardElement.Id)));
                 // Variant for transformer.
                 result = CElementParameters.tryGetValue<int>(switchboardElement,
                     BuiltInParameter.RBS_ELEC_NUMBER_OF_POLES,
-                    ref tempNumberOfPoles
+                    out tempNumberOfPoles
                     );
                 if (!result)
                 {
@@ -1086,7 +1086,7 @@ namespace Welvidor.BelviLix.Features.Electrical
                 result = CElementParameters.tryGetValue<ElementId>(
                     switchboardElement, 
                     BuiltInParameter.RBS_ELEC_SECONDARY_DISTRIBUTION_SYSTEM,
-                    ref distributionSystemID
+                    out distributionSystemID
                     );
                 if(!result)
                 {

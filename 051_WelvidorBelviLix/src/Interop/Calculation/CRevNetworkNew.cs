@@ -5,7 +5,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix.Interop.Calculation
 {
-    public class CRevNetworkNew
+    public partial class CRevNetworkNew
     {
         public CRevNetworkNew(IEnumerable<CRevDetailedElement> elements)
         {

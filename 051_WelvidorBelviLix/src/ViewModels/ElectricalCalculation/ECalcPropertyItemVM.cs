@@ -39,7 +39,7 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
 			ValueListFilter = null;
 			IsClearValueAllowed = true;
 
-			if (ep.OperationStatus != Ecodial.ParameterOperationStatus.SUCCESS)
+			if (ep.OperationStatus != Ecodial.ParameterOperationStatus.Success)
 			{
 				StatusNotification = Ecodial.EcodialParameterManager.ParameterOperationFailureText(ep.OperationStatus);
 			}
@@ -538,7 +538,7 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
 		/// <param name="force"></param>
 		public void Reset(bool force)
 		{
-			var newProp = Attachment.OperationStatus == Ecodial.ParameterOperationStatus.SUCCESS;
+			var newProp = Attachment.OperationStatus == Ecodial.ParameterOperationStatus.Success;
 			// The value is only reloaded when the engine call succeeded or the caller forces it;
 			// the failure text is set either way.
 			if (force || newProp)

@@ -88,7 +88,7 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
         public void Init(IEcodialNetworkElement elem)
         {
             EcodialParameterGroup group = null;
-            EcodialParameterManager.Instance.GetParameterGroup(elem, EcodialParameterGroupId.PROT_DEVICE_PARAMETERGROUP, elem.ProtectiveDeviceComponentType.Id, out group);
+            EcodialParameterManager.Instance.GetParameterGroup(elem, EcodialParameterGroupId.ProtectiveDevice, elem.ProtectiveDeviceComponentType.Id, out group);
             List<ECalcPropertyItemVM> list = new List<ECalcPropertyItemVM>();
 
             List<EcodialParameter> elemParams = new List<EcodialParameter>();
@@ -107,7 +107,7 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
                 EcodialParameter matchingParam = elemParams.Where(x => x.Name.Equals(param.Name)).FirstOrDefault();
                 if (matchingParam != null)
                     param.Value = matchingParam.Value;
-                var itm = ECalcPropertyItemVM.Create(param, (int)EcodialParameterGroupId.PROT_DEVICE_PARAMETERGROUP);
+                var itm = ECalcPropertyItemVM.Create(param, (int)EcodialParameterGroupId.ProtectiveDevice);
                 itm.OwnerName = elem.Name;
                 itm.IsClearValueAllowed = false;
                 itm.Id = itemcount;

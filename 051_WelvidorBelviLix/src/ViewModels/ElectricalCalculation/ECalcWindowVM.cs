@@ -363,11 +363,11 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
         {
           ComponentTypeId sourceCt = msg.SourceParameter.ComponentType.HasValue
             ? msg.SourceParameter.ComponentType.Value.Id
-            : ComponentTypeId.None;
+            : ComponentTypeId.Undefined;
           EcodialParameter targetParam =
             msg.ParameterGroup.Parameters.FirstOrDefault(p =>
             {
-              ComponentTypeId ct = p.ComponentType.HasValue ? p.ComponentType.Value.Id : ComponentTypeId.None;
+              ComponentTypeId ct = p.ComponentType.HasValue ? p.ComponentType.Value.Id : ComponentTypeId.Undefined;
               return sourceCt == ct && string.Equals(p.Name,rel.TargetParameter,StringComparison.Ordinal);
             });
           // A data override changes only a target that is still defaulted. An installation-method
@@ -878,7 +878,7 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
       // device.
       if (currentSource?.CurrentComponentType() is EcodialComponentType ct)
       {
-        return ct.Id==ComponentTypeId.ProtectionDevice;
+        return ct.Id == ComponentTypeId.NetCircuitBreaker || ct.Id == ComponentTypeId.NetFuseCombinationUnit;
       }
       return false;
     }
@@ -926,8 +926,8 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
         ec.IsSelected = true;
       }
 
-      EcodialParameterGroupId groupId = msg?.Content?.Attachment?.GroupId ?? EcodialParameterGroupId.EtUndefined;
-      if (groupId != EcodialParameterGroupId.EtUndefined)
+      EcodialParameterGroupId groupId = msg?.Content?.Attachment?.GroupId ?? EcodialParameterGroupId.Undefined;
+      if (groupId != EcodialParameterGroupId.Undefined)
       {
         IEnumerable<int> groupIndexes = PropertyGroups
           .Cast<ECalcPropertyGroupVM>()

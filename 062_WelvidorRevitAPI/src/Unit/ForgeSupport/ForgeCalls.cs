@@ -15,7 +15,7 @@ namespace Welvidor.RevitAPI.Unit.ForgeSupport
     }
 
     /// <summary>The definition's data type (spec) id.</summary>
-    public static ForgeTypeId Definition_ParameterType(Definition definition)
+    public static ForgeTypeId Definition_ParameterType(this Definition definition)
     {
       return definition.GetDataType();
     }
