@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace Welvidor.BelviLix
 {
-    public class CProgressBarWithDelay : CRevThreadedProgressBar
+    public partial class CProgressBarWithDelay : CRevThreadedProgressBar
     {
         private readonly Stopwatch m_clock = new Stopwatch();
 

@@ -60,10 +60,16 @@ namespace Welvidor.BelviLix
             CElementParameters.tryGetValue(wireType, CSharedParamId.ElectricalCableHeight, ref height, null);
         }
 
-        /// <summary>Binds the parameter that keeps a union's linked devices to the conduit fittings of the document.</summary>
+        /// <summary>
+        /// Binds the parameters of cable packets in the document: the one that keeps a union's
+        /// linked devices to the conduit fittings, and the circuit numbers and ids to the conduits.
+        /// </summary>
         public static void addParameterBindings(Document document)
         {
-            CParamDefs.instance(document.Application).definition(CSharedParamId.arg09ElementCircuitSelectionRuleHidden)?.bindToCategory(document, BuiltInCategory.OST_ConduitFitting);
+            CParamDefs definitions = CParamDefs.instance(document.Application);
+            definitions.definition(CSharedParamId.arg09ElementCircuitSelectionRuleHidden)?.bindToCategory(document, BuiltInCategory.OST_ConduitFitting);
+            definitions.definition(CSharedParamId.ParamIdElecCircuitNumber)?.bindToCategory(document, BuiltInCategory.OST_Conduit);
+            definitions.definition(CSharedParamId.ParamIdElecCircuitIDs)?.bindToCategory(document, BuiltInCategory.OST_Conduit);
         }
     }
 }

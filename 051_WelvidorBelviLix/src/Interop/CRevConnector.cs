@@ -7,7 +7,7 @@ using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevConnector
+    public partial class CRevConnector
     {
         public CRevConnector(Connector connector)
         {

@@ -24,7 +24,12 @@ namespace Welvidor.BelviLix
 
         public ConnectorProfileType Shape => endConnectors.connectorAt(0)?.shape ?? ConnectorProfileType.Round;
 
-        public DimensionData size => endConnectors.connectorAt(0)?.size ?? new DimensionData();
+        /// <summary>The size of the first end; setting it sizes every end.</summary>
+        public DimensionData size
+        {
+            get => endConnectors.connectorAt(0)?.size ?? new DimensionData();
+            set { foreach (var c in endConnectors) c.size = value; }
+        }
 
         /// <summary>The element's length along its main run; a product has none.</summary>
         public virtual double length => 0;

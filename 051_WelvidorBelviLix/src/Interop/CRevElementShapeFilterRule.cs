@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevElementShapeFilterRule : CRevElementFilterRuleBase
+    public partial class CRevElementShapeFilterRule : CRevElementFilterRuleBase
     {
         public CRevElementShapeFilterRule(ConnectorProfileType shape)
         {
@@ -19,9 +19,9 @@ namespace Welvidor.BelviLix
         protected override bool checkElementMatch(CRevElement revElem)
         {
             var connectors = revElem.endConnectors;
-            return connectors.Count > 0 && (matchExactly ? connectors.All(c => c.shape == shape) : connectors.Any(c => c.shape == shape));
+            return connectors.Count > 0 && (matchExactly ? connectors.All(c => comparedShape(c.shape) == comparedShape(shape)) : connectors.Any(c => comparedShape(c.shape) == comparedShape(shape)));
         }
 
-        protected override bool checkConnectorMatch(CRevConnector con) => con.shape == shape;
+        protected override bool checkConnectorMatch(CRevConnector con) => comparedShape(con.shape) == comparedShape(shape);
     }
 }

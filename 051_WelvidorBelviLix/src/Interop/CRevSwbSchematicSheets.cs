@@ -7,7 +7,7 @@ using Welvidor.WPFAPI.ViewModels;
 
 namespace Welvidor.BelviLix
 {
-    public static class CRevSwbSchematicSheets
+    public static partial class CRevSwbSchematicSheets
     {
         /// <summary>
         /// The sheets of the project a schematic sheet can be made from: one list for the title sheet
