@@ -9,6 +9,9 @@ namespace Welvidor.BelviLix
         {
         }
 
+        /// <summary>True for a product of BelviLix: its type carries the product's part class.</summary>
+        public bool isBelvilixProduct() => TypeParameters?.paramExists(Welvidor.RevitCommonUtils.CParamId.AI_partClassID.ToString()) == true;
+
         /// <summary>
         /// Turns the element about its origin so that its direction becomes the given direction,
         /// then about that direction so that its normal becomes the given normal.

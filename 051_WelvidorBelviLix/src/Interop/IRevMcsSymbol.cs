@@ -1,12 +1,25 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
+// BelviLix element and calculation layer (Welvidor.BelviLix): a symbol the user chooses, places and that is remembered on the family it was placed from.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
     public interface IRevMcsSymbol
     {
+        bool selectSymbol(IntPtr owner);
+
+        FamilySymbol createSymbol();
+
+        IList<Element> installSymbol(FamilySymbol symbol);
+
+        Image getPreviewImg(int width, int height);
+
+        void saveSymbol(Family family);
+
+        string readSymbolId(Family family);
+
+        bool readSymbol(Family family);
     }
 }

@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public class ElementType : Element
+    public partial class ElementType : Element
     {
         public string FamilyName { get; internal set; } = "";
         public bool CanBeDeleted => true;
