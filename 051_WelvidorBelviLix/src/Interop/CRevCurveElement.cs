@@ -13,6 +13,7 @@ namespace Welvidor.BelviLix
     {
         public CRevCurveElement(Element element) : base(element)
         {
+            m_initialDirection = element == null ? null : direction;
         }
 
         public CRevCurveElement(Document document, ElementId id) : this(document.GetElement(id))
