@@ -9,9 +9,6 @@ namespace Welvidor.BelviLix
         {
         }
 
-        /// <summary>The id of the element's product family in the product data; empty when it has none.</summary>
-        public string productId => new Welvidor.RevitCommonUtils.CMagiProductData(Symbol?.Family).productFamilyId ?? string.Empty;
-
         /// <summary>True for a product of BelviLix: its type carries the product's part class.</summary>
         public bool isBelvilixProduct() => TypeParameters?.paramExists(Welvidor.RevitCommonUtils.CParamId.AI_partClassID.ToString()) == true;
 
