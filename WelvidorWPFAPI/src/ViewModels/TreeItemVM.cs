@@ -8,7 +8,7 @@ namespace Welvidor.WPFAPI.ViewModels
     /// An item of a <see cref="TreeVM"/>: its text, the object it stands for, its child nodes and
     /// whether it is checked, expanded or selected.
     /// </summary>
-    public class TreeItemVM : SimpleItemVM
+    public partial class TreeItemVM : SimpleItemVM
     {
         public TreeItemVM(TreeVM owner, TreeItemVM parent, string text, object tag) : base(text)
         {
