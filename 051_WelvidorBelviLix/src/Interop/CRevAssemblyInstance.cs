@@ -15,7 +15,7 @@ namespace Welvidor.BelviLix
         public AssemblyInstance assemblyInstance { get; }
 
         /// <summary>The naming category of the assembly.</summary>
-        public BuiltInCategory category => assemblyInstance.Category == null ? BuiltInCategory.INVALID : (BuiltInCategory)assemblyInstance.Category.Id.Value;
+        public BuiltInCategory category => (BuiltInCategory)assemblyInstance.NamingCategoryId.Value;
 
         public CRevAssemblyType assemblyType => new CRevAssemblyType(assemblyInstance.Document.GetElement(assemblyInstance.GetTypeId()) as AssemblyType);
 

@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
 {
-    public class AssemblyInstance : Instance
+    public partial class AssemblyInstance : Instance
     {
         internal readonly List<ElementId> members = new List<ElementId>();
         internal AssemblyInstance() { }
