@@ -1,4 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): the type of an assembly and its instances, kept once for each type until the cache is cleared.
+// BelviLix element and calculation layer (Welvidor.BelviLix): an assembly type with its instances; one per type while the cache lasts.
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -16,28 +16,24 @@ namespace Welvidor.BelviLix
 
         public AssemblyType assemblyType { get; }
 
-        /// <summary>The instances of the assembly type.</summary>
-        public List<Element> instanceElements => instances(assemblyType).Cast<Element>().ToList();
+        /// <summary>The assembly instances of the type.</summary>
+        public List<Element> instanceElements => new FilteredElementCollector(assemblyType.Document).OfClass(typeof(AssemblyInstance))
+            .Where(e => e.GetTypeId() == assemblyType.Id).ToList();
 
-        /// <summary>The assembly type's wrapper, made once and kept until clearCache.</summary>
+        /// <summary>The assembly type's wrapper, kept until the cache is cleared.</summary>
         public static CRevAssemblyType get(AssemblyType assemblyType)
         {
-            if (!sm_cache.TryGetValue(assemblyType.UniqueId, out CRevAssemblyType type))
+            if (!sm_cache.TryGetValue(assemblyType.UniqueId, out var type) || !type.assemblyType.IsValidObject)
+            {
                 sm_cache[assemblyType.UniqueId] = type = new CRevAssemblyType(assemblyType);
+            }
             return type;
         }
 
         public static void clearCache() => sm_cache.Clear();
 
-        /// <summary>The naming category of the type's instances; INVALID when it has none.</summary>
+        /// <summary>The assembly type's naming category.</summary>
         public static BuiltInCategory categoryOf(AssemblyType assemblyType)
-        {
-            AssemblyInstance first = instances(assemblyType).FirstOrDefault();
-            return first == null ? BuiltInCategory.INVALID : new CRevAssemblyInstance(first).category;
-        }
-
-        private static IEnumerable<AssemblyInstance> instances(AssemblyType assemblyType)
-            => new FilteredElementCollector(assemblyType.Document).OfClass(typeof(AssemblyInstance)).Cast<AssemblyInstance>()
-                .Where(a => a.GetTypeId() == assemblyType.Id);
+            => assemblyType.Category == null ? BuiltInCategory.INVALID : (BuiltInCategory)assemblyType.Category.Id.IntegerValue;
     }
 }
