@@ -1,13 +1,8 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): the transaction a command keeps open on the document.
-using Autodesk.Revit.DB;
-
+// BelviLix element and calculation layer (Welvidor.BelviLix): the product data asked for in a document and its products' preview pictures.
 namespace Welvidor.BelviLix
 {
     public partial class CRevDocument
     {
-        /// <summary>The transaction a command has open on the document (set by the one who started it), else null.</summary>
-        public Transaction activeTransaction { get; set; }
-
         /// <summary>The categories whose product data the document has asked for.</summary>
         public CRevVirtualData virtualData { get; } = new CRevVirtualData();
 

@@ -903,7 +903,7 @@ namespace Welvidor.BelviLix.Features.Electrical
                     // its place, but only when that neighbour is a conduit.
                     if (packet.isFitting()) // Use the curve instead of the fitting
                     {
-                        Autodesk.Revit.DB.Element element = packet.neighbourElements(0).FirstOrDefault()?.element;
+                        Autodesk.Revit.DB.Element element = packet.neighbourElements(0).FirstOrDefault();
                         if (element != null)
                         {
                             if ((long)ElemId.GetCategoryValue(element.Category.Id) == (long)BuiltInCategory.OST_Conduit)
