@@ -295,6 +295,8 @@ namespace Welvidor.RevitCommonUtils
         SpaceCads_MEP_systemcode,
         MCCableLength,
         MCSupplyCableLength,
-        MCLongestBranchLength
+        MCLongestBranchLength,
+        /// <summary>A duct's diversity factor: the diversity tool writes it by its number.</summary>
+        DiversityFactor = 2451
     }
 }

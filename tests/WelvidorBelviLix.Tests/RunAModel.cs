@@ -17,6 +17,17 @@ namespace WelvidorBelviLix.Tests
             foreach (var id in ids) picks.Enqueue(new ElementId(id));
         }
 
+        /// <summary>
+        /// What the user does in the next dialog shown (the WPF stand-in's queue of answers): the
+        /// action gets the window, its view model as its data context.
+        /// </summary>
+        public static void Answer(Action<System.Windows.Window> user)
+        {
+            var answers = (Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("Answers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            answers.Clear();
+            answers.Enqueue(user);
+        }
+
         /// <summary>Runs the command from the user's document, with what the user has selected in it.</summary>
         public static (Result result, string message) Run(IExternalCommand command, UIDocument uiDocument)
         {

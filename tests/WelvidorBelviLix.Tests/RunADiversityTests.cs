@@ -1,0 +1,45 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.ViewModels;
+using Xunit;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>The diversity factor tool: a factor chosen in its dialog, written on the ducts picked after it.</summary>
+    public class RunADiversityTests
+    {
+        private static double Factor(Document document, long id) => document.GetElement(new ElementId(id)).LookupParameter("DiversityFactor").AsDouble();
+
+        [Fact]
+        public void ChosenFactorIsWrittenOnThePickedDucts()
+        {
+            var document = AddIn.Load("a-diversity.txt");
+            RunAModel.Answer(window =>
+            {
+                var vm = (DiversityFactorVM)window.DataContext;
+                vm.DiversityFactor.Value = 0.8;
+                vm.OKCloseCommand.Execute(null);
+            });
+            RunAModel.Picks(10);
+
+            var (result, message) = AddIn.Run(new CExtDiversityFactors(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            Assert.Equal(0.8, Factor(document, 10));
+            Assert.Equal(1, Factor(document, 11));
+        }
+
+        /// <summary>Closing the dialog without OK ends the tool before any duct is picked or changed.</summary>
+        [Fact]
+        public void ClosedDialogChangesNothing()
+        {
+            var document = AddIn.Load("a-diversity.txt");
+            RunAModel.Answer(window => ((DiversityFactorVM)window.DataContext).CloseCommand.Execute(null));
+            RunAModel.Picks(10);
+
+            Assert.NotEqual(Result.Succeeded, AddIn.Run(new CExtDiversityFactors(), document).result);
+            Assert.Equal(1, Factor(document, 10));
+        }
+    }
+}
