@@ -1,0 +1,7 @@
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.Page, the base of the browser pages.
+namespace System.Windows.Controls
+{
+    public class Page : FrameworkElement
+    {
+    }
+}
