@@ -324,7 +324,15 @@ namespace DalneNex.Connect.Revit.Extensions
             TypeBuilder tb = GetTypeBuilder("MCCApp", typeof(DynamicMCCAppBase), new Type[] { typeof(IExternalApplication) });
             CreateProperty(tb, DynamicMCCAppBase.StaticAllSettingsOfDerivedTypePropertyName, AppSettingsType, true);
 
-            CreateDefaultContructor(tb);
+            // The app's constructor hands the module's key to the base, so the app is found and given its
+            // features under that key.
+            ConstructorBuilder constructor = tb.DefineConstructor(MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.HideBySig
+                | MethodAttributes.SpecialName | MethodAttributes.RTSpecialName, CallingConventions.Standard, Type.EmptyTypes);
+            ILGenerator il = constructor.GetILGenerator();
+            il.Emit(OpCodes.Ldarg_0);
+            il.Emit(OpCodes.Ldstr, defaultKey);
+            il.Emit(OpCodes.Call, typeof(DynamicMCCAppBase).GetConstructor(new[] { typeof(string) }));
+            il.Emit(OpCodes.Ret);
             MCCAppType = tb.CreateType();
         }
 

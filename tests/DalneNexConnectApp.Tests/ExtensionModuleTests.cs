@@ -53,6 +53,7 @@ namespace Sample
                 Assert.NotNull(new MCCRevitApp().TryInitializeAppModule(module, application, null));
 
                 Assert.True(module.IsLoaded);
+                Assert.Equal("SampleModule", module.Key);
                 var panel = application.GetRibbonPanels().Concat(application.GetRibbonPanels("BelviLix Connect")).Single();
                 Assert.Equal("Sample Panel", panel.Name);
                 // The feature's button runs one of the proxy commands that Revit can find by name.
