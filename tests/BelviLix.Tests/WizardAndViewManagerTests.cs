@@ -16,7 +16,7 @@ namespace BelviLix.Tests
     {
         /// <summary>
         /// The project wizard's rows of levels, grids, scope boxes and spaces, as its pages read them from the
-        /// document. The pages themselves (ProjectWizardBaseVm holds a WPF Visibility) do not load under Mono.
+        /// document.
         /// </summary>
         [Fact]
         public void The_wizard_s_rows_read_levels_grids_scope_boxes_and_spaces_from_the_model_and_tell_their_edits()
@@ -80,8 +80,7 @@ namespace BelviLix.Tests
         }
     
         /// <summary>
-        /// The view manager's find-and-replace dialog, the one part of the view manager that loads under Mono: its
-        /// rows and create dialogs read StaticData, which holds a WPF Window.
+        /// The view manager's find-and-replace dialog.
         /// </summary>
         [Fact]
         public void Find_and_replace_is_offered_once_something_is_to_be_found_and_a_column_change_clears_the_keys()
