@@ -1,42 +1,44 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Window, the base of the dialogs. No one
-// sits at the screen: ShowDialog shows the window (its title goes to the console), raises ContentRendered, and
-// returns the DialogResult that the window's own code set meanwhile (null when nothing closed it).
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Window, the base of the dialogs.
+// No one sits at the screen: a modal dialog raises ContentRendered, where a progress dialog does its work and
+// closes itself with its result; a dialog that waits for the user is answered from Answers, filled the way the
+// host runner fills its picks (true for OK, false for Cancel); with no answer left it is closed, as its close box does.
+using System.Collections.Generic;
+using System.Windows.Controls;
+
 namespace System.Windows
 {
-    public class Window : System.Windows.Controls.ContentControl
+    public class Window : ContentControl
     {
-        private bool showingAsDialog;
-        private bool? dialogResult;
+        public static readonly Queue<bool?> Answers = new Queue<bool?>();
 
         public string Title { get; set; }
         public SizeToContent SizeToContent { get; set; }
         public WindowStartupLocation WindowStartupLocation { get; set; }
+        public bool? DialogResult { get; set; }
+        public Window Owner { get; set; }
+        public bool IsVisible { get; private set; }
         public event EventHandler ContentRendered;
-
-        public bool? DialogResult
-        {
-            get => dialogResult;
-            set
-            {
-                if (!showingAsDialog) throw new InvalidOperationException("DialogResult can be set only after Window is created and shown as dialog.");
-                dialogResult = value;
-            }
-        }
+        public event EventHandler Closed;
 
         public bool? ShowDialog()
         {
-            Console.WriteLine("window: " + Title);
-            showingAsDialog = true;
-            dialogResult = null;
-            try
-            {
-                ContentRendered?.Invoke(this, EventArgs.Empty);
-            }
-            finally
-            {
-                showingAsDialog = false;
-            }
-            return dialogResult;
+            DialogResult = null;
+            ContentRendered?.Invoke(this, EventArgs.Empty);
+            if (DialogResult == null)
+                DialogResult = Answers.Count > 0 ? Answers.Dequeue() : false;
+            Console.WriteLine("dialog: " + (Title ?? GetType().Name) + ": " + (DialogResult == true ? "OK" : "Cancel"));
+            Closed?.Invoke(this, EventArgs.Empty);
+            return DialogResult;
+        }
+
+        public void Show() => IsVisible = true;
+
+        public void Hide() => IsVisible = false;
+
+        public void Close()
+        {
+            IsVisible = false;
+            Closed?.Invoke(this, EventArgs.Empty);
         }
     }
 }
