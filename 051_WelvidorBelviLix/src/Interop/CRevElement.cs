@@ -12,7 +12,7 @@ using Welvidor.RevitCommonUtils;
 namespace Welvidor.BelviLix
 {
     /// <summary>The add-in's element: the common element (ids, category, parameters, part class) with its connectors and kinds.</summary>
-    public class CRevElement : ElementBase
+    public partial class CRevElement : ElementBase
     {
         public CRevElement(Element element) : base(element)
         {
@@ -80,8 +80,8 @@ namespace Welvidor.BelviLix
         public CRevConnectorSet endNeighbours => new CRevConnectorSet(endConnectors.Select(c => c.neighbour()).Where(n => n != null));
 
         /// <summary>The elements joined to this one, without the one whose id is given.</summary>
-        public List<CRevElement> neighbourElements(long excludedId)
-            => endNeighbours.Where(n => n.ownerId64 != excludedId).GroupBy(n => n.ownerId64).Select(g => new CRevElement(g.First().owner)).ToList();
+        public List<Element> neighbourElements(long excludedId)
+            => endNeighbours.Where(n => n.ownerId64 != excludedId).GroupBy(n => n.ownerId64).Select(g => g.First().owner).ToList();
 
         public bool isCurve() => element is MEPCurve;
 
@@ -120,9 +120,11 @@ namespace Welvidor.BelviLix
 
         public bool isFlange() => partType == PartType.PipeFlange;
 
-        public void refresh()
+        /// <summary>Takes the element again from its document; false when it is no longer valid.</summary>
+        public bool refresh()
         {
             if (element?.Document != null) ApiElement = element.Document.GetElement(element.Id) ?? element;
+            return isValid;
         }
 
         public void refreshOnDemand()
@@ -130,10 +132,17 @@ namespace Welvidor.BelviLix
             if (!isValid) refresh();
         }
 
-        /// <summary>Breaks every joint of the element's connectors.</summary>
-        public void disconnect()
+        /// <summary>Breaks every joint of the element's connectors; gives the neighbours' connectors it was joined to.</summary>
+        public List<CRevConnector> disconnect()
         {
-            foreach (var c in endConnectors) c.disconnect();
+            var neighbours = new List<CRevConnector>();
+            foreach (var c in endConnectors)
+            {
+                var n = c.neighbour();
+                if (n != null) neighbours.Add(n);
+                c.disconnect();
+            }
+            return neighbours;
         }
 
         public bool moveTo(XYZ point)
