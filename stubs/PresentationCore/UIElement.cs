@@ -1,7 +1,9 @@
-// Stand-in for WPF (PresentationCore, not in Mono): System.Windows.UIElement, the members the add-ins' windows use.
+// Stand-in for WPF (PresentationCore, not in Mono): System.Windows.UIElement, a base of the views.
+using System.Windows.Media;
+
 namespace System.Windows
 {
-    public class UIElement : Media.Visual
+    public class UIElement : Visual
     {
         /// <summary>True while the element's window is shown.</summary>
         public bool IsVisible { get; protected set; }

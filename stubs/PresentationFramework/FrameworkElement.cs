@@ -1,11 +1,16 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.FrameworkElement, the members the add-ins' windows use.
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.FrameworkElement, a base of the views;
+// its size and margin are only kept, nothing is laid out.
 namespace System.Windows
 {
     public class FrameworkElement : UIElement
     {
-        /// <summary>The view model the element shows.</summary>
         public object DataContext { get; set; }
+        public string Name { get; set; }
+        public double Width { get; set; } = double.NaN;
+        public double Height { get; set; } = double.NaN;
+        public Thickness Margin { get; set; }
 
+        /// <summary>Raised when the element's window is shown.</summary>
         public event RoutedEventHandler Loaded;
 
         protected void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs());

@@ -1,52 +1,50 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Window. No one sits at the screen: a dialog is
-// answered by the next of the answers queued (a test's, as the runner's picks are), which gets the
-// window with its view model and acts as the user would (sets values, presses OK); a dialog with no
-// answer queued is closed by the user without OK.
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Window, the base of the dialogs.
+// No one sits at the screen: a modal dialog is shown (Loaded), then raises ContentRendered, where a progress dialog
+// does its work and closes itself with its result; a dialog that waits for the user is answered, the way the host
+// runner fills its picks, first from UserActions (the user's steps on the window and its view model: values set, OK
+// or Cancel pressed), else from Answers (true for OK, false for Cancel); with no answer left it is closed, as its
+// close box does.
 using System.Collections.Generic;
+using System.Windows.Controls;
 
 namespace System.Windows
 {
-    public class Window : Controls.ContentControl
+    public class Window : ContentControl
     {
-        internal static readonly Queue<Action<Window>> Answers = new Queue<Action<Window>>();
+        public static readonly Queue<bool?> Answers = new Queue<bool?>();
 
+        public static readonly Queue<Action<Window>> UserActions = new Queue<Action<Window>>();
+
+        /// <summary>The owner's window handle (no native window exists here).</summary>
         internal IntPtr ownerHandle;
 
-        private bool? dialogResult;
-
-        private bool modal;
-
-        public event EventHandler Closed;
-
+        public string Title { get; set; }
+        public SizeToContent SizeToContent { get; set; }
         public WindowStartupLocation WindowStartupLocation { get; set; }
-
-        /// <summary>Setting it closes a modal window with that result.</summary>
-        public bool? DialogResult
-        {
-            get => dialogResult;
-            set
-            {
-                if (!modal) throw new InvalidOperationException("DialogResult can be set only after the window is shown as a dialog.");
-                dialogResult = value;
-                Close();
-            }
-        }
+        public bool? DialogResult { get; set; }
+        public Window Owner { get; set; }
+        public event EventHandler ContentRendered;
+        public event EventHandler Closed;
 
         public bool? ShowDialog()
         {
-            modal = true;
-            dialogResult = null;
-            Open();
-            if (IsVisible && Answers.Count > 0) Answers.Dequeue()(this);
-            if (IsVisible) Close();
-            modal = false;
-            return dialogResult;
+            DialogResult = null;
+            IsVisible = true;
+            RaiseLoaded();
+            ContentRendered?.Invoke(this, EventArgs.Empty);
+            if (DialogResult == null && IsVisible && UserActions.Count > 0)
+                UserActions.Dequeue()(this);
+            if (DialogResult == null)
+                DialogResult = Answers.Count > 0 ? Answers.Dequeue() : false;
+            Console.WriteLine("dialog: " + (Title ?? GetType().Name) + ": " + (DialogResult == true ? "OK" : "Cancel"));
+            Close();
+            return DialogResult;
         }
 
         public void Show()
         {
-            Open();
-            if (Answers.Count > 0) Answers.Dequeue()(this);
+            IsVisible = true;
+            RaiseLoaded();
         }
 
         public void Hide() => IsVisible = false;
@@ -56,13 +54,6 @@ namespace System.Windows
             if (!IsVisible) return;
             IsVisible = false;
             Closed?.Invoke(this, EventArgs.Empty);
-        }
-
-        private void Open()
-        {
-            Console.WriteLine("window: " + GetType().Name + (DataContext == null ? "" : " over " + DataContext.GetType().Name));
-            IsVisible = true;
-            RaiseLoaded();
         }
     }
 }

@@ -3,8 +3,8 @@ namespace System.Windows
 {
     public enum WindowStartupLocation
     {
-        Manual,
-        CenterScreen,
-        CenterOwner,
+        Manual = 0,
+        CenterScreen = 1,
+        CenterOwner = 2
     }
 }

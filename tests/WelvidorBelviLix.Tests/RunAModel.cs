@@ -23,7 +23,7 @@ namespace WelvidorBelviLix.Tests
         /// </summary>
         public static void Answer(Action<System.Windows.Window> user)
         {
-            var answers = (Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("Answers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var answers = (Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions", BindingFlags.Public | BindingFlags.Static).GetValue(null);
             answers.Clear();
             answers.Enqueue(user);
         }
