@@ -53,7 +53,10 @@ namespace System.Windows
         {
             if (!IsVisible) return;
             IsVisible = false;
-            Closed?.Invoke(this, EventArgs.Empty);
+            OnClosed(EventArgs.Empty);
         }
+
+        /// <summary>Raises Closed; a window that overrides it calls it.</summary>
+        protected virtual void OnClosed(EventArgs e) => Closed?.Invoke(this, e);
     }
 }
