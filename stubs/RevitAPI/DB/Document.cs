@@ -104,6 +104,9 @@ namespace Autodesk.Revit.DB
         }
         internal void RemoveElement(Element element)
         {
+            // the elements joined to it keep their connectors, free again
+            var own = (element as MEPCurve)?.connectors ?? (element as FamilyInstance)?.connectors;
+            if (own != null) foreach (var c in own.list) foreach (var other in c.links.ToList()) c.DisconnectFrom(other);
             var text = "deleted " + Describe(element);
             elements.Remove(element.Id.Value);
             element.deleted = true;
