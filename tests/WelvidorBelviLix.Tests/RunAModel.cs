@@ -5,6 +5,9 @@ using System.Reflection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
+// The runs share the host's pick list, the dialogs' answers and the add-in's singletons: one test at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>What the user answers in runA's jobs: the picks, as the runner's --pick list gives them.</summary>
