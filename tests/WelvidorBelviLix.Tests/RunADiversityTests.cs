@@ -30,16 +30,22 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(1, Factor(document, 11));
         }
 
-        /// <summary>Closing the dialog without OK ends the tool before any duct is picked or changed.</summary>
+        /// <summary>A factor typed and then cancelled ends the tool before any duct is picked or changed.</summary>
         [Fact]
-        public void ClosedDialogChangesNothing()
+        public void CancelledDialogChangesNothing()
         {
             var document = AddIn.Load("a-diversity.txt");
-            RunAModel.Answer(window => ((DiversityFactorVM)window.DataContext).CloseCommand.Execute(null));
+            RunAModel.Answer(window =>
+            {
+                var vm = (DiversityFactorVM)window.DataContext;
+                vm.DiversityFactor.Value = 0.5;
+                vm.CloseCommand.Execute(null);
+            });
             RunAModel.Picks(10);
 
             Assert.NotEqual(Result.Succeeded, AddIn.Run(new CExtDiversityFactors(), document).result);
             Assert.Equal(1, Factor(document, 10));
+            RunAModel.Picks();
         }
     }
 }

@@ -38,7 +38,7 @@ namespace WelvidorBelviLix.Tests
         {
             var document = AddIn.Load("a-product.txt");
             RunAModel.ConnectDataset(document);
-            RunAModel.Picks(10);
+            RunAModel.Picks();
             var (result, _) = RunAModel.Run(new CExtAddCirculationPoint(), new UIDocument(document));
             Assert.NotEqual(Result.Succeeded, result);
             Assert.Single(new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)));
