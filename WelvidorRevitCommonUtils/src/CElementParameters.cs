@@ -8,7 +8,7 @@ namespace Welvidor.RevitCommonUtils
     /// Reads and writes the parameters of one element: built-in ones, shared ones by GUID, and the
     /// add-ins' own ones (CSharedParamId, CParamId) and others by name.
     /// </summary>
-    public class CElementParameters : IDisposable
+    public partial class CElementParameters : IDisposable
     {
         private Autodesk.Revit.DB.Element element;
 

@@ -290,6 +290,7 @@ namespace Welvidor.RevitCommonUtils
         UNIFORMAT_CODE,
         SCHNEIDER_CODE,
         CITECTCODE,
-        LOCATION_FACILITY
+        LOCATION_FACILITY,
+        OprUnbounded
     }
 }

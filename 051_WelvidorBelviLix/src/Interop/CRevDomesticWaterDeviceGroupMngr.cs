@@ -6,7 +6,7 @@ using Welvidor.RevitAPI.Element;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevDomesticWaterDeviceGroupMngr
+    public partial class CRevDomesticWaterDeviceGroupMngr
     {
         private const string GroupsSetting = "Groups";
 

@@ -1,12 +1,14 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
+// BelviLix element and calculation layer (Welvidor.BelviLix): the groups of schematic symbols, kept in the document's data storage.
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
+using Welvidor.BelviLix.Common.Data;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevSymbolGroupManager
+    public class CRevSymbolGroupManager : CRevGroupManager
     {
+        public CRevSymbolGroupManager(Document document)
+            : base(document, DataStorageNames.SchematicSymbolGroups)
+        {
+        }
     }
 }

@@ -6,7 +6,7 @@ using Welvidor.BelviLix.Interop.Calculation;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevSystem
+    public partial class CRevSystem
     {
         private CRevSystem(MEPSystem system)
         {

@@ -3,6 +3,7 @@ using Welvidor.BelviLix.Common.Data.Serialization;
 using Welvidor.BelviLix.GUI.Utility;
 
 using Welvidor.WPFAPI.Utils;
+using Welvidor.WPFAPI.ViewModels.Generic;
 
 using System.Linq;
 using System.Windows.Data;

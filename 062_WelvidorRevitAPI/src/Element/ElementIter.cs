@@ -10,7 +10,7 @@ namespace Welvidor.RevitAPI.Element
   /// <summary>
   /// Element iteration functions.
   /// </summary>
-  public static class ElementIter
+  public static partial class ElementIter
   {
     /// <summary>
     /// The views of the category whose type is one of the given types; templates only when asked for.
@@ -89,7 +89,7 @@ namespace Welvidor.RevitAPI.Element
     /// <summary>
     /// The instances of the categories that belong to the view.
     /// </summary>
-    public static List<Autodesk.Revit.DB.Element> ElementInstances(Document document, List<BuiltInCategory> categories, ElementId viewId)
+    public static List<Autodesk.Revit.DB.Element> ElementInstances(this Document document, List<BuiltInCategory> categories, ElementId viewId)
     {
       return new FilteredElementCollector(document, viewId).WherePasses(new ElementMulticategoryFilter(categories)).WhereElementIsNotElementType().ToList();
     }

@@ -6,6 +6,7 @@ namespace Welvidor.RevitAPI.Element
   public enum OverrideType
   {
     Visibility,
-    SurfaceColor
+    SurfaceColor,
+    Projection
   }
 }

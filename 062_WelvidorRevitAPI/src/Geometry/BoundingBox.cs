@@ -54,7 +54,7 @@ namespace Welvidor.RevitAPI.Geometry
     /// <summary>
     /// True when the point lies in the box seen from above, the box grown by the tolerance.
     /// </summary>
-    public bool IsPointInBoundingBoxXY(XYZ point, double tolerance)
+    public bool IsPointInBoundingBoxXY(XYZ point, double tolerance = 0.0)
     {
       return point.X >= MinX - tolerance && point.X <= MaxX + tolerance && point.Y >= MinY - tolerance && point.Y <= MaxY + tolerance;
     }

@@ -8,7 +8,7 @@ namespace Welvidor.WPFAPI.ViewModels
     /// when the text does not parse or the validator refuses it. ValueChanged tells when a new
     /// value is taken.
     /// </summary>
-    public class InputFieldVM<T> : VMBase, ICloneable
+    public partial class InputFieldVM<T> : VMBase, ICloneable
     {
         private readonly string formatError;
         private string text;
@@ -108,7 +108,7 @@ namespace Welvidor.WPFAPI.ViewModels
             PreviousValue = this.value;
             this.value = value;
             text = Convert.ToString(value, CultureInfo.CurrentCulture);
-            error = null;
+            error = validatesValues ? Validate(value) : null;
             OnPropertyChanged(nameof(Value));
             OnPropertyChanged(nameof(Text));
             OnPropertyChanged(nameof(IsValid));

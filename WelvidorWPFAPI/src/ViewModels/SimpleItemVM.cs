@@ -6,7 +6,7 @@ namespace Welvidor.WPFAPI.ViewModels
     /// <summary>
     /// A list item: one or two texts, an id, a role and flags for the view.
     /// </summary>
-    public class SimpleItemVM : VMBase, IItemVM, ICloneable, IComparable
+    public partial class SimpleItemVM : VMBase, IItemVM, ICloneable, IComparable
     {
         private string text1;
         private string text2;

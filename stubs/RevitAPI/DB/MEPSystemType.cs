@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.Electrical;
 
 namespace Autodesk.Revit.DB
 {
-    public class MEPSystemType : ElementType
+    public partial class MEPSystemType : ElementType
     {
         internal MEPSystemType() { }
         public MEPSystemClassification SystemClassification { get; internal set; }

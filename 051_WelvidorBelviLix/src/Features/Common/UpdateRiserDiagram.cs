@@ -130,7 +130,7 @@ namespace Welvidor.BelviLix.Features.Common
 			// The ELV flag is stored as text; any value other than the true string counts as
 			// false.
 			IsELVDiagram = isELVDiagramStr == bool.TrueString ? true : false;
-			symbolSelectionVM = new RDSymbolSelectionVM();
+			symbolSelectionVM = new RDSymbolSelectionVM(new List<SimpleItemVM>(), new List<SimpleItemVM>());
 			riserDiagramVM = new RiserDiagramVM( FetchSchematicDiagramTypes(), IsELVDiagram );
 			LoadViewSettings( viewSettings );
 			if ( !InitSettings( symbolSelectionVM ) )

@@ -101,7 +101,7 @@ namespace Welvidor.BelviLix.Features.Developer
 
             if (connector != null)
             {
-                XYZ pickedPoint = selection.document.Selection.PickPoint("Selct point for Origin");
+                XYZ pickedPoint = selection.uiDocument.Selection.PickPoint("Selct point for Origin");
                 Transform coordinateSystem = connector.connector.CoordinateSystem;
                 DrawCoordinateSystem(Document, coordinateSystem, pickedPoint);
             }

@@ -362,7 +362,7 @@ namespace Welvidor.BelviLix.Features.Piping
         private void ShowToolbar(List<Element> preselectedElements, out ToolWindow toolWnd, out CRevBendChangerToolBarVM toolVm)
         {
             toolWnd = new ToolWindow(RALBERENInteropModule.activeAddIn.WindowHandle);
-            CRevView revitView = CRevView.activeView(UiDocument.Document).uiView(UiDocument);
+            Autodesk.Revit.UI.UIView revitView = CRevView.activeView(UiDocument.Document).uiView(UiDocument);
             Autodesk.Revit.DB.Rectangle rect = revitView.GetWindowRectangle();
             toolWnd.Top = rect.Top;
             toolWnd.Left = rect.Left;

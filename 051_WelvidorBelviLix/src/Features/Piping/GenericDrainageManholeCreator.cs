@@ -15,6 +15,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using static Welvidor.BelviLix.Interop.Utils.CRevUIUtils;
+using Welvidor.WPFAPI.Views.Utils;
 using WpfValue = Welvidor.WPFAPI.WPFPrimitiveValue<double>;
 
 namespace Welvidor.BelviLix.Features.Piping

@@ -159,7 +159,7 @@ namespace Welvidor.BelviLix.Features.Piping
             {
                 // Selected
 
-                List<ViewDataVM> views = vm.ViewList.GetSelectedViews();
+                List<ViewDataVM> views = vm.ViewList.GetSelectedViews().ToList();
 
                 foreach (var item in views)
                 {

@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
   /// <summary>
   /// The element groups of a project, each group listing its elements by unique id.
   /// </summary>
-  public class ElementGroups : SerializeXmlBase
+  public partial class ElementGroups : SerializeXmlBase
   {
     public ElementGroups()
     {

@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
     /// <summary>
     /// Makes the device group of a discipline: a VAV zone for mechanical, a domestic water group otherwise.
     /// </summary>
-    public static class GroupObjectFactory
+    public static partial class GroupObjectFactory
     {
         public static DomesticWaterDeviceGroup NewGroup(Guid id, ViewDiscipline discipline)
         {

@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
     /// A parameter named in a parameter definition file: a shared parameter by its GUID, other
     /// parameters by name.
     /// </summary>
-    public class ParameterReference : IParameter
+    public partial class ParameterReference : IParameter
     {
         /// <summary>A built-in parameter's id; 0 for others.</summary>
         [XmlAttribute(AttributeName = "Id")]

@@ -23,7 +23,7 @@ namespace Autodesk.Revit.DB.Mechanical
         public double DesignExhaustAirflow { get => P(BuiltInParameter.ROOM_DESIGN_EXHAUST_AIRFLOW_PARAM); set => S(BuiltInParameter.ROOM_DESIGN_EXHAUST_AIRFLOW_PARAM, value); }
         public double DesignCoolingLoad { get => P(BuiltInParameter.ROOM_DESIGN_COOLING_LOAD_PARAM); set => S(BuiltInParameter.ROOM_DESIGN_COOLING_LOAD_PARAM, value); }
         public double DesignHeatingLoad { get => P(BuiltInParameter.ROOM_DESIGN_HEATING_LOAD_PARAM); set => S(BuiltInParameter.ROOM_DESIGN_HEATING_LOAD_PARAM, value); }
-        public double ReturnAirflow => DesignReturnAirflow;
+        public ReturnAirflowType ReturnAirflow { get; set; } = ReturnAirflowType.Specified;
         public double Volume => P(BuiltInParameter.ROOM_VOLUME);
         public double UnboundedHeight => P(BuiltInParameter.ROOM_HEIGHT);
         public Zone Zone => Document?.elements.Values.OfType<Zone>().FirstOrDefault(z => z.spaces.Contains(Id));

@@ -9,6 +9,7 @@ using Welvidor.BelviLix.Interop.Calculation;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.BelviLix.Utils;
 using Welvidor.RevitAPI.Element;
+using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix.Features.General.OperationArea
 {
