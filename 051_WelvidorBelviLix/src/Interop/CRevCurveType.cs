@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevCurveType
+    public partial class CRevCurveType
     {
         public CRevCurveType(MEPCurveType curveType)
         {
@@ -52,7 +52,7 @@ namespace Welvidor.BelviLix
         public static string routingPreferenceRuleDescription(RoutingPreferenceRuleGroupType group) => "BelviLix " + group;
 
         /// <summary>The fitting type the routing preferences give first for the group.</summary>
-        public FamilySymbol activeFittingType(RoutingPreferenceRuleGroupType group, DimensionData size)
+        public FamilySymbol activeFittingType(RoutingPreferenceRuleGroupType group, DimensionData size = null)
         {
             var manager = RoutingPreferenceManager;
             if (manager == null || manager.GetNumberOfRules(group) == 0) return null;

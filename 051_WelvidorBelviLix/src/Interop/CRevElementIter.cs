@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public static class CRevElementIter
+    public static partial class CRevElementIter
     {
         /// <summary>The family instances of the category whose part class in the product data is the given one.</summary>
         public static List<FamilyInstance> familyInstances(Document document, BuiltInCategory category, int partClass)

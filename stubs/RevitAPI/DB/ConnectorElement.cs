@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
 {
-    public class ConnectorElement : Element
+    public partial class ConnectorElement : Element
     {
         internal ConnectorElement() { }
         public Domain Domain { get; internal set; }

@@ -10,7 +10,7 @@ using Autodesk.Revit.UI.Events;
 
 namespace Autodesk.Revit.UI
 {
-    public class UIDocument : IDisposable
+    public partial class UIDocument : IDisposable
     {
         public UIDocument(Document document) { Document = document; Selection = new Selection.Selection(this); }
         public Document Document { get; }

@@ -52,7 +52,7 @@ namespace Welvidor.BelviLix.Features.Piping
             preSelectedElements = new List<CRevProductElement>();
             results = new CRevOperationResult();
             previewController = null;
-            flexPipeCurveTypes = Welvidor.BelviLix.Interop.CRevCurveType.curveTypes(Document, BuiltInCategory.OST_FlexPipeCurves);
+            flexPipeCurveTypes = CRevCurveType.curveTypes(Document, BuiltInCategory.OST_FlexPipeCurves);
         }
 
         /// <summary>
