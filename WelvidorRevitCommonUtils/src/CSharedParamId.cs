@@ -291,6 +291,8 @@ namespace Welvidor.RevitCommonUtils
         SCHNEIDER_CODE,
         CITECTCODE,
         LOCATION_FACILITY,
+        SpaceCads_Attribute,
+        SpaceCads_MEP_systemcode,
         OprUnbounded
     }
 }
