@@ -29,7 +29,7 @@ namespace Welvidor.BelviLix
         /// </summary>
         public static Image createAssemblyPreviewImage(Document document, List<Element> elements, XYZ point, ref CRevUCSSymbolData symbolData)
         {
-            symbolData = new CRevUCSSymbolData(elements, point);
+            symbolData = new CRevUCSSymbolData(elements, point, new List<CRevQmdConnectionPoint>());
             var segments = new List<XYZ[]>();
             foreach (var element in elements)
             {

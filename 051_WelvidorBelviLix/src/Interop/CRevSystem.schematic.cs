@@ -1,4 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): a system type's calculation mode, and the devices of an electrical system code.
+// BelviLix element and calculation layer (Welvidor.BelviLix): the devices of an electrical system code.
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -8,12 +8,6 @@ namespace Welvidor.BelviLix
 {
     public partial class CRevSystem
     {
-        /// <summary>Sets how far the type's systems are calculated (the system type manager's None, Flow, All).</summary>
-        public static void changeCalculationMode(MEPSystemType systemType, int mode)
-        {
-            systemType.CalculationLevel = (SystemCalculationLevel)mode;
-        }
-
         /// <summary>The instances of the categories whose electrical systems code is the code.</summary>
         public static List<Element> elementsByElectricalSystemCode(Document document, string systemCode, List<BuiltInCategory> categories)
         {

@@ -13,7 +13,7 @@ using Autodesk.Revit.DB.Electrical;
 
 namespace Autodesk.Revit.DB
 {
-    public partial class MEPSystemType : ElementType
+    public class MEPSystemType : ElementType
     {
         internal MEPSystemType() { }
         public MEPSystemClassification SystemClassification { get; internal set; }
