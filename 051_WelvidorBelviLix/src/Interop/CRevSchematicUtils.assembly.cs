@@ -14,7 +14,8 @@ namespace Welvidor.BelviLix
 {
     public static partial class CRevSchematicUtils
     {
-        private const string AssemblyVMId = "1d0c7b5e-3a57-4f0e-9a3b-5c6a7f2d8e41";
+        /// <summary>One identifier per process, as the other windows' view models have.</summary>
+        private static readonly string AssemblyVMId = System.Guid.NewGuid().ToString();
 
         /// <summary>The identifier of the assembly creation's view model.</summary>
         public static string schematicAssemblyVMId() => AssemblyVMId;
