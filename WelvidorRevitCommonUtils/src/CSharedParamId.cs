@@ -293,6 +293,9 @@ namespace Welvidor.RevitCommonUtils
         LOCATION_FACILITY,
         SpaceCads_Attribute,
         SpaceCads_MEP_systemcode,
+        MCCableLength,
+        MCSupplyCableLength,
+        MCLongestBranchLength,
         OprUnbounded
     }
 }
