@@ -11,6 +11,8 @@ namespace Welvidor.BelviLix.API
         Undefined = -1,
         IncompatibleMcVersion = 1,
         InvalidServerConfiguration = 2,
-        RecurringApiRequest = 3
+        RecurringApiRequest = 3,
+        InactiveService = RecurringApiRequest,
+        UnsupportedApiVersion = IncompatibleMcVersion
     }
 }

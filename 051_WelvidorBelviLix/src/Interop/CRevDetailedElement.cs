@@ -8,7 +8,7 @@ using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevDetailedElement : CRevElement, IPartDimensions
+    public partial class CRevDetailedElement : CRevElement, IPartDimensions
     {
         public CRevDetailedElement(Element element) : base(element)
         {

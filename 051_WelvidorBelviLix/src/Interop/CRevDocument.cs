@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevDocument
+    public partial class CRevDocument
     {
         private static readonly ConditionalWeakTable<Document, CRevDocument> sm_documents = new ConditionalWeakTable<Document, CRevDocument>();
 

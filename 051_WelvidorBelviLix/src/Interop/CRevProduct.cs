@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevProduct : IDisposable
+    public partial class CRevProduct : IDisposable
     {
         private CRevProduct(FamilySymbol familySymbol)
         {

@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevProductInstaller
+    public partial class CRevProductInstaller
     {
         private readonly UIDocument m_uiDocument;
 

@@ -1,12 +1,10 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
-using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-
+// BelviLix element and calculation layer (Welvidor.BelviLix): a product family: its sizes and its classification.
 namespace Welvidor.BelviLix
 {
     public interface IRevProductFamily
     {
+        IRevSizeData sizeData { get; }
+
+        CRevProductClassification classification { get; }
     }
 }

@@ -250,7 +250,7 @@ namespace Welvidor.BelviLix.Features.Common
         /// </summary>
         private bool ApplyFilter(List<Element> allElements, List<Tuple<SelectionFilterItem, List<GenericSelectionFilterViewData>>> selectionFilterList, List<Element> filteredElements)
         {
-            var unknown = GenericSelectionFilterVM.SelectionOptionToLocalizedText(GenericSelectionFilterVM.SelectionOptionOutliers.Unknown);
+            var unknown = GenericSelectionFilterVM.SelectionOptionToLocalizedText<GenericSelectionFilterVM.SelectionOptionOutliers>((int)GenericSelectionFilterVM.SelectionOptionOutliers.Unknown);
             // Only the first tuple's criteria decide whether a detailed element is built per
             // element, so every tuple is expected to carry the same criteria set. FirstOrDefault
             // on an empty list would give null here; RunWindow calls this only after checking that

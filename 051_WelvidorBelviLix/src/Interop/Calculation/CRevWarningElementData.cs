@@ -5,7 +5,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix.Interop.Calculation
 {
-    public class CRevWarningElementData
+    public partial class CRevWarningElementData
     {
         public CRevWarningElementData(Element element)
         {

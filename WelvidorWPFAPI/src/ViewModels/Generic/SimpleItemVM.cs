@@ -3,7 +3,7 @@ namespace Welvidor.WPFAPI.ViewModels.Generic
     /// <summary>
     /// A list item that carries the object it shows.
     /// </summary>
-    public class SimpleItemVM<T> : SimpleItemVM
+    public partial class SimpleItemVM<T> : SimpleItemVM
     {
         public SimpleItemVM()
         {

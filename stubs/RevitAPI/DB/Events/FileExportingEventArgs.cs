@@ -17,6 +17,6 @@ namespace Autodesk.Revit.DB.Events
     {
         internal FileExportingEventArgs(Document document, string path) : base(document) { Path = path; }
         public string Path { get; }
-        public string Format { get; internal set; } = "";
+        public ImportExportFileFormat Format { get; internal set; }
     }
 }

@@ -1,0 +1,47 @@
+// BelviLix element and calculation layer (Welvidor.BelviLix): the sizes of a product family: its types, the one in use and
+// the main dimension of the placed instance.
+using System;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Welvidor.BelviLix
+{
+    public class CRevSizeData : IRevSizeData
+    {
+        private readonly FamilySymbol m_symbol;
+
+        private readonly Element m_instance;
+
+        public CRevSizeData(FamilySymbol symbol, Element instance)
+        {
+            m_symbol = symbol;
+            m_instance = instance;
+        }
+
+        public IRevProduct activeVariant => CRevProduct.create(m_symbol);
+
+        public bool isDimensionDriven
+        {
+            get
+            {
+                var family = m_symbol?.Family;
+                if (family == null)
+                    return false;
+                var codes = family.GetFamilySymbolIds().Select(id => CRevProduct.create(m_symbol.Document.GetElement(id) as FamilySymbol)?.code).ToList();
+                return codes.Count > 1 && codes.Distinct().Count() == 1;
+            }
+        }
+
+        public int activeSize
+        {
+            get
+            {
+                if (m_instance == null)
+                    return 0;
+                var element = new CRevDetailedElement(m_instance);
+                double size = element.Shape == ConnectorProfileType.Round ? element.DiameterMM : element.WidthMM;
+                return (int)Math.Round(size);
+            }
+        }
+    }
+}
