@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The messages of an operation, in the order they were added, and the number of its parts.
     /// </summary>
-    public class CRevOperationResult : List<CRevResultMessage>
+    public partial class CRevOperationResult : List<CRevResultMessage>
     {
         public enum OperationResultCode
         {

@@ -5,7 +5,7 @@ using Welvidor.BelviLix.Interop.Utils;
 
 namespace Welvidor.BelviLix
 {
-    public static class CRevDocumentUtil
+    public static partial class CRevDocumentUtil
     {
         public static Level solveLevelOfElevation(Document document, double elevation) => CRevDocument.get(document).solveLevelOfElevation(elevation);
 

@@ -6,7 +6,7 @@ using Autodesk.Revit.UI.Selection;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevElementFilter : ISelectionFilter
+    public partial class CRevElementFilter : ISelectionFilter
     {
         private readonly List<CRevElementFilterRuleBase> m_rules = new List<CRevElementFilterRuleBase>();
 

@@ -1,12 +1,20 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
+// BelviLix element and calculation layer (Welvidor.BelviLix): a parameter merge configuration: the target parameter, the
+// elements it is written to and the pieces whose values are joined into it.
 using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
     public class CRevParameterConfig
     {
+        public string id { get; set; } = string.Empty;
+
+        public string name { get; set; } = string.Empty;
+
+        /// <summary>The identifier of the (text) parameter written.</summary>
+        public string targetId { get; set; } = string.Empty;
+
+        public List<CRevParameterConfigTarget> targets { get; set; } = new List<CRevParameterConfigTarget>();
+
+        public List<CRevParameterConfigItem> items { get; set; } = new List<CRevParameterConfigItem>();
     }
 }

@@ -11,7 +11,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The parameters that the elements of a document have, by category.
     /// </summary>
-    public class CRevParameterDataProvider
+    public partial class CRevParameterDataProvider
     {
         private readonly Document document;
 

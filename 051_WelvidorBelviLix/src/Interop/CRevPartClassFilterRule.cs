@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevPartClassFilterRule : CRevElementFilterRuleBase
+    public partial class CRevPartClassFilterRule : CRevElementFilterRuleBase
     {
         private readonly HashSet<int> m_partClasses = new HashSet<int>();
 
@@ -32,6 +32,8 @@ namespace Welvidor.BelviLix
         protected override bool checkElementMatch(CRevElement revElem)
         {
             var partClass = revElem.PartTypeQpd;
+            if (compareSewerPartsAsPipeParts && isSewerPart(revElem) && m_partClasses.Any(p => p / 100 == 3))
+                return true;
             return m_partClasses.Count == 0 ? partClass > 0 : m_partClasses.Contains(partClass);
         }
 

@@ -14,7 +14,7 @@ namespace Welvidor.BelviLix
     /// Each linked element keeps, in its element settings, the project id and unique id of its pair,
     /// which may lie in another open project.
     /// </summary>
-    public static class CRevSchematicUtils
+    public static partial class CRevSchematicUtils
     {
         /// <summary>The element settings' field that holds the link.</summary>
         private const string LinkStorageName = "MC Schematic Link Element";

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using Welvidor.BelviLix.Common.Data.Parameters;
 using Welvidor.BelviLix.Common.Data.Serialization;
+using Welvidor.RevitAPI.Parameter;
 using Welvidor.BelviLix.GUI.Interfaces.Markers;
 using Welvidor.BelviLix.GUI.Utility;
 using Welvidor.WPFAPI.Utils;

@@ -7,7 +7,7 @@ namespace Welvidor.RevitAPI.Element
   /// <summary>
   /// The types (symbols) of a family.
   /// </summary>
-  public static class FamilyExtension
+  public static partial class FamilyExtension
   {
     public static List<FamilySymbol> Symbols(this Family family)
     {

@@ -14,7 +14,7 @@ using Autodesk.Revit.ApplicationServices;
 
 namespace Autodesk.Revit.DB
 {
-    public class Document : IDisposable
+    public partial class Document : IDisposable
     {
         internal readonly SortedDictionary<long, Element> elements = new SortedDictionary<long, Element>();
         internal readonly Stack<TransactionScope> scopes = new Stack<TransactionScope>();

@@ -1,0 +1,24 @@
+// BelviLix element and calculation layer (Welvidor.BelviLix): the parameters of a set of elements, by identifier.
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Welvidor.RevitAPI.Parameter;
+
+namespace Welvidor.BelviLix
+{
+    public partial class CRevParameterDataProvider
+    {
+        private readonly List<Parameter> m_fetched = new List<Parameter>();
+
+        /// <summary>Takes the parameters of the elements (their own ones, not their types').</summary>
+        public void fetchAllParameters(IEnumerable<Element> elements)
+        {
+            m_fetched.Clear();
+            foreach (Element element in elements)
+                m_fetched.AddRange(element.GetOrderedParameters());
+        }
+
+        /// <summary>The fetched parameters of the identifier, one per element that has it.</summary>
+        public List<Parameter> parametersById(string identifier) => m_fetched.Where(p => p.Identifier().IdentifierString == identifier).ToList();
+    }
+}
