@@ -1,13 +1,15 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): where a product stands in the product data: its part class.
+// BelviLix element and calculation layer (Welvidor.BelviLix): the classification of a product in the product database.
+using MagiQpdSrv;
+
 namespace Welvidor.BelviLix
 {
     public class CRevProductClassification
     {
-        public CRevProductClassification(int partClassId)
+        public CRevProductClassification(partClassId partClassId)
         {
             this.partClassId = partClassId;
         }
 
-        public int partClassId { get; }
+        public partClassId partClassId { get; }
     }
 }

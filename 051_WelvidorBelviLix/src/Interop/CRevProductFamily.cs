@@ -26,7 +26,7 @@ namespace Welvidor.BelviLix
 
         public IRevSizeData sizeData { get; }
 
-        public CRevProductClassification classification => new CRevProductClassification(System.Math.Max(0, new CRevElement(symbol).PartTypeQpd));
+        public CRevProductClassification classification => new CRevProductClassification((MagiQpdSrv.partClassId)System.Math.Max(0, new CRevElement(symbol).PartTypeQpd));
 
         /// <summary>The type's parameters by name (their values as shown).</summary>
         public CRevPropertyContainer dataProperties
