@@ -20,18 +20,18 @@ namespace Welvidor.BelviLix
         /// <summary>The product's entry in the dataset; null while none is known.</summary>
         public CRevDatasetProduct datasetProduct { get; set; }
 
-        /// <summary>The type's article number, else the type's name.</summary>
+        /// <summary>The code of the product in the product database, else the type's article number, else the type's name.</summary>
         public string code
         {
             get
             {
-                string article = familySymbol.LookupParameter(CParamId.DBRtypeArticleNumber.ToString())?.AsString();
+                string article = productCode(productId) ?? familySymbol.LookupParameter(CParamId.DBRtypeArticleNumber.ToString())?.AsString();
                 return string.IsNullOrEmpty(article) ? familySymbol.Name : article;
             }
         }
 
-        /// <summary>The dataset id of the product, else its family's name.</summary>
-        public string headerId => datasetProduct?.id ?? familySymbol.FamilyName;
+        /// <summary>The id of the product family in the product database, else the product's dataset id, else its family's name.</summary>
+        public string headerId => !string.IsNullOrEmpty(productFamilyId) ? productFamilyId : datasetProduct?.id ?? familySymbol.FamilyName;
 
         /// <summary>
         /// The product of the family type in the document, joined to its dataset entry of the id

@@ -1,7 +1,6 @@
 // BelviLix element and calculation layer (Welvidor.BelviLix): the sizes of a product family: its types, the one in use and
 // the main dimension of the placed instance.
 using System;
-using System.Linq;
 using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
@@ -20,17 +19,7 @@ namespace Welvidor.BelviLix
 
         public IRevProduct activeVariant => CRevProduct.create(m_symbol);
 
-        public bool isDimensionDriven
-        {
-            get
-            {
-                var family = m_symbol?.Family;
-                if (family == null)
-                    return false;
-                var codes = family.GetFamilySymbolIds().Select(id => CRevProduct.create(m_symbol.Document.GetElement(id) as FamilySymbol)?.code).ToList();
-                return codes.Count > 1 && codes.Distinct().Count() == 1;
-            }
-        }
+        public bool isDimensionDriven => CRevProduct.create(m_symbol)?.isDimensionDrivenComponent ?? false;
 
         public int activeSize
         {
