@@ -74,11 +74,19 @@ namespace Welvidor.BelviLix
             return dsref.DocumentStorage?.DataStorageElement(DataGroup.Dataset)?.Data?.ToArray();
         }
 
-        /// <summary>The document's dataset; null when the document has none.</summary>
+        /// <summary>The document's dataset; null when the document has none or its data isn't a dataset's.</summary>
         public static CRevDataset read(Document doc)
         {
             var bytes = readBytes(doc);
-            return bytes == null ? null : fromBytes(bytes);
+            try
+            {
+                return bytes == null ? null : fromBytes(bytes);
+            }
+            catch (InvalidOperationException e)
+            {
+                Welvidor.BelviLix.Interop.Utils.MTrace.WriteLine(Welvidor.BelviLix.Interop.Utils.MTrace.Warning, "Unreadable dataset: " + e.Message);
+                return null;
+            }
         }
 
         /// <summary>

@@ -55,13 +55,20 @@ namespace Welvidor.BelviLix
         /// <summary>Disconnects the project from any dataset.</summary>
         public static bool disconnectDataset(IntPtr owner, Document doc) => DatasetDocumentReference.WriteDatasetRefString(doc, "disconnected");
 
-        /// <summary>Makes the dataset file's content the project's own dataset (a new storage element in the document).</summary>
+        /// <summary>Makes the dataset file's content the project's own dataset (a new storage element in the document); false for a file that holds no dataset.</summary>
         public static bool importExternalDataset(Document doc, string path)
         {
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
                 return false;
             var bytes = File.ReadAllBytes(path);
-            CRevDataset.fromBytes(bytes);
+            try
+            {
+                CRevDataset.fromBytes(bytes);
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
             new DocumentDatasetStorage(doc).CreateStorageElement(DataGroup.Dataset, true).SaveData(bytes);
             return DatasetDocumentReference.WriteDatasetRefString(doc, string.Empty);
         }
