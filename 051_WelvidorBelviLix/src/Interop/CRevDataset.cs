@@ -106,7 +106,7 @@ namespace Welvidor.BelviLix
             }
             if (dsref.IsReadOnly || dsref.State == DatasetReferenceState.ReferenceNotFound || dsref.State == DatasetReferenceState.Disconnected)
                 return false;
-            Action save = () => new DocumentDatasetStorage(doc).CreateStorageElement(DataGroup.Dataset, false).SaveData(bytes);
+            Action save = () => new DocumentDatasetStorage(doc).CreateStorageElement(DataGroup.Dataset, false).SaveData(new List<byte>(bytes));
             if (doc.IsModifiable)
             {
                 save();

@@ -69,7 +69,7 @@ namespace Welvidor.BelviLix
             {
                 return false;
             }
-            new DocumentDatasetStorage(doc).CreateStorageElement(DataGroup.Dataset, true).SaveData(bytes);
+            new DocumentDatasetStorage(doc).CreateStorageElement(DataGroup.Dataset, true).SaveData(new List<byte>(bytes));
             return DatasetDocumentReference.WriteDatasetRefString(doc, string.Empty);
         }
 
@@ -87,7 +87,7 @@ namespace Welvidor.BelviLix
             if (dsref.IsFileBased)
                 File.WriteAllBytes(Environment.ExpandEnvironmentVariables(dsref.Identifier), empty.toBytes());
             else
-                new DocumentDatasetStorage(doc).CreateStorageElement(DataGroup.Dataset, true).SaveData(empty.toBytes());
+                new DocumentDatasetStorage(doc).CreateStorageElement(DataGroup.Dataset, true).SaveData(new List<byte>(empty.toBytes()));
             return setDatasetForProject(owner, doc, dsref);
         }
 
