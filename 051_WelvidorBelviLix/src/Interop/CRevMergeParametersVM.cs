@@ -25,7 +25,7 @@ namespace Welvidor.BelviLix
 
         public CRevMergeParametersVM(CRevParameterConfigs confs, List<SimpleItemVM> levels, bool preSelection)
         {
-            configurationItems = confs.configurations.Select(c => new SimpleItemVM<CRevParameterConfig>(c.name, c) { IsActive = true }).ToList();
+            configurationItems = confs.Select(c => new SimpleItemVM<CRevParameterConfig>(c.name, c) { IsActive = true }).ToList();
             rangeVm = new CRevRangeVM(RangeType.selected_in_platform | RangeType.Project | RangeType.selected_sheets | RangeType.selected_levels);
             rangeVm.SetItemsForRange(RangeType.selected_levels, levels);
             rangeVm.Range = preSelection ? RangeType.selected_in_platform : RangeType.Project;

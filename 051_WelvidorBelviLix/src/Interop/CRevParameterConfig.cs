@@ -4,10 +4,8 @@ using System.Collections.Generic;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevParameterConfig
+    public partial class CRevParameterConfig
     {
-        public string id { get; set; } = string.Empty;
-
         public string name { get; set; } = string.Empty;
 
         /// <summary>The identifier of the (text) parameter written.</summary>
