@@ -8,17 +8,17 @@ namespace Welvidor.BelviLix
 {
     public partial class CRevParameterDataProvider
     {
-        private readonly List<Parameter> m_fetched = new List<Parameter>();
+        private readonly List<Parameter> m_elementParameters = new List<Parameter>();
 
         /// <summary>Takes the parameters of the elements (their own ones, not their types').</summary>
         public void fetchAllParameters(IEnumerable<Element> elements)
         {
-            m_fetched.Clear();
+            m_elementParameters.Clear();
             foreach (Element element in elements)
-                m_fetched.AddRange(element.GetOrderedParameters());
+                m_elementParameters.AddRange(element.GetOrderedParameters());
         }
 
         /// <summary>The fetched parameters of the identifier, one per element that has it.</summary>
-        public List<Parameter> parametersById(string identifier) => m_fetched.Where(p => p.Identifier().IdentifierString == identifier).ToList();
+        public List<Parameter> parametersById(string identifier) => m_elementParameters.Where(p => p.Identifier().IdentifierString == identifier).ToList();
     }
 }
