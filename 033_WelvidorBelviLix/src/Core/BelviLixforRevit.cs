@@ -55,6 +55,10 @@ namespace Welvidor.BelviLix
 
             BatchReactor.Default.SubscribeApplicationEvents(application.ControlledApplication);
             ProjectUsageMonitor.InvokeInit();
+            // The API service answers other add-ins' servers once Revit is up and a project is open.
+            var apiService = new Services.ServiceExecutionBundle(new Services.ApiAccessService(application.ControlledApplication, new Services.CRevMcInfo()), new Services.ApiAccessServiceData(), Services.ApiAccessService.Options, Autodesk.Revit.DB.ExternalService.ExecutionPolicy.AllMatches);
+            apiService.Register();
+            Services.ServiceExecution.SingleStartupExecution(application.ControlledApplication, apiService);
             application.ControlledApplication.ApplicationInitialized += onApplicationInitialized;
             // The tag tool's updater tags new elements for the whole session.
             CRevTagTool.init(application.ControlledApplication.ActiveAddInId);

@@ -26,5 +26,7 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId PipingTemperature => S("pipingTemperature");
         public static ForgeTypeId PipingVolume => S("pipingVolume");
         public static ForgeTypeId PipingMass => S("pipingMass");
+        public static ForgeTypeId HvacVelocity => S("hvacVelocity");
+        public static ForgeTypeId PipingVelocity => S("pipingVelocity");
     }
 }

@@ -42,5 +42,8 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId General => U("general");
         public static ForgeTypeId KilogramsPerMeter => U("kilogramsPerMeter");
         public static ForgeTypeId KilogramsPerCubicMeter => U("kilogramsPerCubicMeter");
+        public static ForgeTypeId MetersPerSecond => U("metersPerSecond");
+        public static ForgeTypeId Kilowatts => U("kilowatts");
+        public static ForgeTypeId Kilograms => U("kilograms");
     }
 }
