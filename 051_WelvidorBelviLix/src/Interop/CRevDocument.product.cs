@@ -1,5 +1,5 @@
 // BelviLix element and calculation layer (Welvidor.BelviLix): the document's dataset, with its market area, sewer standard
-// and images, and the families and categories the add-in's data of the document holds.
+// and images.
 namespace Welvidor.BelviLix
 {
     public partial class CRevDocument
@@ -34,7 +34,5 @@ namespace Welvidor.BelviLix
         public int sewerStandard { get; set; }
 
         public CRevDatasetImageManager datasetImageManager { get; } = new CRevDatasetImageManager();
-
-        public CRevVirtualData virtualData { get; } = new CRevVirtualData();
     }
 }

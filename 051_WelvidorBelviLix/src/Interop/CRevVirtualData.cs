@@ -1,5 +1,5 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): the model data the add-in holds of a document: the families
-// and the categories (all families of them) it has taken in.
+// BelviLix element and calculation layer (Welvidor.BelviLix): the product data asked for in a document: the categories
+// (all families of them) and the single families it has taken in.
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
@@ -9,7 +9,10 @@ namespace Welvidor.BelviLix
     {
         private readonly HashSet<long> m_families = new HashSet<long>();
 
-        private readonly HashSet<long> m_categories = new HashSet<long>();
+        /// <summary>The categories asked for so far.</summary>
+        public HashSet<BuiltInCategory> categories { get; } = new HashSet<BuiltInCategory>();
+
+        public void addCategory(BuiltInCategory category) => categories.Add(category);
 
         public void addFamily(Family family)
         {
@@ -17,15 +20,13 @@ namespace Welvidor.BelviLix
                 m_families.Add(family.Id.Value);
         }
 
-        public void addCategory(long category) => m_categories.Add(category);
-
         /// <summary>Whether the data holds the family, by itself or by its category.</summary>
         public bool containsFamily(Family family)
         {
             if (family == null)
                 return false;
             var category = family.FamilyCategory;
-            return m_families.Contains(family.Id.Value) || (category != null && m_categories.Contains(category.Id.Value));
+            return m_families.Contains(family.Id.Value) || (category != null && categories.Contains((BuiltInCategory)category.Id.Value));
         }
     }
 }
