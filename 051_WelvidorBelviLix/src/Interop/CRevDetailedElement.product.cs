@@ -1,14 +1,10 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): the element by its id, and its part class as a curve or as a fitting.
+// BelviLix element and calculation layer (Welvidor.BelviLix): an element's part class as a curve or as a fitting.
 using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
     public partial class CRevDetailedElement
     {
-        public CRevDetailedElement(Document document, ElementId id) : base(document, id)
-        {
-        }
-
         /// <summary>The part class of a curve (pipe, duct, cable tray, conduit) from its type; 0 for any other element.</summary>
         public int curvePartType => element is MEPCurve ? System.Math.Max(0, PartTypeQpd) : 0;
 
