@@ -13,8 +13,18 @@ namespace BelviLix.Plugins.Application.Shunt
     
         public ShuntService ShuntService { get; set; }
     
+        /// <summary>
+        /// A new shunt unit starts from its primary circuit: the model's heating and cooling systems, split into
+        /// supply and return, are offered and the supply and return system picked. The unit is then dimensioned
+        /// by the shunt web application (webApp), which the code base does not hold; nothing in it takes that
+        /// application's answer or places a shunt unit.
+        /// </summary>
         public virtual void CommandInsert(int webApp = 1)
         {
+            var supplySystems = new List<BelviLixProjectSystem>();
+            var returnSystems = new List<BelviLixProjectSystem>();
+            GetHeatingAndCoolingSystems(ref supplySystems, ref returnSystems);
+            PrimarySystemSelection(supplySystems, returnSystems);
         }
     
         public virtual void CommandCopy(Models.Shunt.Shunt shunt = null, string userPrompt = null)
