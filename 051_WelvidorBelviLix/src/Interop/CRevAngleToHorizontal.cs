@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevAngleToHorizontal
+    public partial class CRevAngleToHorizontal
     {
     }
 }

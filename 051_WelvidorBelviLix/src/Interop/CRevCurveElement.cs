@@ -9,7 +9,7 @@ using Welvidor.RevitAPI.Common;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevCurveElement : CRevDetailedElement, IDisposable
+    public partial class CRevCurveElement : CRevDetailedElement, IDisposable
     {
         public CRevCurveElement(Element element) : base(element)
         {
@@ -110,9 +110,17 @@ namespace Welvidor.BelviLix
             set { if (mepCurve != null) mepCurve.Diameter = UnitUtils.ConvertToInternalUnits(value, UnitTypeId.Millimeters); }
         }
 
-        public double width_mm => ToMM(mepCurve?.Width ?? 0);
+        public double width_mm
+        {
+            get => ToMM(mepCurve?.Width ?? 0);
+            set { if (mepCurve != null) mepCurve.Width = UnitUtils.ConvertToInternalUnits(value, UnitTypeId.Millimeters); }
+        }
 
-        public double height_mm => ToMM(mepCurve?.Height ?? 0);
+        public double height_mm
+        {
+            get => ToMM(mepCurve?.Height ?? 0);
+            set { if (mepCurve != null) mepCurve.Height = UnitUtils.ConvertToInternalUnits(value, UnitTypeId.Millimeters); }
+        }
 
         public double outerDiameter_mm => ToMM(element.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER)?.AsDouble() ?? mepCurve?.Diameter ?? 0);
 

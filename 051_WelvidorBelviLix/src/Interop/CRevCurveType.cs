@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevCurveType
+    public partial class CRevCurveType
     {
         public CRevCurveType(MEPCurveType curveType)
         {

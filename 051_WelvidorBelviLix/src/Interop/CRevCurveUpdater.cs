@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevCurveUpdater
+    public partial class CRevCurveUpdater
     {
     }
 }

@@ -12,7 +12,7 @@ using Welvidor.RevitCommonUtils;
 namespace Welvidor.BelviLix
 {
     /// <summary>The add-in's element: the common element (ids, category, parameters, part class) with its connectors and kinds.</summary>
-    public class CRevElement : ElementBase
+    public partial class CRevElement : ElementBase
     {
         public CRevElement(Element element) : base(element)
         {

@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public static class CRevGeomUtils
+    public static partial class CRevGeomUtils
     {
         private const double RevitTolerance = 1e-9;
 

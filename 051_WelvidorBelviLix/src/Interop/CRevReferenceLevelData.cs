@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix
     /// The routing tool's reference level and justifications, kept between runs of the tool in the
     /// session: the last reference level (-1 before any) is offered again while it exists.
     /// </summary>
-    public class CRevReferenceLevelData
+    public partial class CRevReferenceLevelData
     {
         public static long m_referenceLevelId = -1;
         public static HorizontalJustification m_horizontalJustification = HorizontalJustification.Center;

@@ -8,7 +8,7 @@ using Autodesk.Revit.UI.Selection;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevSelection : IDisposable
+    public partial class CRevSelection : IDisposable
     {
         public CRevSelection(UIDocument uiDocument)
         {

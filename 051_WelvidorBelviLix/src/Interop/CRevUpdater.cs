@@ -7,7 +7,7 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.BelviLix
 {
-    public class CRevUpdater : IUpdater
+    public partial class CRevUpdater : IUpdater
     {
         public enum CRevChangeTypeFlag
         {

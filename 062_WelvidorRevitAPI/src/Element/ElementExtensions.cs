@@ -8,7 +8,7 @@ namespace Welvidor.RevitAPI.Element
   /// <summary>
   /// Element functions.
   /// </summary>
-  public static class ElementExtensions
+  public static partial class ElementExtensions
   {
     /// <summary>
     /// The element's category as a built-in category number, or INVALID when it has none.

@@ -10,7 +10,7 @@ namespace Welvidor.RevitAPI.Element
   /// <summary>
   /// Element iteration functions.
   /// </summary>
-  public static class ElementIter
+  public static partial class ElementIter
   {
     /// <summary>
     /// The views of the category whose type is one of the given types; templates only when asked for.

@@ -17,5 +17,6 @@ namespace Autodesk.Revit.Creation
     public class FamilyItemFactory : ItemFactoryBase
     {
         internal FamilyItemFactory(Autodesk.Revit.DB.Document document) : base(document) { }
+        public Autodesk.Revit.DB.Form NewExtrusionForm(bool isSolid, Autodesk.Revit.DB.ReferenceArray profile, Autodesk.Revit.DB.XYZ direction) => document.AddElement(new Autodesk.Revit.DB.Form());
     }
 }

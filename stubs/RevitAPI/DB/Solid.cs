@@ -30,7 +30,7 @@ namespace Autodesk.Revit.DB
             faces.Clear();
             if (box == null || volume <= 0) return this;
             XYZ min = box.Min, max = box.Max, d = max - min;
-            void Add(XYZ origin, XYZ x, XYZ y, double area) => faces.Add(new PlanarFace { origin = origin, xDir = x, yDir = y, Area = area });
+            void Add(XYZ origin, XYZ x, XYZ y, double area) => faces.Add(new PlanarFace { origin = origin, xDir = x, yDir = y, Area = area, uLength = x.DotProduct((origin == min ? max : min) - origin), vLength = y.DotProduct((origin == min ? max : min) - origin) });
             Add(min, XYZ.BasisY, XYZ.BasisX, d.X * d.Y); Add(max, XYZ.BasisX.Negate(), XYZ.BasisY, d.X * d.Y);
             Add(min, XYZ.BasisX, XYZ.BasisZ, d.X * d.Z); Add(max, XYZ.BasisZ, XYZ.BasisX.Negate(), d.X * d.Z);
             Add(min, XYZ.BasisZ, XYZ.BasisY, d.Y * d.Z); Add(max, XYZ.BasisY.Negate(), XYZ.BasisZ, d.Y * d.Z);

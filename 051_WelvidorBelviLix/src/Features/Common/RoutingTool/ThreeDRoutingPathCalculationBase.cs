@@ -861,11 +861,11 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 // minSpace contributes here.
                 if (NewMEPCurveDataStruct.selectedJunctionType == PreferredJunctionType.Tee)
                 {
-                    result = NewMEPCurveDataStruct.selectedCurveType.maxTeeSpace(currentRevCurve, inputDimension, out globalOffset, out minSpace);
+                    result = NewMEPCurveDataStruct.selectedCurveType.maxTeeSpace(currentRevCurve, inputDimension, ref globalOffset, ref minSpace);
                 }
                 else
                 {
-                    result = NewMEPCurveDataStruct.selectedCurveType.maxTapSpace(currentRevCurve, inputDimension, out globalOffset, out minSpace);
+                    result = NewMEPCurveDataStruct.selectedCurveType.maxTapSpace(currentRevCurve, inputDimension, ref globalOffset, ref minSpace);
                 }
                 double maxSpaceOfBranch = minSpace;
                 maxSpaceOfBranch *= 1000;

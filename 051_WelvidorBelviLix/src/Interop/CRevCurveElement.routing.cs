@@ -1,0 +1,91 @@
+// BelviLix element and calculation layer (Welvidor.BelviLix): the junctions, insulation and status of a curve, for the routing tool.
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Welvidor.RevitCommonUtils;
+
+namespace Welvidor.BelviLix
+{
+    public partial class CRevCurveElement
+    {
+        // The shared parameters of the object status and its description, as the status description updater reads them.
+        private const CSharedParamId ObjectStatusCode = (CSharedParamId)2516;
+        private const CSharedParamId ObjectStatusDescription = (CSharedParamId)2627;
+
+        /// <summary>The object status code of the curve; empty when it has none.</summary>
+        public string objectStatus => Value(ObjectStatusCode);
+
+        /// <summary>The description of the curve's object status; empty when it has none.</summary>
+        public string objectStatusDescription => Value(ObjectStatusDescription);
+
+        /// <summary>The curve's duct or pipe insulation; null when it has none.</summary>
+        public InsulationLiningBase insulationInstance
+            => InsulationLiningBase.GetInsulationIds(element.Document, element.Id).Select(id => element.Document.GetElement(id)).OfType<InsulationLiningBase>()
+                .FirstOrDefault(i => i is DuctInsulation || i is PipeInsulation);
+
+        /// <summary>
+        /// Insulates the curve with the insulation type of the name at the thickness (internal units), the insulation taking the
+        /// object status and its description; false when the curve can't be insulated.
+        /// </summary>
+        public bool insulate(string insulationTypeName, double thickness, string status, string statusDescription)
+        {
+            if (!CRevUtil.insulate(element, thickness, insulationTypeName)) return false;
+            var insulation = insulationInstance;
+            if (insulation != null)
+            {
+                var parameters = new CElementParameters(insulation);
+                if (!string.IsNullOrEmpty(status)) parameters.setValue(ObjectStatusCode, status);
+                if (!string.IsNullOrEmpty(statusDescription)) parameters.setValue(ObjectStatusDescription, statusDescription);
+            }
+            return true;
+        }
+
+        /// <summary>A new curve of the type between two points, on the level nearest below them, in the type's first system type.</summary>
+        public static CRevCurveElement createNewCurve(Element curveType, XYZ start, XYZ end)
+        {
+            var systemClass = curveType is DuctType ? typeof(MechanicalSystemType) : curveType is PipeType ? typeof(PipingSystemType) : null;
+            var systemTypeId = systemClass == null ? ElementId.InvalidElementId
+                : new FilteredElementCollector(curveType.Document).OfClass(systemClass).FirstElementId() ?? ElementId.InvalidElementId;
+            return createNewCurve(curveType, null, systemTypeId, start, end);
+        }
+
+        /// <summary>
+        /// Joins the branch onto this curve with a tee: this curve is broken where the branch's open end nearest to it meets
+        /// its line, and the tee joins the two pieces and the branch. Null when no tee could be placed.
+        /// </summary>
+        public CRevProductElement createTeeBranch(CRevCurveElement branch)
+        {
+            var end = branch.endConnectors.Where(c => !c.isConnected).OrderBy(c => projectOf(c.origin)?.DistanceTo(c.origin) ?? double.MaxValue).FirstOrDefault();
+            var at = end == null ? null : projectOf(end.origin);
+            if (at == null) return null;
+            var pieces = split(at);
+            return pieces.Count < 2 ? null : branch.connectWithLateralTee(pieces[0], pieces[1]);
+        }
+
+        /// <summary>As createTeeBranch, for a branch that meets this curve at an angle: the routing preferences give the tee.</summary>
+        public CRevProductElement createLateralTeeBranch(CRevCurveElement branch) => createTeeBranch(branch);
+
+        /// <summary>Joins the branch onto this curve's side with a tap, then turns the branch about its axis to stand as the tap's end does.</summary>
+        public CRevProductElement connectWithTapAndRotate(CRevCurveElement branch)
+        {
+            var tap = connectWithTap(branch);
+            var joint = tap?.endConnectors.FirstOrDefault(c => c.neighbour()?.ownerId64 == branch.element.Id.Value);
+            if (joint != null) branch.rotateNormal(joint);
+            return tap;
+        }
+
+        /// <summary>Writes the object status code and its description.</summary>
+        public void setObjectStatus(string status, string statusDescription)
+        {
+            Parameters.setValue(ObjectStatusCode, status);
+            Parameters.setValue(ObjectStatusDescription, statusDescription ?? string.Empty);
+        }
+
+        private string Value(CSharedParamId id)
+        {
+            string value = string.Empty;
+            return Parameters.tryGetValue(id, ref value) ? value ?? string.Empty : string.Empty;
+        }
+    }
+}
