@@ -32,8 +32,8 @@ namespace Welvidor.BelviLix
              : curveType?.Category != null ? (BuiltInCategory)curveType.Category.Id.Value
              : BuiltInCategory.INVALID;
 
-        /// <summary>The length a 90° elbow of the size takes from the corner along each run: its centre radius, one main size.</summary>
-        public double maxElbowSpace(DimensionData size) => mainSize(size);
+        /// <summary>The length, in metres, a 90° elbow of the size (mm) takes from the corner along each run: its centre radius, one main size.</summary>
+        public double maxElbowSpace(DimensionData size) => mainSize(size) / 1000;
 
         /// <summary>The length a tee of the size takes from the branch axis along the main run: one main size.</summary>
         public double maxTeeSpace(DimensionData size) => mainSize(size);
