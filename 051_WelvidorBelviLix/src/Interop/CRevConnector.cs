@@ -56,7 +56,8 @@ namespace Welvidor.BelviLix
             }
         }
 
-        public DimensionData Dimensions => size;
+        /// <summary>The connector's size in millimetres, as the routing tool compares it with the size chosen for the next curve.</summary>
+        public DimensionData Dimensions => size.Converted(UnitTypeId.Feet, UnitTypeId.Millimeters);
 
         public bool isRound() => connector.Shape == ConnectorProfileType.Round;
 
