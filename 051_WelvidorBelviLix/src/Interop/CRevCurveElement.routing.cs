@@ -50,31 +50,6 @@ namespace Welvidor.BelviLix
             return createNewCurve(curveType, null, systemTypeId, start, end);
         }
 
-        /// <summary>
-        /// Joins the branch onto this curve with a tee: this curve is broken where the branch's open end nearest to it meets
-        /// its line, and the tee joins the two pieces and the branch. Null when no tee could be placed.
-        /// </summary>
-        public CRevProductElement createTeeBranch(CRevCurveElement branch)
-        {
-            var end = branch.endConnectors.Where(c => !c.isConnected).OrderBy(c => projectOf(c.origin)?.DistanceTo(c.origin) ?? double.MaxValue).FirstOrDefault();
-            var at = end == null ? null : projectOf(end.origin);
-            if (at == null) return null;
-            var pieces = split(at);
-            return pieces.Count < 2 ? null : branch.connectWithLateralTee(pieces[0], pieces[1]);
-        }
-
-        /// <summary>As createTeeBranch, for a branch that meets this curve at an angle: the routing preferences give the tee.</summary>
-        public CRevProductElement createLateralTeeBranch(CRevCurveElement branch) => createTeeBranch(branch);
-
-        /// <summary>Joins the branch onto this curve's side with a tap, then turns the branch about its axis to stand as the tap's end does.</summary>
-        public CRevProductElement connectWithTapAndRotate(CRevCurveElement branch)
-        {
-            var tap = connectWithTap(branch);
-            var joint = tap?.endConnectors.FirstOrDefault(c => c.neighbour()?.ownerId64 == branch.element.Id.Value);
-            if (joint != null) branch.rotateNormal(joint);
-            return tap;
-        }
-
         /// <summary>Writes the object status code and its description.</summary>
         public void setObjectStatus(string status, string statusDescription)
         {

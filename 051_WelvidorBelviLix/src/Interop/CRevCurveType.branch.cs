@@ -7,24 +7,26 @@ namespace Welvidor.BelviLix
     public partial class CRevCurveType
     {
         /// <summary>
-        /// The length a tap for the branch size takes along the main curve (mainSpace) and along the branch (branchSpace).
-        /// Throws when the type has no junction fitting or the main curve is too short for the tap.
+        /// The length a tap for the branch size takes along the main curve (mainSpace, in the branch size's unit) and along the
+        /// branch (branchSpace, in metres, as the routing tool reads it). Throws when the type has no junction fitting or the main
+        /// curve is too short for the tap; else true.
         /// </summary>
-        public void maxTapSpace(CRevCurveElement main, DimensionData branchSize, ref double mainSpace, ref double branchSpace)
+        public bool maxTapSpace(CRevCurveElement main, DimensionData branchSize, ref double mainSpace, ref double branchSpace)
             => junctionSpace(main, maxTapSpace(branchSize), maxTapSpace(main.size), ref mainSpace, ref branchSpace);
 
         /// <summary>The length a tee for the branch size takes along the main curve (mainSpace) and along the branch (branchSpace).</summary>
-        public void maxTeeSpace(CRevCurveElement main, DimensionData branchSize, ref double mainSpace, ref double branchSpace)
+        public bool maxTeeSpace(CRevCurveElement main, DimensionData branchSize, ref double mainSpace, ref double branchSpace)
             => junctionSpace(main, maxTeeSpace(branchSize), maxTeeSpace(main.size), ref mainSpace, ref branchSpace);
 
-        private void junctionSpace(CRevCurveElement main, double alongMain, double alongBranch, ref double mainSpace, ref double branchSpace)
+        private bool junctionSpace(CRevCurveElement main, double alongMain, double alongBranch, ref double mainSpace, ref double branchSpace)
         {
             if (activeFittingType(RoutingPreferenceRuleGroupType.Junctions, null) == null)
                 throw new ERevFittingNotAvailableException("No junction fitting in the routing preferences of " + typeName);
             if (main.length < 2.0 * alongMain)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The main curve is shorter than the junction fitting needs.");
             mainSpace = alongMain;
-            branchSpace = alongBranch;
+            branchSpace = UnitUtils.ConvertFromInternalUnits(alongBranch, UnitTypeId.Meters);
+            return true;
         }
     }
 }

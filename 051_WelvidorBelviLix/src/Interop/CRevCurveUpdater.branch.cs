@@ -17,7 +17,7 @@ namespace Welvidor.BelviLix
         public bool applyCurveData { get; }
 
         /// <summary>Registers the updater for the document, triggered by every curve of the category added.</summary>
-        public void registerUpdater(Document document)
+        public override void registerUpdater(Document document)
         {
             if (UpdaterRegistry.IsUpdaterRegistered(GetUpdaterId())) return;
             UpdaterRegistry.RegisterUpdater(this, document);

@@ -7,21 +7,10 @@ using Welvidor.RevitCommonUtils;
 
 namespace Welvidor.BelviLix
 {
-    public partial class CRevCurveUpdater : CRevUpdater
+    public partial class CRevCurveUpdater
     {
         // Insulation thickness new curves get, 25 mm, as the routing path calculation insulates with.
         private const double InsulationThickness = 0.08202099737532809;
-
-        private readonly BuiltInCategory category;
-        private readonly bool applyValues;
-
-        /// <param name="category">The category of the curves it watches.</param>
-        /// <param name="applyValues">Whether the curves added get the values set on the updater; else they are only noted.</param>
-        public CRevCurveUpdater(BuiltInCategory category, UpdaterId id, bool applyValues) : base(id)
-        {
-            this.category = category;
-            this.applyValues = applyValues;
-        }
 
         public string insulationSerie { get; set; } = string.Empty;
 
@@ -49,14 +38,6 @@ namespace Welvidor.BelviLix
         /// <summary>The system's classification values (parameter name, value) new curves take.</summary>
         public Dictionary<string, string> classificationValues { get; } = new Dictionary<string, string>();
 
-        /// <summary>Registers the updater for the document with a trigger on curves of its category being added.</summary>
-        public override void registerUpdater(Document document)
-        {
-            bool registered = UpdaterRegistry.IsUpdaterRegistered(GetUpdaterId(), document);
-            base.registerUpdater(document);
-            if (!registered) addTrigger(new ElementCategoryFilter(category), CRevChangeTypeFlag.CRevChangeTypeAdded);
-        }
-
         /// <summary>Takes the classification values of the electrical system chosen in the dialog; the code "-" stands for none.</summary>
         public void getElecSystemClassificationValues(Document document, CRevElectricalCurveDialogData data)
         {
@@ -70,12 +51,12 @@ namespace Welvidor.BelviLix
         public override void Execute(UpdaterData data)
         {
             base.Execute(data);
-            if (!applyValues) return;
+            if (!applyCurveData) return;
             var document = data.GetDocument();
             foreach (var id in data.GetAddedElementIds())
             {
                 var element = document.GetElement(id);
-                if (element is MEPCurve && element.Category?.Id.Value == (long)category)
+                if (element is MEPCurve && element.Category?.Id.Value == (long)m_category)
                     Apply(element);
             }
         }
