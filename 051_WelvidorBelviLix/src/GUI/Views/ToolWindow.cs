@@ -15,8 +15,13 @@ namespace Welvidor.BelviLix.GUI.Views
             WindowStyle = WindowStyle.ToolWindow;
             SizeToContent = SizeToContent.WidthAndHeight;
             ShowInTaskbar = false;
-            Content = new System.Windows.Controls.ContentPresenter();
-            ((System.Windows.Controls.ContentPresenter)Content).SetBinding(System.Windows.Controls.ContentPresenter.ContentProperty, new System.Windows.Data.Binding());
+            var presenter = new System.Windows.Controls.ContentPresenter();
+            presenter.SetBinding(System.Windows.Controls.ContentPresenter.ContentProperty, new System.Windows.Data.Binding());
+            Content = presenter;
+            // A tool bar is laid out by the template its view model names.
+            Resources[RoutingToolBarView.TemplateName] = RoutingToolBarView.Template;
+            DataContextChanged += (s, e) =>
+                presenter.ContentTemplate = (e.NewValue as Welvidor.BelviLix.ViewModels.CRevToolBarVM)?.TemplateName is string name ? TryFindResource(name) as DataTemplate : null;
         }
 
         /// <summary>

@@ -35,11 +35,11 @@ namespace Welvidor.BelviLix.Interop.Calculation
 
         /// <summary>
         /// The network the start elements belong to: all elements joined to them through connectors of the domain or, for a
-        /// branch, those joined up to the next split. False when no start element belongs to the document.
+        /// branch, those joined up to the next split. False when no start element is left (with thisDocumentOnly, none of the active document).
         /// </summary>
         public bool tryGetNetwork(ref CRevNetworkNew network, List<Element> startElements)
         {
-            var starts = startElements.Where(e => e != null && e.IsValidObject && e.Document == uiDocument.Document).ToList();
+            var starts = startElements.Where(e => e != null && e.IsValidObject && (!thisDocumentOnly || e.Document == uiDocument.Document)).ToList();
             if (starts.Count == 0)
                 return false;
 
