@@ -80,8 +80,8 @@ namespace Welvidor.BelviLix
         public CRevConnectorSet endNeighbours => new CRevConnectorSet(endConnectors.Select(c => c.neighbour()).Where(n => n != null));
 
         /// <summary>The elements joined to this one, without the one whose id is given.</summary>
-        public List<CRevElement> neighbourElements(long excludedId)
-            => endNeighbours.Where(n => n.ownerId64 != excludedId).GroupBy(n => n.ownerId64).Select(g => new CRevElement(g.First().owner)).ToList();
+        public List<Element> neighbourElements(long excludedId)
+            => endNeighbours.Where(n => n.ownerId64 != excludedId).GroupBy(n => n.ownerId64).Select(g => g.First().owner).ToList();
 
         public bool isCurve() => element is MEPCurve;
 
