@@ -19,11 +19,6 @@ namespace Welvidor.BelviLix
         /// <summary>The description of the curve's object status; empty when it has none.</summary>
         public string objectStatusDescription => Value(ObjectStatusDescription);
 
-        /// <summary>The curve's duct or pipe insulation; null when it has none.</summary>
-        public InsulationLiningBase insulationInstance
-            => InsulationLiningBase.GetInsulationIds(element.Document, element.Id).Select(id => element.Document.GetElement(id)).OfType<InsulationLiningBase>()
-                .FirstOrDefault(i => i is DuctInsulation || i is PipeInsulation);
-
         /// <summary>
         /// Insulates the curve with the insulation type of the name at the thickness (internal units), the insulation taking the
         /// object status and its description; false when the curve can't be insulated.
