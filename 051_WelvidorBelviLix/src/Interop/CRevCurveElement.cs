@@ -103,7 +103,8 @@ namespace Welvidor.BelviLix
 
         public double length_mm => ToMM(length);
 
-        public DimensionData dimensions => size;
+        /// <summary>The curve's size in millimetres, as the routing and branch tools read it (size keeps internal units).</summary>
+        public DimensionData dimensions => size.Converted(UnitTypeId.Feet, UnitTypeId.Millimeters);
 
         public double diameter_mm
         {

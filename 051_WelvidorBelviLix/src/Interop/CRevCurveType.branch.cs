@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix
     public partial class CRevCurveType
     {
         /// <summary>
-        /// The length a tap for the branch size takes along the main curve (mainSpace, in the branch size's unit) and along the
+        /// The length a tap for the branch size (mm) takes along the main curve (mainSpace, internal units) and along the
         /// branch (branchSpace, in metres, as the routing tool reads it). Throws when the type has no junction fitting or the main
         /// curve is too short for the tap; else true.
         /// </summary>
@@ -22,6 +22,7 @@ namespace Welvidor.BelviLix
         {
             if (activeFittingType(RoutingPreferenceRuleGroupType.Junctions, null) == null)
                 throw new ERevFittingNotAvailableException("No junction fitting in the routing preferences of " + typeName);
+            alongMain = UnitUtils.ConvertToInternalUnits(alongMain, UnitTypeId.Millimeters);
             if (main.length < 2.0 * alongMain)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The main curve is shorter than the junction fitting needs.");
             mainSpace = alongMain;

@@ -41,8 +41,8 @@ namespace Welvidor.BelviLix
         /// <summary>The length a tap of the size takes along the main run: half a size.</summary>
         public double maxTapSpace(DimensionData size) => mainSize(size) / 2;
 
-        /// <summary>The length of a reducer between two sizes, narrowing at 15° on each side.</summary>
-        public double maxReducerSpace(DimensionData from, DimensionData to) => Math.Abs(mainSize(from) - mainSize(to)) / (2 * Math.Tan(Math.PI / 12));
+        /// <summary>The length, in metres, of a reducer between two sizes (mm), narrowing at 15° on each side.</summary>
+        public double maxReducerSpace(DimensionData from, DimensionData to) => Math.Abs(mainSize(from) - mainSize(to)) / (2 * Math.Tan(Math.PI / 12)) / 1000;
 
         public double maxReducerSpace(DimensionData from, CRevCurveElement curve) => maxReducerSpace(from, curve.dimensions);
 

@@ -51,12 +51,6 @@ namespace Welvidor.BelviLix
 
         public CRevReferenceLevelData ReferenceLevelData { get; }
 
-        public CRevToolBarButtonVM HelpButton
-        {
-            get { return PropertyValue(() => HelpButton); }
-            set { SetPropertyValue(() => HelpButton, value); }
-        }
-
         /// <summary>The levels of the document, lowest first, and their names for the level list.</summary>
         public List<Level> Levels { get; }
 

@@ -89,13 +89,13 @@ namespace Welvidor.BelviLix.Interop.Calculation
         /// <summary>The inner diameter (m) of a curve, or for a rectangular one the hydraulic diameter.</summary>
         protected static double hydraulicDiameter(CRevCurveElement curve)
         {
-            var d = curve.dimensions;
+            var d = curve.size;
             return curve.isRound() ? ToMeters(d.Diameter) : 2 * ToMeters(d.Width) * ToMeters(d.Height) / Math.Max(1e-9, ToMeters(d.Width) + ToMeters(d.Height));
         }
 
         protected static double crossSection(CRevCurveElement curve)
         {
-            var d = curve.dimensions;
+            var d = curve.size;
             return curve.isRound() ? Math.PI * Math.Pow(ToMeters(d.Diameter), 2) / 4 : ToMeters(d.Width) * ToMeters(d.Height);
         }
 
