@@ -292,6 +292,9 @@ namespace Welvidor.RevitCommonUtils
         CITECTCODE,
         LOCATION_FACILITY,
         SpaceCads_Attribute,
-        SpaceCads_MEP_systemcode
+        SpaceCads_MEP_systemcode,
+        MCCableLength,
+        MCSupplyCableLength,
+        MCLongestBranchLength
     }
 }

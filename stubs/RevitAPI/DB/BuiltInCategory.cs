@@ -120,6 +120,7 @@ namespace Autodesk.Revit.DB
         OST_Materials = -2099000,
         OST_Dimensions = -2092727,
         INVALID = -1,
-        OST_TitleBlocks = -2000280
+        OST_TitleBlocks = -2000280,
+        OST_ReferenceLines = -2000082
     }
 }
