@@ -108,7 +108,7 @@ namespace Welvidor.WPFAPI.ViewModels
             PreviousValue = this.value;
             this.value = value;
             text = Convert.ToString(value, CultureInfo.CurrentCulture);
-            error = null;
+            error = validatesValues ? Validate(value) : null;
             OnPropertyChanged(nameof(Value));
             OnPropertyChanged(nameof(Text));
             OnPropertyChanged(nameof(IsValid));
