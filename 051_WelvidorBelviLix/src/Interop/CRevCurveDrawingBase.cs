@@ -98,10 +98,11 @@ namespace Welvidor.BelviLix
             return t is Autodesk.Revit.DB.Mechanical.FlexDuctType || t is Autodesk.Revit.DB.Plumbing.FlexPipeType;
         }
 
+        /// <summary>Ducts are drawn in a mechanical system type, pipes in a piping one; cable trays and conduits in none.</summary>
         private static bool SystemFits(MEPSystemType systemType, BuiltInCategory category)
-            => category == BuiltInCategory.OST_DuctCurves || category == BuiltInCategory.OST_FlexDuctCurves
-                ? systemType is Autodesk.Revit.DB.Mechanical.MechanicalSystemType
-                : systemType is Autodesk.Revit.DB.Plumbing.PipingSystemType;
+            => category == BuiltInCategory.OST_DuctCurves || category == BuiltInCategory.OST_FlexDuctCurves ? systemType is Autodesk.Revit.DB.Mechanical.MechanicalSystemType
+             : category == BuiltInCategory.OST_PipeCurves || category == BuiltInCategory.OST_FlexPipeCurves ? systemType is Autodesk.Revit.DB.Plumbing.PipingSystemType
+             : false;
 
         private static DimensionData SizeMM(CRevCurveElement curve)
             => curve.isRound() ? new DimensionData(curve.diameter_mm) : new DimensionData(curve.width_mm, curve.height_mm) { Shape = curve.Shape };
