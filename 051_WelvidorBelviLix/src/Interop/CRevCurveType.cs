@@ -32,8 +32,8 @@ namespace Welvidor.BelviLix
              : curveType?.Category != null ? (BuiltInCategory)curveType.Category.Id.Value
              : BuiltInCategory.INVALID;
 
-        /// <summary>The length a 90° elbow of the size takes from the corner along each run: its centre radius, one main size.</summary>
-        public double maxElbowSpace(DimensionData size) => mainSize(size);
+        /// <summary>The length, in metres, a 90° elbow of the size (mm) takes from the corner along each run: its centre radius, one main size.</summary>
+        public double maxElbowSpace(DimensionData size) => mainSize(size) / 1000;
 
         /// <summary>The length a tee of the size takes from the branch axis along the main run: one main size.</summary>
         public double maxTeeSpace(DimensionData size) => mainSize(size);
@@ -41,8 +41,8 @@ namespace Welvidor.BelviLix
         /// <summary>The length a tap of the size takes along the main run: half a size.</summary>
         public double maxTapSpace(DimensionData size) => mainSize(size) / 2;
 
-        /// <summary>The length of a reducer between two sizes, narrowing at 15° on each side.</summary>
-        public double maxReducerSpace(DimensionData from, DimensionData to) => Math.Abs(mainSize(from) - mainSize(to)) / (2 * Math.Tan(Math.PI / 12));
+        /// <summary>The length, in metres, of a reducer between two sizes (mm), narrowing at 15° on each side.</summary>
+        public double maxReducerSpace(DimensionData from, DimensionData to) => Math.Abs(mainSize(from) - mainSize(to)) / (2 * Math.Tan(Math.PI / 12)) / 1000;
 
         public double maxReducerSpace(DimensionData from, CRevCurveElement curve) => maxReducerSpace(from, curve.dimensions);
 
