@@ -4,8 +4,10 @@
 // Document, runs the command's Execute and prints the Result, the message and what changed.
 // Given an .addin manifest instead of an assembly, it starts only the applications the manifest
 // names, as Revit does; a command is looked for in the add-in's assembly, then in those loaded.
+// A modal message box is answered with its first button (OK, or Yes), as no one sits at the screen;
+// a WPF dialog is answered from --dialog (ok or cancel, one a dialog, in order), as picks are.
 //
-//   mono RevitHost.exe <add-in assembly or .addin> [--command <full class name>] [--model <model file>] [--pick <ids>]
+//   mono RevitHost.exe <add-in assembly or .addin> [--command <full class name>] [--model <model file>] [--pick <ids>] [--dialog ok,cancel,...]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,12 +29,13 @@ namespace RevitHost
                 Console.Error.WriteLine("usage: RevitHost.exe <add-in assembly> [--command <full class name>] [--model <model file>] [--pick <id,id,...>]");
                 return 2;
             }
-            string addin = Path.GetFullPath(args[0]), command = null, model = null, picks = null;
+            string addin = Path.GetFullPath(args[0]), command = null, model = null, picks = null, dialogs = null;
             for (int i = 1; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--command") command = args[i + 1];
                 else if (args[i] == "--model") model = args[i + 1];
                 else if (args[i] == "--pick") picks = args[i + 1];
+                else if (args[i] == "--dialog") dialogs = args[i + 1];
                 else { Console.Error.WriteLine("unknown option " + args[i]); return 2; }
             }
             AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
@@ -79,6 +82,7 @@ namespace RevitHost
                 if (picks != null)
                     foreach (var id in picks.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
                         Autodesk.Revit.UI.Selection.Selection.Picks.Enqueue(new ElementId(long.Parse(id)));
+                AnswerDialogs(dialogs);
                 var data = new ExternalCommandData(uiApplication);
                 var cmd = (IExternalCommand)Activator.CreateInstance(type);
                 string message = "";
@@ -109,6 +113,26 @@ namespace RevitHost
             uiApplication.RaiseApplicationClosing();
             foreach (var app in started) Run(() => app.OnShutdown(controlled));
             return exit;
+        }
+
+        /// <summary>Message boxes get their first button; WPF dialogs the answers given, through the
+        /// answer queue of the WPF stand-in's Window (Mono has no WPF: the stand-in is the one loaded).</summary>
+        private static void AnswerDialogs(string dialogs)
+        {
+            System.Windows.Forms.Application.Idle += (s, e) =>
+            {
+                foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).ToList())
+                {
+                    var text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
+                    Console.WriteLine("message box: " + box.Text + ": " + text);
+                    var first = box.Controls.OfType<System.Windows.Forms.Button>().OrderBy(b => b.TabIndex).FirstOrDefault();
+                    if (first != null) first.PerformClick(); else box.Close();
+                }
+            };
+            if (dialogs == null) return;
+            var answers = Type.GetType("System.Windows.Window, PresentationFramework")?.GetField("Answers")?.GetValue(null) as Queue<bool?>;
+            foreach (var answer in dialogs.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                answers?.Enqueue(answer.Trim().Equals("ok", StringComparison.OrdinalIgnoreCase));
         }
 
         private static Result Run(Func<Result> call)

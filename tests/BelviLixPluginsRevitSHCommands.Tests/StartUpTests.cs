@@ -1,10 +1,9 @@
 using System;
-using System.IO;
+using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI;
 using BelviLix.Plugins.Revit.SH.Commands;
 using BrabeRex;
-using Microsoft.Win32;
 using Xunit;
 
 namespace BelviLixPluginsRevitSHCommands.Tests
@@ -21,51 +20,24 @@ namespace BelviLixPluginsRevitSHCommands.Tests
         [Fact]
         public void TheSupportHangerTabIsBuiltOnlyWhenTheUserPreferencesAllowIt()
         {
-            // Mono keeps the registry in files; the keys are the ones the installer writes.
-            string root = Path.Combine(Path.GetTempPath(), "SHPanelTest" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(root, "machine"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
-            string refPath = Path.GetFileName(root), data = Path.Combine(root, "Data") + "/";
-            using (RegistryKey sh = Registry.LocalMachine.CreateSubKey(@"Software\Welvidor Oy\SHREV\R2020"))
+            using (var revit = new Revit(31))
             {
-                sh.SetValue("MCLanguageRefRegPath", refPath);
-                sh.SetValue("ContentsFolder", data + "Products/");
-                sh.SetValue("TemplatesFolder", data + "Templates/");
-                sh.SetValue("ConfigurationsFolder", data + "Configurations/");
-                sh.SetValue("Rfa3dFolder", data + "Rfa3d/");
-            }
-            using (RegistryKey machine = Registry.LocalMachine.CreateSubKey(@"Software\Welvidor Oy\BelviLix-RS\" + refPath))
-                machine.SetValue("LocalDataFolder", Path.Combine(root, "Local"));
-            string userKey = @"Software\Welvidor Oy\BelviLix-RS\" + refPath;
-            try
-            {
-                using (RegistryKey user = Registry.CurrentUser.CreateSubKey(userKey))
-                {
-                    user.SetValue("InterfaceLng", "1033");
-                    user.SetValue("userPreferences", 31);
-                }
                 var refused = Revit2020();
                 Assert.Equal(Result.Failed, new SHPanel().OnStartup(refused));
 
-                using (RegistryKey user = Registry.CurrentUser.CreateSubKey(userKey))
-                    user.SetValue("userPreferences", 33);
+                revit.Preferences(33);
                 var started = Revit2020();
-                try
-                {
-                    new SHPanel().OnStartup(started);
-                }
-                catch (TypeLoadException)
-                {
-                    // The buttons' pictures are WPF images, which Mono can't load: the start stops
-                    // there, after the tab and its first panel are made.
-                }
+                Assert.Equal(Result.Succeeded, new SHPanel().OnStartup(started));
+
                 string tab = SHCommonSettings.SHResourceManager.GetString("SHRibbonTabName");
                 Assert.Empty(refused.GetRibbonPanels(tab));
-                Assert.NotEmpty(started.GetRibbonPanels(tab));
-            }
-            finally
-            {
-                Registry.CurrentUser.DeleteSubKeyTree(userKey, false);
+                var panels = started.GetRibbonPanels(tab).ToDictionary(p => p.Name, p => p.GetItems().Select(i => i.Name).ToList());
+                string Panel(string key) => SHCommonSettings.SHResourceManager.GetString(key);
+                Assert.Equal(new[] { Panel("InstallationPanelName"), Panel("EditPanelName"), Panel("CalculationPaneName"), Panel("ExportImportPanelName"), Panel("CommonPanelName") }, panels.Keys);
+                Assert.Equal(15, panels[Panel("InstallationPanelName")].Count);
+                Assert.Equal(new[] { "cmdModifySH", "cmdCopySH", "cmdDeleteSH", "cmdArraySH", "cmdBatchArrangementSH", "cmdRefreshSH", "cmdNumberingSH", "cmdDetailedSH" }, panels[Panel("EditPanelName")]);
+                Assert.Equal(new[] { "cmdBOM", "cmdExportDxf", "cmdExchangeIfc", "cmdExportInstallationPoint" }, panels[Panel("ExportImportPanelName")]);
+                Assert.Equal(new[] { "cmdSHSettings" }, panels[Panel("CommonPanelName")]);
             }
         }
     }

@@ -1,0 +1,7 @@
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.ContentControl, a base of the views.
+namespace System.Windows.Controls
+{
+    public class ContentControl : Control
+    {
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Window, the base of the dialogs.
+// No one sits at the screen: a modal dialog is answered from Answers, filled the way the host runner
+// fills its picks (true for OK, false for Cancel); with no answer left it is closed, as its close box does.
+using System.Collections.Generic;
+using System.Windows.Controls;
+
+namespace System.Windows
+{
+    public class Window : ContentControl
+    {
+        public static readonly Queue<bool?> Answers = new Queue<bool?>();
+
+        public string Title { get; set; }
+        public bool? DialogResult { get; set; }
+        public Window Owner { get; set; }
+        public bool IsVisible { get; private set; }
+
+        public bool? ShowDialog()
+        {
+            DialogResult = Answers.Count > 0 ? Answers.Dequeue() : false;
+            Console.WriteLine("dialog: " + (Title ?? GetType().Name) + ": " + (DialogResult == true ? "OK" : "Cancel"));
+            return DialogResult;
+        }
+
+        public void Show() => IsVisible = true;
+
+        public void Hide() => IsVisible = false;
+
+        public void Close() => IsVisible = false;
+    }
+}
