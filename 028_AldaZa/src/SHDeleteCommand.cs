@@ -49,6 +49,9 @@ namespace AldaZa
                     // Assembly parts are mapped to their owning supports and hangers; reserveIds
                     // is filled with ids that this logic keeps.
                     sh2AssemblyIDs = SHCommonLogic.ReplaceAssemblyPartWithSH(delIds, ref reserveIds);
+                    // the supports go, with their parts, in the command's transaction
+                    foreach (string id in sh2AssemblyIDs)
+                        AlveVia.SHInteractionManager.GetInstance().SHInteraction.deleteSH(id, true);
 
                     var notDeleteSh = new List<string>();
 

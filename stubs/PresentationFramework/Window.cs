@@ -14,11 +14,13 @@ namespace System.Windows
         public bool? DialogResult { get; set; }
         public Window Owner { get; set; }
         public bool IsVisible { get; private set; }
+        public event EventHandler Closed;
 
         public bool? ShowDialog()
         {
             DialogResult = Answers.Count > 0 ? Answers.Dequeue() : false;
             Console.WriteLine("dialog: " + (Title ?? GetType().Name) + ": " + (DialogResult == true ? "OK" : "Cancel"));
+            Closed?.Invoke(this, EventArgs.Empty);
             return DialogResult;
         }
 
@@ -26,6 +28,10 @@ namespace System.Windows
 
         public void Hide() => IsVisible = false;
 
-        public void Close() => IsVisible = false;
+        public void Close()
+        {
+            IsVisible = false;
+            Closed?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

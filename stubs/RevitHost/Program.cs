@@ -117,7 +117,7 @@ namespace RevitHost
 
         /// <summary>Message boxes get their first button; WPF dialogs the answers given, through the
         /// answer queue of the WPF stand-in's Window (Mono has no WPF: the stand-in is the one loaded).</summary>
-        private static void AnswerDialogs(string dialogs)
+        public static void AnswerDialogs(string dialogs)
         {
             System.Windows.Forms.Application.Idle += (s, e) =>
             {

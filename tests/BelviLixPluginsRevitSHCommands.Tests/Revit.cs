@@ -14,14 +14,15 @@ namespace BelviLixPluginsRevitSHCommands.Tests
     internal sealed class Revit : IDisposable
     {
         private readonly string userKey;
-        public readonly string Root = Path.Combine(Path.GetTempPath(), "SHPanelTest" + Guid.NewGuid().ToString("N"));
+        // one machine for the whole run: the start-up keeps the language path it read first
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "SHPanelTest" + Guid.NewGuid().ToString("N"));
 
         public Revit(int userPreferences)
         {
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "machine"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
             string refPath = Path.GetFileName(Root), data = Path.Combine(Root, "Data") + "/";
-            using (RegistryKey sh = Registry.LocalMachine.CreateSubKey(@"Software\Welvidor Oy\SHREV\R2020"))
+            using (RegistryKey sh = Registry.LocalMachine.CreateSubKey(@"Software\Welvidor Oy\SHREV\R2024"))
             {
                 sh.SetValue("MCLanguageRefRegPath", refPath);
                 sh.SetValue("ContentsFolder", data + "Products/");
@@ -31,6 +32,9 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             }
             using (RegistryKey machine = Registry.LocalMachine.CreateSubKey(@"Software\Welvidor Oy\BelviLix-RS\" + refPath))
                 machine.SetValue("LocalDataFolder", Path.Combine(Root, "Local"));
+            // the product library the install dialog opens (no products: the dialog lists none)
+            Directory.CreateDirectory(data + "Products");
+            File.WriteAllText(data + "Products/products.txt", "# no products\n");
             userKey = @"Software\Welvidor Oy\BelviLix-RS\" + refPath;
             Preferences(userPreferences);
         }
@@ -59,6 +63,32 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             try { RevitHost.Program.Main(args.ToArray()); }
             finally { Console.SetOut(console); }
             return output.ToString();
+        }
+
+        /// <summary>
+        /// The runner's steps on a document already open (one a test has put a support in): the
+        /// add-in's start, then the command's Execute with the picks and the dialogs' answers, then
+        /// Revit going idle. Returns the command's result.
+        /// </summary>
+        public Autodesk.Revit.UI.Result Execute(string command, Autodesk.Revit.DB.Document document, string picks = null, string dialogs = null)
+        {
+            const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var uiApplication = new Autodesk.Revit.UI.UIDocument(document).Application;
+            var controlled = (Autodesk.Revit.UI.UIControlledApplication)Activator.CreateInstance(typeof(Autodesk.Revit.UI.UIControlledApplication), hidden, null, new object[] { uiApplication }, null);
+            Xunit.Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, new BelviLix.Plugins.Revit.SH.Commands.SHPanel().OnStartup(controlled));
+            var queue = (System.Collections.Generic.Queue<Autodesk.Revit.DB.ElementId>)typeof(Autodesk.Revit.UI.Selection.Selection)
+                .GetField("Picks", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            queue.Clear();
+            foreach (var id in (picks ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                queue.Enqueue(new Autodesk.Revit.DB.ElementId(long.Parse(id)));
+            RevitHost.Program.AnswerDialogs(dialogs);
+            var data = (Autodesk.Revit.UI.ExternalCommandData)Activator.CreateInstance(typeof(Autodesk.Revit.UI.ExternalCommandData), hidden, null, new object[] { uiApplication }, null);
+            var cmd = (Autodesk.Revit.UI.IExternalCommand)Activator.CreateInstance(typeof(BelviLix.Plugins.Revit.SH.Commands.SHPanel).Assembly.GetType("BelviLix.Plugins.Revit.SH.Commands." + command));
+            string message = "";
+            var result = cmd.Execute(data, ref message, new Autodesk.Revit.DB.ElementSet());
+            if (message != "") Console.WriteLine("Message: " + message);
+            typeof(Autodesk.Revit.UI.UIApplication).GetMethod("RaiseIdling", hidden).Invoke(uiApplication, null);
+            return result;
         }
 
         public void Dispose() => Registry.CurrentUser.DeleteSubKeyTree(userKey, false);

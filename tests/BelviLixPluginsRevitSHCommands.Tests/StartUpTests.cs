@@ -10,10 +10,9 @@ namespace BelviLixPluginsRevitSHCommands.Tests
 {
     public class StartUpTests
     {
-        private static UIControlledApplication Revit2020()
+        private static UIControlledApplication Revit2024()
         {
             var application = (Application)Activator.CreateInstance(typeof(Application), true);
-            typeof(Application).GetProperty("VersionNumber").SetValue(application, "2020");
             return (UIControlledApplication)Activator.CreateInstance(typeof(UIControlledApplication), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { new UIApplication(application) }, null);
         }
 
@@ -22,11 +21,11 @@ namespace BelviLixPluginsRevitSHCommands.Tests
         {
             using (var revit = new Revit(31))
             {
-                var refused = Revit2020();
+                var refused = Revit2024();
                 Assert.Equal(Result.Failed, new SHPanel().OnStartup(refused));
 
                 revit.Preferences(33);
-                var started = Revit2020();
+                var started = Revit2024();
                 Assert.Equal(Result.Succeeded, new SHPanel().OnStartup(started));
 
                 string tab = SHCommonSettings.SHResourceManager.GetString("SHRibbonTabName");

@@ -228,7 +228,8 @@ namespace ZalveZo
             var pipe = m as PipeData;
             if (key == SHConditionKey.SYTEMTYPEKEY) return ((int)m.SystemType).ToString(CultureInfo.InvariantCulture);
             if (key == SHConditionKey.SYTEMSHAPETYPEKEY) return ((int)m.Shape).ToString(CultureInfo.InvariantCulture);
-            if (key == SHConditionKey.SYSTEMDIRTYPEKEY) return ((int)m.DirectionType()).ToString(CultureInfo.InvariantCulture);
+            // as the families code it, which the commands' conditions test: 0 horizontal, 1 vertical (2 is a family's both)
+            if (key == SHConditionKey.SYSTEMDIRTYPEKEY) return m.DirectionType() == MEPSystemDirection.Vertical ? "1" : "0";
             if (key == SHConditionKey.MEPCOUNTKEY) return meps.Count.ToString(CultureInfo.InvariantCulture);
             if (key == SHConditionKey.DNKEY && pipe != null) return pipe.Dn.ToString(CultureInfo.InvariantCulture);
             if (key == SHConditionKey.OuterDiaKey && pipe != null) return pipe.OutDiameter.ToString(CultureInfo.InvariantCulture);
