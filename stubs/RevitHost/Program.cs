@@ -129,8 +129,9 @@ namespace RevitHost
                     if (first != null) first.PerformClick(); else box.Close();
                 }
             };
-            if (dialogs == null) return;
             var answers = Type.GetType("System.Windows.Window, PresentationFramework")?.GetField("Answers")?.GetValue(null) as Queue<bool?>;
+            answers?.Clear();
+            if (dialogs == null) return;
             foreach (var answer in dialogs.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 answers?.Enqueue(answer.Trim().Equals("ok", StringComparison.OrdinalIgnoreCase));
         }

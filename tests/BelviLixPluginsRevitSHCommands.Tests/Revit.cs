@@ -37,6 +37,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             File.WriteAllText(data + "Products/products.txt", "# no products\n");
             userKey = @"Software\Welvidor Oy\BelviLix-RS\" + refPath;
             Preferences(userPreferences);
+            // a new Revit session: the support-hanger libraries start afresh
+            typeof(AlveVia.SHInitilize).GetField("m_isInit", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
         }
 
         public void Preferences(int userPreferences)

@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Xunit;
+
+namespace BelviLixPluginsRevitSHCommands.Tests
+{
+    /// <summary>
+    /// The support-hanger buttons' jobs, run as the host runner runs them: the installs from the runner
+    /// itself on the model file; the edits on the same model once a support stands on its pipe (the
+    /// model file can't hold the support's stored data), through the runner's steps.
+    /// </summary>
+    public class CommandTests
+    {
+        private static int Supports(Document doc) => new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).GetElementCount();
+
+        private static string Printed(Func<Result> run, out Result result)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try { result = run(); }
+            finally { Console.SetOut(console); }
+            return output.ToString();
+        }
+
+        [Fact]
+        public void ARodHangerIsOfferedForThePickedPipeAndNothingIsPlacedWhenItsDialogIsClosed()
+        {
+            using (var revit = new Revit(33))
+            {
+                string output = revit.Run("InstallSingleRodHanger", Support.Model, "10", "cancel");
+                Assert.Contains("dialog: InstallAndModifySH: Cancel", output);
+                Assert.Contains("Result: Succeeded", output);
+                Assert.Contains("Changes: 0", output);
+                // a pick the hanger's conditions refuse (the slab) ends the command before the dialog
+                Assert.DoesNotContain("dialog:", revit.Run("InstallSingleRodHanger", Support.Model, "20", "cancel"));
+            }
+        }
+
+        [Fact]
+        public void ASupportOnTwoPipesOpensTheInstallDialogForBoth()
+        {
+            using (var revit = new Revit(33))
+            {
+                string output = revit.Run("InstallMultilayerHanger", Support.Model, "10,11", "ok");
+                Assert.Contains("dialog: InstallAndModifySH: OK", output);
+                Assert.Contains("Result: Succeeded", output);
+            }
+        }
+
+        [Fact]
+        public void ACopiedSupportStandsOnThePipePickedForIt()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Support.WithAHanger(out Element hanger);
+                Assert.Equal(Result.Succeeded, revit.Execute("CopySH", doc, hanger.Id.Value + ",11"));
+                var copy = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(e => e.Id != hanger.Id);
+                Assert.Equal(hanger.Name, copy.Name);
+                Assert.Equal(2, BrabeRex.SHInstanceDB.GetDB().GetAllSHInDocument(doc.GetHashCode()).Count);
+            }
+        }
+
+        [Fact]
+        public void ADeletedSupportGoesAndItsMessageIsAnswered()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Support.WithAHanger(out Element hanger);
+                string output = Printed(() => revit.Execute("DeleteSH", doc, hanger.Id.Value.ToString()), out Result result);
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Null(doc.GetElement(hanger.Id));
+                Assert.Contains("message box: " + BrabeRex.SHCommonSettings.SHResourceManager.GetString("UI_WaringTitle"), output);
+            }
+        }
+
+        [Fact]
+        public void ARefreshedSupportIsLaidAgainOnItsPipe()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Support.WithAHanger(out Element hanger);
+                var changes = (System.Collections.Generic.IList<string>)typeof(Document).GetProperty("Changes", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(doc);
+                int before = changes.Count;
+                Assert.Equal(Result.Succeeded, revit.Execute("RefreshSH", doc, hanger.Id.Value.ToString()));
+                Assert.Contains(changes.Skip(before), c => c.StartsWith("modified " + hanger.Id) && c.Contains("SHInstanceSchema"));
+            }
+        }
+
+        [Fact]
+        public void NumberingGoesOnToTheSupportsOnceItsDialogIsConfirmed()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Support.WithAHanger(out Element hanger);
+                string output = Printed(() => revit.Execute("NumberingSH", doc, hanger.Id.Value.ToString(), "ok"), out Result result);
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Contains("dialog: SHNumbering: OK", output);
+            }
+        }
+
+        [Fact]
+        public void InstallationPointsAreLookedForInTheRangeChosen()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Support.WithAHanger(out Element hanger);
+                string output = Printed(() => revit.Execute("ExportInstallationPoint", doc, null, "ok"), out Result result);
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Contains("dialog: SHSelector: OK", output);
+            }
+        }
+    }
+}
