@@ -5,6 +5,7 @@ using BelviLix.Plugins.SH.UI.ViewModels;
 using BrabeRex;
 using SytaRa;
 using Xunit;
+using QuanoZo;
 using ZalveZo;
 
 namespace BelviLixPluginsSHUI.Tests
@@ -31,16 +32,22 @@ namespace BelviLixPluginsSHUI.Tests
             return sh;
         }
 
-        [Fact]
-        public void TheBillOfMaterialsDialogShowsThePartsRowsOfItsTemplate()
+        /// <summary>A summary bill of materials: part, specification and count, merged and sorted by part.</summary>
+        private static XMLTemplate Summary()
         {
-            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".bomcfg");
             var template = new XMLTemplate { Name = "Summary", ReportType = XMLTemplate.SummaryType, ManufacturerCode = "M1" };
             template.Headers.Add(new XMLHeader { Name = "Part", Value = "[PartName]", Description = "Part" });
             template.Headers.Add(new XMLHeader { Name = "Spec", Value = "[PartSpec]", Description = "Spec" });
             template.Headers.Add(new XMLHeader { Name = "Qty", Value = "[PartNum]", Description = "Qty" });
             template.MergeAndSorts.Add(new XMLMergeAndSort { Name = "[PartName]", SortOp = 1 });
-            Assert.True(SHBOMConfig.SaveBomTemplates(new List<XMLTemplate> { template }, file));
+            return template;
+        }
+
+        [Fact]
+        public void TheBillOfMaterialsDialogShowsThePartsRowsOfItsTemplate()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".bomcfg");
+            Assert.True(SHBOMConfig.SaveBomTemplates(new List<XMLTemplate> { Summary() }, file));
             var configs = SHBOMConfig.GetCurLangBomConfigList(file);
             File.Delete(file);
             var supports = new Dictionary<string, List<List<SHInstance>>>
@@ -56,6 +63,39 @@ namespace BelviLixPluginsSHUI.Tests
 
             Assert.Equal(new[] { "Part", "Spec", "Qty" }, vm.BOMColumnHeaders.Select(h => h.Name));
             Assert.Equal(new[] { "Channel|C10|1", "Rod|M12|4" }, vm.BomData.Select(r => string.Join("|", vm.BOMColumnHeaders.Select(h => r.RowParas[h.Name].SingleData))));
+        }
+
+        [Fact]
+        public void SettingsConfirmedInTheDialogAreSavedAndReadBackByTheNextOne()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            SHCommonSettings.SHConfigurationsPath = dir;
+            SHCommonSettings.SHTempPath = dir + "Temp/";
+            Directory.CreateDirectory(dir);
+            // one presupplied steel catalogue, the standard in use
+            SHCommonSettings.SHDataProductPath = dir;
+            SHCommonSettings.SteelManuCodeToQSTLName = new Dictionary<string, string> { ["S1"] = "steel" };
+            SHCommonSettings.SteelManuCodeToName = new Dictionary<string, string> { ["S1"] = "Steel standard" };
+            SHCommonSettings.CurrentSteelStandard = "S1";
+            var catalogue = new List<SHSteelFamily> { new SHSteelFamily { FamilyData = new SHSteelFamilyProperty { Code = "H", SourceType = SHSourceType.Presupplied } } };
+            using (var stream = File.Create(SHCommonSettings.SHQSTLFullName("steel")))
+                new System.Runtime.Serialization.DataContractSerializer(catalogue.GetType()).WriteObject(stream, catalogue);
+            SHCommonSettings.LocalManufacturerToCode = new Dictionary<string, string>();
+            // the common check configuration of the steel code, as the installer ships it
+            CodeSettingVM.SaveCheckConfigToXML(SHCheckStandard.Standard_GB50017, new List<XMLCheckConfig> { new XMLCheckConfig_GB50017 { ManufacturerCode = XMLCheckCommon.CommonManufacturerCode } }, null);
+            Assert.True(SHBOMConfig.SaveBomTemplates(new List<XMLTemplate> { Summary() }, SHCommonSettings.SHBomConfigFileName()));
+            Assert.True(SHSettingsLogic.initSHSettingsValues());
+
+            var dialog = new SHSettingsVM();
+            dialog.DistanceToBeam = 850;
+            dialog.SeismicCalculate = !SHCommonSettings.SeismicCalculate;
+            dialog.OkCommandExecute();
+
+            Assert.Equal(850, SHSettingsLogic.ReadSettings(SHCommonSettings.SHConfigFileName()).distToBeam);
+            SHCommonSettings.CaptureDistToBeam = 0;
+            Assert.True(SHSettingsLogic.initSHSettingsValues());
+            Assert.Equal(850, new SHSettingsVM().DistanceToBeam);
+            Directory.Delete(dir, true);
         }
     }
 }
