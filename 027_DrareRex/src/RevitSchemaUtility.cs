@@ -76,7 +76,17 @@ namespace DrareRex
 
         public static SHSymbolProperty getDataInSHFamilySymbol(FamilySymbol symbol)
         {
-            return Read<SHSymbolProperty>(symbol, getSHFamilySymbolSchema());
+            SHSymbolProperty data = Read<SHSymbolProperty>(symbol, getSHFamilySymbolSchema());
+            // The type's values are not stored with the data: they are the type's own length
+            // parameters (setSymbolParameters writes them), read back in millimetres.
+            if (data != null && data.TypeParameters == null)
+            {
+                data.TypeParameters = new System.Collections.Generic.Dictionary<string, double>();
+                foreach (Parameter p in symbol.Parameters)
+                    if (p.StorageType == StorageType.Double && p.Definition != null && !data.TypeParameters.ContainsKey(p.Definition.Name))
+                        data.TypeParameters.Add(p.Definition.Name, ConvertUtility.ConvertMetricValue(p.AsDouble()));
+            }
+            return data;
         }
 
         public static SHFamilyProperty getDataInSHFamily(Family family)

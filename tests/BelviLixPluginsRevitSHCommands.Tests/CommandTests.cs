@@ -78,6 +78,19 @@ namespace BelviLixPluginsRevitSHCommands.Tests
         }
 
         [Fact]
+        public void APickedSupportOpensInTheModifyDialogWithItsData()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Support.WithAHanger(out Element hanger);
+                string output = Printed(() => revit.Execute("ModifySH", doc, hanger.Id.Value.ToString(), "cancel"), out Result result);
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Contains("dialog: InstallAndModifySH: Cancel", output);
+                Assert.NotNull(doc.GetElement(hanger.Id));
+            }
+        }
+
+        [Fact]
         public void ARefreshedSupportIsLaidAgainOnItsPipe()
         {
             using (var revit = new Revit(33))

@@ -43,6 +43,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             SHInteractionManager.GetInstance().SHInteraction = host;
             var sh = new SHInstance();
             sh.FamilyData.Code = "hg1";
+            sh.FamilyData.ID = "HG1";
             sh.SymbolData.Name = "DN100";
             var placement = sh.InstancePlacement;
             placement.Location = new Point3D(1524, 0, 3810);
