@@ -116,14 +116,33 @@ namespace BelviLixPluginsRevitSHCommands.Tests
         }
 
         [Fact]
-        public void InstallationPointsAreLookedForInTheRangeChosen()
+        public void TheBillOfMaterialsOfThePickedSupportsIsShownByTheInstalledTemplate()
         {
             using (var revit = new Revit(33))
             {
                 var doc = Support.WithAHanger(out Element hanger);
-                string output = Printed(() => revit.Execute("ExportInstallationPoint", doc, null, "ok"), out Result result);
+                var template = new SytaRa.XMLTemplate { Name = "Summary", ReportType = SytaRa.XMLTemplate.SummaryType, ManufacturerCode = "M1" };
+                template.Headers.Add(new SytaRa.XMLHeader { Name = "Part", Value = "[PartName]", Description = "Part" });
+                Directory.CreateDirectory(Revit.Root + "/Data/Configurations");
+                Assert.True(SytaRa.SHBOMConfig.SaveBomTemplates(new System.Collections.Generic.List<SytaRa.XMLTemplate> { template }, Revit.Root + "/Data/Configurations/SH.bomcfg"));
+                // the range dialog (picked supports), then the report
+                string output = Printed(() => revit.Execute("BOM", doc, hanger.Id.Value.ToString(), "ok,ok"), out Result result);
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Contains("dialog: ReportPropWnd: OK", output);
+                Assert.Contains("dialog: OutputBOM: OK", output);
+            }
+        }
+
+        [Fact]
+        public void InstallationPointsOfThePickedSupportsGoToTheExportDialog()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Support.WithAHanger(out Element hanger);
+                string output = Printed(() => revit.Execute("ExportInstallationPoint", doc, hanger.Id.Value.ToString(), "ok,ok"), out Result result);
                 Assert.Equal(Result.Succeeded, result);
                 Assert.Contains("dialog: SHSelector: OK", output);
+                Assert.Contains("dialog: ExportInstallationPoints: OK", output);
             }
         }
     }

@@ -44,6 +44,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             var sh = new SHInstance();
             sh.FamilyData.Code = "hg1";
             sh.FamilyData.ID = "HG1";
+            sh.FamilyData.ManufacturerCode = "M1";
+            sh.FamilyData.InstallMode = SHInstallMode.SupportWithHanger;
             sh.SymbolData.Name = "DN100";
             var placement = sh.InstancePlacement;
             placement.Location = new Point3D(1524, 0, 3810);

@@ -1,8 +1,16 @@
 namespace BelviLix.Plugins.SH.UI
 {
-    /// <summary>The kinds of support a report, selection or automatic install sorts by.</summary>
+    /// <summary>
+    /// The kinds of support a report or selection range sorts by: single-system or multi-system,
+    /// each as hangers, supports and riser supports. The range dialogs set them under their names
+    /// (ReportPropVM the first, SHSelectorVM the *Type ones) and the report directors read them
+    /// under theirs: one kind each.
+    /// </summary>
     public enum SystemType
     {
-        SingleSystem, MultiTransition, Hanger, Support, SupportRiser, Single, Multi, SingleHanger, SingleSupport, MultiHanger, MultiSupport, MultiSupportRiser, SingleSupportForRiser, MultiSupportForRiser, SingleHangerType, SingleSupportType, MultiHangerType, MultiSupportType, SingleCrossSupportType, MultiCrossSupportType, SingleCrossRiserType, MultiCrossRiserType
+        SingleSystem, MultiTransition, Hanger, Support, SupportRiser, MultiHanger, MultiSupport, MultiSupportRiser,
+        Single = SingleSystem, Multi = MultiTransition, SingleHanger = Hanger, SingleSupport = Support, SingleSupportForRiser = SupportRiser, MultiSupportForRiser = MultiSupportRiser,
+        SingleSupportType = SingleSystem, MultiSupportType = MultiTransition, SingleHangerType = Hanger, SingleCrossSupportType = Support, SingleCrossRiserType = SupportRiser,
+        MultiHangerType = MultiHanger, MultiCrossSupportType = MultiSupport, MultiCrossRiserType = MultiSupportRiser
     }
 }
