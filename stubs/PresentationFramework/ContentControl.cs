@@ -3,5 +3,6 @@ namespace System.Windows.Controls
 {
     public class ContentControl : Control
     {
+        public object Content { get; set; }
     }
 }
