@@ -296,6 +296,7 @@ namespace Welvidor.RevitCommonUtils
         MCCableLength,
         MCSupplyCableLength,
         MCLongestBranchLength,
+        OprUnbounded,
         /// <summary>A duct's diversity factor: the diversity tool writes it by its number.</summary>
         DiversityFactor = 2451
     }

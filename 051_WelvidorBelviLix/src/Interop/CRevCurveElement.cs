@@ -103,7 +103,8 @@ namespace Welvidor.BelviLix
 
         public double length_mm => ToMM(length);
 
-        public DimensionData dimensions => size;
+        /// <summary>The curve's size in millimetres, as the routing and branch tools read it (size keeps internal units).</summary>
+        public DimensionData dimensions => size.Converted(UnitTypeId.Feet, UnitTypeId.Millimeters);
 
         public double diameter_mm
         {
@@ -111,9 +112,17 @@ namespace Welvidor.BelviLix
             set { if (mepCurve != null) mepCurve.Diameter = UnitUtils.ConvertToInternalUnits(value, UnitTypeId.Millimeters); }
         }
 
-        public double width_mm => ToMM(mepCurve?.Width ?? 0);
+        public double width_mm
+        {
+            get => ToMM(mepCurve?.Width ?? 0);
+            set { if (mepCurve != null) mepCurve.Width = UnitUtils.ConvertToInternalUnits(value, UnitTypeId.Millimeters); }
+        }
 
-        public double height_mm => ToMM(mepCurve?.Height ?? 0);
+        public double height_mm
+        {
+            get => ToMM(mepCurve?.Height ?? 0);
+            set { if (mepCurve != null) mepCurve.Height = UnitUtils.ConvertToInternalUnits(value, UnitTypeId.Millimeters); }
+        }
 
         public double outerDiameter_mm => ToMM(element.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER)?.AsDouble() ?? mepCurve?.Diameter ?? 0);
 
