@@ -15,9 +15,6 @@ namespace System.Windows
 
         public static readonly Queue<Action<Window>> UserActions = new Queue<Action<Window>>();
 
-        /// <summary>The owner's window handle (no native window exists here).</summary>
-        internal IntPtr ownerHandle;
-
         public string Title { get; set; }
         public SizeToContent SizeToContent { get; set; }
         public WindowStartupLocation WindowStartupLocation { get; set; }
