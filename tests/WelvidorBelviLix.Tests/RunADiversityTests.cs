@@ -14,6 +14,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ChosenFactorIsWrittenOnThePickedDucts()
         {
+            RunAModel.Start();
             var document = AddIn.Load("a-diversity.txt");
             RunAModel.Answer(window =>
             {
@@ -34,6 +35,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void CancelledDialogChangesNothing()
         {
+            RunAModel.Start();
             var document = AddIn.Load("a-diversity.txt");
             RunAModel.Answer(window =>
             {

@@ -13,6 +13,23 @@ namespace WelvidorBelviLix.Tests
     /// <summary>What the user answers in runA's jobs: the picks, as the runner's --pick list gives them.</summary>
     internal static class RunAModel
     {
+        /// <summary>
+        /// Starts the add-in as Revit does before its commands run, once in the test run (the start
+        /// test may have done it); the session's tag updater is let go again for the start test.
+        /// Under Mono the start may stop at its later steps (the batch manager's type scan meets WPF
+        /// types Mono lacks); what the commands take from it comes before.
+        /// </summary>
+        public static void Start()
+        {
+            if (Welvidor.BelviLix.BelviLixforRevit.instance != null) return;
+            var controlled = AddIn.Controlled(AddIn.NewApplication());
+            var addIn = new Welvidor.BelviLix.BelviLixforRevit();
+            try { addIn.OnStartup(controlled); }
+            catch (TypeInitializationException) { }
+            catch (FileNotFoundException) { }
+            finally { addIn.OnShutdown(controlled); }
+        }
+
         public static void Picks(params long[] ids)
         {
             var picks = (Queue<ElementId>)typeof(Autodesk.Revit.UI.Selection.Selection).GetField("Picks", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);

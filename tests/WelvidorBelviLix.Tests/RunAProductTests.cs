@@ -17,6 +17,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void CirculationPointInstallsTheSelectedProductWherePlaced()
         {
+            RunAModel.Start();
             var document = AddIn.Load("a-product.txt");
             RunAModel.ConnectDataset(document);
             var uiDocument = new UIDocument(document);
@@ -36,6 +37,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void NothingSelectedInstallsNothing()
         {
+            RunAModel.Start();
             var document = AddIn.Load("a-product.txt");
             RunAModel.ConnectDataset(document);
             RunAModel.Picks();

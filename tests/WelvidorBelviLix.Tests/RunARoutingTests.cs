@@ -16,6 +16,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void EraseBranchRemovesTheBranchAndJoinsTheMainRun()
         {
+            RunAModel.Start();
             var document = AddIn.Load("a-branch.txt");
             RunAModel.Picks(12);
 

@@ -45,6 +45,9 @@ namespace Welvidor.BelviLix
             instance = this;
             WindowHandle = application.MainWindowHandle;
             taskManager = new ExternalTaskManager("BelviLix");
+            // The commands' telemetry names the add-in's and Revit's version and language.
+            var revit = application.ControlledApplication;
+            DataBundle.SetApplicationTelemetryData(GetType().Assembly.GetName().Version.ToString(), revit.Language.ToString(), revit.VersionNumber, revit.Language.ToString());
 
             application.CreateRibbonTab(TabName);
             var factory = new CRevBelviLixRibbonPanelTemplateFactory();
