@@ -10,6 +10,9 @@ namespace WelvidorBelviLix.Tests
     /// <summary>Starts the add-in and runs its commands as the Revit stand-in does.</summary>
     public static class AddIn
     {
+        /// <summary>Revit starts the add-in before any of its commands runs; so do the tests, once.</summary>
+        static AddIn() => RunAModel.Start();
+
         public static Application NewApplication() => (Application)Activator.CreateInstance(typeof(Application), true);
 
         public static UIControlledApplication Controlled(Application application)

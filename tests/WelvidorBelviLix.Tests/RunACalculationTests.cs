@@ -21,7 +21,6 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void DuctSizesFollowTheTerminalFlows()
         {
-            RunAModel.Start();
             var document = AddIn.Load("a-ducts.txt");
             RunAModel.Picks(21);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtDuctWorkSizingNew(), document).result);
@@ -42,7 +41,6 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void PipeBalancingWritesThePressureDropsOfTheSizedPipes()
         {
-            RunAModel.Start();
             var document = AddIn.Load("a-pipes.txt");
             RunAModel.Picks(20);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtPipeWorkSizingNew(), document).result);
@@ -60,7 +58,6 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void NetworkWithoutFlowIsRefused()
         {
-            RunAModel.Start();
             var document = AddIn.Load("a-ducts.txt");
             RunAModel.Set(document, 21, BuiltInParameter.RBS_DUCT_FLOW_PARAM, 0);
             RunAModel.Set(document, 22, BuiltInParameter.RBS_DUCT_FLOW_PARAM, 0);

@@ -14,7 +14,6 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ChosenFactorIsWrittenOnThePickedDucts()
         {
-            RunAModel.Start();
             var document = AddIn.Load("a-diversity.txt");
             RunAModel.Answer(window =>
             {
@@ -35,7 +34,6 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void CancelledDialogChangesNothing()
         {
-            RunAModel.Start();
             var document = AddIn.Load("a-diversity.txt");
             RunAModel.Answer(window =>
             {

@@ -12,7 +12,6 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void UnlinkClearsThePickedSpacesSwitchboard()
         {
-            RunAModel.Start();
             var document = AddIn.Load("a-spaces.txt");
             RunAModel.Picks(40);
 

@@ -17,7 +17,6 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void CirculationPointInstallsTheSelectedProductWherePlaced()
         {
-            RunAModel.Start();
             var document = AddIn.Load("a-product.txt");
             RunAModel.ConnectDataset(document);
             var uiDocument = new UIDocument(document);
@@ -37,7 +36,6 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void NothingSelectedInstallsNothing()
         {
-            RunAModel.Start();
             var document = AddIn.Load("a-product.txt");
             RunAModel.ConnectDataset(document);
             RunAModel.Picks();

@@ -16,7 +16,6 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void EraseBranchRemovesTheBranchAndJoinsTheMainRun()
         {
-            RunAModel.Start();
             var document = AddIn.Load("a-branch.txt");
             RunAModel.Picks(12);
 

@@ -48,6 +48,16 @@ namespace Welvidor.RevitAPI.Common
       Diameter = other.Diameter;
     }
 
+    /// <summary>Two sizes are equal when their shape and measures are.</summary>
+    public override bool Equals(object obj)
+    {
+      return obj is DimensionData other && other.Shape == Shape && Same(other.Width, Width) && Same(other.Height, Height) && Same(other.Diameter, Diameter);
+    }
+
+    public override int GetHashCode() => Shape.GetHashCode();
+
+    private static bool Same(double a, double b) => Math.Abs(a - b) < 1e-9;
+
     public ConnectorProfileType Shape { get; set; }
     public double Width { get; set; }
     public double Height { get; set; }
