@@ -81,7 +81,7 @@ namespace Welvidor.BelviLix
             var newEnd = fixedEnd + (horizontal * Math.Cos(angle) + XYZ.BasisZ * Math.Sin(angle)) * line.Length;
 
             var document = curve.element.Document;
-            using (var transaction = new Transaction(document, CRevString.localStr(49520, "Angle to Horizontal")))
+            using (var transaction = new Transaction(document, CRevString.localStr(0, "Angle to Horizontal")))
             {
                 transaction.Start();
                 var moving = curve.endConnectors.nearestConnector(movingEnd);
