@@ -1,12 +1,16 @@
 // Plain stand-in for the family builder of the product database (which turns a product's database
 // stream into a Revit family's geometry, connectors and types; it needs the native product-database
 // library, which can't be had): it builds the family from a template of the templates folder (its
-// category named in the template's file name), names it, gives it the product's type, and loads it into
-// the project.
+// category named in the template's file name), names it, gives it the product's type and the parameters
+// its product class asks for, and loads it into the project.
 using System.IO;
 using System.Linq;
+using System.Text;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
+using MagiQpdSrv;
+using Newtonsoft.Json.Linq;
+using Welvidor.RevitAPI.Unit.ForgeSupport;
 
 namespace Welvidor.RevitCommonUtils
 {
@@ -54,6 +58,7 @@ namespace Welvidor.RevitCommonUtils
             }
 
             familyDocument.FamilyManager.NewType(typeName);
+            AddProductClassParameters(familyDocument, settings);
             var family = familyDocument.LoadFamily(document);
             symbol = new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
                 .FirstOrDefault(s => s.Family?.Id == family.Id && s.Name == typeName);
@@ -62,6 +67,22 @@ namespace Welvidor.RevitCommonUtils
             else if (!symbol.IsActive)
                 symbol.Activate();
             return result;
+        }
+
+        /// <summary>
+        /// An air device (supply, extract, exhaust or outdoor air product, by the class of its entry in the
+        /// product's database stream) carries the ventilation flow that the add-ins write on its instances.
+        /// </summary>
+        private static void AddProductClassParameters(Document familyDocument, CProductDataSettings settings)
+        {
+            var stream = settings.SourceQb == null ? "" : Encoding.UTF8.GetString(settings.SourceQb.ToArray()).Trim();
+            if (!stream.StartsWith("[") || familyDocument.FamilyManager.get_Parameter("MC Ventilation Flow") != null)
+                return;
+            var entry = JArray.Parse(stream)
+                .FirstOrDefault(e => (string)e["Id"] == settings.ProductID || (string)e["Id"] == settings.VariantID);
+            var partClass = entry == null ? partClassId.PCID_UNKNOWN : QpdSrv.qpdClassIdToPcId((uint)entry["ClassId"]);
+            if (partClass == partClassId.dSupplyType || partClass == partClassId.dExtractType || partClass == partClassId.dExhaustType || partClass == partClassId.dOutdoorType)
+                familyDocument.FamilyManager.AddParameter("MC Ventilation Flow", FBuiltInParameterGroup.GetId("PG_MECHANICAL_AIRFLOW"), FParameterType.GetId("HVACAirflow"), true);
         }
 
         /// <summary>The category a family template makes (named in its file name); a generic model otherwise.</summary>

@@ -19,24 +19,43 @@ namespace DalneNexConnectApp.Tests
             "3 Space name=\"Kitchen\" level=1 point=5,2,0"
         };
 
-        [Fact]
-        public void AKitchenHoodIsConvertedBehindItsProgressDialogPlacedAndUndoneWholeWhenItsFlowCannotBeSet()
+        /// <summary>A kitchen hood of one extract product, with the product's database record when it has one (an extract product, class 102, as the product database names its classes).</summary>
+        private static void InsertHood(Document document, bool withRecord, out ProductData extract)
         {
-            var document = Model.Load(Kitchen);
             var module = new DalneNex.Connect.Revit.SymeRel.MCCApp();
             Assert.Equal(Result.Succeeded, module.InitializeOnStartup(Model.Controlled(document), false));
-            var extract = new ProductData { ProductID = "HOOD-1", ClassName = "dExtractType" };
+            var record = System.Text.Encoding.UTF8.GetBytes("[{\"ClassId\":" + MagiQpdSrv.QpdSrv.pcIdToQpdClassId(MagiQpdSrv.partClassId.dExtractType) + ",\"Id\":\"HOOD-1\",\"Attributes\":{}}]");
+            extract = new ProductData { ProductID = "HOOD-1", ClassName = "dExtractType", QpdStream = withRecord ? new System.IO.MemoryStream(record) : null };
             var hood = new KitchenHood(new ProductDataSet { ProductDataList = new List<ProductData> { extract } }, new List<BelviLix.Plugins.BelviLixProjectSystem>(), "SymeRel")
             {
                 ExtractAirflow = 120
             };
-            var uiDocument = new UIDocument(document);
-
-            // The family made from the product has neither an air connector nor the flow parameter:
-            // after its placement at the picked point the airflow cannot be written, and the hood's
-            // transaction group takes everything back.
+            // The user picks the hood's point.
             Model.Pick(3);
-            Assert.ThrowsAny<System.Exception>(() => new ProductCreator(DalneNex.Connect.Revit.SymeRel.MCCApp.AllSettings, document.Application, uiDocument, extract).InsertHood(hood));
+            new ProductCreator(DalneNex.Connect.Revit.SymeRel.MCCApp.AllSettings, document.Application, new UIDocument(document), extract).InsertHood(hood);
+        }
+
+        [Fact]
+        public void AKitchenHoodIsConvertedBehindItsProgressDialogPlacedAtThePickedPointAndGetsItsExtractAirflow()
+        {
+            var document = Model.Load(Kitchen);
+
+            InsertHood(document, true, out _);
+
+            var instance = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single();
+            Assert.Equal("HOOD-1", instance.Symbol.Family.Name);
+            Assert.True(new XYZ(5, 2, 0).IsAlmostEqualTo(((LocationPoint)instance.Location).Point));
+            Assert.Equal(120, UnitUtils.ConvertFromInternalUnits(instance.LookupParameter("MC Ventilation Flow").AsDouble(), UnitTypeId.LitersPerSecond), 6);
+        }
+
+        [Fact]
+        public void AKitchenHoodWhoseFlowCannotBeSetIsUndoneWhole()
+        {
+            var document = Model.Load(Kitchen);
+
+            // Without its database record the product is no air device: its family has no flow
+            // parameter, and the hood's transaction group takes the placement back.
+            Assert.ThrowsAny<System.Exception>(() => InsertHood(document, false, out _));
 
             Assert.Empty(new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)));
             Assert.Empty(new FilteredElementCollector(document).OfClass(typeof(Family)).Cast<Family>().Where(f => f.Name == "HOOD-1"));
