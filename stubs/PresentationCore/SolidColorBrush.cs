@@ -3,5 +3,10 @@ namespace System.Windows.Media
 {
     public sealed class SolidColorBrush : Brush
     {
+        public SolidColorBrush() { }
+
+        public SolidColorBrush(Color color) { Color = color; }
+
+        public Color Color { get; set; }
     }
 }

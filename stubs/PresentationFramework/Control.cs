@@ -3,5 +3,8 @@ namespace System.Windows.Controls
 {
     public class Control : FrameworkElement
     {
+        public System.Windows.Media.Brush Background { get; set; }
+        public System.Windows.Media.Brush BorderBrush { get; set; }
+        public Thickness BorderThickness { get; set; }
     }
 }

@@ -3,5 +3,10 @@ namespace System.Windows.Controls
 {
     public class Frame : ContentControl
     {
+        public Frame() { NavigationService = new System.Windows.Navigation.NavigationService(this); }
+
+        public System.Windows.Navigation.NavigationService NavigationService { get; }
+
+        public System.Windows.Navigation.NavigationUIVisibility NavigationUIVisibility { get; set; }
     }
 }

@@ -9,5 +9,12 @@ namespace System.Windows
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;
         public Thickness Margin { get; set; }
+        public double ActualWidth => double.IsNaN(Width) ? 0 : Width;
+        public double ActualHeight => double.IsNaN(Height) ? 0 : Height;
+        public event SizeChangedEventHandler SizeChanged;
+        public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
+
+        /// <summary>Keeps the binding; nothing on screen changes the bound property, so no value is carried back.</summary>
+        public Data.BindingExpressionBase SetBinding(DependencyProperty dp, Data.BindingBase binding) => new Data.BindingExpressionBase(this, dp, binding);
     }
 }

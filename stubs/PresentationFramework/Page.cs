@@ -3,5 +3,6 @@ namespace System.Windows.Controls
 {
     public class Page : FrameworkElement
     {
+        public object Content { get; set; }
     }
 }

@@ -2,6 +2,7 @@
 // No one sits at the screen: a modal dialog raises ContentRendered, where a progress dialog does its work and
 // closes itself with its result; a dialog that waits for the user is answered from Answers, filled the way the
 // host runner fills its picks (true for OK, false for Cancel); with no answer left it is closed, as its close box does.
+// A dialog shows while it renders: one that its content closes or hides then (a browser page done) takes no answer.
 using System.Collections.Generic;
 using System.Windows.Controls;
 
@@ -16,16 +17,19 @@ namespace System.Windows
         public WindowStartupLocation WindowStartupLocation { get; set; }
         public bool? DialogResult { get; set; }
         public Window Owner { get; set; }
-        public bool IsVisible { get; private set; }
+        public bool IsActive => IsVisible;
         public event EventHandler ContentRendered;
+        public event System.ComponentModel.CancelEventHandler Closing;
         public event EventHandler Closed;
 
         public bool? ShowDialog()
         {
             DialogResult = null;
+            IsVisible = true;
             ContentRendered?.Invoke(this, EventArgs.Empty);
             if (DialogResult == null)
-                DialogResult = Answers.Count > 0 ? Answers.Dequeue() : false;
+                DialogResult = !IsVisible ? false : Answers.Count > 0 ? Answers.Dequeue() : false;
+            IsVisible = false;
             Console.WriteLine("dialog: " + (Title ?? GetType().Name) + ": " + (DialogResult == true ? "OK" : "Cancel"));
             Closed?.Invoke(this, EventArgs.Empty);
             return DialogResult;
@@ -37,6 +41,9 @@ namespace System.Windows
 
         public void Close()
         {
+            var closing = new System.ComponentModel.CancelEventArgs();
+            Closing?.Invoke(this, closing);
+            if (closing.Cancel) return;
             IsVisible = false;
             Closed?.Invoke(this, EventArgs.Empty);
         }

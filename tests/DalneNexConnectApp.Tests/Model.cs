@@ -33,6 +33,10 @@ namespace DalneNexConnectApp.Tests
             picks.Enqueue(new ElementId(id));
         }
 
+        /// <summary>The user's answer to the next dialog that waits for one (true for OK), as the stand-in window takes it.</summary>
+        public static void Answer(bool answer) =>
+            ((System.Collections.Generic.Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null)).Enqueue(answer);
+
         public static ExternalCommandData CommandData(Document document)
         {
             var uiApplication = new UIDocument(document).Application;

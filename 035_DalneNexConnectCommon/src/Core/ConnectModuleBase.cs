@@ -64,6 +64,11 @@ namespace DalneNex.Connect.Common
                 && typeof(T).IsAssignableFrom(t)
                 && typeof(IConnectFeature).IsAssignableFrom(t)
                 && !typeof(IIgnoreFeature).IsAssignableFrom(t)));
+            // Each feature command keeps its info in its static FeatureInfo, set by the module's settings.
+            Features.Clear();
+            foreach (var type in FeatureTypes)
+                if (type.GetProperty("FeatureInfo", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null) is ConnectFeatureInfo info)
+                    Features[info] = type;
         }
     }
 }

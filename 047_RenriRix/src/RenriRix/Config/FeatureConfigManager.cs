@@ -14,7 +14,18 @@ namespace RenriRix.Config
 
         public string DefaultFeatureKeyValue => "DalneNexSearch";
 
-        public FeatureData ActiveFeature { get; set; }
+        private FeatureData activeFeature;
+
+        /// <summary>The feature now running; a feature that becomes active starts its own meta data.</summary>
+        public FeatureData ActiveFeature
+        {
+            get => activeFeature;
+            set
+            {
+                activeFeature = value;
+                ActiveFeatureMetaData = value == null ? null : new FeatureMetaData(value);
+            }
+        }
 
         public FeatureMetaData ActiveFeatureMetaData { get; set; }
 

@@ -18,14 +18,20 @@ namespace RenriRix.Utils.QPD
             { QModell, "QModell" },
         };
 
-        /// <summary>Listed classes by name; other classes are named after their id.</summary>
-        public static string GetClassName(uint classId) => classes.TryGetValue(classId, out var name) ? name : classId.ToString();
+        /// <summary>Listed classes by name, product classes by their part class's name; other classes are named after their id.</summary>
+        public static string GetClassName(uint classId)
+        {
+            if (classes.TryGetValue(classId, out var name)) return name;
+            var partClass = MagiQpdSrv.QpdSrv.qpdClassIdToPcId(classId);
+            return Enum.IsDefined(typeof(MagiQpdSrv.partClassId), partClass) && partClass != MagiQpdSrv.partClassId.PCID_UNKNOWN ? partClass.ToString() : classId.ToString();
+        }
 
         public static uint GetClassID(string className)
         {
             var match = classes.FirstOrDefault(kvp => string.Equals(kvp.Value, className, StringComparison.OrdinalIgnoreCase));
             if (match.Value != null) return match.Key;
-            return uint.TryParse(className, out var id) ? id : 0;
+            if (uint.TryParse(className, out var id)) return id;
+            return Enum.TryParse(className, out MagiQpdSrv.partClassId partClass) ? MagiQpdSrv.QpdSrv.pcIdToQpdClassId(partClass) : 0;
         }
     }
 }
