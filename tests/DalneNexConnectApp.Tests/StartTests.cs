@@ -77,6 +77,8 @@ namespace DalneNexConnectApp.Tests
                 Assert.Equal(new[] { "Kitchen extract" }, ((DalneNex.Connect.Revit.ProductSelection)command.GetProductSelectionBase()).BelviLixSystems.Select(s => s.Name));
                 var hood = new Autodesk.Revit.DB.FilteredElementCollector(document).OfClass(typeof(Autodesk.Revit.DB.FamilyInstance)).Cast<Autodesk.Revit.DB.FamilyInstance>().Single();
                 Assert.Equal("HOOD-1", hood.Symbol.Family.Name);
+                // The hub ended the feature's run (its metrics made from the feature's meta data).
+                Assert.Null(RenriRix.ConfigManager.Feature.ActiveFeature);
             }
             finally
             {
