@@ -1,8 +1,7 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.ComboBox, a view's named list.
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.ComboBox, a drop-down choice.
 namespace System.Windows.Controls
 {
-    public class ComboBox : ItemsControl
+    public class ComboBox : Primitives.Selector
     {
-        public object SelectedItem { get; set; }
     }
 }
