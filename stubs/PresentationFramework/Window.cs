@@ -3,7 +3,8 @@
 // does its work and closes itself with its result; a dialog that waits for the user is answered, the way the host
 // runner fills its picks, first from UserActions (the user's steps on the window and its view model: values set, OK
 // or Cancel pressed), else from Answers (true for OK, false for Cancel); with no answer left it is closed, as its
-// close box does.
+// close box does. A dialog shows while it renders: one that its content closes or hides then (a browser page done)
+// takes no answer.
 using System.Collections.Generic;
 using System.Windows.Controls;
 
@@ -20,7 +21,9 @@ namespace System.Windows
         public WindowStartupLocation WindowStartupLocation { get; set; }
         public bool? DialogResult { get; set; }
         public Window Owner { get; set; }
+        public bool IsActive => IsVisible;
         public event EventHandler ContentRendered;
+        public event System.ComponentModel.CancelEventHandler Closing;
         public event EventHandler Closed;
 
         public bool? ShowDialog()
@@ -32,9 +35,10 @@ namespace System.Windows
             if (DialogResult == null && IsVisible && UserActions.Count > 0)
                 UserActions.Dequeue()(this);
             if (DialogResult == null)
-                DialogResult = Answers.Count > 0 ? Answers.Dequeue() : false;
+                DialogResult = !IsVisible ? false : Answers.Count > 0 ? Answers.Dequeue() : false;
+            IsVisible = false;
             Console.WriteLine("dialog: " + (Title ?? GetType().Name) + ": " + (DialogResult == true ? "OK" : "Cancel"));
-            Close();
+            OnClosed(EventArgs.Empty);
             return DialogResult;
         }
 
@@ -48,7 +52,9 @@ namespace System.Windows
 
         public void Close()
         {
-            if (!IsVisible) return;
+            var closing = new System.ComponentModel.CancelEventArgs();
+            Closing?.Invoke(this, closing);
+            if (closing.Cancel) return;
             IsVisible = false;
             OnClosed(EventArgs.Empty);
         }
