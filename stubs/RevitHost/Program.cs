@@ -60,8 +60,9 @@ namespace RevitHost
             var uiApplication = new UIApplication(application);
             var controlled = new UIControlledApplication(uiApplication);
             var started = new List<IExternalApplication>();
-            foreach (var t in types.Where(t => typeof(IExternalApplication).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null
-                && (named == null || named.Contains(t.FullName))))
+            // the manifest's names first: a type it doesn't name is not loaded (its fields may need what the host lacks)
+            foreach (var t in types.Where(t => (named == null || named.Contains(t.FullName))
+                && typeof(IExternalApplication).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
             {
                 Console.WriteLine("OnStartup " + t.FullName);
                 // Revit runs each application's OnStartup under its manifest's add-in id
