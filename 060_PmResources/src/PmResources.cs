@@ -12,9 +12,9 @@ namespace PmResources
 
         public static string getResText(string resourceKey)
         {
-            // m_culture stays null until a setLang call, and init must run first or
-            // m_resourceManager is null here.
-            return m_resourceManager.GetString(resourceKey, m_culture);
+            // m_culture stays null until a setLang call. Until init has loaded a resource
+            // assembly there is no text, and callers fall back to their default text.
+            return m_resourceManager?.GetString(resourceKey, m_culture);
         }
 
         /// <summary>

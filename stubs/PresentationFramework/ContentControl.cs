@@ -4,5 +4,6 @@ namespace System.Windows.Controls
     public class ContentControl : Control
     {
         public object Content { get; set; }
+        public DataTemplate ContentTemplate { get; set; }
     }
 }

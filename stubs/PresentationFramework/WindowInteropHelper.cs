@@ -6,5 +6,8 @@ namespace System.Windows.Interop
         public WindowInteropHelper(Window window) { }
 
         public IntPtr Owner { get; set; }
+
+        /// <summary>No window is made here, so there is no handle.</summary>
+        public IntPtr Handle => IntPtr.Zero;
     }
 }
