@@ -61,6 +61,21 @@ namespace WelvidorBelviLixGUI.Tests
         }
 
         [Fact]
+        public void AnswerDialogsHandBackTheButtonPressed()
+        {
+            var yesNoAll = new CRevYesNoAllDlgVM { IsOpen = true };
+            yesNoAll.ResultCommand.Execute(CRevYesNoAllDlgVMResult.NoToAll);
+            Assert.Equal(CRevYesNoAllDlgVMResult.NoToAll, yesNoAll.Result);
+            Assert.False(yesNoAll.IsOpen);
+
+            var custom = new CustomMessageBoxVM(new System.Collections.Generic.List<string> { "Replace", "Skip", "Cancel" }) { IsOpen = true };
+            Assert.Equal(-1, custom.SelectedButton);
+            custom.ButtonCommand.Execute("Skip");
+            Assert.Equal(1, custom.SelectedButton);
+            Assert.Equal(1, custom.DialogResult);
+        }
+
+        [Fact]
         public void HeightWindowAcceptsOnlyHeightsInItsRange()
         {
             var vm = new CRevHeighWindowVM("10 ... 20") { HeightMin = 10, HeightMax = 20 };
