@@ -5,6 +5,7 @@ using Welvidor.BelviLix.Common.Data.Serialization;
 using Welvidor.BelviLix.Features.Common;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.ViewModels;
+using Welvidor.WPFAPI.Message;
 using Welvidor.WPFAPI.ViewModels;
 using Xunit;
 
@@ -80,6 +81,33 @@ namespace WelvidorBelviLix.Tests
             Assert.Null(saved);
             vm.OKCloseCommand.Execute(null);
             Assert.Same(stored, saved);
+        }
+
+        [Fact]
+        public void ProductAttachmentsSendTheTickedRowsForAttachAndAllRowsForApply()
+        {
+            var pump = CRevAttachableProductItemVM.create(null, null);
+            pump.Text1 = "Pump";
+            var valve = CRevAttachableProductItemVM.create(null, null);
+            valve.Text1 = "Valve";
+            var vm = new ManageProductAttachmentsVM(new List<CRevAttachableProductItemVM> { pump, valve });
+            var sent = new List<System.Tuple<ProductAttachmentCommands, List<CRevAttachableProductItemVM>>>();
+            Messenger.Default.Register<GenericMessage<System.Tuple<ProductAttachmentCommands, List<CRevAttachableProductItemVM>>>>(this, m => sent.Add(m.Content));
+            try
+            {
+                valve.IsSelected = true;
+                vm.AttachmentCommand.Execute("11");
+                vm.AttachmentCommand.Execute(ProductAttachmentCommands.Apply);
+            }
+            finally
+            {
+                Messenger.Default.UnRegister(this);
+            }
+
+            Assert.Equal(ProductAttachmentCommands.Attach, sent[0].Item1);
+            Assert.Equal(new[] { valve }, sent[0].Item2);
+            Assert.Equal(ProductAttachmentCommands.Apply, sent[1].Item1);
+            Assert.Equal(new[] { pump, valve }, sent[1].Item2);
         }
 
         [Fact]
