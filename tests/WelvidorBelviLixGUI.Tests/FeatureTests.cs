@@ -48,6 +48,20 @@ namespace WelvidorBelviLixGUI.Tests
         }
 
         [Fact]
+        public void ComponentSizingHandsBackTheRangeItsButtonsSet()
+        {
+            var vm = new CRevComponentSizingVM();
+            Assert.Equal(RangeType.Selection, vm.RangeVm.Range);
+            Assert.True(vm.RangeVm.RangeVisibilities[RangeType.Network]);
+            Assert.False(vm.RangeVm.RangeVisibilities[RangeType.Levels]);
+
+            vm.RangeVm.RangeInt = (int)RangeType.Network;
+            Assert.Equal(RangeType.Network, vm.RangeVm.Range);
+            vm.RangeVm.RangeInt = (int)(RangeType.Project | RangeType.View);
+            Assert.Equal(RangeType.Network, vm.RangeVm.Range);
+        }
+
+        [Fact]
         public void PressureDropShowsTheCategoriesOfTheChosenDisciplineAndHoldsOkWhileInvalid()
         {
             var duct = new SimpleItemVM("Duct");
