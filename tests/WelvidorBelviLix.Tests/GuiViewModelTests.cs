@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using Welvidor.BelviLix.Common.Data.Serialization;
 using Welvidor.BelviLix.Features.Common;
+using Welvidor.BelviLix.Features.Common.Utils;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.WPFAPI.Message;
@@ -108,6 +109,20 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(new[] { valve }, sent[0].Item2);
             Assert.Equal(ProductAttachmentCommands.Apply, sent[1].Item1);
             Assert.Equal(new[] { pump, valve }, sent[1].Item2);
+        }
+
+        [Fact]
+        public void SpaceUpdateOffersATickedColumnForEachValueChangedInAnySpace()
+        {
+            var model = new SpaceParameterUpdateModel(null);
+            model.AllSpaces.Add(new SpaceParameterUpdateModel.ModelIfcMapping(null, null, new SpaceChangeColumns { ChangedSupply = true }, ""));
+            model.AllSpaces.Add(new SpaceParameterUpdateModel.ModelIfcMapping(null, null, new SpaceChangeColumns { ChangedHeat = true, ChangedSupply = true }, ""));
+
+            var vm = new SpaceParameterUpdateVM(model);
+
+            Assert.Equal(new[] { (int)SpaceColumnType.Flow, (int)SpaceColumnType.Heat }, vm.ColumnDefinitions.Select(c => (int)c.ColType));
+            Assert.Equal(new[] { "Supply air flow", "Heating load" }, vm.ColumnDefinitions.Select(c => c.HeaderText1));
+            Assert.All(vm.ColumnDefinitions, c => Assert.True(c.IsChecked));
         }
 
         [Fact]

@@ -1,0 +1,13 @@
+// Stand-in for WPF (PresentationCore, not in Mono): System.Windows.Media.Color, a colour by its alpha, red, green and blue.
+namespace System.Windows.Media
+{
+    public struct Color
+    {
+        public byte A { get; set; }
+        public byte R { get; set; }
+        public byte G { get; set; }
+        public byte B { get; set; }
+
+        public static Color FromArgb(byte a, byte r, byte g, byte b) => new Color { A = a, R = r, G = g, B = b };
+    }
+}
