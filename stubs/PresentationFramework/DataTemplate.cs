@@ -1,7 +1,8 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.DataTemplate, the type the modal windows' content selector gives.
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.DataTemplate, the layout a content control
+// shows its content in.
 namespace System.Windows
 {
-    public class DataTemplate
+    public class DataTemplate : FrameworkTemplate
     {
     }
 }

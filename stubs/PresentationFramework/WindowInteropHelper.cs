@@ -7,7 +7,7 @@ namespace System.Windows.Interop
 
         public IntPtr Owner { get; set; }
 
-        /// <summary>The window's handle: none, as no native window is made here.</summary>
+        /// <summary>No window is made here, so there is no handle.</summary>
         public IntPtr Handle => IntPtr.Zero;
     }
 }
