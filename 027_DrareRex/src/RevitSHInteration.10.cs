@@ -261,7 +261,8 @@ namespace DrareRex
 
         /// <summary>
         /// The places of an array of supports: from startPoint along the first service, every
-        /// arrayData.Offset (mm), arrayData.Num places, each kept while it lies on one of the services.
+        /// arrayData.Offset (mm), arrayData.Num places, each kept while it stands over one of the services (its foot on
+        /// the service's axis falls within the service: a support's place is its top, above the service).
         /// </summary>
         public virtual bool CalculateArraySHNum(List<ElementIdentify> MEPIds, Point3D startPoint, SHArrayData arrayData, Dictionary<Point3D, List<ElementIdentify>> PostionToMEPIds)
         {
@@ -298,7 +299,8 @@ namespace DrareRex
         {
             XYZ s = new XYZ(a.X, a.Y, a.Z), e = new XYZ(b.X, b.Y, b.Z);
             double len = s.DistanceTo(e);
-            return Math.Abs(s.DistanceTo(p) + p.DistanceTo(e) - len) < 1.0;
+            double along = len == 0 ? 0 : (p - s).DotProduct(e - s) / len;
+            return along > -1.0 && along < len + 1.0;
         }
 
         /// <summary>

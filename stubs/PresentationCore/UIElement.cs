@@ -5,5 +5,7 @@ namespace System.Windows
 {
     public class UIElement : Visual
     {
+        /// <summary>Whether the element is shown (a window between its Show and its Close).</summary>
+        public bool IsVisible { get; protected set; }
     }
 }

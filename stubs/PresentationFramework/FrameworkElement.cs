@@ -9,5 +9,6 @@ namespace System.Windows
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;
         public Thickness Margin { get; set; }
+        public System.Windows.Input.Cursor Cursor { get; set; }
     }
 }

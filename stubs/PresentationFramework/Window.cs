@@ -16,7 +16,8 @@ namespace System.Windows
         public WindowStartupLocation WindowStartupLocation { get; set; }
         public bool? DialogResult { get; set; }
         public Window Owner { get; set; }
-        public bool IsVisible { get; private set; }
+        public double Left { get; set; }
+        public double Top { get; set; }
         public event EventHandler ContentRendered;
         public event EventHandler Closed;
 

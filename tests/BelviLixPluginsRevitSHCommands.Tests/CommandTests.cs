@@ -145,5 +145,20 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.Contains("dialog: ExportInstallationPoints: OK", output);
             }
         }
+
+        [Fact]
+        public void AnArrayedSupportStandsOnThePickedPipeAtTheOffsetOfTheArrayWindow()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Support.WithAHanger(out Element hanger);
+                // the support, then its pipe for the direction; the modeless array window keeps its values (one copy, 1000 mm)
+                Assert.Equal(Result.Succeeded, revit.Execute("ArraySH", doc, hanger.Id.Value + ",10"));
+                var copy = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(e => e.Id != hanger.Id);
+                XYZ from = ((LocationPoint)hanger.Location).Point, to = ((LocationPoint)copy.Location).Point;
+                Assert.Equal(1000 / 304.8, from.DistanceTo(to), 3);
+                Assert.Equal(from.Z, to.Z, 6);
+            }
+        }
     }
 }

@@ -97,5 +97,54 @@ namespace BelviLixPluginsSHUI.Tests
             Assert.Equal(850, new SHSettingsVM().DistanceToBeam);
             Directory.Delete(dir, true);
         }
+
+        /// <summary>
+        /// A support on one pipe as the host hands it to the stress dialog: its family's model (one
+        /// 1000 mm beam between two root points), the beam's part a steel of the catalogue, placed
+        /// 3 m up, and a pipe of 50 kg/m (the user's value) over a 4 m span crossing it at mid-span.
+        /// </summary>
+        [Fact]
+        public void TheStressDialogCalculatesAndChecksThePlacedSupport()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            Directory.CreateDirectory(dir);
+            SHCommonSettings.SHConfigurationsPath = dir;
+            SHCommonSettings.SHDataProductPath = dir;
+            SHCommonSettings.SteelManuCodeToQSTLName = new Dictionary<string, string> { ["S1"] = "steel" };
+            var q235 = new BrabeRex.MechanicalProperty(235, 370, 125, 206000, 79000, 140, 140, 85, true);
+            var beam = new SHSteelFamily { FamilyData = new SHSteelFamilyProperty { Code = "H", ManufacturerCode = "S1" } };
+            beam.SymbolDataList["H100x50x5x7"] = new SHSteelSymbolProperty { Specification = "H100x50x5x7", MechanicalData = q235,
+                SectionData = new SectionProperty("H100", 1160, 1.87e6, 1.48e5, 1.87e6, 1.48e5, 50, 100, 25, 50, 2.1e4, 3.0e3, 5, 7) };
+            using (var stream = File.Create(SHCommonSettings.SHQSTLFullName("steel")))
+                new System.Runtime.Serialization.DataContractSerializer(typeof(List<SHSteelFamily>)).WriteObject(stream, new List<SHSteelFamily> { beam });
+            SHCommonSettings.CurrentCheckCode = (int)SHCheckStandard.GB50017_S;
+            SHCommonSettings.CurrentCheckMaterial = "Q235";
+            XMLCheckMaterialConfig.Serialize(new XMLCheckMaterialConfig { CheckConfigs = { new XMLCheckMaterial { MaterialName = "Q235", YieldStrength = 235, BendingStrength = 215, ShearingStrength = 125, ElasticModulus = 206000, ShearModulus = 79000 } } });
+            CodeSettingVM.SaveCheckConfigToXML(SHCheckStandard.Standard_GB50017, new List<XMLCheckConfig> { new XMLCheckConfig_GB50017 {
+                ManufacturerCode = XMLCheckCommon.CommonManufacturerCode, SlenderValuePull = 300, SlenderValuePush = 150, DeflectionValue = 250,
+                StrengthValueCoeff = 1, StrengthLimitCoeff = 1, NetSectCoeff = 1, WorkingConditions = new List<XMLWorkingCondition> { new XMLWorkingCondition { SHloadFactor = 1.35 } } } }, null);
+            SHMepLoadComfig.SaveAllMepLoadTemplates(new List<XMLMepLoadTem> { new XMLMepLoadTem { MepElementId = "pipe-1", UserDefineValue = 50 } }, StressCalLogic.SHHistoryLoadConfigFileName());
+
+            var sh = new SHInstance { InstanceID = "SH-1" };
+            sh.FamilyData.Code = "h1";
+            sh.FamilyData.ManufacturerCode = "M1";
+            sh.FamilyData.QmodelBufferfor3D = System.Text.Encoding.ASCII.GetBytes("member 0 0 0 1000 0 0 1\nroot 0 0 0 0 0 1\nroot 1000 0 0 0 0 1\n").ToList();
+            var part = new SHSubPartProperty(1, "Beam", null, "pcs", false, true, null, null, null, null, 0, false, new Dictionary<string, string>(), 0, null, 0, null);
+            part.PartFamily = "H";
+            part.PartManufacturerCode = "S1";
+            sh.FamilyData.SubPartList[1] = part;
+            sh.InstanceData.SubPartSpecList[1] = new SubPartSpecProperty { ID = 1, Specification = "H100x50x5x7", Count = 1 };
+            var placement = sh.InstancePlacement;
+            placement.Location = new Point3D(0, 0, 3000);
+            sh.InstancePlacement = placement;
+            sh.MEPPipeNoList[1] = new PipeData { Id = "pipe-1", StartPoint = new Point3D(500, -2000, 3000), EndPoint = new Point3D(500, 2000, 3000) };
+
+            var vm = new SHStressCalculateVM(new List<SHInstance> { sh });
+
+            Assert.Equal("H100x50x5x7", vm.ElementGridDatas.Single().OldSpecification);
+            Assert.Equal(1, vm.SHIsSatisfied);
+            Assert.True(vm.CanExportFlag);
+            Directory.Delete(dir, true);
+        }
     }
 }

@@ -36,7 +36,7 @@ namespace QuanoZo.Tests
             List<string> chosen = StressCalLogic.ModelSelection(model, Support.Q235(), Support.CheckConfig(), groups, new List<int> { 0 });
             Assert.Equal(new List<string> { "H100x50x5x7" }, chosen);
             // The model keeps its own steel; the caller applies the choice.
-            Assert.Equal("H100x50x5x7", model.m_calElements[0].BusiEle.SteelData.SymbolData.Specification);
+            Assert.Equal("H100x50x5x7", model.m_calElements[1].BusiEle.SteelData.SymbolData.Specification);
 
             CalculationModel heavy = new SHGenCalModel(new List<SHInstance> { sh }, Support.Members(sh), Support.Pipe(8000)).GetCalculationModel();
             Assert.Null(StressCalLogic.ModelSelection(heavy, Support.Q235(), Support.CheckConfig(), groups, new List<int> { 0 }));

@@ -33,18 +33,18 @@ namespace QuanoZo.Tests
             // Two fixed root nodes, one element between them carrying the pipe load.
             Assert.Equal(2, model.m_nodeList.Count);
             Assert.Single(model.m_calElements);
-            Assert.Equal(new List<int> { 0 }, model.m_calElements[0].LoadIndexs);
+            Assert.Equal(new List<int> { 0 }, model.m_calElements[1].LoadIndexs);
 
             CalculationResult result;
             Dictionary<int, XMLElemCheckResult> light = Check(model, out result);
             // Fixed-fixed beam, P = 2000 N at mid-span: end moment P·L/8 = 2.5e5 N·mm.
-            double endMoment = result.EleCalResults[0].LoadCaseToSecForce[1].Max(f => System.Math.Abs(f.dMy));
+            double endMoment = result.EleCalResults[1].LoadCaseToSecForce[1].Max(f => System.Math.Abs(f.dMy));
             Assert.Equal(2.5e5, endMoment, 0);
-            Assert.NotEmpty(light[0].CheckDatas);
-            Assert.All(light[0].CheckDatas, r => Assert.True(r.bValid));
+            Assert.NotEmpty(light[1].CheckDatas);
+            Assert.All(light[1].CheckDatas, r => Assert.True(r.bValid));
 
             Dictionary<int, XMLElemCheckResult> heavy = Check(Model(sh, 8000), out result);
-            Assert.Contains(heavy[0].CheckDatas, r => !r.bValid && r.ResultValue > r.LimitValue);
+            Assert.Contains(heavy[1].CheckDatas, r => !r.bValid && r.ResultValue > r.LimitValue);
         }
 
         [Fact]

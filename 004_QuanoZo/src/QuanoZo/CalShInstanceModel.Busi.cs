@@ -12,8 +12,10 @@ namespace QuanoZo
 
         /// <summary>
         /// One calculation element per member of the support's family model (its 3D model buffer,
-        /// read by the geometry kernel): its axis from start to end, the steel of its part and the
-        /// part number. False when the model holds no member.
+        /// read by the geometry kernel), placed at the support's insertion point: its axis from
+        /// start to end, the part number, the steel of the part (the section of the part's
+        /// specification in its steel family's catalogue), and each end that stands on a root
+        /// point of the model fixed. False when the model holds no member.
         /// </summary>
         public unsafe bool GetBusiModel(ref List<ElementData> eles)
         {
@@ -22,25 +24,72 @@ namespace QuanoZo
             int count = ZalveZo.Module1.QmodelRfaMemberCount(m_cQmodelRfa);
             if (count <= 0)
                 return false;
+            Point3D at = m_sh.InstancePlacement.Location;
             double* start = stackalloc double[3];
             double* end = stackalloc double[3];
+            double* dir = stackalloc double[3];
+            m_allRootPts.Clear();
+            for (int i = 0, n = ZalveZo.Module1.QmodelRfaRootCount(m_cQmodelRfa); i < n; i++)
+            {
+                ZalveZo.Module1.QmodelRfaRoot(m_cQmodelRfa, i, start, dir);
+                m_allRootPts.Add(new RootPoint(new Point3D(at.X + start[0], at.Y + start[1], at.Z + start[2]), new Vector3D(dir[0], dir[1], dir[2]), true));
+            }
             for (int i = 0; i < count; i++)
             {
                 int partNo = ZalveZo.Module1.QmodelRfaMember(m_cQmodelRfa, i, start, end);
+                Point3D s = new Point3D(at.X + start[0], at.Y + start[1], at.Z + start[2]);
+                Point3D e = new Point3D(at.X + end[0], at.Y + end[1], at.Z + end[2]);
                 var ele = new ElementData
                 {
-                    StartNode = new NodeData(new Point3D(start[0], start[1], start[2]), false, null),
-                    EndNode = new NodeData(new Point3D(end[0], end[1], end[2]), false, null),
+                    StartNode = new NodeData(s, IsRootPoint(s), null),
+                    EndNode = new NodeData(e, IsRootPoint(e), null),
                     HostSH = m_sh,
                 };
                 ele.PartNoList.Add(partNo);
-                SHSteel steel;
-                var spec = m_sh.GetSubPartSpecPP(partNo);
-                if (spec != null && m_ShSteelList.TryGetValue(spec.Specification, out steel))
-                    ele.SteelData = steel;
+                ele.SteelData = GetPartSteel(partNo);
                 eles.Add(ele);
             }
             return true;
+        }
+
+        /// <summary>Whether a member end lies on a root point of the model (within 5 mm, as the calculation model joins nodes).</summary>
+        private bool IsRootPoint(Point3D pt)
+        {
+            foreach (RootPoint root in m_allRootPts)
+            {
+                Point3D r = root.Basepoint;
+                double dx = r.X - pt.X, dy = r.Y - pt.Y, dz = r.Z - pt.Z;
+                if (dx * dx + dy * dy + dz * dz <= 25.0)
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The steel of a part: its specification's section in the catalogue of the part's steel family; null when the catalogue has none.</summary>
+        private SHSteel GetPartSteel(int partNo)
+        {
+            SHSubPartProperty part = m_sh.GetSubPartPP(partNo);
+            SubPartSpecProperty spec = m_sh.GetSubPartSpecPP(partNo);
+            if (part == null || spec == null || spec.Specification == null)
+                return null;
+            SHSteel steel;
+            if (!m_ShSteelList.TryGetValue(spec.Specification, out steel))
+            {
+                SHSteelFamily family = null;
+                if (ZalveZo.SHCommonLogic.getSteelSectionDatas(part.PartManufacturerCode, part.PartFamily, ref family) && family != null)
+                    foreach (SHSteelSymbolProperty symbol in family.SymbolDataList.Values)
+                        if (symbol.Specification == spec.Specification)
+                            steel = new SHSteel { FamilyData = family.FamilyData, SymbolData = symbol };
+                m_ShSteelList[spec.Specification] = steel;
+            }
+            if (steel != null)
+            {
+                if (!m_ShSteelCodeToPartNo.ContainsKey(steel.FamilyData.Code ?? ""))
+                    m_ShSteelCodeToPartNo[steel.FamilyData.Code ?? ""] = new List<int>();
+                if (!m_ShSteelCodeToPartNo[steel.FamilyData.Code ?? ""].Contains(partNo))
+                    m_ShSteelCodeToPartNo[steel.FamilyData.Code ?? ""].Add(partNo);
+            }
+            return steel;
         }
     }
 }

@@ -61,7 +61,8 @@ namespace QuanoZo
 
         /// <summary>
         /// The calculation model: the nodes, one calculation element for each stretch of a member
-        /// between two of its nodes, and the loads, each on the stretch its position falls in.
+        /// between two of its nodes (numbered from 1, as the stress dialog lists them), and the
+        /// loads, each on the stretch its position falls in.
         /// </summary>
         public CalculationModel GetCalculationModel()
         {
@@ -86,7 +87,7 @@ namespace QuanoZo
                         if (ZalveZo.Module1.IsInInterval(t0, t1, t) && !model.m_calElements.Values.Any(e => e.LoadIndexs.Contains(k)))
                             calEle.LoadIndexs.Add(k);
                     }
-                    model.m_calElements.Add(model.m_calElements.Count, calEle);
+                    model.m_calElements.Add(model.m_calElements.Count + 1, calEle);
                 }
             }
             return model;

@@ -122,7 +122,7 @@ namespace ZalveZo
             {
                 int s = NodeOf(line.m_startPt, nodes), e = NodeOf(line.m_endPt, nodes);
                 var element = new CalModelElement { StartNode = s, EndNode = e, BusiEle = new ElementData() };
-                calModel.m_calElements[calModel.m_calElements.Count] = element;
+                calModel.m_calElements[calModel.m_calElements.Count + 1] = element;
                 model.addPolyLine(new[] { P(line.m_startPt), P(line.m_endPt) }, 0);
             }
             double top = nodes.Count == 0 ? 0 : nodes.Max(n => n.Z), bottom = nodes.Count == 0 ? 0 : nodes.Min(n => n.Z);

@@ -41,7 +41,12 @@ namespace ZalveZo
         {
             Point3D from = sh.InstancePlacement.Location;
             var move = new Vector3D(pickPt.X - from.X, pickPt.Y - from.Y, pickPt.Z - from.Z);
-            string id = Host.copySHInstance(sh.InstanceID, move);
+            // a picked copy runs in the copy command's open transaction; an arrayed one in its own (the array's)
+            string id = null;
+            if (bPicked)
+                id = Host.copySHInstance(sh.InstanceID, move);
+            else
+                Host.copySHInstanceInTransaction(sh.InstanceID, move, copied => { id = copied; return true; });
             if (string.IsNullOrEmpty(id))
             {
                 failedIds?.Add(sh.InstanceID);

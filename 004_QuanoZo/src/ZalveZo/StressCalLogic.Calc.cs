@@ -80,7 +80,7 @@ namespace ZalveZo
                             .Select(f => new SectionForce { dFx = f.dFx, dFy = f.dFy, dFz = f.dFz, dMx = f.dMx, dMy = f.dMy, dMz = f.dMz }).ToList();
                         result.LoadCaseToSecOffset[(int)lc.iLoadCaseNo] = lc.AysDispResults.Select(d => new Vector3D(d.dUx, d.dUy, d.dUz)).ToList();
                     }
-                    calResult.EleCalResults[(int)ele.iElemNo - 1] = result;
+                    calResult.EleCalResults[(int)ele.iElemNo] = result;
                 }
                 return true;
             }
@@ -116,9 +116,10 @@ namespace ZalveZo
                 setting.WorkingConditions.Add(new XMLLoadCase { SHloadFactor = wc.SHloadFactor, EarthloadFactor = wc.EarthloadFactor });
             XmlCalModel model = ToCheckModel(calModel);
             var result = new XMLCalModelResult();
-            foreach (var ele in calResult.EleCalResults)
+            // the checks number the elements by their place in the lists, from 0
+            foreach (var ele in calResult.EleCalResults.OrderBy(e => e.Key))
             {
-                var eleResult = new XMLCalElementResult { iElemNo = ele.Key, iSectNum = ele.Value.SecPosList.Count };
+                var eleResult = new XMLCalElementResult { iElemNo = ele.Key - 1, iSectNum = ele.Value.SecPosList.Count };
                 eleResult.CalSecPositions.AddRange(ele.Value.SecPosList);
                 foreach (var lc in ele.Value.LoadCaseToSecForce)
                 {
@@ -139,9 +140,9 @@ namespace ZalveZo
             var checks = new Dictionary<int, XMLElemCheckResult>();
             foreach (var check in memberChecks)
             {
-                var elemResult = new XMLElemCheckResult { iElemNo = check.Key };
+                var elemResult = new XMLElemCheckResult { iElemNo = check.Key + 1 };
                 elemResult.CheckDatas.AddRange(check.Value.GetCheckResultList().Values);
-                checks.Add(check.Key, elemResult);
+                checks.Add(check.Key + 1, elemResult);
             }
             return checks;
         }
@@ -156,10 +157,10 @@ namespace ZalveZo
             foreach (var ele in calModel.m_calElements)
             {
                 SectionProperty sect = ele.Value.BusiEle.SteelData.SymbolData.SectionData;
-                data.AnysSectionDatas.Add(new XmlAysSection { iNo = ele.Key + 1, dArea = sect.Area * 1e-6, dIy = sect.Iy * 1e-12, dIz = sect.Iz * 1e-12, dJ = (sect.Iy + sect.Iz) * 1e-12 });
+                data.AnysSectionDatas.Add(new XmlAysSection { iNo = ele.Key, dArea = sect.Area * 1e-6, dIy = sect.Iy * 1e-12, dIz = sect.Iz * 1e-12, dJ = (sect.Iy + sect.Iz) * 1e-12 });
                 var aysEle = new XmlAysElementBaseData
                 {
-                    iNo = ele.Key + 1, iStartPtNo = ele.Value.StartNode + 1, iEndPtNo = ele.Value.EndNode + 1, iSectNo = ele.Key + 1, iMatNo = 1,
+                    iNo = ele.Key, iStartPtNo = ele.Value.StartNode + 1, iEndPtNo = ele.Value.EndNode + 1, iSectNo = ele.Key, iMatNo = 1,
                     AysLoadIndexList = new List<long>(),
                 };
                 Point3D start = calModel.m_nodeList[ele.Value.StartNode].NodePos;
@@ -191,7 +192,7 @@ namespace ZalveZo
                 MechanicalProperty m = steel.SymbolData.MechanicalData;
                 model.m_calElements.Add(new XmlCalModelElement
                 {
-                    iElemNo = ele.Key, StartNode = ele.Value.StartNode, EndNode = ele.Value.EndNode,
+                    iElemNo = ele.Key - 1, StartNode = ele.Value.StartNode, EndNode = ele.Value.EndNode,
                     StartNodeData = nodes[ele.Value.StartNode], EndNodeData = nodes[ele.Value.EndNode],
                     ux = ele.Value.ux, uy = ele.Value.uy, StartRigidValue = ele.Value.StartRigidValue, EndRigidValue = ele.Value.EndRigidValue,
                     CalSteel = new XMLCalSteel

@@ -41,13 +41,13 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             m_view.Show();
         }
 
-        /// <summary>Puts the dialog at the host's place for modeless windows.</summary>
-        public void adjustUIPos(double left, double top)
+        /// <summary>Puts the dialog at the host's place for modeless windows (its top, then its left, as the host gives them).</summary>
+        public void adjustUIPos(double top, double left)
         {
             if (m_view == null)
                 return;
-            m_view.Left = left;
             m_view.Top = top;
+            m_view.Left = left;
         }
 
         public bool isUIVisible() => m_view != null && m_view.IsVisible;
