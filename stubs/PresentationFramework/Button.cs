@@ -1,7 +1,11 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.Button, a view's part.
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.Button, a view's part; the dialog's
+// default button (IsDefault) is the one Enter presses.
 namespace System.Windows.Controls
 {
-    public class Button : ContentControl
+    public class Button : System.Windows.Controls.Primitives.ButtonBase
     {
+        public bool IsDefault { get; set; }
+
+        internal void Press() => OnClick();
     }
 }

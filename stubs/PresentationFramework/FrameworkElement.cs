@@ -10,5 +10,9 @@ namespace System.Windows
         public double Height { get; set; } = double.NaN;
         public Thickness Margin { get; set; }
         public System.Windows.Input.Cursor Cursor { get; set; }
+        public event RoutedEventHandler Loaded;
+
+        /// <summary>Raised once the element is shown (a window on its ShowDialog).</summary>
+        protected void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs { Source = this });
     }
 }

@@ -112,6 +112,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 string output = Printed(() => revit.Execute("NumberingSH", doc, hanger.Id.Value.ToString(), "ok"), out Result result);
                 Assert.Equal(Result.Succeeded, result);
                 Assert.Contains("dialog: SHNumbering: OK", output);
+                // the dialog's OK adds the numbers: the picked support is the first, in its part number parameter
+                Assert.EndsWith("1", hanger.get_Parameter(new Guid("6509b509-cc20-4bb2-8526-c82d9f39a03c")).AsString());
             }
         }
 

@@ -32,6 +32,9 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             }
             using (RegistryKey machine = Registry.LocalMachine.CreateSubKey(@"Software\Welvidor Oy\BelviLix-RS\" + refPath))
                 machine.SetValue("LocalDataFolder", Path.Combine(Root, "Local"));
+            // the installer's shared parameter file (one group: numbering adds its part number there)
+            Directory.CreateDirectory(Path.Combine(Root, "Local"));
+            File.WriteAllText(Path.Combine(Root, "Local", "magiParameters.txt"), "# This is a Revit shared parameter file.\n*META\tVERSION\tMINVERSION\nMETA\t2\t1\n*GROUP\tID\tNAME\nGROUP\t1\tSH\n");
             // the product library the install dialog opens (no products: the dialog lists none)
             Directory.CreateDirectory(data + "Products");
             File.WriteAllText(data + "Products/products.txt", "# no products\n");
