@@ -25,7 +25,7 @@ namespace RevitHost
     {
         public static Document Load(Application application, string path)
         {
-            var document = application.Open(path);
+            var document = application.Open(path, false);
             document.loading = true;
             try
             {
@@ -41,7 +41,8 @@ namespace RevitHost
             }
             finally { document.loading = false; }
             if (document.ActiveView == null) document.ActiveView = document.elements.Values.OfType<View>().FirstOrDefault();
-            return document;
+            // Revit tells the add-ins of an opened document once its elements are there
+            return application.RaiseOpened(document);
         }
 
         private static List<string> Tokens(string line)

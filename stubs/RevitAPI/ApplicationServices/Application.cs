@@ -37,13 +37,15 @@ namespace Autodesk.Revit.ApplicationServices
         public Document NewFamilyDocument(string templateFileName) { var d = Open(null); d.IsFamilyDocument = true; d.OwnerFamily = d.AddHidden(new Family { name = System.IO.Path.GetFileNameWithoutExtension(templateFileName ?? "") }); return Created(d); }
         private Document Created(Document d) { DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(d)); return d; }
         public Document OpenDocumentFile(string fileName) => Open(fileName);
-        internal Document Open(string path)
+        internal Document Open(string path) => RaiseOpened(Open(path, false));
+        /// <summary>The document of the file, opened; DocumentOpened is left to the caller when its elements are still to be read.</summary>
+        internal Document Open(string path, bool opened)
         {
             if (path != null) DocumentOpening?.Invoke(this, new DocumentOpeningEventArgs(path));
             var d = new Document(this, path); documents.Add(d);
-            DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(d));
-            return d;
+            return opened ? RaiseOpened(d) : d;
         }
+        internal Document RaiseOpened(Document d) { DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(d)); return d; }
         internal void RaiseClosing(Document d) => DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(d));
         internal void RaiseClosed(Document d) => DocumentClosed?.Invoke(this, new DocumentClosedEventArgs(d.GetHashCode()));
         internal void RaiseSaving(Document d) => DocumentSaving?.Invoke(this, new DocumentSavingEventArgs(d));
