@@ -4,5 +4,6 @@ namespace System.Windows
     public class RoutedEventArgs : EventArgs
     {
         public bool Handled { get; set; }
+        public object Source { get; set; }
     }
 }

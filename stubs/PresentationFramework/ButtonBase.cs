@@ -1,9 +1,12 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.Primitives.ButtonBase, a clickable control.
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.Primitives.ButtonBase, the base of a
+// view's buttons: a button pressed raises Click.
 namespace System.Windows.Controls.Primitives
 {
     public abstract class ButtonBase : ContentControl
     {
-        /// <summary>No one clicks here: dialogs are answered from the window's answers.</summary>
-        public event RoutedEventHandler Click { add { } remove { } }
+        public event RoutedEventHandler Click;
+
+        /// <summary>What a press of the button does (a mouse click, or Enter on the dialog's default button).</summary>
+        protected virtual void OnClick() => Click?.Invoke(this, new RoutedEventArgs { Source = this });
     }
 }

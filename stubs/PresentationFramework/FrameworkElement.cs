@@ -17,9 +17,10 @@ namespace System.Windows
         /// <summary>Raised when the element's window is shown.</summary>
         public event RoutedEventHandler Loaded;
 
-        protected void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs());
+        protected void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs { Source = this });
 
         /// <summary>Keeps the binding; nothing on screen changes the bound property, so no value is carried back.</summary>
         public Data.BindingExpressionBase SetBinding(DependencyProperty dp, Data.BindingBase binding) => new Data.BindingExpressionBase(this, dp, binding);
+        public System.Windows.Input.Cursor Cursor { get; set; }
     }
 }

@@ -4,7 +4,7 @@
 // runner fills its picks, first from UserActions (the user's steps on the window and its view model: values set, OK
 // or Cancel pressed), else from Answers (true for OK, false for Cancel); with no answer left it is closed, as its
 // close box does. A dialog shows while it renders: one that its content closes or hides then (a browser page done)
-// takes no answer.
+// takes no answer. OK presses the dialog's default button where it has one.
 using System.Collections.Generic;
 using System.Windows.Controls;
 
@@ -22,6 +22,8 @@ namespace System.Windows
         public bool? DialogResult { get; set; }
         public Window Owner { get; set; }
         public bool IsActive => IsVisible;
+        public double Left { get; set; }
+        public double Top { get; set; }
         public event EventHandler ContentRendered;
         public event System.ComponentModel.CancelEventHandler Closing;
         public event EventHandler Closed;
@@ -29,17 +31,41 @@ namespace System.Windows
         public bool? ShowDialog()
         {
             DialogResult = null;
+            closed = false;
             IsVisible = true;
             RaiseLoaded();
             ContentRendered?.Invoke(this, EventArgs.Empty);
             if (DialogResult == null && IsVisible && UserActions.Count > 0)
                 UserActions.Dequeue()(this);
+            if (DialogResult == null && IsVisible && Answers.Count > 0)
+            {
+                bool? answer = Answers.Dequeue();
+                // OK is the dialog's default button where it has one (Enter presses it: its handler decides and closes
+                // the dialog); where its handler leaves the dialog open, it is closed as its close box does
+                Button ok = answer == true ? DefaultButton() : null;
+                ok?.Press();
+                if (DialogResult == null)
+                    DialogResult = ok == null ? answer : false;
+            }
             if (DialogResult == null)
-                DialogResult = !IsVisible ? false : Answers.Count > 0 ? Answers.Dequeue() : false;
+                DialogResult = false;
             IsVisible = false;
             Console.WriteLine("dialog: " + (Title ?? GetType().Name) + ": " + (DialogResult == true ? "OK" : "Cancel"));
-            OnClosed(EventArgs.Empty);
+            if (!closed)
+                OnClosed(EventArgs.Empty);
             return DialogResult;
+        }
+
+        private bool closed;
+
+        /// <summary>The window's named button marked IsDefault (a view's named parts are its fields, as XAML makes them).</summary>
+        private Button DefaultButton()
+        {
+            for (Type t = GetType(); t != typeof(Window); t = t.BaseType)
+                foreach (var field in t.GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.Public | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.DeclaredOnly))
+                    if (field.GetValue(this) is Button button && button.IsDefault)
+                        return button;
+            return null;
         }
 
         public void Show()
@@ -56,6 +82,7 @@ namespace System.Windows
             Closing?.Invoke(this, closing);
             if (closing.Cancel) return;
             IsVisible = false;
+            closed = true;
             OnClosed(EventArgs.Empty);
         }
 

@@ -112,6 +112,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 string output = Printed(() => revit.Execute("NumberingSH", doc, hanger.Id.Value.ToString(), "ok"), out Result result);
                 Assert.Equal(Result.Succeeded, result);
                 Assert.Contains("dialog: SHNumbering: OK", output);
+                // the dialog's OK adds the numbers: the picked support is the first, in its part number parameter
+                Assert.EndsWith("1", hanger.get_Parameter(new Guid("6509b509-cc20-4bb2-8526-c82d9f39a03c")).AsString());
             }
         }
 
@@ -143,6 +145,21 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.Equal(Result.Succeeded, result);
                 Assert.Contains("dialog: SHSelector: OK", output);
                 Assert.Contains("dialog: ExportInstallationPoints: OK", output);
+            }
+        }
+
+        [Fact]
+        public void AnArrayedSupportStandsOnThePickedPipeAtTheOffsetOfTheArrayWindow()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Support.WithAHanger(out Element hanger);
+                // the support, then its pipe for the direction; the modeless array window keeps its values (one copy, 1000 mm)
+                Assert.Equal(Result.Succeeded, revit.Execute("ArraySH", doc, hanger.Id.Value + ",10"));
+                var copy = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(e => e.Id != hanger.Id);
+                XYZ from = ((LocationPoint)hanger.Location).Point, to = ((LocationPoint)copy.Location).Point;
+                Assert.Equal(1000 / 304.8, from.DistanceTo(to), 3);
+                Assert.Equal(from.Z, to.Z, 6);
             }
         }
     }
