@@ -295,6 +295,7 @@ namespace Welvidor.RevitCommonUtils
         SpaceCads_MEP_systemcode,
         MCCableLength,
         MCSupplyCableLength,
-        MCLongestBranchLength
+        MCLongestBranchLength,
+        OprUnbounded
     }
 }
