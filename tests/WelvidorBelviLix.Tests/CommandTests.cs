@@ -9,6 +9,8 @@ namespace WelvidorBelviLix.Tests
     /// <summary>What the command base checks before a command runs, through real commands.</summary>
     public class CommandTests
     {
+        public CommandTests() => RunBHost.Start();
+
         [Fact]
         public void DatasetDemandRefusesAProjectWithoutDataset()
         {

@@ -7,6 +7,8 @@ namespace WelvidorBelviLix.Tests
 {
     public class RunBSchematicTests
     {
+        public RunBSchematicTests() => RunBHost.Start();
+
         /// <summary>Match properties: the picked symbol gets the first symbol's circuit and duty.</summary>
         [Fact]
         public void MatchPropertiesCopiesThePrimarySymbolsValues()

@@ -12,6 +12,8 @@ namespace WelvidorBelviLix.Tests
 {
     public class RunBTagToolTests
     {
+        public RunBTagToolTests() => RunBHost.Start();
+
         /// <summary>
         /// The tag tool's dialog, answered as a user would (tag override ticked, OK), saves the
         /// settings on the project information.

@@ -43,6 +43,8 @@ namespace Welvidor.BelviLix
         public Result OnStartup(UIControlledApplication application)
         {
             instance = this;
+            // The add-in's texts are looked up in its own text table (see LocalString).
+            PmResources.PmResources.init(typeof(BelviLixforRevit).Assembly.GetName().Name);
             WindowHandle = application.MainWindowHandle;
             taskManager = new ExternalTaskManager("BelviLix");
 
