@@ -23,8 +23,7 @@ namespace WelvidorBelviLix.Tests
             var controlled = AddIn.Controlled(AddIn.NewApplication());
             var addIn = new Welvidor.BelviLix.BelviLixforRevit();
             try { addIn.OnStartup(controlled); }
-            catch (System.IO.FileNotFoundException) { }
-            addIn.OnShutdown(controlled);
+            finally { addIn.OnShutdown(controlled); }
         }
 
         public static void Pick(params long[] ids)

@@ -45,6 +45,10 @@ namespace Welvidor.BelviLix
             instance = this;
             // The add-in's texts are looked up in its own text table (see LocalString).
             PmResources.PmResources.init(typeof(BelviLixforRevit).Assembly.GetName().Name);
+            // The commands' telemetry carries the add-in's and Revit's version and language.
+            DataBundle.SetApplicationTelemetryData(typeof(BelviLixforRevit).Assembly.GetName().Version.ToString(),
+                System.Globalization.CultureInfo.CurrentUICulture.Name, application.ControlledApplication.VersionNumber,
+                application.ControlledApplication.Language.ToString());
             WindowHandle = application.MainWindowHandle;
             taskManager = new ExternalTaskManager("BelviLix");
 
