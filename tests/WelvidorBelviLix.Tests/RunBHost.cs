@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Xunit;
 
 // The add-in's start and the tag tool's updater are one per process, as in Revit: the tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -10,21 +12,33 @@ namespace WelvidorBelviLix.Tests
     /// <summary>Answers the command's picks as the runner's --pick list does.</summary>
     public static class RunBHost
     {
-        private static bool started;
+        private static UIControlledApplication controlled;
+        private static Autodesk.Revit.ApplicationServices.Application application;
 
         /// <summary>
-        /// Starts the add-in, as Revit does before any command (its WPF step fails under Mono), and
-        /// closes it again, so the start test finds the session as Revit leaves it.
+        /// Starts the add-in once for the test process, as Revit does before any command, and finishes
+        /// Revit's start-up (the add-in then knows its UI application). Returns the started session.
         /// </summary>
-        public static void Start()
+        public static UIControlledApplication Start()
         {
-            if (started) return;
-            started = true;
-            var controlled = AddIn.Controlled(AddIn.NewApplication());
-            var addIn = new Welvidor.BelviLix.BelviLixforRevit();
-            try { addIn.OnStartup(controlled); }
-            finally { addIn.OnShutdown(controlled); }
+            lock (typeof(RunBHost))
+            {
+                if (controlled == null)
+                {
+                    application = AddIn.NewApplication();
+                    var starting = AddIn.Controlled(application);
+                    Result result = new Welvidor.BelviLix.BelviLixforRevit().OnStartup(starting);
+                    Assert.Equal(Result.Succeeded, result);
+                    typeof(Autodesk.Revit.ApplicationServices.Application).GetMethod("RaiseInitialized", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(application, null);
+                    controlled = starting;
+                }
+                return controlled;
+            }
         }
+
+        /// <summary>The model opened in the started session.</summary>
+        public static Document Load(string model)
+            => RevitHost.ModelFile.Load(Start() == null ? null : application, System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Models", model));
 
         public static void Pick(params long[] ids)
         {

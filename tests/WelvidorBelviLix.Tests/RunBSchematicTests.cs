@@ -7,7 +7,7 @@ namespace WelvidorBelviLix.Tests
 {
     public class RunBSchematicTests
     {
-        public RunBSchematicTests() => RunBHost.Start();
+        public RunBSchematicTests() { RunBHost.Start(); }
 
         /// <summary>Match properties: the picked symbol gets the first symbol's circuit and duty.</summary>
         [Fact]

@@ -12,8 +12,6 @@ namespace WelvidorBelviLix.Tests
 {
     public class RunBTagToolTests
     {
-        public RunBTagToolTests() => RunBHost.Start();
-
         /// <summary>
         /// The tag tool's dialog, answered as a user would (tag override ticked, OK), saves the
         /// settings on the project information.
@@ -21,7 +19,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void TagToolSavesTheTagOverrideOnTheProjectInformation()
         {
-            var document = AddIn.Load("b-tags.txt");
+            var document = RunBHost.Load("b-tags.txt");
             EventHandler answer = null;
             answer = (s, e) =>
             {

@@ -12,16 +12,14 @@ namespace WelvidorBelviLix.Tests
     public class StartTests
     {
         /// <summary>
-        /// OnStartup builds the BelviLix tab: the factory's 22 panels, each with its buttons, and
-        /// registers the tag tool's updater. Its last step binds the WPF windows' owner, which fails
-        /// where WPF is missing (Mono).
+        /// OnStartup (run once for the test process, as Revit runs it, with the WPF run-time stand-ins)
+        /// builds the BelviLix tab: the factory's 22 panels, each with its buttons, and registers the
+        /// tag tool's updater.
         /// </summary>
         [Fact]
         public void OnStartupBuildsTheRibbon()
         {
-            var controlled = AddIn.Controlled(AddIn.NewApplication());
-            Exception error = Record.Exception(() => new BelviLixforRevit().OnStartup(controlled));
-            Assert.True(error == null || error is FileNotFoundException && error.Message.Contains("PresentationFramework"), error?.ToString());
+            var controlled = RunBHost.Start();
 
             var panels = controlled.GetRibbonPanels(BelviLixforRevit.TabName);
             Assert.Equal(22, panels.Count);

@@ -14,7 +14,7 @@ namespace Autodesk.Revit.UI
     {
         public UIApplication(Application application) { Application = application; }
         public Application Application { get; }
-        public UIDocument ActiveUIDocument { get; internal set; }
+        public UIDocument ActiveUIDocument { get => activeUIDocument ?? ActiveIn(Application); internal set => Activate(value); }
         public bool IsValidObject => true;
         public IntPtr MainWindowHandle => IntPtr.Zero;
         public AddInId ActiveAddInId => Application.ActiveAddInId;
