@@ -1,7 +1,7 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.ComboBox, a window's named part.
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.ComboBox, a drop-down choice.
 namespace System.Windows.Controls
 {
-    public class ComboBox : Control
+    public class ComboBox : Primitives.Selector
     {
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.ListBox, a window's named part.
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Controls.ListBox, a view's named list.
 namespace System.Windows.Controls
 {
-    public class ListBox : Control
+    public class ListBox : ItemsControl
     {
+        public object SelectedItem { get; set; }
     }
 }
