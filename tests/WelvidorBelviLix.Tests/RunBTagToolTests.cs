@@ -23,7 +23,7 @@ namespace WelvidorBelviLix.Tests
             EventHandler answer = null;
             answer = (s, e) =>
             {
-                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                var dialog = Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Modal && f.Visible);
                 if (dialog == null) return;
                 Application.Idle -= answer;
                 ((CheckBox)dialog.GetType().GetField("m_chkTagsEnabled", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Checked = true;
