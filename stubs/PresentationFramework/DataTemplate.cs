@@ -1,8 +1,8 @@
-// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.DataTemplate, the view a modal dialog's
-// content selector picks for its content.
+// Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.DataTemplate, the layout a content control
+// shows its content in.
 namespace System.Windows
 {
-    public class DataTemplate
+    public class DataTemplate : FrameworkTemplate
     {
     }
 }
