@@ -2,7 +2,7 @@
 // its size and margin are only kept, nothing is laid out.
 namespace System.Windows
 {
-    public class FrameworkElement : UIElement
+    public partial class FrameworkElement : UIElement
     {
         public object DataContext { get; set; }
         public string Name { get; set; }

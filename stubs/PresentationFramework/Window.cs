@@ -3,6 +3,7 @@
 // closes itself with its result; a dialog that waits for the user is answered from Answers, filled the way the
 // host runner fills its picks (true for OK, false for Cancel); with no answer left it is closed, as its close box does.
 // A dialog shows while it renders: one that its content closes or hides then (a browser page done) takes no answer.
+// What the user does in a dialog before answering it (a button of its view pressed) comes from Actions, in order.
 using System.Collections.Generic;
 using System.Windows.Controls;
 
@@ -11,6 +12,7 @@ namespace System.Windows
     public class Window : ContentControl
     {
         public static readonly Queue<bool?> Answers = new Queue<bool?>();
+        public static readonly Queue<Action<Window>> Actions = new Queue<Action<Window>>();
 
         public string Title { get; set; }
         public SizeToContent SizeToContent { get; set; }
@@ -26,7 +28,10 @@ namespace System.Windows
         {
             DialogResult = null;
             IsVisible = true;
+            RaiseLoaded();
             ContentRendered?.Invoke(this, EventArgs.Empty);
+            if (DialogResult == null && IsVisible && Actions.Count > 0)
+                Actions.Dequeue()(this);
             if (DialogResult == null)
                 DialogResult = !IsVisible ? false : Answers.Count > 0 ? Answers.Dequeue() : false;
             IsVisible = false;

@@ -19,11 +19,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void BillOfMaterialsCountsTheTerminalsBySize()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "runb-bom-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "BelviLix"));
-            File.WriteAllText(Path.Combine(dir, "dataset.mrv"), string.Empty);
-            string model = Path.Combine(dir, "b-bom.txt");
-            File.WriteAllText(model, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "b-bom.txt")).Replace("{dir}", dir));
+            var (document, dir) = RunBHost.LoadInFolder("b-bom.txt");
             string bom = Path.Combine(dir, "terminals.csv");
             var configs = new CRevBillOfMaterialsExportConfigurations();
             configs.items.Add(new CRevBillOfMaterialsExportConfiguration
@@ -34,7 +30,6 @@ namespace WelvidorBelviLix.Tests
             using (var file = File.Create(Path.Combine(dir, "BelviLix", CRevBillOfMaterialsBatchExport.ConfigFileName)))
                 new XmlSerializer(typeof(CRevBillOfMaterialsExportConfigurations)).Serialize(file, configs);
 
-            var document = RevitHost.ModelFile.Load(AddIn.NewApplication(), model);
             var (result, message) = AddIn.Run(new CExtBillOfMaterialBatchExport(), document);
             Assert.Equal(Result.Succeeded, result);
             Assert.Equal(new[] { "Size;Count", "125;2", "160;1" }, File.ReadAllLines(bom));

@@ -40,6 +40,20 @@ namespace WelvidorBelviLix.Tests
         public static Document Load(string model)
             => RevitHost.ModelFile.Load(Start() == null ? null : application, System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Models", model));
 
+        /// <summary>
+        /// The model opened in the started session from a folder of its own, beside its file dataset (dataset.mrv) and with
+        /// "{dir}" in it standing for that folder; returns the document and the folder.
+        /// </summary>
+        public static (Document document, string dir) LoadInFolder(string model)
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "runb-" + System.Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dir, "BelviLix"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "dataset.mrv"), string.Empty);
+            string path = System.IO.Path.Combine(dir, model);
+            System.IO.File.WriteAllText(path, System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Models", model)).Replace("{dir}", dir));
+            return (RevitHost.ModelSession.Open(Start(), path), dir);
+        }
+
         public static void Pick(params long[] ids)
         {
             var picks = (Queue<ElementId>)typeof(Autodesk.Revit.UI.Selection.Selection)

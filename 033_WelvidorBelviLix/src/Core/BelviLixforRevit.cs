@@ -59,6 +59,8 @@ namespace Welvidor.BelviLix
                 template.create(application, TabName);
             }
 
+            // The schematic tools' dockable pane is registered with Revit while the add-in starts, as Revit demands.
+            Welvidor.BelviLix.Utils.DockableWindowManager.Init(application);
             BatchReactor.Default.SubscribeApplicationEvents(application.ControlledApplication);
             ProjectUsageMonitor.InvokeInit();
             // The API service answers other add-ins' servers once Revit is up and a project is open.

@@ -55,7 +55,8 @@ namespace Autodesk.Revit.DB
         }
         public TransactionStatus RollBack(FailureHandlingOptions options) { this.options = options; return RollBack(); }
         public TransactionStatus GetStatus() => status;
-        public bool HasStarted() => status != TransactionStatus.Uninitialized;
+        // open now: a transaction committed or rolled back can be started again, and its callers commit what is still open
+        public bool HasStarted() => status == TransactionStatus.Started;
         public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
         public FailureHandlingOptions GetFailureHandlingOptions() => options;
         public void SetFailureHandlingOptions(FailureHandlingOptions options) => this.options = options;

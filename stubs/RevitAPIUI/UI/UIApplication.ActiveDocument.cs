@@ -2,6 +2,7 @@
 // UIApplication of that session sees, as Revit's do (an add-in keeps its own UIApplication from start-up).
 using System.Runtime.CompilerServices;
 using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.UI
 {
@@ -17,6 +18,14 @@ namespace Autodesk.Revit.UI
 
         private static UIDocument ActiveIn(Application application)
             => application != null && activeDocuments.TryGetValue(application, out var active) ? active.document : null;
+
+        /// <summary>The document made the active one, its active view shown (Revit raises ViewActivated).</summary>
+        internal UIDocument Activate(Document document)
+        {
+            Activate(new UIDocument(document) { uiApplication = this });
+            ViewActivated?.Invoke(this, new Events.ViewActivatedEventArgs(document, null, document.ActiveView));
+            return ActiveUIDocument;
+        }
 
         private void Activate(UIDocument document)
         {
