@@ -2,7 +2,7 @@
 // its size and margin are only kept, nothing is laid out.
 namespace System.Windows
 {
-    public partial class FrameworkElement : UIElement
+    public class FrameworkElement : UIElement
     {
         public object DataContext { get; set; }
         public string Name { get; set; }
@@ -13,6 +13,11 @@ namespace System.Windows
         public double ActualHeight => double.IsNaN(Height) ? 0 : Height;
         public event SizeChangedEventHandler SizeChanged;
         public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
+
+        /// <summary>Raised when the element's window is shown.</summary>
+        public event RoutedEventHandler Loaded;
+
+        protected void RaiseLoaded() => Loaded?.Invoke(this, new RoutedEventArgs());
 
         /// <summary>Keeps the binding; nothing on screen changes the bound property, so no value is carried back.</summary>
         public Data.BindingExpressionBase SetBinding(DependencyProperty dp, Data.BindingBase binding) => new Data.BindingExpressionBase(this, dp, binding);

@@ -1,9 +1,10 @@
 // Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Window, the base of the dialogs.
-// No one sits at the screen: a modal dialog raises ContentRendered, where a progress dialog does its work and
-// closes itself with its result; a dialog that waits for the user is answered from Answers, filled the way the
-// host runner fills its picks (true for OK, false for Cancel); with no answer left it is closed, as its close box does.
-// A dialog shows while it renders: one that its content closes or hides then (a browser page done) takes no answer.
-// What the user does in a dialog before answering it (a button of its view pressed) comes from Actions, in order.
+// No one sits at the screen: a modal dialog is shown (Loaded), then raises ContentRendered, where a progress dialog
+// does its work and closes itself with its result; a dialog that waits for the user is answered, the way the host
+// runner fills its picks, first from UserActions (the user's steps on the window and its view model: values set, OK
+// or Cancel pressed), else from Answers (true for OK, false for Cancel); with no answer left it is closed, as its
+// close box does. A dialog shows while it renders: one that its content closes or hides then (a browser page done)
+// takes no answer.
 using System.Collections.Generic;
 using System.Windows.Controls;
 
@@ -12,7 +13,8 @@ namespace System.Windows
     public class Window : ContentControl
     {
         public static readonly Queue<bool?> Answers = new Queue<bool?>();
-        public static readonly Queue<Action<Window>> Actions = new Queue<Action<Window>>();
+
+        public static readonly Queue<Action<Window>> UserActions = new Queue<Action<Window>>();
 
         public string Title { get; set; }
         public SizeToContent SizeToContent { get; set; }
@@ -30,17 +32,21 @@ namespace System.Windows
             IsVisible = true;
             RaiseLoaded();
             ContentRendered?.Invoke(this, EventArgs.Empty);
-            if (DialogResult == null && IsVisible && Actions.Count > 0)
-                Actions.Dequeue()(this);
+            if (DialogResult == null && IsVisible && UserActions.Count > 0)
+                UserActions.Dequeue()(this);
             if (DialogResult == null)
                 DialogResult = !IsVisible ? false : Answers.Count > 0 ? Answers.Dequeue() : false;
             IsVisible = false;
             Console.WriteLine("dialog: " + (Title ?? GetType().Name) + ": " + (DialogResult == true ? "OK" : "Cancel"));
-            Closed?.Invoke(this, EventArgs.Empty);
+            OnClosed(EventArgs.Empty);
             return DialogResult;
         }
 
-        public void Show() => IsVisible = true;
+        public void Show()
+        {
+            IsVisible = true;
+            RaiseLoaded();
+        }
 
         public void Hide() => IsVisible = false;
 
@@ -50,7 +56,10 @@ namespace System.Windows
             Closing?.Invoke(this, closing);
             if (closing.Cancel) return;
             IsVisible = false;
-            Closed?.Invoke(this, EventArgs.Empty);
+            OnClosed(EventArgs.Empty);
         }
+
+        /// <summary>Raises Closed; a window that overrides it calls it.</summary>
+        protected virtual void OnClosed(EventArgs e) => Closed?.Invoke(this, e);
     }
 }

@@ -24,7 +24,7 @@ namespace WelvidorBelviLix.Tests
             Assert.True(new DatasetDocumentReference(document).IsConnected);
 
             var window = typeof(System.Windows.Window);
-            ((Queue<Action<System.Windows.Window>>)window.GetField("Actions").GetValue(null)).Enqueue(
+            ((Queue<Action<System.Windows.Window>>)window.GetField("UserActions").GetValue(null)).Enqueue(
                 w => ((DatasetManagementVM)w.DataContext).ToolCommand.Execute((int)DatasetManageCommand.Disconnect));
             ((Queue<bool?>)window.GetField("Answers").GetValue(null)).Enqueue(true);
             var (result, message) = AddIn.Run(new CExtManageDataset(), document);
