@@ -4,9 +4,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Xunit;
 
-// The add-in's start and the tag tool's updater are one per process, as in Revit: the tests run one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>Answers the command's picks as the runner's --pick list does.</summary>
