@@ -43,6 +43,12 @@ namespace Welvidor.BelviLix
         public Result OnStartup(UIControlledApplication application)
         {
             instance = this;
+            // The add-in's texts are looked up in its own text table (see LocalString).
+            PmResources.PmResources.init(typeof(BelviLixforRevit).Assembly.GetName().Name);
+            // The commands' telemetry carries the add-in's and Revit's version and language.
+            DataBundle.SetApplicationTelemetryData(typeof(BelviLixforRevit).Assembly.GetName().Version.ToString(),
+                System.Globalization.CultureInfo.CurrentUICulture.Name, application.ControlledApplication.VersionNumber,
+                application.ControlledApplication.Language.ToString());
             WindowHandle = application.MainWindowHandle;
             taskManager = new ExternalTaskManager("BelviLix");
             // The commands' telemetry names the add-in's and Revit's version and language.
@@ -56,6 +62,8 @@ namespace Welvidor.BelviLix
                 template.create(application, TabName);
             }
 
+            // The schematic tools' dockable pane is registered with Revit while the add-in starts, as Revit demands.
+            Welvidor.BelviLix.Utils.DockableWindowManager.Init(application);
             BatchReactor.Default.SubscribeApplicationEvents(application.ControlledApplication);
             ProjectUsageMonitor.InvokeInit();
             // The API service answers other add-ins' servers once Revit is up and a project is open.
