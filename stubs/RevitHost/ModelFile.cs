@@ -5,6 +5,7 @@
 //        [shape=Round|Rectangular|Oval] [active] [p:<name>=<value>] ...
 //        [outline=x,y,z;x,y,z;...] (a space's or room's boundary loop, closed back to its first corner)
 //        [connector=<Domain>:<ElectricalSystemType>] (a family instance's connector, e.g. DomainElectrical:PowerBalanced)
+//        [connector=<Domain>@x,y,z;dx,dy,dz] (a connector at that point facing that way; else at the instance's point, facing up)
 //        [panel=<id>] [members=<id>,<id>,...] (an ElectricalSystem's base equipment and elements, given before it)
 //        [connect=<id>,<id>,...] (joins a free connector of this element to the nearest free one of each element given before it)
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
@@ -90,10 +91,12 @@ namespace RevitHost
                         break;
                     case "connector":
                         var fi = (FamilyInstance)e;
-                        var kinds = value.Split(':');
+                        var at = value.Split('@');
+                        var kinds = at[0].Split(':');
                         var domain = (Domain)Enum.Parse(typeof(Domain), kinds[0]);
                         if (fi.MEPModel == null) fi.MEPModel = domain == Domain.DomainElectrical ? (MEPModel)new Autodesk.Revit.DB.Electrical.ElectricalEquipment { owner = fi } : new MechanicalEquipment { owner = fi };
-                        var c = fi.connectors.Add(domain, (e.location as LocationPoint)?.Point ?? XYZ.Zero, XYZ.BasisZ);
+                        var frame = at.Length > 1 ? at[1].Split(';').Select(Point).ToList() : null;
+                        var c = fi.connectors.Add(domain, frame?[0] ?? (e.location as LocationPoint)?.Point ?? XYZ.Zero, frame?[1] ?? XYZ.BasisZ);
                         if (kinds.Length > 1) c.ElectricalSystemType = (Autodesk.Revit.DB.Electrical.ElectricalSystemType)Enum.Parse(typeof(Autodesk.Revit.DB.Electrical.ElectricalSystemType), kinds[1]);
                         break;
                     case "panel": ((MEPSystem)e).BaseEquipment = document.GetElement(Id(value)); break;
