@@ -21,12 +21,13 @@ namespace Welvidor.RevitCommonUtils
         /// The definition with the GUID, or null.
         /// </summary>
         /// <summary>
-        /// The shared parameter definitions the add-ins bind in the application: none are known
-        /// until the add-in registers them.
+        /// The shared parameter definitions the add-ins bind in the application: those registered,
+        /// else those of the application's shared parameter file (bindToCategory takes them from it).
         /// </summary>
         public static CParamDefs instance(Autodesk.Revit.ApplicationServices.Application application)
         {
-            return registered ?? (registered = new CParamDefs(null));
+            return registered ?? new CParamDefs(application?.OpenSharedParameterFile()?.Groups.Cast<DefinitionGroup>().SelectMany(g => g.Definitions.OfType<ExternalDefinition>())
+                .Select(d => new CSharedParamDef(d.Name, d.GUID, d.GetDataType(), d.Visible, null, d.UserModifiable, d.Description, null, null)));
         }
 
         /// <summary>Sets the definitions instance() gives.</summary>
