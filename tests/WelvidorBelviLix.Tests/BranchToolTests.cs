@@ -15,7 +15,13 @@ namespace WelvidorBelviLix.Tests
         {
             var document = AddIn.Load("tee.txt");
             var ids = new List<ElementId> { new ElementId(11L), new ElementId(10L), new ElementId(12L) };
-            Assert.True(BranchToolUtils.ConnectMainSegments(document, new List<List<ElementId>> { ids }));
+            using (var transaction = new Transaction(document, "Erase branch"))
+            {
+                // The erase tool calls it inside its command's transaction.
+                transaction.Start();
+                Assert.True(BranchToolUtils.ConnectMainSegments(document, new List<List<ElementId>> { ids }));
+                transaction.Commit();
+            }
 
             var tee = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single();
             var joined = tee.MEPModel.ConnectorManager.Connectors.Cast<Connector>()
