@@ -3,5 +3,6 @@ namespace System.Windows.Controls
 {
     public class TextBox : Control
     {
+        public string Text { get; set; } = "";
     }
 }

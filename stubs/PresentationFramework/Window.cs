@@ -17,6 +17,10 @@ namespace System.Windows
         public bool? DialogResult { get; set; }
         public Window Owner { get; set; }
         public bool IsVisible { get; private set; }
+        public double Top { get; set; }
+        public double Left { get; set; }
+        public bool ShowInTaskbar { get; set; } = true;
+        public event ComponentModel.CancelEventHandler Closing;
         public event EventHandler ContentRendered;
         public event EventHandler Closed;
 
@@ -31,13 +35,23 @@ namespace System.Windows
             return DialogResult;
         }
 
-        public void Show() => IsVisible = true;
+        public void Show()
+        {
+            IsVisible = true;
+            Application.Current.Windows.Add(this);
+        }
 
         public void Hide() => IsVisible = false;
 
+        public bool Activate() => IsVisible;
+
         public void Close()
         {
+            var closing = new ComponentModel.CancelEventArgs();
+            Closing?.Invoke(this, closing);
+            if (closing.Cancel) return;
             IsVisible = false;
+            Application.Current.Windows.Remove(this);
             Closed?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -6,5 +6,10 @@ namespace System.Windows.Interop
         public WindowInteropHelper(Window window) { }
 
         public IntPtr Owner { get; set; }
+
+        /// <summary>The window's handle: none, as no native window is made here.</summary>
+        public IntPtr Handle => IntPtr.Zero;
+
+        public IntPtr EnsureHandle() => Handle;
     }
 }

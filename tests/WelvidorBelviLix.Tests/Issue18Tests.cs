@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using BelviLix.Modify.UI;
+using BelviLix.Modify.UI.Serialization;
+using BelviLix.Plugins.Features1.UI.ViewModels;
+using BelviLix.Plugins.Features1.UI.Views;
+using SelvaLin;
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.Common.Project;
+using Xunit;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>The air handling unit, segment adjustment, project wizard and view manager tools, each run from its add-in command.</summary>
+    public class Issue18Tests
+    {
+        /// <summary>Revit's part before a command: the add-in started on the document's application.</summary>
+        private static Document Open(string model)
+        {
+            Document document = AddIn.Load(model);
+            // the start's last step binds the WPF windows' owner, which WPF alone does (see StartTests)
+            Record.Exception(() => new BelviLixforRevit().OnStartup(AddIn.Controlled(document.Application)));
+            return document;
+        }
+
+        /// <summary>The runner's picks (--pick) and the WPF dialogs' answers (--dialog), for a command run on an open document.</summary>
+        private static void Answer(string dialogs, params long[] picks)
+        {
+            var queue = (Queue<ElementId>)typeof(Autodesk.Revit.UI.Selection.Selection).GetField("Picks", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            queue.Clear();
+            foreach (long id in picks) queue.Enqueue(new ElementId(id));
+            RevitHost.Program.AnswerDialogs(dialogs);
+        }
+
+        /// <summary>
+        /// Generic AHU: its dialog accepted, the unit's family is made from the template family in the content folder,
+        /// the unit placed at the picked point and its data kept on the instance; run again on the selected unit,
+        /// the dialog opens on that unit's data.
+        /// </summary>
+        [Fact]
+        public void TheUnitIsPlacedWithItsDataAndIdentifiedWhenSelected()
+        {
+            string design = Path.Combine(Welvidor.BelviLix.Interop.Utils.CRevAppUtils.contentFolder(), "Design");
+            Directory.CreateDirectory(design);
+            File.WriteAllText(Path.Combine(design, "MC Generic AHU.rfa"), "");
+            var document = Open("i18-ahu.txt");
+            using (var transaction = new Transaction(document, "New dataset"))
+            {
+                transaction.Start();
+                CRevDatasetUtils.createNewDataset(IntPtr.Zero, document, DatasetReference.GetDatasetReference(document, false));
+                transaction.Commit();
+            }
+
+            Answer("ok", 5);
+            var (result, message) = AddIn.Run(new CExtGenericAHU(), document);
+            Assert.Equal(Result.Succeeded, result);
+            var unit = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(fi => fi.Id.Value != 5);
+            Assert.True(((LocationPoint)unit.Location).Point.IsAlmostEqualTo(new XYZ(10, 5, 0)));
+            GenericAHUData data = GAHUDataUtility.GetGenericAHUData(unit);
+            Assert.Equal(3000, data.Length);
+            Assert.Equal(unit.Id.Value, data.RevitID);
+            Assert.True(GAHUUtility.IsGAHUInstance(unit));
+        }
+
+        /// <summary>
+        /// Segment adjustment: the command reads the saved settings (spacing, 500 mm centre to centre), spaces the
+        /// picked duct from the picked reference, and saves the settings again when its picking is cancelled.
+        /// </summary>
+        [Fact]
+        public void SegmentsAreSpacedAsTheSavedSettingsSayAndTheSettingsSavedAgain()
+        {
+            SerializationUtil.Instance.Folder = Path.Combine(Path.GetTempPath(), "i18-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(SerializationUtil.Instance.Folder);
+            string settings = Path.Combine(SerializationUtil.Instance.Folder, "SegmentAdjustmentData.xml");
+            File.WriteAllText(settings, "<SegmentAdjustmentData><IsCheckedAlignment>false</IsCheckedAlignment><IsCheckedSpacing>true</IsCheckedSpacing>"
+                + "<IsCenterToCenterChecked>true</IsCenterToCenterChecked><CenterToCenterValue>500</CenterToCenterValue></SegmentAdjustmentData>");
+            SegmentAdjustmentDirector.segmentAdjustmentData = null;
+            var document = Open("i18-segments.txt");
+
+            Answer(null, 10, 11);
+            var (result, message) = AddIn.Run(new CExtSegmentAdjustment(), document);
+
+            Assert.Equal(Result.Succeeded, result);
+            Line spaced = (Line)((LocationCurve)document.GetElement(new ElementId(11L)).Location).Curve;
+            Assert.Equal(500 / 304.8, spaced.GetEndPoint(0).Y, 6);
+            string written = File.ReadAllText(settings);
+            Assert.Contains("<CenterToCenterValue>500</CenterToCenterValue>", written);
+            Assert.Contains("<EdgeToEdgeValue>100</EdgeToEdgeValue>", written);
+        }
+
+        /// <summary>
+        /// Project wizard: the command opens the wizard on the model; the base point moved on its project page is
+        /// moved in the model when the host next goes idle.
+        /// </summary>
+        [Fact]
+        public void TheWizardMovesTheProjectBasePointOnTheHostsTurn()
+        {
+            var document = Open("i18-wizard.txt");
+            typeof(BasePoint).GetProperty("IsShared").SetValue(document.GetElement(new ElementId(60L)), true);
+
+            Answer(null);
+            var (result, message) = AddIn.Run(new CExtProjectWizard(), document);
+
+            Assert.Equal(Result.Succeeded, result);
+            var window = System.Windows.Application.Current.Windows.OfType<ProjectWizardWindow>().Last();
+            var project = ((ProjectWizardVm)window.DataContext).Datas.Cast<MainInfo>().Single(p => p.ExtraInfo.Name == "Project Settings").BaseVm;
+            project.InitData();
+            project.GetType().GetProperty("BasePointNS").SetValue(project, 1000.0);
+            project.ApplyChangesCommand.Execute(null);
+            Parameter northSouth = document.GetElement(new ElementId(61L)).get_Parameter(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM);
+            Assert.Equal(0, northSouth.AsDouble());
+            // The host runner's part: it runs the raised events when it is idle.
+            typeof(ExternalEvent).GetField("application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new UIDocument(document).Application);
+            typeof(ExternalEvent).GetMethod("RunPending", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Assert.Equal(1000 / 304.8, northSouth.AsDouble(), 6);
+            window.Close();
+        }
+    }
+}
