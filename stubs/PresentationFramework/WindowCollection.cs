@@ -13,12 +13,13 @@ namespace System.Windows
         public bool IsSynchronized => false;
         public object SyncRoot => windows;
 
+        // by reference: Mono's DependencyObject has no Equals
         internal void Add(Window window)
         {
-            if (!windows.Contains(window)) windows.Add(window);
+            if (!windows.Exists(w => ReferenceEquals(w, window))) windows.Add(window);
         }
 
-        internal void Remove(Window window) => windows.Remove(window);
+        internal void Remove(Window window) => windows.RemoveAll(w => ReferenceEquals(w, window));
 
         public void CopyTo(Window[] array, int index) => windows.CopyTo(array, index);
         void ICollection.CopyTo(Array array, int index) => ((ICollection)windows).CopyTo(array, index);
