@@ -47,7 +47,7 @@ namespace WelvidorBelviLix.Tests
         {
             string design = Path.Combine(Welvidor.BelviLix.Interop.Utils.CRevAppUtils.contentFolder(), "Design");
             Directory.CreateDirectory(design);
-            File.WriteAllText(Path.Combine(design, "MC Generic AHU.rfa"), "");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "i18-ahu.rfa"), Path.Combine(design, "MC Generic AHU.rfa"), true);
             var document = Open("i18-ahu.txt");
             using (var transaction = new Transaction(document, "New dataset"))
             {

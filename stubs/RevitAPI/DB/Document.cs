@@ -155,14 +155,17 @@ namespace Autodesk.Revit.DB
             return d;
         }
         internal Family source;
-        /// <summary>Loads a family file: a stand-in family document (a model file) or an empty family named after the file.</summary>
+        /// <summary>Loads a family file: an empty family named after the file, of the category the file names, if any.</summary>
         public bool LoadFamily(string filename, out Family family)
         {
             family = elements.Values.OfType<Family>().FirstOrDefault(f => f.Name == System.IO.Path.GetFileNameWithoutExtension(filename));
             if (family != null) return false;
             if (!System.IO.File.Exists(filename)) return false;
-            family = AddElement(new Family { name = System.IO.Path.GetFileNameWithoutExtension(filename) });
-            AddElement(new FamilySymbol { name = family.name, familyId = family.Id });
+            // a family file may name the family's category (a line "category=OST_..."), as a family document holds it
+            var named = System.Text.RegularExpressions.Regex.Match(System.IO.File.ReadAllText(filename), @"category=(OST_\w+)");
+            var category = named.Success ? Settings.Categories.get_Item((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), named.Groups[1].Value)) : null;
+            family = AddElement(new Family { name = System.IO.Path.GetFileNameWithoutExtension(filename), category = category });
+            AddElement(new FamilySymbol { name = family.name, familyId = family.Id, category = category });
             return true;
         }
         public bool LoadFamily(string filename) => LoadFamily(filename, out Family _);
