@@ -3,5 +3,6 @@ namespace System.Windows.Controls
 {
     public class StackPanel : Panel
     {
+        public Orientation Orientation { get; set; } = Orientation.Vertical;
     }
 }

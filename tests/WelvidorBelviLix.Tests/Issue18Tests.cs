@@ -137,5 +137,25 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(1000 / 304.8, northSouth.AsDouble(), 6);
             window.Close();
         }
+
+        /// <summary>
+        /// View manager: the command opens its window on the model's views; accepted with nothing edited, no view changes.
+        /// </summary>
+        [Fact]
+        public void TheViewManagerOpensOnTheViewsAndWritesNothingUnedited()
+        {
+            var document = Open("i18-views.txt");
+            Answer("ok");
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            Result result;
+            try { result = AddIn.Run(new CExtViewManager(), document).result; }
+            finally { Console.SetOut(console); }
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.Contains("dialog: View Manager: OK", output.ToString());
+            Assert.Equal(new[] { "Level 1 plan", "Section 1" }, new FilteredElementCollector(document).OfClass(typeof(View)).Select(v => v.Name).OrderBy(n => n));
+        }
     }
 }

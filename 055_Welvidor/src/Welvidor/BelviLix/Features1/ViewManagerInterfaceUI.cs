@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Autodesk.Revit.DB;
+using NorroVan.Models;
 using NorroVan.ViewModels.ViewManager;
 
 namespace Welvidor.BelviLix.Features1
@@ -19,9 +20,13 @@ namespace Welvidor.BelviLix.Features1
         {
             if (StaticData.RevitCulture == null)
                 StaticData.RevitCulture = CultureInfo.CurrentUICulture;
+            // The rows' phase, phase filter and template choices are the document's ("none" first where a row may have none).
+            StaticData.Phases = new FilteredElementCollector(_doc).OfClass(typeof(Phase)).Cast<Phase>().Select(p => new SimpleItemData<Phase>(p)).ToList();
+            StaticData.PhaseFilters = new[] { new SimpleItemData<PhaseFilter>(null) }.Concat(new FilteredElementCollector(_doc).OfClass(typeof(PhaseFilter)).Cast<PhaseFilter>().Select(f => new SimpleItemData<PhaseFilter>(f))).ToList();
+            StaticData.ViewTemplates = new[] { new SimpleItemData<View>(null) }.Concat(new FilteredElementCollector(_doc).OfClass(typeof(View)).Cast<View>().Where(v => v.IsTemplate).Select(v => new SimpleItemData<View>(v))).ToList();
 
             List<View> views = new FilteredElementCollector(_doc).OfClass(typeof(View)).Cast<View>().Where(v => !v.IsTemplate).ToList();
-            Dictionary<long, ViewManagerBaseModel> models = views.ToDictionary(v => v.Id.Value, v => new ViewManagerBaseModel(v));
+            Dictionary<long, ViewManagerBaseModel> models = views.ToDictionary(v => v.Id.Value, v => new ViewManagerBaseModel(v) { Name = new SimpleItemData<string>(v.Name) });
             foreach (View view in views)
             {
                 ElementId primary = view.GetPrimaryViewId();
