@@ -66,7 +66,8 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(unit.Id.Value, data.RevitID);
             Assert.True(GAHUUtility.IsGAHUInstance(unit));
 
-            // The unit renamed in its stored data and selected: the dialog opens on it, and its type takes the name.
+            // The unit renamed in its stored data and selected (the runner keeps the selection in the active document):
+            // the dialog opens on it, and its type takes the name.
             data.UnitName = "AHU-7";
             using (var transaction = new Transaction(document, "Rename"))
             {
@@ -77,8 +78,8 @@ namespace WelvidorBelviLix.Tests
             var active = new UIDocument(document);
             active.Selection.SetElementIds(new List<ElementId> { unit.Id });
             Answer("ok");
-            var data2 = (ExternalCommandData)Activator.CreateInstance(typeof(ExternalCommandData), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { active.Application }, null);
-            Assert.Equal(Result.Succeeded, new CExtGenericAHU().Execute(data2, ref message, new ElementSet()));
+            var commandData = (ExternalCommandData)Activator.CreateInstance(typeof(ExternalCommandData), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { active.Application }, null);
+            Assert.Equal(Result.Succeeded, new CExtGenericAHU().Execute(commandData, ref message, new ElementSet()));
             Assert.Equal(unit.Id, new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Single(e => e.Id.Value != 5).Id);
             Assert.Equal("AHU-7_3000x1000x1500", unit.Symbol.Name);
             Assert.StartsWith("AHU-7_", unit.Symbol.Family.Name);
