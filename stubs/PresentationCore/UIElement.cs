@@ -1,5 +1,6 @@
 // Stand-in for WPF (PresentationCore, not in Mono): System.Windows.UIElement, a base of the views.
 // Nothing is drawn: an element is visible while its window shows it.
+using System.Windows.Input;
 using System.Windows.Media;
 
 namespace System.Windows
@@ -24,5 +25,11 @@ namespace System.Windows
         public event DependencyPropertyChangedEventHandler IsVisibleChanged;
 
         public bool Focus() => IsVisible;
+
+        // the handlers of the input events the views listen to are kept (no input comes here)
+        public event KeyEventHandler PreviewKeyDown;
+        public event MouseEventHandler MouseEnter;
+        public event MouseEventHandler MouseLeave;
+
     }
 }

@@ -1,10 +1,13 @@
 // Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Application. The plug-ins run inside a host
-// program that starts no WPF application object, so there is no current one.
+// program whose application object is stood for by Current: it lists the windows shown and not yet closed
+// (Current.Windows, as in WPF) and raises no Exit.
 namespace System.Windows
 {
     public class Application
     {
-        public static Application Current => null;
+        public static Application Current { get; } = new Application();
+
+        public WindowCollection Windows { get; } = new WindowCollection();
 
         public event ExitEventHandler Exit { add { } remove { } }
 

@@ -22,5 +22,6 @@ namespace System.Windows
         /// <summary>Keeps the binding; nothing on screen changes the bound property, so no value is carried back.</summary>
         public Data.BindingExpressionBase SetBinding(DependencyProperty dp, Data.BindingBase binding) => new Data.BindingExpressionBase(this, dp, binding);
         public System.Windows.Input.Cursor Cursor { get; set; }
+        public object Tag { get; set; }
     }
 }

@@ -24,6 +24,7 @@ namespace System.Windows
         public bool IsActive => IsVisible;
         public double Left { get; set; }
         public double Top { get; set; }
+        public bool ShowInTaskbar { get; set; } = true;
         public event EventHandler ContentRendered;
         public event System.ComponentModel.CancelEventHandler Closing;
         public event EventHandler Closed;
@@ -71,10 +72,13 @@ namespace System.Windows
         public void Show()
         {
             IsVisible = true;
+            Application.Current.Windows.Add(this);
             RaiseLoaded();
         }
 
         public void Hide() => IsVisible = false;
+
+        public bool Activate() => IsVisible;
 
         public void Close()
         {
@@ -82,6 +86,7 @@ namespace System.Windows
             Closing?.Invoke(this, closing);
             if (closing.Cancel) return;
             IsVisible = false;
+            Application.Current.Windows.Remove(this);
             closed = true;
             OnClosed(EventArgs.Empty);
         }

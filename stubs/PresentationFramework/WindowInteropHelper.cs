@@ -9,5 +9,7 @@ namespace System.Windows.Interop
 
         /// <summary>No window is made here, so there is no handle.</summary>
         public IntPtr Handle => IntPtr.Zero;
+
+        public IntPtr EnsureHandle() => Handle;
     }
 }
