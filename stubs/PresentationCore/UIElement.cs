@@ -30,6 +30,7 @@ namespace System.Windows
         public event KeyEventHandler PreviewKeyDown;
         public event MouseEventHandler MouseEnter;
         public event MouseEventHandler MouseLeave;
+        public event TextCompositionEventHandler PreviewTextInput;
 
     }
 }

@@ -16,17 +16,29 @@ namespace System.Windows
         /// hook-ups on its root, then a new element of each named field's type, in the markup's order.
         /// Their markup attributes are not read (nothing is drawn).
         /// </summary>
+        private const int MaxConnectionId = 500;
+
         public static void LoadComponent(object component, Uri resourceLocator)
         {
             if (!(component is System.Windows.Markup.IComponentConnector connector)) return;
             var parts = new Collections.Generic.Queue<Reflection.FieldInfo>(Linq.Enumerable.Where(
                 component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.Public | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.DeclaredOnly),
                 f => f.IsAssembly && typeof(DependencyObject).IsAssignableFrom(f.FieldType) && f.GetValue(component) == null));
-            for (int id = 1; parts.Count > 0; id++)
+            // the markup numbers its connections from 1; past the last one Connect does nothing
+            for (int id = 1; parts.Count > 0 && id <= MaxConnectionId; id++)
             {
                 try { connector.Connect(id, component); }
-                catch (InvalidCastException) { connector.Connect(id, Activator.CreateInstance(parts.Dequeue().FieldType)); }
+                catch (InvalidCastException)
+                {
+                    // a named part takes the next field; an unnamed element with handlers of its own is left out
+                    try { connector.Connect(id, Activator.CreateInstance(parts.Peek().FieldType)); parts.Dequeue(); }
+                    catch (InvalidCastException) { }
+                }
             }
+            // named parts that no connection reached are made empty, as the markup would make them
+            foreach (var part in parts)
+                if (!part.FieldType.IsAbstract && part.FieldType.GetConstructor(Type.EmptyTypes) != null)
+                    part.SetValue(component, Activator.CreateInstance(part.FieldType));
         }
     }
 }

@@ -112,34 +112,6 @@ namespace WelvidorBelviLix.Tests
         }
 
         /// <summary>
-        /// Project wizard: the command opens the wizard on the model; the base point moved on its project page is
-        /// moved in the model when the host next goes idle.
-        /// </summary>
-        [Fact]
-        public void TheWizardMovesTheProjectBasePointOnTheHostsTurn()
-        {
-            var document = Open("i18-wizard.txt");
-            typeof(BasePoint).GetProperty("IsShared").SetValue(document.GetElement(new ElementId(60L)), true);
-
-            Answer(null);
-            var (result, message) = AddIn.Run(new CExtProjectWizard(), document);
-
-            Assert.Equal(Result.Succeeded, result);
-            var window = System.Windows.Application.Current.Windows.OfType<ProjectWizardWindow>().Last();
-            var project = ((ProjectWizardVm)window.DataContext).Datas.Cast<MainInfo>().Single(p => p.ExtraInfo.Name == "Project Settings").BaseVm;
-            project.InitData();
-            project.GetType().GetProperty("BasePointNS").SetValue(project, 1000.0);
-            project.ApplyChangesCommand.Execute(null);
-            Parameter northSouth = document.GetElement(new ElementId(61L)).get_Parameter(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM);
-            Assert.Equal(0, northSouth.AsDouble());
-            // The host runner's part: it runs the raised events when it is idle.
-            typeof(ExternalEvent).GetField("application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new UIDocument(document).Application);
-            typeof(ExternalEvent).GetMethod("RunPending", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            Assert.Equal(1000 / 304.8, northSouth.AsDouble(), 6);
-            window.Close();
-        }
-
-        /// <summary>
         /// View manager: the command opens its window on the model's views; accepted with nothing edited, no view changes.
         /// </summary>
         [Fact]

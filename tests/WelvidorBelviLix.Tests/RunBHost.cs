@@ -22,6 +22,8 @@ namespace WelvidorBelviLix.Tests
             {
                 if (controlled == null)
                 {
+                    // a start made by another test left its tag updater: let go, as Revit's shutdown of that session would
+                    typeof(Welvidor.BelviLix.BelviLixforRevit).Assembly.GetType("Welvidor.BelviLix.CRevTagTool").GetMethod("close").Invoke(null, null);
                     application = AddIn.NewApplication();
                     var starting = AddIn.Controlled(application);
                     Result result = new Welvidor.BelviLix.BelviLixforRevit().OnStartup(starting);
