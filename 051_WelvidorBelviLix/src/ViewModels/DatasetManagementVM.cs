@@ -81,7 +81,8 @@ namespace Welvidor.BelviLix.ViewModels
                 case DatasetManageCommand.Apply:
                     if (Content != null && Content.ValidateContent())
                     {
-                        Send(this, new DatasetManageOperation(Content.Type));
+                        string path = (Content as CRevDatasetSelectVM)?.DatasetPath.TextField ?? (Content as CRevDatasetCreateVM)?.DatasetPath.TextField;
+                        Send(this, string.IsNullOrEmpty(path) ? new DatasetManageOperation(Content.Type) : new DatasetManageOperation(new DatasetReference(true, path)));
                         ShowStatus();
                     }
                     break;

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.Common.Project;
+using Welvidor.BelviLix.ViewModels;
+using Xunit;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>Issue 22's jobs run from their commands: part numbering, dataset selection.</summary>
+    public class RunDTests
+    {
+        public RunDTests() { RunBHost.Start(); }
+
+        /// <summary>
+        /// Part numbering: the user keeps the dialog's choices (the whole project, all categories,
+        /// add numbers from 1) and presses OK; the duct parts and air terminals get part numbers.
+        /// </summary>
+        [Fact]
+        public void PartNumberingWritesNumbers()
+        {
+            var document = RunBHost.Load("d-numbering.txt");
+            ((Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null)).Enqueue(true);
+            var (result, message) = AddIn.Run(new CExtPartNumbering(), document);
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.NotEqual("", document.GetElement(new Autodesk.Revit.DB.ElementId(21L)).LookupParameter("FabricationProductCode").AsString());
+        }
+
+        /// <summary>
+        /// Manage dataset: the user presses Select, gives another dataset file and applies; the
+        /// project is then connected to that file.
+        /// </summary>
+        [Fact]
+        public void ManageDatasetSelectsAnotherFile()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("b-dataset.txt");
+            string other = Path.Combine(dir, "other.mrv");
+            File.WriteAllBytes(other, new CRevDataset().toBytes());
+
+            var window = typeof(System.Windows.Window);
+            ((Queue<Action<System.Windows.Window>>)window.GetField("UserActions").GetValue(null)).Enqueue(w =>
+            {
+                var vm = (DatasetManagementVM)w.DataContext;
+                vm.ToolCommand.Execute((int)DatasetManageCommand.Select);
+                ((CRevDatasetSelectVM)vm.Content).DatasetPath.TextField = other;
+                vm.ToolCommand.Execute((int)DatasetManageCommand.Apply);
+            });
+            ((Queue<bool?>)window.GetField("Answers").GetValue(null)).Enqueue(true);
+            var (result, message) = AddIn.Run(new CExtManageDataset(), document);
+
+            Assert.Equal(Result.Succeeded, result);
+            var reference = new DatasetDocumentReference(document);
+            Assert.True(reference.IsConnected);
+            Assert.Equal(other, reference.Reference.Identifier);
+        }
+    }
+}
