@@ -15,13 +15,14 @@ namespace WelvidorBelviLix.Tests
         public RunDTests() { RunBHost.Start(); }
 
         /// <summary>
-        /// Part numbering: the user keeps the dialog's choices (the whole project, all categories,
-        /// add numbers from 1) and presses OK; the duct parts and air terminals get part numbers.
+        /// Part numbering: the user picks "Part Number" as the first term, keeps the other choices
+        /// (the whole project, all categories, add numbers from 1) and presses OK; the parts get numbers.
         /// </summary>
         [Fact]
         public void PartNumberingWritesNumbers()
         {
             var document = RunBHost.Load("d-numbering.txt");
+            RunAModel.Answer(w => { var vm = (PartNumberingVM)w.DataContext; vm.SelectedOption1 = vm.Options[1]; });
             ((Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null)).Enqueue(true);
             var (result, message) = AddIn.Run(new CExtPartNumbering(), document);
 

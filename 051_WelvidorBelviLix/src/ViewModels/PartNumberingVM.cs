@@ -19,11 +19,11 @@ namespace Welvidor.BelviLix.ViewModels
         public enum CategoryOption { RectangularDucts, RoundDucts, AirDevices, Piping, PipeDevices, PipeAccessories }
 
         /// <summary>
-        /// Roles of the format options: fixed text, or a parameter's number.
+        /// Roles of the format options as the numbering reads them: the running part number (3), or a built-in parameter's value (1).
         /// </summary>
         public static class Elements
         {
-            public const int Text = 0;
+            public const int Text = 3;
             public const int Number = 1;
         }
 
