@@ -16,6 +16,8 @@ public class CExtErrorsAndWarnings : CExtBaseCommand, IDisposable
 	{
 	}
 
+	private protected override bool performCommandTasks() => new Features.Calculation.ErrorsAndWarningsMngr(m_uiApplication, isPiping).Do();
+
 	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 	}

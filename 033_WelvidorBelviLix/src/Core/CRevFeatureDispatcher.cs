@@ -61,6 +61,7 @@ namespace Welvidor.BelviLix
             { CommandId.VAVZones, uiApp => new Features.Ventilation.ManageVAVZones(uiApp) },
             { CommandId.SchematicDeleteObject, uiApp => new Features.Common.SchematicDeletion(uiApp) },
             { CommandId.BatchExportBom, uiApp => new Features.Export.BillOfMaterialsBatchExport(uiApp) },
+            { CommandId.BatchManager, uiApp => new Features.Common.BatchManager(uiApp, new Command.Batch.BatchInfoHost()) },
         };
 
         /// <summary>The feature of the command, or null when no feature is known for it.</summary>
