@@ -31,6 +31,7 @@ namespace System.Windows
         public event MouseEventHandler MouseEnter;
         public event MouseEventHandler MouseLeave;
         public event TextCompositionEventHandler PreviewTextInput;
+        public event EventHandler LayoutUpdated;
 
     }
 }

@@ -8,6 +8,8 @@ namespace System.Windows
         public string Name { get; set; }
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;
+        public double MinHeight { get; set; }
+        public double MaxHeight { get; set; } = double.PositiveInfinity;
         public Thickness Margin { get; set; }
         public double ActualWidth => double.IsNaN(Width) ? 0 : Width;
         public double ActualHeight => double.IsNaN(Height) ? 0 : Height;

@@ -19,6 +19,7 @@ namespace System.Windows
         public string Title { get; set; }
         public SizeToContent SizeToContent { get; set; }
         public WindowStartupLocation WindowStartupLocation { get; set; }
+        public WindowState WindowState { get; set; }
         public bool? DialogResult { get; set; }
         public Window Owner { get; set; }
         public bool IsActive => IsVisible;

@@ -27,6 +27,20 @@ namespace WelvidorBelviLix.Tests
             ((Queue<bool?>)window.GetField("Answers").GetValue(null)).Enqueue(answer);
         }
 
+        private static object Property(object vm, string name) => vm.GetType().GetProperty(name).GetValue(vm);
+
+        private static IEnumerable<string> Texts(object vm, string list)
+            => ((System.Windows.Data.ListCollectionView)Property(vm, list)).Cast<Welvidor.WPFAPI.ViewModels.SimpleItemVM>().Select(i => i.Text1);
+
+        /// <summary>Does the user's steps on the modeless window the command shows, then closes it, as its user would.</summary>
+        private static void UserDoesOnModeless<TWindow>(Action<TWindow> steps) where TWindow : System.Windows.Window
+            => System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+            {
+                var window = System.Windows.Application.Current.Windows.OfType<TWindow>().Single();
+                steps(window);
+                window.Close();
+            }));
+
         private static int IntValue(Document document, long id, CSharedParamId param)
             => document.GetElement(new ElementId(id)).LookupParameter(param.ToString()).AsInteger();
 
@@ -56,6 +70,52 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(2, (int)position.Attribute("quantity"));
             Assert.Equal(new[] { 1, 1 }, new long[] { 40, 41 }.Select(id => IntValue(document, id, CSharedParamId.MKS_LVI_elementExported_2336)));
             Assert.Equal(new[] { "A-1", "A-1", "none" }, new long[] { 40, 41, 42 }.Select(id => document.GetElement(new ElementId(id)).LookupParameter(nameof(CSharedParamId.MKS_SYSTEM_eKlimaxComponentCode_2688)).AsString()));
+        }
+
+        /// <summary>
+        /// The ventilation errors and warnings lists the elements of the active view that the calculation left
+        /// warnings on, offers their levels by rising elevation and their warnings once each, and filters the list.
+        /// </summary>
+        [Fact]
+        public void ErrorsAndWarningsListsTheWarnedElementsAndFiltersThem()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("u-warnings.txt");
+            using (var transaction = new Transaction(document, "calculation"))
+            {
+                transaction.Start();
+                void Warn(long id, string lines)
+                {
+                    var settings = new CRevElementSettings(document.GetElement(new ElementId(id)));
+                    settings.setValue(Welvidor.BelviLix.Interop.Calculation.CRevWarningElementData.HvacWarningsStorageName, lines);
+                    settings.saveWithoutCommit();
+                }
+                Warn(40, "101|1|Velocity too high");
+                Warn(41, "101|1|Velocity too high\n102|0|Pressure drop high");
+                Warn(42, "103|0|No flow");
+                transaction.Commit();
+            }
+            int all = 0, onLevel1 = 0, onLevel1WithNoFlow = 0;
+            IEnumerable<string> levels = null, warnings = null;
+            UserDoesOnModeless<Welvidor.BelviLix.GUI.Views.ManageErrorsAndWarningsWindow>(w =>
+            {
+                object vm = w.DataContext;
+                all = (int)Property(vm, "ElementCount");
+                levels = Texts(vm, "LevelList").ToList();
+                warnings = Texts(vm, "WarningFilterList").ToList();
+                ((System.Windows.Data.ListCollectionView)Property(vm, "LevelList")).MoveCurrentToPosition(1);
+                onLevel1 = (int)Property(vm, "ElementCount");
+                ((System.Windows.Data.ListCollectionView)Property(vm, "WarningFilterList")).MoveCurrentToPosition(3);
+                onLevel1WithNoFlow = (int)Property(vm, "ElementCount");
+            });
+
+            var (result, message) = AddIn.Run(new CExtErrorsAndWarningsVentilation(), document);
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.Equal(3, all);
+            Assert.Equal(new[] { "All", "Level 1", "Level 2" }, levels);
+            Assert.Equal(new[] { "All", "101", "102", "103" }, warnings);
+            Assert.Equal(2, onLevel1);
+            Assert.Equal(1, onLevel1WithNoFlow);
         }
     }
 }

@@ -91,7 +91,9 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     public static List<Autodesk.Revit.DB.Element> ElementInstances(this Document document, List<BuiltInCategory> categories, ElementId viewId)
     {
-      return new FilteredElementCollector(document, viewId).WherePasses(new ElementMulticategoryFilter(categories)).WhereElementIsNotElementType().ToList();
+      // no categories: every instance the view holds
+      var instances = new FilteredElementCollector(document, viewId).WhereElementIsNotElementType();
+      return (categories.Count == 0 ? instances : instances.WherePasses(new ElementMulticategoryFilter(categories))).ToList();
     }
 
     /// <summary>
