@@ -34,6 +34,8 @@ namespace System.Windows
                     try { connector.Connect(id, Activator.CreateInstance(parts.Peek().FieldType)); parts.Dequeue(); }
                     catch (InvalidCastException) { }
                 }
+                // a part the view itself took (its named root) is reached: it is made no other way
+                parts = new Collections.Generic.Queue<Reflection.FieldInfo>(Linq.Enumerable.Where(parts, f => f.GetValue(component) == null));
             }
             // named parts that no connection reached are made empty, as the markup would make them
             foreach (var part in parts)

@@ -112,6 +112,81 @@ namespace WelvidorBelviLix.Tests
         }
 
         /// <summary>
+        /// Project wizard: the command opens the wizard on the model at its first page; the project page's tab clicked,
+        /// the page reads the base points in millimetres; the base point moved and the survey point pinned there, then
+        /// applied, change the model when the host next goes idle (the page's external event), and the page reads them back.
+        /// </summary>
+        [Fact]
+        public void TheWizardMovesTheProjectBasePointOnTheHostsTurn()
+        {
+            var (document, window, wizard, page) = OpenWizardAtProjectPage();
+            object settings = page.BaseVm;
+            Assert.Equal(3048, (double)settings.GetType().GetProperty("SurveyPointNS").GetValue(settings), 6);
+            Assert.Equal(1524, (double)settings.GetType().GetProperty("BasePointEW").GetValue(settings), 6);
+
+            settings.GetType().GetProperty("BasePointNS").SetValue(settings, 1000.0);
+            ((System.Windows.Input.ICommand)settings.GetType().GetProperty("PinSurveyPointCommand").GetValue(settings)).Execute(null);
+            Assert.True(page.BaseVm.IsEdited);
+            page.BaseVm.ApplyChangesCommand.Execute(window);
+            Parameter northSouth = document.GetElement(new ElementId(61L)).get_Parameter(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM);
+            Assert.Equal(0, northSouth.AsDouble());
+
+            HostIdles(document);
+            Assert.Equal(1000 / 304.8, northSouth.AsDouble(), 6);
+            Assert.Equal(5, document.GetElement(new ElementId(61L)).get_Parameter(BuiltInParameter.BASEPOINT_EASTWEST_PARAM).AsDouble(), 6);
+            Assert.True(document.GetElement(new ElementId(60L)).Pinned);
+            Assert.False(document.GetElement(new ElementId(61L)).Pinned);
+            Assert.False(page.BaseVm.IsEdited);
+            wizard.OK.Execute(window);
+            Assert.DoesNotContain(window, System.Windows.Application.Current.Windows.OfType<ProjectWizardWindow>());
+        }
+
+        /// <summary>
+        /// Project wizard: a page left with edits not applied asks first (the box answered Yes): the edits are dropped,
+        /// the other page shown, and nothing reaches the model.
+        /// </summary>
+        [Fact]
+        public void TheWizardDropsAPagesUnappliedEditsWhenItIsLeft()
+        {
+            var (document, window, wizard, page) = OpenWizardAtProjectPage();
+            page.BaseVm.GetType().GetProperty("BasePointNS").SetValue(page.BaseVm, 1000.0);
+            MainInfo first = wizard.Datas.First();
+
+            Assert.True(first.CanChangePredicate(first));
+
+            Assert.Same(first, wizard.SelectedItem);
+            Assert.False(page.BaseVm.IsEdited);
+            Assert.Equal(0, (double)page.BaseVm.GetType().GetProperty("BasePointNS").GetValue(page.BaseVm));
+            HostIdles(document);
+            Assert.Equal(0, document.GetElement(new ElementId(61L)).get_Parameter(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM).AsDouble());
+            window.Close();
+        }
+
+        /// <summary>The wizard run from its command on i18-wizard.txt (60 the survey point), its project page's tab clicked.</summary>
+        private static (Document, ProjectWizardWindow, ProjectWizardVm, MainInfo) OpenWizardAtProjectPage()
+        {
+            var document = Open("i18-wizard.txt");
+            typeof(BasePoint).GetProperty("IsShared").SetValue(document.GetElement(new ElementId(60L)), true);
+            Answer(null);
+            Assert.Equal(Result.Succeeded, AddIn.Run(new CExtProjectWizard(), document).result);
+            var window = System.Windows.Application.Current.Windows.OfType<ProjectWizardWindow>().Last();
+            var wizard = (ProjectWizardVm)window.DataContext;
+            Assert.Equal("BelviLix Settings", wizard.SelectedItem.ExtraInfo.Name);
+            MainInfo page = wizard.Datas.Single(p => p.ExtraInfo.Name == "Project Settings");
+            // the tab's click asks the wizard, which readies the page; the list box then selects it
+            Assert.True(page.CanChangePredicate(page));
+            wizard.SelectedItem = page;
+            return (document, window, wizard, page);
+        }
+
+        /// <summary>The host runner's part after a command: it runs the external events raised meanwhile when it is idle.</summary>
+        private static void HostIdles(Document document)
+        {
+            typeof(ExternalEvent).GetField("application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new UIDocument(document).Application);
+            typeof(ExternalEvent).GetMethod("RunPending", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        }
+
+        /// <summary>
         /// View manager: the command opens its window on the model's views; accepted with nothing edited, no view changes.
         /// </summary>
         [Fact]

@@ -17,6 +17,9 @@ namespace BelviLix.Plugins.Features1.UI
 
         public ProjectWizardDirector(UIDocument uiDoc)
         {
+            // a page left with unapplied edits asks in the host's language (ProjectWizardVm.IsCanChange), as the view manager does
+            if (NorroVan.ViewModels.ViewManager.StaticData.RevitCulture == null)
+                NorroVan.ViewModels.ViewManager.StaticData.RevitCulture = System.Globalization.CultureInfo.CurrentUICulture;
             ViewModel = new ProjectWizardVm();
             ViewModel.Datas = typeof(ProjectWizardDirector).Assembly.GetTypes()
                 .Where(t => typeof(ProjectWizardBaseVm).IsAssignableFrom(t) && !t.IsAbstract)
