@@ -27,6 +27,7 @@ namespace System.Windows.Data
 
         public event PropertyChangedEventHandler PropertyChanged;
         public virtual event EventHandler CurrentChanged;
+        public virtual event CurrentChangingEventHandler CurrentChanging;
 
         public virtual IEnumerable SourceCollection { get; }
 
@@ -54,6 +55,7 @@ namespace System.Windows.Data
         {
             if (position == currentPosition)
                 return CurrentItem != null;
+            CurrentChanging?.Invoke(this, new CurrentChangingEventArgs(false));
             currentPosition = position;
             CurrentChanged?.Invoke(this, EventArgs.Empty);
             return CurrentItem != null;

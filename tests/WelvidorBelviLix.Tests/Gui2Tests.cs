@@ -23,8 +23,12 @@ namespace WelvidorBelviLix.Tests
         private static void UserDoes(Action<System.Windows.Window> steps, bool? answer)
         {
             var window = typeof(System.Windows.Window);
-            ((Queue<Action<System.Windows.Window>>)window.GetField("UserActions").GetValue(null)).Enqueue(steps);
-            ((Queue<bool?>)window.GetField("Answers").GetValue(null)).Enqueue(answer);
+            var actions = (Queue<Action<System.Windows.Window>>)window.GetField("UserActions").GetValue(null);
+            var answers = (Queue<bool?>)window.GetField("Answers").GetValue(null);
+            actions.Clear();
+            answers.Clear();
+            actions.Enqueue(steps);
+            answers.Enqueue(answer);
         }
 
         private static object Property(object vm, string name) => vm.GetType().GetProperty(name).GetValue(vm);
@@ -116,6 +120,46 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(new[] { "All", "101", "102", "103" }, warnings);
             Assert.Equal(2, onLevel1);
             Assert.Equal(1, onLevel1WithNoFlow);
+        }
+    
+        /// <summary>
+        /// The batch manager lists the configuration's normal processes by name and the batchable commands; a
+        /// command the user moves into the current process is in that process of the configuration file saved.
+        /// </summary>
+        [Fact]
+        public void BatchManagerSavesTheCommandAddedToTheCurrentProcess()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("u-warnings.txt");
+            string path = Path.Combine(dir, "BelviLix", "BATCH_INFO.xml");
+            var config = new Welvidor.BelviLix.Command.Batch.BatchProcessConfiguration();
+            config.BatchProcesses.Add(new Welvidor.BelviLix.Command.Batch.BatchProcess { Name = "Weekly" });
+            config.BatchProcesses.Add(new Welvidor.BelviLix.Command.Batch.BatchProcess { Name = "Nightly" });
+            config.SaveToFile(path);
+            IEnumerable<string> processes = null, commands = null;
+            string command = null, current = null;
+            UserDoes(w =>
+            {
+                object vm = w.DataContext;
+                processes = Texts(vm, "BatchProcessList").ToList();
+                var available = (CRevQuickSelectionListVM)Property(vm, "AvailableCommands");
+                commands = available.Items.Cast<Welvidor.WPFAPI.ViewModels.SimpleItemVM>().Select(i => i.Text1).ToList();
+                var item = available.Items.Cast<Welvidor.WPFAPI.ViewModels.SimpleItemVM>().First();
+                command = item.Text1;
+                available.ToggleItemStateCommand.Execute(item);
+                current = ((Welvidor.WPFAPI.ViewModels.SimpleItemVM)((System.Windows.Data.ListCollectionView)Property(vm, "BatchProcessList")).CurrentItem).Text1;
+                ((System.Windows.Input.ICommand)Property(vm, "SaveCommand")).Execute(null);
+            }, false);
+
+            AddIn.Run(new CExtBatchManager(), document);
+
+            Assert.Equal(new[] { "Nightly", "Weekly" }, processes);
+            // the processes are offered to reactive processes only
+            Assert.NotEmpty(commands);
+            Assert.DoesNotContain("Nightly", commands);
+            Assert.DoesNotContain("Weekly", commands);
+            var saved = Welvidor.BelviLix.Common.Data.Serialization.SerializeXmlBase.FromXmlFile<Welvidor.BelviLix.Command.Batch.BatchProcessConfiguration>(path);
+            Assert.Equal(new[] { command }, saved.BatchProcesses.Single(p => p.Name == current).Items.Select(i => i.Name));
+            Assert.Empty(saved.BatchProcesses.Single(p => p.Name != current && (p.Name == "Nightly" || p.Name == "Weekly")).Items);
         }
     }
 }

@@ -13,7 +13,8 @@ namespace Welvidor.BelviLix.ViewModels
 		EmptyItem = 100,
 		ProcessItem,
 		ProcessRefItem,
-		CategoryItem,
-		NotUsed
+		// a process's row (the processes offered to reactive ones)
+		CategoryItem = Process,
+		NotUsed = 104
 	}
 }
