@@ -161,5 +161,66 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(new[] { command }, saved.BatchProcesses.Single(p => p.Name == current).Items.Select(i => i.Name));
             Assert.Empty(saved.BatchProcesses.Single(p => p.Name != current && (p.Name == "Nightly" || p.Name == "Weekly")).Items);
         }
+    
+        private static void LinkNode(Element node, string toProject, string toUniqueId)
+        {
+            new Welvidor.BelviLix.Common.Data.Serialization.LinkedElement { ProjectId = toProject, UniqueId = toUniqueId }.SaveToString(out var xml);
+            var settings = new Welvidor.RevitAPI.ExtStorage.ElementSettings(node, CSchemaFactory.GetSchema(CSchemaFactory.SchemaId_ElementSettings));
+            settings.SetValue(Welvidor.BelviLix.Common.Utility.Misc.ConnectionNodeLinkUtils.ConnectionNodeLinkElementStorageName, xml);
+            settings.SaveSettings();
+        }
+
+        /// <summary>
+        /// Managing the ventilation connection node links lists each link once: the node linked both ways to a
+        /// node of another open project as linked, the node whose project is not open as not accessible, with
+        /// that project's path; showing only broken links leaves the latter.
+        /// </summary>
+        [Fact]
+        public void ConnectionNodeLinksAreListedOnceWithTheirState()
+        {
+            var (a, dirA) = RunBHost.LoadInFolder("u-node-a.txt");
+            var (b, dirB) = RunBHost.LoadInFolder("u-node-b.txt");
+            Element nodeA = a.GetElement(new ElementId(20)), nodeC = a.GetElement(new ElementId(21)), nodeB = b.GetElement(new ElementId(20));
+            string storage = Welvidor.BelviLix.Common.Utility.Misc.ConnectionNodeLinkUtils.ConnectionNodeLinkProjectDataStorageName;
+            string pa = Guid.NewGuid().ToString(), pb = Guid.NewGuid().ToString(), pc = Guid.NewGuid().ToString();
+            using (var transaction = new Transaction(a, "links"))
+            {
+                transaction.Start();
+                new Welvidor.BelviLix.Common.Project.DocumentLinkManager(a, storage).CreateLink(pa, pb, b.PathName);
+                new Welvidor.BelviLix.Common.Project.DocumentLinkManager(a, storage).CreateLink(pa, pc, "/models/c.rvt");
+                LinkNode(nodeA, pb, nodeB.UniqueId);
+                LinkNode(nodeC, pc, Guid.NewGuid().ToString());
+                transaction.Commit();
+            }
+            using (var transaction = new Transaction(b, "links"))
+            {
+                transaction.Start();
+                new Welvidor.BelviLix.Common.Project.DocumentLinkManager(b, storage).CreateLink(pb, pa, a.PathName);
+                LinkNode(nodeB, pa, nodeA.UniqueId);
+                transaction.Commit();
+            }
+            List<LinkedElementPairItemVM> pairs = null;
+            List<LinkedElementPairItemVM> broken = null;
+            UserDoesOnModeless<Welvidor.BelviLix.GUI.Views.ManageConnectionNodeLinkWindow>(w =>
+            {
+                object vm = w.DataContext;
+                pairs = ((List<LinkedElementPairItemVM>)Property(vm, "LinkedItems")).Where(p => p.FirstLinkItem.Element?.Document == a || p.FirstLinkItem.Element?.Document == b).ToList();
+                vm.GetType().GetProperty("ShowOnlyBrokenLinks").SetValue(vm, true);
+                broken = ((System.Windows.Data.ListCollectionView)Property(vm, "LinkedItemsLcv")).Cast<LinkedElementPairItemVM>().ToList();
+            });
+
+            AddIn.Run(new CExtManageConnectionNodeLink(), a);
+
+            Assert.Equal(2, pairs.Count);
+            var linked = pairs.Single(p => p.FirstLinkItem.Element == nodeA);
+            Assert.True(linked.IsLinked);
+            Assert.Same(nodeB, linked.SecondLinkItem.Element);
+            var lost = pairs.Single(p => p.FirstLinkItem.Element == nodeC);
+            Assert.False(lost.IsLinked);
+            Assert.Null(lost.SecondLinkItem.Element);
+            Assert.Contains("/models/c.rvt", lost.SecondLinkItem.Text4);
+            Assert.Contains(broken, p => ReferenceEquals(p, lost));
+            Assert.DoesNotContain(broken, p => ReferenceEquals(p, linked));
+        }
     }
 }
