@@ -5,9 +5,9 @@ namespace System.Windows.Data
     {
         public Binding() { }
 
-        public Binding(string path) { Path = path; }
+        public Binding(string path) { Path = new PropertyPath(path); }
 
-        public string Path { get; set; }
+        public PropertyPath Path { get; set; }
 
         public BindingMode Mode { get; set; }
     }

@@ -5,6 +5,8 @@ namespace System.Windows
     public class FrameworkElement : UIElement
     {
         public object DataContext { get; set; }
+        /// <summary>Its handlers are kept; a data context set here raises nothing (nothing is drawn).</summary>
+        public event DependencyPropertyChangedEventHandler DataContextChanged;
         public string Name { get; set; }
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;

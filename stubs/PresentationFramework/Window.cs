@@ -16,6 +16,7 @@ namespace System.Windows
 
         public static readonly Queue<Action<Window>> UserActions = new Queue<Action<Window>>();
 
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(Window));
         public string Title { get; set; }
         public SizeToContent SizeToContent { get; set; }
         public WindowStartupLocation WindowStartupLocation { get; set; }
