@@ -246,5 +246,25 @@ namespace WelvidorBelviLix.Tests
             Assert.Contains(broken, p => ReferenceEquals(p, lost));
             Assert.DoesNotContain(broken, p => ReferenceEquals(p, linked));
         }
+    
+        /// <summary>
+        /// Adding a connection node link to the picked duct's open end offers one row for it, with the first link id
+        /// that no connection node of the open projects holds, and no other end yet.
+        /// </summary>
+        [Fact]
+        public void ConnectionNodeLinkOffersTheFirstFreeLinkId()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("u-link.txt");
+            List<LinkedElementPairItemVM> rows = null;
+            UserDoesOnModeless<Welvidor.BelviLix.GUI.Views.ConnectionNodeLinkWindow>(w => rows = ((List<LinkedElementPairItemVM>)Property(w.DataContext, "SelectedItems")).ToList());
+            RunBHost.Pick(40);
+
+            AddIn.Run(new CExtConnectionNodeLink(), document);
+
+            var row = rows.Single();
+            Assert.Equal(40, row.FirstLinkItem.Element.Id.Value);
+            Assert.Equal("2", row.FirstLinkItem.ParameterLinkId);
+            Assert.Null(row.SecondLinkItem.Element);
+        }
     }
 }
