@@ -7,6 +7,7 @@ using Welvidor.RevitAPI.Element;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using WindowTreeNode1 = DrareRex.WindowTreeNode;
 
 internal class Module1
 {
