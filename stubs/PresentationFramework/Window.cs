@@ -78,6 +78,21 @@ namespace System.Windows
 
         public void Hide() => IsVisible = false;
 
+        /// <summary>
+        /// The user's turn at the modeless window shown last and still visible (the host waits on a pick): the next of
+        /// UserActions on it, else its close box; false when no such window is open.
+        /// </summary>
+        public static bool UserTurn()
+        {
+            Window window = null;
+            foreach (Window open in Application.Current.Windows)
+                if (open.IsVisible) window = open;
+            if (window == null) return false;
+            if (UserActions.Count > 0) UserActions.Dequeue()(window);
+            else window.Close();
+            return true;
+        }
+
         public bool Activate() => IsVisible;
 
         public void Close()

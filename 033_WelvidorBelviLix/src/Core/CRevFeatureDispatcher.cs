@@ -51,6 +51,7 @@ namespace Welvidor.BelviLix
             { CommandId.Eklimax, uiApp => new Features.Common.EKlimaxExportHandler(uiApp) },
             { CommandId.ManageBackBoxes, uiApp => new Features.Electrical.ManageBackBoxes(uiApp) },
             { CommandId.ManageDataset, uiApp => new Features.Common.ManageDataset(uiApp) },
+            { CommandId.ManageSymbolGroup, uiApp => new Features.Common.ManageSchematicSymbolGroups(uiApp, new CRevSymbolGroupManager(uiApp.ActiveUIDocument.Document)) },
             { CommandId.BendChanger, uiApp => new Features.Piping.BendChangerManager(uiApp) },
             { CommandId.CopyBranch, uiApp => new Features.Common.BranchTools.CopyBranchTool(uiApp) },
             { CommandId.EraseBranch, uiApp => new Features.Common.BranchTools.EraseBranchTool(uiApp) },

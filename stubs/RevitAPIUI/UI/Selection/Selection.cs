@@ -42,6 +42,8 @@ namespace Autodesk.Revit.UI.Selection
                 var e = uiDocument.Document.GetElement(Picks.Dequeue());
                 if (e != null && (filter == null || filter.AllowElement(e))) return new Reference(e) { GlobalPoint = PickPoint(e) };
             }
+            // with none left the user turns to the open modeless window; what is done there sends Esc, which ends the pick
+            Type.GetType("System.Windows.Window, PresentationFramework")?.GetMethod("UserTurn")?.Invoke(null, null);
             throw new Autodesk.Revit.Exceptions.OperationCanceledException();
         }
         public Reference PickObject(ObjectType objectType) => Next(null, "");

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.ViewModels;
+using Welvidor.WPFAPI.Utils;
+using Xunit;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>
+    /// Issue 22's jobs run from their commands: symbol groups (a modeless window with picks in
+    /// Revit's view; the user turns to the window when no pick is left), datasets new and modify.
+    /// </summary>
+    public class RunGTests
+    {
+        public RunGTests() { RunBHost.Start(); }
+
+        private static readonly Queue<Action<System.Windows.Window>> UserActions
+            = (Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null);
+
+        /// <summary>A button of the window's view model (the manage window's is internal to the add-in).</summary>
+        private static void Press(System.Windows.Window window, string command)
+            => ((RelayCommand)window.DataContext.GetType().GetProperty(command).GetValue(window.DataContext)).Execute(null);
+
+        /// <summary>The window's OK button.</summary>
+        private static void Ok(System.Windows.Window window)
+            => typeof(Welvidor.WPFAPI.Views.Utils.WindowBase).GetMethod("OnOkButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, null });
+
+        /// <summary>
+        /// Manage symbol groups: the user presses Add, names the group "Pumps", picks the two pump
+        /// symbols, presses OK, then closes the window; the group is stored in the document.
+        /// </summary>
+        [Fact]
+        public void ManageSymbolGroupsStoresANewGroup()
+        {
+            var document = RunBHost.Load("g-symbols.txt");
+            RunBHost.Pick();
+            UserActions.Clear();
+            UserActions.Enqueue(w => Press(w, "AddGroup"));
+            UserActions.Enqueue(w => { ((EditElementGroupVM)w.DataContext).Name.Value = "Pumps"; RunBHost.Pick(20, 21); });
+            UserActions.Enqueue(Ok);
+            var (result, message) = AddIn.Run(new CExtManageSymbolGroups(), document);
+
+            Assert.Equal(Result.Succeeded, result);
+            var group = Assert.Single(new CRevSymbolGroupManager(document).readGroups().GroupList);
+            Assert.Equal("Pumps", group.Name);
+            Assert.Equal(new[] { 20L, 21L }.Select(id => document.GetElement(new ElementId(id)).UniqueId), group.DeviceList.Select(d => d.UniqueId));
+        }
+    }
+}
