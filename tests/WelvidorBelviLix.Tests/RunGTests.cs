@@ -50,5 +50,44 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal("Pumps", group.Name);
             Assert.Equal(new[] { 20L, 21L }.Select(id => document.GetElement(new ElementId(id)).UniqueId), group.DeviceList.Select(d => d.UniqueId));
         }
+
+        /// <summary>
+        /// A pick in the view makes the picked symbol's group the current one: the user picks P2
+        /// and edits its group "Pumps" (remove mode, picks P2 again, OK), then picks V1 and removes
+        /// its group "Valves"; "Pumps" keeps only P1.
+        /// </summary>
+        [Fact]
+        public void ManageSymbolGroupsEditsAndRemovesThePickedGroups()
+        {
+            var document = RunBHost.Load("g-symbols.txt");
+            var manager = new CRevSymbolGroupManager(document);
+            var groups = manager.readGroups();
+            foreach (var (name, ids) in new[] { ("Pumps", new[] { 20L, 21L }), ("Valves", new[] { 22L }) })
+            {
+                var group = groups.AddGroup();
+                group.Name = name;
+                group.PartClassId = (int)BuiltInCategory.OST_DetailComponents;
+                foreach (long id in ids) group.AddDevice(document.GetElement(new ElementId(id)).UniqueId);
+            }
+            using (var t = new Transaction(document, "Groups"))
+            {
+                t.Start();
+                manager.saveGroups(groups);
+                t.Commit();
+            }
+
+            RunBHost.Pick(21);
+            UserActions.Clear();
+            UserActions.Enqueue(w => Press(w, "EditGroup"));
+            UserActions.Enqueue(w => { ((CRevDomesticWaterDeviceGroupEditPanelVM)((EditElementGroupVM)w.DataContext).ToolPanels.GetItemAt(0)).ButtonClicked(14); RunBHost.Pick(21); });
+            UserActions.Enqueue(w => { RunBHost.Pick(22); Ok(w); });
+            UserActions.Enqueue(w => Press(w, "RemoveGroup"));
+            var (result, message) = AddIn.Run(new CExtManageSymbolGroups(), document);
+
+            Assert.Equal(Result.Succeeded, result);
+            var left = Assert.Single(manager.readGroups().GroupList);
+            Assert.Equal("Pumps", left.Name);
+            Assert.Equal(document.GetElement(new ElementId(20L)).UniqueId, Assert.Single(left.DeviceList).UniqueId);
+        }
     }
 }
