@@ -89,5 +89,64 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal("Pumps", left.Name);
             Assert.Equal(document.GetElement(new ElementId(20L)).UniqueId, Assert.Single(left.DeviceList).UniqueId);
         }
+
+        /// <summary>Runs the manage dataset command on the project, the user doing the steps on its dialog and closing it.</summary>
+        private static Result ManageDataset(Document document, Action<DatasetManagementVM> user)
+        {
+            UserActions.Clear();
+            UserActions.Enqueue(w => user((DatasetManagementVM)w.DataContext));
+            ((Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null)).Enqueue(true);
+            return AddIn.Run(new CExtManageDataset(), document).result;
+        }
+
+        /// <summary>
+        /// New dataset: the user presses Create, names a new file and applies; the file holds an
+        /// empty dataset and the project is connected to it.
+        /// </summary>
+        [Fact]
+        public void ManageDatasetCreatesANewDatasetFile()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("b-dataset.txt");
+            string created = System.IO.Path.Combine(dir, "new.mrv");
+            var result = ManageDataset(document, vm =>
+            {
+                vm.ToolCommand.Execute((int)DatasetManageCommand.Create);
+                ((CRevDatasetCreateVM)vm.Content).DatasetPath.TextField = created;
+                vm.ToolCommand.Execute((int)DatasetManageCommand.Apply);
+            });
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.Empty(CRevDataset.fromBytes(System.IO.File.ReadAllBytes(created)).products);
+            Assert.Equal(created, new Welvidor.BelviLix.Common.Project.DatasetDocumentReference(document).Reference.Identifier);
+        }
+
+        /// <summary>
+        /// Modify the project's dataset: the user presses Create, keeps the dataset in the project
+        /// and imports a dataset file with a pump; the project's own dataset then holds the pump.
+        /// </summary>
+        [Fact]
+        public void ManageDatasetImportsAFileIntoTheProjectsDataset()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("b-dataset.txt");
+            string source = System.IO.Path.Combine(dir, "pumps.mrv");
+            var dataset = new CRevDataset();
+            dataset.addProduct(new CRevDatasetProduct { id = "P1", partClass = 201, name = "Pump" });
+            System.IO.File.WriteAllBytes(source, dataset.toBytes());
+            var result = ManageDataset(document, vm =>
+            {
+                vm.ToolCommand.Execute((int)DatasetManageCommand.Create);
+                var create = (CRevDatasetCreateVM)vm.Content;
+                create.ExternalFile = false;
+                create.Import = true;
+                create.ImportPath.TextField = source;
+                vm.ToolCommand.Execute((int)DatasetManageCommand.Apply);
+            });
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.False(new Welvidor.BelviLix.Common.Project.DatasetDocumentReference(document).Reference.IsFileBased);
+            bool exists = false;
+            Assert.True(CRevDatasetUtils.productFoundFromDataset(document, "P1", 201, ref exists));
+            Assert.True(exists);
+        }
     }
 }

@@ -81,8 +81,12 @@ namespace Welvidor.BelviLix.ViewModels
                 case DatasetManageCommand.Apply:
                     if (Content != null && Content.ValidateContent())
                     {
-                        string path = (Content as CRevDatasetSelectVM)?.DatasetPath.TextField ?? (Content as CRevDatasetCreateVM)?.DatasetPath.TextField;
-                        Send(this, string.IsNullOrEmpty(path) ? new DatasetManageOperation(Content.Type) : new DatasetManageOperation(new DatasetReference(true, path)));
+                        var create = Content as CRevDatasetCreateVM;
+                        string path = (Content as CRevDatasetSelectVM)?.DatasetPath.TextField ?? (create?.ExternalFile == true ? create.DatasetPath.TextField : null);
+                        // the create page: an import makes the file's dataset the project's own; with no file the new dataset is the project's own
+                        Send(this, create?.Import == true ? new DatasetManageOperation(DatasetOperationType.Import)
+                            : create != null || !string.IsNullOrEmpty(path) ? new DatasetManageOperation(new DatasetReference(create == null || create.ExternalFile, path ?? string.Empty))
+                            : new DatasetManageOperation(Content.Type));
                         ShowStatus();
                     }
                     break;
