@@ -5,6 +5,7 @@
 // or Cancel pressed), else from Answers (true for OK, false for Cancel); with no answer left it is closed, as its
 // close box does. A dialog shows while it renders: one that its content closes or hides then (a browser page done)
 // takes no answer. OK presses the dialog's default button where it has one.
+// A modeless window (Show) gets the user's steps while the host waits on a pick with none left (UserTurn).
 using System.Collections.Generic;
 using System.Windows.Controls;
 

@@ -30,6 +30,29 @@ namespace WelvidorBelviLix.Tests
         private static void Ok(System.Windows.Window window)
             => typeof(Welvidor.WPFAPI.Views.Utils.WindowBase).GetMethod("OnOkButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, null });
 
+        /// <summary>The model's symbol groups, stored as an earlier run of the tool leaves them; returns their manager.</summary>
+        private static CRevSymbolGroupManager Store(Document document, params (string name, long[] ids)[] stored)
+        {
+            var manager = new CRevSymbolGroupManager(document);
+            var groups = manager.readGroups();
+            foreach (var (name, ids) in stored)
+            {
+                var group = groups.AddGroup();
+                group.Name = name;
+                group.PartClassId = (int)BuiltInCategory.OST_DetailComponents;
+                foreach (long id in ids) group.AddDevice(UniqueId(document, id));
+            }
+            using (var t = new Transaction(document, "Groups"))
+            {
+                t.Start();
+                manager.saveGroups(groups);
+                t.Commit();
+            }
+            return manager;
+        }
+
+        private static string UniqueId(Document document, long id) => document.GetElement(new ElementId(id)).UniqueId;
+
         /// <summary>
         /// Manage symbol groups: the user presses Add, names the group "Pumps", picks the two pump
         /// symbols, presses OK, then closes the window; the group is stored in the document.
@@ -48,7 +71,7 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(Result.Succeeded, result);
             var group = Assert.Single(new CRevSymbolGroupManager(document).readGroups().GroupList);
             Assert.Equal("Pumps", group.Name);
-            Assert.Equal(new[] { 20L, 21L }.Select(id => document.GetElement(new ElementId(id)).UniqueId), group.DeviceList.Select(d => d.UniqueId));
+            Assert.Equal(new[] { UniqueId(document, 20), UniqueId(document, 21) }, group.DeviceList.Select(d => d.UniqueId));
         }
 
         /// <summary>
@@ -60,21 +83,7 @@ namespace WelvidorBelviLix.Tests
         public void ManageSymbolGroupsEditsAndRemovesThePickedGroups()
         {
             var document = RunBHost.Load("g-symbols.txt");
-            var manager = new CRevSymbolGroupManager(document);
-            var groups = manager.readGroups();
-            foreach (var (name, ids) in new[] { ("Pumps", new[] { 20L, 21L }), ("Valves", new[] { 22L }) })
-            {
-                var group = groups.AddGroup();
-                group.Name = name;
-                group.PartClassId = (int)BuiltInCategory.OST_DetailComponents;
-                foreach (long id in ids) group.AddDevice(document.GetElement(new ElementId(id)).UniqueId);
-            }
-            using (var t = new Transaction(document, "Groups"))
-            {
-                t.Start();
-                manager.saveGroups(groups);
-                t.Commit();
-            }
+            var manager = Store(document, ("Pumps", new[] { 20L, 21L }), ("Valves", new[] { 22L }));
 
             RunBHost.Pick(21);
             UserActions.Clear();
@@ -87,7 +96,28 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(Result.Succeeded, result);
             var left = Assert.Single(manager.readGroups().GroupList);
             Assert.Equal("Pumps", left.Name);
-            Assert.Equal(document.GetElement(new ElementId(20L)).UniqueId, Assert.Single(left.DeviceList).UniqueId);
+            Assert.Equal(UniqueId(document, 20), Assert.Single(left.DeviceList).UniqueId);
+        }
+
+        /// <summary>
+        /// A symbol belongs to one group at most: a new group "Other" picked over P2 (in "Pumps")
+        /// and V1 takes only V1.
+        /// </summary>
+        [Fact]
+        public void ManageSymbolGroupsLeavesOutSymbolsOfOtherGroups()
+        {
+            var document = RunBHost.Load("g-symbols.txt");
+            var manager = Store(document, ("Pumps", new[] { 20L, 21L }));
+
+            RunBHost.Pick();
+            UserActions.Clear();
+            UserActions.Enqueue(w => Press(w, "AddGroup"));
+            UserActions.Enqueue(w => { ((EditElementGroupVM)w.DataContext).Name.Value = "Other"; RunBHost.Pick(21, 22); });
+            UserActions.Enqueue(Ok);
+            AddIn.Run(new CExtManageSymbolGroups(), document);
+
+            var other = manager.readGroups().GroupList.Single(g => g.Name == "Other");
+            Assert.Equal(UniqueId(document, 22), Assert.Single(other.DeviceList).UniqueId);
         }
 
         /// <summary>Runs the manage dataset command on the project, the user doing the steps on its dialog and closing it.</summary>
