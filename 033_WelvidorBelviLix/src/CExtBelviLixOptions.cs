@@ -9,6 +9,9 @@ using Welvidor.BelviLix.ViewModels;
 using System.Windows;
 using System.IO;
 using WF = System.Windows.Forms;
+using Welvidor.BelviLix.GUI.Views;
+using Welvidor.BelviLix.Interop.Utils;
+using Welvidor.WPFAPI.Views.Utils;
 
 namespace Welvidor.BelviLix
 {
@@ -33,6 +36,26 @@ namespace Welvidor.BelviLix
 
         unsafe private void updateApplicationBatchConfPath(CMrvAppSettings* appOpts, CWsz* orgBatchConfPath)
         {
+        }
+
+        /// <summary>
+        /// Shows the options with the saved settings; OK saves them where the add-in reads them,
+        /// Cancel saves nothing.
+        /// </summary>
+        private protected override bool performCommandTasks()
+        {
+            m_optionsVM = new CRevOptionsVM { Title = CRevString.localStr((int)ESTR.CMD_BELVILIX_OPTIONS, "Settings") };
+            CRevAppSettings settings = CRevAppSettings.load();
+            m_optionsVM.dataFolderBrowse.TextField = CRevAppUtils.contentFolder();
+            m_optionsVM.tabConfBrowse.TextField = CRevBelviLixRibbonUtils.tabConfigFilePath();
+            m_optionsVM.tabConfBrowse.BrowseAccepted += onBrowseAccepted;
+            if (!WindowManager.Instance.ShowWindow(new OptionsWindow(), m_optionsVM, m_VmId, true))
+            {
+                return false;
+            }
+            settings.dataFolder = m_optionsVM.dataFolderBrowse.TextField;
+            settings.save();
+            return true;
         }
 
         /// <summary>

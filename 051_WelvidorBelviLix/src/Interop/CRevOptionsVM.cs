@@ -1,4 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): the options dialog's view model: the contextual tab configuration file browsed and read, and the warning about a data folder that lacks its subfolders.
+// BelviLix element and calculation layer (Welvidor.BelviLix): the options dialog's view model: the data folder, the contextual tab configuration file browsed and read, and the warning about a data folder that lacks its subfolders.
 using System.Windows;
 using Welvidor.BelviLix.ViewModels;
 using Welvidor.WPFAPI.ViewModels;
@@ -10,7 +10,11 @@ namespace Welvidor.BelviLix
         public CRevOptionsVM()
         {
             tabConfBrowse = new CRevBrowseEditAndButtonVM(CRevString.localStr(21461, "Browse..."));
+            dataFolderBrowse = new CRevDataFolderEditBrowse(this, CRevString.localStr(21461, "Browse..."));
         }
+
+        /// <summary>The data folder's field and browse button.</summary>
+        public CRevBrowseEditAndButtonVM dataFolderBrowse { get; }
 
         /// <summary>The contextual tab configuration file's field and browse button.</summary>
         public CRevBrowseEditAndButtonVM tabConfBrowse { get; }

@@ -6,11 +6,19 @@ namespace Welvidor.BelviLix
 {
     public class CRevSerializeXmlBase
     {
+        /// <summary>The object the file holds; default (null) where the file does not read as one.</summary>
         public static T fromXmlFile<T>(string path)
         {
             using (var stream = File.OpenRead(path))
             {
-                return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
+                try
+                {
+                    return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
+                }
+                catch (System.InvalidOperationException)
+                {
+                    return default(T);
+                }
             }
         }
 

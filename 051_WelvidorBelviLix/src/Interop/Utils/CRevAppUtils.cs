@@ -7,9 +7,12 @@ namespace Welvidor.BelviLix.Interop.Utils
 {
     public static class CRevAppUtils
     {
-        /// <summary>The product content (families, templates): the Content folder beside the add-in.</summary>
+        /// <summary>The product content (families, templates): the data folder the settings name, else the Content folder beside the add-in.</summary>
         public static string contentFolder()
-            => Path.Combine(Path.GetDirectoryName(typeof(CRevAppUtils).Assembly.Location) ?? string.Empty, "Content");
+        {
+            string dataFolder = CRevAppSettings.load().dataFolder;
+            return !string.IsNullOrEmpty(dataFolder) ? dataFolder : Path.Combine(Path.GetDirectoryName(typeof(CRevAppUtils).Assembly.Location) ?? string.Empty, "Content");
+        }
 
         /// <summary>The user's data folder of the add-in.</summary>
         public static string applicationDataFolder()
