@@ -1,6 +1,8 @@
 #if (INTEROP)
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Common.Data;
 using Welvidor.BelviLix.Common.Data.Serialization;
 
@@ -13,6 +15,45 @@ namespace Welvidor.BelviLix
 	/// </summary>
 	public partial class CExtSpecialConnections
 	{
+		/// <summary>
+		/// The standard connection of the segments the user picks (or has selected): two to four ducts, pipes or
+		/// conduits are joined by how they lie (directly, with an elbow, a tee, a cross or a linking segment) by the
+		/// modify tools' segment connect, which the command base sets up for the application, at the first and
+		/// last of the connection settings' elbow angles. The device connection, derived from this command, routes
+		/// through the native route wizard, which is not in this build.
+		/// </summary>
+		private protected override bool performCommandTasks()
+		{
+			if (GetType() != typeof(CExtSpecialConnections))
+			{
+				return base.performCommandTasks();
+			}
+			List<Element> segments;
+			using (var selection = new CRevSelection(m_uiDocument))
+			{
+				var rule = new CRevCategoryFilterRule();
+				rule.addCondition(BuiltInCategory.OST_PipeCurves);
+				rule.addCondition(BuiltInCategory.OST_DuctCurves);
+				rule.addCondition(BuiltInCategory.OST_Conduit);
+				selection.filter.addRule(rule);
+				segments = selection.selectElements(true, m_cmdDefaultTxt);
+			}
+			if (segments.Count < 2 || segments.Count > 4)
+			{
+				return false;
+			}
+			List<double> angles = connectionSettings.ElbowAnglesDoubleList;
+			var connect = Welvidor.BelviLix.Modify.ModifyInterfaceManager.GetInstance().SegmentConnect;
+			var state = connect.connectMainSegmentsInternal(connect.checkSegmentConnectStyle(segments), segments, angles[0], angles.Count > 1,
+				angles[angles.Count - 1], new global::BelviLix.Modify.UI.TalroRiottings(true));
+			if (state != Welvidor.BelviLix.Modify.ConnectState.Successful)
+			{
+				m_message = m_cmdDefaultTxt + ": the segments could not be connected (" + state + ").";
+				return false;
+			}
+			return true;
+		}
+
 		/// <summary>The picked hosts are kept: the preview and its categories are taken from them.</summary>
 		protected override unsafe CConnectionHostArray* askHosts(CConnectionHostArray* systems)
 		{
