@@ -15,5 +15,13 @@ namespace Welvidor.BelviLix
 	[ARevDatasetDemand(true)]
 	public class CExtSchematicInstallation : CExtBaseCommand
 	{
+		/// <summary>
+		/// Opens the schematic panel on the command's tab (symbols, or the duct, pipe or wire lines of the derived
+		/// drawing commands); choosing an item there places the symbol or draws the line.
+		/// </summary>
+		private protected override bool performCommandTasks()
+		{
+			return new Features.Common.SchematicInstallation(m_uiApplication).ShowWindow(Id);
+		}
 	}
 }

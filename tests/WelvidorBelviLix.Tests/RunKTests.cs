@@ -1,7 +1,9 @@
 using System.Linq;
+using System.Reflection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix;
+using Welvidor.BelviLix.ViewModels;
 using Xunit;
 
 namespace WelvidorBelviLix.Tests
@@ -33,6 +35,53 @@ namespace WelvidorBelviLix.Tests
             var elbow = east.AllRefs.Cast<Connector>().Single().Owner;
             Assert.Equal(elbow.Id, north.AllRefs.Cast<Connector>().Single().Owner.Id);
             Assert.Equal(BuiltInCategory.OST_DuctFitting, (BuiltInCategory)elbow.Category.Id.Value);
+        }
+    
+        /// <summary>A parameter that the stand-in's model format (no blanks in a name) or its new instances lack.</summary>
+        private static void Give(Element element, string name, StorageType type, object value)
+            => typeof(Element).GetMethod("AddParameter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(element, new[] { name, BuiltInParameter.INVALID, type, value });
+
+        /// <summary>
+        /// The schematic duct line drawing opens the schematic panel on its Ducts tab with the project's duct line types;
+        /// choosing one posts Revit's placement of that type, and the line the user draws with it takes, once Revit is
+        /// idle, the values of the line of that type drawn before (its system).
+        /// </summary>
+        [Fact]
+        public void SchematicDuctLineDrawingPlacesTheChosenLineTypeAndGivesTheLineTheSystemOfTheLastOne()
+        {
+            var (document, _) = RunBHost.LoadInFolder("k-lines.txt");
+            var symbol = (FamilySymbol)document.GetElement(new ElementId(6L));
+            Give(symbol, "Duct Line Type", StorageType.Double, 1.0);
+
+            var user = new UIDocument(document);
+
+            var (result, message) = RunAModel.Run(new CExtSchematicDuctDrawing(), user);
+
+            Assert.True(result == Result.Succeeded, message);
+            var manager = Welvidor.BelviLix.Utils.DockableWindowManager.Instance;
+            var page = (CRevDockablePageVM)manager.GetType().GetProperty("DockVM", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+            var tab = ((CRevDockableSchematicView)page.SelectedView).SelectedTab;
+            Assert.Equal("Ducts", tab.Header);
+            var item = tab.Groups.Cast<CRevCommandItemExpanderVM>().Single().Items.Cast<CRevCommandItemVM>().Single();
+            Assert.Equal("Supply air", item.Text1);
+
+            item.Command.Execute(null);
+            var events = typeof(UIApplication).Assembly.GetType("Autodesk.Revit.UI.ExternalEvent");
+            events.GetField("application", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, user.Application);
+            events.GetMethod("RunPending", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Assert.Equal(symbol.Id, user.PostedPlacementType.Id);
+
+            FamilyInstance line;
+            using (var t = new Transaction(document, "Line drawn by the user"))
+            {
+                t.Start();
+                line = document.Create.NewFamilyInstance(Line.CreateBound(new XYZ(0, 5, 0), new XYZ(10, 5, 0)), symbol, document.ActiveView);
+                Give(line, "System", StorageType.String, "");
+                t.Commit();
+            }
+            typeof(UIApplication).GetMethod("RaiseIdling", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(user.Application, null);
+            Assert.Equal("SA-1", line.LookupParameter("System").AsString());
+            Assert.Equal(new[] { line.Id }, user.Selection.GetElementIds());
         }
     }
 }
