@@ -37,6 +37,38 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(BuiltInCategory.OST_DuctFitting, (BuiltInCategory)elbow.Category.Id.Value);
         }
     
+        /// <summary>Two ducts of one size in line are joined end to end by their connectors, with no fitting between.</summary>
+        [Fact]
+        public void StandardConnectionJoinsDuctsOfOneSizeInLineDirectly()
+        {
+            var document = AddIn.Load("k-inline.txt");
+            RunAModel.Picks(10, 11);
+
+            var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            var joint = new XYZ(4, 0, 9);
+            Assert.Equal(11L, End(document, 10, joint).AllRefs.Cast<Connector>().Single().Owner.Id.Value);
+            Assert.Empty(new FilteredElementCollector(document).OfCategory(BuiltInCategory.OST_DuctFitting));
+        }
+
+        /// <summary>
+        /// The device connection derives from the standard connection, but its route to the device is the native
+        /// wizard's: it refuses, and the picked ducts stay apart.
+        /// </summary>
+        [Fact]
+        public void DeviceConnectionIsNotAStandardConnection()
+        {
+            var document = AddIn.Load("k-corner.txt");
+            RunAModel.Picks(10, 11);
+
+            var (result, message) = AddIn.Run(new CExtDuctConnection(), document);
+
+            Assert.Equal(Result.Failed, result);
+            Assert.Contains("not available", message);
+            Assert.False(End(document, 10, new XYZ(10, 0, 9)).IsConnected);
+        }
+
         /// <summary>A parameter that the stand-in's model format (no blanks in a name) or its new instances lack.</summary>
         private static void Give(Element element, string name, StorageType type, object value)
             => typeof(Element).GetMethod("AddParameter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(element, new[] { name, BuiltInParameter.INVALID, type, value });
