@@ -12,6 +12,8 @@ namespace Welvidor.BelviLix
 	/// The route steps of the standard connection: the picked hosts are kept for the preview, the
 	/// standard connection settings come from the document, and the native wizard is the normal
 	/// one for a single connection or the multi-connection decorator for the multi selection modes.
+	/// The run itself joins the picked segments through the modify tools' segment connect (the native
+	/// wizards' route search and preview are not in this build).
 	/// </summary>
 	public partial class CExtSpecialConnections
 	{
