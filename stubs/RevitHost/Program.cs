@@ -84,7 +84,8 @@ namespace RevitHost
                     return 2;
                 }
                 var document = model != null ? ModelFile.Load(application, model) : application.Open(null);
-                uiApplication.ActiveUIDocument = new UIDocument(document) { uiApplication = uiApplication };
+                // Revit opens the model and shows its active view (ViewActivated) before a command runs
+                uiApplication.Activate(document);
                 if (picks != null)
                     foreach (var id in picks.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
                         Autodesk.Revit.UI.Selection.Selection.Picks.Enqueue(new ElementId(long.Parse(id)));
