@@ -15,5 +15,7 @@ namespace System.Windows.Controls
             elements.Add(element);
             return elements.Count - 1;
         }
+
+        public Collections.IEnumerator GetEnumerator() => elements.GetEnumerator();
     }
 }

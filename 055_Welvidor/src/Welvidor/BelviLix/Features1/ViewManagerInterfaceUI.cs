@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Autodesk.Revit.DB;
 using NorroVan.Models;
+using NorroVan.Utils;
 using NorroVan.ViewModels.ViewManager;
 
 namespace Welvidor.BelviLix.Features1
@@ -35,6 +36,22 @@ namespace Welvidor.BelviLix.Features1
                     models[view.Id.Value].Parent = parent;
                     models[view.Id.Value].DuplicateOption = ViewDuplicateOption.AsDependent;
                 }
+            }
+            // Each row starts from its view's values: the baseline that tells its edits on OK, and what an edited row writes back.
+            foreach (ViewManagerBaseModel model in models.Values)
+            {
+                View view = model.CView;
+                ElementId Id(BuiltInParameter parameter) => view.GetParameterElementId(parameter) ?? ElementId.InvalidElementId;
+                model.PhaseSelected = StaticData.Phases.FirstOrDefault(p => p.Data.Id == Id(BuiltInParameter.VIEW_PHASE)) ?? model.PhaseSelected;
+                model.PhaseFilter = StaticData.PhaseFilters.FirstOrDefault(f => (f.Data?.Id ?? ElementId.InvalidElementId) == Id(BuiltInParameter.VIEW_PHASE_FILTER));
+                model.TitleOnSheet = new SimpleItemData<string>(view.GetParameterString(BuiltInParameter.VIEWPORT_DETAIL_NUMBER) ?? "");
+                if (view.GetParameter(BuiltInParameter.VIEW_SCALE) != null)
+                    model.ViewScale = new SimpleItemData<int>(view.GetParameterInt(BuiltInParameter.VIEW_SCALE));
+                model.DetailedLevel = StaticData.DetailLevel.FirstOrDefault(d => d.Data == view.GetParameterInt(BuiltInParameter.VIEW_DETAIL_LEVEL)) ?? model.DetailedLevel;
+                model.PartsVisibility = StaticData.PartVisibility.FirstOrDefault(d => d.Data == view.GetParameterInt(BuiltInParameter.VIEW_PARTS_VISIBILITY)) ?? model.PartsVisibility;
+                model.Discipline = StaticData.Discipline.FirstOrDefault(d => d.Data == view.GetParameterInt(BuiltInParameter.VIEW_DISCIPLINE)) ?? model.Discipline;
+                model.ViewTemplateSelected = StaticData.ViewTemplates.FirstOrDefault(t => (t.Data?.Id ?? ElementId.InvalidElementId) == Id(BuiltInParameter.VIEW_TEMPLATE));
+                model.SaveDefaultValue();
             }
             List<ViewManagerBaseModel> rows = models.Values.ToList();
             rows.Sort(new DependencyComparer());

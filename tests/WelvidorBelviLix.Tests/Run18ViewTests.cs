@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Controls;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using NorroVan.ViewModels.ViewManager;
+using Welvidor.BelviLix;
+using Xunit;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>The view manager run from its command on i18-viewedit.txt, its rows edited in the window.</summary>
+    public class Run18ViewTests
+    {
+        /// <summary>
+        /// The user renames the plan (2) and gives it another phase, a phase filter and the template (30), then presses OK:
+        /// the plan's parameters take them; its scale and detail level, not edited, keep the view's own values,
+        /// and the other plan (3), not edited, is left as it was.
+        /// </summary>
+        [Fact]
+        public void TheEditedRowIsWrittenBackToItsViewOnOk()
+        {
+            Document document = RunViewManager(true);
+
+            Element plan = document.GetElement(new ElementId(2L));
+            Assert.Equal("Level 1 mechanical", plan.get_Parameter(BuiltInParameter.VIEW_NAME).AsString());
+            Assert.Equal(10, plan.get_Parameter(BuiltInParameter.VIEW_PHASE).AsElementId().Value);
+            Assert.Equal(20, plan.get_Parameter(BuiltInParameter.VIEW_PHASE_FILTER).AsElementId().Value);
+            Assert.Equal(30, plan.get_Parameter(BuiltInParameter.VIEW_TEMPLATE).AsElementId().Value);
+            Assert.Equal(50, plan.get_Parameter(BuiltInParameter.VIEW_SCALE).AsInteger());
+            Assert.Equal(3, plan.get_Parameter(BuiltInParameter.VIEW_DETAIL_LEVEL).AsInteger());
+            Element ceiling = document.GetElement(new ElementId(3L));
+            Assert.Equal("Level 1 ceiling", ceiling.get_Parameter(BuiltInParameter.VIEW_NAME).AsString());
+            Assert.Equal(20, ceiling.get_Parameter(BuiltInParameter.VIEW_PHASE_FILTER).AsElementId().Value);
+        }
+
+        /// <summary>The same edits, the window cancelled: no view changes.</summary>
+        [Fact]
+        public void CancelledEditsReachNoView()
+        {
+            Document document = RunViewManager(false);
+
+            Element plan = document.GetElement(new ElementId(2L));
+            Assert.Equal("Level 1 plan", plan.get_Parameter(BuiltInParameter.VIEW_NAME).AsString());
+            Assert.Equal(11, plan.get_Parameter(BuiltInParameter.VIEW_PHASE).AsElementId().Value);
+            Assert.Equal(ElementId.InvalidElementId, plan.get_Parameter(BuiltInParameter.VIEW_TEMPLATE).AsElementId());
+        }
+
+        /// <summary>Runs the command; in its window the user edits the plan's row, then presses OK or Cancel.</summary>
+        private static Document RunViewManager(bool ok)
+        {
+            Document document = AddIn.Load("i18-viewedit.txt");
+            // the start's last step binds the WPF windows' owner, which WPF alone does (see Issue18Tests)
+            Record.Exception(() => new BelviLixforRevit().OnStartup(AddIn.Controlled(document.Application)));
+            typeof(View).GetProperty("IsTemplate").SetValue(document.GetElement(new ElementId(30L)), true);
+            RunAModel.Picks();
+            RunAModel.Answer(w =>
+            {
+                DataGrid grid = null;
+                foreach (object child in ((DockPanel)w.Content).Children)
+                    grid = child as DataGrid ?? grid;
+                ViewManagerBaseModel row = ((IEnumerable<ViewManagerBaseModel>)grid.ItemsSource).Single(r => r.CView.Id.Value == 2);
+                row.Name.Data = "Level 1 mechanical";
+                row.PhaseSelected = StaticData.Phases.Single(p => p.Data.Name == "Existing");
+                row.PhaseFilter = StaticData.PhaseFilters.Single(f => f.Data?.Name == "Show New");
+                row.ViewTemplateSelected = StaticData.ViewTemplates.Single(t => t.Data?.Name == "Plan template");
+            });
+            RevitHost.Program.AnswerDialogs(ok ? "ok" : "cancel");
+
+            Assert.Equal(Result.Succeeded, AddIn.Run(new CExtViewManager(), document).result);
+            return document;
+        }
+    }
+}
