@@ -2,7 +2,7 @@
 // One element a line, fields separated by blanks (quote a value that holds blanks):
 //   <id> <class> [name="..."] [category=OST_... or its number] [level=<id>] [type=<id>] [family=<id>]
 //        [point=x,y,z] [curve=x,y,z;x,y,z] [box=x,y,z;x,y,z (a solid's corners)] [elevation=<feet>]
-//        [shape=Round|Rectangular|Oval] [active] [p:<name>=<value>] ...
+//        [shape=Round|Rectangular|Oval] [active] [primary=<id> (a dependent view's primary)] [p:<name>=<value>] ...
 //        [outline=x,y,z;x,y,z;...] (a space's or room's boundary loop, closed back to its first corner)
 //        [connector=<Domain>:<ElectricalSystemType>] (a family instance's connector, e.g. DomainElectrical:PowerBalanced)
 //        [connector=<Domain>@x,y,z;dx,dy,dz] (a connector at that point facing that way; else at the instance's point, facing up)
@@ -86,6 +86,7 @@ namespace RevitHost
                         e.location = new LocationCurve(curve);
                         break;
                     case "active": document.ActiveView = (View)e; break;
+                    case "primary": ((View)e).primaryViewId = Id(value); break;
                     case "outline":
                         var loop = value.Split(';').Select(Point).ToList();
                         ((SpatialElement)e).boundary.Add(loop.Select((p, i) => new BoundarySegment(Line.CreateBound(p, loop[(i + 1) % loop.Count]), ElementId.InvalidElementId)).ToList());

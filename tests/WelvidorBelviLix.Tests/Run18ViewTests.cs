@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
@@ -20,7 +21,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void TheEditedRowIsWrittenBackToItsViewOnOk()
         {
-            Document document = RunViewManager(true);
+            Document document = RunViewManager(true, EditPlan);
 
             Element plan = document.GetElement(new ElementId(2L));
             Assert.Equal("Level 1 mechanical", plan.get_Parameter(BuiltInParameter.VIEW_NAME).AsString());
@@ -38,7 +39,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void CancelledEditsReachNoView()
         {
-            Document document = RunViewManager(false);
+            Document document = RunViewManager(false, EditPlan);
 
             Element plan = document.GetElement(new ElementId(2L));
             Assert.Equal("Level 1 plan", plan.get_Parameter(BuiltInParameter.VIEW_NAME).AsString());
@@ -46,8 +47,32 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(ElementId.InvalidElementId, plan.get_Parameter(BuiltInParameter.VIEW_TEMPLATE).AsElementId());
         }
 
-        /// <summary>Runs the command; in its window the user edits the plan's row, then presses OK or Cancel.</summary>
-        private static Document RunViewManager(bool ok)
+        /// <summary>
+        /// The window lists the views (the template left out) with each dependent view, marked as such, right after its primary,
+        /// and the primaries that have dependents after those that have none.
+        /// </summary>
+        [Fact]
+        public void DependentViewsFollowTheirPrimaryAfterTheViewsWithoutDependents()
+        {
+            List<ViewManagerBaseModel> rows = null;
+            RunViewManager(false, shown => rows = shown);
+
+            Assert.Equal(new[] { "Level 1 plan", "Level 1 ceiling", "Level 1 ceiling - part A" }, rows.Select(r => r.Name.Data));
+            Assert.Equal(ViewDuplicateOption.AsDependent, rows[2].DuplicateOption);
+            Assert.Same(rows[1], rows[2].Parent);
+        }
+
+        private static void EditPlan(List<ViewManagerBaseModel> rows)
+        {
+            ViewManagerBaseModel row = rows.Single(r => r.CView.Id.Value == 2);
+            row.Name.Data = "Level 1 mechanical";
+            row.PhaseSelected = StaticData.Phases.Single(p => p.Data.Name == "Existing");
+            row.PhaseFilter = StaticData.PhaseFilters.Single(f => f.Data?.Name == "Show New");
+            row.ViewTemplateSelected = StaticData.ViewTemplates.Single(t => t.Data?.Name == "Plan template");
+        }
+
+        /// <summary>Runs the command; in its window the user acts on the grid's rows, then presses OK or Cancel.</summary>
+        private static Document RunViewManager(bool ok, Action<List<ViewManagerBaseModel>> user)
         {
             Document document = AddIn.Load("i18-viewedit.txt");
             // the start's last step binds the WPF windows' owner, which WPF alone does (see Issue18Tests)
@@ -59,11 +84,7 @@ namespace WelvidorBelviLix.Tests
                 DataGrid grid = null;
                 foreach (object child in ((DockPanel)w.Content).Children)
                     grid = child as DataGrid ?? grid;
-                ViewManagerBaseModel row = ((IEnumerable<ViewManagerBaseModel>)grid.ItemsSource).Single(r => r.CView.Id.Value == 2);
-                row.Name.Data = "Level 1 mechanical";
-                row.PhaseSelected = StaticData.Phases.Single(p => p.Data.Name == "Existing");
-                row.PhaseFilter = StaticData.PhaseFilters.Single(f => f.Data?.Name == "Show New");
-                row.ViewTemplateSelected = StaticData.ViewTemplates.Single(t => t.Data?.Name == "Plan template");
+                user(((IEnumerable<ViewManagerBaseModel>)grid.ItemsSource).ToList());
             });
             RevitHost.Program.AnswerDialogs(ok ? "ok" : "cancel");
 

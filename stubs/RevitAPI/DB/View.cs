@@ -64,7 +64,8 @@ namespace Autodesk.Revit.DB
         public bool HasDisplayStyle() => ViewType != ViewType.DrawingSheet && ViewType != ViewType.Schedule;
         public bool CanModifyDisplayStyle() => HasDisplayStyle() && ViewTemplateId == ElementId.InvalidElementId;
         public bool CanModifyViewDiscipline() => HasViewDiscipline() && ViewTemplateId == ElementId.InvalidElementId;
-        public ElementId GetPrimaryViewId() => ElementId.InvalidElementId;
+        internal ElementId primaryViewId = ElementId.InvalidElementId;
+        public ElementId GetPrimaryViewId() => primaryViewId;
         public IList<ElementId> GetTemplateParameterIds() => parameters.Where(p => p.Definition.builtIn != BuiltInParameter.INVALID).Select(p => p.Id).ToList();
         public ICollection<ElementId> GetNonControlledTemplateParameterIds() => new List<ElementId>();
         public void SetNonControlledTemplateParameterIds(ICollection<ElementId> newSet) { }

@@ -35,6 +35,7 @@ namespace Welvidor.BelviLix.Features1
                 {
                     models[view.Id.Value].Parent = parent;
                     models[view.Id.Value].DuplicateOption = ViewDuplicateOption.AsDependent;
+                    parent.ChildrenCount++;
                 }
             }
             // Each row starts from its view's values: the baseline that tells its edits on OK, and what an edited row writes back.
