@@ -5,6 +5,7 @@
 // or Cancel pressed), else from Answers (true for OK, false for Cancel); with no answer left it is closed, as its
 // close box does. A dialog shows while it renders: one that its content closes or hides then (a browser page done)
 // takes no answer. OK presses the dialog's default button where it has one.
+// A modeless window (Show) gets the user's steps while the host waits on a pick with none left (UserTurn).
 using System.Collections.Generic;
 using System.Windows.Controls;
 
@@ -77,6 +78,21 @@ namespace System.Windows
         }
 
         public void Hide() => IsVisible = false;
+
+        /// <summary>
+        /// The user's turn at the modeless window shown last and still visible (the host waits on a pick): the next of
+        /// UserActions on it, else its close box; false when no such window is open.
+        /// </summary>
+        public static bool UserTurn()
+        {
+            Window window = null;
+            foreach (Window open in Application.Current.Windows)
+                if (open.IsVisible) window = open;
+            if (window == null) return false;
+            if (UserActions.Count > 0) UserActions.Dequeue()(window);
+            else window.Close();
+            return true;
+        }
 
         public bool Activate() => IsVisible;
 
