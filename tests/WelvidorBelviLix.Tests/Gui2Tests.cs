@@ -266,5 +266,22 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal("2", row.FirstLinkItem.ParameterLinkId);
             Assert.Null(row.SecondLinkItem.Element);
         }
+    
+        /// <summary>
+        /// Managing the electrical connection nodes lists a mechanical object's power connector that has no node,
+        /// and for which the dataset offers none, as one whose node the user has to choose.
+        /// </summary>
+        [Fact]
+        public void ElectricalConnectionNodesListAFreeConnectorAsNeedingANode()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("u-elecnodes.txt");
+            List<(long host, int status)> nodes = null;
+            UserDoes(w => nodes = ((System.Collections.IEnumerable)Property(w.DataContext, "Nodes")).Cast<object>()
+                .Select(n => Property(n, "Attachment")).Select(n => (((Element)Property(n, "HostInstance")).Id.Value, (int)Property(n, "StatusFlags"))).ToList(), false);
+
+            AddIn.Run(new CExtManageElecConnNodes(), document);
+
+            Assert.Equal(new[] { (20L, 64) }, nodes);
+        }
     }
 }
