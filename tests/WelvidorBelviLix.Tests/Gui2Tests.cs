@@ -31,30 +31,6 @@ namespace WelvidorBelviLix.Tests
             answers.Enqueue(answer);
         }
 
-        /// <summary>
-        /// Exported under their MC part numbers, a part number holding a character the export file cannot hold
-        /// cancels the whole export: no file is written and no element is marked, the ones before it included.
-        /// </summary>
-        [Fact]
-        public void EKlimaxExportWithAForbiddenPartNumberWritesAndMarksNothing()
-        {
-            var (document, dir) = RunBHost.LoadInFolder("u-eklimax.txt");
-            string target = Path.Combine(dir, "order.xml");
-            UserDoes(w =>
-            {
-                var vm = (EKlimaxExportVM)w.DataContext;
-                vm.Range = 6;
-                vm.TargetFileBrowser.TextField = target;
-                vm.UsePartNumbers = true;
-            }, true);
-
-            var (result, message) = AddIn.Run(new CExtEKlimaxExport(), document);
-
-            Assert.Equal(Result.Succeeded, result);
-            Assert.False(File.Exists(target));
-            Assert.Equal(new[] { 0, 0 }, new long[] { 40, 41 }.Select(id => IntValue(document, id, CSharedParamId.MKS_LVI_elementExported_2336)));
-        }
-
         private static object Property(object vm, string name) => vm.GetType().GetProperty(name).GetValue(vm);
 
         private static IEnumerable<string> Texts(object vm, string list)
@@ -98,6 +74,30 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(2, (int)position.Attribute("quantity"));
             Assert.Equal(new[] { 1, 1 }, new long[] { 40, 41 }.Select(id => IntValue(document, id, CSharedParamId.MKS_LVI_elementExported_2336)));
             Assert.Equal(new[] { "A-1", "A-1", "none" }, new long[] { 40, 41, 42 }.Select(id => document.GetElement(new ElementId(id)).LookupParameter(nameof(CSharedParamId.MKS_SYSTEM_eKlimaxComponentCode_2688)).AsString()));
+        }
+
+        /// <summary>
+        /// Exported under their MC part numbers, a part number holding a character the export file cannot hold
+        /// cancels the whole export: no file is written and no element is marked, the ones before it included.
+        /// </summary>
+        [Fact]
+        public void EKlimaxExportWithAForbiddenPartNumberWritesAndMarksNothing()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("u-eklimax.txt");
+            string target = Path.Combine(dir, "order.xml");
+            UserDoes(w =>
+            {
+                var vm = (EKlimaxExportVM)w.DataContext;
+                vm.Range = 6;
+                vm.TargetFileBrowser.TextField = target;
+                vm.UsePartNumbers = true;
+            }, true);
+
+            var (result, message) = AddIn.Run(new CExtEKlimaxExport(), document);
+
+            Assert.Equal(Result.Succeeded, result);
+            Assert.False(File.Exists(target));
+            Assert.Equal(new[] { 0, 0 }, new long[] { 40, 41 }.Select(id => IntValue(document, id, CSharedParamId.MKS_LVI_elementExported_2336)));
         }
 
         /// <summary>
