@@ -127,7 +127,8 @@ namespace RevitHost
         {
             System.Windows.Forms.Application.Idle += (s, e) =>
             {
-                foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).ToList())
+                // only message boxes (Mono's message box form holds msgbox_text): a command's own dialog is the user's to answer
+                foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal && f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance) != null).ToList())
                 {
                     var text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
                     Console.WriteLine("message box: " + box.Text + ": " + text);

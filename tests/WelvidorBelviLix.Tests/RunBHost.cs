@@ -22,8 +22,8 @@ namespace WelvidorBelviLix.Tests
             {
                 if (controlled == null)
                 {
-                    // a start made by another test left its tag updater: let go, as Revit's shutdown of that session would
-                    typeof(Welvidor.BelviLix.BelviLixforRevit).Assembly.GetType("Welvidor.BelviLix.CRevTagTool").GetMethod("close").Invoke(null, null);
+                    // an add-in another test started is shut down first, as Revit shuts it down at its session's end
+                    Welvidor.BelviLix.BelviLixforRevit.instance?.OnShutdown(AddIn.Controlled(AddIn.NewApplication()));
                     application = AddIn.NewApplication();
                     var starting = AddIn.Controlled(application);
                     Result result = new Welvidor.BelviLix.BelviLixforRevit().OnStartup(starting);

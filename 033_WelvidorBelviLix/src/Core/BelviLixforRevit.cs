@@ -42,7 +42,6 @@ namespace Welvidor.BelviLix
 
         public Result OnStartup(UIControlledApplication application)
         {
-            instance = this;
             // The add-in's texts are looked up in its own text table (see LocalString).
             PmResources.PmResources.init(typeof(BelviLixforRevit).Assembly.GetName().Name);
             // The commands' telemetry carries the add-in's and Revit's version and language.
@@ -51,9 +50,6 @@ namespace Welvidor.BelviLix
                 application.ControlledApplication.Language.ToString());
             WindowHandle = application.MainWindowHandle;
             taskManager = new ExternalTaskManager("BelviLix");
-            // The commands' telemetry names the add-in's and Revit's version and language.
-            var revit = application.ControlledApplication;
-            DataBundle.SetApplicationTelemetryData(GetType().Assembly.GetName().Version.ToString(), revit.Language.ToString(), revit.VersionNumber, revit.Language.ToString());
 
             application.CreateRibbonTab(TabName);
             var factory = new CRevBelviLixRibbonPanelTemplateFactory();
@@ -77,6 +73,9 @@ namespace Welvidor.BelviLix
             // The add-in's windows (WPF) get Revit's main window as their owner; this comes last,
             // as it is the one step that needs WPF.
             CRevUI.Initialize(WindowHandle);
+            // Only a start that got through is the running add-in: a second start in the process stops at the
+            // once-only steps (telemetry, the tag updater) and leaves the running one in place.
+            instance = this;
             return Result.Succeeded;
         }
 

@@ -8,12 +8,6 @@ namespace Welvidor.BelviLix
     /// </summary>
     public static class CRevString
     {
-        /// <summary>The texts are PmResources' own (its Resources).</summary>
-        static CRevString()
-        {
-            global::PmResources.PmResources.init("PmResources");
-        }
-
         public static string localStr(int id, string defaultText)
         {
             return Welvidor.BelviLix.GUI.Utility.LocalString.Get(id, defaultText);
