@@ -14,7 +14,6 @@ using Welvidor.BelviLix.Interfaces;
 using Welvidor.BelviLix.Interop.Utils;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitCommonUtils;
-using CXmlSerializeUtils = Welvidor.RevitCommonUtils.CXmlSerializeUtils;
 
 namespace Welvidor.BelviLix.API
 {

@@ -252,10 +252,6 @@ namespace Welvidor.BelviLix
             return new List<CRevConnector> { endConnectors.nearestConnector(at), piece.endConnectors.nearestConnector(at) };
         }
 
-        public void Dispose()
-        {
-        }
-
         private static CRevProductElement Product(FamilyInstance fitting) => fitting == null ? null : new CRevProductElement(fitting);
 
         /// <summary>Joins the two curves' nearest ends directly.</summary>

@@ -1,4 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): a fitting's bend angle, the product it is, its size lock and its stored height.
+// BelviLix element and calculation layer (Welvidor.BelviLix): a fitting's bend angle, the product it is, and its size lock.
 using Autodesk.Revit.DB;
 using Welvidor.RevitCommonUtils;
 
@@ -22,15 +22,6 @@ namespace Welvidor.BelviLix
                 return value;
             }
             set => Parameters.setValue(CSharedParamId.MC_INSTANCE_ADJUSTMENT_LOCK, value);
-        }
-
-        /// <summary>Writes the element's height above its level, where it stands now, into its elevation parameter.</summary>
-        public void updateElevation()
-        {
-            var point = locationPoint;
-            var l = level;
-            if (point != null && l != null)
-                element.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM)?.Set(point.Z - l.ProjectElevation);
         }
     }
 }

@@ -21,7 +21,6 @@ using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.Electrical;
 using Welvidor.RevitCommonUtils;
 using Welvidor.WPFAPI.Views.Utils;
-using CXmlSerializeUtils = Welvidor.BelviLix.Interop.Utils.CXmlSerializeUtils;
 
 namespace Welvidor.BelviLix.Features.Electrical
 {
