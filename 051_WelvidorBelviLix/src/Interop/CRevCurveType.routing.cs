@@ -6,9 +6,6 @@ namespace Welvidor.BelviLix
 {
     public partial class CRevCurveType
     {
-        /// <summary>The fitting type the routing preferences give first for the group, whatever the size.</summary>
-        public FamilySymbol activeFittingType(RoutingPreferenceRuleGroupType group) => activeFittingType(group, null);
-
         /// <summary>
         /// Adds the fitting to the group's routing preferences for the sizes of the criterion, first (taking precedence) or
         /// last; a rule of the group for the same fitting is replaced. Needs an open transaction.
