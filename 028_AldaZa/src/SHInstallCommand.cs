@@ -43,9 +43,15 @@ namespace AldaZa
                 avRootSHIds.Add(m_shInstace.InstanceID);
             var director = new BelviLix.Plugins.SH.UI.InstallDirector();
             bool ok = director.showDialog(m_outPipeDatas, familyConditions, m_outPipePt, avRootSHIds, m_outSHPt, SHInteractionManager.GetInstance().RevitHwnd);
-            if (ok)
-                m_telemetryInfo = director.getUIInformation();
-            return ok;
+            if (!ok)
+                return false;
+            m_telemetryInfo = director.getUIInformation();
+            // the chosen support: its family made in the document, then placed on the services
+            SHInstance sh = director.SelectedSHInstance;
+            bool isSymbolExisted = false;
+            if (!SHInstallLogic.ConvertFamily(sh, ref isSymbolExisted))
+                return false;
+            return SHInteractionManager.GetInstance().SHInteraction.createInstanceInTransaction(sh, m_outPipeDatas, true);
         }
 
         public override TelemetryBaseInfo getTelemetryStr()

@@ -46,7 +46,9 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             using (var revit = new Revit(33))
             {
                 string output = revit.Run("InstallMultilayerHanger", Support.Model, "10,11", "ok");
-                Assert.Contains("dialog: InstallAndModifySH: OK", output);
+                // the library holds no family for them: OK is refused and nothing is placed
+                Assert.Contains("message box: Warning: No suitable family", output);
+                Assert.Contains("dialog: InstallAndModifySH: Cancel", output);
                 Assert.Contains("Result: Succeeded", output);
             }
         }
@@ -85,7 +87,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 var doc = Support.WithAHanger(out Element hanger);
                 string output = Printed(() => revit.Execute("ModifySH", doc, hanger.Id.Value.ToString(), "cancel"), out Result result);
                 Assert.Equal(Result.Succeeded, result);
-                Assert.Contains("dialog: InstallAndModifySH: Cancel", output);
+                Assert.Contains("dialog: " + BrabeRex.SHCommonSettings.SHResourceManager.GetString("UI_ModifySH") + ": Cancel", output);
                 Assert.NotNull(doc.GetElement(hanger.Id));
             }
         }

@@ -28,10 +28,28 @@ namespace ZalveZo
             }
         }
 
-        public static SHFamily ToFamily(SHFamilyProperty fp)
+        /// <summary>The families' sizes kept in the product file (.qpd): each family by its ID with its symbols and their instance data, in the same XML form.</summary>
+        public static List<SHFamily> ReadSizes(string qpdFile)
+        {
+            if (qpdFile == null || !File.Exists(qpdFile))
+                return new List<SHFamily>();
+            using (var stream = File.OpenRead(qpdFile))
+                return (List<SHFamily>)new DataContractSerializer(typeof(List<SHFamily>)).ReadObject(stream);
+        }
+
+        public static SHFamily ToFamily(SHFamilyProperty fp, List<SHFamily> sizes = null)
         {
             var family = new SHFamily();
             family.FamilyData = fp;
+            SHFamily sized = sizes?.Find(f => f.FamilyData?.ID == fp.ID);
+            if (sized != null)
+            {
+                // a symbol's type parameters are not kept in the file (not serialized)
+                foreach (var symbol in sized.SymbolDataList)
+                    symbol.Value.TypeParameters = symbol.Value.TypeParameters ?? new Dictionary<string, double>();
+                family.SymbolDataList = sized.SymbolDataList;
+                family.InstanceDataList = sized.InstanceDataList;
+            }
             return family;
         }
 

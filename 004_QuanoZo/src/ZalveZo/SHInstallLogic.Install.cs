@@ -11,16 +11,17 @@ namespace ZalveZo
     {
         #region families
 
-        /// <summary>The families of a product library (.qsh beside the .qpd) that meet every condition given.</summary>
+        /// <summary>The families of a product library (.qsh beside the .qpd, which holds their sizes) that meet every condition given.</summary>
         public static bool GetAllSHFamilyFromQPD(string qpdFullName, string qshFullName, Dictionary<string, ConditionMatch> conditions, ref SHFamilyList result)
         {
             result = new SHFamilyList();
             List<SHFamilyProperty> families = ProductLibrary.ReadFamilies(qshFullName);
             if (families == null)
                 return false;
+            List<SHFamily> sizes = ProductLibrary.ReadSizes(qpdFullName);
             foreach (SHFamilyProperty fp in families)
             {
-                var family = ProductLibrary.ToFamily(fp);
+                var family = ProductLibrary.ToFamily(fp, sizes);
                 if (conditions == null || conditions.All(c => c.Value == null || ProductLibrary.Matches(fp, c.Key, c.Value)))
                     result.Add(family);
             }

@@ -176,6 +176,18 @@ namespace Autodesk.Revit.DB
         public Family LoadFamily(Document targetDocument) => LoadFamily(targetDocument, null);
         public Family LoadFamily(Document targetDocument, IFamilyLoadOptions familyLoadOptions)
         {
+            // Revit loads a family document in a transaction of its own, where the target has none open
+            if (targetDocument.IsModifiable) return LoadInto(targetDocument, familyLoadOptions);
+            using (var own = new Transaction(targetDocument, "Load Family"))
+            {
+                own.Start();
+                var loaded = LoadInto(targetDocument, familyLoadOptions);
+                own.Commit();
+                return loaded;
+            }
+        }
+        private Family LoadInto(Document targetDocument, IFamilyLoadOptions familyLoadOptions)
+        {
             // a family document goes back into the project it came from, replacing the family of that name
             var name = source?.Name ?? Title;
             var existing = targetDocument.elements.Values.OfType<Family>().FirstOrDefault(f => f.Name == name);
