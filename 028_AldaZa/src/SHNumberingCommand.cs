@@ -62,7 +62,7 @@ namespace AldaZa
             switch (director.getOpType())
             {
                 case ReturnType.AddNumber:
-                    host.UpdateSHNumberingData(director.getSettingData().NumberSHs(shList), director.getSettingData().TagIn2DViewChecked);
+                    director.getSettingData().NumberSHs(shList);
                     break;
                 case ReturnType.ClearNumber:
                     host.ClearSHNumberingData(shList.Select(sh => sh.InstanceID).ToList());
