@@ -18,7 +18,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
         /// model one root 500 mm above the pipe, pointing up) in M1.qsh, its size DN100 in M1.qpd,
         /// its preview beside them, and its Revit family file in the family folder.
         /// </summary>
-        private static void Library()
+        internal static void Library()
         {
             string products = Revit.Root + "/Data/Products/", rfa = Revit.Root + "/Data/Rfa3d/";
             Directory.CreateDirectory(products + "M1");
@@ -40,6 +40,14 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             File.WriteAllBytes(products + "M1/HG2.png", new byte[] { 0x89, 0x50, 0x4E, 0x47 });
             File.WriteAllText(rfa + "HG2.rfa", "category=OST_MechanicalEquipment\n");
             // a Revit session started with the library there reads its manufacturers afresh
+            SHCommonSettings.ManuCodeToManufacturerData = null;
+        }
+
+        /// <summary>The other tests' machine has no library.</summary>
+        internal static void RemoveLibrary()
+        {
+            foreach (string file in new[] { "Products/M1.qsh", "Products/M1.qpd", "Rfa3d/HG2.rfa" })
+                File.Delete(Revit.Root + "/Data/" + file);
             SHCommonSettings.ManuCodeToManufacturerData = null;
         }
 
@@ -75,13 +83,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.Equal(placed.UniqueId, sh.InstanceID);
                 Assert.Equal(12.5 * 304.8 - 9 * 304.8 - 500, sh.InstanceData.InstanceParameters["LT"], 3);
             }
-            finally
-            {
-                // the other tests' machine has no library
-                foreach (string file in new[] { "Products/M1.qsh", "Products/M1.qpd", "Rfa3d/HG2.rfa" })
-                    File.Delete(Revit.Root + "/Data/" + file);
-                SHCommonSettings.ManuCodeToManufacturerData = null;
-            }
+            finally { RemoveLibrary(); }
         }
     }
 }
