@@ -11,6 +11,9 @@ using BrabeRex;
 using Xunit;
 using ZalveZo;
 
+// The support-hanger settings (SHCommonSettings) are process-wide: the dialogs' tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BelviLixPluginsSHUI.Tests
 {
     // The cloud calculation's sign-in dialog, its account checked by the account client (018) against the account service stand-in.
