@@ -98,18 +98,19 @@ namespace BrabeRex
         INNER
     }
 
+    // numbered as the families and the install commands' conditions code it: 0 horizontal, 1 vertical, 2 both
     public enum MEPSystemDirection
     {
-        NOTDEFINED,
         Horizontal,
         Vertical,
         BOTH,
+        NOTDEFINED,
         MEPRouting,
+        Structure,
         HORIZONTAL = Horizontal,
         VERTICAL = Vertical,
         MEPSYSTEM_VERTICAL = Vertical,
-        V = Vertical,
-        Structure
+        V = Vertical
     }
 
     public enum MEPFittingRouteDirection
@@ -307,12 +308,13 @@ namespace BrabeRex
         public double dFx, dFy, dFz, dMx, dMy, dMz;
     }
 
+    // 0 not used for a purpose, 1 water pipes, as the install commands' conditions code them
     public enum SHUsageFlag
     {
-        Common,
-        Others,
         NoUsed,
         WaterPipe,
+        Common,
+        Others,
         InstallClamp,
         SUPPORTER,
         Unknown,
@@ -350,10 +352,11 @@ namespace BrabeRex
         SingleCrossArm
     }
 
+    // 0 a support, 1 a hanger, as the install commands' conditions code them
     public enum SHInstallMode
     {
-        Hanger,
         Support,
+        Hanger,
         AccessorySH,
         ClampPart,
         AntiSeismic,
@@ -395,7 +398,8 @@ namespace BrabeRex
 
     public enum SHFunctionFlag
     {
-        IntegrateAndInstall
+        // a family's default; the install commands refuse 0 (not used) and 3
+        IntegrateAndInstall = 1
     }
 
     public enum SHConnectType

@@ -19,8 +19,13 @@ namespace ZalveZo
                 return null;
             try
             {
+                List<SHFamilyProperty> families;
                 using (var stream = File.OpenRead(qshFile))
-                    return (List<SHFamilyProperty>)new DataContractSerializer(typeof(List<SHFamilyProperty>)).ReadObject(stream);
+                    families = (List<SHFamilyProperty>)new DataContractSerializer(typeof(List<SHFamilyProperty>)).ReadObject(stream);
+                // the function flag is not kept in the file (not serialized): a family's default, as its constructor sets it
+                foreach (var family in families)
+                    family.FunctionSupportFlag = SHFunctionFlag.IntegrateAndInstall;
+                return families;
             }
             catch (SerializationException)
             {
