@@ -188,6 +188,9 @@ namespace libxl
 
         public bool setMerge(int rowFirst, int rowLast, int colFirst, int colLast)
         {
+            // a single cell is already whole: nothing to merge (NPOI refuses such a region)
+            if (rowFirst == rowLast && colFirst == colLast)
+                return true;
             sheet.AddMergedRegion(new CellRangeAddress(rowFirst, rowLast, colFirst, colLast));
             return true;
         }

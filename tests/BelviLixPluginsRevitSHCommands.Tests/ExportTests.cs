@@ -38,8 +38,11 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             return output.ToString();
         }
 
-        /// <summary>The file dialog the next step opens is answered with the file name typed in it and Save.</summary>
-        private static void TypeInFileDialog(string fileName)
+        /// <summary>
+        /// The next file or folder dialog is answered as a user answers it: a file dialog with the
+        /// name typed in and Save, a folder dialog with the folder it offers and OK.
+        /// </summary>
+        private static void AnswerFileDialog(string fileName = null)
         {
             const BindingFlags hidden = BindingFlags.Instance | BindingFlags.NonPublic;
             EventHandler answer = null;
@@ -47,11 +50,12 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             {
                 foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
                 {
-                    var dialog = form.GetType().GetFields(hidden).Select(f => f.GetValue(form)).OfType<System.Windows.Forms.FileDialog>().FirstOrDefault();
+                    var dialog = form.GetType().GetField("owner", hidden)?.GetValue(form) as System.Windows.Forms.CommonDialog;
                     if (dialog == null || !form.Visible) continue;
                     System.Windows.Forms.Application.Idle -= answer;
-                    ((System.Windows.Forms.ComboBox)typeof(System.Windows.Forms.FileDialog).GetField("fileNameComboBox", hidden).GetValue(dialog)).Text = fileName;
-                    ((System.Windows.Forms.Button)typeof(System.Windows.Forms.FileDialog).GetField("openSaveButton", hidden).GetValue(dialog)).PerformClick();
+                    if (dialog is System.Windows.Forms.FileDialog)
+                        ((System.Windows.Forms.ComboBox)typeof(System.Windows.Forms.FileDialog).GetField("fileNameComboBox", hidden).GetValue(dialog)).Text = fileName;
+                    ((System.Windows.Forms.Button)dialog.GetType().GetField(dialog is System.Windows.Forms.FileDialog ? "openSaveButton" : "okButton", hidden).GetValue(dialog)).PerformClick();
                 }
             };
             System.Windows.Forms.Application.Idle += answer;
@@ -78,7 +82,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 {
                     var points = (BelviLix.Plugins.SH.UI.ViewModels.ExportInstallationPointVM)w.DataContext;
                     points.Window_Loaded(w, null);
-                    TypeInFileDialog(csv);
+                    AnswerFileDialog(csv);
                     points.ExportInstallationPointCommand(w, null);
                 });
                 string output = Run(revit, "ExportInstallationPoint", doc, hanger.Id.Value.ToString(), "ok", out Result result);
@@ -118,12 +122,15 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 UserSteps.Enqueue(w =>
                 {
                     w.DataContext.GetType().GetField("defaultFolder", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, dir);
+                    AnswerFileDialog();
                     ((System.Windows.Input.ICommand)w.DataContext.GetType().GetProperty("ExportBOMCommand").GetValue(w.DataContext)).Execute(null);
                 });
                 string output = Run(revit, "BOM", doc, hanger.Id.Value.ToString(), "ok,ok", out Result result);
                 Assert.True(result == Result.Succeeded, output);
 
-                string file = Directory.GetFiles(dir, "*.xls", SearchOption.AllDirectories).Single();
+                string[] files = Directory.GetFiles(dir, "*.xls", SearchOption.AllDirectories);
+                Assert.True(files.Length == 1, output);
+                string file = files[0];
                 var book = new libxl.BinBook();
                 book.load(file);
                 libxl.Sheet sheet = book.getSheet(0);

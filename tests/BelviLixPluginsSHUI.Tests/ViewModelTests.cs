@@ -62,7 +62,7 @@ namespace BelviLixPluginsSHUI.Tests
             var vm = new OutBOMVM(supports, new Dictionary<string, bool>(), configs[XMLTemplate.SummaryType]);
 
             Assert.Equal(new[] { "Part", "Spec", "Qty" }, vm.BOMColumnHeaders.Select(h => h.Name));
-            Assert.Equal(new[] { "Channel|C10|1", "Rod|M12|4" }, vm.BomData.Select(r => string.Join("|", vm.BOMColumnHeaders.Select(h => r.RowParas[h.Name].SingleData))));
+            Assert.Equal(new[] { "Channel|C10|1", "Rod|M12|4" }, vm.BomData.Select(r => string.Join("|", vm.BOMColumnHeaders.Select(h => r.RowParas[vm.BOMColumnHeaders.IndexOf(h).ToString()].SingleData))));
         }
 
         [Fact]

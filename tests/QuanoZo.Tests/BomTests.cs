@@ -58,7 +58,7 @@ namespace QuanoZo.Tests
 
             Assert.False(hasGLic);
             Assert.Equal(new[] { "Part", "Spec", "Qty", "Weight" }, headers["M1"].Select(h => h.Name));
-            var table = rows["M1"].Select(r => string.Join("|", headers["M1"].Select(h => r.RowParas[h.Name].SingleData))).ToList();
+            var table = rows["M1"].Select(r => string.Join("|", headers["M1"].Select(h => r.RowParas[headers["M1"].IndexOf(h).ToString()].SingleData))).ToList();
             Assert.Equal(new[] { "Channel|C10|1|10.0 kg", "Rod|M12|4|2.0 kg" }, table);
             Assert.Equal(new[] { "SH-1", "SH-2" }, rows["M1"][1].groupSHIDList.Single());
         }

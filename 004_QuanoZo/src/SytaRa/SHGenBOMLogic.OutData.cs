@@ -77,7 +77,7 @@ namespace SytaRa
                 {
                     var row = new OutRowData { RowNum = (i + 1).ToString(), RowParas = new Dictionary<string, OutCellData>(), groupSHIDList = new List<List<string>> { ids[i] } };
                     for (int c = 0; c < template.Headers.Count; c++)
-                        row.RowParas[template.Headers[c].Name] = new OutCellData { SingleData = report[i][c].StrValue, ImageData = report[i][c].BinValue };
+                        row.RowParas[c.ToString()] = new OutCellData { SingleData = report[i][c].StrValue, ImageData = report[i][c].BinValue };
                     rows.Add(row);
                 }
                 allBomData[factory.Key] = rows;

@@ -168,7 +168,7 @@ namespace ZalveZo
                     {
                         OutCellData cell = null;
                         if (row.RowParas != null && c.Name != null)
-                            row.RowParas.TryGetValue(c.Name, out cell);
+                            row.RowParas.TryGetValue(columns.IndexOf(c).ToString(), out cell);
                         dxf.Text(cx, y, th, cell == null ? "" : cell.SingleData ?? string.Join(" ", cell.MultiRowData ?? new List<string>()));
                         cx += 20 * th;
                     }
