@@ -55,7 +55,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                     System.Windows.Forms.Application.Idle -= answer;
                     if (dialog is System.Windows.Forms.FileDialog)
                         ((System.Windows.Forms.ComboBox)typeof(System.Windows.Forms.FileDialog).GetField("fileNameComboBox", hidden).GetValue(dialog)).Text = fileName;
-                    ((System.Windows.Forms.Button)dialog.GetType().GetField(dialog is System.Windows.Forms.FileDialog ? "openSaveButton" : "okButton", hidden).GetValue(dialog)).PerformClick();
+                    bool file = dialog is System.Windows.Forms.FileDialog;
+                    ((System.Windows.Forms.Button)(file ? typeof(System.Windows.Forms.FileDialog) : dialog.GetType()).GetField(file ? "openSaveButton" : "okButton", hidden).GetValue(dialog)).PerformClick();
                 }
             };
             System.Windows.Forms.Application.Idle += answer;
@@ -75,6 +76,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 // its rod welded to the slab's underside, right above the pipe
                 sh.InstanceData.InstallPointsList = new Dictionary<string, RootInstallInfo> { { "LT", new RootInstallInfo(InstallConnectionMode.Welding) } };
                 sh.InstanceData.RootPlanes = new Dictionary<string, PlaneReference> { { "LT", new PlaneReference { GeometryPlane = new BrabeRex.Plane(new Point3D(1524, 0, 3810), new Vector3D(0, 0, -1)) } } };
+                AlveVia.SHInteractionManager.GetInstance().SHInteraction.updateSHToModelInTransaction(new List<SHInstance> { sh }, null);
                 string csv = Path.Combine(Revit.Root, "points") + "\\points.csv";
                 Directory.CreateDirectory(Path.Combine(Revit.Root, "points"));
                 UserSteps.Enqueue(w => { });

@@ -330,8 +330,8 @@ namespace ZalveZo
             return Host.GetEleIDByUniqueID(sh.InstanceID, ref id) ? id.ToString(CultureInfo.InvariantCulture) : "";
         }
 
-        /// <summary>The support's number (given by numbering).</summary>
-        public static string GetInstanceRunningIndex(SHInstance sh) => Host.GetSHNumbering(sh.InstanceID) ?? "";
+        /// <summary>The support's number (given by numbering); null when it has none.</summary>
+        public static string GetInstanceRunningIndex(SHInstance sh) => Host.GetSHNumbering(sh.InstanceID);
 
         public static string getMepSystemTypeByGuid(string mepId) => Host.GetMEPSystemTypeStr(mepId);
 
