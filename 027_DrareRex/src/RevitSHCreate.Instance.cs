@@ -35,6 +35,9 @@ namespace DrareRex
             if (bstore)
             {
                 RevitSchemaUtility.storeDataInSHInstance(instance, sh.InstanceData);
+                // the type and its family keep their data too: a pick of the support reads it back from them
+                RevitSchemaUtility.storeDataInSHFamilySymbol(symbol, sh.SymbolData);
+                RevitSchemaUtility.storeDataInSHFamily(symbol.Family, sh.FamilyData);
                 SHInstanceDB.GetDB().AddSHInstance(m_document.GetHashCode(), instance.Id.GetValue(), sh.InstanceID, sh);
             }
             return true;

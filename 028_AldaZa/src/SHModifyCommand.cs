@@ -41,12 +41,26 @@ namespace AldaZa
                 if (!string.IsNullOrEmpty(sh.RootSHID))
                     avRootSHIds.Add(sh.RootSHID);
                 IntPtr hwnd = SHInteractionManager.GetInstance().RevitHwnd;
+                var director = new InstallDirector();
                 ok = sh.InstanceData.IsAutoIntergrated
                     ? new ModifyAutoIntergratedDirector().showModifyDialog(sh, meps, pt, avRootSHIds, hwnd)
-                    : new InstallDirector().showModifyDialog(sh, meps, pt, avRootSHIds, hwnd);
+                    : director.showModifyDialog(sh, meps, pt, avRootSHIds, hwnd) && apply(director, sh.InstanceID, meps);
             }
             restoreRevitUICulture();
             return ok;
+        }
+
+        /// <summary>
+        /// The dialog's choice written to the model: another family or size made in the document
+        /// and put in the support's place, else its parameters (and place) changed on it.
+        /// </summary>
+        private static bool apply(InstallDirector director, string oldId, MEPDataList meps)
+        {
+            SHInstance sh = director.SelectedSHInstance;
+            bool isSymbolExisted = false;
+            if (director.hasChangedFamilyOrSymbol() && !SHInstallLogic.ConvertFamily(sh, ref isSymbolExisted))
+                return false;
+            return SHInteractionManager.GetInstance().SHInteraction.updateFamilyInstanceForAll(sh, meps, oldId, null, null, director.hasChangedLocation());
         }
 
         public override TelemetryBaseInfo getTelemetryStr()

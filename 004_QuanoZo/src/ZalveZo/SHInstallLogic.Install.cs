@@ -149,12 +149,25 @@ namespace ZalveZo
                     symbolHiddenParams.Add(name);
         }
 
-        /// <summary>The support's parameters written to the host, with its parts.</summary>
+        /// <summary>
+        /// The parts' parameters derived again from the support's ("name_partNo" on the support is
+        /// "name" on part partNo), down the parts; the model changes only when the dialog's choice
+        /// is applied.
+        /// </summary>
         public static void ModifySHParameters(SHInstance sh)
         {
-            if (sh == null || Host == null)
+            if (sh == null || sh.PartToSHInstanceList == null)
                 return;
-            Host.modifyInstanceParameters(sh.InstanceID, sh, true);
+            Dictionary<string, double> all = sh.GetAllParameters();
+            foreach (var kv in sh.PartToSHInstanceList)
+            {
+                if (kv.Value == null)
+                    continue;
+                foreach (string name in kv.Value.InstanceData.InstanceParameters.Keys.ToList())
+                    if (all.ContainsKey(name + "_" + kv.Key))
+                        kv.Value.InstanceData.InstanceParameters[name] = all[name + "_" + kv.Key];
+                ModifySHParameters(kv.Value);
+            }
         }
 
         /// <summary>The sub part's parameters (from a new steel or part symbol) set on the support as "name_partNo".</summary>

@@ -78,7 +78,11 @@ namespace ZalveZo
                     continue;
                 foreach (var kv in planes)
                     if (kv.Key >= 0 && kv.Key < rootInfos.Count && kv.Value != null && !rootInfos[kv.Key].AvRootPlanes.ContainsKey(kind))
+                    {
+                        // the rod's length (LT or RT) to this plane, for a support modified without recalculation
+                        kv.Value.CalRTOrLT = DistanceToPlane(refPoints[kv.Key], kv.Value.GeometryPlane);
                         rootInfos[kv.Key].AvRootPlanes.Add(kind, kv.Value);
+                    }
             }
             bool all = true;
             foreach (var info in rootInfos)
@@ -89,6 +93,12 @@ namespace ZalveZo
                     continue;
                 }
                 info.CurRootType = info.AvRootPlanes.OrderBy(kv => DistanceToPlane(info.RefPoint, kv.Value.GeometryPlane)).First().Key;
+                // every root offers a beam (the dialog's root planes read it): where none is found, one the user lays on the nearest face
+                if (!info.AvRootPlanes.ContainsKey(RootPartType.eBeam))
+                {
+                    Plane face = info.AvRootPlanes[info.CurRootType].GeometryPlane;
+                    info.AvRootPlanes.Add(RootPartType.eBeam, new PlaneReference { GeometryPlane = new Plane(face.OrginalPt, face.Normal), RootType = RootPartType.eBeam, CalRTOrLT = info.AvRootPlanes[info.CurRootType].CalRTOrLT });
+                }
             }
             return all;
         }
