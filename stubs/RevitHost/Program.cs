@@ -122,14 +122,14 @@ namespace RevitHost
             return exit;
         }
 
-        /// <summary>Message boxes get their first button; WPF dialogs the answers given, through the
+        /// <summary>Message boxes and the framework's folder and file choosers get their first button; WPF dialogs the answers given, through the
         /// answer queue of the WPF stand-in's Window (Mono has no WPF: the stand-in is the one loaded).</summary>
         public static void AnswerDialogs(string dialogs)
         {
             System.Windows.Forms.Application.Idle += (s, e) =>
             {
-                // only message boxes (Mono's message box form holds msgbox_text): a command's own dialog is the user's to answer
-                foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal && f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance) != null).ToList())
+                // only the framework's own dialogs (message boxes, folder and file choosers): a command's own dialog is the user's to answer
+                foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal && f.GetType().Assembly == typeof(System.Windows.Forms.Form).Assembly).ToList())
                 {
                     var text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
                     Console.WriteLine("message box: " + box.Text + ": " + text);
