@@ -12,7 +12,7 @@ namespace DrareRex
         /// <summary>
         /// Places the support's family type (already loaded into the model) at its placement,
         /// turned to its axes, with its instance parameters, its relations to the services and to
-        /// the structure, and (with bstore) its data kept on the instance and in the database.
+        /// the structure, and (with bstore) its data kept on the instance, its type and family, and in the database.
         /// sh.InstanceID becomes the new instance's unique id. False when the type is not loaded.
         /// </summary>
         public bool createInstance(SHInstance sh, List<MEPModelData> meps, bool bstore)
