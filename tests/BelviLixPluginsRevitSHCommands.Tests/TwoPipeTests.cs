@@ -70,7 +70,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 // the support's data: the two pipes it carries
                 SHInstance sh = SHInstanceDB.GetDB().GetAllSHInDocument(doc.GetHashCode()).Values.Single();
                 Assert.Equal(placed.UniqueId, sh.InstanceID);
-                Assert.Equal(new[] { doc.GetElement(new ElementId(10)).UniqueId, doc.GetElement(new ElementId(11)).UniqueId }, sh.MEPPipeNoList.Values.Select(m => m.UniqueIdentify()).OrderBy(u => u));
+                Assert.Equal(new[] { doc.GetElement(new ElementId(10)).UniqueId, doc.GetElement(new ElementId(11)).UniqueId }.OrderBy(u => u), sh.MEPPipeNoList.Values.Select(m => m.UniqueIdentify()).OrderBy(u => u));
             }
             finally
             {
