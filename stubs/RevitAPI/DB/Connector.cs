@@ -28,7 +28,9 @@ namespace Autodesk.Revit.DB
         public int Id { get; }
         public Domain Domain { get; }
         public ConnectorType ConnectorType { get; internal set; } = ConnectorType.End;
-        public ConnectorProfileType Shape { get; internal set; } = ConnectorProfileType.Round;
+        private ConnectorProfileType? shape;
+        /// <summary>Given, else a curve's connector has its type's profile, else round.</summary>
+        public ConnectorProfileType Shape { get => shape ?? (Owner.Document?.GetElement(Owner.GetTypeId()) as MEPCurveType)?.Shape ?? ConnectorProfileType.Round; internal set => shape = value; }
         public XYZ Origin { get => origin_; set { origin_ = value; CoordinateSystem.Origin = value; } }
         public Transform CoordinateSystem { get; }
         public double Radius { get; set; }
