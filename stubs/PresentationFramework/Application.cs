@@ -1,5 +1,5 @@
 // Stand-in for WPF (PresentationFramework, not in Mono): System.Windows.Application. The plug-ins run inside a host
-// program whose application object is stood for by Current: it lists the windows shown and not yet closed
+// program whose application object is stood for by Current: it lists the windows made and not yet closed
 // (Current.Windows, as in WPF) and raises no Exit.
 namespace System.Windows
 {

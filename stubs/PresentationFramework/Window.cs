@@ -17,6 +17,9 @@ namespace System.Windows
 
         public static readonly Queue<Action<Window>> UserActions = new Queue<Action<Window>>();
 
+        /// <summary>A window is one of the application's from when it is made (as in WPF) until it is closed.</summary>
+        public Window() { Application.Current.Windows.Add(this); }
+
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(Window));
         public string Title { get; set; }
         public SizeToContent SizeToContent { get; set; }
@@ -54,6 +57,7 @@ namespace System.Windows
             if (DialogResult == null)
                 DialogResult = false;
             IsVisible = false;
+            Application.Current.Windows.Remove(this);
             Console.WriteLine("dialog: " + (Title ?? GetType().Name) + ": " + (DialogResult == true ? "OK" : "Cancel"));
             if (!closed)
                 OnClosed(EventArgs.Empty);

@@ -22,9 +22,14 @@ namespace Welvidor.WPFAPI.Views.Windows
             set
             {
                 contentSelectorFunc = value;
+                // A dialog that no window hosts opens in a window of its own, unless the window made last is not shown
+                // yet and has no view model: that window is being made to host it (MessageBoxWindow makes its window
+                // before its view model), as in WPF, where setting IsOpen opens no second window.
                 ModalDlgVM.Opener = vm =>
                 {
-                    if (!vm.IsHosted)
+                    var windows = Application.Current?.Windows;
+                    var last = windows?.Count > 0 ? windows[windows.Count - 1] : null;
+                    if (!vm.IsHosted && !(last != null && !last.IsVisible && last.DataContext == null))
                         WindowManager.Instance.ShowWindow(new ModalWindow(), vm, null, true);
                 };
             }
