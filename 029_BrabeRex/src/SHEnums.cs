@@ -388,12 +388,12 @@ namespace BrabeRex
         ISOLATED_BUILDING_WITHQCCODE,
         WALL_MOUNTED,
         CEILING_HANGING,
+        Mechanical,
         HANGING = Hanger,
         SUPPORTING = Support,
         Anti_Seismic = AntiSeismic,
         ANTISEISMIC = AntiSeismic,
-        SH_Install_AntiSeismic = AntiSeismic,
-        Mechanical
+        SH_Install_AntiSeismic = AntiSeismic
     }
 
     public enum SHFunctionFlag
