@@ -78,8 +78,10 @@ namespace Welvidor.RevitCommonUtils
             var stream = settings.SourceQb == null ? "" : Encoding.UTF8.GetString(settings.SourceQb.ToArray()).Trim();
             if (!stream.StartsWith("[") || familyDocument.FamilyManager.get_Parameter("MC Ventilation Flow") != null)
                 return;
-            var entry = JArray.Parse(stream)
-                .FirstOrDefault(e => (string)e["Id"] == settings.ProductID || (string)e["Id"] == settings.VariantID);
+            var entries = JArray.Parse(stream);
+            var entry = entries.FirstOrDefault(e => (string)e["Id"] == settings.ProductID || (string)e["Id"] == settings.VariantID)
+                // a size variant is of its family's class: the family record lists it among its available sizes (attribute 1604)
+                ?? entries.FirstOrDefault(e => e["Attributes"]?["1604"] is JArray sizes && sizes.Values<string>().Contains(settings.ProductID));
             var partClass = entry == null ? partClassId.PCID_UNKNOWN : QpdSrv.qpdClassIdToPcId((uint)entry["ClassId"]);
             if (partClass == partClassId.dSupplyType || partClass == partClassId.dExtractType || partClass == partClassId.dExhaustType || partClass == partClassId.dOutdoorType)
                 familyDocument.FamilyManager.AddParameter("MC Ventilation Flow", FBuiltInParameterGroup.GetId("PG_MECHANICAL_AIRFLOW"), FParameterType.GetId("HVACAirflow"), true);

@@ -3,11 +3,13 @@
 // builds is printed as it is made), and, when a command is named, reads a model file into a stand-in
 // Document, runs the command's Execute and prints the Result, the message and what changed.
 // Given an .addin manifest instead of an assembly, it starts only the applications the manifest
-// names, as Revit does; a command is looked for in the add-in's assembly, then in those loaded.
+// names, as Revit does; several add-ins (assemblies or manifests) are all started in one session, in
+// the order given, as Revit loads every add-in; a command is looked for in the first add-in's
+// assembly, then in those loaded.
 // A modal message box is answered with its first button (OK, or Yes), as no one sits at the screen;
 // a WPF dialog is answered from --dialog (ok or cancel, one a dialog, in order), as picks are.
 //
-//   mono RevitHost.exe <add-in assembly or .addin> [--command <full class name>] [--model <model file>] [--pick <ids>] [--dialog ok,cancel,...]
+//   mono RevitHost.exe <add-in assembly or .addin> [<another add-in> ...] [--command <full class name>] [--model <model file>] [--pick <ids>] [--dialog ok,cancel,...]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,11 +28,12 @@ namespace RevitHost
         {
             if (args.Length == 0 || args[0].StartsWith("--"))
             {
-                Console.Error.WriteLine("usage: RevitHost.exe <add-in assembly> [--command <full class name>] [--model <model file>] [--pick <id,id,...>]");
+                Console.Error.WriteLine("usage: RevitHost.exe <add-in assembly> [<another add-in> ...] [--command <full class name>] [--model <model file>] [--pick <id,id,...>]");
                 return 2;
             }
-            string addin = Path.GetFullPath(args[0]), command = null, model = null, picks = null, dialogs = null;
-            for (int i = 1; i + 1 < args.Length; i += 2)
+            var addins = args.TakeWhile(a => !a.StartsWith("--")).Select(Path.GetFullPath).ToList();
+            string command = null, model = null, picks = null, dialogs = null;
+            for (int i = addins.Count; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--command") command = args[i + 1];
                 else if (args[i] == "--model") model = args[i + 1];
@@ -38,38 +41,47 @@ namespace RevitHost
                 else if (args[i] == "--dialog") dialogs = args[i + 1];
                 else { Console.Error.WriteLine("unknown option " + args[i]); return 2; }
             }
+            // an add-in's references are looked for beside it, then beside the others
             AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
             {
-                var file = Path.Combine(Path.GetDirectoryName(addin), new AssemblyName(e.Name).Name + ".dll");
-                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+                var file = addins.Select(a => Path.Combine(Path.GetDirectoryName(a), new AssemblyName(e.Name).Name + ".dll")).FirstOrDefault(File.Exists);
+                return file != null ? Assembly.LoadFrom(file) : null;
             };
-            List<string> named = null;
-            var addInIds = new Dictionary<string, AddInId>();
-            if (addin.EndsWith(".addin", StringComparison.OrdinalIgnoreCase))
-            {
-                var entries = System.Xml.Linq.XDocument.Load(addin).Descendants("AddIn").ToList();
-                named = entries.Where(e => (string)e.Attribute("Type") == "Application").Select(e => (string)e.Element("FullClassName")).ToList();
-                foreach (var e in entries.Where(e => Guid.TryParse((string)e.Element("AddInId"), out _)))
-                    addInIds[(string)e.Element("FullClassName")] = new AddInId(Guid.Parse((string)e.Element("AddInId")));
-                addin = Path.Combine(Path.GetDirectoryName(addin), (string)entries.First().Element("Assembly"));
-            }
-            var assembly = Assembly.LoadFrom(addin);
-            var types = LoadableTypes(assembly);
 
             var application = new Application();
             var uiApplication = new UIApplication(application);
             var controlled = new UIControlledApplication(uiApplication);
             var started = new List<IExternalApplication>();
-            // the manifest's names first: a type it doesn't name is not loaded (its fields may need what the host lacks)
-            foreach (var t in types.Where(t => (named == null || named.Contains(t.FullName))
-                && typeof(IExternalApplication).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
+            Assembly assembly = null;
+            var types = new List<Type>();
+            foreach (var path in addins)
             {
-                Console.WriteLine("OnStartup " + t.FullName);
-                // Revit runs each application's OnStartup under its manifest's add-in id
-                application.ActiveAddInId = addInIds.TryGetValue(t.FullName, out var addInId) ? addInId : null;
-                var app = (IExternalApplication)Activator.CreateInstance(t);
-                Console.WriteLine("OnStartup result: " + Run(() => app.OnStartup(controlled)));
-                started.Add(app);
+                var addin = path;
+                List<string> named = null;
+                var addInIds = new Dictionary<string, AddInId>();
+                if (addin.EndsWith(".addin", StringComparison.OrdinalIgnoreCase))
+                {
+                    var entries = System.Xml.Linq.XDocument.Load(addin).Descendants("AddIn").ToList();
+                    named = entries.Where(e => (string)e.Attribute("Type") == "Application").Select(e => (string)e.Element("FullClassName")).ToList();
+                    foreach (var e in entries.Where(e => Guid.TryParse((string)e.Element("AddInId"), out _)))
+                        addInIds[(string)e.Element("FullClassName")] = new AddInId(Guid.Parse((string)e.Element("AddInId")));
+                    addin = Path.Combine(Path.GetDirectoryName(addin), (string)entries.First().Element("Assembly"));
+                }
+                var loaded = Assembly.LoadFrom(addin);
+                var loadedTypes = LoadableTypes(loaded).ToList();
+                if (assembly == null) assembly = loaded;
+                types.AddRange(loadedTypes);
+                // the manifest's names first: a type it doesn't name is not loaded (its fields may need what the host lacks)
+                foreach (var t in loadedTypes.Where(t => (named == null || named.Contains(t.FullName))
+                    && typeof(IExternalApplication).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
+                {
+                    Console.WriteLine("OnStartup " + t.FullName);
+                    // Revit runs each application's OnStartup under its manifest's add-in id
+                    application.ActiveAddInId = addInIds.TryGetValue(t.FullName, out var addInId) ? addInId : null;
+                    var app = (IExternalApplication)Activator.CreateInstance(t);
+                    Console.WriteLine("OnStartup result: " + Run(() => app.OnStartup(controlled)));
+                    started.Add(app);
+                }
             }
 
             application.RaiseInitialized();
@@ -90,6 +102,8 @@ namespace RevitHost
                     foreach (var id in picks.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
                         Autodesk.Revit.UI.Selection.Selection.Picks.Enqueue(new ElementId(long.Parse(id)));
                 AnswerDialogs(dialogs);
+                // Revit is idle before the user clicks: it raises Idling (add-ins apply what came in since their start)
+                Run(() => { uiApplication.RaiseIdling(); return Result.Succeeded; });
                 var data = new ExternalCommandData(uiApplication);
                 var cmd = (IExternalCommand)Activator.CreateInstance(type);
                 string message = "";

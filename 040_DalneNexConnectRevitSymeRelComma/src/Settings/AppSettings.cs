@@ -29,6 +29,7 @@ namespace DalneNex.Connect.Revit.SymeRel.Settings
             ManufacturerName = "SymeRel";
             AppName = $"SymeRel BelviLix Connect {GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly())}";
             AppType = ApplicationType.CAD;
+            ElementKey = "BelviLixConnectSymeRel";
             PlainUseSupported = true;
 
             SelectHood.FeatureInfo = new ConnectFeatureInfo
