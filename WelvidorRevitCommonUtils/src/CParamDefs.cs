@@ -18,14 +18,17 @@ namespace Welvidor.RevitCommonUtils
         }
 
         /// <summary>
-        /// The definition with the GUID, or null.
-        /// </summary>
-        /// <summary>
         /// The shared parameter definitions the add-ins bind in the application: those registered,
         /// else those of the application's shared parameter file (bindToCategory takes them from it).
+        /// Where none is set in the application (Revit's default), the add-ins' own file, beside this
+        /// library, becomes the application's.
         /// </summary>
         public static CParamDefs instance(Autodesk.Revit.ApplicationServices.Application application)
         {
+            if (registered == null && application != null && string.IsNullOrEmpty(application.SharedParametersFilename))
+            {
+                application.SharedParametersFilename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(CParamDefs).Assembly.Location), OwnFileName);
+            }
             return registered ?? new CParamDefs(application?.OpenSharedParameterFile()?.Groups.Cast<DefinitionGroup>().SelectMany(g => g.Definitions.OfType<ExternalDefinition>())
                 .Select(d => new CSharedParamDef(d.Name, d.GUID, d.GetDataType(), d.Visible, null, d.UserModifiable, d.Description, null, null)));
         }
@@ -45,6 +48,9 @@ namespace Welvidor.RevitCommonUtils
 
         private static CParamDefs registered;
 
+        /// <summary>The add-ins' own shared parameter file, shipped beside this library.</summary>
+        private const string OwnFileName = "WelvidorSharedParameters.txt";
+
         /// <summary>
         /// How a parameter of the spec keeps its value.
         /// </summary>
@@ -53,6 +59,7 @@ namespace Welvidor.RevitCommonUtils
             return Welvidor.RevitAPI.Unit.ForgeSupport.FParameterType.StorageTypeOf(spec);
         }
 
+        /// <summary>The definition with the GUID, or null.</summary>
         public CSharedParamDef definition(Guid guid)
         {
             return definitions.FirstOrDefault(d => d.guid == guid);

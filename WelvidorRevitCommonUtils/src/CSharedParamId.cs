@@ -196,7 +196,6 @@ namespace Welvidor.RevitCommonUtils
         MCSpaceEstimatedLoadL1,
         MCSpaceEstimatedLoadL2,
         MCSpaceEstimatedLoadL3,
-        MCSpacesPhase,
         MCTotalEstimatedCurrent,
         MCTotalEstimatedLoad,
         MCTotalEstimatedLoadL1,

@@ -35,7 +35,7 @@ namespace WelvidorBelviLix.Tests
         {
             var document = AddIn.Load("c-spaces.txt");
             var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "runC-shared-parameters.txt");
-            System.IO.File.WriteAllLines(file, new[] { "GROUP\t1\tBelviLix" }.Concat(new[] { "MCSpacesPhase", "SpacesHidden_1", "SpacesHidden_2" }
+            System.IO.File.WriteAllLines(file, new[] { "GROUP\t1\tBelviLix" }.Concat(new[] { "MCPanelCode", "MCPhases", "SpacesHidden_1", "SpacesHidden_2" }
                 .Select((name, i) => "PARAM\t" + new System.Guid(i + 1, 0, 0, new byte[8]) + "\t" + name + "\tautodesk.spec:spec.string-2.0.0\t\t1\t1\t\t1")));
             document.Application.SharedParametersFilename = file;
             RunAModel.Answer(window =>

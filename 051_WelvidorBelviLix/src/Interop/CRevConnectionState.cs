@@ -1,15 +1,18 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): whether a connector is joined to another.
+// BelviLix element and calculation layer (Welvidor.BelviLix): whether a connector is joined to another; states combine
+// (End | Disconnected: a connector joined or not).
 namespace Welvidor.BelviLix
 {
+    [System.Flags]
     public enum CRevConnectionState
     {
-        Free = 0,
+        Free = 1,
         Open = Free,
         OPEN = Free,
         Disconnected = Free,
-        End = Free,
-        Connected = 1,
+        Connected = 2,
         kConnected = Connected,
-        RigidPipeConnection = 2,
+        /// <summary>Joined end to end.</summary>
+        End = Connected,
+        RigidPipeConnection = 4,
     }
 }

@@ -1,4 +1,4 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): lets through elements with a number of connectors in a connection state (at least that many, or exactly).
+// BelviLix element and calculation layer (Welvidor.BelviLix): lets through elements with a number of connectors in one of the connection states given (at least that many, or exactly).
 using System.Linq;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Interop;
@@ -28,7 +28,7 @@ namespace Welvidor.BelviLix
         protected override bool checkElementMatch(CRevElement revElem)
         {
             var connectors = revElem.endConnectors.Where(c => connectorDomain == Domain.DomainUndefined || c.connector.Domain == connectorDomain);
-            var n = connectors.Count(c => (state == CRevConnectionState.Connected || state == CRevConnectionState.RigidPipeConnection) == c.isConnected);
+            var n = connectors.Count(c => (state & (c.isConnected ? CRevConnectionState.Connected | CRevConnectionState.RigidPipeConnection : CRevConnectionState.Free)) != 0);
             return matchExactly ? n == count : n >= count;
         }
 

@@ -254,11 +254,18 @@ namespace Welvidor.BelviLix
 
         private static CRevProductElement Product(FamilyInstance fitting) => fitting == null ? null : new CRevProductElement(fitting);
 
-        /// <summary>Joins the two curves' nearest ends directly.</summary>
+        /// <summary>Joins the two curves' nearest ends directly: this curve's end is drawn onto the other's, closing a gap.</summary>
         public bool join(CRevCurveElement other)
         {
             var (a, b) = NearestEnds(other);
             if (a == null) return false;
+            var l = line;
+            if (l != null && a.origin.DistanceTo(b.origin) > 1e-6)
+            {
+                bool atStart = l.GetEndPoint(0).DistanceTo(a.origin) < l.GetEndPoint(1).DistanceTo(a.origin);
+                ((LocationCurve)element.Location).Curve = atStart ? Line.CreateBound(b.origin, l.GetEndPoint(1)) : Line.CreateBound(l.GetEndPoint(0), b.origin);
+                a.moveTo(b.origin);
+            }
             a.connector.ConnectTo(b.connector);
             return true;
         }

@@ -312,7 +312,7 @@ namespace Welvidor.BelviLix.Features.Electrical
         }
 
         /// <summary>
-        /// Binds the shared parameters this feature relies on, MC Phases to spaces and two hidden
+        /// Binds the shared parameters this feature relies on, MC Panel Code and MC Phases to spaces and two hidden
         /// voltage parameters to electrical equipment. It runs on every link run.
         /// </summary>
         private void AddSharedProjectParametersToRevitProject()
@@ -322,8 +322,11 @@ namespace Welvidor.BelviLix.Features.Electrical
                 ts.Start();
 
                 // "MC Phases"
-                CSharedParamDef mcSpacesPhaseParamDef = CParamDefs.instance(Application).definition(CSharedParamId.MCSpacesPhase);
+                CSharedParamDef mcSpacesPhaseParamDef = CParamDefs.instance(Application).definition(CSharedParamId.MCPhases);
                 mcSpacesPhaseParamDef.bindToCategory(Document, BuiltInCategory.OST_MEPSpaces);
+
+                // "MC Panel Code", the switchboard's name the link writes
+                CParamDefs.instance(Application).definition(CSharedParamId.MCPanelCode).bindToCategory(Document, BuiltInCategory.OST_MEPSpaces);
 
                 // "_Voltage"
                 CSharedParamDef hiddenSpacesVoltageParamDef = CParamDefs.instance(Application).definition(CSharedParamId.SpacesHidden_1);

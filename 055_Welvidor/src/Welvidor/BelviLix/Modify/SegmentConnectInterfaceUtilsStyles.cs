@@ -124,7 +124,7 @@ namespace Welvidor.BelviLix.Modify
         {
             CRevCurveElement first = new CRevCurveElement(mainSegments[0]);
             CRevCurveElement second = new CRevCurveElement(mainSegments[1]);
-            return connectInTransaction(() => joinByLink(first, second, 90.0), first, RoutingPreferenceRuleGroupType.Elbows);
+            return connectInTransaction(() => joinByLink(first, second, Math.PI / 2), first, RoutingPreferenceRuleGroupType.Elbows);
         }
 
         /// <summary>Two collinear runs and a skew branch: a segment from the branch's near end square onto the main run, joined to the branch with an elbow and to the main run with a tee.</summary>
@@ -324,17 +324,18 @@ namespace Welvidor.BelviLix.Modify
 
         /// <summary>
         /// Joins the near ends of two runs with a new segment of the first run's type: it leaves the first run at the
-        /// angle (degrees; the second run's end is drawn to where the segment meets it) and has an elbow at each end.
+        /// angle (radians, as the connect run gives its angle options; the second run's end is drawn to where the segment
+        /// meets it) and has an elbow at each end.
         /// </summary>
-        private bool joinByLink(CRevCurveElement first, CRevCurveElement second, double angleDeg)
+        private bool joinByLink(CRevCurveElement first, CRevCurveElement second, double angle)
         {
             CRevConnector a = first.endConnectors.OrderBy(c => Math.Min(c.origin.DistanceTo(second.startPoint), c.origin.DistanceTo(second.endPoint))).First();
             CRevConnector b = second.endConnectors.nearestConnector(a.origin);
             XYZ end = b.origin;
-            if (CRevGeomUtils.isParallel(first.direction, second.direction, 0.1) && angleDeg > 0 && angleDeg < 90)
+            if (CRevGeomUtils.isParallel(first.direction, second.direction, 0.1) && angle > 0 && angle < Math.PI / 2)
             {
                 XYZ across = (b.origin - a.origin) - a.direction * (b.origin - a.origin).DotProduct(a.direction);
-                end = a.origin + across + a.direction * (across.GetLength() / Math.Tan(angleDeg * Math.PI / 180));
+                end = a.origin + across + a.direction * (across.GetLength() / Math.Tan(angle));
                 setNearEnd(second, end);
                 b = second.endConnectors.nearestConnector(end);
             }
