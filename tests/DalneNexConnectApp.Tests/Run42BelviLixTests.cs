@@ -50,6 +50,7 @@ namespace DalneNexConnectApp.Tests
                 Assert.Contains("OnStartup Welvidor.BelviLix.BelviLixforRevit", output);
                 Assert.True(McRevApiClient.ApiAccessGranted, output);
                 Assert.Equal(5, new DalneNex.Connect.Revit.Product.BelviLixAPIAccessWrapper(McRevApiClient.ApiAccess).ApiVersion.Major);
+                Assert.True(SelectionStarts());
             }
             finally
             {

@@ -62,7 +62,7 @@ namespace DalneNex.Connect.Revit.SymeRel.Settings
                         ToolTipImage = Properties.Resources.logo_symerel,
                         Image = Properties.Resources.Insert_16x16,
                         LargeImage = Properties.Resources.Insert_32x32,
-                        ConnSettings = new ConnectionSettings { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()) }
+                        ConnSettings = new ConnectionSettings { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()), LandingPageKey = SelectHood.FeatureInfo.Key }
                     }
                 }
             };

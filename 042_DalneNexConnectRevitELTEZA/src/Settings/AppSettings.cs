@@ -108,7 +108,7 @@ namespace DalneNex.Connect.Revit.ELTEZA.Settings
                           ToolTipImage = logoBitmap,
                           Image = Properties.Resources.Insert_16x16,
                           LargeImage = Properties.Resources.Insert_32x32,
-                          ConnSettings = new ConnectionSettings() { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()) }
+                          ConnSettings = new ConnectionSettings() { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()), LandingPageKey = Commands.Insert.FeatureInfo.Key }
                     },
                     new RevitButton
                     {
@@ -120,7 +120,7 @@ namespace DalneNex.Connect.Revit.ELTEZA.Settings
                           ToolTipImage = logoBitmap,
                           Image = Properties.Resources.Insert_16x16,
                           LargeImage = Properties.Resources.Insert_32x32,
-                          ConnSettings = new ConnectionSettings() { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()) }
+                          ConnSettings = new ConnectionSettings() { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()), LandingPageKey = Commands.InsertForVoid.FeatureInfo.Key }
                     },
                     new RevitButton
                     {
@@ -132,7 +132,7 @@ namespace DalneNex.Connect.Revit.ELTEZA.Settings
                           ToolTipImage = logoBitmap,
                           Image = Properties.Resources.Insert_16x16,
                           LargeImage = Properties.Resources.Insert_32x32,
-                          ConnSettings = new ConnectionSettings() { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()) }
+                          ConnSettings = new ConnectionSettings() { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()), LandingPageKey = Commands.ViewDetails.FeatureInfo.Key }
                     }
                 }
             };
