@@ -852,6 +852,7 @@ namespace Welvidor.BelviLix.ClashDetection
 
 
                     global::BelviLix.Plugins.Clash.UI.ClearanceReportDirector.GetSingleInstance().ShowModeless(revitHandle, _uidoc, GetClearanceManager(), _exportSlabDetails);
+                    OutputRegionClearanceResult(_uidoc);
 
                 }
 

@@ -60,7 +60,7 @@ namespace RalreRen
                 {
                     progress.ProgressIncrementStable();
                     string objectId = region.m_element.UniqueId;
-                    double height = MeasureClearance(region.m_box, BaseHeight(region), items.Where(i => i != region));
+                    double height = MeasureClearance(region.m_box, BaseHeight(region), Obstacles(doc, items).Where(i => i != region));
                     if (double.IsInfinity(height))
                     {
                         AddTo(invalidRegions, region.m_linkId, objectId);
@@ -153,15 +153,16 @@ namespace RalreRen
         }
 
         /// <summary>
-        /// Draws the regions' colour regions and height texts in the active view.
+        /// Draws the regions' colour regions and height texts in the active view, under the legend's header texts of the
+        /// settings; the caller names slabs and regions with its words for them.
         /// </summary>
         public void CreateColorRegionAndHeightText(Document doc, Dictionary<string, HashSet<string>> regions, Dictionary<string, Dictionary<string, double>> clearanceHeights,
-            string textHeight, string textColor, bool startTransaction)
+            string slabText, string regionText, bool startTransaction)
         {
             ClearanceConfigureData config = m_clearanceSettingData.GetConfigureData(doc.GetHashCode()) ?? new ClearanceConfigureData();
             string info = null;
             ClearanceDrawInterface.CreateColorRegionAndHeightText(doc, doc.ActiveView, regions, clearanceHeights, GetClearanceContainer(doc),
-                config.m_colorRegionValues, textHeight, textColor, ref info, startTransaction);
+                config.m_colorRegionValues, config.m_headerTextHeight, config.m_headerTextColor, ref info, startTransaction);
         }
 
         public bool GetExpectedHeight(Document doc, string linkId, string objectId, ref double expectedHeight)
@@ -228,7 +229,7 @@ namespace RalreRen
                         Min = new XYZ(range.Min.X + c * gridSize, range.Min.Y + r * gridSize, baseZ),
                         Max = new XYZ(range.Min.X + (c + 1) * gridSize, range.Min.Y + (r + 1) * gridSize, baseZ),
                     };
-                    double height = MeasureClearance(cell, baseZ, items);
+                    double height = MeasureClearance(cell, baseZ, Obstacles(doc, items));
                     GridValue value = new GridValue(height, 0, double.IsInfinity(height) ? 0 : height);
                     value.m_isInitialized = true;
                     grids.Add(new Grid(r, c), value);
@@ -291,6 +292,21 @@ namespace RalreRen
                 }
             }
             return items;
+        }
+
+        /// <summary>
+        /// The items of the categories chosen in the clearance settings' trees, the obstacles measured; all of them before
+        /// any choice.
+        /// </summary>
+        private IEnumerable<ClearanceItem> Obstacles(Document doc, List<ClearanceItem> items)
+        {
+            TreeFilterCollector collector = m_clearanceSettingData.GetTreeFilterCollector(doc.GetHashCode());
+            if (collector == null || collector.m_allFilters == null)
+            {
+                return items;
+            }
+            HashSet<string> categories = new HashSet<string>(collector.m_allFilters.Values.SelectMany(f => f.GetValuesByTreeOption(TreeOption.Category) ?? new List<string>()));
+            return items.Where(i => categories.Contains(i.m_element.Category.Id.IntegerValue.ToString()));
         }
 
         /// <summary>

@@ -566,7 +566,7 @@ namespace LannoTro
                 RevitFamilyInstance instance = new RevitFamilyInstance();
                 instance.RevitCateGroup = category;
                 instance.FamilyName = family;
-                instance.IFCSystem = systemName;
+                instance.IFCSystem = systemType;
                 instance.SizeList = sizes;
                 Point3D min = points[0], max = points[0];
                 foreach (Point3D p in points)

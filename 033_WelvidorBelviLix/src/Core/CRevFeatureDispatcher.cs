@@ -63,6 +63,12 @@ namespace Welvidor.BelviLix
             { CommandId.SchematicDeleteObject, uiApp => new Features.Common.SchematicDeletion(uiApp) },
             { CommandId.BatchExportBom, uiApp => new Features.Export.BillOfMaterialsBatchExport(uiApp) },
             { CommandId.BatchManager, uiApp => new Features.Common.BatchManager(uiApp, new Command.Batch.BatchInfoHost()) },
+            // clash and clearance
+            { CommandId.ClashTool, uiApp => new Features.External.ClashTool(uiApp) },
+            { CommandId.ClashReport, uiApp => new Features.External.ClashReport(uiApp) },
+            { CommandId.ClearanceAnalysisSettings, uiApp => new Features.External.ClearanceAnalysis(uiApp, false) },
+            { CommandId.ClearanceAnalysisForRegions, uiApp => new Features.External.ClearanceAnalysis(uiApp, false) },
+            { CommandId.ClearanceAnalysisForGrids, uiApp => new Features.External.ClearanceAnalysis(uiApp, true) },
         };
 
         /// <summary>The feature of the command, or null when no feature is known for it.</summary>

@@ -104,7 +104,7 @@ namespace BelviLix.Plugins.Clash.UI
             ClearanceSelectionVM vm = new ClearanceSelectionVM(m_uiDoc, m_clearanceSettingData, window, bEnableRun);
             DialogHost.ShowDialog(window, vm, owner);
             m_ReturnType = vm.iRetType != UIReturnType.DoOK ? vm.iRetType
-                : bEnableRun ? UIReturnType.ApplySettings : UIReturnType.ApplySettingsAndExport;
+                : bEnableRun ? UIReturnType.ApplySettingsAndExport : UIReturnType.ApplySettings;
             m_treeFilterCollector = vm.m_treeFilterCollector;
             m_clearanceConfigureData = vm.m_clearanceConfigureData;
             m_IsRealTimeChecked = vm.IsRealTimeChecked;
