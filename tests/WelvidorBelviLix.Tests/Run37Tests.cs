@@ -1,0 +1,128 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Input;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.ClashDetection;
+using Welvidor.BelviLix.Features.External;
+using Xunit;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>The clash and clearance commands of the ribbon, run on m37-clash.txt.</summary>
+    public class Run37Tests
+    {
+        private static System.Collections.Generic.Queue<bool?> Answers
+            => (System.Collections.Generic.Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null);
+
+        /// <summary>The user presses the dialog's button bound to the view model's command.</summary>
+        private static void Press(object viewModel, string command)
+            => ((ICommand)viewModel.GetType().GetProperty(command).GetValue(viewModel)).Execute(null);
+
+        private static void Set(object viewModel, string property, object value)
+            => viewModel.GetType().GetProperty(property).SetValue(viewModel, value);
+
+        /// <summary>The clash settings: every category checked, then the given button pressed; the range dialog confirmed.</summary>
+        private static void ClashSettings(string button)
+        {
+            RunAModel.Answer(w =>
+            {
+                Press(w.DataContext, "MepCategoryCheckedAllBtnCommand");
+                Press(w.DataContext, "AllCategoryCheckedAllBtnCommand");
+                Press(w.DataContext, button);
+            });
+            Answers.Clear();
+            Answers.Enqueue(true);
+        }
+
+        /// <summary>The clash checking's range dialog: the current view, its report kept (re-checked) or not.</summary>
+        private static void ClashRange(bool keep)
+        {
+            RunAModel.Answer(w =>
+            {
+                Set(w.DataContext, "ReCalculateBeforeClearChecked", keep);
+                Answers.Enqueue(true);
+            });
+        }
+
+        private static string UniqueId(Document document, long id) => document.GetElement(new ElementId(id)).UniqueId;
+
+        /// <summary>The clash settings a run of the clash tool leaves: ducts (selection A) against pipes (selection B).</summary>
+        private static void DuctsAgainstPipes(Document document)
+        {
+            RalreRen.TreeFilter Filter(RalreRen.TreeIndex index, BuiltInCategory category) => new RalreRen.TreeFilter
+            {
+                m_treeIdx = index,
+                m_options = new System.Collections.Generic.Dictionary<RalreRen.TreeOption, bool> { { RalreRen.TreeOption.Category, true } },
+                m_valueRoot = new RalreRen.TreeFilterValueNode { m_childs = new System.Collections.Generic.Dictionary<string, RalreRen.TreeFilterValueNode> { { ((int)category).ToString(), null } } },
+            };
+            ClashInterface.GetClashManager().GetClashSettingData().SetTreeFilterCollector(new RalreRen.TreeFilterCollector
+            {
+                m_allFilters = new System.Collections.Generic.Dictionary<RalreRen.TreeIndex, RalreRen.TreeFilter>
+                {
+                    { RalreRen.TreeIndex.SelectionAVentilation, Filter(RalreRen.TreeIndex.SelectionAVentilation, BuiltInCategory.OST_DuctCurves) },
+                    { RalreRen.TreeIndex.SelectionBPiping, Filter(RalreRen.TreeIndex.SelectionBPiping, BuiltInCategory.OST_PipeCurves) },
+                },
+            }, document.GetHashCode());
+        }
+
+        /// <summary>
+        /// The clash checking over the current view reports the crossing pair alone; once the pipe is moved clear of the duct,
+        /// the report run again and kept marks that issue solved.
+        /// </summary>
+        [Fact(Skip = "023's dialogs need WPF stand-in members (FrameworkElement.MinWidth, TreeView, HierarchicalDataTemplate, ListView, GridView) that stubs/PresentationFramework lacks")]
+        public void TheClashReportFindsTheCrossingPairAndItsRecheckFollowsAnEdit()
+        {
+            var document = AddIn.Load("m37-clash.txt");
+            DuctsAgainstPipes(document);
+            ClashRange(false);
+
+            var (result, message) = AddIn.Run(new CExtClashReport(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            var clash = Assert.Single(ClashReport.Issues[document]);
+            Assert.Equal(new[] { UniqueId(document, 10), UniqueId(document, 20) }.OrderBy(i => i), clash.clashElementIds.Select(p => p.Key).OrderBy(i => i));
+            Assert.Equal(ClashStatus.open, clash.status);
+
+            using (var t = new Transaction(document, "Move the pipe"))
+            {
+                t.Start();
+                ElementTransformUtils.MoveElement(document, new ElementId(20), new XYZ(0, 0, -3));
+                t.Commit();
+            }
+            ClashRange(true);
+            (result, message) = AddIn.Run(new CExtClashReport(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            Assert.Same(clash, Assert.Single(ClashReport.Issues[document]));
+            Assert.Equal(ClashStatus.solved, clash.status);
+        }
+
+        /// <summary>The grid clearance needs a plan view: in the 3D view it says so and draws nothing.</summary>
+        [Fact]
+        public void TheGridClearanceIsRefusedInA3DViewWithItsMessage()
+        {
+            var document = AddIn.Load("m37-3d.txt");
+            RevitHost.Program.AnswerDialogs(null);
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                var (result, message) = AddIn.Run(new CExtClearanceAnalysisForGrids(), document);
+                Assert.True(result == Result.Succeeded, message);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Contains("message box: BelviLix: " + BelviLix.Plugins.Clash.UI.MCClashRes.UI_CurrentViewTypeCheckTips, output.ToString());
+            Assert.Equal(new[] { "Level 1", "{3D}" }, new FilteredElementCollector(document).OfClass(typeof(View)).Select(v => v.Name).OrderBy(n => n, StringComparer.Ordinal));
+        }
+    }
+}
