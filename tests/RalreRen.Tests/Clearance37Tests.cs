@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Xunit;
@@ -34,6 +35,28 @@ namespace RalreRen.Tests
 
             // The pipe's bottom: 9 ft less its 0.25 ft radius (the supply duct's, 8.5 ft, is not measured).
             Assert.Equal(8.75, heights[RevitCommon.CurrentProjectId][doc.GetElement(new ElementId(40)).UniqueId], 9);
+        }
+
+        /// <summary>The legend over the drawn regions is headed by the texts of the clearance settings, not by the caller's words for slabs and regions.</summary>
+        [Fact]
+        public void TheLegendIsHeadedByTheTextsOfTheSettings()
+        {
+            var doc = Model.Load();
+            var manager = new RevitClashManager();
+            var config = new ClearanceConfigureData { m_headerTextHeight = "Free height", m_headerTextColor = "Colour" };
+            config.m_colorRegionValues = new List<ColorRegionData> { new ColorRegionData(9, 255, 0, 0), new ColorRegionData(100000, 0, 255, 0) };
+            manager.GetClearanceSettingData().SetConfigureData(doc.GetHashCode(), config);
+            ZenvaTo.ClearanceDrawInterface.InitClearanceDrawStyleInTransaction(doc, config.m_colorRegionValues, true);
+            Dictionary<string, Dictionary<string, double>> heights = null;
+            manager.UpdateDatabase_ClearanceHeight(new UIDocument(doc), null, false, new Dictionary<string, List<string>>(), new Dictionary<string, List<string>>(),
+                new Dictionary<string, List<string>>(), ref heights, new Dictionary<string, HashSet<string>>());
+
+            manager.CreateColorRegionAndHeightText(doc, heights.ToDictionary(p => p.Key, p => new HashSet<string>(p.Value.Keys)), heights, "Slab", "Region", true);
+
+            var texts = new FilteredElementCollector(doc, doc.ActiveView.Id).OfClass(typeof(TextNote)).Cast<TextNote>().Select(t => t.Text).ToList();
+            Assert.Contains("Free height", texts);
+            Assert.Contains("Colour", texts);
+            Assert.DoesNotContain("Slab", texts);
         }
     }
 }

@@ -1,9 +1,6 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Input;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix;
@@ -19,25 +16,8 @@ namespace WelvidorBelviLix.Tests
         private static System.Collections.Generic.Queue<bool?> Answers
             => (System.Collections.Generic.Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null);
 
-        /// <summary>The user presses the dialog's button bound to the view model's command.</summary>
-        private static void Press(object viewModel, string command)
-            => ((ICommand)viewModel.GetType().GetProperty(command).GetValue(viewModel)).Execute(null);
-
         private static void Set(object viewModel, string property, object value)
             => viewModel.GetType().GetProperty(property).SetValue(viewModel, value);
-
-        /// <summary>The clash settings: every category checked, then the given button pressed; the range dialog confirmed.</summary>
-        private static void ClashSettings(string button)
-        {
-            RunAModel.Answer(w =>
-            {
-                Press(w.DataContext, "MepCategoryCheckedAllBtnCommand");
-                Press(w.DataContext, "AllCategoryCheckedAllBtnCommand");
-                Press(w.DataContext, button);
-            });
-            Answers.Clear();
-            Answers.Enqueue(true);
-        }
 
         /// <summary>The clash checking's range dialog: the current view, its report kept (re-checked) or not.</summary>
         private static void ClashRange(bool keep)
@@ -74,7 +54,7 @@ namespace WelvidorBelviLix.Tests
         /// The clash checking over the current view reports the crossing pair alone; once the pipe is moved clear of the duct,
         /// the report run again and kept marks that issue solved.
         /// </summary>
-        [Fact(Skip = "023's dialogs need WPF stand-in members (FrameworkElement.MinWidth, TreeView, HierarchicalDataTemplate, ListView, GridView) that stubs/PresentationFramework lacks")]
+        [Fact(Skip = "its range dialog needs members stubs/PresentationFramework lacks: FrameworkElement.MinWidth, ButtonBase.Command, CommandParameter and CommandProperty")]
         public void TheClashReportFindsTheCrossingPairAndItsRecheckFollowsAnEdit()
         {
             var document = AddIn.Load("m37-clash.txt");
@@ -91,7 +71,7 @@ namespace WelvidorBelviLix.Tests
             using (var t = new Transaction(document, "Move the pipe"))
             {
                 t.Start();
-                ElementTransformUtils.MoveElement(document, new ElementId(20), new XYZ(0, 0, -3));
+                ElementTransformUtils.MoveElement(document, new ElementId(20), new XYZ(0, 0, 3));
                 t.Commit();
             }
             ClashRange(true);
