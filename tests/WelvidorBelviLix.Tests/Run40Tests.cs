@@ -35,7 +35,7 @@ namespace WelvidorBelviLix.Tests
             string Value(long id, string name) => Get(document, id).LookupParameter(name).AsString();
             Assert.Equal("PK3", Value(40, "MCPanelCode"));
             Assert.Equal("L1L2L3", Value(40, "MCPhases"));
-            Assert.Equal("", Value(41, "MCPanelCode"));
+            Assert.True(string.IsNullOrEmpty(Value(41, "MCPanelCode")));
             var spaces = new List<string>();
             var it = document.ParameterBindings.ForwardIterator();
             while (it.MoveNext())

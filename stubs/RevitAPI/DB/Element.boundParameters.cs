@@ -8,7 +8,12 @@ namespace Autodesk.Revit.DB
     public partial class Element
     {
         /// <summary>The element's parameter of a shared definition bound to its category in its document; null when none is.</summary>
-        private Parameter BoundParameter(Guid guid)
+        private Parameter BoundParameter(Guid guid) => BoundParameter(d => d.GUID == guid);
+
+        /// <summary>The element's parameter of a bound shared definition of that name; null when none is.</summary>
+        private Parameter BoundParameter(string name) => BoundParameter(d => d.Name == name);
+
+        private Parameter BoundParameter(Func<ExternalDefinition, bool> match)
         {
             if (Document == null || category == null)
                 return null;
@@ -16,10 +21,10 @@ namespace Autodesk.Revit.DB
             {
                 var definition = bound.Key as ExternalDefinition;
                 var binding = bound.Value as InstanceBinding;
-                if (definition == null || binding == null || definition.GUID != guid
+                if (definition == null || binding == null || !match(definition)
                     || !binding.Categories.Cast<Category>().Any(c => c != null && c.Id.Equals(category.Id)))
                     continue;
-                var parameter = new Parameter(this, definition, StorageType.String, null) { GUID = guid };
+                var parameter = new Parameter(this, definition, StorageType.String, null) { GUID = definition.GUID };
                 parameters.Add(parameter);
                 return parameter;
             }

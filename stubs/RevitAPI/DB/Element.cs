@@ -45,7 +45,7 @@ namespace Autodesk.Revit.DB
         public Parameter get_Parameter(BuiltInParameter parameterId) => parameters.FirstOrDefault(p => p.Definition.builtIn == parameterId);
         public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(p => p.IsShared && p.GUID == guid) ?? BoundParameter(guid);
         public Parameter get_Parameter(Definition definition) => parameters.FirstOrDefault(p => p.Definition == definition || p.Definition.Name == definition.Name);
-        public Parameter LookupParameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name);
+        public Parameter LookupParameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name) ?? BoundParameter(name);
         public IList<Parameter> GetParameters(string name) => parameters.Where(p => p.Definition.Name == name).ToList();
         public ElementId GetTypeId() => typeId;
         public ElementId ChangeTypeId(ElementId typeId) { var old = this.typeId; Document?.Change(this, "Type", () => this.typeId = old); this.typeId = typeId; return Id; }
