@@ -10,6 +10,7 @@ namespace System.Windows
         public string Name { get; set; }
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;
+        public double MinWidth { get; set; }
         public double MinHeight { get; set; }
         public double MaxHeight { get; set; } = double.PositiveInfinity;
         public Thickness Margin { get; set; }

@@ -54,7 +54,7 @@ namespace WelvidorBelviLix.Tests
         /// The clash checking over the current view reports the crossing pair alone; once the pipe is moved clear of the duct,
         /// the report run again and kept marks that issue solved.
         /// </summary>
-        [Fact(Skip = "its range dialog needs members stubs/PresentationFramework lacks: FrameworkElement.MinWidth, ButtonBase.Command, CommandParameter and CommandProperty")]
+        [Fact]
         public void TheClashReportFindsTheCrossingPairAndItsRecheckFollowsAnEdit()
         {
             var document = AddIn.Load("m37-clash.txt");
