@@ -30,6 +30,9 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
         public double CumulatedDeltaU { get; set; }
         /// <summary>Prospective short-circuit current at the component, kA.</summary>
         public double Ik { get; set; }
+        /// <summary>Minimum phase-neutral and earth-fault currents at the component, kA.</summary>
+        public double Ikmin { get; set; }
+        public double Ief { get; set; }
         /// <summary>True for the protection of a source feeding a busbar.</summary>
         public bool IsIncomer { get; set; }
     }

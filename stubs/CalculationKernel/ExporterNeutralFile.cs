@@ -40,7 +40,7 @@ namespace JaldeMex.Kernel.ExportNeutralFile
 
         private NF.ElectricalProject ToNeutralFile()
         {
-            var file = new NF.ElectricalProject { id = "P-" + network.Id, Description = new NF.ProjectDescription { Name = project.Name } };
+            var file = new NF.ElectricalProject { id = "P-" + network.Id, Description = new NF.ProjectDescription { Name = string.IsNullOrEmpty(project.Name) ? network.Name.DisplayedValue : project.Name } };
             foreach (var block in network.FunctionalBlocks)
             {
                 var series = block.ElectricalComponents.Values.ToList();
@@ -114,7 +114,7 @@ namespace JaldeMex.Kernel.ExportNeutralFile
             if (own.Count == 0) return null;
             var isLoad = c.ElectricalComponent is Load;
             r = isLoad ? own.Last() : own.First();
-            return new ComponentCalculation { ComponentId = c.Id, Ib = r.Ib, Voltage = r.Voltage, Ik = r.Ik, CumulatedDeltaU = isLoad ? r.CumulatedDeltaU : 0 };
+            return new ComponentCalculation { ComponentId = c.Id, Ib = r.Ib, Voltage = r.Voltage, Ik = r.Ik, Ikmin = r.Ikmin, Ief = r.Ief, CumulatedDeltaU = isLoad ? r.CumulatedDeltaU : 0 };
         }
 
         private static NF.ExploitationModeProperties Values(ComponentCalculation r)
@@ -126,6 +126,8 @@ namespace JaldeMex.Kernel.ExportNeutralFile
             v.InnerVoltageDrop.ThreePhases = r.DeltaU;
             v.CumulatedVoltageDrop.ThreePhases = r.CumulatedDeltaU;
             v.ShortCircuitCurrent.IK3Max = r.Ik * 1000;
+            v.ShortCircuitCurrent.IK1Min = r.Ikmin * 1000;
+            v.ShortCircuitCurrent.If = r.Ief * 1000;
             return v;
         }
 

@@ -4,6 +4,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Numerics;
     using JaldeMex.CustomerSoftware.Kernel.ElectricalEquipment;
     using JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Solutions.Neutral;
     using JaldeMex.CustomerSoftware.Kernel.ElectricalTopology;
@@ -37,46 +38,56 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
                 var feeders = sources.Where(s => s.DownstreamBlocks.Contains(busbar)).ToList();
                 var feeder = Component<LVNetworkFeeder>(feeders[0]);
                 var voltage = feeder != null ? feeder.Vr.Value : 400;
-                var ik = feeder != null ? feeder.Ik3max.Value / 1000 : 25;
                 // The busbar current is found first, the incomers are sized on it, then the outgoing feeders are sized
-                // again with the voltage drop of the incomer cable added to theirs.
+                // again with the voltage drop of the incomer cable added to theirs and fed through the incomers'
+                // impedances (sources in parallel).
                 var firstPass = true;
-                var ibBusbar = SizeDistribution(busbar, voltage, ik, 0, ed, new List<LocalizedMessage>(), ref firstPass);
+                var ibBusbar = SizeDistribution(busbar, voltage, Supply.Of(Component<LVNetworkFeeder>(feeders[0]), voltage), 0, ed, new List<LocalizedMessage>(), ref firstPass);
+                Supply atBusbar = null;
                 foreach (var source in feeders)
                 {
-                    ok &= SizeFeeder(source, ibBusbar / feeders.Count, voltage, ik, 0, ed.CablesMaxDeltaU.Value, messages, true);
+                    Supply end;
+                    ok &= SizeFeeder(source, ibBusbar / feeders.Count, voltage, Supply.Of(Component<LVNetworkFeeder>(source), voltage), 0, ed.CablesMaxDeltaU.Value, messages, true, out end);
+                    atBusbar = atBusbar == null ? end : atBusbar.Parallel(end);
                 }
                 var incomerDeltaU = feeders.SelectMany(f => f.ElectricalComponents.Keys).Where(NetworkComponentCalculationDictionary.ContainsKey)
                     .Select(id => NetworkComponentCalculationDictionary[id].CumulatedDeltaU).DefaultIfEmpty(0).Max();
-                SizeDistribution(busbar, voltage, ik, incomerDeltaU, ed, messages, ref ok);
+                SizeDistribution(busbar, voltage, atBusbar, incomerDeltaU, ed, messages, ref ok);
             }
             return ok;
         }
 
-        private double SizeDistribution(FunctionalBlock busbar, double voltage, double ik, double upstreamDeltaU, ElectricalDistribution ed, List<LocalizedMessage> messages, ref bool ok)
+        private double SizeDistribution(FunctionalBlock busbar, double voltage, Supply supply, double upstreamDeltaU, ElectricalDistribution ed, List<LocalizedMessage> messages, ref bool ok)
         {
             var total = 0.0;
             foreach (var outgoing in busbar.DownstreamBlocks)
             {
                 var nested = outgoing.DownstreamBlocks.FirstOrDefault(b => b.IsDistribution);
                 double ib;
+                Supply end;
                 if (nested != null)
                 {
-                    ib = SizeDistribution(nested, voltage, ik * 0.8, upstreamDeltaU, ed, messages, ref ok);
+                    // Its current first, then the board again behind the feeder that was sized on it.
+                    var firstPass = true;
+                    ib = SizeDistribution(nested, voltage, supply, upstreamDeltaU, ed, new List<LocalizedMessage>(), ref firstPass);
+                    ok &= SizeFeeder(outgoing, ib, voltage, supply, upstreamDeltaU, ed.CablesMaxDeltaU.Value, messages, false, out end);
+                    var feederDeltaU = outgoing.ElectricalComponents.Keys.Where(NetworkComponentCalculationDictionary.ContainsKey)
+                        .Select(k => NetworkComponentCalculationDictionary[k].CumulatedDeltaU).DefaultIfEmpty(upstreamDeltaU).Max();
+                    SizeDistribution(nested, voltage, end, feederDeltaU, ed, messages, ref ok);
                 }
                 else
                 {
                     var load = Component<Load>(outgoing);
                     ib = load == null ? 0 : LoadCurrent(load, voltage);
+                    ok &= SizeFeeder(outgoing, ib, voltage, supply, upstreamDeltaU, MaxDeltaU(load, ed), messages, false, out end);
                 }
-                var maxDu = MaxDeltaU(Component<Load>(outgoing), ed);
-                ok &= SizeFeeder(outgoing, ib, voltage, ik, upstreamDeltaU, maxDu, messages, false);
                 total += ib;
             }
             var bar = Component<Busbar>(busbar);
             var ks = bar != null && bar.Ks.Value > 0 ? bar.Ks.Value : 1;
             var id = busbar.ElectricalComponents.Keys.First();
-            NetworkComponentCalculationDictionary[id] = new ComponentCalculation { ComponentId = id, Name = busbar.ElectricalComponents[id].Name.Value, Ib = total * ks, Voltage = voltage, Ik = ik, CumulatedDeltaU = upstreamDeltaU };
+            NetworkComponentCalculationDictionary[id] = new ComponentCalculation { ComponentId = id, Name = busbar.ElectricalComponents[id].Name.Value, Ib = total * ks, Voltage = voltage, CumulatedDeltaU = upstreamDeltaU };
+            supply.Record(NetworkComponentCalculationDictionary[id], voltage);
             return total * ks;
         }
 
@@ -92,7 +103,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
         public static double LoadCurrent(Load load, double voltage)
         {
             var motor = load as AsynchronousMotor;
-            if (motor != null && motor.Ir400V > 0) return motor.Ir400V * 400 / voltage * load.LoadsNumber.Value;
+            if (motor != null) return motor.Rate(voltage);
             var cos = load.CosPhiRated.Value > 0 ? load.CosPhiRated.Value : 1;
             var p = load.Pr.Value * Math.Max(load.LoadsNumber.Value, 1) * (load.Ku.Value > 0 ? load.Ku.Value : 1);
             var singlePhase = (load.Polarity.Value ?? string.Empty).StartsWith("1P", StringComparison.OrdinalIgnoreCase)
@@ -100,9 +111,12 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
             return singlePhase ? p / (voltage / Math.Sqrt(3) * cos) : p / (Math.Sqrt(3) * voltage * cos);
         }
 
-        private bool SizeFeeder(FunctionalBlock block, double ib, double voltage, double ik, double upstreamDeltaU, double maxDeltaU, List<LocalizedMessage> messages, bool incomer)
+        /// <summary>Sizes the block's breaker and cable fed by supply; end is what feeds the block's far end.</summary>
+        private bool SizeFeeder(FunctionalBlock block, double ib, double voltage, Supply supply, double upstreamDeltaU, double maxDeltaU, List<LocalizedMessage> messages, bool incomer, out Supply end)
         {
             var ok = true;
+            end = supply;
+            var ik = supply.Ik3(voltage);
             var protection = block.ElectricalComponents.Values.FirstOrDefault(c => c.ElectricalComponent is Switchgear);
             var cableEnc = block.ElectricalComponents.Values.FirstOrDefault(c => c.ElectricalComponent.GetType() == typeof(Cable));
             var rating = ib;
@@ -142,7 +156,8 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
                         messages.Add(new LocalizedMessage("Sizing.CircuitBreaker.Information.CircuitBreakerHasAdjustableSettings", MessageCriticity.Information, MessageType.Network,
                             "The circuit breaker has adjustable settings", protection.Id));
                 }
-                NetworkComponentCalculationDictionary[protection.Id] = new ComponentCalculation { ComponentId = protection.Id, Name = protection.Name.Value, Ib = ib, In = rating, Voltage = voltage, Ik = ik, IsIncomer = incomer };
+                NetworkComponentCalculationDictionary[protection.Id] = new ComponentCalculation { ComponentId = protection.Id, Name = protection.Name.Value, Ib = ib, In = rating, Voltage = voltage, IsIncomer = incomer };
+                supply.Record(NetworkComponentCalculationDictionary[protection.Id], voltage);
             }
             if (cableEnc != null)
             {
@@ -174,11 +189,66 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
                 cableEnc.CurrentSolution = new CableSolution { SolutionLabel = string.Format("{0} mm² {1}", csa, core) };
                 NetworkComponentCalculationDictionary[cableEnc.Id] = new ComponentCalculation
                 {
-                    ComponentId = cableEnc.Id, Name = cableEnc.Name.Value, Ib = ib, In = rating, Csa = csa, Iz = iz, DeltaU = du, CumulatedDeltaU = upstreamDeltaU + du, Voltage = voltage, Ik = ik,
+                    ComponentId = cableEnc.Id, Name = cableEnc.Name.Value, Ib = ib, In = rating, Csa = csa, Iz = iz, DeltaU = du, CumulatedDeltaU = upstreamDeltaU + du, Voltage = voltage,
                     UpstreamProtectionId = protection != null ? protection.Id : Guid.Empty,
                 };
+                // The short-circuit currents at the cable's end.
+                end = supply.Through(length, csa, core);
+                end.Record(NetworkComponentCalculationDictionary[cableEnc.Id], voltage);
             }
             return ok;
+        }
+
+        /// <summary>
+        /// What feeds a point of the network: the phase impedance up to the source (conductors at 20 °C) and the
+        /// impedance of the phase-neutral fault loop (conductors at operating temperature), in ohms.
+        /// </summary>
+        internal class Supply
+        {
+            private Complex phase, loop;
+
+            /// <summary>
+            /// The source's impedance from its short-circuit currents: Zs = U / (√3 · Ik3max), reactive with R = 0.1 X,
+            /// and its loop from Ik1min = 0.95 · U0 / Zloop where given.
+            /// </summary>
+            public static Supply Of(LVNetworkFeeder feeder, double voltage)
+            {
+                var ik3 = feeder != null && feeder.Ik3max.Value > 0 ? feeder.Ik3max.Value : 25000;
+                var x = voltage / (Math.Sqrt(3) * ik3) / Math.Sqrt(1.01);
+                var zs = new Complex(0.1 * x, x);
+                var zl = feeder != null && feeder.Ik1min.Value > 0 ? Complex.FromPolarCoordinates(0.95 * voltage / Math.Sqrt(3) / feeder.Ik1min.Value, zs.Phase) : zs;
+                return new Supply { phase = zs, loop = zl };
+            }
+
+            /// <summary>
+            /// Behind a cable of the length (m) and section (mm²): the phase adds ρ20 · L / S (ρ20 the operating
+            /// resistivity / 1.25) and 0.08 mΩ/m of reactance; the loop a phase and a neutral conductor at operating resistivity.
+            /// </summary>
+            public Supply Through(double length, double section, string core)
+            {
+                var rho = Catalogue.Resistivity(core);
+                var x = 0.00008 * length;
+                return new Supply { phase = phase + new Complex(rho / 1.25 * length / section, x), loop = loop + 2 * new Complex(rho * length / section, x) };
+            }
+
+            /// <summary>Two supplies feeding one point side by side: 1 / Z = 1 / Z1 + 1 / Z2.</summary>
+            public Supply Parallel(Supply other)
+            {
+                return new Supply { phase = 1 / (1 / phase + 1 / other.phase), loop = 1 / (1 / loop + 1 / other.loop) };
+            }
+
+            /// <summary>Maximum three-phase short-circuit current, kA: U / (√3 · |Z|).</summary>
+            public double Ik3(double voltage) { return voltage / (Math.Sqrt(3) * phase.Magnitude) / 1000; }
+
+            /// <summary>
+            /// Writes the point's currents, kA: Ik3max, and the minimum phase-neutral one 0.95 · U0 / |Zloop|; the PE
+            /// conductor has the phase section, so the earth-fault loop is the neutral's.
+            /// </summary>
+            public void Record(ComponentCalculation r, double voltage)
+            {
+                r.Ik = Ik3(voltage);
+                r.Ikmin = r.Ief = 0.95 * voltage / Math.Sqrt(3) / loop.Magnitude / 1000;
+            }
         }
 
         private static string PolesOf(string polarity)

@@ -21,7 +21,8 @@ namespace JaldeMex.Tests
             var board = Assert.IsType<BusbarDistributionBunch>(Assert.Single(model.Networks));
             var busbar = Assert.IsType<NetBusbar>(board.Distribution);
             Assert.Equal("B1", busbar.Name);
-            Assert.Equal("Ik3M: 25 kA", busbar.Ikmax);
+            // The source's 25 kA behind the 10 m incomer cable of 10 mm²: 400 V / (√3 · |Zsource + Zcable|).
+            Assert.Equal("Ik3M: 10.79 kA", busbar.Ikmax);
             // The busbar's voltage drop is the incomer cable's.
             Assert.True(double.Parse(busbar.Deltau) > 0);
             var source = Assert.IsType<LVSourceBunch>(Assert.Single(board.Upstream));

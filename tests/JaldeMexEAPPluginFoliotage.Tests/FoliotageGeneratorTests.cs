@@ -84,6 +84,9 @@ namespace JaldeMexEAPPluginFoliotage.Tests
             // The title block of the page, under the network.
             Assert.Equal("1", text["CARTRIDGE.PAGE"]);
             Assert.Equal("2", text["CARTRIDGE.NEXT_PAGE"]);
+            // It names the calculated project and its drawing.
+            Assert.Equal("Works", text["CARTRIDGE.PROJECT"]);
+            Assert.Equal("Works.dwg", text["CARTRIDGE.FILE"]);
             Assert.True(blocks["CARTRIDGE"][0].Position.Y < blocks["Load"][0].Position.Y);
             // Each component: source, incomer breaker and cable above the busbar, feeder breaker, cable and load below it.
             Assert.Equal("T1", text["LVSource.NAME"]);

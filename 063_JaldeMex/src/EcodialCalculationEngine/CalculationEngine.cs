@@ -275,6 +275,8 @@ namespace EcodialCalculationEngine
             Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture(eapProject.Language.Name);
             var uc = kc.GetUseCase(KernelUseCaseTypeEnumeration.NewProject) as UseCaseNewProject;
             uc.LaunchUseCase();
+            // The network carries the project's name, as the report export sets it, for the neutral file's project.
+            kc.CurrentProject.CurrentElectricalNetwork.Name.DisplayedValue = eapProject.Settings?.ProjectName;
 
             // Project parameters must be transferred before any block is added, so that the blocks
             // are filled against them.
