@@ -54,7 +54,8 @@ namespace JaldeMex.Kernel.ExportNeutralFile
                     else for (var n = 0; n < block.DownstreamBlocks.Count; n++) Connect(file, component, c, block.DownstreamBlocks[n].ElectricalComponents.Values.First(), n);
                     var function = new NF.ElectricalFunction { id = "F-" + component.id };
                     function.Components.Add(component.id);
-                    function.ExploitationModes.Properties.Add(Values(Calculated(c)));
+                    var polarity = Polarity(c.ElectricalComponent.Polarity.Value);
+                    function.ExploitationModes.Properties.Add(Values(Calculated(c), polarity == NF.TerminalPolarity.ThreePhasesNeutral || polarity == NF.TerminalPolarity.TwoPhasesNeutral || polarity == NF.TerminalPolarity.OnePhaseNeutral));
                     file.Network.Functions.Function.Add(function);
                     Describe(file, component, function, c);
                 }
@@ -117,7 +118,8 @@ namespace JaldeMex.Kernel.ExportNeutralFile
             return new ComponentCalculation { ComponentId = c.Id, Ib = r.Ib, Voltage = r.Voltage, Ik = r.Ik, Ikmin = r.Ikmin, Ief = r.Ief, CumulatedDeltaU = isLoad ? r.CumulatedDeltaU : 0 };
         }
 
-        private static NF.ExploitationModeProperties Values(ComponentCalculation r)
+        /// <summary>The calculated values; with a neutral, each phase's drop to it (in %, the three-phase drop of a balanced circuit).</summary>
+        private static NF.ExploitationModeProperties Values(ComponentCalculation r, bool neutral)
         {
             var v = new NF.ExploitationModeProperties();
             if (r == null) return v;
@@ -125,6 +127,13 @@ namespace JaldeMex.Kernel.ExportNeutralFile
             v.CurrentDemand.Phase1Specified = v.CurrentDemand.Phase2Specified = v.CurrentDemand.Phase3Specified = true;
             v.InnerVoltageDrop.ThreePhases = r.DeltaU;
             v.CumulatedVoltageDrop.ThreePhases = r.CumulatedDeltaU;
+            if (neutral)
+            {
+                v.InnerVoltageDrop.Phase1Neutral = v.InnerVoltageDrop.Phase2Neutral = v.InnerVoltageDrop.Phase3Neutral = r.DeltaU;
+                v.CumulatedVoltageDrop.Phase1Neutral = v.CumulatedVoltageDrop.Phase2Neutral = v.CumulatedVoltageDrop.Phase3Neutral = r.CumulatedDeltaU;
+                v.InnerVoltageDrop.Phase1NeutralSpecified = v.InnerVoltageDrop.Phase2NeutralSpecified = v.InnerVoltageDrop.Phase3NeutralSpecified = true;
+                v.CumulatedVoltageDrop.Phase1NeutralSpecified = v.CumulatedVoltageDrop.Phase2NeutralSpecified = v.CumulatedVoltageDrop.Phase3NeutralSpecified = true;
+            }
             v.ShortCircuitCurrent.IK3Max = r.Ik * 1000;
             v.ShortCircuitCurrent.IK1Min = r.Ikmin * 1000;
             v.ShortCircuitCurrent.If = r.Ief * 1000;

@@ -32,6 +32,13 @@ namespace System.Windows.Data
 
         public bool IsAddingNew => false;
 
+        /// <summary>No item is edited in a view that no one sees.</summary>
+        public bool IsEditingItem => false;
+
+        public void CommitEdit()
+        {
+        }
+
         public bool CanRemove => true;
 
         public void CancelNew()
