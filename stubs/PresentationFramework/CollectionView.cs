@@ -39,6 +39,9 @@ namespace System.Windows.Data
 
         public virtual SortDescriptionCollection SortDescriptions { get; } = new SortDescriptionCollection();
 
+        /// <summary>Kept for the view that would show the groups; the items stay in one list.</summary>
+        public virtual System.Collections.ObjectModel.ObservableCollection<GroupDescription> GroupDescriptions { get; } = new System.Collections.ObjectModel.ObservableCollection<GroupDescription>();
+
         public virtual int Count => ViewItems.Count;
 
         public virtual bool IsEmpty => ViewItems.Count == 0;
