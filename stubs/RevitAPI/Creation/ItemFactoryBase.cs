@@ -25,8 +25,12 @@ namespace Autodesk.Revit.Creation
             foreach (var p in symbol.parameters.Where(p => p.Definition.Name.StartsWith("Instance:")).ToList()) f.parameters.Add(new Parameter(f, p.Definition, p.StorageType, p.value));
             foreach (var p in symbol.instanceParameters) f.parameters.Add(new Parameter(f, p.Definition, p.StorageType, p.value) { GUID = p.GUID });
             f.MEPModel = new MechanicalEquipment { owner = f };
-            // an instance placed on a level keeps its height above it (Offset)
-            if (level != null) f.AddParameter("Offset", BuiltInParameter.RBS_OFFSET_PARAM, StorageType.Double, location.Z - level.Elevation);
+            // an instance placed on a level keeps its height above it (Offset, Elevation from Level)
+            if (level != null)
+            {
+                f.AddParameter("Offset", BuiltInParameter.RBS_OFFSET_PARAM, StorageType.Double, location.Z - level.Elevation);
+                f.AddParameter("Elevation from Level", BuiltInParameter.INSTANCE_ELEVATION_PARAM, StorageType.Double, location.Z - level.Elevation);
+            }
             return document.AddElement(f);
         }
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType) => Place(location, symbol, null, null, null);

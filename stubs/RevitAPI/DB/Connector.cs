@@ -31,7 +31,17 @@ namespace Autodesk.Revit.DB
         private ConnectorProfileType? shape;
         /// <summary>Given, else a curve's connector has its type's profile, else round.</summary>
         public ConnectorProfileType Shape { get => shape ?? (Owner.Document?.GetElement(Owner.GetTypeId()) as MEPCurveType)?.Shape ?? ConnectorProfileType.Round; internal set => shape = value; }
-        public XYZ Origin { get => origin_; set { origin_ = value; CoordinateSystem.Origin = value; } }
+        /// <summary>Moving the connector is a change of its owner: a rolled-back transaction puts it back where and as it was turned.</summary>
+        public XYZ Origin
+        {
+            get => origin_;
+            set
+            {
+                var t = CoordinateSystem; XYZ o = origin_, x = t.BasisX, y = t.BasisY, z = t.BasisZ;
+                Owner.Document?.Change(Owner, "connector " + Id + " moved", () => { origin_ = o; t.Origin = o; t.BasisX = x; t.BasisY = y; t.BasisZ = z; });
+                origin_ = value; t.Origin = value;
+            }
+        }
         public Transform CoordinateSystem { get; }
         public double Radius { get; set; }
         public double Width { get; set; }

@@ -168,7 +168,7 @@ namespace Autodesk.Revit.DB
             var named = System.Text.RegularExpressions.Regex.Match(System.IO.File.ReadAllText(filename), @"category=(OST_\w+)");
             var category = named.Success ? Settings.Categories.get_Item((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), named.Groups[1].Value)) : null;
             family = AddElement(new Family { name = System.IO.Path.GetFileNameWithoutExtension(filename), category = category });
-            AddElement(new FamilySymbol { name = family.name, familyId = family.Id, category = category });
+            AddElement(new FamilySymbol { name = family.name, familyId = family.Id, FamilyName = family.name, category = category });
             return true;
         }
         public bool LoadFamily(string filename) => LoadFamily(filename, out Family _);
@@ -197,7 +197,7 @@ namespace Autodesk.Revit.DB
                 // the family's new types come along
                 if (familyManager != null)
                     foreach (var t in familyManager.types.Where(t => !targetDocument.elements.Values.OfType<FamilySymbol>().Any(s => s.familyId == existing.Id && s.Name == t.Name)))
-                        targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = existing.Id, category = existing.FamilyCategory });
+                        targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = existing.Id, FamilyName = existing.Name, category = existing.FamilyCategory });
                 CarryParameters(targetDocument, existing);
                 return existing;
             }
@@ -206,7 +206,7 @@ namespace Autodesk.Revit.DB
             var category = own == null ? null : Category.GetCategory(targetDocument, own.Id);
             var family = targetDocument.AddElement(new Family { name = name, category = category });
             if (familyManager != null)
-                foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id, category = category });
+                foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id, FamilyName = family.Name, category = category });
             CarryParameters(targetDocument, family);
             return family;
         }

@@ -69,12 +69,13 @@ namespace Autodesk.Revit.DB
             }
             return ids;
         }
-        // a copy with its own id, parameters, location and (for MEP curves and family instances) unconnected connectors
+        // a copy with its own id, parameters, extensible storage, location and (for MEP curves and family instances) unconnected connectors
         private static Element Copy(Element e, Document into)
         {
             var copy = (Element)Activator.CreateInstance(e.GetType(), true);
             copy.name = e.name; copy.category = e.category; copy.typeId = e.typeId; copy.levelId = e.levelId; copy.OwnerViewId = e.OwnerViewId;
             foreach (var p in e.parameters) copy.parameters.Add(new Parameter(copy, p.Definition, p.StorageType, p.value));
+            foreach (var entity in e.entities) copy.entities[entity.Key] = new Entity(entity.Value);
             if (e.Location is LocationPoint lp) copy.location = new LocationPoint(lp.Point, lp.Rotation);
             if (e is MEPCurve m && copy is MEPCurve mc) mc.Place(((LocationCurve)m.Location).Curve);
             else if (e.Location is LocationCurve lc) copy.location = new LocationCurve(lc.Curve);

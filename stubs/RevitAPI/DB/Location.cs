@@ -27,8 +27,9 @@ namespace Autodesk.Revit.DB
             if (manager != null)
                 foreach (var c in manager.list)
                 {
-                    c.CoordinateSystem.BasisX = transform.OfVector(c.CoordinateSystem.BasisX); c.CoordinateSystem.BasisY = transform.OfVector(c.CoordinateSystem.BasisY); c.CoordinateSystem.BasisZ = transform.OfVector(c.CoordinateSystem.BasisZ);
+                    // the origin first: moving it keeps the turn it had, for a rollback
                     c.Origin = transform.OfPoint(c.Origin);
+                    c.CoordinateSystem.BasisX = transform.OfVector(c.CoordinateSystem.BasisX); c.CoordinateSystem.BasisY = transform.OfVector(c.CoordinateSystem.BasisY); c.CoordinateSystem.BasisZ = transform.OfVector(c.CoordinateSystem.BasisZ);
                 }
             return moved;
         }

@@ -29,7 +29,9 @@ namespace Autodesk.Revit.DB
         public double Width { get => Value(WidthParameter); set => Set(WidthParameter, value); }
         public double Height { get => Value(HeightParameter); set => Set(HeightParameter, value); }
         internal double Value(BuiltInParameter p) => get_Parameter(p)?.AsDouble() ?? 0;
-        internal void Set(BuiltInParameter p, double value) { EnsureParameter(p, StorageType.Double).Set(value); foreach (var c in connectors.list) { c.Radius = Diameter / 2; c.Width = Width; c.Height = Height; } }
+        internal void Set(BuiltInParameter p, double value) { EnsureParameter(p, StorageType.Double).Set(value); SizeConnectors(); }
+        /// <summary>The curve's connectors take its size.</summary>
+        private void SizeConnectors() { foreach (var c in connectors.list) { c.Radius = Diameter / 2; c.Width = Width; c.Height = Height; } }
         /// <summary>The size parameters a new curve of its type's profile has: a diameter when round, else width and height.</summary>
         internal void EnsureSizeParameters()
         {
@@ -45,6 +47,7 @@ namespace Autodesk.Revit.DB
                 var dir = (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
                 connectors.Add(domain, curve.GetEndPoint(0), dir.Negate());
                 connectors.Add(domain, curve.GetEndPoint(1), dir);
+                SizeConnectors();
             }
         }
     }

@@ -57,11 +57,20 @@ namespace Autodesk.Revit.DB
             var old = value;
             Element.Document?.Change(Element, Definition.Name, () => value = old);
             value = newValue;
-            // an instance's offset moves it to that height above its level
-            if (Definition.builtIn == BuiltInParameter.RBS_OFFSET_PARAM && Element.location is LocationPoint lp && Element.Document?.GetElement(Element.levelId) is Level level)
+            // an instance's offset (its elevation from its level, under either name) moves it to that height above its level
+            if (IsOffset(this) && Element.location is LocationPoint lp && Element.Document?.GetElement(Element.levelId) is Level level)
+            {
                 lp.Point = new XYZ(lp.Point.X, lp.Point.Y, level.Elevation + AsDouble());
+                foreach (var twin in Element.parameters.Where(p => p != this && IsOffset(p)))
+                {
+                    var was = twin.value;
+                    Element.Document?.Change(Element, twin.Definition.Name, () => twin.value = was);
+                    twin.value = newValue;
+                }
+            }
             return true;
         }
+        private static bool IsOffset(Parameter p) => p.Definition.builtIn == BuiltInParameter.RBS_OFFSET_PARAM || p.Definition.builtIn == BuiltInParameter.INSTANCE_ELEVATION_PARAM;
         public bool IsBuiltIn => Definition.builtIn != BuiltInParameter.INVALID;
         public bool IsVisible => true;
     }
