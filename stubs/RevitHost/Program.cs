@@ -102,8 +102,15 @@ namespace RevitHost
                     foreach (var id in picks.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
                         Autodesk.Revit.UI.Selection.Selection.Picks.Enqueue(new ElementId(long.Parse(id)));
                 AnswerDialogs(dialogs);
-                // Revit is idle before the user clicks: it raises Idling (add-ins apply what came in since their start)
-                Run(() => { uiApplication.RaiseIdling(); return Result.Succeeded; });
+                // Revit is idle before the user clicks: it raises Idling (add-ins apply what came in since their start),
+                // again while a handler asks for it without delay (for at most ten seconds)
+                Run(() =>
+                {
+                    var idle = System.Diagnostics.Stopwatch.StartNew();
+                    while (uiApplication.RaiseIdling() && idle.Elapsed.TotalSeconds < 10)
+                        System.Threading.Thread.Sleep(50);
+                    return Result.Succeeded;
+                });
                 var data = new ExternalCommandData(uiApplication);
                 var cmd = (IExternalCommand)Activator.CreateInstance(type);
                 string message = "";

@@ -28,7 +28,8 @@ namespace Autodesk.Revit.UI
         public event EventHandler<IdlingEventArgs> Idling;
         public event EventHandler<ViewActivatedEventArgs> ViewActivated;
         public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing;
-        internal void RaiseIdling() => Idling?.Invoke(this, new IdlingEventArgs());
+        /// <summary>Raises Idling; true when a handler asked for it again without delay.</summary>
+        internal bool RaiseIdling() { var e = new IdlingEventArgs(); Idling?.Invoke(this, e); return e.RaiseWithoutDelay; }
         public void Dispose() { }
         public event EventHandler<ApplicationClosingEventArgs> ApplicationClosing;
         internal void RaiseApplicationClosing() => ApplicationClosing?.Invoke(this, new ApplicationClosingEventArgs());

@@ -13,6 +13,8 @@ namespace Autodesk.Revit.UI.Events
     public class IdlingEventArgs : RevitAPISingleEventArgs
     {
         internal IdlingEventArgs() { }
-        public void SetRaiseWithoutDelay() { }
+        /// <summary>Set when a handler asks Revit to raise Idling again at once.</summary>
+        internal bool RaiseWithoutDelay;
+        public void SetRaiseWithoutDelay() => RaiseWithoutDelay = true;
     }
 }
