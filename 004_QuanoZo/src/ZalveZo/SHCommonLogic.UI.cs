@@ -102,7 +102,7 @@ namespace ZalveZo
             var fitting = family.SymbolDataList.Where(s => SymbolFits(s.Value, pipe)).ToList();
             if (fitting.Count == 0)
                 return false;
-            filtered = new SHFamily { FamilyData = family.FamilyData };
+            filtered = new SHFamily { FamilyData = family.FamilyData, InstanceDataList = family.InstanceDataList };
             foreach (var symbol in fitting)
                 filtered.SymbolDataList.Add(symbol.Key, symbol.Value);
             return true;

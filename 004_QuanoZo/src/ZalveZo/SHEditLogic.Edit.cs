@@ -33,8 +33,9 @@ namespace ZalveZo
 
         /// <summary>
         /// The support copied by the host to the point (moved by the difference from its own
-        /// place); the copy's id goes into copiedSHIds and pipeDir gets the direction of the first
-        /// service there. A support that cannot be copied is listed in failedIds.
+        /// place), turned to run along the first service there and related to it (its size follows
+        /// the service in updateSHFamilySymbol); the copy's id goes into copiedSHIds and pipeDir
+        /// gets the service's direction. A support that cannot be copied is listed in failedIds.
         /// </summary>
         public static bool copySHToPipeList(SHInstance sh, Point3D pickPt, List<ElementIdentify> mepIds, List<string> copiedSHIds, ref Vector3D pipeDir,
             bool bPicked, List<string> failedIds)
@@ -56,11 +57,37 @@ namespace ZalveZo
             {
                 Point3D at = pickPt;
                 MEPModelData mep = Host.getMEPModelData(mepIds[0], ref at);
+                SHInstance copy = null;
                 if (mep != null)
+                {
                     pipeDir = mep.GetMEPNormal();
+                    if (Host.getSHInstance(id, ref copy, true) && copy != null)
+                    {
+                        Placement plc = copy.InstancePlacement;
+                        Vector3D? x = Unit(pipeDir), y = x == null ? null : Unit(Cross(Cross(plc.AxisX, plc.AxisY), x.Value));
+                        if (y != null)
+                        {
+                            plc.AxisX = x.Value;
+                            plc.AxisY = y.Value;
+                            copy.InstancePlacement = plc;
+                            Host.transformInstanceLocation(id, copy, true);
+                        }
+                        Host.UpdateRelationSHAndMEP(copy, new MEPDataList { mep });
+                        Host.restoreInstanceSchemaData(id, copy);
+                    }
+                }
             }
             copiedSHIds.Add(id);
             return true;
+        }
+
+        static Vector3D Cross(Vector3D a, Vector3D b) => new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
+
+        /// <summary>The vector of length 1 along v; null for a zero one.</summary>
+        static Vector3D? Unit(Vector3D v)
+        {
+            double l = Math.Sqrt(v.X * v.X + v.Y * v.Y + v.Z * v.Z);
+            return l < 1e-9 ? (Vector3D?)null : new Vector3D(v.X / l, v.Y / l, v.Z / l);
         }
 
         /// <summary>Where the array of the support falls: the host counts places along its services.</summary>
@@ -133,10 +160,32 @@ namespace ZalveZo
             return Host.resetSHInTransaction(sh, null);
         }
 
-        /// <summary>The support's symbol changed in the host to the one its parameters now call for.</summary>
+        /// <summary>
+        /// The support's symbol changed in the host to the one its services now call for: its own
+        /// while its library's conditions (DN...) hold for them, else the first size of its family
+        /// that they meet; false when its library holds its family but no size for them.
+        /// </summary>
         public static bool updateSHFamilySymbol(SHInstance sh)
         {
             var meps = Host.getMepDatasBySH(sh) ?? new MEPDataList();
+            var families = new SHFamilyList();
+            SHFamily family = null;
+            if (getSHFamilyListByInstance(sh.FamilyData.ManufacturerCode, sh, null, ref families) && families.Any(f => f.FamilyData.ID == sh.FamilyData.ID))
+            {
+                if (!getSHFamilyValidSymbolByInstance(sh, meps, ref family))
+                    return false;
+                if (!family.SymbolDataList.ContainsKey(sh.SymbolData.ID ?? ""))
+                {
+                    var symbol = family.SymbolDataList.First();
+                    sh.SymbolData = new SHSymbolProperty(symbol.Value);
+                    SHInstanceProperty sized;
+                    if (family.InstanceDataList != null && family.InstanceDataList.TryGetValue(symbol.Key, out sized))
+                        sh.InstanceData.SubPartSpecList = new SHInstanceProperty(sized).SubPartSpecList;
+                    bool existed = false;
+                    if (!SHInstallLogic.ConvertFamily(sh, ref existed))
+                        return false;
+                }
+            }
             return Host.updateSHFamilySymbolInTransaction(sh, meps, sh.InstanceID, null, null);
         }
 

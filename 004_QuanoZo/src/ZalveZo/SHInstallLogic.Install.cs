@@ -41,6 +41,18 @@ namespace ZalveZo
                 return false;
             int count = meps == null ? 0 : meps.Count;
             families.RemoveAll(f => f.FamilyData.MEPCount > 0 && count > f.FamilyData.MEPCount);
+            // each family with only the sizes whose conditions (DN...) every service meets
+            for (int i = families.Count - 1; i >= 0 && count > 0; i--)
+            {
+                SHFamily fitting = families[i];
+                foreach (MEPModelData mep in meps)
+                    if (fitting != null && mep != null && !SHCommonLogic.filterPartSpecByMepPipe(fitting, mep, out fitting))
+                        fitting = null;
+                if (fitting == null)
+                    families.RemoveAt(i);
+                else
+                    families[i] = fitting;
+            }
             families.Sort();
             return families.Count > 0;
         }

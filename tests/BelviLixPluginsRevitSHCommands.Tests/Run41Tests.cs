@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using BrabeRex;
+using Xunit;
+
+namespace BelviLixPluginsRevitSHCommands.Tests
+{
+    /// <summary>
+    /// Issue 41: the support-hanger jobs on the model m41-pipes (a slab over DN50, DN80 and DN150
+    /// pipes), out of a library of manufacturer M1 whose hanger comes in the three sizes, each size
+    /// for the pipes of its DN.
+    /// </summary>
+    public class Run41Tests
+    {
+        private static readonly int[] Sizes = { 50, 80, 150 };
+
+        /// <summary>M1's rod hanger HG4 (its model a 1000 mm cross beam hung from two roots), its sizes DN50, DN80, DN150 with their DN conditions.</summary>
+        private static void Library()
+        {
+            string products = Revit.Root + "/Data/Products/", rfa = Revit.Root + "/Data/Rfa3d/";
+            Directory.CreateDirectory(products + "M1");
+            Directory.CreateDirectory(rfa);
+            byte[] model = System.Text.Encoding.ASCII.GetBytes("member -500 0 0 500 0 0 1\nroot -500 0 0 0 0 1\nroot 500 0 0 0 0 1\n");
+            var family = new SHFamilyProperty
+            {
+                ID = "HG4", Code = "hg4", ManufacturerCode = "M1", SourceType = SHSourceType.SH_MAGIC_FACTORY,
+                SystemType = BrabeRex.MEPSystem.Piping, SystemShapeType = MEPSystemShape.Round, SystemDirType = 0, InstallMode = SHInstallMode.TopMultiDirection,
+                RodNum = 1, MEPCount = 1, LayerNum = 1, UsageFlag = SHUsageFlag.NoUsed,
+                QmodelBufferfor3D = model.ToList(), QmodelBufferfor2D = model.ToList(),
+            };
+            var beam = new SHSubPartProperty(1, "Beam", null, "pcs", false, true, null, null, null, null, 0, false, new Dictionary<string, string>(), 0, null, 0, null);
+            beam.PartFamily = "H";
+            beam.PartManufacturerCode = "S1";
+            family.SubPartList[1] = beam;
+            using (var stream = File.Create(products + "M1.qsh"))
+                new DataContractSerializer(typeof(List<SHFamilyProperty>)).WriteObject(stream, new List<SHFamilyProperty> { family });
+            var sized = new SHFamily { FamilyData = new SHFamilyProperty { ID = "HG4" } };
+            foreach (int dn in Sizes)
+            {
+                var symbol = new SHSymbolProperty { ID = "DN" + dn, Name = "DN" + dn };
+                symbol.ConditionPropertyList.Add(new SHConditionProperty(SHConditionKey.DNKEY, null, null, dn - 1, Operator.GreaterEqual, dn + 1, Operator.LessEqual, true));
+                sized.SymbolDataList[symbol.ID] = symbol;
+                var instance = new SHInstanceProperty();
+                instance.SubPartSpecList[1] = new SubPartSpecProperty { ID = 1, Specification = "H100x50x5x7", Count = 1, UnitWeight = 9.3 };
+                sized.InstanceDataList[symbol.ID] = instance;
+            }
+            using (var stream = File.Create(products + "M1.qpd"))
+                new DataContractSerializer(typeof(List<SHFamily>)).WriteObject(stream, new List<SHFamily> { sized });
+            File.WriteAllBytes(products + "M1/HG4.png", new byte[] { 0x89, 0x50, 0x4E, 0x47 });
+            File.WriteAllText(rfa + "HG4.rfa", "category=OST_MechanicalEquipment\n");
+            SHCommonSettings.ManuCodeToManufacturerData = null;
+        }
+
+        private static void RemoveLibrary()
+        {
+            foreach (string file in new[] { "Products/M1.qsh", "Products/M1.qpd", "Rfa3d/HG4.rfa" })
+                File.Delete(Revit.Root + "/Data/" + file);
+            SHCommonSettings.ManuCodeToManufacturerData = null;
+        }
+
+        /// <summary>The model m41-pipes opened as a saved project, known to the add-in's support database.</summary>
+        private static Document Open()
+        {
+            var application = (Autodesk.Revit.ApplicationServices.Application)Activator.CreateInstance(typeof(Autodesk.Revit.ApplicationServices.Application), true);
+            Directory.CreateDirectory(Revit.Root);
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Run41Tests).Assembly.Location), "Models", "m41-pipes.txt"), Revit.Root + "/m41.rvt", true);
+            var doc = RevitHost.ModelFile.Load(application, Revit.Root + "/m41.rvt");
+            new DrareRex.RevitSHInteration(null, doc).SyncSHInstanceDB();
+            return doc;
+        }
+
+        private static string Run(Func<Result> run)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try { Assert.Equal(Result.Succeeded, run()); }
+            finally { Console.SetOut(console); }
+            return output.ToString();
+        }
+
+        private static List<FamilyInstance> Supports(Document doc) => new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToList();
+
+        /// <summary>The hanger installed from the dialog (OK on what it offers first) on a pipe; the new support.</summary>
+        private static FamilyInstance Install(Revit revit, Document doc, int pipe)
+        {
+            var before = Supports(doc).Select(s => s.Id).ToList();
+            string output = Run(() => revit.Execute("InstallSingleRodHanger", doc, pipe.ToString(), "ok"));
+            var added = Supports(doc).Where(s => !before.Contains(s.Id)).ToList();
+            Assert.True(added.Count == 1, output);
+            return added[0];
+        }
+
+        [Fact]
+        public void TheSizeOfferedForAPipeIsTheOneOfItsDN()
+        {
+            using (var revit = new Revit(33))
+            try
+            {
+                Library();
+                var doc = Open();
+                Assert.Equal("DN80", Install(revit, doc, 11).Symbol.Name);
+                Assert.Equal("DN150", Install(revit, doc, 12).Symbol.Name);
+            }
+            finally { RemoveLibrary(); }
+        }
+
+        [Fact]
+        public void ACopyTakesItsNewPipesDirectionAndSizeAndIsRelatedToIt()
+        {
+            using (var revit = new Revit(33))
+            try
+            {
+                Library();
+                var doc = Open();
+                FamilyInstance original = Install(revit, doc, 10);
+                Assert.Equal(1, original.GetTransform().BasisX.X, 6);
+                // the copy command on the DN50 pipe's support, then the DN150 pipe (along Y) for its copy
+                string output = Run(() => revit.Execute("CopySH", doc, original.Id.Value + ",12"));
+                FamilyInstance copy = Assert.Single(Supports(doc), s => s.Id != original.Id);
+                Assert.True(copy.Symbol.Name == "DN150", copy.Symbol.Name + output);
+                Assert.Equal(1, Math.Abs(copy.GetTransform().BasisX.Y), 6);
+                XYZ at = ((LocationPoint)copy.Location).Point;
+                Assert.Equal(25, at.X, 6);
+                Assert.Equal(9, at.Z, 6);
+                SHInstance sh = DrareRex.ConvertUtility.convertElementToSHInstance(copy);
+                Assert.Equal(new[] { doc.GetElement(new ElementId(12)).UniqueId }, sh.InstanceData.getRelationshipWithMep().Select(r => r.MEPModelId));
+                Assert.Equal("DN50", original.Symbol.Name);
+            }
+            finally { RemoveLibrary(); }
+        }
+    }
+}
