@@ -79,8 +79,10 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             var output = new StringWriter();
             var console = Console.Out;
             Console.SetOut(output);
-            try { Assert.Equal(Result.Succeeded, run()); }
+            Result result;
+            try { result = run(); }
             finally { Console.SetOut(console); }
+            Assert.True(result == Result.Succeeded, output.ToString());
             return output.ToString();
         }
 
@@ -131,6 +133,39 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 SHInstance sh = DrareRex.ConvertUtility.convertElementToSHInstance(copy);
                 Assert.Equal(new[] { doc.GetElement(new ElementId(12)).UniqueId }, sh.InstanceData.getRelationshipWithMep().Select(r => r.MEPModelId));
                 Assert.Equal("DN50", original.Symbol.Name);
+            }
+            finally { RemoveLibrary(); }
+        }
+
+        [Fact]
+        public void TheDxfExportMakesOneDetailDrawingASupport()
+        {
+            using (var revit = new Revit(33))
+            try
+            {
+                Library();
+                var doc = Open();
+                FamilyInstance first = Install(revit, doc, 10), second = Install(revit, doc, 11);
+                var template = new SytaRa.XMLTemplate { Name = "Detail", ReportType = SytaRa.XMLTemplate.DetailedType, ManufacturerCode = "M1" };
+                template.Headers.Add(new SytaRa.XMLHeader { Name = "Spec", Value = "[PartSpec]", Description = "Spec" });
+                Directory.CreateDirectory(Revit.Root + "/Data/Configurations");
+                Assert.True(SytaRa.SHBOMConfig.SaveBomTemplates(new List<SytaRa.XMLTemplate> { template }, Revit.Root + "/Data/Configurations/SH.plistcfg"));
+                string dir = Path.Combine(Revit.Root, "drawings41");
+                Directory.CreateDirectory(dir);
+                typeof(BelviLix.Plugins.SH.UI.ExportDXFDirector).GetField("defaultFolder", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, dir);
+                // the desktop's file browser that the export opens on its folder
+                string bin = Path.Combine(Revit.Root, "bin41"), path = Environment.GetEnvironmentVariable("PATH");
+                Directory.CreateDirectory(bin);
+                File.WriteAllText(Path.Combine(bin, "explorer.exe"), "#!/bin/sh\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "explorer.exe")).WaitForExit();
+                Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+                string output;
+                try { output = Run(() => revit.Execute("ExportDxf", doc, first.Id.Value + "," + second.Id.Value, "ok")); }
+                finally { Environment.SetEnvironmentVariable("PATH", path); }
+                Assert.Contains("3 " + SHCommonSettings.SHResourceManager.GetString("ExportDXF_ExportSucc").Split(' ')[0], output);
+                string drawings = Directory.GetDirectories(dir).Single();
+                Assert.Equal(new[] { "Summary.dxf", "hg4_1.dxf", "hg4_2.dxf" }, Directory.GetFiles(drawings).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
+                Assert.Contains("H100x50x5x7", File.ReadAllText(Path.Combine(drawings, "hg4_2.dxf")));
             }
             finally { RemoveLibrary(); }
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace SytaRa
 {
@@ -38,24 +39,35 @@ namespace SytaRa
     public partial class SHGenBOMLogic
     {
         /// <summary>
-        /// The BOM of groups of supports, each put under its manufacturer (the first support's) as
-        /// the manufacturer form does; false when no manufacturer has a config.
+        /// The BOM of groups of supports (a support, or an assembly's supports), one drawing's rows
+        /// each, by its manufacturer's (the first support's) config, under its first support's id:
+        /// the first row names the group's supports, the rows numbered on from the group before;
+        /// the columns by manufacturer. False when no group has rows.
         /// </summary>
         public static bool GetOutBOMData(List<List<BrabeRex.SHInstance>> groups, Dictionary<string, SHBOMConfig> bomConfig,
             ref Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData>> allBomData,
             ref Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.ColumnHeaderDef>> allColumnHeaders, ref bool hasGLic)
         {
-            var factoryToSHs = new Dictionary<string, List<List<BrabeRex.SHInstance>>>();
+            allBomData = new Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData>>();
+            allColumnHeaders = new Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.ColumnHeaderDef>>();
+            int rowNum = 0;
             foreach (var group in groups)
             {
-                if (group.Count == 0)
+                if (group.Count == 0 || allBomData.ContainsKey(group[0].InstanceID))
                     continue;
                 string code = group[0].FamilyData.ManufacturerCode ?? "";
-                if (!factoryToSHs.ContainsKey(code))
-                    factoryToSHs[code] = new List<List<BrabeRex.SHInstance>>();
-                factoryToSHs[code].Add(group);
+                Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData>> rows = null;
+                Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.ColumnHeaderDef>> headers = null;
+                GetOutBOMData(new Dictionary<string, List<List<BrabeRex.SHInstance>>> { [code] = new List<List<BrabeRex.SHInstance>> { group } }, bomConfig, ref rows, ref headers, ref hasGLic);
+                System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData> support;
+                if (!rows.TryGetValue(code, out support) || support.Count == 0)
+                    continue;
+                foreach (var row in support)
+                    row.RowNum = (++rowNum).ToString();
+                support[0].groupSHIDList = new List<List<string>> { group.Select(sh => sh.InstanceID).ToList() };
+                allBomData[group[0].InstanceID] = support;
+                allColumnHeaders[code] = headers[code];
             }
-            GetOutBOMData(factoryToSHs, bomConfig, ref allBomData, ref allColumnHeaders, ref hasGLic);
             return allBomData.Count > 0;
         }
 
