@@ -169,5 +169,55 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             }
             finally { RemoveLibrary(); }
         }
+
+        /// <summary>
+        /// The stress check of the hanger on the DN80 pipe from the calculate command, at a pipe
+        /// load the user keeps of 20, 40 and 80 kg/m: its beam H100x50x5x7 of Q235 in steel S1's
+        /// catalogue, the GB50017 check; the utilisation the dialog shows each time.
+        /// </summary>
+        [Fact]
+        public void TheCalculatedUtilisationGrowsWithThePipesLoad()
+        {
+            using (var revit = new Revit(33))
+            try
+            {
+                Library();
+                var doc = Open();
+                FamilyInstance hanger = Install(revit, doc, 11);
+                var q235 = new MechanicalProperty(235, 370, 125, 206000, 79000, 140, 140, 85, true);
+                var beam = new SHSteelFamily { FamilyData = new SHSteelFamilyProperty { Code = "H", ManufacturerCode = "S1" } };
+                beam.SymbolDataList["H100x50x5x7"] = new SHSteelSymbolProperty { Specification = "H100x50x5x7", MechanicalData = q235,
+                    SectionData = new SectionProperty("H100", 1160, 1.87e6, 1.48e5, 1.87e6, 1.48e5, 50, 100, 25, 50, 2.1e4, 3.0e3, 5, 7) };
+                SHCommonSettings.SteelManuCodeToQSTLName = new Dictionary<string, string> { ["S1"] = "steel" };
+                using (var stream = File.Create(SHCommonSettings.SHQSTLFullName("steel")))
+                    new DataContractSerializer(typeof(List<SHSteelFamily>)).WriteObject(stream, new List<SHSteelFamily> { beam });
+                // the code and material chosen in the settings dialog
+                Assert.True(ZalveZo.SHSettingsLogic.SaveSettings(new ZalveZo.SHSettingsConfig { CurrentCheckCode = (int)QuanoZo.SHCheckStandard.GB50017_S, CurrentCheckMaterial = "Q235" }, false, true, SHCommonSettings.SHConfigFileName()));
+                QuanoZo.XMLCheckMaterialConfig.Serialize(new QuanoZo.XMLCheckMaterialConfig { CheckConfigs = { new QuanoZo.XMLCheckMaterial { MaterialName = "Q235", YieldStrength = 235, BendingStrength = 215, ShearingStrength = 125, ElasticModulus = 206000, ShearModulus = 79000 } } });
+                // the code's check configuration, as its settings dialog saves it
+                typeof(BelviLix.Plugins.SH.UI.ExportDXFDirector).Assembly.GetType("BelviLix.Plugins.SH.UI.ViewModels.CodeSettingVM").GetMethod("SaveCheckConfigToXML").Invoke(null, new object[] { QuanoZo.SHCheckStandard.Standard_GB50017, new List<QuanoZo.XMLCheckConfig> { new QuanoZo.XMLCheckConfig_GB50017 {
+                    ManufacturerCode = QuanoZo.XMLCheckCommon.CommonManufacturerCode, SlenderValuePull = 300, SlenderValuePush = 150, DeflectionValue = 250,
+                    StrengthValueCoeff = 1, StrengthLimitCoeff = 1, NetSectCoeff = 1, WorkingConditions = new List<QuanoZo.XMLWorkingCondition> { new QuanoZo.XMLWorkingCondition { SHloadFactor = 1.35 } } } }, null });
+                var utilisation = new List<double>();
+                foreach (double load in new[] { 20.0, 40.0, 80.0 })
+                {
+                    QuanoZo.SHMepLoadComfig.SaveAllMepLoadTemplates(new List<QuanoZo.XMLMepLoadTem> { new QuanoZo.XMLMepLoadTem { MepElementId = doc.GetElement(new ElementId(11)).UniqueId, UserDefineValue = load } }, ZalveZo.StressCalLogic.SHHistoryLoadConfigFileName());
+                    ((Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null)).Enqueue(w =>
+                    {
+                        object calculation = w.DataContext.GetType().GetProperty("SelectedSHCalculateInfo").GetValue(w.DataContext);
+                        object vm = calculation.GetType().GetProperty("SHCalculateVM").GetValue(calculation);
+                        utilisation.Add((double)vm.GetType().GetProperty("CheckResultPercent").GetValue(vm));
+                        w.Close();
+                    });
+                    string output = Run(() => revit.Execute("CalculateSH", doc, hanger.Id.Value.ToString()));
+                    Assert.True(utilisation.Count == (int)(Math.Log(load / 20, 2) + 1.5), output);
+                    Assert.True(utilisation.Last() > 0, output);
+                }
+                Assert.True(utilisation[0] > 0, string.Join(" ", utilisation));
+                Assert.Equal(2 * utilisation[0], utilisation[1], 1);
+                Assert.Equal(2 * utilisation[1], utilisation[2], 1);
+            }
+            finally { RemoveLibrary(); }
+        }
     }
 }

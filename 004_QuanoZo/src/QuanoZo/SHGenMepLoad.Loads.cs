@@ -48,7 +48,8 @@ namespace QuanoZo
         }
 
         /// <summary>
-        /// One load per service of each support: the dead load (the service's mass over its span,
+        /// One load per service of each support (read from the host when the support has none):
+        /// the dead load (the service's mass over its span,
         /// the history of lengths kept for the support, else the service's own length) and, where
         /// a user value is kept for the service, that mass per metre instead of the computed one.
         /// </summary>
@@ -62,6 +63,13 @@ namespace QuanoZo
             List<XMLMepLoadTem> userLoads = SHMepLoadComfig.GetAllMepLoadTemplates(ZalveZo.StressCalLogic.SHHistoryLoadConfigFileName()) ?? new List<XMLMepLoadTem>();
             foreach (SHInstance sh in m_shList ?? new List<SHInstance>())
             {
+                // a support read from the model: its services by layer, from its relations in the host
+                if (sh.MEPPipeNoList.Count == 0 && host != null)
+                {
+                    var meps = new MEPDataList();
+                    meps.AddRange((host.getMepDatasBySH(sh) ?? new MEPDataList()).Where(m => m != null));
+                    sh.MEPPipeNoList = ZalveZo.SHInstallLogic.GetExistingMEPPipeLayers(sh, meps, null, null, false);
+                }
                 foreach (MEPModelData mep in sh.MEPPipeNoList.Values)
                 {
                     if (mep == null)
