@@ -42,43 +42,46 @@ namespace ZalveZo
         {
             Point3D from = sh.InstancePlacement.Location;
             var move = new Vector3D(pickPt.X - from.X, pickPt.Y - from.Y, pickPt.Z - from.Z);
+            MEPModelData mep = null;
+            if (mepIds != null && mepIds.Count > 0)
+            {
+                Point3D at = pickPt;
+                mep = Host.getMEPModelData(mepIds[0], ref at);
+                if (mep != null)
+                    pipeDir = mep.GetMEPNormal();
+            }
             // a picked copy runs in the copy command's open transaction; an arrayed one in its own (the array's)
             string id = null;
             if (bPicked)
-                id = Host.copySHInstance(sh.InstanceID, move);
+                TurnToService(id = Host.copySHInstance(sh.InstanceID, move), mep);
             else
-                Host.copySHInstanceInTransaction(sh.InstanceID, move, copied => { id = copied; return true; });
+                Host.copySHInstanceInTransaction(sh.InstanceID, move, copied => { TurnToService(id = copied, mep); return true; });
             if (string.IsNullOrEmpty(id))
             {
                 failedIds?.Add(sh.InstanceID);
                 return false;
             }
-            if (mepIds != null && mepIds.Count > 0)
-            {
-                Point3D at = pickPt;
-                MEPModelData mep = Host.getMEPModelData(mepIds[0], ref at);
-                SHInstance copy = null;
-                if (mep != null)
-                {
-                    pipeDir = mep.GetMEPNormal();
-                    if (Host.getSHInstance(id, ref copy, true) && copy != null)
-                    {
-                        Placement plc = copy.InstancePlacement;
-                        Vector3D? x = Unit(pipeDir), y = x == null ? null : Unit(Cross(Cross(plc.AxisX, plc.AxisY), x.Value));
-                        if (y != null)
-                        {
-                            plc.AxisX = x.Value;
-                            plc.AxisY = y.Value;
-                            copy.InstancePlacement = plc;
-                            Host.transformInstanceLocation(id, copy, true);
-                        }
-                        Host.UpdateRelationSHAndMEP(copy, new MEPDataList { mep });
-                        Host.restoreInstanceSchemaData(id, copy);
-                    }
-                }
-            }
             copiedSHIds.Add(id);
             return true;
+        }
+
+        /// <summary>The copy turned about its own Z to run along the service, and related to it alone.</summary>
+        static void TurnToService(string id, MEPModelData mep)
+        {
+            SHInstance copy = null;
+            if (string.IsNullOrEmpty(id) || mep == null || !Host.getSHInstance(id, ref copy, true) || copy == null)
+                return;
+            Placement plc = copy.InstancePlacement;
+            Vector3D? x = Unit(mep.GetMEPNormal()), y = x == null ? null : Unit(Cross(Cross(plc.AxisX, plc.AxisY), x.Value));
+            if (y != null)
+            {
+                plc.AxisX = x.Value;
+                plc.AxisY = y.Value;
+                copy.InstancePlacement = plc;
+                Host.transformInstanceLocation(id, copy, true);
+            }
+            Host.UpdateRelationSHAndMEP(copy, new MEPDataList { mep });
+            Host.restoreInstanceSchemaData(id, copy);
         }
 
         static Vector3D Cross(Vector3D a, Vector3D b) => new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
