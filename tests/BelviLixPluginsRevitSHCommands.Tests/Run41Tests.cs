@@ -214,8 +214,9 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                     Assert.True(utilisation.Last() > 0, output);
                 }
                 Assert.True(utilisation[0] > 0, string.Join(" ", utilisation));
-                Assert.Equal(2 * utilisation[0], utilisation[1], 1);
-                Assert.Equal(2 * utilisation[1], utilisation[2], 1);
+                // twice the load, twice the utilisation (the dialog shows it to 0.1 %)
+                Assert.InRange(utilisation[1], 2 * utilisation[0] - 0.1, 2 * utilisation[0] + 0.1);
+                Assert.InRange(utilisation[2], 2 * utilisation[1] - 0.1, 2 * utilisation[1] + 0.1);
             }
             finally { RemoveLibrary(); }
         }
