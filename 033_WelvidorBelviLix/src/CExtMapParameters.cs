@@ -15,6 +15,8 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Electrical;
 using Welvidor.RevitAPI;
 using Welvidor.RevitAPI.Element;
+using Welvidor.RevitAPI.Parameter;
+using System.Linq;
 using Autodesk.Revit.DB.ExtensibleStorage;
 
 
@@ -39,6 +41,19 @@ namespace Welvidor.BelviLix
     /// Instance of the schematic parameter mapper class
     /// </summary>
     SchematicParameterMapper<Parameter> m_mapper;
+
+    /// <summary>
+    /// Maps the project information parameters of the model to those of the schematic document chosen in the dialog.
+    /// </summary>
+    private protected override bool performCommandTasks()
+    {
+      m_pdp = new CRevParameterDataProvider(m_rdocument);
+      m_pdp.fetchParameters(BuiltInCategory.OST_ProjectInformation);
+      var defs = m_pdp.ParametersByCategory(BuiltInCategory.OST_ProjectInformation).ToDictionary(p => p.Identifier().IdentifierString);
+      m_mapper = SchematicParameterMapper<Parameter>.RevitSchematicMapper(m_uiApplication, defs, m_pdp);
+      m_mapper.SchemaSourceChanged += OnSchemaSourceChanged;
+      return m_mapper.Do();
+    }
 
     /// <summary>
     /// Called when the schema source is changed

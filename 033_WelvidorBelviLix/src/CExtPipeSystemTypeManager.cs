@@ -14,5 +14,8 @@ namespace Welvidor.BelviLix
     [CommandId(0x4ef), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevIgnoreViewChecking(true), ARevDatasetDemand(true)]
     public class CExtPipeSystemTypeManager : CExtBaseCommand
     {
+        /// <summary>The dispatcher's system type manager by this id is the ventilation one; this command opens the piping one.</summary>
+        private protected override bool performCommandTasks()
+            => new Features.Common.SystemTypeManager(m_uiApplication, Autodesk.Revit.DB.Domain.DomainPiping).Do();
     }
 }
