@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.ViewModels;
+using Xunit;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>The commands whose features nothing created (issue 36), run as commands.</summary>
+    public class Run36Tests
+    {
+        public Run36Tests() { RunBHost.Start(); }
+
+        private static void Save<T>(T configs, string dir, string file)
+        {
+            using (var stream = File.Create(Path.Combine(dir, "BelviLix", file)))
+                new XmlSerializer(typeof(T)).Serialize(stream, configs);
+        }
+
+        /// <summary>The interactive bill of materials runs the batch's export: the active configuration's rows are written.</summary>
+        [Fact]
+        public void BillOfMaterialWritesTheActiveConfiguration()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("b-bom.txt");
+            string bom = Path.Combine(dir, "terminals.csv");
+            var configs = new CRevBillOfMaterialsExportConfigurations();
+            configs.items.Add(new CRevBillOfMaterialsExportConfiguration { name = "Terminals", path = bom, categories = { (int)BuiltInCategory.OST_DuctTerminal }, parameters = { "Size" } });
+            Save(configs, dir, CRevBillOfMaterialsBatchExport.ConfigFileName);
+
+            var (result, message) = AddIn.Run(new CExtBillOfMaterial(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            Assert.Equal(new[] { "Size;Count", "125;2", "160;1" }, File.ReadAllLines(bom));
+        }
+
+        /// <summary>The IFC batch export writes each active configuration's file, and logs it beside the file.</summary>
+        [Fact]
+        public void IfcBatchExportWritesEachActiveConfiguration()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("b-bom.txt");
+            string folder = Path.Combine(dir, "ifc");
+            var configs = new CRevIFCExportConfigurations();
+            configs.items.Add(new CRevIFCExportConfiguration { name = "Terminals", path = folder, fileName = "terminals" });
+            configs.items.Add(new CRevIFCExportConfiguration { name = "Off", path = folder, fileName = "off", isActive = false });
+            Save(configs, dir, CRevIfcBatchExport.ConfigFileName);
+
+            var (result, message) = AddIn.Run(new CExtIfcBatchExport(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            Assert.Equal(3, File.ReadAllLines(Path.Combine(folder, "terminals.ifc")).Count(l => l.Contains("'Duct Terminal'")));
+            Assert.Contains("Terminals: exported", File.ReadAllText(Path.Combine(folder, "terminals.log")));
+            Assert.False(File.Exists(Path.Combine(folder, "off.ifc")));
+        }
+
+        /// <summary>A panel border arrow is placed at the picked point and keeps the panel chosen in its dialog.</summary>
+        [Fact]
+        public void PanelBorderArrowIsPlacedWithTheChosenPanel()
+        {
+            var document = AddIn.Load("m36-arrows.txt");
+            RunAModel.Picks(30);
+            RunAModel.Answer(w =>
+            {
+                var vm = (PanelBorderArrowVM)w.DataContext;
+                vm.SelectedPrimaryPanel = vm.Panels.Single(p => p.Text1 == "PK2");
+                w.DialogResult = true;
+            });
+
+            var (result, message) = AddIn.Run(new CExtPanelBorderArrows(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            var arrow = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(f => f.Symbol?.Id.Value == 6);
+            Assert.True(((LocationPoint)arrow.Location).Point.IsAlmostEqualTo(new XYZ(10, 0, 0)));
+            Assert.Equal(document.GetElement(new ElementId(21L)).UniqueId, new Welvidor.BelviLix.Common.Data.PanelBorderArrowSettings(arrow).PrimaryPanelElementId);
+        }
+
+        private static double X(Document document, long id) => ((LocationPoint)document.GetElement(new ElementId(id)).Location).Point.X;
+
+        /// <summary>
+        /// Moving the first two rows of the switchboard schematic to the last one's place shifts that row to the front; the
+        /// command repeats until a pick is cancelled.
+        /// </summary>
+        [Fact]
+        public void MoveMultipleCircuitsMovesThePickedRowsToTheTarget()
+        {
+            var document = AddIn.Load("m36-rows.txt");
+            RunAModel.Picks(30, 31, 32);
+
+            var ended = Record.Exception(() => AddIn.Run(new CExtMoveMultipleCircuits(), document));
+
+            Assert.True(ended == null || ended is Autodesk.Revit.Exceptions.OperationCanceledException, ended?.ToString());
+            Assert.Equal(new[] { 1.0, 2.0, 0.0 }, new[] { X(document, 30), X(document, 31), X(document, 32) });
+        }
+    }
+}
