@@ -4,10 +4,12 @@ namespace Welvidor.BelviLix
     using Welvidor.BelviLix.Command;
 
     /// <summary>
-    /// Reuses the diversity factors command under its own command id.
+    /// The diversity factors command for gas pipes, under its own command id.
     /// </summary>
     [CommandId(0xbd3), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
     public class CExtGasDiversity : CExtDiversityFactors
     {
+        /// <summary>The diversity of its own pipes: gas pipes picked, the gas diversity written.</summary>
+        private protected override bool performCommandTasks() => new Features.Ventilation.GasDiversityFactor(m_uiApplication).Do();
     }
 }

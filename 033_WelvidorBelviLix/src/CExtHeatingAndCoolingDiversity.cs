@@ -5,10 +5,12 @@ namespace Welvidor.BelviLix
     using Welvidor.BelviLix.Command;
 
     /// <summary>
-    /// Same diversity factors behavior, reached through a separate command id.
+    /// The diversity factors command for heating and cooling pipes, under its own command id.
     /// </summary>
     [CommandId(0xbd4), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
     public class CExtHeatingAndCoolingDiversity : CExtDiversityFactors
     {
+        /// <summary>The diversity of its own pipes: heating and cooling pipes picked in supply and return pairs, their diversity written.</summary>
+        private protected override bool performCommandTasks() => new Features.Piping.HeatingAndCoolingDiversityFactor(m_uiApplication).Do();
     }
 }

@@ -94,5 +94,24 @@ namespace WelvidorBelviLix.Tests
             Assert.True(ended == null || ended is Autodesk.Revit.Exceptions.OperationCanceledException, ended?.ToString());
             Assert.Equal(new[] { 1.0, 2.0, 0.0 }, new[] { X(document, 30), X(document, 31), X(document, 32) });
         }
+
+        /// <summary>The gas diversity takes gas pipes only: a picked supply duct keeps its factor, which the ducts' diversity would write.</summary>
+        [Fact]
+        public void GasDiversityTakesNoDucts()
+        {
+            var document = AddIn.Load("a-diversity.txt");
+            RunAModel.Answer(window =>
+            {
+                var vm = (DiversityFactorVM)window.DataContext;
+                vm.DiversityFactor.Value = 0.8;
+                vm.OKCloseCommand.Execute(null);
+            });
+            RunAModel.Picks(10);
+
+            var (result, _) = AddIn.Run(new CExtGasDiversity(), document);
+
+            Assert.NotEqual(Result.Succeeded, result);
+            Assert.Equal(1, document.GetElement(new ElementId(10L)).LookupParameter("DiversityFactor").AsDouble());
+        }
     }
 }

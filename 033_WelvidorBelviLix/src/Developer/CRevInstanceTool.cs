@@ -629,6 +629,8 @@ namespace Welvidor.BelviLix
   CommandId(CommandId.CableLayoutRouteShow)]
   public class CExtUnhideConduit : CExtBaseCommand
   {
+    /// <summary>Shows again the conduits that the hide command hid.</summary>
+    private protected override bool performCommandTasks() => new Features.Electrical.HideConduit(m_uiApplication).UnHideConduit();
   }
   //====================================================
 
@@ -658,6 +660,13 @@ namespace Welvidor.BelviLix
   ]
   public class CExtEditCableTrayFilling : CExtBaseCommand
   {
+    /// <summary>Edits the cable layout element the user picks.</summary>
+    private protected override bool performCommandTasks()
+    {
+      Element element= selectElement();
+      return element != null && new Features.Electrical.CableTrayFilling(m_uiApplication).EditLayoutObject(element);
+    }
+
     private Element selectElement()
     {
       CRevSelection selection= null;
@@ -717,6 +726,19 @@ namespace Welvidor.BelviLix
     private const int SelectionModeAll= 3;
 
     private ToolWindow m_toolWnd;
+
+    /// <summary>Updates the cable layout elements chosen in the selection mode, and reports what was done.</summary>
+    private protected override bool performCommandTasks()
+    {
+      List<Element> elements= null;
+      if (!selectElements(ref elements))
+        return false;
+      var result= new CRevOperationResult();
+      bool updated= new Features.Electrical.CableTrayFilling(m_uiApplication).UpdateLayoutObjects(elements, result);
+      if (result.Count > 0)
+        CRevResultReportView.show(m_uiApplication, result);
+      return updated;
+    }
 
     private void onUserClose(object param)
     {
