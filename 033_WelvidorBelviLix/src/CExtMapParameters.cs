@@ -43,13 +43,14 @@ namespace Welvidor.BelviLix
     SchematicParameterMapper<Parameter> m_mapper;
 
     /// <summary>
-    /// Maps the project information parameters of the model to those of the schematic document chosen in the dialog.
+    /// Maps the parameters of the model's elements that schematics link to those of the schematic document chosen in the dialog.
     /// </summary>
     private protected override bool performCommandTasks()
     {
       m_pdp = new CRevParameterDataProvider(m_rdocument);
       m_pdp.fetchParameters(BuiltInCategory.OST_ProjectInformation);
-      var defs = m_pdp.ParametersByCategory(BuiltInCategory.OST_ProjectInformation).ToDictionary(p => p.Identifier().IdentifierString);
+      var defs = CRevSchematicUtils.modelCategories.SelectMany(m_pdp.ParametersByCategory)
+        .GroupBy(p => p.Identifier().IdentifierString).ToDictionary(g => g.Key, g => g.First());
       m_mapper = SchematicParameterMapper<Parameter>.RevitSchematicMapper(m_uiApplication, defs, m_pdp);
       m_mapper.SchemaSourceChanged += OnSchemaSourceChanged;
       return m_mapper.Do();

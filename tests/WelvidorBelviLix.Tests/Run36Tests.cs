@@ -6,6 +6,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.ViewModels;
+using Welvidor.WPFAPI.ViewModels;
 using Xunit;
 
 namespace WelvidorBelviLix.Tests
@@ -112,6 +113,33 @@ namespace WelvidorBelviLix.Tests
 
             Assert.NotEqual(Result.Succeeded, result);
             Assert.Equal(1, document.GetElement(new ElementId(10L)).LookupParameter("DiversityFactor").AsDouble());
+        }
+
+        /// <summary>
+        /// A mapping made in the parameter map dialog (its editor opens on a new one while the map is empty), from a model parameter to a schematic symbol's parameter of the
+        /// chosen document, is saved to the project's parameter map file.
+        /// </summary>
+        [Fact]
+        public void MapParametersSavesTheAddedMapping()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("m36-mapping.txt");
+            RunAModel.Answer(w =>
+            {
+                var vm = (ParameterMapConfigVM)w.DataContext;
+                var edit = vm.EditVm;
+                edit.CategoryList.SetSelectedItems(new[] { edit.CategoryList.Cast<SimpleItemVM>().First() }, false);
+                edit.LocalSelection.SelectedParameter = edit.LocalSelection.ParameterList.Single(p => p.IdentifierString.Contains("Flow"));
+                edit.RemoteSelection.SelectedParameter = edit.RemoteSelection.ParameterList.Single(p => p.IdentifierString.Contains("FlowText"));
+                edit.OkCommand.Execute(null);
+                vm.SaveMapping.Execute(null);
+                w.DialogResult = true;
+            });
+
+            var (result, message) = AddIn.Run(new CExtMapParameters(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            string saved = File.ReadAllText(Path.Combine(dir, "BelviLix", "ParMaps.xml"));
+            Assert.Contains("FlowText", saved);
         }
     }
 }
