@@ -129,6 +129,7 @@ namespace WelvidorBelviLix.Tests
                 var edit = vm.EditVm;
                 edit.CategoryList.SetSelectedItems(new[] { edit.CategoryList.Cast<SimpleItemVM>().First() }, false);
                 edit.LocalSelection.SelectedParameter = edit.LocalSelection.ParameterList.Single(p => p.IdentifierString.Contains("Flow"));
+                edit.RemoteSelection.SelectedSource = edit.RemoteSelection.Sources.Single(d => d.IsSelected);
                 edit.RemoteSelection.SelectedParameter = edit.RemoteSelection.ParameterList.Single(p => p.IdentifierString.Contains("FlowText"));
                 edit.OkCommand.Execute(null);
                 vm.SaveMapping.Execute(null);
