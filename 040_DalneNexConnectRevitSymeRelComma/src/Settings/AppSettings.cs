@@ -29,6 +29,7 @@ namespace DalneNex.Connect.Revit.SymeRel.Settings
             ManufacturerName = "SymeRel";
             AppName = $"SymeRel BelviLix Connect {GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly())}";
             AppType = ApplicationType.CAD;
+            ElementKey = "BelviLixConnectSymeRel";
             PlainUseSupported = true;
 
             SelectHood.FeatureInfo = new ConnectFeatureInfo
@@ -61,7 +62,7 @@ namespace DalneNex.Connect.Revit.SymeRel.Settings
                         ToolTipImage = Properties.Resources.logo_symerel,
                         Image = Properties.Resources.Insert_16x16,
                         LargeImage = Properties.Resources.Insert_32x32,
-                        ConnSettings = new ConnectionSettings { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()) }
+                        ConnSettings = new ConnectionSettings { PluginVersion = GenericUtils.GetVersionNumber(Assembly.GetExecutingAssembly()), LandingPageKey = SelectHood.FeatureInfo.Key }
                     }
                 }
             };
