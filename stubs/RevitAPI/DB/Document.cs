@@ -164,12 +164,33 @@ namespace Autodesk.Revit.DB
             family = elements.Values.OfType<Family>().FirstOrDefault(f => f.Name == System.IO.Path.GetFileNameWithoutExtension(filename));
             if (family != null) return false;
             if (!System.IO.File.Exists(filename)) return false;
-            // a family file may name the family's category (a line "category=OST_..."), as a family document holds it
-            var named = System.Text.RegularExpressions.Regex.Match(System.IO.File.ReadAllText(filename), @"category=(OST_\w+)");
-            var category = named.Success ? Settings.Categories.get_Item((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), named.Groups[1].Value)) : null;
+            // a family file may name the family's category (a line "category=OST_..."), as a family document holds it,
+            // its types (lines "type=<name>"; else one named after the family), their parameters ("p:<name>=<value>", a
+            // value as the model file gives it) and the instance parameters that new instances take ("instance:<name>=<value>")
+            var lines = System.IO.File.ReadAllLines(filename).Select(l => l.Trim()).Where(l => !l.StartsWith("#")).ToList();
+            var named = lines.Select(l => System.Text.RegularExpressions.Regex.Match(l, @"^category=(OST_\w+)")).FirstOrDefault(m => m.Success);
+            var category = named != null ? Settings.Categories.get_Item((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), named.Groups[1].Value)) : null;
             family = AddElement(new Family { name = System.IO.Path.GetFileNameWithoutExtension(filename), category = category });
-            AddElement(new FamilySymbol { name = family.name, familyId = family.Id, FamilyName = family.name, category = category });
+            var types = lines.Where(l => l.StartsWith("type=")).Select(l => l.Substring(5)).DefaultIfEmpty(family.name);
+            foreach (var type in types)
+            {
+                var symbol = AddElement(new FamilySymbol { name = type, familyId = family.Id, FamilyName = family.name, category = category });
+                foreach (var line in lines.Where(l => l.StartsWith("p:") || l.StartsWith("instance:")))
+                {
+                    int colon = line.IndexOf(':'), eq = line.IndexOf('=');
+                    var (storage, value) = FileValue(line.Substring(eq + 1));
+                    var parameter = new Parameter(symbol, new InternalDefinition(line.Substring(colon + 1, eq - colon - 1), BuiltInParameter.INVALID), storage, value);
+                    (line.StartsWith("p:") ? symbol.parameters : symbol.instanceParameters).Add(parameter);
+                }
+            }
             return true;
+        }
+        /// <summary>A family file's value: i:<int>, a number (a double) or text.</summary>
+        private static (StorageType, object) FileValue(string value)
+        {
+            if (value.StartsWith("i:")) return (StorageType.Integer, int.Parse(value.Substring(2), System.Globalization.CultureInfo.InvariantCulture));
+            if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d)) return (StorageType.Double, d);
+            return (StorageType.String, value);
         }
         public bool LoadFamily(string filename) => LoadFamily(filename, out Family _);
         public bool LoadFamily(string filename, IFamilyLoadOptions familyLoadOptions, out Family family) => LoadFamily(filename, out family);

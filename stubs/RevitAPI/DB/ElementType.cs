@@ -15,7 +15,9 @@ namespace Autodesk.Revit.DB
 {
     public partial class ElementType : Element
     {
-        public string FamilyName { get; internal set; } = "";
+        /// <summary>A family type's family's name, which follows the family's renaming.</summary>
+        public string FamilyName { get => (this as FamilySymbol)?.Family?.Name ?? familyName; internal set => familyName = value; }
+        private string familyName = "";
         public bool CanBeDeleted => true;
         public virtual ElementType Duplicate(string name)
         {

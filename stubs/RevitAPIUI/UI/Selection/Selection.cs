@@ -42,9 +42,13 @@ namespace Autodesk.Revit.UI.Selection
                 var e = uiDocument.Document.GetElement(Picks.Dequeue());
                 if (e != null && (filter == null || filter.AllowElement(e))) return new Reference(e) { GlobalPoint = PickPoint(e) };
             }
-            // with none left the user turns to the open modeless window; what is done there sends Esc, which ends the pick
+            throw Escape();
+        }
+        /// <summary>With no pick left the user turns to the open modeless window; what is done there sends Esc, which ends the pick.</summary>
+        private static Exception Escape()
+        {
             Type.GetType("System.Windows.Window, PresentationFramework")?.GetMethod("UserTurn")?.Invoke(null, null);
-            throw new Autodesk.Revit.Exceptions.OperationCanceledException();
+            return new Autodesk.Revit.Exceptions.OperationCanceledException();
         }
         public Reference PickObject(ObjectType objectType) => Next(null, "");
         public Reference PickObject(ObjectType objectType, string statusPrompt) => Next(null, statusPrompt);
@@ -56,6 +60,7 @@ namespace Autodesk.Revit.UI.Selection
         public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
         {
             StandInLog.Write("pick several: " + statusPrompt);
+            if (Picks.Count == 0) throw Escape();
             var list = new List<Reference>();
             while (Picks.Count > 0)
             {

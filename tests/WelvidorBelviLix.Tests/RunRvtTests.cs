@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.ViewModels;
+using Xunit;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>Commands that reach their feature once the stand-in ends a pick as Revit's Esc does and loads a family file's types.</summary>
+    public class RunRvtTests
+    {
+        public RunRvtTests() { RunBHost.Start(); }
+
+        /// <summary>
+        /// Unhide conduit shows again the conduit between the picked hide union and its neighbour, and asks again until the
+        /// user cancels the pick (with no pick left the stand-in ends it as Esc does, where it looped before).
+        /// </summary>
+        [Fact]
+        public void UnhideConduitShowsTheConduitOfThePickedUnionUntilCancelled()
+        {
+            var (document, _) = RunBHost.LoadInFolder("mr-unhide.txt");
+            var conduit = document.GetElement(new ElementId(10L));
+            using (var transaction = new Transaction(document, "Hide"))
+            {
+                transaction.Start();
+                document.ActiveView.HideElements(new[] { conduit.Id });
+                transaction.Commit();
+            }
+            RunAModel.Picks(20);
+
+            var ended = Record.Exception(() => { var (result, message) = AddIn.Run(new CExtUnhideConduit(), document); Assert.True(result != Result.Failed, message); });
+
+            Assert.True(ended == null || ended is Autodesk.Revit.Exceptions.OperationCanceledException, ended?.ToString());
+            Assert.False(conduit.IsHidden(document.ActiveView));
+        }
+
+        /// <summary>
+        /// A generic distribution box: the template family in the content folder is loaded under a new name, its type
+        /// takes the dialog's size as its name and the command's part class, and the box is placed at the picked point.
+        /// </summary>
+        [Fact]
+        public void DistributionBoxIsPlacedWithItsSizedTypeFromTheTemplate()
+        {
+            string design = Path.Combine(Welvidor.BelviLix.Interop.Utils.CRevAppUtils.contentFolder(), "Design");
+            Directory.CreateDirectory(design);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "mr-box-family.txt"), Path.Combine(design, "MC Generic Distribution Box.rfa"), true);
+            var (document, _) = RunBHost.LoadInFolder("mr-box.txt");
+            RunAModel.Answer(w =>
+            {
+                var vm = (GenericDistributionBoxVM)w.DataContext;
+                vm.Length.Value = 800;
+                w.DialogResult = true;
+            });
+            RunAModel.Picks(5);
+
+            var (result, message) = AddIn.Run(new CExtCreateGenericDistributionBox(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            var box = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(f => f.Id.Value != 5);
+            Assert.Equal("800x600x400", box.Symbol.Name);
+            Assert.StartsWith("DistributionBox_", box.Symbol.Family.Name);
+            Assert.Equal(0, box.Symbol.LookupParameter("kPartClass").AsInteger());
+            Assert.Equal(800, box.LookupParameter("DISTRIBUTION_BOX_LENGTH").AsDouble() * 304.8, 6);
+            Assert.True(((LocationPoint)box.Location).Point.IsAlmostEqualTo(new XYZ(10, 5, 9)), ((LocationPoint)box.Location).Point.ToString());
+        }
+    }
+}
