@@ -6,7 +6,8 @@
 //        [outline=x,y,z;x,y,z;...] (a space's or room's boundary loop, closed back to its first corner)
 //        [connector=<Domain>:<ElectricalSystemType>] (a family instance's connector, e.g. DomainElectrical:PowerBalanced)
 //        [connector=<Domain>@x,y,z;dx,dy,dz] (a connector at that point facing that way; else at the instance's point, facing up)
-//        [panel=<id>] [members=<id>,<id>,...] (an ElectricalSystem's base equipment and elements, given before it)
+//        [panel=<id>] [members=<id>,<id>,...] (an ElectricalSystem's base equipment and elements, given before it; a duct or
+//        piping system's members, whose connectors of its domain it holds)
 //        [connect=<id>,<id>,...] (joins a free connector of this element to the nearest free one of each element given before it)
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
 // A parameter value is a number (stored as double), i:<int>, id:<element id>, or text; a parameter
@@ -102,7 +103,15 @@ namespace RevitHost
                         if (kinds.Length > 1) c.ElectricalSystemType = (Autodesk.Revit.DB.Electrical.ElectricalSystemType)Enum.Parse(typeof(Autodesk.Revit.DB.Electrical.ElectricalSystemType), kinds[1]);
                         break;
                     case "panel": ((MEPSystem)e).BaseEquipment = document.GetElement(Id(value)); break;
-                    case "members": ((MEPSystem)e).members.AddRange(value.Split(',').Select(m => document.GetElement(Id(m)))); break;
+                    case "members":
+                        var system = (MEPSystem)e;
+                        system.members.AddRange(value.Split(',').Select(m => document.GetElement(Id(m))));
+                        // a duct or piping system holds its members' connectors of its domain, which tell of it
+                        var held = e is Autodesk.Revit.DB.Mechanical.MechanicalSystem ? Domain.DomainHvac : e is Autodesk.Revit.DB.Plumbing.PipingSystem ? Domain.DomainPiping : (Domain?)null;
+                        foreach (var member in system.members)
+                            foreach (Connector end in ((member as MEPCurve)?.ConnectorManager ?? (member as FamilyInstance)?.MEPModel?.ConnectorManager)?.Connectors ?? new ConnectorSet())
+                                if (end.Domain == held) end.MEPSystem = system;
+                        break;
                     case "connect": joined.AddRange(value.Split(',').Select(Id)); break;
                     default:
                         if (!key.StartsWith("p:")) throw new InvalidDataException("unknown field " + key);

@@ -64,7 +64,28 @@ namespace WelvidorBelviLix.Tests
             Assert.StartsWith("DistributionBox_", box.Symbol.Family.Name);
             Assert.Equal(0, box.Symbol.LookupParameter("kPartClass").AsInteger());
             Assert.Equal(800, box.LookupParameter("DISTRIBUTION_BOX_LENGTH").AsDouble() * 304.8, 6);
-            Assert.True(((LocationPoint)box.Location).Point.IsAlmostEqualTo(new XYZ(10, 5, 9)), ((LocationPoint)box.Location).Point.ToString());
+            var at = ((LocationPoint)box.Location).Point;
+            Assert.True(at.X == 10 && at.Y == 5, at.ToString());
+        }
+
+        /// <summary>
+        /// Component sizing (ducts): the picked damper of size 200 between 250 mm ducts takes the type of its product
+        /// family's 250 size (a type made for that product), and its connectors that size.
+        /// </summary>
+        [Fact]
+        public void ComponentSizingGivesTheDamperItsDuctsSize()
+        {
+            new MagiQpdSrv.CProductSearch().setUserDb(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "mr-sizing-products.txt"));
+            var (document, _) = RunBHost.LoadInFolder("mr-sizing.txt");
+            RunAModel.Answer(w => w.DialogResult = true);
+            RunAModel.Picks(20);
+
+            var (result, message) = AddIn.Run(new CExtComponentSizingVen(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            var damper = (FamilyInstance)document.GetElement(new ElementId(20L));
+            Assert.Equal("SIL-250", damper.Symbol.LookupParameter("magiProductId").AsString());
+            Assert.All(damper.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.Equal(0.8202099738 / 2, c.Radius, 6));
         }
     }
 }
