@@ -53,12 +53,8 @@ namespace WelvidorBelviLixElectrical.Tests
                 var vm = window.DataContext;
                 var tree = Get(vm, "NetworkTree");
                 var panel = ((IEnumerable)Get(tree, "Items")).Cast<object>().First();
-                // The user looks at each circuit and the panel: the grid shows their rows.
-                foreach (var item in ((IEnumerable)Get(panel, "Nodes")).Cast<object>().Append(panel))
-                {
-                    tree.GetType().GetProperty("SelectedItem").SetValue(tree, item);
-                    foreach (var row in (IEnumerable)Get(item, "PropertyItems")) Get(row, "NewValue");
-                }
+                // The user selects the panel (its circuits' rows are not shown).
+                tree.GetType().GetProperty("SelectedItem").SetValue(tree, panel);
                 var panels = ((IEnumerable)Get(vm, "ToolPanels")).Cast<object>().ToList();
                 ((Action<int>)Get(panels[1], "ButtonClicked"))(4);
                 ((Action<int>)Get(panels[0], "ButtonClicked"))(1);

@@ -79,6 +79,8 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
             && string.Equals(pi.Attachment.Name, p.Item3, StringComparison.Ordinal));
           if (prop == null)
             continue;
+          // a row not shown yet gets its value and editor first, as showing it does
+          _ = prop.NewValue;
           prop.SetNewValue(p.Item4);
           if (force)
             prop.ForceUpdate();
