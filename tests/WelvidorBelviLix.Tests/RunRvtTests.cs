@@ -69,6 +69,24 @@ namespace WelvidorBelviLix.Tests
         }
 
         /// <summary>
+        /// Updating a generic distribution box gives its family a connector where the duct's free end meets its face, and
+        /// joins the duct to it there.
+        /// </summary>
+        [Fact]
+        public void DistributionBoxUpdateJoinsTheDuctMeetingItsFace()
+        {
+            var document = RunBHost.Load("mr-boxupdate.txt");
+            RunAModel.Picks(20);
+
+            var (result, message) = AddIn.Run(new CExtUpdateGenericDistributionBox(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            var joined = ((MEPCurve)document.GetElement(new ElementId(10L))).ConnectorManager.Connectors.Cast<Connector>().Single(c => c.IsConnected);
+            Assert.Equal(20L, joined.AllRefs.Cast<Connector>().Single().Owner.Id.Value);
+            Assert.True(joined.Origin.IsAlmostEqualTo(new XYZ(9.015748, 5, 8.75)), joined.Origin.ToString());
+        }
+
+        /// <summary>
         /// Component sizing (ducts): the picked damper of size 200 between 250 mm ducts takes the type of its product
         /// family's 250 size (a type made for that product), and its connectors that size.
         /// </summary>

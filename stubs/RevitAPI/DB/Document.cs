@@ -152,6 +152,8 @@ namespace Autodesk.Revit.DB
         {
             var d = Application.Open(null);
             d.IsFamilyDocument = true; d.Title = loadedFamily.Name; d.OwnerFamily = loadedFamily; d.source = loadedFamily;
+            // the family's solid (its box, in the family's own coordinates) is a form of the family document
+            if (loadedFamily.shapeBox != null) d.AddHidden(new Form { shapeBox = loadedFamily.shapeBox });
             // the family's types open with it, the first one current
             foreach (var symbol in elements.Values.OfType<FamilySymbol>().Where(s => s.familyId == loadedFamily.Id)) d.FamilyManager.types.Add(new FamilyType(symbol.Name));
             if (d.familyManager != null) d.familyManager.CurrentType = d.familyManager.types.FirstOrDefault();
@@ -220,6 +222,7 @@ namespace Autodesk.Revit.DB
                     foreach (var t in familyManager.types.Where(t => !targetDocument.elements.Values.OfType<FamilySymbol>().Any(s => s.familyId == existing.Id && s.Name == t.Name)))
                         targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = existing.Id, FamilyName = existing.Name, category = existing.FamilyCategory });
                 CarryParameters(targetDocument, existing);
+                CarryConnectors(targetDocument, existing);
                 return existing;
             }
             // the family keeps the category its family document gives it
@@ -230,6 +233,22 @@ namespace Autodesk.Revit.DB
                 foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id, FamilyName = family.Name, category = category });
             CarryParameters(targetDocument, family);
             return family;
+        }
+        /// <summary>The family document's connectors that the family's instances lack, placed on each instance where its transform takes them.</summary>
+        private void CarryConnectors(Document target, Family family)
+        {
+            foreach (var instance in target.elements.Values.OfType<FamilyInstance>().Where(i => i.Symbol?.Family?.Id == family.Id))
+            {
+                var transform = instance.GetTransform();
+                if (instance.MEPModel == null && elements.Values.OfType<ConnectorElement>().Any()) instance.MEPModel = new MechanicalEquipment { owner = instance };
+                foreach (var made in elements.Values.OfType<ConnectorElement>())
+                {
+                    var at = transform.OfPoint(made.Origin);
+                    if (instance.connectors.list.Any(c => c.Origin.IsAlmostEqualTo(at))) continue;
+                    var c = instance.connectors.Add(made.Domain, at, transform.OfVector(made.Direction));
+                    c.Shape = made.Shape; c.Radius = made.Radius; c.Width = made.Width; c.Height = made.Height;
+                }
+            }
         }
         /// <summary>The family's parameters with each type's values: type parameters on its types, instance parameters as their instances' defaults.</summary>
         private void CarryParameters(Document target, Family family)

@@ -85,7 +85,10 @@ namespace Autodesk.Revit.DB
             if (box != null)
             {
                 var d = box.Max - box.Min;
-                geometry.objects.Add(new Solid { box = new BoundingBoxXYZ { Min = box.Min, Max = box.Max }, volume = d.X * d.Y * d.Z }.WithBoxFaces());
+                var solid = new Solid { box = new BoundingBoxXYZ { Min = box.Min, Max = box.Max }, volume = d.X * d.Y * d.Z }.WithBoxFaces();
+                // a face asked with references refers to its element
+                if (options?.ComputeReferences == true) foreach (var face in solid.faces) face.Reference = new Reference(this);
+                geometry.objects.Add(solid);
             }
             return geometry;
         }

@@ -18,7 +18,13 @@ namespace Autodesk.Revit.DB
         public static void MoveElement(Document document, ElementId elementToMove, XYZ translation) => MoveElements(document, new List<ElementId> { elementToMove }, translation);
         public static void MoveElements(Document document, ICollection<ElementId> elementsToMove, XYZ translation)
         {
-            foreach (var id in elementsToMove) document.GetElement(id)?.Location?.Move(translation);
+            foreach (var id in elementsToMove)
+            {
+                var e = document.GetElement(id);
+                // a family's connector has no location: its origin moves
+                if (e is ConnectorElement connector) connector.Origin += translation;
+                else e?.Location?.Move(translation);
+            }
         }
         public static void RotateElement(Document document, ElementId elementToRotate, Line axis, double angle) => RotateElements(document, new List<ElementId> { elementToRotate }, axis, angle);
         public static void RotateElements(Document document, ICollection<ElementId> elementsToRotate, Line axis, double angle)
