@@ -3,6 +3,8 @@ namespace System.Windows.Controls
 {
     public class ContentControl : Control
     {
+        public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(object), typeof(ContentControl));
+
         public object Content { get; set; }
         public DataTemplate ContentTemplate { get; set; }
     }

@@ -10,5 +10,10 @@ namespace System.Windows
         }
 
         public Type Type { get; set; }
+
+        /// <summary>The bindings of the elements made, by property; kept, as nothing is made.</summary>
+        public Collections.Generic.Dictionary<DependencyProperty, Data.BindingBase> Bindings { get; } = new Collections.Generic.Dictionary<DependencyProperty, Data.BindingBase>();
+
+        public void SetBinding(DependencyProperty dp, Data.BindingBase binding) => Bindings[dp] = binding;
     }
 }

@@ -3,5 +3,7 @@ namespace System.Windows.Controls
 {
     public class Image : FrameworkElement
     {
+        /// <summary>The picture shown; nothing is drawn here.</summary>
+        public System.Windows.Media.ImageSource Source { get; set; }
     }
 }

@@ -14,5 +14,8 @@ namespace System.Windows.Controls.Primitives
         public object SelectedValue { get => GetValue(SelectedValueProperty); set => SetValue(SelectedValueProperty, value); }
 
         public string SelectedValuePath { get; set; }
+
+        /// <summary>The place of the chosen item in the items; -1 for none.</summary>
+        public int SelectedIndex { get; set; } = -1;
     }
 }
