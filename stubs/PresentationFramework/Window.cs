@@ -66,14 +66,28 @@ namespace System.Windows
 
         private bool closed;
 
-        /// <summary>The window's named button marked IsDefault (a view's named parts are its fields, as XAML makes them).</summary>
+        /// <summary>
+        /// The window's named button marked IsDefault (a view's named parts are its fields, as XAML makes them), else the one
+        /// in its content (a window built in code).
+        /// </summary>
         private Button DefaultButton()
         {
             for (Type t = GetType(); t != typeof(Window); t = t.BaseType)
                 foreach (var field in t.GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.Public | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.DeclaredOnly))
                     if (field.GetValue(this) is Button button && button.IsDefault)
                         return button;
-            return null;
+            return DefaultButtonIn(Content);
+        }
+
+        private static Button DefaultButtonIn(object element)
+        {
+            if (element is Button button)
+                return button.IsDefault ? button : null;
+            if (element is Panel panel)
+                foreach (UIElement child in panel.Children)
+                    if (DefaultButtonIn(child) is Button found)
+                        return found;
+            return element is ContentControl control ? DefaultButtonIn(control.Content) : null;
         }
 
         public void Show()

@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Controls;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Welvidor.BelviLix;
+using Welvidor.BelviLix.ViewModels;
+using Xunit;
+using ComboBox = System.Windows.Controls.ComboBox;
+using TextBox = System.Windows.Controls.TextBox;
+
+namespace WelvidorBelviLix.Tests
+{
+    /// <summary>The commands that ran on to WPF members the run-time stand-ins lacked, run as commands.</summary>
+    public class RunWpfTests
+    {
+        public RunWpfTests() { RunBHost.Start(); }
+
+        /// <summary>The user's answer after the steps given (the WPF stand-in's answers: true presses the dialog's default button).</summary>
+        private static void Then(bool? answer)
+            => ((Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null)).Enqueue(answer);
+
+        /// <summary>
+        /// In the piping system type manager the user changes one type's abbreviation (the type is then marked edited, its colour
+        /// compared with the one it was read with) and deletes another; OK writes both in the model.
+        /// </summary>
+        [Fact]
+        public void SystemTypeManagerWritesTheEditAndTheDeletion()
+        {
+            var (document, _) = RunBHost.LoadInFolder("mw-systemtypes.txt");
+            RunAModel.Answer(w =>
+            {
+                var types = ((SystemTypeManagerVM)w.DataContext).PipingSystemTypes.SystemTypes;
+                types[0].Abbreviation = "DCW";
+                types[0].CheckEdited();
+                types[1].IsDeleted = true;
+                w.DialogResult = true;
+            });
+
+            var (result, message) = AddIn.Run(new CExtPipeSystemTypeManager(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            Assert.Equal("DCW", document.GetElement(new ElementId(10L)).get_Parameter(BuiltInParameter.RBS_SYSTEM_ABBREVIATION_PARAM).AsString());
+            Assert.Null(document.GetElement(new ElementId(11L)));
+        }
+
+        /// <summary>
+        /// The selected valve symbols and line become an assembly: the first valve picked as its primary element, named and grouped
+        /// in the dialog that shows its preview (OK presses its default button, which takes the name and group).
+        /// </summary>
+        [Fact]
+        public void SchematicCreateAssemblyTakesTheNamedAssemblyFromItsDialog()
+        {
+            var (document, _) = RunBHost.LoadInFolder("mw-assembly.txt");
+            var groups = new CRevSymbolGroupManager(document);
+            var stored = groups.readGroups();
+            stored.AddGroup().Name = "Valves";
+            using (var t = new Transaction(document, "Groups"))
+            {
+                t.Start();
+                groups.saveGroups(stored);
+                t.Commit();
+            }
+            var uiDocument = new UIDocument(document);
+            uiDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(20L), new ElementId(21L), new ElementId(22L) });
+            RunAModel.Picks(20);
+            RunAModel.Answer(w =>
+            {
+                var parts = new List<object>();
+                foreach (var part in ((StackPanel)w.Content).Children) parts.Add(part);
+                Assert.NotNull(parts.OfType<Image>().Single().Source);
+                parts.OfType<TextBox>().Single().Text = "Valve pair";
+                parts.OfType<ComboBox>().Single().SelectedIndex = 0;
+            });
+            Then(true);
+
+            var (result, message) = RunAModel.Run(new CExtSchematicCreateAssembly(), uiDocument);
+
+            Assert.True(result == Result.Succeeded, message);
+        }
+    }
+}
