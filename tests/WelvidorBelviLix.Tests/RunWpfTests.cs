@@ -5,6 +5,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix;
 using Welvidor.BelviLix.ViewModels;
+using Welvidor.WPFAPI.ViewModels;
 using Xunit;
 using ComboBox = System.Windows.Controls.ComboBox;
 using TextBox = System.Windows.Controls.TextBox;
@@ -77,6 +78,34 @@ namespace WelvidorBelviLix.Tests
             var (result, message) = RunAModel.Run(new CExtSchematicCreateAssembly(), uiDocument);
 
             Assert.True(result == Result.Succeeded, message);
+        }
+
+        private static void Check(TreeItemVM node)
+        {
+            node.IsChecked = true;
+            foreach (var child in node.Nodes) Check(child);
+        }
+
+        /// <summary>The terminals' branch checked in the selection filter's tree selects the view's terminals, not its fan.</summary>
+        [Fact]
+        public void GenericSelectionFilterSelectsTheCheckedBranch()
+        {
+            var (document, _) = RunBHost.LoadInFolder("mw-filter.txt");
+            var uiDocument = new UIDocument(document);
+            RunAModel.Answer(w =>
+            {
+                var vm = (GenericSelectionFilterVM)w.DataContext;
+                TreeItemVM level = vm.SelectionTree.Items.Single().Nodes.Single();
+                level.IsChecked = true;
+                Check(level.Nodes.Single(n => n.Text1 == "Duct Terminal"));
+                vm.OkCommand.Execute(null);
+                vm.OKCloseCommand.Execute(null);
+            });
+
+            var (result, message) = RunAModel.Run(new CExtGenericSelectionFilter(), uiDocument);
+
+            Assert.True(result == Result.Succeeded, message);
+            Assert.Equal(new long[] { 30, 31 }, uiDocument.Selection.GetElementIds().Select(id => id.Value).OrderBy(v => v));
         }
     }
 }
