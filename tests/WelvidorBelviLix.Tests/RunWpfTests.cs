@@ -107,5 +107,29 @@ namespace WelvidorBelviLix.Tests
             Assert.True(result == Result.Succeeded, message);
             Assert.Equal(new long[] { 30, 31 }, uiDocument.Selection.GetElementIds().Select(id => id.Value).OrderBy(v => v));
         }
+
+        /// <summary>
+        /// The space update from IDA-ICE: the IFC file chosen in the file dialog gives the space A101 "Office" a heat loss of
+        /// 1500 W; OK in the update dialog (its columns ticked) writes it as the space's design heating load.
+        /// </summary>
+        [Fact]
+        public void SpaceParameterUpdateWritesTheChosenFilesHeatLoad()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("mw-spaces.txt");
+            string ifc = System.IO.Path.Combine(dir, "spaces.ifc");
+            System.IO.File.WriteAllText(ifc, "ISO-10303-21;\nHEADER;\nENDSEC;\nDATA;\n"
+                + "#1=IFCSPACE('2N1qr5Fbz0Bv0aP2lYzN8x',$,'A101',$,$,$,$,'Office',.ELEMENT.,.INTERNAL.,$);\n"
+                + "#2=IFCPROPERTYSINGLEVALUE('TotalHeatLoss',$,IFCREAL(1500.),$);\n"
+                + "#3=IFCPROPERTYSET('0mPx2dYbP3uf6Yz1l0aL7k',$,'Loads',$,(#2));\n"
+                + "#4=IFCRELDEFINESBYPROPERTIES('1kTt9mXc51nQ0aQ3r4bG2s',$,$,$,(#1),#3);\nENDSEC;\nEND-ISO-10303-21;\n");
+            ((Queue<string>)typeof(Microsoft.Win32.FileDialog).GetField("FileNames").GetValue(null)).Enqueue(ifc);
+            RunAModel.Answer(w => w.DialogResult = true);
+
+            var (result, message) = AddIn.Run(new CExtSpaceParameterUpdate(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            var space = (Autodesk.Revit.DB.Mechanical.Space)document.GetElement(new ElementId(40L));
+            Assert.Equal(1500, UnitUtils.ConvertFromInternalUnits(space.DesignHeatingLoad, UnitTypeId.Watts), 6);
+        }
     }
 }
