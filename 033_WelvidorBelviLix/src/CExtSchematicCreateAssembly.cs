@@ -44,6 +44,7 @@ namespace Welvidor.BelviLix
 			{
 				transaction.Start();
 				settings.setValue(CRevSchematicAssembly.AssembliesStorageName, all.ToString());
+				settings.saveWithoutCommit();
 				return transaction.Commit() == TransactionStatus.Committed;
 			}
 		}

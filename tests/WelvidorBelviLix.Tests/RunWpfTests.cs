@@ -78,6 +78,7 @@ namespace WelvidorBelviLix.Tests
             var (result, message) = RunAModel.Run(new CExtSchematicCreateAssembly(), uiDocument);
 
             Assert.True(result == Result.Succeeded, message);
+            Assert.Equal("Valve pair", Assert.Single(CRevSchematicAssembly.allAssemblies(document)).description);
         }
 
         private static void Check(TreeItemVM node)
@@ -98,8 +99,9 @@ namespace WelvidorBelviLix.Tests
                 TreeItemVM level = vm.SelectionTree.Items.Single().Nodes.Single();
                 level.IsChecked = true;
                 Check(level.Nodes.Single(n => n.Text1 == "Duct Terminal"));
-                vm.OkCommand.Execute(null);
+                // OK: the button's Click closes the window, its Command (bound in the markup, which the stand-in does not read) takes the choice
                 vm.OKCloseCommand.Execute(null);
+                vm.OkCommand.Execute(null);
             });
 
             var (result, message) = RunAModel.Run(new CExtGenericSelectionFilter(), uiDocument);
