@@ -9,7 +9,7 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    /// <summary>Commands that reach their feature once the stand-in ends a pick as Revit's Esc does and loads a family file's types.</summary>
+    /// <summary>Commands whose features stopped for want of stand-in behaviour or model data, run to their work.</summary>
     public class RunRvtTests
     {
         public RunRvtTests() { RunBHost.Start(); }
