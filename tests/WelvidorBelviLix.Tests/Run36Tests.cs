@@ -90,9 +90,9 @@ namespace WelvidorBelviLix.Tests
             var document = AddIn.Load("m36-rows.txt");
             RunAModel.Picks(30, 31, 32);
 
-            var ended = Record.Exception(() => AddIn.Run(new CExtMoveMultipleCircuits(), document));
+            var (result, message) = AddIn.Run(new CExtMoveMultipleCircuits(), document);
 
-            Assert.True(ended == null || ended is Autodesk.Revit.Exceptions.OperationCanceledException, ended?.ToString());
+            Assert.True(result == Result.Succeeded, message);
             Assert.Equal(new[] { 1.0, 2.0, 0.0 }, new[] { X(document, 30), X(document, 31), X(document, 32) });
         }
 

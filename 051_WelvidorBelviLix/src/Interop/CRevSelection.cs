@@ -34,7 +34,7 @@ namespace Welvidor.BelviLix
             return selectedElements;
         }
 
-        /// <summary>One element: one selected beforehand (when allowed and there is exactly one), else one the user picks.</summary>
+        /// <summary>One element: one selected beforehand (when allowed and there is exactly one), else one the user picks; null when the user presses ESC.</summary>
         public Element selectElement(bool usePreSelection = false, string tip = null)
         {
             if (usePreSelection)
@@ -42,7 +42,9 @@ namespace Welvidor.BelviLix
                 var pre = checkPreSelection();
                 if (pre.Count == 1) return pre[0];
             }
-            var reference = uiDocument.Selection.PickObject(ObjectType.Element, filter, tip ?? statusBarTip);
+            Reference reference;
+            try { reference = uiDocument.Selection.PickObject(ObjectType.Element, filter, tip ?? statusBarTip); }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException) { return null; }
             return reference == null ? null : document.GetElement(reference);
         }
 
