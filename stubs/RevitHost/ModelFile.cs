@@ -73,7 +73,7 @@ namespace RevitHost
                     case "category": e.category = document.Settings.Categories.get_Item((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), value)); break;
                     case "level": e.levelId = Id(value); break;
                     case "type": e.typeId = Id(value); break;
-                    case "family": ((FamilySymbol)e).familyId = Id(value); ((FamilySymbol)e).FamilyName = document.GetElement(Id(value))?.Name ?? ""; break;
+                    case "family": ((FamilySymbol)e).familyId = Id(value); break;
                     case "elevation": ((Level)e).Elevation = Number(value); break;
                     case "shape": ((MEPCurveType)e).Shape = (ConnectorProfileType)Enum.Parse(typeof(ConnectorProfileType), value); break;
                     case "point": e.location = new LocationPoint(Point(value), 0); break;

@@ -15,7 +15,7 @@ namespace Welvidor.BelviLix
 
         protected override bool checkElementMatch(CRevElement revElem)
         {
-            var name = revElem.Symbol?.Family?.Name;
+            var name = revElem.Symbol?.FamilyName;
             if (name == null) return false;
             return m_texts.Any(t => matchExactly ? string.Equals(name, t, StringComparison.OrdinalIgnoreCase) : name.IndexOf(t, StringComparison.OrdinalIgnoreCase) >= 0);
         }

@@ -36,7 +36,7 @@ namespace Welvidor.BelviLix
 
         /// <summary>The arrow symbol types of the document.</summary>
         private List<FamilySymbol> symbols => new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
-            .Where(s => s.Category != null && s.Category.Id.Value == (long)BuiltInCategory.OST_DetailComponents && ArrowFamilies.Contains(s.Family?.Name))
+            .Where(s => s.Category != null && s.Category.Id.Value == (long)BuiltInCategory.OST_DetailComponents && ArrowFamilies.Contains(s.FamilyName))
             .OrderBy(s => s.Name).ToList();
 
         /// <summary>Chooses the symbol: the one chosen before, else the first arrow symbol type of the document. False when there is none.</summary>

@@ -10,7 +10,7 @@ namespace Welvidor.BelviLix
         /// <summary>DataRow for an instance of a data row family, else None.</summary>
         public static CRevSwbSchematicRowType rowType(Element element)
         {
-            string family = (element as FamilyInstance)?.Symbol?.Family?.Name;
+            string family = (element as FamilyInstance)?.Symbol?.FamilyName;
             return family == CRevSwitchBoardSchematic.RowFamilyIdentifier || family == CRevSwitchBoardSchematic.DataRowFamilyIdentifier
                 ? CRevSwbSchematicRowType.DataRow
                 : CRevSwbSchematicRowType.None;

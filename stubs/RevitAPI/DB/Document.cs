@@ -176,7 +176,7 @@ namespace Autodesk.Revit.DB
             var types = lines.Where(l => l.StartsWith("type=")).Select(l => l.Substring(5)).DefaultIfEmpty(family.name);
             foreach (var type in types)
             {
-                var symbol = AddElement(new FamilySymbol { name = type, familyId = family.Id, FamilyName = family.name, category = category });
+                var symbol = AddElement(new FamilySymbol { name = type, familyId = family.Id, category = category });
                 foreach (var line in lines.Where(l => l.StartsWith("p:") || l.StartsWith("instance:")))
                 {
                     int colon = line.IndexOf(':'), eq = line.IndexOf('=');
@@ -220,7 +220,7 @@ namespace Autodesk.Revit.DB
                 // the family's new types come along
                 if (familyManager != null)
                     foreach (var t in familyManager.types.Where(t => !targetDocument.elements.Values.OfType<FamilySymbol>().Any(s => s.familyId == existing.Id && s.Name == t.Name)))
-                        targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = existing.Id, FamilyName = existing.Name, category = existing.FamilyCategory });
+                        targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = existing.Id, category = existing.FamilyCategory });
                 CarryParameters(targetDocument, existing);
                 CarryConnectors(targetDocument, existing);
                 return existing;
@@ -230,7 +230,7 @@ namespace Autodesk.Revit.DB
             var category = own == null ? null : Category.GetCategory(targetDocument, own.Id);
             var family = targetDocument.AddElement(new Family { name = name, category = category });
             if (familyManager != null)
-                foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id, FamilyName = family.Name, category = category });
+                foreach (var t in familyManager.types) targetDocument.AddElement(new FamilySymbol { name = t.Name, familyId = family.Id, category = category });
             CarryParameters(targetDocument, family);
             return family;
         }

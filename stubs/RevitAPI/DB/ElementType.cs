@@ -16,8 +16,7 @@ namespace Autodesk.Revit.DB
     public partial class ElementType : Element
     {
         /// <summary>A family type's family's name, which follows the family's renaming.</summary>
-        public string FamilyName { get => (this as FamilySymbol)?.Family?.Name ?? familyName; internal set => familyName = value; }
-        private string familyName = "";
+        public string FamilyName => (this as FamilySymbol)?.Family?.Name ?? "";
         public bool CanBeDeleted => true;
         public virtual ElementType Duplicate(string name)
         {
