@@ -19,7 +19,7 @@ namespace WelvidorBelviLixElectrical.Tests
         /// <summary>
         /// The add-in's calculation command, as Revit runs it on a project with a dataset and the calculation engine
         /// installed (its registry entry names the service): the user calculates the main panel in the window and
-        /// updates the project, which stores each circuit's breaker, cable and voltage drop.
+        /// updates the project, which stores each circuit's current, breaker, cable and voltage drop.
         /// </summary>
         [Fact]
         public void The_calculation_command_stores_motor_feeders_that_grow_with_load_and_length()
@@ -72,7 +72,8 @@ namespace WelvidorBelviLixElectrical.Tests
                 Assert.True(circuits.Single(c => c.ApiElement.Id.Value == id).ParameterGroups.Single(g => g.GroupId == group).GetParameter(name, type, ref p));
                 return double.Parse(p.Value, CultureInfo.InvariantCulture);
             }
-            // 7.5 kW on 40 m, 30 kW on 60 m.
+            // 7.5 kW on 40 m, 30 kW on 60 m; the circuit's current is its load's: 7.5 kW / (√3 · 400 V · 0.8).
+            Assert.Equal(13.53, Stored(30, EcodialParameterGroupId.Load, ComponentTypeId.NetLoad, "Ir"), 2);
             Assert.True(Stored(31, EcodialParameterGroupId.ProtectiveDevice, ComponentTypeId.NetCircuitBreaker, "Rating") > Stored(30, EcodialParameterGroupId.ProtectiveDevice, ComponentTypeId.NetCircuitBreaker, "Rating"));
             Assert.True(Stored(31, EcodialParameterGroupId.Cable, ComponentTypeId.NetCable, "PhaseConductorCrossSectionArea") > Stored(30, EcodialParameterGroupId.Cable, ComponentTypeId.NetCable, "PhaseConductorCrossSectionArea"));
             Assert.InRange(Stored(31, EcodialParameterGroupId.Cable, ComponentTypeId.NetCable, "Deltau"), 0.1, 5);
