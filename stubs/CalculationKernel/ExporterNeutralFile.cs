@@ -102,8 +102,8 @@ namespace JaldeMex.Kernel.ExportNeutralFile
         }
 
         /// <summary>
-        /// What the calculation found at the component. A source or a load has no record of its own: a source takes its
-        /// block's first record at the origin (no voltage drop), a load its block's last record (its cable's).
+        /// What the calculation found at the component. A load has no record of its own: it takes its block's last record
+        /// (its cable's); another component without one its block's first record (no voltage drop).
         /// </summary>
         private ComponentCalculation Calculated(ElectricalNetworkComponent c)
         {

@@ -46,8 +46,12 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalNetworkCalculation
                 Supply atBusbar = null;
                 foreach (var source in feeders)
                 {
-                    Supply end;
-                    ok &= SizeFeeder(source, ibBusbar / feeders.Count, voltage, Supply.Of(Component<LVNetworkFeeder>(source), voltage), 0, ed.CablesMaxDeltaU.Value, messages, true, out end);
+                    Supply end, origin = Supply.Of(Component<LVNetworkFeeder>(source), voltage);
+                    // The source's own record, at its origin.
+                    var id = source.ElectricalComponents.Keys.First();
+                    NetworkComponentCalculationDictionary[id] = new ComponentCalculation { ComponentId = id, Name = source.ElectricalComponents[id].Name.Value, Ib = ibBusbar / feeders.Count, Voltage = voltage };
+                    origin.Record(NetworkComponentCalculationDictionary[id], voltage);
+                    ok &= SizeFeeder(source, ibBusbar / feeders.Count, voltage, origin, 0, ed.CablesMaxDeltaU.Value, messages, true, out end);
                     atBusbar = atBusbar == null ? end : atBusbar.Parallel(end);
                 }
                 var incomerDeltaU = feeders.SelectMany(f => f.ElectricalComponents.Keys).Where(NetworkComponentCalculationDictionary.ContainsKey)

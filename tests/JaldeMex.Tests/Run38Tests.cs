@@ -61,7 +61,8 @@ namespace JaldeMex.Tests
 
             var board = Values(file, "B1").ShortCircuitCurrent;
             var end = Values(file, "C3").ShortCircuitCurrent;
-            // Behind the incomer cable the source's 25 kA is lower, and lower again at the end of a feeder's cable.
+            // The source has its own 25 kA; behind the incomer cable it is lower, and lower again at the end of a feeder's cable.
+            Assert.Equal(25000, Values(file, "T1").ShortCircuitCurrent.IK3Max, 0);
             Assert.InRange(board.IK3Max, 1000, 25000);
             Assert.InRange(end.IK3Max, 100, board.IK3Max);
             Assert.InRange(end.IK1Min, 100, end.IK3Max);
