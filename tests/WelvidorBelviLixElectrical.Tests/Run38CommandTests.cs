@@ -72,8 +72,8 @@ namespace WelvidorBelviLixElectrical.Tests
                 Assert.True(circuits.Single(c => c.ApiElement.Id.Value == id).ParameterGroups.Single(g => g.GroupId == group).GetParameter(name, type, ref p));
                 return double.Parse(p.Value, CultureInfo.InvariantCulture);
             }
-            // 7.5 kW on 40 m, 30 kW on 60 m; the circuit's current is its load's: 7.5 kW / (√3 · 400 V · 0.8).
-            Assert.Equal(13.53, Stored(30, EcodialParameterGroupId.Load, ComponentTypeId.NetLoad, "Ir"), 2);
+            // 7.5 kW on 40 m, 30 kW on 60 m; the cable's design current is its load's: 7.5 kW / (√3 · 400 V · 0.8).
+            Assert.Equal(13.53, Stored(30, EcodialParameterGroupId.Cable, ComponentTypeId.NetCable, "Ib"), 2);
             Assert.True(Stored(31, EcodialParameterGroupId.ProtectiveDevice, ComponentTypeId.NetCircuitBreaker, "Rating") > Stored(30, EcodialParameterGroupId.ProtectiveDevice, ComponentTypeId.NetCircuitBreaker, "Rating"));
             Assert.True(Stored(31, EcodialParameterGroupId.Cable, ComponentTypeId.NetCable, "PhaseConductorCrossSectionArea") > Stored(30, EcodialParameterGroupId.Cable, ComponentTypeId.NetCable, "PhaseConductorCrossSectionArea"));
             Assert.InRange(Stored(31, EcodialParameterGroupId.Cable, ComponentTypeId.NetCable, "Deltau"), 0.1, 5);

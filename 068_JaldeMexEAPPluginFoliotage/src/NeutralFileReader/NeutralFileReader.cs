@@ -298,6 +298,9 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                                         var cableFunction = neutralFileProject.Network.Functions.Function.FirstOrDefault(function => function.Components.Contains(currentCableComponent.Id));
                                         if (cableFunction != null)
                                         {
+                                            var cableIb = Convert.ToDouble(cableFunction.ExploitationModes.Properties.FirstOrDefault().CurrentDemand.ThreePhases);
+                                            currentCableComponent.SetComponentProperty(PropertyNameEnum.CableIb, Math.Round(cableIb, 2).ToString(), UnitEnum.A);
+
                                             var generalIkmin = Convert.ToDouble(cableFunction.ExploitationModes.Properties.FirstOrDefault().ShortCircuitCurrent.IK1Min);
                                             generalIkmin = Math.Round(generalIkmin / 1000, 2);
                                             currentCableComponent.SetComponentProperty(PropertyNameEnum.GeneralIkmin, generalIkmin.ToString(), UnitEnum.KA);
