@@ -59,12 +59,10 @@ namespace BelviLix.Plugins.Revit
             return elements.Any();
         }
 
-        /// <summary>All provision-for-void instances of the document: generic models of the provision product class.</summary>
+        /// <summary>All provision-for-void instances of the document: those the provision pick filter lets through.</summary>
         public static IEnumerable<Element> GetProvisionForVoidFamilyInstances(this UIDocument uiDoc)
         {
-            var classId = QPD.QPDManager.MagiQpdSrvClassIdWithName("pcProvisionOfVoid");
-            return new FilteredElementCollector(uiDoc.Document).OfClass(typeof(FamilyInstance))
-                .Where(element => IsOfCategories(element, new List<BuiltInCategory> { BuiltInCategory.OST_GenericModel }) && ProductClassId(element) == classId);
+            return new FilteredElementCollector(uiDoc.Document).OfClass(typeof(FamilyInstance)).Where(new Filters.ProvisionFilter().AllowElement);
         }
 
         private static bool IsOfCategories(Element element, List<BuiltInCategory> categories)
@@ -72,13 +70,10 @@ namespace BelviLix.Plugins.Revit
             return element.Category != null && categories.Contains((BuiltInCategory)element.Category.Id.Value);
         }
 
-        /// <summary>The product class id written on the instance's type; 0 when there is none.</summary>
+        /// <summary>The product class id written on the instance's type (magiPartTypeId, as the filters read it); 0 when there is none.</summary>
         private static long ProductClassId(Element element)
         {
-            var type = element.Document.GetElement(element.GetTypeId()) ?? element;
-            int classId = 0;
-            new CElementParameters(type).tryGetValue2(CParamId.BELVILIX_PRODUCT_CLASSID, ref classId);
-            return classId;
+            return ((FamilyInstance)element).Symbol.GetNamedParameter(ParameterExtensions.ParamPartTypeId, out _);
         }
 
         public static PFVElementSourceSettings GetPfvSourceSettings(this FamilyInstance instance) => new PFVElementSourceSettings(instance);

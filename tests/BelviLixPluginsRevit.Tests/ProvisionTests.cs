@@ -15,12 +15,12 @@ namespace BelviLixPluginsRevit.Tests
             var document = Model.Load(
                 "1 Level name=\"Level 1\" category=OST_Levels elevation=0",
                 "2 ViewPlan name=\"Level 1 plan\" level=1 active",
-                "10 Family name=\"PFV round\" category=OST_GenericModel",
-                "11 FamilySymbol name=\"PFV round 100\" family=10 category=OST_GenericModel p:BELVILIX_PRODUCT_CLASSID=i:1301",
-                "12 Family name=\"PFV recess\" category=OST_GenericModel",
-                "13 FamilySymbol name=\"PFV recess 100\" family=12 category=OST_GenericModel p:BELVILIX_PRODUCT_CLASSID=i:1301",
-                "20 FamilyInstance name=\"Opening\" category=OST_GenericModel type=11 level=1 point=3,4,9 p:MC_INSTANCE_DIAMETER=0.41011 p:MC_INSTANCE_LENGTH=0.98425 p:MC_AUTOMATIC_PROVISION=Yes p:MC_FIRE_RATING=EI60",
-                "21 FamilyInstance name=\"Recess\" category=OST_GenericModel type=13 level=1 point=5,4,9",
+                "10 Family name=\"PFV round\" category=OST_MechanicalEquipment",
+                "11 FamilySymbol name=\"PFV round 100\" family=10 category=OST_MechanicalEquipment p:magiPartTypeId=i:1301",
+                "12 Family name=\"PFV recess\" category=OST_MechanicalEquipment",
+                "13 FamilySymbol name=\"PFV recess 100\" family=12 category=OST_MechanicalEquipment p:magiPartTypeId=i:1301",
+                "20 FamilyInstance name=\"Opening\" category=OST_MechanicalEquipment type=11 level=1 point=3,4,9 p:MC_INSTANCE_DIAMETER=0.41011 p:MC_INSTANCE_LENGTH=0.98425 p:MC_AUTOMATIC_PROVISION=Yes p:MC_FIRE_RATING=EI60",
+                "21 FamilyInstance name=\"Recess\" category=OST_MechanicalEquipment type=13 level=1 point=5,4,9",
                 "30 FamilyInstance name=\"Terminal\" category=OST_DuctTerminal level=1 point=1,1,9");
             using (var t = new Transaction(document, "settings"))
             {

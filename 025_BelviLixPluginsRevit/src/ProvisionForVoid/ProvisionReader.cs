@@ -30,9 +30,9 @@ namespace BelviLix.Plugins.Revit.ProvisionForVoid
 
         public bool PreSelectedInstances(out List<FamilyInstance> instances)
         {
-            // Only generic model instances whose class id matches the provision-of-void class
-            // count as pre-selected.
-            revitUiDoc.FamilyInstancesSelected(new List<BuiltInCategory> { BuiltInCategory.OST_GenericModel }, out var elements, QPDManager.MagiQpdSrvClassIdWithName("pcProvisionOfVoid"));
+            // Only mechanical equipment instances whose class id matches the provision-of-void
+            // class count as pre-selected, as the provision filter picks them.
+            revitUiDoc.FamilyInstancesSelected(new List<BuiltInCategory> { BuiltInCategory.OST_MechanicalEquipment }, out var elements, QPDManager.MagiQpdSrvClassIdWithName("pcProvisionOfVoid"));
             // Elements that are not family instances become null entries here, not dropped.
             instances = elements.Select(element => element as FamilyInstance).ToList();
             return instances.Any();
