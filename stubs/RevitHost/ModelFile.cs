@@ -9,6 +9,7 @@
 //        [panel=<id>] [members=<id>,<id>,...] (an ElectricalSystem's base equipment and elements, given before it; a duct or
 //        piping system's members, whose connectors of its domain it holds)
 //        [connect=<id>,<id>,...] (joins a free connector of this element to the nearest free one of each element given before it)
+//        [storage=<schema guid>/<field>/<key>:<value>;...] (an extensible storage entity holding that text map, e.g. an add-in's settings)
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
 // A parameter value is a number (stored as double), i:<int>, id:<element id>, or text; a parameter
 // named after a BuiltInParameter is that built-in parameter. Lengths are in feet, as Revit keeps them.
@@ -113,6 +114,14 @@ namespace RevitHost
                                 if (end.Domain == held) end.MEPSystem = system;
                         break;
                     case "connect": joined.AddRange(value.Split(',').Select(Id)); break;
+                    case "storage":
+                        // an extensible storage entity's text map: <schema guid>/<field>/<key>:<value>;<key>:<value>...
+                        var part = value.Split('/');
+                        var schema = Autodesk.Revit.DB.ExtensibleStorage.Schema.Lookup(new Guid(part[0])) ?? MapSchema(new Guid(part[0]), part[1]);
+                        var entity = new Autodesk.Revit.DB.ExtensibleStorage.Entity(schema);
+                        entity.Set<IDictionary<string, string>>(part[1], part[2].Split(';').Select(kv => kv.Split(':')).ToDictionary(kv => kv[0], kv => kv[1]));
+                        e.SetEntity(entity);
+                        break;
                     default:
                         if (!key.StartsWith("p:")) throw new InvalidDataException("unknown field " + key);
                         AddParameter(e, key.Substring(2), value);
@@ -140,6 +149,14 @@ namespace RevitHost
             else if (value.StartsWith("id:")) e.AddParameter(name, builtIn, StorageType.ElementId, Id(value.Substring(3)));
             else if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var d)) e.AddParameter(name, builtIn, StorageType.Double, d);
             else e.AddParameter(name, builtIn, StorageType.String, value);
+        }
+
+        /// <summary>A schema of one text map field, as the add-in that reads it makes it.</summary>
+        private static Autodesk.Revit.DB.ExtensibleStorage.Schema MapSchema(Guid guid, string field)
+        {
+            var builder = new Autodesk.Revit.DB.ExtensibleStorage.SchemaBuilder(guid);
+            builder.AddMapField(field, typeof(string), typeof(string));
+            return builder.Finish();
         }
 
         private static ElementId Id(string s) => new ElementId(long.Parse(s, CultureInfo.InvariantCulture));

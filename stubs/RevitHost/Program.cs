@@ -7,9 +7,10 @@
 // the order given, as Revit loads every add-in; a command is looked for in the first add-in's
 // assembly, then in those loaded.
 // A modal message box is answered with its first button (OK, or Yes), as no one sits at the screen;
-// a WPF dialog is answered from --dialog (ok or cancel, one a dialog, in order), as picks are.
+// a WPF dialog or an add-in's own modal form is answered from --dialog (ok or cancel, one a dialog, in order), as picks are,
+// a form with no answer left with its first button.
 //
-//   mono RevitHost.exe <add-in assembly or .addin> [<another add-in> ...] [--command <full class name>] [--model <model file>] [--pick <ids>] [--dialog ok,cancel,...]
+//   mono RevitHost.exe <add-in assembly or .addin> [<another add-in> ...] [--command <full class name>] [--model <model file>] [--select <ids>] [--pick <ids>] [--dialog ok,cancel,...]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,21 +25,24 @@ namespace RevitHost
 {
     public static class Program
     {
+        private static bool commandRunning;
+
         public static int Main(string[] args)
         {
             if (args.Length == 0 || args[0].StartsWith("--"))
             {
-                Console.Error.WriteLine("usage: RevitHost.exe <add-in assembly> [<another add-in> ...] [--command <full class name>] [--model <model file>] [--pick <id,id,...>]");
+                Console.Error.WriteLine("usage: RevitHost.exe <add-in assembly> [<another add-in> ...] [--command <full class name>] [--model <model file>] [--select <id,id,...>] [--pick <id,id,...>] [--dialog ok,cancel,...]");
                 return 2;
             }
             var addins = args.TakeWhile(a => !a.StartsWith("--")).Select(Path.GetFullPath).ToList();
-            string command = null, model = null, picks = null, dialogs = null;
+            string command = null, model = null, picks = null, dialogs = null, selection = null;
             for (int i = addins.Count; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--command") command = args[i + 1];
                 else if (args[i] == "--model") model = args[i + 1];
                 else if (args[i] == "--pick") picks = args[i + 1];
                 else if (args[i] == "--dialog") dialogs = args[i + 1];
+                else if (args[i] == "--select") selection = args[i + 1];
                 else { Console.Error.WriteLine("unknown option " + args[i]); return 2; }
             }
             // an add-in's references are looked for beside it, then beside the others
@@ -98,10 +102,14 @@ namespace RevitHost
                 var document = model != null ? ModelFile.Load(application, model) : application.Open(null);
                 // Revit opens the model and shows its active view (ViewActivated) before a command runs
                 uiApplication.Activate(document);
+                // what the user has selected when clicking the button
+                if (selection != null)
+                    uiApplication.ActiveUIDocument.Selection.SetElementIds(selection.Split(',').Select(id => new ElementId(long.Parse(id))).ToList());
                 if (picks != null)
                     foreach (var id in picks.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
                         Autodesk.Revit.UI.Selection.Selection.Picks.Enqueue(new ElementId(long.Parse(id)));
                 AnswerDialogs(dialogs);
+                commandRunning = true;
                 // Revit is idle before the user clicks: it raises Idling (add-ins apply what came in since their start),
                 // again while a handler asks for it without delay (for at most ten seconds)
                 Run(() =>
@@ -131,6 +139,7 @@ namespace RevitHost
                 // Revit goes idle after a command: it raises Idling and runs the external events raised meanwhile
                 ExternalEvent.application = uiApplication;
                 Run(() => { uiApplication.RaiseIdling(); ExternalEvent.RunPending(); return Result.Succeeded; });
+                commandRunning = false;
                 Console.WriteLine("Result: " + result);
                 if (!string.IsNullOrEmpty(message)) Console.WriteLine("Message: " + message);
                 foreach (Element e in elements) Console.WriteLine("Element: " + e.Id + " " + e.Name);
@@ -143,27 +152,53 @@ namespace RevitHost
             return exit;
         }
 
-        /// <summary>Message boxes and the framework's folder and file choosers get their first button; WPF dialogs the answers given, through the
-        /// answer queue of the WPF stand-in's Window (Mono has no WPF: the stand-in is the one loaded).</summary>
+        /// <summary>Message boxes and the framework's folder and file choosers get their first button; WPF dialogs and the add-ins' own modal
+        /// forms the answers given, in order, through the answer queue of the WPF stand-in's Window (Mono has no WPF: the stand-in is the one
+        /// loaded); a form with no answer left gets its first button.</summary>
         public static void AnswerDialogs(string dialogs)
         {
+            var answers = Type.GetType("System.Windows.Window, PresentationFramework")?.GetField("Answers")?.GetValue(null) as Queue<bool?> ?? new Queue<bool?>();
             System.Windows.Forms.Application.Idle += (s, e) =>
             {
-                // only the framework's own dialogs (message boxes, folder and file choosers): a command's own dialog is the user's to answer
-                foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal && f.GetType().Assembly == typeof(System.Windows.Forms.Form).Assembly).ToList())
+                foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal && f.DialogResult == System.Windows.Forms.DialogResult.None).ToList())
                 {
+                    if (box.GetType().Assembly != typeof(System.Windows.Forms.Form).Assembly)
+                    {
+                        // while the runner's command runs (a test's own form is the test's to answer)
+                        if (commandRunning) AnswerForm(box, answers.Count > 0 ? answers.Dequeue() : null);
+                        continue;
+                    }
                     var text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
                     Console.WriteLine("message box: " + box.Text + ": " + text);
                     var first = box.Controls.OfType<System.Windows.Forms.Button>().OrderBy(b => b.TabIndex).FirstOrDefault();
                     if (first != null) first.PerformClick(); else box.Close();
                 }
             };
-            var answers = Type.GetType("System.Windows.Window, PresentationFramework")?.GetField("Answers")?.GetValue(null) as Queue<bool?>;
-            answers?.Clear();
+            answers.Clear();
             if (dialogs == null) return;
             foreach (var answer in dialogs.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-                answers?.Enqueue(answer.Trim().Equals("ok", StringComparison.OrdinalIgnoreCase));
+                answers.Enqueue(answer.Trim().Equals("ok", StringComparison.OrdinalIgnoreCase));
         }
+
+        /// <summary>An add-in's own form: cancel closes it as its Cancel button or close box does; ok, or no answer, takes the first choice
+        /// of each group left without one (as the user who takes what is offered first) and presses its accept button, else its first button.</summary>
+        private static void AnswerForm(System.Windows.Forms.Form form, bool? ok)
+        {
+            Console.WriteLine("dialog: " + form.Text + (ok == false ? ": cancel" : ": ok"));
+            if (ok == false)
+            {
+                if (form.CancelButton is System.Windows.Forms.Button cancel) cancel.PerformClick(); else form.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                return;
+            }
+            var controls = AllControls(form).ToList();
+            foreach (var group in controls.OfType<System.Windows.Forms.RadioButton>().GroupBy(r => r.Parent).Where(g => !g.Any(r => r.Checked)))
+                group.OrderBy(r => r.TabIndex).First().Checked = true;
+            var button = form.AcceptButton as System.Windows.Forms.Button ?? controls.OfType<System.Windows.Forms.Button>().OrderBy(b => b.TabIndex).FirstOrDefault();
+            if (button != null) button.PerformClick(); else form.Close();
+        }
+
+        private static IEnumerable<System.Windows.Forms.Control> AllControls(System.Windows.Forms.Control parent) =>
+            parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
 
         private static Result Run(Func<Result> call)
         {
