@@ -162,6 +162,8 @@ namespace DalneNex.Connect.App
             // Runtime info has to be given to ConfigManager before TryInitializeConfigManager is
             // called in OnStartup.
             ConfigManager.InitializeRuntime(runtimeInfo);
+            // A BelviLix user's catalogue asks for the user's token: the cloud account's sign-in gives it.
+            RenriRix.Handlers.DalneNexAuthenticationHandler.Authenticator = new DalneNex.Connect.App.Managers.AccountTokenProvider();
         }
 
         private void LoadModulesAndFeatures(UIControlledApplication application)

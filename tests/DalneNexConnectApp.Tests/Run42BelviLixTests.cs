@@ -20,6 +20,7 @@ namespace DalneNexConnectApp.Tests
         private static string Runner(params string[] args)
         {
             RuntimeInitialized.SetValue(null, false);
+            ResetHub();
             for (int i = 0; i < args.Length && args[i].EndsWith(".addin"); i++)
                 args[i] = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, args[i]);
             var output = new StringWriter();
@@ -38,22 +39,39 @@ namespace DalneNexConnectApp.Tests
             return command.GetProductSelectionBase().Initialize(Model.CommandData(document));
         }
 
-        /// <summary>The user's answer to the document source dialog: the current model, OK.</summary>
-        private static void TakeCurrentModel(object sender, EventArgs e)
-        {
-            foreach (var form in System.Windows.Forms.Application.OpenForms.OfType<DalneNex.Connect.Revit.ELTEZA.DocumentSelectionForm>().ToList())
-            {
-                System.Windows.Forms.Application.Idle -= TakeCurrentModel;
-                Controls(form).OfType<System.Windows.Forms.RadioButton>().Single(r => r.TabIndex == 0).Checked = true;
-                Controls(form).OfType<System.Windows.Forms.Button>().Single(b => b.Enabled && b.Text == "OK").PerformClick();
-            }
-        }
-
-        private static System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> Controls(System.Windows.Forms.Control parent)
-            => parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
-
         private static void ResetHub() =>
             typeof(ConnectFeatureBase).GetField("OnFeatureCreated", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+
+        private const string RenriRixKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Welvidor Oy\RenriRix";
+        private const string AccountKey = @"SOFTWARE\Welvidor Oy\DalneNex Connect\Account";
+
+        /// <summary>The catalogue page (not in the code base) as the user works it: it reads the provision it is given and hands over a circular
+        /// fire stop product for it, whose family the product service sends; the page keeps the token it was opened with.</summary>
+        private static void ChooseCircularProduct(System.Windows.Window catalogue, Action<string> token)
+        {
+            var page = ((RenriRix.Views.WebBrowserView)((RenriRix.MainWindowView)catalogue).ActiveViewContrainer.Content).WebControl.WebView;
+            var call = (EO.WebBrowser.JSExtInvokeHandler)typeof(EO.WebBrowser.WebView).GetField("JSExtInvoke", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page);
+            var ask = new EO.WebBrowser.JSExtInvokeArgs("GetOperationData", new object[0]);
+            call(page, ask);
+            var provision = (string)Newtonsoft.Json.Linq.JArray.Parse((string)ask.ReturnValue)[0]["UniqueId"];
+            token((string)Newtonsoft.Json.Linq.JObject.Parse(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(page.Url.Substring(page.Url.LastIndexOf('/') + 1))))["token"]);
+            var products = "[{\"UniqueId\":\"" + provision + "\",\"ProductCode\":\"CIRC-125\",\"IsMepProduct\":true,\"IsValidCircular\":true,\"Size\":{\"DiameterOuterMm\":125,\"DiameterInnerMm\":100,\"LengthMm\":300}}]";
+            call(page, new EO.WebBrowser.JSExtInvokeArgs("InsertProductSet", new object[] { Newtonsoft.Json.JsonConvert.SerializeObject(new
+            {
+                CustomData = products,
+                ProductDataList = new[] { new { ProductCode = "CIRC-125", ProductRef = "CIRC-125", CustomData = products } }
+            }) }));
+        }
+
+        /// <summary>The product service's family download: a zip of the product's family file.</summary>
+        private static byte[] FamilyZip()
+        {
+            var zip = new MemoryStream();
+            using (var archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
+            using (var writer = new StreamWriter(archive.CreateEntry("CIRC-125.rfa").Open()))
+                writer.Write("category=OST_GenericModel");
+            return zip.ToArray();
+        }
 
         [Fact]
         public void InsertForVoidIsRefusedWithoutBelviLixAndWithBothAddInsLoadedPlacesAProvisionProductOnTheProvision()
@@ -61,6 +79,11 @@ namespace DalneNexConnectApp.Tests
             var model = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "m42-void.txt");
             var access = typeof(McRevApiClient).GetProperty(nameof(McRevApiClient.ApiAccess));
             var runtimeInitialized = RenriRix.ConfigManager.RuntimeInitialized;
+            int port = RenriRix.Tests.LocalServer.FreePort(), accountPort = RenriRix.Tests.LocalServer.FreePort(), productPort = RenriRix.Tests.LocalServer.FreePort();
+            var config = new RenriRix.Tests.LocalServer($"http://127.0.0.1:{port}/", @"{ ""Settings"": {}, ""Endpoints"": { ""DalneNexSearch"": ""http://127.0.0.1/search"", ""QpdApi"": ""http://127.0.0.1:" + productPort + @"/"" },
+                ""Features"": [ { ""Key"": ""HILTIMCSTInsertForVoid"", ""ModuleKey"": ""ELTEZA"", ""IsEnabled"": true, ""IsVisible"": true } ] }");
+            var accounts = new AccountService.AccountServer($"http://127.0.0.1:{accountPort}/", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "users.json"));
+            var productService = new System.Net.HttpListener();
             try
             {
                 // The Connect add-in alone: no API access; its start initialises the ELTEZA module.
@@ -69,51 +92,48 @@ namespace DalneNexConnectApp.Tests
                 Assert.False(McRevApiClient.ApiAccessGranted);
                 Assert.False(SelectionStarts());
 
-                // Both add-ins in one session: BelviLix's access service answers Connect's client once
-                // Revit is up and the model is open.
-                var output = Runner("WelvidorBelviLix.addin", "DalneNexConnectApp.addin", "--command", typeof(InsertForVoid).FullName, "--model", model);
+                // Both add-ins in one session, the configuration served, the user's cloud account set: the user has the provision
+                // selected, clicks the button, takes the current model in the document source form, picks the duct through the
+                // provision and chooses a circular fire stop product in the catalogue: the product goes onto the provision.
+                Microsoft.Win32.Registry.SetValue(RenriRixKey, "ConfigApiUrl", $"http://127.0.0.1:{port}/config");
+                accounts.Start();
+                var account = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(AccountKey);
+                account.SetValue("LoginApi", $"http://127.0.0.1:{accountPort}/connect/token");
+                account.SetValue("AccessItemApi", $"http://127.0.0.1:{accountPort}/api/accessitems");
+                account.SetValue("RoleApi", $"http://127.0.0.1:{accountPort}/api/projectmember/{{projectId}}/rights");
+                account.SetValue("ClientCredentials", "dGVzdC1jbGllbnQ6c2VjcmV0");
+                account.SetValue("User", "designer@example.com");
+                account.SetValue("Password", "pass-123");
+                productService.Prefixes.Add($"http://127.0.0.1:{productPort}/");
+                productService.Start();
+                var family = FamilyZip();
+                productService.BeginGetContext(r => { var c = productService.EndGetContext(r); c.Response.OutputStream.Write(family, 0, family.Length); c.Response.Close(); }, null);
+                string token = null;
+                ((System.Collections.Generic.Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null)).Enqueue(w => ChooseCircularProduct(w, t => token = t));
+                var output = Runner("WelvidorBelviLix.addin", "DalneNexConnectApp.addin", "--command", typeof(InsertForVoid).FullName, "--model", model,
+                    "--select", "20", "--pick", "30", "--dialog", "ok");
+
                 Assert.Contains("OnStartup Welvidor.BelviLix.BelviLixforRevit", output);
                 Assert.True(McRevApiClient.ApiAccessGranted, output);
                 Assert.Equal(5, new DalneNex.Connect.Revit.Product.BelviLixAPIAccessWrapper(McRevApiClient.ApiAccess).ApiVersion.Major);
-                Assert.True(SelectionStarts());
-
-                // The steps below run as the command's own (the hub of the runner's session is left out).
-                ResetHub();
-
-                // The user has the provision selected, clicks the button, takes the current model, picks the duct through it and
-                // chooses a circular fire stop product in the catalogue: the product goes onto the provision.
-                var document = Model.Load(File.ReadAllLines(model));
-                using (var t = new Transaction(document, "settings"))
-                {
-                    t.Start();
-                    new BelviLix.Plugins.Revit.ProvisionForVoid.PFVFamilySettings(document.GetElement(new ElementId(10L))) { FamilyType = BelviLix.Plugins.Revit.ProvisionForVoid.PFVFamilySettings.FamilyTypes.RoundHorizontal }.SaveSettings();
-                    t.Commit();
-                }
-                var uiDocument = new UIDocument(document);
-                uiDocument.Selection.SetElementIds(new[] { new ElementId(20L) });
-                System.Windows.Forms.Application.Idle += TakeCurrentModel;
-                InsertForVoid.FeatureInfo.IsEnabled = true;
-                var command = new InsertForVoid();
-                Model.Pick(30);
-                var data = (ExternalCommandData)Activator.CreateInstance(typeof(ExternalCommandData), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { uiDocument.Application }, null);
-                Assert.True(command.TryStartPreOperation(data), "pre");
-                var provision = document.GetElement(new ElementId(20L));
-                var products = "[{\"UniqueId\":\"" + provision.UniqueId + "\",\"ProductCode\":\"CIRC-125\",\"IsMepProduct\":true,\"IsValidCircular\":true,\"Size\":{\"DiameterOuterMm\":125,\"DiameterInnerMm\":100,\"LengthMm\":300}}]";
-                command.GetProductSelectionBase().BrowseResult = new RenriRix.Data.BrowseResult
-                {
-                    ProductDataSet = new RenriRix.Data.ProductDataSet
-                    {
-                        CustomData = products,
-                        ProductDataList = new System.Collections.Generic.List<RenriRix.Data.ProductData> { new RenriRix.Data.ProductData { ProductCode = "CIRC-125", RfaStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes("category=OST_GenericModel")) } }
-                    }
-                };
-                Assert.True(command.TryStartPostOperation(data), "post");
-                var placed = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.Name == "CIRC-125");
+                // The catalogue was opened with the token of the user's sign-in.
+                Assert.Contains("designer@example.com", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(token.Split('.')[1] + "==".Substring(0, (4 - token.Split('.')[1].Length % 4) % 4))));
+                Assert.Contains("dialog: ELTEZA BelviLix Connect Selection Tool 1.0.0 - Document source selection: ok", output);
+                Assert.Contains("1 product inserted to project.", output);
+                Assert.Contains("Result: Succeeded", output);
+                var session = (UIApplication)typeof(UIControlledApplication).GetField("uiApplication", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(MCCRevitUtils.Application);
+                var placed = new FilteredElementCollector(session.ActiveUIDocument.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.Name == "CIRC-125");
                 Assert.Equal("ELTEZA - Circular", placed.Symbol.Family.Name);
                 Assert.True(new XYZ(3, 4, 9).IsAlmostEqualTo(((LocationPoint)placed.Location).Point));
             }
             finally
             {
+                config.Dispose();
+                accounts.Dispose();
+                productService.Close();
+                Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Welvidor Oy\RenriRix", true)?.DeleteValue("ConfigApiUrl", false);
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(AccountKey, false);
+                File.Delete(RenriRix.ConfigManager.Path.ConfigFilePath);
                 access.SetValue(null, null);
                 RuntimeInitialized.SetValue(null, runtimeInitialized);
                 // Revit starts the add-ins once: later tests run their features without the hub.
