@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -16,8 +17,9 @@ namespace DalneNexConnectApp.Tests
 
         private static System.IO.MemoryStream Record(string json) => new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(json));
 
-        /// <summary>SymeRel's start, then the hood of the given products inserted at the picked space; returns the extract airflow of each placed hood device (L/s).</summary>
-        private static List<double> InsertHood(string customData, params ProductData[] products)
+        /// <summary>SymeRel's start, then the hood of the given products inserted at the picked space; returns the extract airflow of each placed hood device (L/s)
+        /// and the placed instances' heights (mm).</summary>
+        private static List<double> InsertHood(string customData, out List<double> heights, params ProductData[] products)
         {
             var document = Model.Load(
                 "1 Level name=\"Level 1\" category=OST_Levels elevation=0",
@@ -29,8 +31,9 @@ namespace DalneNexConnectApp.Tests
             var hood = new KitchenHood(set, new List<BelviLix.Plugins.BelviLixProjectSystem>(), "SymeRel");
             Model.Pick(3);
             new ProductCreator(DalneNex.Connect.Revit.SymeRel.MCCApp.AllSettings, document.Application, new UIDocument(document), products[0]).InsertHood(hood);
-            return new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
-                .Select(i => i.LookupParameter("MC Ventilation Flow")).Where(p => p != null)
+            var placed = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToList();
+            heights = placed.Select(i => Math.Round(UnitUtils.ConvertFromInternalUnits(((LocationPoint)i.Location).Point.Z, UnitTypeId.Millimeters), 6)).ToList();
+            return placed.Select(i => i.LookupParameter("MC Ventilation Flow")).Where(p => p != null)
                 .Select(p => UnitUtils.ConvertFromInternalUnits(p.AsDouble(), UnitTypeId.LitersPerSecond)).ToList();
         }
 
@@ -40,9 +43,11 @@ namespace DalneNexConnectApp.Tests
             var body = new ProductData { ProductID = "BODY-1", ClassName = "dOtherPartType", QpdStream = Record("[{\"ClassId\":5724738,\"Id\":\"BODY-1\",\"Attributes\":{}}]") };
             var extract = new ProductData { ProductID = "EXT-1", ClassName = "dExtractType", QpdStream = Record("[{\"ClassId\":" + ExtractClass + ",\"Id\":\"EXT-1\",\"Attributes\":{}}]") };
 
-            var flows = InsertHood("{ \"Devices\": [ { \"DeviceType\": 0, \"Airflow\": 85 } ] }", body, extract);
+            var flows = InsertHood("{ \"TopLevelOfTheHood\": 2250, \"Devices\": [ { \"DeviceType\": 0, \"Airflow\": 85 } ] }", out var heights, body, extract);
 
             Assert.Equal(new[] { 85.0 }, flows.Select(f => System.Math.Round(f, 6)));
+            // The extract module stands with the body at the hood's top level.
+            Assert.Equal(new[] { 2250.0, 2250.0 }, heights);
         }
 
         [Fact]
@@ -55,7 +60,7 @@ namespace DalneNexConnectApp.Tests
                 QpdStream = Record("[{\"ClassId\":" + ExtractClass + ",\"Id\":\"HOOD-1\",\"Attributes\":{\"1604\":[\"HOOD-1-1000\",\"HOOD-1-1200\"]}}]")
             };
 
-            var flows = InsertHood("{ \"ExtractAirflow\": 120 }", extract);
+            var flows = InsertHood("{ \"ExtractAirflow\": 120 }", out _, extract);
 
             Assert.Equal(new[] { 120.0 }, flows.Select(f => System.Math.Round(f, 6)));
         }

@@ -54,9 +54,9 @@ namespace DalneNex.Connect.Revit.Product.Hood
             {
                 throw new TransactionCancelledException();
             }
-            hoodLocationPoint = (instance.Location as LocationPoint)?.Point;
             hoodLevel = uiDocument.Document.GetElement(instance.LevelId) as Level;
             SetOffset(kitchenHood.TopLevelOfTheHood, instance);
+            hoodLocationPoint = (instance.Location as LocationPoint)?.Point;
             return instance;
         }
     }
