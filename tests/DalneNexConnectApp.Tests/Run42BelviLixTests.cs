@@ -39,6 +39,10 @@ namespace DalneNexConnectApp.Tests
             return command.GetProductSelectionBase().Initialize(Model.CommandData(document));
         }
 
+        /// <summary>The last runner session's Revit, as Connect's start was given it.</summary>
+        private static UIApplication Session() =>
+            (UIApplication)typeof(UIControlledApplication).GetField("uiApplication", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(MCCRevitUtils.Application);
+
         private static void ResetHub() =>
             typeof(ConnectFeatureBase).GetField("OnFeatureCreated", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 
@@ -81,7 +85,8 @@ namespace DalneNexConnectApp.Tests
             var runtimeInitialized = RenriRix.ConfigManager.RuntimeInitialized;
             int port = RenriRix.Tests.LocalServer.FreePort(), accountPort = RenriRix.Tests.LocalServer.FreePort(), productPort = RenriRix.Tests.LocalServer.FreePort();
             var config = new RenriRix.Tests.LocalServer($"http://127.0.0.1:{port}/", @"{ ""Settings"": {}, ""Endpoints"": { ""DalneNexSearch"": ""http://127.0.0.1/search"", ""QpdApi"": ""http://127.0.0.1:" + productPort + @"/"" },
-                ""Features"": [ { ""Key"": ""HILTIMCSTInsertForVoid"", ""ModuleKey"": ""ELTEZA"", ""IsEnabled"": true, ""IsVisible"": true } ] }");
+                ""Features"": [ { ""Key"": ""HILTIMCSTInsertForVoid"", ""ModuleKey"": ""ELTEZA"", ""IsEnabled"": true, ""IsVisible"": true },
+                    { ""Key"": ""HILTIMCSTInsert"", ""ModuleKey"": ""ELTEZA"", ""IsEnabled"": true, ""IsVisible"": true } ] }");
             var accounts = new AccountService.AccountServer($"http://127.0.0.1:{accountPort}/", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "users.json"));
             var productService = new System.Net.HttpListener();
             try
@@ -107,7 +112,11 @@ namespace DalneNexConnectApp.Tests
                 productService.Prefixes.Add($"http://127.0.0.1:{productPort}/");
                 productService.Start();
                 var family = FamilyZip();
-                productService.BeginGetContext(r => { var c = productService.EndGetContext(r); c.Response.OutputStream.Write(family, 0, family.Length); c.Response.Close(); }, null);
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    try { while (true) { var c = productService.GetContext(); c.Response.OutputStream.Write(family, 0, family.Length); c.Response.Close(); } }
+                    catch (Exception) { }
+                });
                 string token = null;
                 ((System.Collections.Generic.Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null)).Enqueue(w => ChooseCircularProduct(w, t => token = t));
                 var output = Runner("WelvidorBelviLix.addin", "DalneNexConnectApp.addin", "--command", typeof(InsertForVoid).FullName, "--model", model,
@@ -121,9 +130,15 @@ namespace DalneNexConnectApp.Tests
                 Assert.Contains("dialog: ELTEZA BelviLix Connect Selection Tool 1.0.0 - Document source selection: ok", output);
                 Assert.Contains("1 product inserted to project.", output);
                 Assert.Contains("Result: Succeeded", output);
-                var session = (UIApplication)typeof(UIControlledApplication).GetField("uiApplication", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(MCCRevitUtils.Application);
-                var placed = new FilteredElementCollector(session.ActiveUIDocument.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.Name == "CIRC-125");
+                var placed = new FilteredElementCollector(Session().ActiveUIDocument.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.Name == "CIRC-125");
                 Assert.Equal("ELTEZA - Circular", placed.Symbol.Family.Name);
+                Assert.True(new XYZ(3, 4, 9).IsAlmostEqualTo(((LocationPoint)placed.Location).Point));
+
+                // Insert, with the provision the duct runs through selected, does the same without asking for the duct.
+                ((System.Collections.Generic.Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null)).Enqueue(w => ChooseCircularProduct(w, t => token = t));
+                output = Runner("WelvidorBelviLix.addin", "DalneNexConnectApp.addin", "--command", typeof(Insert).FullName, "--model", model, "--select", "20");
+                Assert.Contains("1 product inserted to project.", output);
+                placed = new FilteredElementCollector(Session().ActiveUIDocument.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.Name == "CIRC-125");
                 Assert.True(new XYZ(3, 4, 9).IsAlmostEqualTo(((LocationPoint)placed.Location).Point));
             }
             finally
