@@ -65,29 +65,38 @@ namespace ZalveZo
             return true;
         }
 
-        /// <summary>The copy turned about its own Z to run along the service, and related to it alone.</summary>
+        /// <summary>The copy laid at its place on the service (LayOnService), and related to the service alone.</summary>
         static void TurnToService(string id, MEPModelData mep)
         {
             SHInstance copy = null;
             if (string.IsNullOrEmpty(id) || mep == null || !Host.getSHInstance(id, ref copy, true) || copy == null)
                 return;
-            Placement plc = copy.InstancePlacement;
-            Vector3D? x = Unit(mep.GetMEPNormal()), y = x == null ? null : Unit(Cross(Cross(plc.AxisX, plc.AxisY), x.Value));
-            if (y != null)
-            {
-                plc.AxisX = x.Value;
-                plc.AxisY = y.Value;
-                copy.InstancePlacement = plc;
-                Host.transformInstanceLocation(id, copy, true);
-            }
+            LayOnService(copy, mep);
+            Host.transformInstanceLocation(id, copy, true);
             Host.UpdateRelationSHAndMEP(copy, new MEPDataList { mep });
-            Host.restoreInstanceSchemaData(id, copy);
+            Host.modifyInstanceParameters(id, copy, true);
         }
 
-        static Vector3D Cross(Vector3D a, Vector3D b) => new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
+        /// <summary>
+        /// The support laid at its place as an install there lays one: run along the service,
+        /// sized to the roots found above it and fixed to them, its distance along the service its own.
+        /// </summary>
+        static void LayOnService(SHInstance sh, MEPModelData mep)
+        {
+            var meps = new MEPDataList { mep };
+            Point3D at = sh.InstancePlacement.Location;
+            var rootInfos = new List<SHRootInfo>();
+            var secPlane = new Plane();
+            SHInstallLogic.AutoPickRootAndSecPlane(meps, sh, new List<SHInstance>(), null, at, ref rootInfos, ref secPlane);
+            SHInstallLogic.CalculateSH(meps, rootInfos.Where(r => r.AvRootPlanes.ContainsKey(r.CurRootType)).ToDictionary(r => r.RootPt, r => r.AvRootPlanes[r.CurRootType]), secPlane, false, sh);
+            sh.InstanceData.DistanceToMepHead = SHInstallLogic.calulateDistanceMepAndSH(mep, at);
+            Host.resetInstanceRootRelation(ref sh, false);
+        }
+
+        internal static Vector3D Cross(Vector3D a, Vector3D b) => new Vector3D(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
 
         /// <summary>The vector of length 1 along v; null for a zero one.</summary>
-        static Vector3D? Unit(Vector3D v)
+        internal static Vector3D? Unit(Vector3D v)
         {
             double l = Math.Sqrt(v.X * v.X + v.Y * v.Y + v.Z * v.Z);
             return l < 1e-9 ? (Vector3D?)null : new Vector3D(v.X / l, v.Y / l, v.Z / l);
@@ -189,7 +198,15 @@ namespace ZalveZo
                         return false;
                 }
             }
-            return Host.updateSHFamilySymbolInTransaction(sh, meps, sh.InstanceID, null, null);
+            // the support made again has lost its roots: laid again where it stands
+            return Host.updateSHFamilySymbolInTransaction(sh, meps, sh.InstanceID, null, id =>
+            {
+                if (meps.Count == 0)
+                    return false;
+                LayOnService(sh, meps[0]);
+                Host.modifyInstanceParameters(id, sh, true);
+                return true;
+            });
         }
 
         /// <summary>The conditions the support's own family meets, for choosing another one for its services.</summary>

@@ -58,7 +58,8 @@ namespace ZalveZo
                 return false;
             var kinds = (types != null && types.Count > 0) ? types
                 : new List<RootPartType> { RootPartType.Ceiling, RootPartType.eBeam, RootPartType.ROOTTYPE_FLOOR, RootPartType.ROOTTYPE_WALL };
-            var refPoints = points.Select(p => p.Basepoint).ToList();
+            // each search starts level with the pipe point, below the root point (which may already lie inside the structure)
+            var refPoints = points.Select(p => Along(p.Basepoint, p.Direction, -Dot(Minus(p.Basepoint, pipePt), p.Direction) / Dot(p.Direction, p.Direction))).ToList();
             var conditions = points.Select(p => new PickRootCondition
             {
                 m_refVec = normal,
@@ -80,7 +81,7 @@ namespace ZalveZo
                     if (kv.Key >= 0 && kv.Key < rootInfos.Count && kv.Value != null && !rootInfos[kv.Key].AvRootPlanes.ContainsKey(kind))
                     {
                         // the rod's length (LT or RT) to this plane, for a support modified without recalculation
-                        kv.Value.CalRTOrLT = DistanceToPlane(refPoints[kv.Key], kv.Value.GeometryPlane);
+                        kv.Value.CalRTOrLT = RodToPlane(points[kv.Key], kv.Value.GeometryPlane);
                         rootInfos[kv.Key].AvRootPlanes.Add(kind, kv.Value);
                     }
             }
@@ -102,6 +103,18 @@ namespace ZalveZo
             }
             return all;
         }
+
+        /// <summary>How far the rod runs on from the root point along its direction to the plane: less than nought where the plane is short of the point.</summary>
+        static double RodToPlane(RootPoint p, Plane pl)
+        {
+            double along = Dot(p.Direction, pl.Normal);
+            return Math.Abs(along) < 1e-9 ? DistanceToPlane(p.Basepoint, pl)
+                : Dot(Minus(pl.OrginalPt, p.Basepoint), pl.Normal) / along * Math.Sqrt(Dot(p.Direction, p.Direction));
+        }
+
+        static double Dot(Vector3D a, Vector3D b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+        static Vector3D Minus(Point3D a, Point3D b) => new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        static Point3D Along(Point3D p, Vector3D v, double t) => new Point3D(p.X + v.X * t, p.Y + v.Y * t, p.Z + v.Z * t);
 
         static double DistanceToPlane(Point3D p, Plane pl)
         {
@@ -154,7 +167,11 @@ namespace ZalveZo
             Vector3D z = secPlane != null ? secPlane.Normal : meps[0].GetMEPNormal();
             if (bCanReverse && plc.AxisX.X * z.X + plc.AxisX.Y * z.Y + plc.AxisX.Z * z.Z < 0)
                 z = new Vector3D(-z.X, -z.Y, -z.Z);
-            plc.AxisX = z;
+            // X along the service, Y across it about the support's own Z (up while it has none)
+            Vector3D? x = SHEditLogic.Unit(z), y = x == null ? null : SHEditLogic.Unit(SHEditLogic.Cross(SHEditLogic.Unit(SHEditLogic.Cross(plc.AxisX, plc.AxisY)) ?? new Vector3D(0, 0, 1), x.Value));
+            plc.AxisX = x ?? z;
+            if (y != null)
+                plc.AxisY = y.Value;
             sh.InstancePlacement = plc;
             if (sh.InstanceData.RootPlanes == null)
                 sh.InstanceData.RootPlanes = new Dictionary<string, PlaneReference>();
@@ -162,7 +179,7 @@ namespace ZalveZo
             {
                 if (kv.Key?.Code == null || kv.Value == null)
                     continue;
-                kv.Value.CalRTOrLT = DistanceToPlane(kv.Key.Basepoint, kv.Value.GeometryPlane);
+                kv.Value.CalRTOrLT = RodToPlane(kv.Key, kv.Value.GeometryPlane);
                 sh.InstanceData.RootPlanes[kv.Key.Code] = kv.Value;
                 string side = SideOf(kv.Key.Code);
                 if (side == null)
