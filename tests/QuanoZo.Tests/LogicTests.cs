@@ -55,7 +55,7 @@ namespace QuanoZo.Tests
             Assert.True(SHDrawingLogic.exportDetailDxf(new List<SHInstance> { sh }, new List<DrawingViewType> { DrawingViewType.FrontView, DrawingViewType.RightView },
                 new Dictionary<string, OutRowData> { ["g"] = row }, columns, dir, new DrawingSetting { TextHeight = 5, PlotScale = 1 },
                 ref geo, ref classification, new SortedDictionary<string, bool> { ["7(1234)"] = true }));
-            Assert.Equal("h1", classification);
+            Assert.Equal("h1_1", classification);
             string detail = File.ReadAllText(Path.Combine(dir, "h1_1.dxf"));
             // Two members in each of two views.
             Assert.Equal(4, detail.Split('\n').Count(l => l == "LINE"));

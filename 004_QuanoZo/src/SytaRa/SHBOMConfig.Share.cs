@@ -41,8 +41,8 @@ namespace SytaRa
         /// <summary>
         /// The BOM of groups of supports (a support, or an assembly's supports), one drawing's rows
         /// each, by its manufacturer's (the first support's) config, under its first support's id:
-        /// the first row names the group's supports, the rows numbered on from the group before;
-        /// the columns by manufacturer. False when no group has rows.
+        /// a row a support, the first naming the group's supports, the rows numbered on from the
+        /// group before; the columns by manufacturer. False when no group has rows.
         /// </summary>
         public static bool GetOutBOMData(List<List<BrabeRex.SHInstance>> groups, Dictionary<string, SHBOMConfig> bomConfig,
             ref Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData>> allBomData,
@@ -56,17 +56,29 @@ namespace SytaRa
                 if (group.Count == 0 || allBomData.ContainsKey(group[0].InstanceID))
                     continue;
                 string code = group[0].FamilyData.ManufacturerCode ?? "";
-                Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData>> rows = null;
-                Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.ColumnHeaderDef>> headers = null;
-                GetOutBOMData(new Dictionary<string, List<List<BrabeRex.SHInstance>>> { [code] = new List<List<BrabeRex.SHInstance>> { group } }, bomConfig, ref rows, ref headers, ref hasGLic);
-                System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData> support;
-                if (!rows.TryGetValue(code, out support) || support.Count == 0)
-                    continue;
-                foreach (var row in support)
+                // a row a support, under its id as the drawing keys them: its parts' rows the lines of its cells
+                var support = new System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData>();
+                foreach (BrabeRex.SHInstance sh in group)
+                {
+                    Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData>> rows = null;
+                    Dictionary<string, System.Collections.ObjectModel.ObservableCollection<BrabeRex.ColumnHeaderDef>> headers = null;
+                    GetOutBOMData(new Dictionary<string, List<List<BrabeRex.SHInstance>>> { [code] = new List<List<BrabeRex.SHInstance>> { new List<BrabeRex.SHInstance> { sh } } }, bomConfig, ref rows, ref headers, ref hasGLic);
+                    System.Collections.ObjectModel.ObservableCollection<BrabeRex.OutRowData> parts;
+                    if (!rows.TryGetValue(code, out parts) || parts.Count == 0)
+                        continue;
+                    BrabeRex.OutRowData row = parts.Count == 1 ? parts[0] : new BrabeRex.OutRowData
+                    {
+                        RowParas = parts[0].RowParas.Keys.ToDictionary(k => k, k => new BrabeRex.OutCellData { MultiRowData = parts.Select(p => p.RowParas[k].SingleData ?? "").ToList() }),
+                    };
                     row.RowNum = (++rowNum).ToString();
+                    row.groupSHIDList = new List<List<string>> { new List<string> { sh.InstanceID } };
+                    support.Add(row);
+                    allColumnHeaders[code] = headers[code];
+                }
+                if (support.Count == 0)
+                    continue;
                 support[0].groupSHIDList = new List<List<string>> { group.Select(sh => sh.InstanceID).ToList() };
                 allBomData[group[0].InstanceID] = support;
-                allColumnHeaders[code] = headers[code];
             }
             return allBomData.Count > 0;
         }

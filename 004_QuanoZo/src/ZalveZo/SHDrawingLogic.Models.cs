@@ -129,8 +129,11 @@ namespace ZalveZo
             var lines = Lines(model);
             if (lines.Count == 0)
                 return false;
-            classification = shs[0].FamilyData.Code;
-            double scale = setting != null && setting.PlotScale > 0 ? 1.0 / setting.PlotScale : 1.0;
+            // the drawing's own name: the summary keeps one picture and count under each
+            string row0 = bomRows?.Values.FirstOrDefault()?.RowNum;
+            classification = FileName(shs[0].FamilyData.Code + (string.IsNullOrEmpty(row0) ? "" : "_" + row0));
+            // drawn full size, as the summary: the text height is given for the plot scale (75 at 1:25)
+            const double scale = 1.0;
             double th = setting != null && setting.TextHeight > 0 ? setting.TextHeight : 3.5;
             var dxf = new Dxf();
             double x = 0, top = 0;
@@ -162,21 +165,25 @@ namespace ZalveZo
                 }
                 foreach (OutRowData row in (bomRows ?? new Dictionary<string, OutRowData>()).Values)
                 {
-                    y -= 1.5 * th;
+                    // a row spans as many lines as its longest multi-row cell (a support's parts)
+                    int span = 1;
                     cx = 0;
                     foreach (ColumnHeaderDef c in columns)
                     {
                         OutCellData cell = null;
                         if (row.RowParas != null && c.Name != null)
                             row.RowParas.TryGetValue(columns.IndexOf(c).ToString(), out cell);
-                        dxf.Text(cx, y, th, cell == null ? "" : cell.SingleData ?? string.Join(" ", cell.MultiRowData ?? new List<string>()));
+                        List<string> texts = cell == null ? new List<string> { "" } : cell.SingleData != null || cell.MultiRowData == null ? new List<string> { cell.SingleData } : cell.MultiRowData;
+                        for (int i = 0; i < texts.Count; i++)
+                            dxf.Text(cx, y - 1.5 * th * (i + 1), th, texts[i]);
+                        span = Math.Max(span, texts.Count);
                         cx += 20 * th;
                     }
+                    y -= 1.5 * th * span;
                 }
             }
-            string row0 = bomRows?.Values.FirstOrDefault()?.RowNum;
             Directory.CreateDirectory(dir);
-            dxf.Save(Path.Combine(dir, FileName(classification + (string.IsNullOrEmpty(row0) ? "" : "_" + row0)) + ".dxf"));
+            dxf.Save(Path.Combine(dir, classification + ".dxf"));
             return true;
         }
 
