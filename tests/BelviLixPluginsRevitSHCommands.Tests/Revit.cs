@@ -14,6 +14,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
     internal sealed class Revit : IDisposable
     {
         private readonly string userKey;
+        private bool started;
         // one machine for the whole run: the start-up keeps the language path it read first
         public static readonly string Root = Path.Combine(Path.GetTempPath(), "SHPanelTest" + Guid.NewGuid().ToString("N"));
 
@@ -72,15 +73,19 @@ namespace BelviLixPluginsRevitSHCommands.Tests
 
         /// <summary>
         /// The runner's steps on a document already open (one a test has put a support in): the
-        /// add-in's start, then the command's Execute with the picks and the dialogs' answers, then
-        /// Revit going idle. Returns the command's result.
+        /// add-in's start (once a session, as Revit starts it), then the command's Execute with the
+        /// picks and the dialogs' answers, then Revit going idle. Returns the command's result.
         /// </summary>
         public Autodesk.Revit.UI.Result Execute(string command, Autodesk.Revit.DB.Document document, string picks = null, string dialogs = null)
         {
             const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             var uiApplication = new Autodesk.Revit.UI.UIDocument(document).Application;
-            var controlled = (Autodesk.Revit.UI.UIControlledApplication)Activator.CreateInstance(typeof(Autodesk.Revit.UI.UIControlledApplication), hidden, null, new object[] { uiApplication }, null);
-            Xunit.Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, new BelviLix.Plugins.Revit.SH.Commands.SHPanel().OnStartup(controlled));
+            if (!started)
+            {
+                var controlled = (Autodesk.Revit.UI.UIControlledApplication)Activator.CreateInstance(typeof(Autodesk.Revit.UI.UIControlledApplication), hidden, null, new object[] { uiApplication }, null);
+                Xunit.Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, new BelviLix.Plugins.Revit.SH.Commands.SHPanel().OnStartup(controlled));
+                started = true;
+            }
             var queue = (System.Collections.Generic.Queue<Autodesk.Revit.DB.ElementId>)typeof(Autodesk.Revit.UI.Selection.Selection)
                 .GetField("Picks", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
             queue.Clear();

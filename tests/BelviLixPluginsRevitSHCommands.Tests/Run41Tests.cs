@@ -191,8 +191,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 SHCommonSettings.SteelManuCodeToQSTLName = new Dictionary<string, string> { ["S1"] = "steel" };
                 using (var stream = File.Create(SHCommonSettings.SHQSTLFullName("steel")))
                     new DataContractSerializer(typeof(List<SHSteelFamily>)).WriteObject(stream, new List<SHSteelFamily> { beam });
-                // the code and material chosen in the settings dialog
-                Assert.True(ZalveZo.SHSettingsLogic.SaveSettings(new ZalveZo.SHSettingsConfig { CurrentCheckCode = (int)QuanoZo.SHCheckStandard.GB50017_S, CurrentCheckMaterial = "Q235" }, false, true, SHCommonSettings.SHConfigFileName()));
+                // the code and material chosen in the settings dialog, written and applied by its OK
+                Assert.True(ZalveZo.SHSettingsLogic.SaveSettings(new ZalveZo.SHSettingsConfig { CurrentCheckCode = (int)QuanoZo.SHCheckStandard.GB50017_S, CurrentCheckMaterial = "Q235" }, true, true, SHCommonSettings.SHConfigFileName()));
                 QuanoZo.XMLCheckMaterialConfig.Serialize(new QuanoZo.XMLCheckMaterialConfig { CheckConfigs = { new QuanoZo.XMLCheckMaterial { MaterialName = "Q235", YieldStrength = 235, BendingStrength = 215, ShearingStrength = 125, ElasticModulus = 206000, ShearModulus = 79000 } } });
                 // the code's check configuration, as its settings dialog saves it
                 typeof(BelviLix.Plugins.SH.UI.ExportDXFDirector).Assembly.GetType("BelviLix.Plugins.SH.UI.ViewModels.CodeSettingVM").GetMethod("SaveCheckConfigToXML").Invoke(null, new object[] { QuanoZo.SHCheckStandard.Standard_GB50017, new List<QuanoZo.XMLCheckConfig> { new QuanoZo.XMLCheckConfig_GB50017 {
