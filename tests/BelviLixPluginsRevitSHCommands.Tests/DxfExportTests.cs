@@ -38,6 +38,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 sh.FamilyData.QmodelBufferfor3D = System.Text.Encoding.ASCII.GetBytes("member 0 0 0 0 0 500 1\nroot 0 0 500 0 0 1\n").ToList();
                 sh.FamilyData.SubPartList[1] = new SHSubPartProperty(1, "Rod", null, "pcs", false, true, null, null, null, null, 0, false, new Dictionary<string, string>(), 0, null, 0, null);
                 sh.InstanceData.SubPartSpecList[1] = new SubPartSpecProperty { ID = 1, Specification = "M12", Count = 1, UnitWeight = 0.5 };
+                // its rod runs on 200 mm past the model's root to the slab
+                sh.InstanceData.InstanceParameters["LT"] = 200;
                 var template = new SytaRa.XMLTemplate { Name = "Detail", ReportType = SytaRa.XMLTemplate.DetailedType, ManufacturerCode = "M1" };
                 template.Headers.Add(new SytaRa.XMLHeader { Name = "Part", Value = "[PartName]", Description = "Part" });
                 Directory.CreateDirectory(Revit.Root + "/Data/Configurations");
@@ -59,7 +61,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                     Assert.Contains("2 " + SHCommonSettings.SHResourceManager.GetString("ExportDXF_ExportSucc").Split(' ')[0], output);
                     string drawings = Directory.GetDirectories(dir).Single();
                     Assert.Equal(new[] { "Summary.dxf", "hg1_1.dxf" }, Directory.GetFiles(drawings).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
-                    Assert.Contains("LINE", File.ReadAllText(Path.Combine(drawings, "hg1_1.dxf")));
+                    Assert.Contains("LINE\n8\n0\n10\n0\n20\n0\n30\n0\n11\n0\n21\n700\n", File.ReadAllText(Path.Combine(drawings, "hg1_1.dxf")));
                     for (int i = 0; i < 50 && !File.Exists(shown); i++) System.Threading.Thread.Sleep(100);
                     Assert.StartsWith(dir, File.ReadAllText(shown));
                 }

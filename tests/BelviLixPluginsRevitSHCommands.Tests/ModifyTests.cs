@@ -86,7 +86,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 SHInstance sh = Stored(doc);
                 Assert.Equal(replaced.UniqueId, sh.InstanceID);
                 Assert.Equal("DN150", sh.SymbolData.ID);
-                Assert.Equal(12.5 * 304.8 - 9 * 304.8 - 500, sh.InstanceData.InstanceParameters["LT"], 3);
+                Assert.Equal(12.5 * 304.8 - 9 * 304.8 - 1200, sh.InstanceData.InstanceParameters["LT"], 3);
             }
             finally { PlaceTests.RemoveLibrary(); }
         }

@@ -15,15 +15,16 @@ namespace BelviLixPluginsRevitSHCommands.Tests
     {
         /// <summary>
         /// The library of manufacturer M1 in the products folder: one single-rod hanger family (its
-        /// model one root 500 mm above the pipe, pointing up) in M1.qsh, its size DN100 in M1.qpd,
-        /// its preview beside them, and its Revit family file in the family folder.
+        /// model a 1200 mm rod, its root above the pipe inside the slab over it, pointing up) in
+        /// M1.qsh, its size DN100 in M1.qpd, its preview beside them, and its Revit family file in
+        /// the family folder.
         /// </summary>
         internal static void Library()
         {
             string products = Revit.Root + "/Data/Products/", rfa = Revit.Root + "/Data/Rfa3d/";
             Directory.CreateDirectory(products + "M1");
             Directory.CreateDirectory(rfa);
-            byte[] model = System.Text.Encoding.ASCII.GetBytes("member 0 0 0 0 0 500 1\nroot 0 0 500 0 0 1\n");
+            byte[] model = System.Text.Encoding.ASCII.GetBytes("member 0 0 0 0 0 1200 1\nroot 0 0 1200 0 0 1\n");
             var family = new SHFamilyProperty
             {
                 ID = "HG2", Code = "hg2", ManufacturerCode = "M1", SourceType = SHSourceType.SH_MAGIC_FACTORY,
@@ -78,10 +79,10 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.Equal(0, at.Y, 6);
                 Assert.Equal(9, at.Z, 6);
                 Assert.InRange(at.X, 0, 20);
-                // its data kept in the add-in's database: the rod's root 500 mm above the pipe's axis, its length to the slab (12.5 ft)
+                // its data kept in the add-in's database: the rod's root 1200 mm above the pipe's axis, the rod cut short to the slab's underside (12.5 ft)
                 SHInstance sh = SHInstanceDB.GetDB().GetAllSHInDocument(doc.GetHashCode()).Values.Single();
                 Assert.Equal(placed.UniqueId, sh.InstanceID);
-                Assert.Equal(12.5 * 304.8 - 9 * 304.8 - 500, sh.InstanceData.InstanceParameters["LT"], 3);
+                Assert.Equal(12.5 * 304.8 - 9 * 304.8 - 1200, sh.InstanceData.InstanceParameters["LT"], 3);
             }
             finally { RemoveLibrary(); }
         }

@@ -19,7 +19,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
     {
         private static readonly int[] Sizes = { 50, 80, 150 };
 
-        /// <summary>M1's rod hanger HG4 (its model a 1000 mm cross beam hung from two roots), its sizes DN50, DN80, DN150 with their DN conditions.</summary>
+        /// <summary>M1's rod hanger HG4 (its model a 1000 mm cross beam hung from two roots, a clamp on it), its sizes DN50, DN80, DN150 with their DN conditions.</summary>
         private static void Library()
         {
             string products = Revit.Root + "/Data/Products/", rfa = Revit.Root + "/Data/Rfa3d/";
@@ -37,6 +37,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             beam.PartFamily = "H";
             beam.PartManufacturerCode = "S1";
             family.SubPartList[1] = beam;
+            family.SubPartList[2] = new SHSubPartProperty(2, "Clamp", null, "pcs", false, true, null, null, null, null, 0, false, new Dictionary<string, string>(), 0, null, 0, null);
             using (var stream = File.Create(products + "M1.qsh"))
                 new DataContractSerializer(typeof(List<SHFamilyProperty>)).WriteObject(stream, new List<SHFamilyProperty> { family });
             var sized = new SHFamily { FamilyData = new SHFamilyProperty { ID = "HG4" } };
@@ -47,6 +48,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 sized.SymbolDataList[symbol.ID] = symbol;
                 var instance = new SHInstanceProperty();
                 instance.SubPartSpecList[1] = new SubPartSpecProperty { ID = 1, Specification = "H100x50x5x7", Count = 1, UnitWeight = 9.3 };
+                instance.SubPartSpecList[2] = new SubPartSpecProperty { ID = 2, Specification = "C" + dn, Count = 1, UnitWeight = 0.4 };
                 sized.InstanceDataList[symbol.ID] = instance;
             }
             using (var stream = File.Create(products + "M1.qpd"))
@@ -107,7 +109,10 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Library();
                 var doc = Open();
                 Assert.Equal("DN80", Install(revit, doc, 11).Symbol.Name);
-                Assert.Equal("DN150", Install(revit, doc, 12).Symbol.Name);
+                FamilyInstance alongY = Install(revit, doc, 12);
+                Assert.Equal("DN150", alongY.Symbol.Name);
+                // it runs along its pipe
+                Assert.Equal(1, alongY.GetTransform().BasisX.Y, 6);
             }
             finally { RemoveLibrary(); }
         }
@@ -129,9 +134,13 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.Equal(1, Math.Abs(copy.GetTransform().BasisX.Y), 6);
                 XYZ at = ((LocationPoint)copy.Location).Point;
                 Assert.Equal(25, at.X, 6);
-                Assert.Equal(9, at.Z, 6);
+                Assert.Equal(10, at.Z, 6);
                 SHInstance sh = DrareRex.ConvertUtility.convertElementToSHInstance(copy);
                 Assert.Equal(new[] { doc.GetElement(new ElementId(12)).UniqueId }, sh.InstanceData.getRelationshipWithMep().Select(r => r.MEPModelId));
+                // fixed to the slab above its place, its rods' length and its distance along the pipe its own
+                Assert.Equal(doc.GetElement(new ElementId(20)).UniqueId, Assert.Single(sh.InstanceData.getRelationshipWithStructure()).StructureModelId);
+                Assert.Equal((12.5 - 10) * 304.8, sh.InstanceData.InstanceParameters["LT"], 3);
+                Assert.Equal(at.Y * 304.8, sh.InstanceData.DistanceToMepHead, 3);
                 Assert.Equal("DN50", original.Symbol.Name);
             }
             finally { RemoveLibrary(); }
@@ -165,7 +174,15 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.Contains("3 " + SHCommonSettings.SHResourceManager.GetString("ExportDXF_ExportSucc").Split(' ')[0], output);
                 string drawings = Directory.GetDirectories(dir).Single();
                 Assert.Equal(new[] { "Summary.dxf", "hg4_1.dxf", "hg4_2.dxf" }, Directory.GetFiles(drawings).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
-                Assert.Contains("H100x50x5x7", File.ReadAllText(Path.Combine(drawings, "hg4_2.dxf")));
+                // each drawing lists its support's parts, its beam drawn full size (the text's height is for 1:25)
+                string drawing = File.ReadAllText(Path.Combine(drawings, "hg4_2.dxf"));
+                Assert.Contains("\nH100x50x5x7\n", drawing);
+                Assert.Contains("\nC80\n", drawing);
+                Assert.Contains("\n11\n1000\n", drawing);
+                // the summary counts both supports
+                string summary = File.ReadAllText(Path.Combine(drawings, "Summary.dxf"));
+                Assert.Contains("\nhg4_1 x 1\n", summary);
+                Assert.Contains("\nhg4_2 x 1\n", summary);
             }
             finally { RemoveLibrary(); }
         }
