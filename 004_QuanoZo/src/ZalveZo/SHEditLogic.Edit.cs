@@ -33,9 +33,10 @@ namespace ZalveZo
 
         /// <summary>
         /// The support copied by the host to the point (moved by the difference from its own
-        /// place), turned to run along the first service there and related to it (its size follows
-        /// the service in updateSHFamilySymbol); the copy's id goes into copiedSHIds and pipeDir
-        /// gets the service's direction. A support that cannot be copied is listed in failedIds.
+        /// place), laid there on the first service as an install lays one and related to it (its
+        /// size follows the service in updateSHFamilySymbol); the copy's id goes into copiedSHIds
+        /// and pipeDir gets the service's direction. A support that cannot be copied is listed in
+        /// failedIds.
         /// </summary>
         public static bool copySHToPipeList(SHInstance sh, Point3D pickPt, List<ElementIdentify> mepIds, List<string> copiedSHIds, ref Vector3D pipeDir,
             bool bPicked, List<string> failedIds)
@@ -79,7 +80,8 @@ namespace ZalveZo
 
         /// <summary>
         /// The support laid at its place as an install there lays one: run along the service,
-        /// sized to the roots found above it and fixed to them, its distance along the service its own.
+        /// sized to the roots found above it and fixed to them, its distance along the service its
+        /// own.
         /// </summary>
         static void LayOnService(SHInstance sh, MEPModelData mep)
         {

@@ -44,7 +44,7 @@ namespace ZalveZo
 
         /// <summary>
         /// For each root point, the faces of each allowed kind that the host finds in the point's
-        /// outward direction; the nearest kind becomes the current one. The second plane is the
+        /// outward direction, searched from the pipe point's level; the nearest kind becomes the current one. The second plane is the
         /// plane through the pipe point across the first service.
         /// </summary>
         static bool PickRoots(SHRootOp op, MEPDataList meps, List<RootPartType> types, Point3D pipePt, ref List<SHRootInfo> rootInfos, ref Plane secPlane)
@@ -58,8 +58,7 @@ namespace ZalveZo
                 return false;
             var kinds = (types != null && types.Count > 0) ? types
                 : new List<RootPartType> { RootPartType.Ceiling, RootPartType.eBeam, RootPartType.ROOTTYPE_FLOOR, RootPartType.ROOTTYPE_WALL };
-            // each search starts level with the pipe point, below the root point (which may already lie inside the structure)
-            var refPoints = points.Select(p => Along(p.Basepoint, p.Direction, -Dot(Minus(p.Basepoint, pipePt), p.Direction) / Dot(p.Direction, p.Direction))).ToList();
+            var refPoints = points.Select(p => SearchStart(p, pipePt)).ToList();
             var conditions = points.Select(p => new PickRootCondition
             {
                 m_refVec = normal,
@@ -104,7 +103,7 @@ namespace ZalveZo
             return all;
         }
 
-        /// <summary>How far the rod runs on from the root point along its direction to the plane: less than nought where the plane is short of the point.</summary>
+        /// <summary>How far the rod runs on from the root point along its direction to the plane; less than nought where the plane is short of the point.</summary>
         static double RodToPlane(RootPoint p, Plane pl)
         {
             double along = Dot(p.Direction, pl.Normal);
@@ -112,9 +111,16 @@ namespace ZalveZo
                 : Dot(Minus(pl.OrginalPt, p.Basepoint), pl.Normal) / along * Math.Sqrt(Dot(p.Direction, p.Direction));
         }
 
+        /// <summary>Where the search for a root point's face starts: back along its direction, level with the pipe point (the root point may already lie inside the structure).</summary>
+        static Point3D SearchStart(RootPoint p, Point3D pipePt)
+        {
+            Vector3D d = p.Direction;
+            double dd = Dot(d, d), t = dd == 0 ? 0 : Dot(Minus(p.Basepoint, pipePt), d) / dd;
+            return new Point3D(p.Basepoint.X - d.X * t, p.Basepoint.Y - d.Y * t, p.Basepoint.Z - d.Z * t);
+        }
+
         static double Dot(Vector3D a, Vector3D b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
         static Vector3D Minus(Point3D a, Point3D b) => new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        static Point3D Along(Point3D p, Vector3D v, double t) => new Point3D(p.X + v.X * t, p.Y + v.Y * t, p.Z + v.Z * t);
 
         static double DistanceToPlane(Point3D p, Plane pl)
         {
@@ -168,7 +174,8 @@ namespace ZalveZo
             if (bCanReverse && plc.AxisX.X * z.X + plc.AxisX.Y * z.Y + plc.AxisX.Z * z.Z < 0)
                 z = new Vector3D(-z.X, -z.Y, -z.Z);
             // X along the service, Y across it about the support's own Z (up while it has none)
-            Vector3D? x = SHEditLogic.Unit(z), y = x == null ? null : SHEditLogic.Unit(SHEditLogic.Cross(SHEditLogic.Unit(SHEditLogic.Cross(plc.AxisX, plc.AxisY)) ?? new Vector3D(0, 0, 1), x.Value));
+            Vector3D up = SHEditLogic.Unit(SHEditLogic.Cross(plc.AxisX, plc.AxisY)) ?? new Vector3D(0, 0, 1);
+            Vector3D? x = SHEditLogic.Unit(z), y = x == null ? null : SHEditLogic.Unit(SHEditLogic.Cross(up, x.Value));
             plc.AxisX = x ?? z;
             if (y != null)
                 plc.AxisY = y.Value;
