@@ -15,7 +15,8 @@ namespace QuanoZo
         /// read by the geometry kernel), placed at the support's insertion point: its axis from
         /// start to end, the part number, the steel of the part (the section of the part's
         /// specification in its steel family's catalogue), and each end that stands on a root
-        /// point of the model fixed. False when the model holds no member.
+        /// point of the model fixed (a rod's end run on to the support's root). False when the
+        /// model holds no member.
         /// </summary>
         public unsafe bool GetBusiModel(ref List<ElementData> eles)
         {

@@ -116,7 +116,7 @@ namespace ZalveZo
         /// <summary>
         /// The detail drawing of a group of supports: &lt;dir&gt;/&lt;family code&gt;_&lt;row&gt;.dxf with each view
         /// asked for side by side, the labels, and the group's BOM rows under the columns given.
-        /// The group's picture and classification (the first support's family code) come back.
+        /// The group's picture and classification (the drawing's name: family code and first row) come back.
         /// </summary>
         public static bool exportDetailDxf(List<SHInstance> shs, List<DrawingViewType> views, Dictionary<string, OutRowData> bomRows, ObservableCollection<ColumnHeaderDef> columns,
             string dir, DrawingSetting setting, ref C3dGeometry geo, ref string classification, SortedDictionary<string, bool> labels)
