@@ -83,7 +83,7 @@ namespace Welvidor.BelviLix
         {
             application.ControlledApplication.ApplicationInitialized -= onApplicationInitialized;
             CRevTagTool.close();
-            taskManager.Dispose();
+            taskManager?.Dispose();
             return Result.Succeeded;
         }
 
