@@ -16,7 +16,7 @@ namespace WelvidorBelviLix.Tests
 
         /// <summary>
         /// Unhide conduit shows again the conduit between the picked hide union and its neighbour, and asks again until the
-        /// user cancels the pick (with no pick left the stand-in ends it as Esc does, where it looped before).
+        /// user cancels the pick (with no pick left the stand-in ends it as Esc does), which ends the command Succeeded.
         /// </summary>
         [Fact]
         public void UnhideConduitShowsTheConduitOfThePickedUnionUntilCancelled()
@@ -31,9 +31,9 @@ namespace WelvidorBelviLix.Tests
             }
             RunAModel.Picks(20);
 
-            var ended = Record.Exception(() => { var (result, message) = AddIn.Run(new CExtUnhideConduit(), document); Assert.True(result != Result.Failed, message); });
+            var (result, message) = AddIn.Run(new CExtUnhideConduit(), document);
 
-            Assert.True(ended == null || ended is Autodesk.Revit.Exceptions.OperationCanceledException, ended?.ToString());
+            Assert.True(result == Result.Succeeded, message);
             Assert.False(conduit.IsHidden(document.ActiveView));
         }
 

@@ -48,7 +48,7 @@ namespace Welvidor.BelviLix
             return reference == null ? null : document.GetElement(reference);
         }
 
-        /// <summary>Elements: those selected beforehand (when allowed and there are any), else those the user picks.</summary>
+        /// <summary>Elements: those selected beforehand (when allowed and there are any), else those the user picks; null when the user presses ESC.</summary>
         public List<Element> selectElements(bool usePreSelection = true, string tip = null)
         {
             if (usePreSelection)
@@ -56,13 +56,16 @@ namespace Welvidor.BelviLix
                 var pre = checkPreSelection();
                 if (pre.Count > 0) return pre;
             }
-            return uiDocument.Selection.PickObjects(ObjectType.Element, filter, tip ?? statusBarTip).Select(r => document.GetElement(r)).Where(e => e != null).ToList();
+            IList<Reference> references;
+            try { references = uiDocument.Selection.PickObjects(ObjectType.Element, filter, tip ?? statusBarTip); }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException) { return null; }
+            return references.Select(r => document.GetElement(r)).Where(e => e != null).ToList();
         }
 
         public List<Element> selectElements(PreSelectionMode mode, string tip = null)
         {
             var elements = selectElements(mode != PreSelectionMode.NoPreSel, tip);
-            if (mode == PreSelectionMode.ActiveView && document.ActiveView != null)
+            if (mode == PreSelectionMode.ActiveView && elements != null && document.ActiveView != null)
                 elements = elements.Where(e => !e.ViewSpecific || e.OwnerViewId == document.ActiveView.Id).ToList();
             return elements;
         }
