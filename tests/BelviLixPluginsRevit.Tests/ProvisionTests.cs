@@ -42,6 +42,8 @@ namespace BelviLixPluginsRevit.Tests
             Assert.Equal((3.0, 4.0, 9.0), (provision.Location.X, provision.Location.Y, provision.Location.Z));
             Assert.Equal(("Horizontal", true, "EI60"), (provision.Type, provision.Automatic, provision.FireRating));
             Assert.Equal((125.0, 300.0), (provision.Size.DiameterMm, provision.Size.LengthMm));
+            // a manual provision (no source elements stored) has no related elements, as InsertForVoid asks before taking one picked
+            Assert.False(reader.GetProvisionForVoidRelatedElementsIds((FamilyInstance)instances.First(i => i.Id.Value == 20L), out _, out _));
         }
     }
 }
