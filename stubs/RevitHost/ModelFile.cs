@@ -7,7 +7,8 @@
 //        [connector=<Domain>:<ElectricalSystemType>] (a family instance's connector, e.g. DomainElectrical:PowerBalanced)
 //        [connector=<Domain>@x,y,z;dx,dy,dz] (a connector at that point facing that way; else at the instance's point, facing up)
 //        [panel=<id>] [members=<id>,<id>,...] (an ElectricalSystem's base equipment and elements, given before it; a duct or
-//        piping system's members, whose connectors of its domain it holds)
+//        piping system's members, whose connectors of its domain it holds) [classification=<PipeSystemType>] (a piping system's,
+//        e.g. SupplyHydronic or GasSupply)
 //        [connect=<id>,<id>,...] (joins a free connector of this element to the nearest free one of each element given before it)
 // <class> is a stand-in element class (Level, FamilyInstance, Duct, Pipe, Space, View3D, ...).
 // A parameter value is a number (stored as double), i:<int>, id:<element id>, or text; a parameter
@@ -112,6 +113,7 @@ namespace RevitHost
                             foreach (Connector end in ((member as MEPCurve)?.ConnectorManager ?? (member as FamilyInstance)?.MEPModel?.ConnectorManager)?.Connectors ?? new ConnectorSet())
                                 if (end.Domain == held) end.MEPSystem = system;
                         break;
+                    case "classification": ((Autodesk.Revit.DB.Plumbing.PipingSystem)e).SystemType = (Autodesk.Revit.DB.Plumbing.PipeSystemType)Enum.Parse(typeof(Autodesk.Revit.DB.Plumbing.PipeSystemType), value); break;
                     case "connect": joined.AddRange(value.Split(',').Select(Id)); break;
                     default:
                         if (!key.StartsWith("p:")) throw new InvalidDataException("unknown field " + key);

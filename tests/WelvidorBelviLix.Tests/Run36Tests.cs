@@ -96,9 +96,12 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(new[] { 1.0, 2.0, 0.0 }, new[] { X(document, 30), X(document, 31), X(document, 32) });
         }
 
-        /// <summary>The gas diversity takes gas pipes only: a picked supply duct keeps its factor, which the ducts' diversity would write.</summary>
+        /// <summary>
+        /// The gas diversity takes gas pipes only (their system's classification): of a supply duct, a gas pipe and a heating pipe
+        /// picked, the gas pipe alone gets the factor; the duct keeps its own, which the ducts' diversity would write.
+        /// </summary>
         [Fact]
-        public void GasDiversityTakesNoDucts()
+        public void GasDiversityTakesGasPipesOnly()
         {
             var document = AddIn.Load("a-diversity.txt");
             RunAModel.Answer(window =>
@@ -107,12 +110,13 @@ namespace WelvidorBelviLix.Tests
                 vm.DiversityFactor.Value = 0.8;
                 vm.OKCloseCommand.Execute(null);
             });
-            RunAModel.Picks(10);
+            RunAModel.Picks(10, 20, 30);
 
-            var (result, _) = AddIn.Run(new CExtGasDiversity(), document);
+            var (result, message) = AddIn.Run(new CExtGasDiversity(), document);
 
-            Assert.NotEqual(Result.Succeeded, result);
-            Assert.Equal(1, document.GetElement(new ElementId(10L)).LookupParameter("DiversityFactor").AsDouble());
+            Assert.True(result == Result.Succeeded, message);
+            double Factor(long id, string name) => document.GetElement(new ElementId(id)).LookupParameter(name).AsDouble();
+            Assert.Equal(new[] { 1, 0.8, 1 }, new[] { Factor(10, "DiversityFactor"), Factor(20, "GasDiversityFactor"), Factor(30, "GasDiversityFactor") });
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Welvidor.BelviLix;
@@ -28,6 +29,25 @@ namespace WelvidorBelviLix.Tests
             Assert.True(result == Result.Succeeded, message);
             Assert.Equal(0.8, Factor(document, 10));
             Assert.Equal(1, Factor(document, 11));
+        }
+
+        /// <summary>The heating and cooling diversity: a supply pipe picked, then its return (by their systems' classifications), both get the factor.</summary>
+        [Fact]
+        public void HeatingAndCoolingFactorIsWrittenOnThePickedSupplyAndReturnPair()
+        {
+            var document = AddIn.Load("a-diversity.txt");
+            RunAModel.Answer(window =>
+            {
+                var vm = (DiversityFactorVM)window.DataContext;
+                vm.DiversityFactor.Value = 0.8;
+                vm.OKCloseCommand.Execute(null);
+            });
+            RunAModel.Picks(30, 31);
+
+            var (result, message) = AddIn.Run(new CExtHeatingAndCoolingDiversity(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            Assert.Equal(new[] { 0.8, 0.8 }, new[] { 30L, 31L }.Select(id => document.GetElement(new ElementId(id)).LookupParameter("GasDiversityFactor").AsDouble()));
         }
 
         /// <summary>A factor typed and then cancelled ends the tool before any duct is picked or changed.</summary>

@@ -51,7 +51,8 @@ namespace Autodesk.Revit.DB
         public double PressureDrop { get; set; }
         public string Description { get; internal set; } = "";
         public FlowDirectionType Direction { get; internal set; } = FlowDirectionType.Bidirectional;
-        public PipeSystemType PipeSystemType { get; internal set; }
+        /// <summary>Its piping system's classification; undefined while it is in none.</summary>
+        public PipeSystemType PipeSystemType => (MEPSystem as PipingSystem)?.SystemType ?? PipeSystemType.UndefinedSystemType;
         public DuctSystemType DuctSystemType { get; internal set; }
         public ElectricalSystemType ElectricalSystemType { get; internal set; }
         public MEPSystem MEPSystem { get; internal set; }

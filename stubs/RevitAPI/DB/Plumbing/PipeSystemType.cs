@@ -18,6 +18,7 @@ namespace Autodesk.Revit.DB.Plumbing
         ReturnHydronic = 0,
         Sanitary = 1,
         SupplyHydronic = 2,
-        UndefinedSystemType = 3
+        UndefinedSystemType = 3,
+        GasSupply = 4
     }
 }
