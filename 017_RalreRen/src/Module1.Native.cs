@@ -119,6 +119,7 @@ internal unsafe partial class Module1
     [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void DestroyClashPairContainer(ClashPairContainer* self);
     [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern ClashPrimitives* CreateClashPrimitives();
     [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void ClashPrimitivesAddBox(ClashPrimitives* self, double x0, double y0, double z0, double x1, double y1, double z1);
+    [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern void ClashPrimitivesAddRun(ClashPrimitives* self, double x0, double y0, double z0, double x1, double y1, double z1, double wx, double wy, double wz, double w, double h, int round);
     [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern int ClashPrimitivesCount(ClashPrimitives* self);
     [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern ClashElement* ElementContainerAdd(ElementContainer* self, int index, int group, ClashPrimitives* primitives);
     [DllImport(Native, CallingConvention = CallingConvention.Cdecl)] internal static extern int ElementContainerRemove(ElementContainer* self, ClashPairContainer* pairs, int index);

@@ -2,8 +2,9 @@
  * Stand-in for the native half of the clash and clearance engine (017_RalreRen). The engine was a
  * mixed-mode C++/CLI module; its native functions (memory, element and pair containers, the broad
  * phase and the narrow phase of the clash test) had no source. This library does their work plainly:
- * an element keeps the boxes of its solids, the broad phase sweeps and prunes over the element
- * boxes along x, and the narrow phase measures how far two elements' boxes overlap or lie apart.
+ * an element keeps the boxes of its solids and its straight runs (a segment with a round or
+ * rectangular section), the broad phase sweeps and prunes over the element boxes along x, and the
+ * narrow phase measures how far two elements' solids overlap or lie apart.
  * Only the functions that the managed code reaches are here.
  */
 #include <stdint.h>
@@ -15,8 +16,10 @@
 void *new(uint64_t size) { return malloc(size ? size : 1); }
 void delete(void *p, uint64_t size) { (void)size; free(p); }
 
-/* ---- geometry of an element: the boxes of its solids ---- */
-typedef struct { double min[3], max[3]; } Box;
+/* ---- geometry of an element: the boxes of its solids and its straight runs ---- */
+/* A run goes from a to b; its section spans w either side along x and h along y (x, y and the
+   run's direction square to each other), or is a circle of radius w when round. */
+typedef struct { double min[3], max[3]; int32_t run, round; double a[3], b[3], x[3], y[3], w, h; } Box;
 typedef struct { Box *boxes; int32_t count, cap; } ClashPrimitives;
 
 ClashPrimitives *CreateClashPrimitives(void) { return calloc(1, sizeof(ClashPrimitives)); }
@@ -30,6 +33,33 @@ void ClashPrimitivesAddBox(ClashPrimitives *p, double x0, double y0, double z0, 
     Box *b = &p->boxes[p->count++];
     b->min[0] = x0; b->min[1] = y0; b->min[2] = z0;
     b->max[0] = x1; b->max[1] = y1; b->max[2] = z1;
+    b->run = 0;
+}
+
+static void Cross(const double *u, const double *v, double *r)
+{
+    r[0] = u[1] * v[2] - u[2] * v[1]; r[1] = u[2] * v[0] - u[0] * v[2]; r[2] = u[0] * v[1] - u[1] * v[0];
+}
+static double Dot(const double *u, const double *v) { return u[0] * v[0] + u[1] * v[1] + u[2] * v[2]; }
+static void Normalize(double *u) { double l = sqrt(Dot(u, u)); if (l > 0) for (int k = 0; k < 3; k++) u[k] /= l; }
+
+/* A straight run: its box takes in its section at both ends. */
+void ClashPrimitivesAddRun(ClashPrimitives *p, double x0, double y0, double z0, double x1, double y1, double z1,
+    double wx, double wy, double wz, double w, double h, int32_t round)
+{
+    ClashPrimitivesAddBox(p, 0, 0, 0, 0, 0, 0);
+    Box *r = &p->boxes[p->count - 1];
+    double a[3] = { x0, y0, z0 }, b[3] = { x1, y1, z1 }, u[3] = { x1 - x0, y1 - y0, z1 - z0 };
+    Normalize(u);
+    r->run = 1; r->round = round; r->w = w; r->h = round ? w : h;
+    r->x[0] = wx; r->x[1] = wy; r->x[2] = wz;
+    Normalize(r->x);
+    Cross(u, r->x, r->y);
+    for (int k = 0; k < 3; k++) {
+        double e = round ? w * sqrt(fmax(0, 1 - u[k] * u[k])) : fabs(r->x[k]) * w + fabs(r->y[k]) * h;
+        r->a[k] = a[k]; r->b[k] = b[k];
+        r->min[k] = fmin(a[k], b[k]) - e; r->max[k] = fmax(a[k], b[k]) + e;
+    }
 }
 
 int32_t ClashPrimitivesCount(ClashPrimitives *p) { return p ? p->count : 0; }
@@ -181,7 +211,7 @@ int64_t BroadPhaseRun(BroadPhase *bp, double expand)
     return pairs->size;
 }
 
-/* ---- narrow phase: how far the boxes of two elements overlap or lie apart ---- */
+/* ---- narrow phase: how far the solids of two elements overlap or lie apart ---- */
 /* Positive: the smallest overlap depth over the three axes; negative: minus the gap between them. */
 static double Penetration(const Box *a, const Box *b)
 {
@@ -195,6 +225,66 @@ static double Penetration(const Box *a, const Box *b)
     return apart ? -sqrt(gap2) : depth;
 }
 
+/* A box as a run along x: its section spans half its size in y and z. */
+static Box AsRun(const Box *box)
+{
+    if (box->run) return *box;
+    Box r = *box;
+    r.run = 1; r.round = 0;
+    for (int k = 0; k < 3; k++) r.a[k] = r.b[k] = (box->min[k] + box->max[k]) / 2;
+    r.a[0] = box->min[0]; r.b[0] = box->max[0];
+    r.x[0] = 0; r.x[1] = 1; r.x[2] = 0; r.y[0] = 0; r.y[1] = 0; r.y[2] = 1;
+    r.w = (box->max[1] - box->min[1]) / 2; r.h = (box->max[2] - box->min[2]) / 2;
+    return r;
+}
+
+/* How far a run's section reaches in the direction n. */
+static double Reach(const Box *r, const double *n)
+{
+    double u[3] = { r->b[0] - r->a[0], r->b[1] - r->a[1], r->b[2] - r->a[2] };
+    Normalize(u);
+    if (r->round) return r->w * sqrt(fmax(0, 1 - Dot(n, u) * Dot(n, u)));
+    return fabs(Dot(n, r->x)) * r->w + fabs(Dot(n, r->y)) * r->h;
+}
+
+/* The closest points of the segments ab and cd (s along ab, t along cd). */
+static void ClosestPoints(const Box *p, const Box *q, double *s, double *t)
+{
+    double d1[3], d2[3], r[3];
+    for (int k = 0; k < 3; k++) { d1[k] = p->b[k] - p->a[k]; d2[k] = q->b[k] - q->a[k]; r[k] = p->a[k] - q->a[k]; }
+    double a = Dot(d1, d1), e = Dot(d2, d2), f = Dot(d2, r), c = Dot(d1, r), b = Dot(d1, d2), den = a * e - b * b;
+    if (a <= 1e-12 && e <= 1e-12) { *s = *t = 0; return; }
+    if (a <= 1e-12) { *s = 0; *t = fmin(1, fmax(0, f / e)); return; }
+    if (e <= 1e-12) { *t = 0; *s = fmin(1, fmax(0, -c / a)); return; }
+    *s = den > 1e-12 ? fmin(1, fmax(0, (b * f - c * e) / den)) : 0;
+    *t = (b * *s + f) / e;
+    if (*t < 0) { *t = 0; *s = fmin(1, fmax(0, -c / a)); }
+    else if (*t > 1) { *t = 1; *s = fmin(1, fmax(0, (b - c) / a)); }
+}
+
+/* Two solids at least one of which is a run: the gap between their axes, less how far each section
+   reaches across it (the solids lie apart along that line, whatever their directions). Positive:
+   the overlap depth; negative: minus the gap. */
+static double RunPenetration(const Box *box1, const Box *box2)
+{
+    Box p = AsRun(box1), q = AsRun(box2);
+    double s, t, v[3], n[3], u1[3], u2[3];
+    ClosestPoints(&p, &q, &s, &t);
+    for (int k = 0; k < 3; k++) {
+        v[k] = q.a[k] + t * (q.b[k] - q.a[k]) - p.a[k] - s * (p.b[k] - p.a[k]);
+        u1[k] = p.b[k] - p.a[k]; u2[k] = q.b[k] - q.a[k];
+    }
+    double gap = sqrt(Dot(v, v));
+    if (gap > 1e-9) { for (int k = 0; k < 3; k++) n[k] = v[k] / gap; }
+    else {
+        /* the axes meet: across both, or across the first's section when they lie along each other */
+        Cross(u1, u2, n);
+        if (Dot(n, n) < 1e-12) for (int k = 0; k < 3; k++) n[k] = p.x[k];
+        Normalize(n);
+    }
+    return Reach(&p, n) + Reach(&q, n) - gap;
+}
+
 /* Sets the pair hard when its solids overlap deeper than hardTolerance, soft when they lie within
    softTolerance of each other (soft clashes only when supportSoft), and returns the type. */
 int32_t NarrowPhaseTest(ClashPair *p, double hardTolerance, double softTolerance, int32_t supportSoft)
@@ -202,7 +292,8 @@ int32_t NarrowPhaseTest(ClashPair *p, double hardTolerance, double softTolerance
     double best = -INFINITY;
     for (int32_t i = 0; i < p->a->prims->count; i++)
         for (int32_t j = 0; j < p->b->prims->count; j++) {
-            double d = Penetration(&p->a->prims->boxes[i], &p->b->prims->boxes[j]);
+            const Box *a = &p->a->prims->boxes[i], *b = &p->b->prims->boxes[j];
+            double d = a->run || b->run ? RunPenetration(a, b) : Penetration(a, b);
             if (d > best) best = d;
         }
     p->distance = best;

@@ -74,10 +74,12 @@ namespace RalreRen.Tests
             var doc = Model.Load();
             var manager = Manager(doc);
             string duct = doc.GetElement(new ElementId(10)).UniqueId, pipe = doc.GetElement(new ElementId(20)).UniqueId;
-            var report = new Dictionary<string, HashSet<string>> { { RevitCommon.CurrentProjectId, new HashSet<string> { duct, pipe } } };
+            // The report's elements and the pipe crossing it, which is no A against B pair.
+            var report = new Dictionary<string, HashSet<string>> { { RevitCommon.CurrentProjectId, new HashSet<string> { duct, pipe, doc.GetElement(new ElementId(21)).UniqueId } } };
             bool hard = false;
 
             manager.UpdateDatabase(doc, report, false, false, false, true);
+            Assert.Single(manager.GetClashDataBySelectedObjects(doc, null));
             Assert.True(manager.IsClashed(doc, RevitCommon.CurrentProjectId, pipe, RevitCommon.CurrentProjectId, duct, ref hard));
             Assert.True(hard);
 

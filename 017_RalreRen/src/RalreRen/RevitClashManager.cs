@@ -117,8 +117,8 @@ namespace RalreRen
 
         /// <summary>
         /// Builds the document's clash database and runs the clash test. With objects (link id, RevitCommon.CurrentProjectId for
-        /// the host model, to element unique ids) and onlyObjects, only those elements are tested, each against
-        /// the others; else the elements of the categories the selection trees name.
+        /// the host model, to element unique ids) and onlyObjects, only those elements are tested; either way
+        /// the elements of selection A against those of selection B, by the categories the selection trees name.
         /// </summary>
         public void UpdateDatabase(Document doc, Dictionary<string, HashSet<string>> objects, bool bIsRealTime, bool bIsClearance, bool bShowProgress, bool onlyObjects)
         {
@@ -142,7 +142,7 @@ namespace RalreRen
                         if (onlyObjects)
                         {
                             HashSet<string> ids;
-                            group = objects != null && objects.TryGetValue(source.Key, out ids) && ids.Contains(element.UniqueId) ? 3 : 0;
+                            group = objects != null && objects.TryGetValue(source.Key, out ids) && ids.Contains(element.UniqueId) ? GetGroup(element, groupA, groupB) : 0;
                         }
                         else
                         {

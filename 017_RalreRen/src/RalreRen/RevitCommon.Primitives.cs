@@ -48,9 +48,28 @@ namespace RalreRen
             return CalculateGeometryClashPrimitives(instance, linkTransform);
         }
 
+        /// <summary>
+        /// A straight pipe, duct, tray or conduit is its run: the segment of its line with its section (round:
+        /// the outer diameter; else width and height, the width across the run as its connectors lie).
+        /// </summary>
         private unsafe static ZenvaTo.ClashPrimitives* CalculateMEPCurveClashPrimitives(Element element, Transform linkTransform)
         {
-            return CalculateGeometryClashPrimitives(element, linkTransform);
+            MEPCurve curve = element as MEPCurve;
+            Line line = curve == null ? null : (curve.Location as LocationCurve)?.Curve as Line;
+            Connector end = line == null ? null : curve.ConnectorManager.Connectors.Cast<Connector>().FirstOrDefault();
+            if (end == null)
+            {
+                return CalculateGeometryClashPrimitives(element, linkTransform);
+            }
+            bool round = end.Shape == ConnectorProfileType.Round;
+            Parameter outer = curve.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+            double w = round ? System.Math.Max(curve.Diameter, outer == null ? 0 : outer.AsDouble()) / 2 : curve.Width / 2;
+            double h = round ? w : curve.Height / 2;
+            Transform t = linkTransform ?? Transform.Identity;
+            XYZ a = t.OfPoint(line.GetEndPoint(0)), b = t.OfPoint(line.GetEndPoint(1)), across = t.OfVector(end.CoordinateSystem.BasisX);
+            ZenvaTo.ClashPrimitives* primitives = Module1.CreateClashPrimitives();
+            Module1.ClashPrimitivesAddRun(primitives, a.X, a.Y, a.Z, b.X, b.Y, b.Z, across.X, across.Y, across.Z, w, h, round ? 1 : 0);
+            return primitives;
         }
 
         /// <summary>
