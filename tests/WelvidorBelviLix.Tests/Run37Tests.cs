@@ -82,6 +82,25 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(ClashStatus.solved, clash.status);
         }
 
+        /// <summary>
+        /// The grid clearance in the plan view, with the clearance settings made and the size its dialog shows (500 mm): one view
+        /// of its own, with cells of that size.
+        /// </summary>
+        [Fact]
+        public void TheGridClearanceWritesOneViewWithCellsOfTheDialogsSize()
+        {
+            var document = AddIn.Load("m37-clash.txt");
+            ClearanceInterface.GetClearanceManager().GetClearanceSettingData().SetTreeFilterCollector(new RalreRen.TreeFilterCollector(), document.GetHashCode());
+            RunAModel.Answer(w => Answers.Enqueue(true));
+
+            var (result, message) = AddIn.Run(new CExtClearanceAnalysisForGrids(), document);
+
+            Assert.True(result == Result.Succeeded, message);
+            Assert.Equal(new[] { "Level 1", "Level 1 - Grid Clearance", "{3D}" }, new FilteredElementCollector(document).OfClass(typeof(View)).Select(v => v.Name).OrderBy(n => n, StringComparer.Ordinal));
+            var columns = new FilteredElementCollector(document, document.ActiveView.Id).OfClass(typeof(TextNote)).Cast<TextNote>().Select(t => t.Coord.X).Distinct().OrderBy(x => x).ToList();
+            Assert.Equal(500 / 304.8, columns[1] - columns[0], 6);
+        }
+
         /// <summary>The grid clearance needs a plan view: in the 3D view it says so and draws nothing.</summary>
         [Fact]
         public void TheGridClearanceIsRefusedInA3DViewWithItsMessage()

@@ -235,7 +235,8 @@ namespace BelviLix.Plugins.Clash.UI
     /// </summary>
     public class ClearanceGridRangeDirector
     {
-        private static double m_gridSize = 1000.0 / 304.8;
+        // In millimetres, as the dialog shows it and the clearance command reads it.
+        private static double m_gridSize = 500;
         private static GridRangeOption m_lastOption = GridRangeOption.CurrentView;
         private static BoundingBoxXYZ m_lastBox;
         private readonly UIDocument m_uiDoc;

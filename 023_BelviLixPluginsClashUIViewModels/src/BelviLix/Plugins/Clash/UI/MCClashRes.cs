@@ -21,7 +21,7 @@ namespace BelviLix.Plugins.Clash.UI
         public static string Discipline_Unkown => "Unknown";
         public static string Discipline_Ventilation => "Ventilation";
         public static string FloorSetting_BaseLevel => "Base level";
-        public static string GridClearanceViewSuffix => " - Grid clearance";
+        public static string GridClearanceViewSuffix => "Grid Clearance";
         public static string Progress_ClearanceDetectionCaption => "Clearance analysis";
         public static string Progress_DetectionCaption => "Clash detection";
         public static string Progress_DetectionFormat => "{0}%";
