@@ -37,11 +37,14 @@ namespace RalreRen.Tests
             Assert.Equal(8.75, heights[RevitCommon.CurrentProjectId][doc.GetElement(new ElementId(40)).UniqueId], 9);
         }
 
-        /// <summary>The legend over the drawn regions is headed by the texts of the clearance settings, not by the caller's words for slabs and regions.</summary>
+        /// <summary>
+        /// The legend over the drawn regions is headed by the texts of the clearance settings, not by the caller's words for slabs and regions,
+        /// and grouped under a name of its own; a space's region has its height text under the space's name and number.
+        /// </summary>
         [Fact]
         public void TheLegendIsHeadedByTheTextsOfTheSettings()
         {
-            var doc = Model.Load();
+            var doc = Model.Load("m37-clash.txt");
             var manager = new RevitClashManager();
             var config = new ClearanceConfigureData { m_headerTextHeight = "Free height", m_headerTextColor = "Colour" };
             config.m_colorRegionValues = new List<ColorRegionData> { new ColorRegionData(9, 255, 0, 0), new ColorRegionData(100000, 0, 255, 0) };
@@ -57,6 +60,8 @@ namespace RalreRen.Tests
             Assert.Contains("Free height", texts);
             Assert.Contains("Colour", texts);
             Assert.DoesNotContain("Slab", texts);
+            Assert.Contains("Plant room-101\r\n2514.6", texts);
+            Assert.Contains(new FilteredElementCollector(doc).OfClass(typeof(GroupType)).ToElements(), t => t.Name == "BelviLix Clearance Legend1");
         }
     }
 }

@@ -68,7 +68,9 @@ namespace Autodesk.Revit.Creation
             => document.AddElement(new SpotDimension { OwnerViewId = view.Id, Value = refPt.Z, Curve = Line.CreateBound(origin, end.IsAlmostEqualTo(origin) ? origin + XYZ.BasisX : end) });
         public Group NewGroup(ICollection<ElementId> elementIds)
         {
-            var g = new Group { category = document.Settings.Categories.get_Item(BuiltInCategory.OST_IOSModelGroups) };
+            // a new group has a type of its own, named as Revit names it
+            var type = document.AddElement(new GroupType { name = "Group " + (document.elements.Values.OfType<GroupType>().Count() + 1), category = document.Settings.Categories.get_Item(BuiltInCategory.OST_IOSModelGroups) });
+            var g = new Group { typeId = type.Id, category = document.Settings.Categories.get_Item(BuiltInCategory.OST_IOSModelGroups) };
             document.AddElement(g);
             foreach (var id in elementIds) { var e = document.GetElement(id); if (e != null) { e.GroupId = g.Id; g.members.Add(id); } }
             return g;

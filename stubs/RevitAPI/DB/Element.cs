@@ -42,7 +42,9 @@ namespace Autodesk.Revit.DB
         public bool Pinned { get; set; }
         public ParameterSet Parameters { get { var set = new ParameterSet(); foreach (var p in parameters) set.Insert(p); return set; } }
         public IList<Parameter> GetOrderedParameters() => parameters.ToList();
-        public Parameter get_Parameter(BuiltInParameter parameterId) => parameters.FirstOrDefault(p => p.Definition.builtIn == parameterId);
+        public Parameter get_Parameter(BuiltInParameter parameterId) => parameters.FirstOrDefault(p => p.Definition.builtIn == parameterId) ?? OwnParameter(parameterId);
+        /// <summary>A built-in parameter that every element of its kind has, made when first asked (a view's display style, a room's name).</summary>
+        internal virtual Parameter OwnParameter(BuiltInParameter parameterId) => null;
         public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(p => p.IsShared && p.GUID == guid) ?? BoundParameter(guid);
         public Parameter get_Parameter(Definition definition) => parameters.FirstOrDefault(p => p.Definition == definition || p.Definition.Name == definition.Name);
         public Parameter LookupParameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name) ?? BoundParameter(name);

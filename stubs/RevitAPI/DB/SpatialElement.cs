@@ -17,7 +17,10 @@ namespace Autodesk.Revit.DB
     {
         internal SpatialElement() { }
         public double Area => get_Parameter(BuiltInParameter.ROOM_AREA)?.AsDouble() ?? 0;
-        public string Number { get => get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString() ?? ""; set => EnsureParameter(BuiltInParameter.ROOM_NUMBER, StorageType.String).Set(value); }
+        // a number the model file gives as digits is kept as a number
+        public string Number { get => get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsValueString() ?? ""; set => EnsureParameter(BuiltInParameter.ROOM_NUMBER, StorageType.String).Set(value); }
+        internal override Parameter OwnParameter(BuiltInParameter parameterId)
+            => parameterId == BuiltInParameter.ROOM_NAME ? AddParameter("Name", parameterId, StorageType.String, Name) : null;
         public Level Level => Document?.GetElement(levelId) as Level;
         internal readonly List<IList<BoundarySegment>> boundary = new List<IList<BoundarySegment>>();
         public double Perimeter => boundary.SelectMany(l => l).Sum(s => s.GetCurve().Length);

@@ -60,6 +60,9 @@ namespace Autodesk.Revit.DB
         public void SetCategoryOverrides(ElementId categoryId, OverrideGraphicSettings overrideGraphicSettings) => categoryOverrides[categoryId] = overrideGraphicSettings;
         public OverrideGraphicSettings GetCategoryOverrides(ElementId categoryId) => categoryOverrides.TryGetValue(categoryId, out var o) ? o : new OverrideGraphicSettings();
         public bool IsCategoryOverridable(ElementId categoryId) => true;
+        internal override Parameter OwnParameter(BuiltInParameter parameterId)
+            => parameterId == BuiltInParameter.MODEL_GRAPHICS_STYLE ? AddParameter("Visual Style", parameterId, StorageType.Integer, (int)DisplayStyle)
+            : parameterId == BuiltInParameter.VIEW_DISCIPLINE ? AddParameter("Discipline", parameterId, StorageType.Integer, (int)Discipline) : null;
         public bool HasViewDiscipline() => ViewType != ViewType.DrawingSheet && ViewType != ViewType.Schedule;
         public bool HasDisplayStyle() => ViewType != ViewType.DrawingSheet && ViewType != ViewType.Schedule;
         public bool CanModifyDisplayStyle() => HasDisplayStyle() && ViewTemplateId == ElementId.InvalidElementId;
