@@ -12,8 +12,8 @@ namespace FenroRia.Tests
         private static readonly string Dir = Path.GetDirectoryName(typeof(Import37Tests).Assembly.Location);
 
         /// <summary>
-        /// A fitting takes the system type of its run (Data/two-systems.ifc: the elbow and its pipes in Domestic Cold Water,
-        /// group CW-01): the creation finds a fitting's pipes by it.
+        /// A fitting's system is the system type its own properties give, as its pipes' (Data/two-systems.ifc: the elbow and its
+        /// pipes in Domestic Cold Water, group CW-01): the creation finds a fitting's pipes by it.
         /// </summary>
         [Fact]
         public void AFittingIsImportedWithTheSystemOfItsPipes()
