@@ -87,7 +87,9 @@ namespace FenroRia.Tests
             var pipes = new FilteredElementCollector(doc).OfClass(typeof(Pipe)).Cast<Pipe>().ToList();
             Assert.Equal(2, pipes.Count);
             Assert.All(pipes, p => Assert.Equal(25 * Mm, p.Diameter, 9));
+            Assert.All(pipes, p => Assert.Equal(10, p.get_Parameter(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM)?.AsElementId().IntegerValue));
             Assert.Equal(2, new FilteredElementCollector(doc).OfClass(typeof(Duct)).GetElementCount());
+            Assert.All(new FilteredElementCollector(doc).OfClass(typeof(Duct)), d => Assert.Equal(12, d.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM)?.AsElementId().IntegerValue));
             Assert.Equal(400 * Mm, new FilteredElementCollector(doc).OfClass(typeof(Duct)).First().get_Parameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM).AsDouble(), 9);
             RevitFamilyInstance elbow = converted.MEPFamilyInstances[EnumRevitCategory.PipeFitting][129];
             var fitting = (FamilyInstance)doc.GetElement(new ElementId(elbow.RevitId));

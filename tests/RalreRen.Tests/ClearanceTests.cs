@@ -41,9 +41,9 @@ namespace RalreRen.Tests
             var manager = new RevitClashManager();
             // Four 5 ft cells beside the supply duct: the pipe runs over the middle two, the return duct over all.
             var range = new BoundingBoxXYZ { Min = new XYZ(0, 1, 0), Max = new XYZ(20, 5, 0) };
-            // Red up to 9 ft, green above.
+            // Red up to 2743 mm (9 ft), green above: the bands are in millimetres.
             var config = new ClearanceConfigureData();
-            config.m_colorRegionValues = new List<ColorRegionData> { new ColorRegionData(9, 255, 0, 0), new ColorRegionData(100000, 0, 255, 0) };
+            config.m_colorRegionValues = new List<ColorRegionData> { new ColorRegionData(2743, 255, 0, 0), new ColorRegionData(100000, 0, 255, 0) };
             manager.GetClearanceSettingData().SetConfigureData(doc.GetHashCode(), config);
             var cells = manager.GridClearanceHeightAnalysis(new UIDocument(doc), GridRangeOption.SelectByRectangle, 5, range, false);
 

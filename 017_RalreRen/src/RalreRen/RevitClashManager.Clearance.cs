@@ -254,7 +254,7 @@ namespace RalreRen
                     double x = range.Min.X + pair.Key.m_columnIndex * gridSize, y = range.Min.Y + pair.Key.m_rowIndex * gridSize, z = view.GenLevel != null ? view.GenLevel.Elevation : 0;
                     double height = pair.Value.m_clearHeight;
                     string text = double.IsInfinity(height) ? "-" : (height * 304.8).ToString("0", CultureInfo.InvariantCulture);
-                    FilledRegionType type = double.IsInfinity(height) ? null : ClearanceDrawInterface.GetFilledRegionType(height, config.m_colorRegionValues, types);
+                    FilledRegionType type = double.IsInfinity(height) ? null : ClearanceDrawInterface.GetFilledRegionType(height * 304.8, config.m_colorRegionValues, types);
                     if (type != null)
                     {
                         XYZ a = new XYZ(x, y, z), b = new XYZ(x + gridSize, y, z), c = new XYZ(x + gridSize, y + gridSize, z), d = new XYZ(x, y + gridSize, z);

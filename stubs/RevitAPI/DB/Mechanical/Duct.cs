@@ -24,6 +24,7 @@ namespace Autodesk.Revit.DB.Mechanical
             d.Place(Line.CreateBound(startPoint, endPoint));
             document.AddElement(d);
             d.EnsureSizeParameters();
+            d.SetSystemType(systemTypeId);
             return d;
         }
     }

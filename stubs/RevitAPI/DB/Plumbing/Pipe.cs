@@ -24,6 +24,7 @@ namespace Autodesk.Revit.DB.Plumbing
             p.Place(Line.CreateBound(startPoint, endPoint));
             document.AddElement(p);
             p.EnsureSizeParameters();
+            p.SetSystemType(systemTypeId);
             return p;
         }
         public Autodesk.Revit.DB.Plumbing.PipeSegment PipeSegment => Document?.GetElement(get_Parameter(BuiltInParameter.RBS_PIPE_SEGMENT_PARAM)?.AsElementId() ?? ElementId.InvalidElementId) as Autodesk.Revit.DB.Plumbing.PipeSegment;
