@@ -1,5 +1,8 @@
 using BelviLix.Cloud.Account.Client;
 using Microsoft.Win32;
+using RenriRix.Enums;
+using RenriRix.Extensions;
+using RenriRix.Handlers;
 using RenriRix.Interfaces;
 
 namespace DalneNex.Connect.App.Managers
@@ -8,7 +11,7 @@ namespace DalneNex.Connect.App.Managers
     /// The catalogue's token for a BelviLix user: the user's cloud account signed in through the
     /// account client, with the sign-in server and account of the user's settings
     /// (LoginApi, AccessItemApi, RoleApi, ClientCredentials, User and Password under AccountRegistryKey).
-    /// Without them, or when the sign-in is refused, there is no token.
+    /// Without them there is no token; when the sign-in is refused there is none either, and the user is told.
     /// </summary>
     public sealed class AccountTokenProvider : ITokenProvider
     {
@@ -30,7 +33,15 @@ namespace DalneNex.Connect.App.Managers
                 RoleApi = Setting(nameof(LoginConfiguration.RoleApi)),
                 ClientCredentials = Setting(nameof(LoginConfiguration.ClientCredentials))
             }).Login(Setting("User"), Setting("Password"));
-            return response.Status == ResponseStatus.Success ? response.Result.TokenResponse.GetToken() : null;
+            if (response.Status == ResponseStatus.Success)
+            {
+                return response.Result.TokenResponse.GetToken();
+            }
+
+            // A sign-in that does not succeed is told as the controller tells its errors, with its code for a token not got.
+            ErrorHandler.HandleError(ResourceHandler.GetErrorCode(ResourceCode.ErrorGetTokenFailed), ResourceHandler.GetTextResourceUI(ResourceCode.ErrorGetTokenFailed),
+                ResourceHandler.GetTextResourceLog(ResourceCode.ErrorGetTokenFailed) + " (" + response.Status + ")", ResourceCode.ErrorGetTokenFailed.GetErrorLevel(), false);
+            return null;
         }
     }
 }
