@@ -140,6 +140,20 @@ namespace DalneNexConnectApp.Tests
                 Assert.Contains("1 product inserted to project.", output);
                 placed = new FilteredElementCollector(Session().ActiveUIDocument.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.Name == "CIRC-125");
                 Assert.True(new XYZ(3, 4, 9).IsAlmostEqualTo(((LocationPoint)placed.Location).Point));
+
+                // README's runner line as the user runs it, from the build folders (the controller loaded from the first add-in's):
+                // with the password refused the user is told, and the catalogue opens without its token.
+                account.SetValue("Password", "wrong");
+                account.Flush();
+                string Built(string part, string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Replace(Path.Combine("tests", "DalneNexConnectApp.Tests"), part), file);
+                var runner = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", string.Join(" ", new[] { Built(Path.Combine("stubs", "RevitHost"), "RevitHost.exe"),
+                    Built("033_WelvidorBelviLix", "WelvidorBelviLix.addin"), Built("034_DalneNexConnectApp", "DalneNexConnectApp.addin"), "--command", typeof(InsertForVoid).FullName,
+                    "--model", model, "--select", "20", "--pick", "30", "--dialog", "ok" }.Select(a => "\"" + a + "\""))) { UseShellExecute = false, RedirectStandardOutput = true });
+                output = runner.StandardOutput.ReadToEnd();
+                runner.WaitForExit();
+                Assert.Contains("message box: BelviLix Connect 1.0.0: Error get token failed.", output);
+                Assert.DoesNotContain("Error failed to browse", output);
+                Assert.Contains("dialog: BelviLix Connect 1.0.0: Cancel", output);
             }
             finally
             {
