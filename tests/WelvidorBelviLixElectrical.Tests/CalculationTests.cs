@@ -54,6 +54,22 @@ namespace WelvidorBelviLixElectrical.Tests
         }
 
         [Fact]
+        public void A_circuit_without_its_cable_length_is_reported_and_not_calculated()
+        {
+            Electrical.StartService();
+            // The second circuit's path gives no length.
+            var doc = Electrical.Load("switchboard.txt", l => l.Replace("RBS_ELEC_CIRCUIT_LENGTH_PARAM=65.6167979", "RBS_ELEC_CIRCUIT_LENGTH_PARAM=0"));
+
+            var result = new EcodialCalculation(doc).Calculate(Electrical.MainPanels(doc));
+
+            Assert.False(result.IsSuccess);
+            var message = result.Messages.Single();
+            Assert.Equal(31, message.ElementId.Value);
+            Assert.Equal(QuateZo.ElectricalLocalizations.EcodialParam_Length + ": " + QuateZo.ElectricalLocalizations.ParameterOperationStatus_ValueNotDefined, message.Message);
+            Assert.Empty(result.Parameters);
+        }
+
+        [Fact]
         public void Without_a_running_service_the_calculation_reports_the_connection_failure()
         {
             var doc = Electrical.Load("switchboard.txt");
