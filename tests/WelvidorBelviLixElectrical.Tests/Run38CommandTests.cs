@@ -47,12 +47,14 @@ namespace WelvidorBelviLixElectrical.Tests
             var doc = Electrical.Load("motors.txt", l => l.StartsWith("2 ViewPlan")
                 ? l + Environment.NewLine + "5 ProjectInfo name=\"Project Information\" category=OST_ProjectInformation p:Dataset_ReferenceString=\"" + dir + "/dataset.mrv\"" : l);
             // The user's steps on the window (the WPF stand-in's queue of them).
+            string[] nodes = null;
             var user = (System.Collections.Generic.Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null);
             user.Enqueue(window =>
             {
                 var vm = window.DataContext;
                 var tree = Get(vm, "NetworkTree");
                 var panel = ((IEnumerable)Get(tree, "Items")).Cast<object>().First();
+                nodes = ((IEnumerable)Get(panel, "Nodes")).Cast<object>().Select(n => (string)Get(n, "Text1")).ToArray();
                 // The user selects the panel (its circuits' rows are not shown).
                 tree.GetType().GetProperty("SelectedItem").SetValue(tree, panel);
                 var panels = ((IEnumerable)Get(vm, "ToolPanels")).Cast<object>().ToList();
@@ -65,6 +67,8 @@ namespace WelvidorBelviLixElectrical.Tests
             Result result = new Welvidor.BelviLix.CExtElectricalCalculationWithCircuits().Execute(data, ref message, new ElementSet());
 
             Assert.True(result == Result.Succeeded, message);
+            // The tree names the circuits as their components are: owner and circuit number.
+            Assert.Equal(new[] { "-1", "-2" }, nodes);
             var circuits = Electrical.MainPanels(doc).Single().SubElements;
             double Stored(long id, EcodialParameterGroupId group, ComponentTypeId type, string name)
             {

@@ -35,8 +35,9 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
       }
       if (model.HasSubElements)
       {
+        // a circuit is named as its components are, by its owner and its number
         foreach (IEcodialNetworkElement sub in model.SubElements)
-          Nodes.Add(new ECalcNetworkItemVM(owner, this, sub.Name, sub));
+          Nodes.Add(new ECalcNetworkItemVM(owner, this, sub.IsCircuit ? sub.OwnerName + "-" + sub.CircuitNumber : sub.Name, sub));
       }
     }
 
