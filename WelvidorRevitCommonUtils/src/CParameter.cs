@@ -24,10 +24,10 @@ namespace Welvidor.RevitCommonUtils
 
         public bool isReadOnly => ApiParameter == null || ApiParameter.IsReadOnly;
 
-        /// <summary>Sets the value (a number in the unit when one is given); false when missing or read-only.</summary>
+        /// <summary>Sets the value (a number in the unit when one is given; null clears a text); false when missing or read-only.</summary>
         public bool set(object value, ForgeTypeId unit = null)
         {
-            if (isReadOnly || value == null)
+            if (isReadOnly || value == null && ApiParameter.StorageType != StorageType.String)
             {
                 return false;
             }

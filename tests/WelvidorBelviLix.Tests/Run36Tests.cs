@@ -73,9 +73,27 @@ namespace WelvidorBelviLix.Tests
             var (result, message) = AddIn.Run(new CExtPanelBorderArrows(), document);
 
             Assert.True(result == Result.Succeeded, message);
-            var arrow = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(f => f.Symbol?.Id.Value == 6);
+            var arrow = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(f => f.Symbol?.Id.Value == 6 && f.Id.Value != 40);
             Assert.True(((LocationPoint)arrow.Location).Point.IsAlmostEqualTo(new XYZ(10, 0, 0)));
             Assert.Equal(document.GetElement(new ElementId(21L)).UniqueId, new Welvidor.BelviLix.Common.Data.PanelBorderArrowSettings(arrow).PrimaryPanelElementId);
+        }
+
+        /// <summary>A selected arrow saved with the blank rows (no panel) loses its panel texts, and opens again.</summary>
+        [Fact]
+        public void PanelBorderArrowSavedBlankIsClearedAndOpensAgain()
+        {
+            var document = AddIn.Load("m36-arrows.txt");
+            var arrow = document.GetElement(new ElementId(40L));
+            var uiDocument = new UIDocument(document);
+            uiDocument.Selection.SetElementIds(new System.Collections.Generic.List<ElementId> { arrow.Id });
+
+            for (int run = 0; run < 2; run++)
+            {
+                RunAModel.Answer(w => w.DialogResult = true);
+                var (result, message) = RunAModel.Run(new CExtPanelBorderArrows(), uiDocument);
+                Assert.True(result == Result.Succeeded, message);
+            }
+            Assert.Equal("", arrow.LookupParameter("B2").AsString());
         }
 
         private static double X(Document document, long id) => ((LocationPoint)document.GetElement(new ElementId(id)).Location).Point.X;

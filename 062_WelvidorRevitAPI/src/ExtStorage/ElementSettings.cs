@@ -36,11 +36,11 @@ namespace Welvidor.RevitAPI.ExtStorage
     }
 
     /// <summary>
-    /// The setting's text, or an empty text when it is not set.
+    /// The setting's text, or an empty text when it is not set (or stored empty).
     /// </summary>
     public string GetValue(string name)
     {
-      return values.TryGetValue(name, out var value) ? value : string.Empty;
+      return values.TryGetValue(name, out var value) ? value ?? string.Empty : string.Empty;
     }
 
     public void SetValue(string name, string value)
