@@ -40,7 +40,7 @@ namespace Welvidor.BelviLix
 				selection.filter.addRule(rule);
 				segments = selection.selectElements(true, m_cmdDefaultTxt);
 			}
-			if (segments.Count < 2 || segments.Count > 4)
+			if (segments == null || segments.Count < 2 || segments.Count > 4)
 			{
 				return false;
 			}

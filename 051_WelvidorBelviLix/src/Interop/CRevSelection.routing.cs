@@ -20,14 +20,14 @@ namespace Welvidor.BelviLix
 
         /// <summary>
         /// The elements the branch starts from: those selected beforehand, else those the user picks, that belong to the
-        /// discipline's network (ducts for DTDUCT, pipes for DTPIPE, either for any other).
+        /// discipline's network (ducts for DTDUCT, pipes for DTPIPE, either for any other); null when the user presses ESC.
         /// </summary>
         public List<Element> pickBranchDuctOrPipe(disciplineId discipline)
         {
             var domains = discipline == disciplineId.DTDUCT ? new[] { Domain.DomainHvac }
                 : discipline == disciplineId.DTPIPE ? new[] { Domain.DomainPiping }
                 : new[] { Domain.DomainHvac, Domain.DomainPiping };
-            return selectElements(true).Where(e => domains.Any(d => NetworkElement(e, d) != null)).ToList();
+            return selectElements(true)?.Where(e => domains.Any(d => NetworkElement(e, d) != null)).ToList();
         }
 
         private static Element NetworkElement(Element element, Domain domain)

@@ -36,8 +36,14 @@ namespace Autodesk.Revit.DB
         public ElementId ViewTemplateId { get; set; } = ElementId.InvalidElementId;
         public bool CanBePrinted => !IsTemplate;
         public bool IsAssemblyView => false;
-        public void HideElements(ICollection<ElementId> elementIds) { foreach (var id in elementIds) hidden.Add(id); }
-        public void UnhideElements(ICollection<ElementId> elementIds) { foreach (var id in elementIds) hidden.Remove(id); }
+        public void HideElements(ICollection<ElementId> elementIds) => SetHidden(elementIds, true);
+        public void UnhideElements(ICollection<ElementId> elementIds) => SetHidden(elementIds, false);
+        private void SetHidden(ICollection<ElementId> elementIds, bool hide)
+        {
+            var was = new HashSet<ElementId>(hidden);
+            Document?.Change(this, (hide ? "hidden " : "unhidden ") + string.Join(", ", elementIds), () => { hidden.Clear(); hidden.UnionWith(was); });
+            foreach (var id in elementIds) if (hide) hidden.Add(id); else hidden.Remove(id);
+        }
         public void SetCategoryHidden(ElementId categoryId, bool hide) { if (hide) hiddenCategories.Add(categoryId); else hiddenCategories.Remove(categoryId); }
         public bool GetCategoryHidden(ElementId categoryId) => hiddenCategories.Contains(categoryId);
         public ElementId Duplicate(ViewDuplicateOption duplicateOption) { var copy = (View)MemberwiseClone(); copy.Id = ElementId.InvalidElementId; copy.UniqueId = Guid.NewGuid().ToString(); return Document.AddElement(copy).Id; }
