@@ -52,6 +52,18 @@ namespace WelvidorBelviLix.Tests
             Assert.Empty(new FilteredElementCollector(document).OfCategory(BuiltInCategory.OST_DuctFitting));
         }
 
+        /// <summary>ESC at the standard connection's pick ends the command, cancelled.</summary>
+        [Fact]
+        public void StandardConnectionEndsCancelledOnEsc()
+        {
+            var document = AddIn.Load("k-corner.txt");
+            RunAModel.Picks();
+
+            var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
+
+            Assert.True(result == Result.Cancelled, message);
+        }
+
         /// <summary>
         /// The device connection derives from the standard connection, but its route to the device is the native
         /// wizard's: it refuses, and the picked ducts stay apart.
