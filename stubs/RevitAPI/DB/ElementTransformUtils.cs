@@ -32,7 +32,14 @@ namespace Autodesk.Revit.DB
             foreach (var id in elementsToRotate)
             {
                 var e = document.GetElement(id);
-                if (e?.Location is LocationPoint lp) { lp.Rotate(axis, angle); lp.Rotation += angle; }
+                // a point's turn is about Z: a turn about -Z is the opposite of one about +Z
+                if (e?.Location is LocationPoint lp)
+                {
+                    double was = lp.Rotation;
+                    lp.Rotate(axis, angle);
+                    lp.Rotation = was + angle * Math.Sign(axis.Direction.Z);
+                    document.Change(e, "Rotation", () => lp.Rotation = was);
+                }
                 else e?.Location?.Rotate(axis, angle);
             }
         }
