@@ -154,8 +154,20 @@ namespace Autodesk.Revit.DB
             d.IsFamilyDocument = true; d.Title = loadedFamily.Name; d.OwnerFamily = loadedFamily; d.source = loadedFamily;
             // the family's solid (its box, in the family's own coordinates) is a form of the family document
             if (loadedFamily.shapeBox != null) d.AddHidden(new Form { shapeBox = loadedFamily.shapeBox });
-            // the family's types open with it, the first one current
-            foreach (var symbol in elements.Values.OfType<FamilySymbol>().Where(s => s.familyId == loadedFamily.Id)) d.FamilyManager.types.Add(new FamilyType(symbol.Name));
+            // the family's types open with it, the first one current, with the family's parameters (its types' and its
+            // instances'), each type with its own values
+            foreach (var symbol in elements.Values.OfType<FamilySymbol>().Where(s => s.familyId == loadedFamily.Id))
+            {
+                var manager = d.FamilyManager;
+                var type = new FamilyType(symbol.Name);
+                foreach (var (p, isInstance) in symbol.parameters.Select(x => (x, false)).Concat(symbol.instanceParameters.Select(x => (x, true))))
+                {
+                    var fp = manager.get_Parameter(p.Definition.Name);
+                    if (fp == null) manager.parameters.Add(fp = new FamilyParameter(p.Definition, isInstance, p.StorageType) { Id = new ElementId(d.nextId++) });
+                    if (p.value != null) type.values[fp] = p.value;
+                }
+                manager.types.Add(type);
+            }
             if (d.familyManager != null) d.familyManager.CurrentType = d.familyManager.types.FirstOrDefault();
             return d;
         }
