@@ -31,6 +31,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
         {
             using (var revit = new Revit(33))
             {
+                // a library with no family (the shipped one's sizes fit no DN100 pipe)
+                File.Delete(Revit.Root + "/Data/Products/M1.qsh");
                 string output = revit.Run("InstallSingleRodHanger", Support.Model, "10", "cancel");
                 Assert.Contains("dialog: InstallAndModifySH: Cancel", output);
                 Assert.Contains("Result: Succeeded", output);
@@ -45,6 +47,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
         {
             using (var revit = new Revit(33))
             {
+                File.Delete(Revit.Root + "/Data/Products/M1.qsh");
                 string output = revit.Run("InstallMultilayerHanger", Support.Model, "10,11", "ok");
                 // the library holds no family for them: OK is refused and nothing is placed
                 Assert.Contains("message box: Warning: No suitable family", output);

@@ -33,16 +33,20 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             }
             using (RegistryKey machine = Registry.LocalMachine.CreateSubKey(@"Software\Welvidor Oy\BelviLix-RS\" + refPath))
                 machine.SetValue("LocalDataFolder", Path.Combine(Root, "Local"));
-            // the installer's shared parameter file (one group: numbering adds its part number there)
-            Directory.CreateDirectory(Path.Combine(Root, "Local"));
-            File.WriteAllText(Path.Combine(Root, "Local", "magiParameters.txt"), "# This is a Revit shared parameter file.\n*META\tVERSION\tMINVERSION\nMETA\t2\t1\n*GROUP\tID\tNAME\nGROUP\t1\tSH\n");
-            // the product library the install dialog opens (no products: the dialog lists none)
-            Directory.CreateDirectory(data + "Products");
-            File.WriteAllText(data + "Products/products.txt", "# no products\n");
+            // the installer's data as 026 ships it (SHData beside the add-in), afresh for each session
+            string shipped = Path.Combine(Path.GetDirectoryName(typeof(Revit).Assembly.Location), "SHData");
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string relative = file.Substring(shipped.Length + 1), to = relative.StartsWith("Local") ? Path.Combine(Root, relative) : data + relative;
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to, true);
+            }
             userKey = @"Software\Welvidor Oy\BelviLix-RS\" + refPath;
             Preferences(userPreferences);
             // a new Revit session: the support-hanger libraries start afresh
             typeof(AlveVia.SHInitilize).GetField("m_isInit", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
+            BrabeRex.SHCommonSettings.ManuCodeToManufacturerData = null;
+            BrabeRex.SHCommonSettings.SteelManuCodeToQSTLName = BrabeRex.SHCommonSettings.SteelManuCodeToName = null;
         }
 
         public void Preferences(int userPreferences)

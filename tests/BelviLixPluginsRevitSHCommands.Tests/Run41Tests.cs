@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using BrabeRex;
@@ -12,59 +11,12 @@ namespace BelviLixPluginsRevitSHCommands.Tests
 {
     /// <summary>
     /// Issue 41: the support-hanger jobs on the model m41-pipes (a slab over DN50, DN80 and DN150
-    /// pipes), out of a library of manufacturer M1 whose hanger comes in the three sizes, each size
+    /// pipes), out of the product library 026 ships (SHData): manufacturer M1's rod hanger HG4 (its
+    /// model a 1000 mm cross beam hung from two roots, a clamp on it) in the three sizes, each size
     /// for the pipes of its DN.
     /// </summary>
     public class Run41Tests
     {
-        private static readonly int[] Sizes = { 50, 80, 150 };
-
-        /// <summary>M1's rod hanger HG4 (its model a 1000 mm cross beam hung from two roots, a clamp on it), its sizes DN50, DN80, DN150 with their DN conditions.</summary>
-        private static void Library()
-        {
-            string products = Revit.Root + "/Data/Products/", rfa = Revit.Root + "/Data/Rfa3d/";
-            Directory.CreateDirectory(products + "M1");
-            Directory.CreateDirectory(rfa);
-            byte[] model = System.Text.Encoding.ASCII.GetBytes("member -500 0 0 500 0 0 1\nroot -500 0 0 0 0 1\nroot 500 0 0 0 0 1\n");
-            var family = new SHFamilyProperty
-            {
-                ID = "HG4", Code = "hg4", ManufacturerCode = "M1", SourceType = SHSourceType.SH_MAGIC_FACTORY,
-                SystemType = BrabeRex.MEPSystem.Piping, SystemShapeType = MEPSystemShape.Round, SystemDirType = 0, InstallMode = SHInstallMode.TopMultiDirection,
-                RodNum = 1, MEPCount = 1, LayerNum = 1, UsageFlag = SHUsageFlag.NoUsed,
-                QmodelBufferfor3D = model.ToList(), QmodelBufferfor2D = model.ToList(),
-            };
-            var beam = new SHSubPartProperty(1, "Beam", null, "pcs", false, true, null, null, null, null, 0, false, new Dictionary<string, string>(), 0, null, 0, null);
-            beam.PartFamily = "H";
-            beam.PartManufacturerCode = "S1";
-            family.SubPartList[1] = beam;
-            family.SubPartList[2] = new SHSubPartProperty(2, "Clamp", null, "pcs", false, true, null, null, null, null, 0, false, new Dictionary<string, string>(), 0, null, 0, null);
-            using (var stream = File.Create(products + "M1.qsh"))
-                new DataContractSerializer(typeof(List<SHFamilyProperty>)).WriteObject(stream, new List<SHFamilyProperty> { family });
-            var sized = new SHFamily { FamilyData = new SHFamilyProperty { ID = "HG4" } };
-            foreach (int dn in Sizes)
-            {
-                var symbol = new SHSymbolProperty { ID = "DN" + dn, Name = "DN" + dn };
-                symbol.ConditionPropertyList.Add(new SHConditionProperty(SHConditionKey.DNKEY, null, null, dn - 1, Operator.GreaterEqual, dn + 1, Operator.LessEqual, true));
-                sized.SymbolDataList[symbol.ID] = symbol;
-                var instance = new SHInstanceProperty();
-                instance.SubPartSpecList[1] = new SubPartSpecProperty { ID = 1, Specification = "H100x50x5x7", Count = 1, UnitWeight = 9.3 };
-                instance.SubPartSpecList[2] = new SubPartSpecProperty { ID = 2, Specification = "C" + dn, Count = 1, UnitWeight = 0.4 };
-                sized.InstanceDataList[symbol.ID] = instance;
-            }
-            using (var stream = File.Create(products + "M1.qpd"))
-                new DataContractSerializer(typeof(List<SHFamily>)).WriteObject(stream, new List<SHFamily> { sized });
-            File.WriteAllBytes(products + "M1/HG4.png", new byte[] { 0x89, 0x50, 0x4E, 0x47 });
-            File.WriteAllText(rfa + "HG4.rfa", "category=OST_MechanicalEquipment\n");
-            SHCommonSettings.ManuCodeToManufacturerData = null;
-        }
-
-        private static void RemoveLibrary()
-        {
-            foreach (string file in new[] { "Products/M1.qsh", "Products/M1.qpd", "Rfa3d/HG4.rfa" })
-                File.Delete(Revit.Root + "/Data/" + file);
-            SHCommonSettings.ManuCodeToManufacturerData = null;
-        }
-
         /// <summary>The model m41-pipes opened as a saved project, known to the add-in's support database.</summary>
         private static Document Open()
         {
@@ -104,26 +56,24 @@ namespace BelviLixPluginsRevitSHCommands.Tests
         public void TheSizeOfferedForAPipeIsTheOneOfItsDN()
         {
             using (var revit = new Revit(33))
-            try
             {
-                Library();
                 var doc = Open();
-                Assert.Equal("DN80", Install(revit, doc, 11).Symbol.Name);
+                FamilyInstance dn80 = Install(revit, doc, 11);
+                Assert.Equal("DN80", dn80.Symbol.Name);
+                // its type, added in the family editor, has the family's rods' length LT, set to the rods' length
+                Assert.Equal(DrareRex.ConvertUtility.convertElementToSHInstance(dn80).InstanceData.InstanceParameters["LT"] / 304.8, dn80.LookupParameter("LT").AsDouble(), 6);
                 FamilyInstance alongY = Install(revit, doc, 12);
                 Assert.Equal("DN150", alongY.Symbol.Name);
                 // it runs along its pipe
                 Assert.Equal(1, alongY.GetTransform().BasisX.Y, 6);
             }
-            finally { RemoveLibrary(); }
         }
 
         [Fact]
         public void ACopyTakesItsNewPipesDirectionAndSizeAndIsRelatedToIt()
         {
             using (var revit = new Revit(33))
-            try
             {
-                Library();
                 var doc = Open();
                 FamilyInstance original = Install(revit, doc, 10);
                 Assert.Equal(1, original.GetTransform().BasisX.X, 6);
@@ -142,23 +92,21 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.Equal((12.5 - 10) * 304.8, sh.InstanceData.InstanceParameters["LT"], 3);
                 Assert.Equal(at.Y * 304.8, sh.InstanceData.DistanceToMepHead, 3);
                 Assert.Equal("DN50", original.Symbol.Name);
+                // a copy of the support on the diagonal DN50 pipe onto the DN50 pipe along X (a turn about -Z) runs along it
+                FamilyInstance diagonal = Install(revit, doc, 13);
+                var before = Supports(doc).Select(s => s.Id).ToList();
+                output = Run(() => revit.Execute("CopySH", doc, diagonal.Id.Value + ",10"));
+                Assert.Equal(1, Assert.Single(Supports(doc), s => !before.Contains(s.Id)).GetTransform().BasisX.X, 6);
             }
-            finally { RemoveLibrary(); }
         }
 
         [Fact]
         public void TheDxfExportMakesOneDetailDrawingASupport()
         {
             using (var revit = new Revit(33))
-            try
             {
-                Library();
                 var doc = Open();
                 FamilyInstance first = Install(revit, doc, 10), second = Install(revit, doc, 11);
-                var template = new SytaRa.XMLTemplate { Name = "Detail", ReportType = SytaRa.XMLTemplate.DetailedType, ManufacturerCode = "M1" };
-                template.Headers.Add(new SytaRa.XMLHeader { Name = "Spec", Value = "[PartSpec]", Description = "Spec" });
-                Directory.CreateDirectory(Revit.Root + "/Data/Configurations");
-                Assert.True(SytaRa.SHBOMConfig.SaveBomTemplates(new List<SytaRa.XMLTemplate> { template }, Revit.Root + "/Data/Configurations/SH.plistcfg"));
                 string dir = Path.Combine(Revit.Root, "drawings41");
                 Directory.CreateDirectory(dir);
                 typeof(BelviLix.Plugins.SH.UI.ExportDXFDirector).GetField("defaultFolder", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, dir);
@@ -184,37 +132,20 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.Contains("\nhg4_1 x 1\n", summary);
                 Assert.Contains("\nhg4_2 x 1\n", summary);
             }
-            finally { RemoveLibrary(); }
         }
 
         /// <summary>
         /// The stress check of the hanger on the DN80 pipe from the calculate command, at a pipe
-        /// load the user keeps of 20, 40 and 80 kg/m: its beam H100x50x5x7 of Q235 in steel S1's
-        /// catalogue, the GB50017 check; the utilisation the dialog shows each time.
+        /// load the user keeps of 20, 40 and 80 kg/m: its beam H100x50x5x7 of steel S1's catalogue,
+        /// the GB50017 check of S235JR, as the shipped settings give them; the utilisation the dialog shows each time.
         /// </summary>
         [Fact]
         public void TheCalculatedUtilisationGrowsWithThePipesLoad()
         {
             using (var revit = new Revit(33))
-            try
             {
-                Library();
                 var doc = Open();
                 FamilyInstance hanger = Install(revit, doc, 11);
-                var q235 = new MechanicalProperty(235, 370, 125, 206000, 79000, 140, 140, 85, true);
-                var beam = new SHSteelFamily { FamilyData = new SHSteelFamilyProperty { Code = "H", ManufacturerCode = "S1" } };
-                beam.SymbolDataList["H100x50x5x7"] = new SHSteelSymbolProperty { Specification = "H100x50x5x7", MechanicalData = q235,
-                    SectionData = new SectionProperty("H100", 1160, 1.87e6, 1.48e5, 1.87e6, 1.48e5, 50, 100, 25, 50, 2.1e4, 3.0e3, 5, 7) };
-                SHCommonSettings.SteelManuCodeToQSTLName = new Dictionary<string, string> { ["S1"] = "steel" };
-                using (var stream = File.Create(SHCommonSettings.SHQSTLFullName("steel")))
-                    new DataContractSerializer(typeof(List<SHSteelFamily>)).WriteObject(stream, new List<SHSteelFamily> { beam });
-                // the code and material chosen in the settings dialog, written and applied by its OK
-                Assert.True(ZalveZo.SHSettingsLogic.SaveSettings(new ZalveZo.SHSettingsConfig { CurrentCheckCode = (int)QuanoZo.SHCheckStandard.GB50017_S, CurrentCheckMaterial = "Q235" }, true, true, SHCommonSettings.SHConfigFileName()));
-                QuanoZo.XMLCheckMaterialConfig.Serialize(new QuanoZo.XMLCheckMaterialConfig { CheckConfigs = { new QuanoZo.XMLCheckMaterial { MaterialName = "Q235", YieldStrength = 235, BendingStrength = 215, ShearingStrength = 125, ElasticModulus = 206000, ShearModulus = 79000 } } });
-                // the code's check configuration, as its settings dialog saves it
-                typeof(BelviLix.Plugins.SH.UI.ExportDXFDirector).Assembly.GetType("BelviLix.Plugins.SH.UI.ViewModels.CodeSettingVM").GetMethod("SaveCheckConfigToXML").Invoke(null, new object[] { QuanoZo.SHCheckStandard.Standard_GB50017, new List<QuanoZo.XMLCheckConfig> { new QuanoZo.XMLCheckConfig_GB50017 {
-                    ManufacturerCode = QuanoZo.XMLCheckCommon.CommonManufacturerCode, SlenderValuePull = 300, SlenderValuePush = 150, DeflectionValue = 250,
-                    StrengthValueCoeff = 1, StrengthLimitCoeff = 1, NetSectCoeff = 1, WorkingConditions = new List<QuanoZo.XMLWorkingCondition> { new QuanoZo.XMLWorkingCondition { SHloadFactor = 1.35 } } } }, null });
                 var utilisation = new List<double>();
                 foreach (double load in new[] { 20.0, 40.0, 80.0 })
                 {
@@ -235,7 +166,6 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.InRange(utilisation[1], 2 * utilisation[0] - 0.1, 2 * utilisation[0] + 0.1);
                 Assert.InRange(utilisation[2], 2 * utilisation[1] - 0.1, 2 * utilisation[1] + 0.1);
             }
-            finally { RemoveLibrary(); }
         }
     }
 }
