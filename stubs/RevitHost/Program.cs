@@ -5,12 +5,13 @@
 // Given an .addin manifest instead of an assembly, it starts only the applications the manifest
 // names, as Revit does; several add-ins (assemblies or manifests) are all started in one session, in
 // the order given, as Revit loads every add-in; a command is looked for in the first add-in's
-// assembly, then in those loaded.
+// assembly, then in those loaded. Several commands run one after the other on the same document, as
+// the user clicks one button after another: each --command takes the --select, --pick and --dialog given after it.
 // A modal message box is answered with its first button (OK, or Yes), as no one sits at the screen;
 // a WPF dialog or an add-in's own modal form is answered from --dialog (ok or cancel, one a dialog, in order), as picks are,
 // a form with no answer left with its first button.
 //
-//   mono RevitHost.exe <add-in assembly or .addin> [<another add-in> ...] [--command <full class name>] [--model <model file>] [--select <ids>] [--pick <ids>] [--dialog ok,cancel,...]
+//   mono RevitHost.exe <add-in assembly or .addin> [<another add-in> ...] [--model <model file>] [--command <full class name> [--select <ids>] [--pick <ids>] [--dialog ok,cancel,...]] ...
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,18 +32,21 @@ namespace RevitHost
         {
             if (args.Length == 0 || args[0].StartsWith("--"))
             {
-                Console.Error.WriteLine("usage: RevitHost.exe <add-in assembly> [<another add-in> ...] [--command <full class name>] [--model <model file>] [--select <id,id,...>] [--pick <id,id,...>] [--dialog ok,cancel,...]");
+                Console.Error.WriteLine("usage: RevitHost.exe <add-in assembly> [<another add-in> ...] [--model <model file>] [--command <full class name> [--select <id,id,...>] [--pick <id,id,...>] [--dialog ok,cancel,...]] ...");
                 return 2;
             }
             var addins = args.TakeWhile(a => !a.StartsWith("--")).Select(Path.GetFullPath).ToList();
-            string command = null, model = null, picks = null, dialogs = null, selection = null;
+            string model = null;
+            // a click each: the command, the selection, the picks and the answers given with it
+            var clicks = new List<Dictionary<string, string>> { new Dictionary<string, string>() };
             for (int i = addins.Count; i + 1 < args.Length; i += 2)
             {
-                if (args[i] == "--command") command = args[i + 1];
-                else if (args[i] == "--model") model = args[i + 1];
-                else if (args[i] == "--pick") picks = args[i + 1];
-                else if (args[i] == "--dialog") dialogs = args[i + 1];
-                else if (args[i] == "--select") selection = args[i + 1];
+                if (args[i] == "--model") model = args[i + 1];
+                else if (new[] { "--command", "--pick", "--dialog", "--select" }.Contains(args[i]))
+                {
+                    if (args[i] == "--command" && clicks.Last().ContainsKey("--command")) clicks.Add(new Dictionary<string, string>());
+                    clicks.Last()[args[i]] = args[i + 1];
+                }
                 else { Console.Error.WriteLine("unknown option " + args[i]); return 2; }
             }
             // an add-in's references are looked for beside it, then beside the others
@@ -90,8 +94,13 @@ namespace RevitHost
 
             application.RaiseInitialized();
             int exit = 0;
-            if (command != null)
+            Document document = null;
+            foreach (var click in clicks.Where(c => c.ContainsKey("--command")))
             {
+                string command = click["--command"];
+                click.TryGetValue("--pick", out var picks);
+                click.TryGetValue("--dialog", out var dialogs);
+                click.TryGetValue("--select", out var selection);
                 var type = assembly.GetType(command) ?? types.FirstOrDefault(t => t.FullName == command)
                     ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(command)).FirstOrDefault(t => t != null);
                 if (type == null || !typeof(IExternalCommand).IsAssignableFrom(type))
@@ -99,12 +108,17 @@ namespace RevitHost
                     Console.Error.WriteLine("no IExternalCommand named " + command + " in " + assembly.GetName().Name);
                     return 2;
                 }
-                var document = model != null ? ModelFile.Load(application, model) : application.Open(null);
-                // Revit opens the model and shows its active view (ViewActivated) before a command runs
-                uiApplication.Activate(document);
+                if (document == null)
+                {
+                    document = model != null ? ModelFile.Load(application, model) : application.Open(null);
+                    // Revit opens the model and shows its active view (ViewActivated) before a command runs
+                    uiApplication.Activate(document);
+                }
+                int changed = document.Changes.Count;
                 // what the user has selected when clicking the button
                 if (selection != null)
                     uiApplication.ActiveUIDocument.Selection.SetElementIds(selection.Split(',').Select(id => new ElementId(long.Parse(id))).ToList());
+                Autodesk.Revit.UI.Selection.Selection.Picks.Clear();
                 if (picks != null)
                     foreach (var id in picks.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
                         Autodesk.Revit.UI.Selection.Selection.Picks.Enqueue(new ElementId(long.Parse(id)));
@@ -143,9 +157,10 @@ namespace RevitHost
                 Console.WriteLine("Result: " + result);
                 if (!string.IsNullOrEmpty(message)) Console.WriteLine("Message: " + message);
                 foreach (Element e in elements) Console.WriteLine("Element: " + e.Id + " " + e.Name);
-                Console.WriteLine("Changes: " + document.Changes.Count);
-                foreach (var change in document.Changes) Console.WriteLine("  " + change);
-                exit = result == Result.Succeeded ? 0 : 1;
+                var changes = document.Changes.Skip(changed).ToList();
+                Console.WriteLine("Changes: " + changes.Count);
+                foreach (var change in changes) Console.WriteLine("  " + change);
+                exit = result == Result.Succeeded ? exit : 1;
             }
             uiApplication.RaiseApplicationClosing();
             foreach (var app in started) Run(() => app.OnShutdown(controlled));
