@@ -167,7 +167,7 @@ namespace RevitHost
             return exit;
         }
 
-        /// <summary>Message boxes and the framework's folder and file choosers get their first button; WPF dialogs and the add-ins' own modal
+        /// <summary>Message boxes and the framework's folder and file choosers get their first button (a folder chooser the current folder); WPF dialogs and the add-ins' own modal
         /// forms the answers given, in order, through the answer queue of the WPF stand-in's Window (Mono has no WPF: the stand-in is the one
         /// loaded); a form with no answer left gets its first button.</summary>
         public static void AnswerDialogs(string dialogs)
@@ -185,6 +185,9 @@ namespace RevitHost
                     }
                     var text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
                     Console.WriteLine("message box: " + box.Text + ": " + text);
+                    // a folder chooser with no folder chosen yet: the user takes the folder the runner was started in
+                    if (box.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) is System.Windows.Forms.FolderBrowserDialog folder && string.IsNullOrEmpty(folder.SelectedPath))
+                        folder.SelectedPath = Environment.CurrentDirectory;
                     var first = box.Controls.OfType<System.Windows.Forms.Button>().OrderBy(b => b.TabIndex).FirstOrDefault();
                     if (first != null) first.PerformClick(); else box.Close();
                 }
