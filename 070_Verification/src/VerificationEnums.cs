@@ -18,11 +18,33 @@ namespace Verification
     }
 
     /// <summary>
-    /// Kind of a check result. The ids are set as numbers by the checks in ElementCheckDef
-    /// (XMLCheckResult.iCheckType) and read as numbers by their callers.
+    /// Kind of a check result: the number each check in ElementCheckDef sets in
+    /// XMLCheckResult.iCheckType. The stress check's window names a result row by its member's
+    /// text in SHRes.
     /// </summary>
     public enum verfiCheckType
     {
+        BendingStrength = 1,
+        ShearStrength,
+        LocalBearingStress,
+        ReducedStress,
+        Deflection,
+        InPlaneStability,
+        OutOfPlaneStability,
+        Slenderness,
+        TensionBendingStrength = 11,
+        CompressionBendingStrength,
+        OverallStability,
+        AxialStrength,
+        NetSectionFracture,
+        WeldNormalStress = 17,
+        WeldShearStress,
+        WeldReducedStress,
+        AnchorBoltTension,
+        AnchorBoltShear,
+        AnchorBoltTensionShear,
+        ConcreteBearing,
+        BasePlateBending,
     }
 
     public enum verfiSectionType

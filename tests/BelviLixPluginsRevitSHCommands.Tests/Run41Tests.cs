@@ -155,6 +155,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                         object calculation = w.DataContext.GetType().GetProperty("SelectedSHCalculateInfo").GetValue(w.DataContext);
                         object vm = calculation.GetType().GetProperty("SHCalculateVM").GetValue(calculation);
                         utilisation.Add((double)vm.GetType().GetProperty("CheckResultPercent").GetValue(vm));
+                        var items = ((System.Data.DataSet)vm.GetType().GetProperty("CheckDataSet").GetValue(vm)).Tables[1].Rows.Cast<System.Data.DataRow>().Select(r => r["SH_DETAIL_CHECK_ITEM"] as string).ToList();
+                        Assert.True(items.Count > 0 && items.All(i => !string.IsNullOrEmpty(i)), "check rows' names: " + string.Join(" | ", items));
                         w.Close();
                     });
                     string output = Run(() => revit.Execute("CalculateSH", doc, hanger.Id.Value.ToString()));
