@@ -135,6 +135,32 @@ namespace BelviLixPluginsRevitSHCommands.Tests
         }
 
         /// <summary>
+        /// The load of the DN80 pipe (OD 88.9 mm, ID 82.5 mm) the stress check of its hanger shows:
+        /// its steel wall and its water by the densities of the shipped library (SH.dencfg), the
+        /// model's steel having no density of its own.
+        /// </summary>
+        [Fact]
+        public void APipesLoadIsItsSteelAndWaterByTheShippedDensities()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Open();
+                FamilyInstance hanger = Install(revit, doc, 11);
+                double unitMass = 0;
+                ((Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null)).Enqueue(w =>
+                {
+                    object calculation = w.DataContext.GetType().GetProperty("SelectedSHCalculateInfo").GetValue(w.DataContext);
+                    object vm = calculation.GetType().GetProperty("SHCalculateVM").GetValue(calculation);
+                    unitMass = (double)((System.Data.DataView)vm.GetType().GetProperty("MepLoadView").GetValue(vm))[0][BelviLix.Plugins.SH.UI.Views.TK.MEP_LOAD_UNIT_MASS];
+                    w.Close();
+                });
+                string output = Run(() => revit.Execute("CalculateSH", doc, hanger.Id.Value.ToString()));
+                // kg/m: pi (44.45² - 41.25²) mm² x 7850 kg/m³ + pi 41.25² mm² x 1000 kg/m³ = 6.763 + 5.346
+                Assert.True(Math.Abs(Math.PI * (44.45 * 44.45 - 41.25 * 41.25) * 7850e-6 + Math.PI * 41.25 * 41.25 * 1000e-6 - unitMass) < 0.01, unitMass + output);
+            }
+        }
+
+        /// <summary>
         /// The stress check of the hanger on the DN80 pipe from the calculate command, at a pipe
         /// load the user keeps of 20, 40 and 80 kg/m: its beam H100x50x5x7 of steel S1's catalogue,
         /// the GB50017 check of S235JR, as the shipped settings give them; the utilisation the dialog shows each time.

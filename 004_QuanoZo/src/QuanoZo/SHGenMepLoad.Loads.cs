@@ -103,12 +103,14 @@ namespace QuanoZo
             return loads;
         }
 
-        /// <summary>The host's material, with the library's density where the library knows it.</summary>
+        /// <summary>The host's material, with the library's density where the library knows it (by its id, else by its name).</summary>
         private MaterialProperty Material(Func<MaterialProperty> fromHost)
         {
             MaterialProperty p = fromHost?.Invoke();
-            XMLMaterial lib;
-            if (p != null && p.UniqueID != null && m_dicMaterialName != null && m_dicMaterialName.TryGetValue(p.UniqueID, out lib))
+            XMLMaterial lib = null;
+            if (p != null && m_dicMaterialName != null && (p.UniqueID == null || !m_dicMaterialName.TryGetValue(p.UniqueID, out lib)))
+                lib = m_dicMaterialName.Values.FirstOrDefault(m => m.Name == p.Name);
+            if (lib != null)
                 p.Density = lib.Density;
             return p;
         }
