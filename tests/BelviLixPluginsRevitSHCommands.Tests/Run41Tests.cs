@@ -17,12 +17,12 @@ namespace BelviLixPluginsRevitSHCommands.Tests
     /// </summary>
     public class Run41Tests
     {
-        /// <summary>The model m41-pipes opened as a saved project, known to the add-in's support database.</summary>
-        private static Document Open()
+        /// <summary>The model (m41-pipes) opened as a saved project, known to the add-in's support database.</summary>
+        private static Document Open(string model = "m41-pipes")
         {
             var application = (Autodesk.Revit.ApplicationServices.Application)Activator.CreateInstance(typeof(Autodesk.Revit.ApplicationServices.Application), true);
             Directory.CreateDirectory(Revit.Root);
-            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Run41Tests).Assembly.Location), "Models", "m41-pipes.txt"), Revit.Root + "/m41.rvt", true);
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Run41Tests).Assembly.Location), "Models", model + ".txt"), Revit.Root + "/m41.rvt", true);
             var doc = RevitHost.ModelFile.Load(application, Revit.Root + "/m41.rvt");
             new DrareRex.RevitSHInteration(null, doc).SyncSHInstanceDB();
             return doc;
@@ -66,6 +66,18 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                 Assert.Equal("DN150", alongY.Symbol.Name);
                 // it runs along its pipe
                 Assert.Equal(1, alongY.GetTransform().BasisX.Y, 6);
+            }
+        }
+
+        /// <summary>Issue 59: the hanger's roots, 500 mm either side of it, turn with it along its pipe along Y, under a slab whose edge runs 300 mm beside the pipe.</summary>
+        [Fact]
+        public void TheRootsOfAHangerOnAPipeAlongYRunAlongIt()
+        {
+            using (var revit = new Revit(33))
+            {
+                var doc = Open("m59-slab-edge");
+                SHInstance sh = DrareRex.ConvertUtility.convertElementToSHInstance(Install(revit, doc, 10));
+                Assert.All(sh.InstanceData.RootPlanes.Values, p => Assert.Equal(0, p.GeometryPlane.OrginalPt.X, 3));
             }
         }
 

@@ -24,13 +24,26 @@ namespace ZalveZo
 
         /// <summary>
         /// The root (connect) points of the support's family model, read by the geometry kernel
-        /// from the family's 3D model buffer, placed at the pipe point; a joint point at each.
+        /// from the family's 3D model buffer, placed at the pipe point in the support's own axes
+        /// (as SHInstallLogic.CalculateSH turns it: X along the pipe, Y across it about its Z, up
+        /// while it has none; unturned where it gets no Y); a joint point at each.
         /// </summary>
         private unsafe void GetConnectPoints()
         {
             m_rootPointList = new List<RootPoint>();
             m_jointPointList = new List<JointPoint>();
             m_ConnetTypes = new List<ConnectOrientType>();
+            Placement plc = m_shInstance.InstancePlacement;
+            Vector3D up = SHEditLogic.Unit(SHEditLogic.Cross(plc.AxisX, plc.AxisY)) ?? new Vector3D(0, 0, 1);
+            Vector3D x = SHEditLogic.Unit(m_insertNormal) ?? m_insertNormal;
+            Vector3D y = SHEditLogic.Unit(SHEditLogic.Cross(up, x)) ?? SHEditLogic.Unit(plc.AxisY) ?? plc.AxisY;
+            Vector3D? z = SHEditLogic.Unit(SHEditLogic.Cross(x, y));
+            if (z == null)
+            {
+                x = new Vector3D(1, 0, 0);
+                y = new Vector3D(0, 1, 0);
+                z = new Vector3D(0, 0, 1);
+            }
             CQmodelRfa* model = Module1.NewQmodelRfa();
             try
             {
@@ -41,8 +54,9 @@ namespace ZalveZo
                 for (int i = 0, n = Module1.QmodelRfaRootCount(model); i < n; i++)
                 {
                     Module1.QmodelRfaRoot(model, i, pt, dir);
-                    var at = new Point3D(m_pipePt.X + pt[0], m_pipePt.Y + pt[1], m_pipePt.Z + pt[2]);
-                    var toward = new Vector3D(dir[0], dir[1], dir[2]);
+                    Vector3D off = InFrame(pt, x, y, z.Value);
+                    var at = new Point3D(m_pipePt.X + off.X, m_pipePt.Y + off.Y, m_pipePt.Z + off.Z);
+                    var toward = InFrame(dir, x, y, z.Value);
                     m_rootPointList.Add(new RootPoint(at, toward, true));
                     m_jointPointList.Add(new JointPoint(at, toward));
                 }
@@ -52,6 +66,10 @@ namespace ZalveZo
                 Module1.DeleteQmodelRfa(model, 1);
             }
         }
+
+        /// <summary>The vector v of the axes x, y, z in world axes.</summary>
+        private static unsafe Vector3D InFrame(double* v, Vector3D x, Vector3D y, Vector3D z)
+            => new Vector3D(v[0] * x.X + v[1] * y.X + v[2] * z.X, v[0] * x.Y + v[1] * y.Y + v[2] * z.Y, v[0] * x.Z + v[1] * y.Z + v[2] * z.Z);
 
         /// <summary>
         /// Which root points stand on a steel beam (by the root plane the support keeps under the
