@@ -64,6 +64,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                     Assert.Contains("LINE\n8\n0\n10\n0\n20\n0\n30\n0\n11\n0\n21\n700\n", File.ReadAllText(Path.Combine(drawings, "hg1_1.dxf")));
                     for (int i = 0; i < 50 && !File.Exists(shown); i++) System.Threading.Thread.Sleep(100);
                     Assert.StartsWith(dir, File.ReadAllText(shown));
+                    // the dialog's OK keeps its choices for the next export
+                    Assert.True(File.Exists(SHCommonSettings.SHAppDataPath.Replace('\\', '/') + "ExprotDXFUI.xml"));
                 }
                 finally { Environment.SetEnvironmentVariable("PATH", path); }
             }

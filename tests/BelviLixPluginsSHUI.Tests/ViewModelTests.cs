@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using BelviLix.Plugins.SH.UI;
 using BelviLix.Plugins.SH.UI.ViewModels;
 using BrabeRex;
 using SytaRa;
@@ -86,10 +87,15 @@ namespace BelviLixPluginsSHUI.Tests
             Assert.True(SHBOMConfig.SaveBomTemplates(new List<XMLTemplate> { Summary() }, SHCommonSettings.SHBomConfigFileName()));
             Assert.True(SHSettingsLogic.initSHSettingsValues());
 
-            var dialog = new SHSettingsVM();
-            dialog.DistanceToBeam = 850;
-            dialog.SeismicCalculate = !SHCommonSettings.SeismicCalculate;
-            dialog.OkCommandExecute();
+            // the settings button's window (the WPF stand-in's queues): the user changes two settings, then presses OK
+            ((Queue<System.Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null)).Enqueue(w =>
+            {
+                var dialog = (SHSettingsVM)w.DataContext;
+                dialog.DistanceToBeam = 850;
+                dialog.SeismicCalculate = !SHCommonSettings.SeismicCalculate;
+            });
+            ((Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null)).Enqueue(true);
+            Assert.True(new SHSettingsDirector().showDialog(System.IntPtr.Zero, AvailableTabs.General));
 
             Assert.Equal(850, SHSettingsLogic.ReadSettings(SHCommonSettings.SHConfigFileName()).distToBeam);
             SHCommonSettings.CaptureDistToBeam = 0;
