@@ -148,15 +148,24 @@ namespace BelviLixPluginsRevitSHCommands.Tests
 
         /// <summary>
         /// The load of the DN80 pipe (OD 88.9 mm, ID 82.5 mm) the stress check of its hanger shows:
-        /// its steel wall and its water by the densities of the shipped library (SH.dencfg), the
-        /// model's steel having no density of its own.
+        /// its steel wall by the density of the shipped library (SH.dencfg), the model's steel having
+        /// no density of its own, and its water by its system type's density, here heating water of
+        /// 971.8 kg/m³: the fluid's material is named after its fluid type with the system type's
+        /// viscosity text added, so the library's Water of 1000 kg/m³ is not taken for it.
         /// </summary>
         [Fact]
-        public void APipesLoadIsItsSteelAndWaterByTheShippedDensities()
+        public void APipesLoadIsItsSteelByTheShippedDensityAndItsWaterByItsSystemType()
         {
             using (var revit = new Revit(33))
             {
                 var doc = Open();
+                using (var t = new Transaction(doc, "fluid"))
+                {
+                    t.Start();
+                    // kg/ft³
+                    doc.GetElement(new ElementId(7)).get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_DENSITY_PARAM).Set(971.8 * 0.3048 * 0.3048 * 0.3048);
+                    t.Commit();
+                }
                 FamilyInstance hanger = Install(revit, doc, 11);
                 double unitMass = 0;
                 ((Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null)).Enqueue(w =>
@@ -167,8 +176,8 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                     w.Close();
                 });
                 string output = Run(() => revit.Execute("CalculateSH", doc, hanger.Id.Value.ToString()));
-                // kg/m: pi (44.45² - 41.25²) mm² x 7850 kg/m³ + pi 41.25² mm² x 1000 kg/m³ = 6.763 + 5.346
-                Assert.True(Math.Abs(Math.PI * (44.45 * 44.45 - 41.25 * 41.25) * 7850e-6 + Math.PI * 41.25 * 41.25 * 1000e-6 - unitMass) < 0.01, unitMass + output);
+                // kg/m: pi (44.45² - 41.25²) mm² x 7850 kg/m³ + pi 41.25² mm² x 971.8 kg/m³ = 6.763 + 5.195
+                Assert.True(Math.Abs(Math.PI * (44.45 * 44.45 - 41.25 * 41.25) * 7850e-6 + Math.PI * 41.25 * 41.25 * 971.8e-6 - unitMass) < 0.01, unitMass + output);
             }
         }
 

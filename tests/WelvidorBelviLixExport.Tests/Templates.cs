@@ -74,6 +74,9 @@ namespace WelvidorBelviLixExport.Tests
         public static Bitmap Picture(int width, int height)
         {
             var bitmap = new Bitmap(width, height);
+            // A picture read from a file or a stream has a resolution; a new bitmap under libgdiplus
+            // on x86_64 has none (0 dpi), which EPPlus's picture placement cannot size.
+            bitmap.SetResolution(96, 96);
             using (Graphics g = Graphics.FromImage(bitmap))
                 g.Clear(Color.SteelBlue);
             return bitmap;
