@@ -127,13 +127,25 @@ namespace CalculateDataConvert
 				{
 					bPass = false;
 					// If the original design already failed, a failed search returns false at
-					// once. Otherwise the loop stops, and the groups that were not sized keep
-					// their current sections for the final output run.
+					// once. Otherwise the failing group is set back to its current section, the
+					// loop stops, and the groups that were not sized keep their current sections
+					// for the final output run.
 					if (!bInitPass)
 					{
 						return bPass;
 					}
 					bPass = true;
+					if (curSpec != null)
+					{
+						foreach (XmlSectionData origData in xmlInputFile.sectList[iSelIndex].sectDatas)
+						{
+							if (origData.Name.CompareTo(curSpec) == 0)
+							{
+								InitInputSectionData(xmlInputFile, iSelIndex, origData);
+								break;
+							}
+						}
+					}
 					break;
 				}
 			}
