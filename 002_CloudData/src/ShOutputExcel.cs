@@ -247,10 +247,10 @@ namespace CloudData
                             m_dstSheets.Add(SHNodeLevelConfig.GroupNo, dstSheet);
                             m_currentRows.Add(SHNodeLevelConfig.GroupNo, 0);
                         }
-                        // The node branch does not store currentRowNo back into m_currentRows. A
-                        // later section in the same group therefore restarts at the row saved
-                        // before the node output.
+                        // The row reached is saved back so a later section in the same group
+                        // starts below the node output.
                         OutputSHNodeLevel(SHNodeLevelConfig, dstSheet, ref currentRowNo);
+                        m_currentRows[SHNodeLevelConfig.GroupNo] = currentRowNo;
                     }
                     else if(sh.Value.GetType() == typeof(XMLSHCalculateLevel))
                     {

@@ -193,5 +193,41 @@ namespace CloudData.Tests
             Assert.NotNull(report.GetSheet("Nodes"));
             Assert.Equal(1, progress.Steps);
         }
+
+        [Fact]
+        public void ASectionAfterTheNodesInTheSameSheetStartsBelowThem()
+        {
+            HSSFWorkbook template = new HSSFWorkbook();
+            template.CreateSheet("Cover").CreateRow(0).CreateCell(0).SetCellValue("Cover");
+            template.CreateSheet("NodeInfo").CreateRow(0).CreateCell(0).SetCellValue("Nodes");
+            template.CreateSheet("Summary").CreateRow(0).CreateCell(0).SetCellValue("Summary");
+            Directory.CreateDirectory(Path.Combine(m_root, "CloudStress/EN"));
+            using (FileStream stream = File.Create(Path.Combine(m_root, "CloudStress/EN/M1.xls")))
+            {
+                template.Write(stream);
+            }
+
+            SHOutputExcelData data = JsonConvert.DeserializeObject<SHOutputExcelData>(@"{
+                'shOutputData': { 'ReplaceStrList': {} }, 'mepOutputDatas': {}, 'nodeOutputDatas': {}, 'eleOutputDatas': {},
+                'stressOutput': {
+                    'SHLevels': [ { 'Order': 1, 'GroupNo': 1, 'SheetName': 'Report', 'FileConfig': 'Cover' } ],
+                    'SHNodeLevel': { 'Order': 2, 'GroupNo': 1, 'FileConfig': 'NodeInfo' },
+                    'SHResultLevels': [ { 'Order': 3, 'GroupNo': 1, 'FileConfig': 'Summary' } ],
+                    'SHElementLevel': { 'Order': 4, 'GroupNo': 1 } },
+                'manufacturerCode': 'M1' }");
+            data.templateFilePath = m_root + "/";
+            string output = Path.Combine(m_root, "report.xls");
+
+            Assert.True(new SHOutputExcel(data, new Progress()).SaveAs(output));
+
+            HSSFWorkbook report;
+            using (FileStream stream = File.OpenRead(output))
+            {
+                report = new HSSFWorkbook(stream);
+            }
+            ISheet sheet = report.GetSheet("Report");
+            Assert.Equal("Nodes", sheet.GetRow(1).GetCell(0).StringCellValue);
+            Assert.Equal("Summary", sheet.GetRow(2).GetCell(0).StringCellValue);
+        }
     }
 }
