@@ -53,7 +53,7 @@ namespace ConfigurationFileManager.Models.Solar
         }
 
         /// <summary>
-        /// A category with sub-categories is searched one level down first; otherwise the category
+        /// A category with sub-categories is searched at every depth first; otherwise the category
         /// itself is compared by identity. Non-category arguments throw.
         /// </summary>
         public override Boolean Remove(IXmlObject toRemove)
@@ -73,7 +73,7 @@ namespace ConfigurationFileManager.Models.Solar
 
             foreach (CSolarCategory subItem in Categories)
             {
-                if (subItem.SubCategories.Count > 0 && subItem.Remove(toRemove))
+                if (subItem.SubCategories.Count > 0 && RemoveNested(subItem, item))
                 {
                     return true;
                 }
@@ -89,5 +89,21 @@ namespace ConfigurationFileManager.Models.Solar
             }
             return rslt;
         } 
+
+        private static Boolean RemoveNested(CSolarCategory parent, CSolarCategory target)
+        {
+            if (parent.Remove(target))
+            {
+                return true;
+            }
+            foreach (CSolarCategory child in parent.SubCategories)
+            {
+                if (child.SubCategories.Count > 0 && RemoveNested(child, target))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
     }
 }
