@@ -162,11 +162,12 @@ namespace ConfigurationFileManager.ViewModels
       var resultDialog = MessageBox.Show(Application.Current.MainWindow, question, App.Name,
                                          MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
 
-      // Yes saves first and No discards the changes. Only Cancel returns false and keeps the user
-      // in place.
+      // Yes saves first and No discards the changes. Cancel, or a save that does not complete,
+      // returns false and keeps the user in place.
       if (resultDialog == MessageBoxResult.Yes)
       {
         this.SaveDbCmdExecute();
+        if (this.IsUnsaved) return false;
       }
 
       return (resultDialog != MessageBoxResult.Cancel);
