@@ -79,6 +79,7 @@ internal partial class Module1
 			Double lastPos_p = -1.000000;
 			Double nextPos_p = -1.000000;
 			Boolean finded = false;
+			Boolean hasLastPos = false;
 
 			// The minimum is added at its true position instead of Pos when it lies within half a
 			// step of Pos. This keeps the extreme value that interpolation would flatten. That
@@ -107,16 +108,15 @@ internal partial class Module1
 			while (listIter_1.MoveNext())
 			{
 				KeyValuePair<Double, Double> i = listIter_1.Current;
-				// lastPos_p starts at -1, so the first entry can bracket any Pos above -1. In that
-				// case lastPos_p stays -1, and the lookup of that key on the next lines throws
-				// unless the source holds a key of -1.
-				if (i.Key > Pos && Pos > lastPos_p)
+				// The first entry has no preceding key, so it cannot bracket Pos.
+				if (hasLastPos && i.Key > Pos && Pos > lastPos_p)
 				{
 					nextPos_p = i.Key;
 					finded = true;
 					break;
 				}
 				lastPos_p = i.Key;
+				hasLastPos = true;
 			}
 
 			if (finded)
