@@ -118,11 +118,11 @@ namespace QuanoZo
 		// 此代码添加的目的是正确实现可处置模式。
 		protected virtual void Dispose(bool disposing)
 		{
-            // Dispose(true) calls an empty method, so the native models are freed only on the
-            // finalizer path.
+            // Both Dispose(true) and the finalizer path free the native models.
             if (disposing)
             {
                 DisposeMagiSharpCpp();
+                DestructMagiSharpCpp();
             }
             else
             {
