@@ -77,11 +77,12 @@ namespace QuanoZo
 
         private unsafe void ReleaseQmodelRfa()
         {
-            // The pointer is not cleared after release, so a second Dispose passes the same
+            // The pointer is cleared after release, so a second Dispose does not pass the same
             // pointer to Module1.bqz again.
             if (m_qmdRfa != null)
             {
                 CQmodelRfa* ptr = m_qmdRfa;
+                m_qmdRfa = null;
                 if (ptr != null)
                 {
                     Module1.bqz(ptr, 1u);
