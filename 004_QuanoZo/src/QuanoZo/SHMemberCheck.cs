@@ -37,9 +37,9 @@ namespace QuanoZo
             m_calModel = calModel;
             m_eleNo = eleNo;
             m_eleResult = eleResult;
-            // The wrapper is always built with a coefficient of 1.0, so its net values equal the
-            // gross ones.
-            m_NetWCoeff = 1.0;  //默认为非削弱截面 
+            // The wrapper is built with the coefficient passed by the caller, so its net values
+            // reflect any section weakening.
+            m_NetWCoeff = netWCoeff;  //净截面系数由调用方传入
             m_sectionWrapper = new SHSectionWrapper(calModel.m_calElements[eleNo].BusiEle.SteelData,m_NetWCoeff);
             m_CheckResultList = new Dictionary<CheckType, CheckResult>();
             m_RigidValue = rigidValue;
