@@ -91,11 +91,11 @@ namespace QuanoZo.f
                 DirType.Add(ElementDiretion.ObliqueEle, 3);
                 DirType.Add(ElementDiretion.SpaceEle, 4);
 
-                // A virtual first element always sorts after the second one, and this check comes
+                // A virtual element sorts after a real one, and this check comes
                 // before the direction ranks.
-                if (ele1.BusiEle.IsVirtualEle())
+                if (ele1.BusiEle.IsVirtualEle() && !ele2.BusiEle.IsVirtualEle())
                     ret = 1;
-                else if (ele2.BusiEle.IsVirtualEle())
+                else if (ele2.BusiEle.IsVirtualEle() && !ele1.BusiEle.IsVirtualEle())
                     ret = -1;
                 else if (DirType[ele1.ElementDir] < DirType[ele2.ElementDir])
                     ret = -1;
