@@ -43,6 +43,29 @@ namespace QuanoZo.Tests
         }
 
         [Fact]
+        public void ACantileverOfOneRodCarriesTheServicesOfItsFrame()
+        {
+            var meps = new MEPDataList { Pipe(0, 3000, 100), Pipe(300, 3010, 100) };
+            List<SHSingleLine> frame = Assert.Single(SHAutoIntergratedLogic.CalculateMEPModelFrameLineDataOptimize(null, meps, new Point3D(0, 2500, 3000),
+                true, 40, 40, 50, 0));
+            // The right rod left out: the arm hangs from the left rod alone.
+            frame.Remove(frame.Where(l => l.IsVertical).OrderBy(l => l.m_startPt.X).Last());
+            List<SHSingleEdgeInstance> edges = SHAutoIntergratedLogic.ConvertToMEPModelFrameRelationData(frame);
+            int rod = edges.FindIndex(e => e.IsVertical);
+            var host = new Moq.Mock<AlveVia.ISHInteraction>();
+            AlveVia.SHInteractionManager.GetInstance().SHInteraction = host.Object;
+            var boundary = new List<int>();
+            var isLeftSide = new Dictionary<int, bool>();
+
+            Dictionary<int, MEPDataList> carried = SHAutoIntergratedLogic.GetMEPDataForSingleLine(true, 40, 0, edges, meps, new Point3D(0, 2500, 3000),
+                new Plane(new Point3D(0, 2500, 3000), new Vector3D(0, 1, 0)), ref boundary, ref isLeftSide);
+
+            AlveVia.SHInteractionManager.GetInstance().SHInteraction = null;
+            Assert.Equal(new[] { rod }, boundary);
+            Assert.Equal(2, carried[rod].Count);
+        }
+
+        [Fact]
         public void DrilledRootGivesItsBoltsOnTheRootPlane()
         {
             var sh = Support.Hanger();

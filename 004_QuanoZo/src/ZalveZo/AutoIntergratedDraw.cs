@@ -239,8 +239,9 @@ namespace ZalveZo
 
                 if (i == 0)
                 {
-                    // The first rod pairs with the second sorted rod.
-                    iPrev = 1;
+                    // The first rod pairs with the second sorted rod, or with itself when it is
+                    // the only one.
+                    iPrev = lstIndex.Count > 1 ? 1 : 0;
                     bBoudary = true;
                     lstBundaryIndex.Add(lstIndex[i]);
                     // The two outer rods always get opposite flags. The pattern depends on the
