@@ -46,7 +46,7 @@ internal partial class Module1
     /// <summary>
     /// Same 24-byte element size as the allocators, so 240 bytes of storage gives a capacity of 10.
     /// </summary>
-    internal static unsafe ulong GetPointCapacity(std.hp* self) { ulong result = (ulong)(((((*(long*)dps((std.hq*)self)) - (*(long*)bmh((std.hq*)self)))) / 24L)); return result; }
+    internal static unsafe ulong GetPointCapacity(std.hp* self) { ulong result = (ulong)(((((*(long*)bmh((std.hq*)self)) - (*(long*)bmg((std.hq*)self)))) / 24L)); return result; }
     /// <summary>
     /// Frees with the same 24-byte element size it was allocated with. The count must match the one
     /// given to the allocation.
