@@ -45,18 +45,18 @@ namespace ZalveZo
                     length += size;
                     if (length > bytelength)
                     {
-                        // Records the index of the previous char as a break point; the char that
-                        // overflowed starts the next chunk's count.
-                        intList.Add(count - 1);
+                        // Records the index of the char that overflowed as a break point; it
+                        // starts the next chunk and its count.
+                        intList.Add(count);
                         length = size;
                     }
                     count++;
                 }
-                // The last break is the final index, and each Substring stops before the next
+                // The last break is the text length, and each Substring stops before the next
                 // break index.
-                if (!intList.Contains(text.Length - 1))
+                if (!intList.Contains(text.Length))
                 {
-                    intList.Add(text.Length - 1);
+                    intList.Add(text.Length);
                 }
                 // Chunk i runs from break i up to, but not including, break i+1.
                 for (int i = 0; i < intList.Count - 1; i++)
