@@ -268,12 +268,13 @@ namespace ZalveZo
             // orders.
             if (Math.Abs(a.X - b.X) < m_tol)
             {
-                // Never returns 0, even for identical points, so equal positions compare as
-                // unequal in both directions.
+                // Returns 0 when Y is equal, so equal positions within a column compare as equal.
                 if (a.Y < b.Y)
                     return 1;
-                else
+                else if (a.Y > b.Y)
                     return -1;
+                else
+                    return 0;
             }
             else
             {
