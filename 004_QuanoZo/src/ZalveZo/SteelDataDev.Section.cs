@@ -18,7 +18,7 @@ namespace ZalveZo
                 if (sw == null || !isSingleType)
                 {
                     sw?.Close();
-                    sw = new StreamWriter(csvPath + (isSingleType ? "Section" : steelFamily.FamilyData.Code) + ".csv");
+                    sw = new StreamWriter(csvPath + (isSingleType ? "Section" : steelFamily.FamilyData.Code) + ".csv", false, System.Text.Encoding.GetEncoding(936));
                     sw.Write("Code,UniqueHashCode,Area,Iy,Iz,mI1,mI2,SW,SH,CToL,CToB,Sy,Sz,Tw,Tf\n");
                 }
                 foreach (var symbolData in steelFamily.SymbolDataList)

@@ -486,9 +486,8 @@ namespace ZalveZo
                 // Each family overwrites "<Code>.csv".
                 String strSavePath = csvPath + steelFamily.FamilyData.Code + ".csv";
                 FileStream fs = new FileStream(strSavePath, FileMode.Create);
-                // StreamWriter defaults to UTF-8, while the import reads code page 936. A round
-                // trip of non-ASCII names therefore does not match.
-                StreamWriter sw = new StreamWriter(fs);
+                // The file is written in code page 936, the same encoding that the import reads.
+                StreamWriter sw = new StreamWriter(fs, Encoding.GetEncoding(936));
 
                 // These header columns match the column positions that UpdateMechanicalDatas
                 // reads.
@@ -529,7 +528,7 @@ namespace ZalveZo
             {
                 String strSavePath = csvPath + steelFamily.FamilyData.Code + ".csv";
                 FileStream fs = new FileStream(strSavePath, FileMode.Create);
-                StreamWriter sw = new StreamWriter(fs);
+                StreamWriter sw = new StreamWriter(fs, Encoding.GetEncoding(936));
 
                 // The header is taken from the first symbol's parameter keys only. An empty family
                 // gets an empty file with no header.
@@ -574,7 +573,7 @@ namespace ZalveZo
             {
                 String strSavePath = csvPath + steelFamily.FamilyData.Code + ".csv";
                 FileStream fs = new FileStream(strSavePath, FileMode.Create);
-                StreamWriter sw = new StreamWriter(fs);
+                StreamWriter sw = new StreamWriter(fs, Encoding.GetEncoding(936));
 
                 sw.Write("Code,Weight\n");
 
