@@ -101,7 +101,7 @@ namespace MaintenanceCheck.Flexnet
 
         public void SetActivationId(String activationId)
         {
-            byte[] id = Encoding.UTF8.GetBytes(activationId);
+            byte[] id = Encoding.UTF8.GetBytes(activationId).Concat(new byte[] { 0 }).ToArray();
             flxActAppActivationEntitlementIdSet(this.Handle, id);
         }
 
