@@ -136,9 +136,10 @@ namespace MaintenanceCheck.Flexnet
         /// </summary>
         public void CloseHandle()
         {
-            // Only an exact FlexTrue counts as closed. Handle keeps its value afterwards.
+            // Only an exact FlexTrue counts as closed. Handle is reset to zero afterwards.
             if (flxActCommonHandleClose(Handle) != FlexTrue)
                 throw new CloseHandleException("Failed to close activation handle.");
+            Handle = IntPtr.Zero;
         }
 
         /// <summary>
