@@ -407,12 +407,11 @@ namespace MaintenanceCheck.Utils
         /// <param name="standAloneProducts"></param>
         public static void StoreStandAloneServers(System.Collections.ObjectModel.Collection<StandAloneProduct> standAloneProducts)
         {
+            // Products that share an activation ID are grouped, and the first one's server is kept.
+            var mappings = standAloneProducts.GroupBy(p => p.ActivationID).ToDictionary(
+                g => g.Key,
+                g => g.First().ActivationServer == null ? String.Empty : g.First().ActivationServer.ToString());
             Settings.Instance.ActivationIDList = standAloneProducts.Select(p => p.ActivationID).ToList();
-            // ToDictionary throws when two products share an activation ID. It runs after
-            // ActivationIDList has already been stored.
-            var mappings = standAloneProducts.ToDictionary(
-                standAloneProduct => standAloneProduct.ActivationID,
-                standAloneProduct => standAloneProduct.ActivationServer == null ? String.Empty : standAloneProduct.ActivationServer.ToString());
             Settings.Instance.SetServerMapping(mappings);
         }
 

@@ -413,10 +413,10 @@ namespace LicenseManagementUtility.Utils
 
         public static void StoreStandAloneServers(System.Collections.ObjectModel.Collection<StandAloneProduct> standAloneProducts)
         {
+            // Products that share an activation ID are grouped, and the first one's server is kept.
+            // A missing server is stored as an empty string.
+            var mapping = standAloneProducts.GroupBy(p => p.ActivationID).ToDictionary(g => g.Key, g => g.First().ActivationServer == null ? string.Empty : g.First().ActivationServer.ToString());
             Settings.Instance.ActivationIDList = standAloneProducts.Select(p => p.ActivationID).ToList();
-            // ToDictionary throws on duplicate activation IDs. A missing server is stored as an
-            // empty string.
-            var mapping = standAloneProducts.ToDictionary(standAloneProduct => standAloneProduct.ActivationID, standAloneProduct => standAloneProduct.ActivationServer == null ? string.Empty : standAloneProduct.ActivationServer.ToString());
             Settings.Instance.SetServerMapping(mapping);
         }
 
