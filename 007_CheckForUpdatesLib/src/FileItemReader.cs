@@ -104,7 +104,7 @@ namespace CheckForUpdatesLib
                                     {
                                         fileItem.UpdateMode = reader.ReadElementContentAsString().Trim();
                                     }
-                                    if (fileItem.UpdateMode.ToLower().Equals("no"))
+                                    if (fileItem.UpdateMode != null && fileItem.UpdateMode.ToLower().Equals("no"))
                                     {
                                         items.Add(key, fileItem);
                                     }
