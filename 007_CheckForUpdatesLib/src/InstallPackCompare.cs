@@ -284,11 +284,11 @@ namespace CheckForUpdatesLib
             }
             else
             {
-                if (installPack.CpuArchitecture.Equals("32-bit"))
+                if (String.IsNullOrEmpty(installPack.CpuArchitecture) || installPack.CpuArchitecture.Equals("32-bit"))
                 {
                     isCompability = true;
                 }
-                if (installPack.CpuArchitecture.Equals("All"))
+                else if (installPack.CpuArchitecture.Equals("All"))
                 {
                     isCompability = true;
                 }
@@ -314,7 +314,7 @@ namespace CheckForUpdatesLib
                     }
                     if (programMatch)
                     {
-                        programCompability = VersionMatch(program);
+                        programCompability = programCompability || VersionMatch(program);
                     }
                 }
             }
@@ -349,7 +349,7 @@ namespace CheckForUpdatesLib
                     }
                     if (programMatch)
                     {
-                        isCompability = VersionMatch(program);
+                        isCompability = isCompability || VersionMatch(program);
                     }
                 }
             }
@@ -439,7 +439,7 @@ namespace CheckForUpdatesLib
                 minorVersion = int.Parse(minor);
             }
 
-            if ( majorVersion == 0 || minorVersion == 0 )
+            if ( majorVersion == 0 )
             {
                 return false;
             }

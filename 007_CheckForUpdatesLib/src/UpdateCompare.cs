@@ -557,8 +557,8 @@ namespace CheckForUpdatesLib
         /// <summary>
         /// Compares "major.minor" versions part by part as integers, so 2019.9 is lower than
         /// 2019.10. The minimum is inclusive and so is the maximum. A selected version without a
-        /// dot, or with a zero part, never matches, and a minimum without a dot leaves the result
-        /// false.
+        /// dot, or with a zero major part, never matches, and a minimum without a dot leaves the
+        /// result false.
         /// </summary>
         private bool VersionMatch(ProgramVersion version)
         {
@@ -574,7 +574,7 @@ namespace CheckForUpdatesLib
                 p2 = int.Parse(ver2);
             }
 
-            if (p1 == 0 || p2 == 0)
+            if (p1 == 0)
             {
                 return false;
             }
