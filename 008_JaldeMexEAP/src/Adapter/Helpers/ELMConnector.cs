@@ -31,10 +31,10 @@ namespace JaldeMex.EAP.Adapter.Helpers
             //reauthenticate with stored user credentials
            string refreshedSessionId =  this.connector.Authenticate(this.login, this.password);
 
-           // A successful refresh does not update lastLoggedinTime, so every later call past the
-           // timeout authenticates again.
+           // A successful refresh restarts the timeout window.
            if(string.IsNullOrEmpty(refreshedSessionId))
                throw new Exception("Failed to refresh the token after PLM session timeout");
+           this.lastLoggedinTime = DateTime.Now;
         }
 
         private DateTime? lastLoggedinTime;
