@@ -61,7 +61,7 @@ namespace FnoLineItemData
         /// Returns comma-separated list of strings representing content of this instance
         /// </summary>
         /// <returns>list of strings</returns>
-        public string ToString()
+        public override string ToString()
         {
             // Null or empty fields become empty strings and the others are trimmed, so the result
             // always has exactly two commas; three null fields give ",,".
