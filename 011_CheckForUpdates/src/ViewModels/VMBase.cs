@@ -218,7 +218,7 @@ namespace CheckForUpdates.ViewModels
                 }
 
                 propertyValue = propertyDescriptor.GetValue(this);
-                this.propertyValues.Add(propertyName, propertyValue);
+                this.propertyValues[propertyName] = propertyValue;
             }
 
             return propertyValue;
