@@ -180,10 +180,10 @@ namespace Welvidor.BelviLix.ClashDetection
 
                         if (m_transactionNames.Count == 15)
                         {
-                            m_lastAddedIds.Pop();
-                            m_lastModofiedIds.Pop();
-                            m_lastDeletedIds.Pop();
-                            m_transactionNames.Pop();
+                            DropOldest(m_lastAddedIds);
+                            DropOldest(m_lastModofiedIds);
+                            DropOldest(m_lastDeletedIds);
+                            DropOldest(m_transactionNames);
                         }
                         //替换重新计算的元素id
                         if (m_updaterAddIds != null)
@@ -1010,6 +1010,16 @@ namespace Welvidor.BelviLix.ClashDetection
                 returnData.eventid = eventCmd.close;
             }
             return returnData;
+        }
+
+        private static void DropOldest<T>(Stack<T> stack)
+        {
+            T[] items = stack.ToArray();
+            stack.Clear();
+            for (int i = items.Length - 2; i >= 0; i--)
+            {
+                stack.Push(items[i]);
+            }
         }
 
         /// <summary>
