@@ -132,8 +132,8 @@ namespace Welvidor.BelviLix.ClashDetection
             // The section box is switched on here; DrawElementSolid does not resize it.
             view.IsSectionBoxActive = true;
 
-            // Filter names must be unique, so creating a second clash view in the same document
-            // throws here, because both filter names are fixed.
+            // Filter names are fixed and must be unique, so an existing filter with the same name
+            // is reused rather than created again.
             AddTransparentFilterToView(_doc, view);
             AddHideFilterToView(_doc,view);
             // Both colour styles are made before any drawing, because DrawElementSolid returns
@@ -216,11 +216,23 @@ namespace Welvidor.BelviLix.ClashDetection
         {
             IList<ElementId> idList = GetAllCategories();
             ParameterFilterElement pFilter =
-            ParameterFilterElement.Create(_doc, "Clash View Filter", idList);
+            GetOrCreateFilter(_doc, "Clash View Filter", idList);
             view.AddFilter(pFilter.Id);
             OverrideGraphicSettings wSetting = new OverrideGraphicSettings();            
             wSetting.SetProjectionLineColor(new Color(216,216,216));
             view.SetFilterOverrides(pFilter.Id, wSetting);
+        }
+
+        private static ParameterFilterElement GetOrCreateFilter(Document _doc, string name, IList<ElementId> idList)
+        {
+            foreach (ParameterFilterElement f in new FilteredElementCollector(_doc).OfClass(typeof(ParameterFilterElement)).Cast<ParameterFilterElement>())
+            {
+                if (f.Name == name)
+                {
+                    return f;
+                }
+            }
+            return ParameterFilterElement.Create(_doc, name, idList);
         }
 
         /// <summary>
@@ -258,7 +270,7 @@ namespace Welvidor.BelviLix.ClashDetection
         {
             IList<ElementId> idList = GetHideCategories();
             ParameterFilterElement pFilter =
-            ParameterFilterElement.Create(_doc, "Clash View Hide Filter", idList);
+            GetOrCreateFilter(_doc, "Clash View Hide Filter", idList);
             view.AddFilter(pFilter.Id);
 
             OverrideGraphicSettings wSetting = new OverrideGraphicSettings();                        
