@@ -241,7 +241,7 @@ namespace Welvidor.BelviLix.ClashDetection
                                          false,
                                         _updatedRegions_Add,
                                         _updatedRegions_Update,
-                                        ref regionClearanceHeightForAdded);
+                                        ref _updatedClearanceHeight_Add);
                             }
                             else
                             {
@@ -481,13 +481,13 @@ namespace Welvidor.BelviLix.ClashDetection
                     ClearanceSettingData settingData = GetClearanceManager().GetClearanceSettingData();
                     // Settings can exist while the database is not built, for example after
                     // RemoveDatabase on a cancel. In that case it is rebuilt here before grid
-                    // analysis. Colour regions are redrawn only when the settings dialog was not
-                    // just applied, that is when newAdded is false.
+                    // analysis. The rebuild and colour region redraw run only when grid analysis
+                    // follows, that is when newAdded is true.
                     if (!GetClearanceManager().IsInitialized(doc)
                         && settingData.GetRealTimeON(doc.GetHashCode()))
                     {
                         int docId = doc.GetHashCode();
-                        bool bNeedUpdateColorRegion = newAdded ? false : true;
+                        bool bNeedUpdateColorRegion = newAdded ? true : false;
                         ClearanceSettingInner(_uidoc, settingData.GetTreeFilterCollector(docId),
                                                                 settingData.GetConfigureData(docId), settingData.GetRealTimeON(docId), bNeedUpdateColorRegion, false);
                     }
