@@ -544,11 +544,12 @@ internal partial class Module1
 				do
 				{
 					char ch = str[index];
-					// Signs are skipped so that a leading '-' or '+' is never taken as the decimal
-					// mark.
-					if (ch != '+' && ch != '-')
+					// Signs and exponent letters are skipped so that a '-', '+', 'e' or 'E' is never
+					// taken as the decimal mark.
+					if (ch != '+' && ch != '-' && ch != 'e' && ch != 'E')
 					{
-						// The last character that is neither a digit nor a sign wins. In "1,5"
+						// The last character that is neither a digit, a sign nor an exponent letter
+						// wins. In "1,5"
 						// that is ',', and in "-0.25" it is '.'. char.IsNumber also accepts
 						// non-ASCII numeric characters.
 						separator = (char.IsNumber(ch) ? separator : ch);
