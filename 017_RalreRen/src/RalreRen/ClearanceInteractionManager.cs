@@ -36,9 +36,8 @@ namespace RalreRen
         /// <summary>
         /// Resolves one room, space, filled region or floor, in the host or a link, to a
         /// description and an axis-aligned box in host coordinates. Returns false for a null
-        /// document, an unresolved link document, any other element type, or no box. The element
-        /// lookup is not null-checked, so an id that does not resolve throws instead of returning
-        /// false.
+        /// document, an unresolved link document, an id that does not resolve, any other element
+        /// type, or no box.
         /// </summary>
         public static bool GetRegionElementPPs(Document doc, string linkId, string objectId, ref string linkDocName, ref ElementId rvtId, ref string des, ref XYZ boxMin, ref XYZ boxMax, String floorText, String regionText)
         {
@@ -71,6 +70,10 @@ namespace RalreRen
             // The comparisons below use the exact runtime type, so subclasses of these types fall
             // through to the unsupported branch and return false.
             Element elem = linkDoc.GetElement(ClearanceVirtualInterface.ToRealObjectId(objectId));
+            if (null == elem)
+            {
+                return false;
+            }
             rvtId = elem.Id;
             BoundingBoxXYZ bb = null;
             if (elem.GetType() == typeof(Room))
@@ -165,7 +168,7 @@ namespace RalreRen
         /// <summary>
         /// Resolves a host or linked element to its id and a "Category: Name" description, or just
         /// the name when it has no category. The link handling matches GetRegionElementPPs, and a
-        /// missing element throws here too.
+        /// missing element returns false here too.
         /// </summary>
         public static bool GetCheckElementPPs(Document doc, string linkId, string objectId, ref string linkDocName, ref ElementId rvtId, ref string des)
         {
@@ -193,6 +196,10 @@ namespace RalreRen
             }
 
             Element elem = linkDoc.GetElement(ClearanceVirtualInterface.ToRealObjectId(objectId));
+            if (null == elem)
+            {
+                return false;
+            }
             rvtId = elem.Id;
             if (null != elem.Category) 
                 des = elem.Category.Name + ": " + elem.Name;
@@ -714,6 +721,11 @@ namespace RalreRen
                         }
                     }
 
+                    if (elementFilters.Count == 0)
+                    {
+                        continue;
+                    }
+
                     ElementFilter elemfilter = RevitCommon.CreateClearanceElementsFilter(doc, boundingcates);
 
                     FilteredElementCollector collector = null;
@@ -722,8 +734,8 @@ namespace RalreRen
                         // For the host, collection is limited to elements visible in the active
                         // view.
                         collector = new FilteredElementCollector(doc, doc.ActiveView.Id).WhereElementIsNotElementType();
-                        // If every chosen category is hidden or none is checked, the filter list
-                        // is empty and this constructor throws.
+                        // The filter list is never empty here, since an empty list is skipped
+                        // above.
                         LogicalOrFilter orFilter = new LogicalOrFilter(elementFilters);
                         LogicalAndFilter andfilter = new LogicalAndFilter(orFilter, elemfilter);
 
