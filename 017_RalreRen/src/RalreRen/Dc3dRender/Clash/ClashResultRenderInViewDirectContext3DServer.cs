@@ -220,21 +220,21 @@ namespace RalreRen.Dc3dRender.Clash {
 
             // Same vertical-normal test as CreateMeshInfo, but curved faces are tested by their
             // centre normal here. CreateMeshInfo then rejects curved faces anyway.
+            XYZ normal;
+            PlanarFace planarFace = face as PlanarFace;
+            if (planarFace == null)
+            {
+                BoundingBoxUV boundingBox = face.GetBoundingBox();
+                UV uv = 0.5 * (boundingBox.Min + boundingBox.Max);
+                normal = face.ComputeNormal(uv);
+            }
+            else
+            {
+                normal = planarFace.FaceNormal;
+            }
+
             if (this.m_onlyDrawTopFaceOfSolid)
             {
-                XYZ normal;
-                PlanarFace planarFace = face as PlanarFace;
-                if (planarFace == null)
-                {
-                    BoundingBoxUV boundingBox = face.GetBoundingBox();
-                    UV uv = 0.5 * (boundingBox.Min + boundingBox.Max);
-                    normal = face.ComputeNormal(uv);
-                }
-                else
-                {
-                    normal = planarFace.FaceNormal;
-                }
-
                 if (!normal.IsAlmostEqualTo(XYZ.BasisZ, 0.1)
                     && !normal.IsAlmostEqualTo(-XYZ.BasisZ, 0.1)) {
                     System.GC.KeepAlive(this);
@@ -242,9 +242,16 @@ namespace RalreRen.Dc3dRender.Clash {
                 }
             }
 
+            MeshInfoClashResult meshInfoClashResult = this.CreateMeshInfo(face, color, ifSoftCollision);
+            if (meshInfoClashResult == null) {
+                return -1;
+            }
+            if (!trf.IsIdentity) {
+                meshInfoClashResult = new MeshInfoClashResult(face.Triangulate().get_Transformed(trf),
+                    trf.OfVector(normal), color, ifSoftCollision);
+            }
 
-
-            return this.AddRenderPrimitiveData(face, color, ifSoftCollision);
+            return AddMesh(meshInfoClashResult);
         }
 
         #endregion
