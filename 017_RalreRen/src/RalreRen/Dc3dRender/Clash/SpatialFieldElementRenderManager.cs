@@ -45,10 +45,10 @@ namespace RalreRen.Dc3dRender.Clash
         {
             if (view == null)
                 return;
-            // The soft id parameter goes into the hard field and the hard id into the soft field,
-            // so each schema gets the display style named by the other parameter.
-            m_AVFDisplayId_Hard = softDisplayId;
-            m_AVFDisplayId_Soft = hardDisplayId;
+            // Each display style id goes into its matching field, so each schema gets the
+            // display style named by its own parameter.
+            m_AVFDisplayId_Hard = hardDisplayId;
+            m_AVFDisplayId_Soft = softDisplayId;
 
             SpatialFieldManager sfm = SpatialFieldManager.GetSpatialFieldManager(view);
             if (sfm == null)
