@@ -124,13 +124,23 @@ namespace RalreRen.Dc3dRender {
         public bool RemoveRenderBusiness(Document doc, Guid id) {
             if (_mapDoc2RenderBusiness.ContainsKey(doc)) {
                 bool result = true;
+                IDirectContext3DServerRenderBusiness found = null;
                 foreach (var item in _mapDoc2RenderBusiness[doc]) {
-                    // The non-short-circuit & ensures every server is unregistered, even after one
-                    // fails. The result is true only if all succeed.
+                    if (item.Uid != id) {
+                        continue;
+                    }
+                    // A Uid is held at most once a document, so only that business's server is
+                    // unregistered.
                     result = DirectContext3DServerService.Instance.UnregisterServer(item.Uid) & result;
+                    found = item;
                 }
-                _mapDoc2RenderBusiness[doc].Clear();
-                _mapDoc2RenderBusiness.Remove(doc);
+                if (found == null) {
+                    return false;
+                }
+                _mapDoc2RenderBusiness[doc].Remove(found);
+                if (_mapDoc2RenderBusiness[doc].Count == 0) {
+                    _mapDoc2RenderBusiness.Remove(doc);
+                }
 
                 return result;
             }
@@ -141,7 +151,7 @@ namespace RalreRen.Dc3dRender {
         public bool RemoveAllRenderBusiness(Document doc) {
             if (_mapDoc2RenderBusiness.ContainsKey(doc)) {
                 bool result = true;
-                // Iterates over a copy, because RemoveRenderBusiness clears and removes the list
+                // Iterates over a copy, because RemoveRenderBusiness removes items from the list
                 // being walked.
                 foreach (var item in new List<IDirectContext3DServerRenderBusiness>(_mapDoc2RenderBusiness[doc])) {
                     result = this.RemoveRenderBusiness(doc, item.Uid) & result;
