@@ -63,7 +63,7 @@ namespace RalreRen
                     }
                 }
 
-                Element linkDocumentPhase = linkDocument.GetElement(curMapPair.Value);
+                Element linkDocumentPhase = (linkDocument != null) ? linkDocument.GetElement(curMapPair.Value) : null;
                 int linkDocPhaseIndex = -1;
                 if (linkDocumentPhase != null)
                 {
@@ -126,7 +126,7 @@ namespace RalreRen
                 else
                 {
                     // 位相整合 見つからなかった場合
-                    highestPhaseNum = ((double)-1.0) / (double)linkedElementPhaseIndex;
+                    highestPhaseNum = ((double)-0.5) / (double)linkedElementPhaseIndex;
                 }
             }
             GC.KeepAlive(this);
