@@ -93,10 +93,13 @@ namespace RalreRen
         }
         public static bool IsSlopeCeiling(Ceiling ceiling, Transform linkTrans)
         {
-            // Any non-zero ceiling thickness (≥ 0.0001), or a link transform that is not a pure
-            // translation, marks the ceiling as sloped. Under rotation the box comparison could
-            // not be trusted.
-            return ceiling.get_Parameter(BuiltInParameter.CEILING_THICKNESS).AsDouble() >= 0.0001 || !linkTrans.IsTranslation;
+            // A box height that differs from the ceiling thickness by 0.001 or more, or a link
+            // transform that is not a pure translation, marks the ceiling as sloped. Under rotation
+            // the box comparison could not be trusted.
+            BoundingBoxXYZ boxXYZ = RevitCommon.ElementBoundingBox(ceiling, linkTrans);
+            double thickness = ceiling.get_Parameter(BuiltInParameter.CEILING_THICKNESS).AsDouble();
+            double boxHeight = Math.Abs((boxXYZ.Max.Z - boxXYZ.Min.Z));
+            return Math.Abs((thickness - boxHeight)) >= 0.001 || !linkTrans.IsTranslation;
         }
         public static bool IsSlopeRoof(RoofBase roof, Transform linkTrans)
         {
