@@ -133,9 +133,9 @@ namespace RalreRen
             Dictionary<ColorWithTransparency, List<Solid>> colorAndSolidsDic = this.m_colorAndSolidsDic;
             if (colorAndSolidsDic != null)
             {
-                // The old dictionary is cleared in place, so a dictionary passed in earlier by the
-                // caller is emptied too.
-                colorAndSolidsDic.Clear();
+                // The old dictionary is replaced by an empty one, so a dictionary passed in earlier
+                // by the caller keeps its contents.
+                this.m_colorAndSolidsDic = new Dictionary<ColorWithTransparency, List<Solid>>(new ColorWithTransparencyComparer());
             }
             if (solid != null)
             {
@@ -153,9 +153,9 @@ namespace RalreRen
             Dictionary<ColorWithTransparency, List<Solid>> dictionary = this.m_colorAndSolidsDic;
             if (dictionary != null)
             {
-                dictionary.Clear();
+                this.m_colorAndSolidsDic = new Dictionary<ColorWithTransparency, List<Solid>>(new ColorWithTransparencyComparer());
             }
-            // A null or empty argument leaves the cleared old dictionary in place, which shows
+            // A null or empty argument leaves an empty dictionary in place, which shows
             // nothing.
             if ((colorAndSolidsDic != null) && (colorAndSolidsDic.Count > 0))
             {
@@ -171,7 +171,7 @@ namespace RalreRen
             Dictionary<ColorWithTransparency, List<Solid>> colorAndSolidsDic = this.m_colorAndSolidsDic;
             if (colorAndSolidsDic != null)
             {
-                colorAndSolidsDic.Clear();
+                this.m_colorAndSolidsDic = new Dictionary<ColorWithTransparency, List<Solid>>(new ColorWithTransparencyComparer());
             }
             if ((solidList != null) && (solidList.Count > 0))
             {
