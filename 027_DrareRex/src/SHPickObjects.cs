@@ -122,7 +122,7 @@ namespace DrareRex
             Exception e = null;
             bDoNormalReaction = true;
             bDoGroupReaction = false;
-            bPickSingle = true;
+            bPickSingle = false;
             UIDoc = uidoc;
 
             if (RevitHwnd == IntPtr.Zero)
@@ -446,9 +446,8 @@ namespace DrareRex
             List<Reference> newList = new List<Reference>();
             foreach (KeyValuePair<Int64, Reference> value in lastInPreSelected)
             {
-                // References with no GlobalPoint are left out. The host returns GlobalPoint as
-                // null for references that were not picked from the view.
-                if (value.Value.GlobalPoint != null)
+                // Null references are left out.
+                if (value.Value != null)
                     newList.Add(value.Value);
             }
             End();

@@ -149,7 +149,7 @@ namespace RalreRen
             //开始启动选择器
             bDoNormalReaction = true;
             bDoSHReaction = false;
-            bPickSingle = true;
+            bPickSingle = false;
             // 保存当前打开的文档
             UIDoc = uidoc;
             Initialize();
@@ -521,8 +521,8 @@ namespace RalreRen
             List<Reference> retList = new List<Reference>();
             foreach (KeyValuePair<long, Reference> pItem in selectedRefIdDic)
             {
-                // Entries with a null GlobalPoint are left out of the result.
-                if (pItem.Value.GlobalPoint != null)
+                // Entries with a null reference are left out of the result.
+                if (pItem.Value != null)
                     retList.Add(pItem.Value);
             }
             End();
