@@ -27,8 +27,8 @@ namespace RalreRen
         private HookProc MouseHookProcedure;
         private HookProc KeyboardHookProcedure;
         //Variable for Pointing Global Mouse/Keyboard Hook Handle
-        private static int hMouseHook = 0; //Stores the Handle of the Mouse Hook
-        private static int hKeyboardHook = 0; //Stores the Handle of the Keyboard Hook
+        private int hMouseHook = 0; //Stores the Handle of the Mouse Hook
+        private int hKeyboardHook = 0; //Stores the Handle of the Keyboard Hook
         //Value Definition for Message
         private static int WM_MOUSEMOVE = 0x200;
         private static int WM_LBUTTONDOWN = 0x201;
