@@ -140,7 +140,7 @@ namespace RalreRen
 					values.Add(optionList[option].m_value);
 					valueCount++;
 				}
-				else if (i != optionList.Count - 1)
+				else if (i != checkedOptions.Count - 1)
 				{
 					return false;
 				}
