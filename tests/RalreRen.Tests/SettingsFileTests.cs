@@ -31,5 +31,23 @@ namespace RalreRen.Tests
             Assert.True(realTime);
             Assert.False(closedWorksets);
         }
+
+        /// <summary>A settings file saved before the closed-workset setting existed still loads, and the caller's flag stays.</summary>
+        [Fact]
+        public void ASettingsFileWithoutTheClosedWorksetSettingLoads()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "clash.xml");
+            Assert.True(XMLTreeFilterAndConfig.Serialize(ClashTests.VentilationAgainstPiping(), new ConfigureData(), new List<long>(), true, false, path));
+            var xml = System.Xml.Linq.XDocument.Load(path);
+            xml.Root.Element("IncludeClosedWorkset").Remove();
+            xml.Save(path);
+
+            TreeFilterCollector filters = null;
+            ConfigureData read = null;
+            List<long> views = null;
+            bool realTime = false, closedWorksets = true;
+            Assert.True(XMLTreeFilterAndConfig.Deserialize(path, ref filters, ref read, ref views, ref realTime, ref closedWorksets));
+            Assert.True(closedWorksets);
+        }
     }
 }

@@ -240,9 +240,8 @@ namespace RalreRen
                     XMLSetting realTimeOn = xMLTreeFilterAndConfig2._realTimeOn;
                     bRealTimeON = Convert.ToBoolean(realTimeOn.Value);
                 }
-                // A file without this element makes the field null and this line throws; the catch
-                // then returns false.
-                if (xMLTreeFilterAndConfig2._bIncludeClosedWorkset.Name == "IncludeClosedWorkset")
+                // A file without this element makes the field null; the caller's flag is then kept.
+                if (xMLTreeFilterAndConfig2._bIncludeClosedWorkset != null && xMLTreeFilterAndConfig2._bIncludeClosedWorkset.Name == "IncludeClosedWorkset")
                 {
                     XMLSetting bIncludeClosedWorkset2 = xMLTreeFilterAndConfig2._bIncludeClosedWorkset;
                     bIncludeClosedWorkset = Convert.ToBoolean(bIncludeClosedWorkset2.Value);
