@@ -418,9 +418,9 @@ namespace ZenvaTo
                 {
                     foreach (var kvp3 in kvp2.Value)
                     {
-                        // This is a substring test on the stored sub id, not an equality test. For
-                        // example, "7" also matches a stored "17$3$42".
-                        if (sublinkId == kvp3.Key && kvp3.Value.Contains(subrealOjectId))
+                        // This compares the real id part of the stored sub id for equality. For
+                        // example, "7" matches a stored "7$3$42" but not "17$3$42".
+                        if (sublinkId == kvp3.Key && ClearanceVirtualInterface.ToRealObjectId(kvp3.Value) == subrealOjectId)
                         {
                             GC.KeepAlive(this);
                             return true;
