@@ -34,7 +34,7 @@ namespace ZenvaTo
 
                 // Both display styles must already exist in the document; if either is missing, no
                 // view is prepared and the list stays empty.
-                if (hardStyle != null && softStyle != null)
+                if (hardStyle != null && softStyle != null && hardStyle != ElementId.InvalidElementId && softStyle != ElementId.InvalidElementId)
                 {
                     ElementClassFilter filterLinks = new ElementClassFilter(typeof(RevitLinkInstance));
                     IList<Element> linkelements = new FilteredElementCollector(doc).WherePasses(filterLinks).ToElements();
