@@ -240,7 +240,7 @@ namespace ZenvaTo
                 valAtPoints.Add(new VectorAtPoint(pnts));
                 FieldDomainPointsByXYZ xyzPoints = new FieldDomainPointsByXYZ(pnts);
                 FieldValues vals = new FieldValues(valAtPoints);
-                m_sfm.UpdateSpatialFieldPrimitive(ret, xyzPoints, vals, m_hardSchemaId);
+                m_sfm.UpdateSpatialFieldPrimitive(ret, fieldPoints, vals, m_hardSchemaId);
             }
             catch (Exception e)
             {
