@@ -63,5 +63,25 @@ namespace RalreRen.Tests
             Assert.Contains("Plant room-101\r\n2514.6", texts);
             Assert.Contains(new FilteredElementCollector(doc).OfClass(typeof(GroupType)).ToElements(), t => t.Name == "BelviLix Clearance Legend1");
         }
+
+        /// <summary>A chosen space without a clearance result (nothing over it), beside a slab that has one, gets no height text, not one of 0.</summary>
+        [Fact]
+        public void ARegionWithoutAResultGetsNoHeightText()
+        {
+            var doc = Model.Load("m37-clash.txt");
+            var manager = new RevitClashManager();
+            var config = new ClearanceConfigureData();
+            config.m_colorRegionValues = new List<ColorRegionData> { new ColorRegionData(100000, 0, 255, 0) };
+            manager.GetClearanceSettingData().SetConfigureData(doc.GetHashCode(), config);
+            ZenvaTo.ClearanceDrawInterface.InitClearanceDrawStyleInTransaction(doc, config.m_colorRegionValues, true);
+            string slab = doc.GetElement(new ElementId(40)).UniqueId, space = doc.GetElement(new ElementId(41)).UniqueId;
+            var heights = new Dictionary<string, Dictionary<string, double>> { { RevitCommon.CurrentProjectId, new Dictionary<string, double> { { slab, 8.5 } } } };
+
+            manager.CreateColorRegionAndHeightText(doc, new Dictionary<string, HashSet<string>> { { RevitCommon.CurrentProjectId, new HashSet<string> { space } } },
+                heights, "Slab", "Region", true);
+
+            var texts = new FilteredElementCollector(doc, doc.ActiveView.Id).OfClass(typeof(TextNote)).Cast<TextNote>().Select(t => t.Text).ToList();
+            Assert.DoesNotContain(texts, t => t.StartsWith("Plant room-101"));
+        }
     }
 }

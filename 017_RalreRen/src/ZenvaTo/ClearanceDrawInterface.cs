@@ -156,7 +156,8 @@ namespace ZenvaTo
                             tempText = thisText.Text;
                             char[] newLines = { '\r' };
                             tempText = tempText.TrimEnd(newLines);
-                            resultHeight = System.Convert.ToDouble(thisText.Text); //如果不是数值，那么不是我们插入并更新的文字，正在被用户编辑修改中
+                            tempText = tempText.Substring(tempText.LastIndexOfAny(new char[] { '\r', '\n' }) + 1);
+                            resultHeight = System.Convert.ToDouble(tempText); //如果不是数值，那么不是我们插入并更新的文字，正在被用户编辑修改中
                             clearDB.addObjectIdInDraw(hostLinkId, textObjectId, resultHeight);
                         }
                         catch (System.Exception)
@@ -600,7 +601,8 @@ namespace ZenvaTo
                     double clearHeight = -1.0;
                     if (regionClearanceHeight.ContainsKey(linkId))
                     {
-                        regionClearanceHeight[linkId].TryGetValue(modelObjId, out clearHeight);
+                        if (!regionClearanceHeight[linkId].TryGetValue(modelObjId, out clearHeight))
+                            clearHeight = -1.0;
                     }
 
                     // A negative height, including the -1 default left when no result exists for
