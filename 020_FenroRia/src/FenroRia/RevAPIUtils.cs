@@ -193,7 +193,7 @@ namespace FenroRia
 				return curveType.RoutingPreferenceManager.PreferredJunctionType;
 			}
 
-			return ((curveType.PreferredJunctionType != JunctionType.Tap)
+			return ((curveType.PreferredJunctionType == JunctionType.Tap)
 				? PreferredJunctionType.Tap : PreferredJunctionType.Tee);
 		}
 
