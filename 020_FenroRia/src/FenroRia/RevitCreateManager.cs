@@ -1105,6 +1105,8 @@ namespace FenroRia
                     {
                         foreach (KeyValuePair<FamilySymbol, List<ConnectorPP>> pair in familyIdToSymbolsCache[faId])
                         {
+                            try
+                            {
                             // The temporary instance is placed at Z = -200, away from the model.
                             // It is deleted right after and undone again by the rollback.
                             FamilyInstance fs = doc.Create.NewFamilyInstance(new XYZ(0, 0, -200), pair.Key, StructuralType.NonStructural);
@@ -1146,6 +1148,10 @@ namespace FenroRia
                                 }
                             }
                             doc.Delete(fs.Id);
+                            }
+                            catch (Exception)
+                            {
+                            }
                         }
                     }
                 }
@@ -1497,17 +1503,17 @@ namespace FenroRia
 
                 Autodesk.Revit.DB.Element eleD21 = doc.GetElement(new ElementId(conns[0].RevitId));
                 Connector connector1Select2 = Module1.FindNearestConnector(RevAPIUtils.GetConnectorSet(eleD21), fittingBoudingMid);
-                // Directions are read before the null checks below, so ConnectorDirection can
-                // receive a null connector here.
-                XYZ con1Dr = RevAPIUtils.ConnectorDirection(connector1Select2);
+                // A connector that is not found gives no direction; the null checks below then
+                // create no fitting.
+                XYZ con1Dr = connector1Select2 != null ? RevAPIUtils.ConnectorDirection(connector1Select2) : null;
                 systemElems.Add(eleD21);
 
                 Autodesk.Revit.DB.Element eleD22 = doc.GetElement(new ElementId(conns[1].RevitId));
                 Connector connector2Select2 = Module1.FindNearestConnector(RevAPIUtils.GetConnectorSet(eleD22), fittingBoudingMid);
-                XYZ con2Dr = RevAPIUtils.ConnectorDirection(connector2Select2);
+                XYZ con2Dr = connector2Select2 != null ? RevAPIUtils.ConnectorDirection(connector2Select2) : null;
                 systemElems.Add(eleD22);
 
-                double ang12 = con1Dr.AngleTo(con2Dr);
+                double ang12 = (con1Dr != null && con2Dr != null) ? con1Dr.AngleTo(con2Dr) : 0;
                 if (ang12 >= tyeAngleThreshold && ang12 <= Math.PI - tyeAngleThreshold)
                 {
                     //create angel fitting
