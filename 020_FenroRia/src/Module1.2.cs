@@ -422,23 +422,32 @@ internal partial class Module1
     /// <summary>
     /// Walks the connection graph depth first and appends every segment reached; non-segment
     /// elements are only passed through. The type test is exact, so subclasses of the segment type
-    /// are recursed into rather than added. No visited set is kept, so a cycle through non-segment
-    /// elements recurses without end, and a segment reached by two paths is added twice.
+    /// are recursed into rather than added. Each connected element is visited once, so cycles end
+    /// and a segment reached by two paths is added once.
     /// </summary>
     internal static void CollectConnectedSegments(ObriLia.RevitElement revitEle, List<ObriLia.RevitMEPSegment> retSegments)
+    {
+        Module1.CollectConnectedSegments(revitEle, retSegments, new HashSet<ObriLia.RevitElement>());
+    }
+
+    private static void CollectConnectedSegments(ObriLia.RevitElement revitEle, List<ObriLia.RevitMEPSegment> retSegments, HashSet<ObriLia.RevitElement> visited)
     {
         if (revitEle != null)
         {
             foreach (KeyValuePair<int, ObriLia.RevitElement> elem in revitEle.ConnectedElements)
             {
                 ObriLia.RevitElement rElem = elem.Value;
+                if (!visited.Add(rElem))
+                {
+                    continue;
+                }
                 if (rElem.GetType() == typeof(ObriLia.RevitMEPSegment))
                 {
                     retSegments.Add(rElem as ObriLia.RevitMEPSegment);
                 }
                 else
                 {
-                    Module1.CollectConnectedSegments(rElem, retSegments);
+                    Module1.CollectConnectedSegments(rElem, retSegments, visited);
                 }
             }
         }
