@@ -118,7 +118,7 @@ namespace BelviLix.Plugins.Application.Download
                 }
 
                 downloadables.Add(ahu.DxfFileName);
-                ahu.Childs.ForEach(c => downloadables.Add(c.DxfFileName));
+                ahu.Childs.ForEach(c => { if (!string.IsNullOrEmpty(c.DxfFileName)) downloadables.Add(c.DxfFileName); });
             }
 
             DownloadFiles(downloadables);
