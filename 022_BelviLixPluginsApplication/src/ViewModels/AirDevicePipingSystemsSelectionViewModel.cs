@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Collections.Generic;
 using MagiDefines;
@@ -99,8 +100,18 @@ namespace BelviLix.Plugins.Application.ViewModels
 				
 				// Unlike AutoCAD, Revit has two separate return systems and hence no need to check any such condition.
 
-				if ( preSelectedHeatingSupplySystems == 1 ) HeatingSupplyIndex = 1;
-				if ( preSelectedCoolingSupplySystems == 1 ) CoolingSupplyIndex = 1;
+				if ( preSelectedHeatingSupplySystems == 1 )
+				{
+					var heatingSupply = PreSelectedSystems.First( sys => sys.PipeSystemType == PipeSystemType.Heating
+						&& sys.SystemTypeID == EWA_SystemType.ewa_systype_pipeair );
+					HeatingSupplyIndex = Math.Max( 0, HeatingSupplySystems.FindIndex( sys => sys.ID == heatingSupply.ID ) );
+				}
+				if ( preSelectedCoolingSupplySystems == 1 )
+				{
+					var coolingSupply = PreSelectedSystems.First( sys => sys.PipeSystemType == PipeSystemType.Cooling
+						&& sys.SystemTypeID == EWA_SystemType.ewa_systype_pipeair );
+					CoolingSupplyIndex = Math.Max( 0, CoolingSupplySystems.FindIndex( sys => sys.ID == coolingSupply.ID ) );
+				}
 			}
 		}
 
