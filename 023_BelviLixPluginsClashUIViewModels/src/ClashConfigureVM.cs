@@ -334,6 +334,9 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             configData.m_bIsRunOnlyInSelectedPhase = IsRunOnlyInSelectedPhase;
             configData.m_SelectPhaseIndex = SelectedClashPhaseIndex;
 
+            try
+            {
+
             configData.m_softClashToleranceOfVentilation = ConvertInchValue(Convert.ToDouble(VentilationClearance));
             configData.m_softClashToleranceOfPiping = ConvertInchValue(Convert.ToDouble(PipingClearance));
             configData.m_softClashToleranceOfConduit = ConvertInchValue(Convert.ToDouble(ConduitClearance));
@@ -351,6 +354,12 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             configData.m_softClashColorB = ((System.Windows.Media.SolidColorBrush)SoftClashColor).Color.B;
 
             configData.m_hardClashTolerance = ConvertInchValue(Convert.ToDouble(HardClashTolerance));
+            }
+            catch (FormatException)
+            {
+                MessageBox.Show(m_myWnd, "Please enter a valid number in each tolerance field.");
+                return;
+            }
 
             // This must be assigned before DialogResult. Setting DialogResult ends ShowDialog, and
             // the caller reads m_configureData afterwards.

@@ -435,12 +435,21 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         {
             ClearanceConfigureData tmpConfigData = new ClearanceConfigureData();
 
+            try
+            {
+
             tmpConfigData.m_ignoreHeightForClearance = ConvertInchValue(Convert.ToDouble(IgnoreHeightForClearance));
 
             tmpConfigData.m_bIsEnableRiseFallFloor = EnableRiseFallFloor;
 
             tmpConfigData.m_highestRiseFloor = ConvertInchValue(Convert.ToDouble(HighestRiseFloor));
             tmpConfigData.m_lowestFallFloor = ConvertInchValue(Convert.ToDouble(LowestFallFloor));
+            }
+            catch (FormatException)
+            {
+                MessageBox.Show(m_myWnd, "Please enter a valid number in each height field.");
+                return;
+            }
 
             tmpConfigData.m_clearanceColorR = ((SolidColorBrush)ClearanceColor).Color.R;
             tmpConfigData.m_clearanceColorG = ((SolidColorBrush)ClearanceColor).Color.G;
