@@ -25,7 +25,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
   public sealed class NaturalStringOrderComparer : IComparer<string>, System.Collections.IComparer
   {
     /// <summary>
-    /// Never read by any Compare overload here, so setting it does not reverse the order.
+    /// Descending reverses the order returned by the instance Compare overloads.
     /// </summary>
     public ListSortDirection SortDirection { get; set; }
 
@@ -36,14 +36,15 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
 
     public int Compare(string a, string b)
     {
-      return SafeNativeMethods.StrCmpLogicalW(a, b);
+      int result = SafeNativeMethods.StrCmpLogicalW(a, b);
+      return SortDirection == ListSortDirection.Descending ? -result : result;
     }
 
     public int Compare(object a, object b)
     {
       // Non-generic path for list sorting; a null argument throws on ToString rather than sorting
       // first.
-      return SafeNativeMethods.StrCmpLogicalW(a.ToString(), b.ToString());
+      return Compare(a.ToString(), b.ToString());
     }
   }
   #endregion COMPARERS
