@@ -212,6 +212,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
 
             // Red stays the warning color when no saved configuration is passed in.
             ClearanceColor = Brushes.Red;
+            ColorRegionSetting = new ObservableCollection<ColorRegionItemValue>();
 
             if (clearanceConfigureData != null)
             {
