@@ -106,7 +106,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             m_myWnd = myWnd;
             m_doc = doc;
             // This hash code is computed but never read in this constructor.
-            int m_docHashCode = m_doc.GetHashCode();
+            int m_docHashCode = m_doc != null ? m_doc.GetHashCode() : 0;
 
             initCommand();
 
