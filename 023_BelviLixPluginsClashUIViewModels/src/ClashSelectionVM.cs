@@ -44,7 +44,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
     /// PipingSystemTreeItems and VentilationSystemItems setters keep them in step with the bound
     /// lists.
     /// </summary>
-    private Dictionary<TreeIndex, List<CheckBoxItem>> m_dicTreeIndexToSystemData;
+    private Dictionary<TreeIndex, List<CheckBoxItem>> m_dicTreeIndexToSystemData = new Dictionary<TreeIndex, List<CheckBoxItem>>();
     private List<TreeIndex> m_mepTreeIndex;
     private List<TreeIndex> m_allTreeIndex;
 
@@ -236,8 +236,6 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
       {
         m_PipingSystemTreeItems = value;
 
-        // Assigning this property before LoadSystemData has created m_dicTreeIndexToSystemData
-        // would fail. Assign the lists only after the dictionary exists.
         if (!m_dicTreeIndexToSystemData.ContainsKey(TreeIndex.SystemPiping))
         {
           m_dicTreeIndexToSystemData.Add(TreeIndex.SystemPiping, value);
@@ -1676,12 +1674,14 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         SetProjectInfoStatus(treeFilterCollector);
         // The same rebuild order as in the constructor. The project states must be applied first,
         // because GetElementTree reads them.
-        GetElementTree();
-        LoadAllTreeViewData();
-        SetTreeViewDataStatus(treeFilterCollector);
-        InitTreeExtendStatus();
-        LoadSystemData();
-        SetSystemDataStatus(treeFilterCollector);
+        if (GetElementTree())
+        {
+          LoadAllTreeViewData();
+          SetTreeViewDataStatus(treeFilterCollector);
+          InitTreeExtendStatus();
+          LoadSystemData();
+          SetSystemDataStatus(treeFilterCollector);
+        }
       }
       else
       {

@@ -405,7 +405,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             // runs: first the stored file, then the per-document data.
             if (m_clearanceConfigureData == null)
             {
-                GetConfigureData();
+                m_clearanceConfigureData = GetConfigureData();
             }
 
             m_clearanceSelectionUI.DialogResult = true;
@@ -1457,13 +1457,15 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                 // only for the checked projects.
                 SetProjectInfoStatus(treeFilterCollector);
 
-                GetElementTree();
-                LoadAllTreeViewData();
-                SetTreeViewDataStatus(treeFilterCollector);
-                InitTreeExtendStatus();
+                if (GetElementTree())
+                {
+                    LoadAllTreeViewData();
+                    SetTreeViewDataStatus(treeFilterCollector);
+                    InitTreeExtendStatus();
 
-                LoadSystemData();
-                SetSystemDataStatus(treeFilterCollector);
+                    LoadSystemData();
+                    SetSystemDataStatus(treeFilterCollector);
+                }
             }
             else
             {
@@ -2207,7 +2209,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
         private Dictionary<ClashDiscipline, TreeEleNode> m_dicSystemDisciToElementTree;
 
         private Dictionary<TreeIndex, List<TreeNode>> m_dicTreeIndexToTrees;
-        private Dictionary<TreeIndex, List<CheckBoxItem>> m_dicTreeIndexToSystemData;
+        private Dictionary<TreeIndex, List<CheckBoxItem>> m_dicTreeIndexToSystemData = new Dictionary<TreeIndex, List<CheckBoxItem>>();
 
         private List<TreeIndex> m_allTreeIndex;
 
