@@ -5,6 +5,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System.Data;
+using System.Globalization;
 using System.Windows.Input;
 using BelviLix.Plugins.Clash.UI.Views;
 using Data = System.Data;
@@ -401,6 +402,13 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             else if (m_lines.Count > 1)
             {
                 m_lines[0].LevelHeight = 20;
+                for (int i = 1; i < m_lines.Count; i++)
+                {
+                    if (double.IsInfinity(m_lines[i].LevelHeight))
+                    {
+                        m_lines[i].LevelHeight = m_lines[0].LevelHeight;
+                    }
+                }
                 double usedheight = m_lines[0].LevelHeight + lineMargin;
                 double tmpHeight = 0;
                 for (int i = 1; i < m_lines.Count; i++)
@@ -569,8 +577,8 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
                         }
                         else
                         {
-                            row_filter = string.Format("{0} > {1} AND {2} = {3}", TableKey.StoreySettings_BottmLevelDouble, bottomLevel, TableKey.StoreySettings_IsChecked, true);
-                            DataRow[] nextNextLevels = StoreySettingsDataView.Table.Select(row_filter);
+                            row_filter = string.Format(CultureInfo.InvariantCulture, "{0} > {1} AND {2} = {3}", TableKey.StoreySettings_BottmLevelDouble, bottomLevel, TableKey.StoreySettings_IsChecked, true);
+                            DataRow[] nextNextLevels = StoreySettingsDataView.Table.Select(row_filter, TableKey.StoreySettings_BottmLevelDouble + " ASC");
                             string topLevel = "";
                             if (nextNextLevels.Length != 0)
                             {
