@@ -67,9 +67,8 @@ namespace BelviLix.Plugins.Models.Ventilation
 
 
         /// <summary>
-        /// Read-only property with no setter; XmlSerializer writes it but ignores it on read, so
-        /// the value always comes from CoolingSupplySystem at save time and is 0 when no system is
-        /// attached.
+        /// Read-only property with no setter; XmlSerializer neither writes nor reads it, so the
+        /// value always comes from CoolingSupplySystem and is 0 when no system is attached.
         /// </summary>
         [XmlElement("c_supply_temp")]
         public double CoolingSysTempSupply
