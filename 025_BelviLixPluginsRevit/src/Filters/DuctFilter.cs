@@ -10,7 +10,7 @@ namespace BelviLix.Plugins.Revit.Filters
     {
         protected const BuiltInParameter FamilyPartTypeParameter = (BuiltInParameter)(-1114206);
 
-        public bool AllowElement(Element element)
+        public virtual bool AllowElement(Element element)
         {
             if (element.Category == null) return false;
             BuiltInCategory builtInCategory = (BuiltInCategory)element.CategoryIdValue();
@@ -48,12 +48,13 @@ namespace BelviLix.Plugins.Revit.Filters
     public class BendDuctFilter : DuctFilter
     {
         /// <summary>
-        /// It hides the base method with new rather than overriding it, so a caller holding the
-        /// object as DuctFilter or ISelectionFilter runs the base check, which also accepts duct
+        /// It overrides the base method, so a caller holding the object as DuctFilter or
+        /// ISelectionFilter runs this check, which accepts only duct fittings and not duct
         /// curves.
         /// </summary>
-        public new bool AllowElement(Element element)
+        public override bool AllowElement(Element element)
         {
+            if (element.Category == null) return false;
             BuiltInCategory builtInCategory = (BuiltInCategory)element.CategoryIdValue();
 
             if (builtInCategory == BuiltInCategory.OST_DuctFitting)
