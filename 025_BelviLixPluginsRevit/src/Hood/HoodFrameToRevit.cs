@@ -125,7 +125,8 @@ namespace BelviLix.Plugins.Revit.Hood
             {
                 // Also reached when the transaction is already disposed; the result stays at its
                 // last value.
-                trans?.RollBack();
+                if (trans != null && trans.IsValidObject && trans.GetStatus() == TransactionStatus.Started)
+                    trans.RollBack();
             }
 
             return result;
