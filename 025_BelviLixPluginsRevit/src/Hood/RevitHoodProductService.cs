@@ -92,7 +92,7 @@ namespace BelviLix.Plugins.Revit.Hood
             }
             catch
             {
-                transGroup?.RollBack();
+                if (transGroup != null && transGroup.IsValidObject && transGroup.HasStarted()) transGroup.RollBack();
             }
 
             return success;
