@@ -231,7 +231,7 @@ namespace BelviLix.Plugins.Revit.ProvisionForVoid
                     {
                         var mepElementCurve = mepElementLocationCurve.Curve as Line;
 
-                        if (mepElementCurve == null)
+                        if (mepElementCurve == null || structuralDirection == null)
                         {
                             continue;
                         }
@@ -329,9 +329,9 @@ namespace BelviLix.Plugins.Revit.ProvisionForVoid
         {
             try
             {
-                // The type is read from the active document even when the instance comes from a
+                // The type is read from the document that holds the instance, which may be a
                 // linked document.
-                var elementType = revitUiDoc.Document.GetElement(instance.GetTypeId()) as ElementType;
+                var elementType = instance.Document.GetElement(instance.GetTypeId()) as ElementType;
                 if (elementType == null)
                     return null;
 
@@ -367,7 +367,7 @@ namespace BelviLix.Plugins.Revit.ProvisionForVoid
             {
                 return null;
             }
-            if (!(revitUiDoc.Document.GetElement(instance.GetTypeId()) is ElementType elementType))
+            if (!(instance.Document.GetElement(instance.GetTypeId()) is ElementType elementType))
             {
                 return null;
             }
