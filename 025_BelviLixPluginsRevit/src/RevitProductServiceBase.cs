@@ -182,7 +182,7 @@ namespace BelviLix.Plugins.Revit
       {
         progressBar?.Close();
         if (progressBarThread != null && progressBarThread.IsAlive) progressBarThread.Abort();
-        if (transGro != null && transGro.HasStarted()) transGro.RollBack();
+        if (transGro != null && transGro.IsValidObject && transGro.HasStarted()) transGro.RollBack();
       }
 
       return false;
@@ -304,7 +304,7 @@ namespace BelviLix.Plugins.Revit
       }
       catch
       {
-        if (trans != null && trans.HasStarted()) trans.RollBack();
+        if (trans != null && trans.IsValidObject && trans.HasStarted()) trans.RollBack();
       }
 
       return false;
@@ -317,8 +317,8 @@ namespace BelviLix.Plugins.Revit
       var familyStream = new MemoryStream(Encoding.ASCII.GetBytes(serializedData));
       var familyCreator = new CPluginFamilyCreator(RevitApp, RevitDoc, familyStream);
       var famSymbol = familyCreator.CreateFamily();
-      // famSymbol is dereferenced before the null check, so a null result throws instead of
-      // returning false.
+      // A null result returns false before famSymbol is dereferenced.
+      if (famSymbol == null) return false;
       FamilyBuiltInCategory = famSymbol.BuiltInCategoryValue();
       Families.Add(familyData.RfaName);
       return famSymbol != null;
@@ -326,6 +326,7 @@ namespace BelviLix.Plugins.Revit
 
     public virtual bool CreateFamilyInstances(ref string statusMsg, bool oneInstanceOnly = false)
     {
+      Transaction t = null;
       try
       {
         if (Families == null || Families.Count == 0) return false;
@@ -352,7 +353,7 @@ namespace BelviLix.Plugins.Revit
         // This transaction covers both the probe in IsBendSilencer and the bend silencer
         // installation. For non-silencers it is rolled back before placeInstances, because that
         // call runs outside it.
-        Transaction t = new Transaction(RevitDoc, "is bend silencer check");
+        t = new Transaction(RevitDoc, "is bend silencer check");
         t.Start();
         if (IsBendSilencer(elbowSilencerSymbol))
         {
@@ -368,7 +369,7 @@ namespace BelviLix.Plugins.Revit
             createdElements = revitVentilationProductService.InstallBendSilencer(elbowSilencerSymbol, elbowDuct);
             // If InstallBendSilencer returns null, the transaction is neither committed nor rolled
             // back here. createdElements is then null, so the Where call below throws and the
-            // outer catch returns false.
+            // outer catch rolls it back and returns false.
             if (createdElements != null)
             {
               t.Commit();
@@ -414,6 +415,8 @@ namespace BelviLix.Plugins.Revit
       }
       catch
       {
+        if (t != null && t.IsValidObject && t.GetStatus() == TransactionStatus.Started) t.RollBack();
+        t?.Dispose();
         statusMsg = "Family instance creation failed.";
       }
 
@@ -509,7 +512,7 @@ namespace BelviLix.Plugins.Revit
       }
       catch(Exception e)
       {
-        if (trans != null && trans.HasStarted()) trans.RollBack();
+        if (trans != null && trans.IsValidObject && trans.HasStarted()) trans.RollBack();
         statusMsg = "Family instance creation failed." + Environment.NewLine + e.Message;
       }
 
@@ -593,7 +596,7 @@ namespace BelviLix.Plugins.Revit
       }
       catch
       {
-        if (trans != null && trans.HasStarted())
+        if (trans != null && trans.IsValidObject && trans.HasStarted())
         {
           trans.RollBack();
         }
@@ -632,7 +635,7 @@ namespace BelviLix.Plugins.Revit
       }
       catch
       {
-        if (trans != null && trans.HasStarted())
+        if (trans != null && trans.IsValidObject && trans.HasStarted())
         {
           trans.RollBack();
         }

@@ -249,7 +249,7 @@ namespace BelviLix.Plugins.Revit.Ventilation
             {
                 // Any failure rolls back every connector change made so far, on all instances, and
                 // the error is not reported.
-                if (t != null && t.HasStarted())
+                if (t != null && t.IsValidObject && t.HasStarted())
                     t.RollBack();
             }
         }

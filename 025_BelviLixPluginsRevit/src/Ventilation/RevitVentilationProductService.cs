@@ -437,7 +437,7 @@ namespace BelviLix.Plugins.Revit.Ventilation
             }
             catch
             {
-                if (Transaction != null && Transaction.HasStarted())
+                if (Transaction != null && Transaction.IsValidObject && Transaction.HasStarted())
                     Transaction.RollBack();
             }
         }
@@ -748,7 +748,7 @@ namespace BelviLix.Plugins.Revit.Ventilation
             }
             catch
             {
-                if (Transaction != null && Transaction.HasStarted())
+                if (Transaction != null && Transaction.IsValidObject && Transaction.HasStarted())
                     Transaction.RollBack();
             }
         }
