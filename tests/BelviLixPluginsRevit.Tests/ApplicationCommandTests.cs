@@ -111,6 +111,19 @@ namespace BelviLixPluginsRevit.Tests
         }
 
         [Fact]
+        public void EditingRoomsPickedWithAnUnboundedSpaceReadsTheOthers()
+        {
+            var application = Start(Model.Load(Office.Concat(new[] { "31 Space name=\"Unbounded\" category=OST_MEPSpaces level=1" }).ToArray()));
+            Model.Pick(31);
+            Model.Pick(30);
+
+            var project = application.SpaceService.SpaceSelection("Select room", false, RoomSelectionType.RoomSelection, 0,
+                BelviLix.Plugins.Services.SupportedRoomShapes.RoomSpace, false);
+
+            Assert.Equal("Office", Assert.Single(project.SpaceList).Name);
+        }
+
+        [Fact]
         public void EditingARoomOnAnOutlineThatDoesNotCloseRefusesItAndDeletesItsLines()
         {
             var document = Model.Load(Office.Concat(new[]

@@ -95,6 +95,13 @@ namespace BelviLix.Plugins.Revit.Spaces
             // Spaces are built before the devices are read, because HandleTerminals adds product
             // instances to these same objects by index.
             Spaces spaces = MechanicalElementsToPluginSpaces(selType, mechanicalElements, roomHeight);
+            // A space that fails to convert is dropped with its element, as the project reader
+            // drops it, so that index i of both lists still matches.
+            if (spaces.Any(space => space == null))
+            {
+                mechanicalElements = mechanicalElements.Where((element, i) => spaces[i] != null).ToList();
+                spaces.RemoveAll(space => space == null);
+            }
             foreach (var space in spaces)
             {
                 // This runs per space before devices are attached. It only replaces curves when
@@ -239,31 +246,34 @@ namespace BelviLix.Plugins.Revit.Spaces
                         XYZ p = new XYZ(productInstance.Position.X, productInstance.Position.Y, productInstance.Position.Z).ConvertMillimetersToFeet();
                         XYZ point = new XYZ(p.X, p.Y, p.Z);
                         
-                        Transaction trans = new Transaction(uiDoc.Document);
-                        trans.Start("Place the actual device");
-                        // An inactive symbol cannot be instantiated. It is activated, and the
-                        // document regenerated, inside the open transaction.
-                        if (!symbol.IsActive)
+                        FamilyInstance inst = null;
+                        using (Transaction trans = new Transaction(uiDoc.Document))
                         {
-                            symbol.Activate();
+                            trans.Start("Place the actual device");
+                            // An inactive symbol cannot be instantiated. It is activated, and the
+                            // document regenerated, inside the open transaction.
+                            if (!symbol.IsActive)
+                            {
+                                symbol.Activate();
+                                uiDoc.Document.Regenerate();
+                            }
+                            inst = uiDoc.Document.Create.NewFamilyInstance(point, symbol, (Level)pluginSpace.Level, StructuralType.NonStructural);
+                            if (inst == null)
+                            {
+                                trans.RollBack();
+                                group.RollBack();
+                                throw new Exception("Cannot create instance of variant (" + productInstance.VariantId + ")");
+                            }
+
+                            // The document is regenerated so the new instance has geometry before it
+                            // is rotated to the product direction and normal.
                             uiDoc.Document.Regenerate();
-                        }
-                        FamilyInstance inst = uiDoc.Document.Create.NewFamilyInstance(point, symbol, (Level)pluginSpace.Level, StructuralType.NonStructural);
-                        if (inst == null)
-                        {
-                            trans.RollBack();
-                            group.RollBack();
-                            throw new Exception("Cannot create instance of variant (" + productInstance.VariantId + ")");
-                        }
+                            CInstanceCreator.rotateInstance(inst, productInstance.Direction.ToXYZ(), productInstance.Normal.ToXYZ());
 
-                        // The document is regenerated so the new instance has geometry before it
-                        // is rotated to the product direction and normal.
-                        uiDoc.Document.Regenerate();
-                        CInstanceCreator.rotateInstance(inst, productInstance.Direction.ToXYZ(), productInstance.Normal.ToXYZ());
-
-                        // The transaction is committed before the instance parameters are set. The
-                        // later writes run under the still-open group.
-                        trans.Commit();
+                            // The transaction is committed before the instance parameters are set. The
+                            // later writes run under the still-open group.
+                            trans.Commit();
+                        }
 
                         // Extra parameters from the instance are copied onto the variant before
                         // the instance parameters are written from it.
@@ -410,8 +420,8 @@ namespace BelviLix.Plugins.Revit.Spaces
 
                 var productInstance = this.ventilationService.CreateProductInstance(terminal, airDevice, variant);
 
-                // The list is created lazily. HandleMcDatabaseProduct adds to it without this
-                // check, so it relies on the list already existing.
+                // The list is created lazily. HandleMcDatabaseProduct applies the same check
+                // before adding to it.
                 if (pluginSpaces[spaceIndex].ProductInstances == null)
                     pluginSpaces[spaceIndex].ProductInstances = new List<ProductInstance>();
 
@@ -465,7 +475,11 @@ namespace BelviLix.Plugins.Revit.Spaces
                 }
 
                 if (productInstance != null)
+                {
+                    if (space.ProductInstances == null)
+                        space.ProductInstances = new List<ProductInstance>();
                     space.ProductInstances.Add(productInstance);
+                }
 
                 return true;
             }
