@@ -120,8 +120,8 @@ namespace BelviLix.Plugins.Revit.Ventilation
                         if (airFlow > 0 && !instance.SetAirFlow(airFlow))
                             throw new Exception("Family instance air flow setting failed.");
 
-                        // Flows are calculated after the powers are set, but they use the
-                        // variant's powers, not the per-instance heatingPower or coolingPower.
+                        // Flows are calculated after the powers are set, from the same
+                        // heatingPower and coolingPower values.
                         CalculateAndSetPipeFlows(instance);
                         StoreProductMetadata(instance);
                     }
@@ -266,12 +266,12 @@ namespace BelviLix.Plugins.Revit.Ventilation
             if (coolingSystem != null && coolingReturnSystem != null)
             {
                 var fluidDensity = coolingSystem.FluidDensity;
-                coolingFlow = Calculations.CalculateFlowForHeatingOrCoolingSystem(variant.CoolingPower, fluidDensity, coolingSystem.Temp1, coolingReturnSystem.Temp1, coolingSystem.SpecificHeatCapacity);
+                coolingFlow = Calculations.CalculateFlowForHeatingOrCoolingSystem(coolingPower, fluidDensity, coolingSystem.Temp1, coolingReturnSystem.Temp1, coolingSystem.SpecificHeatCapacity);
             }
             if (heatingSystem != null && heatingReturnSystem != null)
             {
                 var fluidDensity = heatingSystem.FluidDensity;
-                heatingFlow = Calculations.CalculateFlowForHeatingOrCoolingSystem(variant.HeatingPower, fluidDensity, heatingSystem.Temp1, heatingReturnSystem.Temp1, heatingSystem.SpecificHeatCapacity);
+                heatingFlow = Calculations.CalculateFlowForHeatingOrCoolingSystem(heatingPower, fluidDensity, heatingSystem.Temp1, heatingReturnSystem.Temp1, heatingSystem.SpecificHeatCapacity);
             }
 
             familyInstance.SetPipingCoolingFlow(coolingFlow);
