@@ -194,6 +194,8 @@ namespace BelviLix.Plugins.Revit.Ventilation
                 }
                 catch (Exception)
                 {
+                    if (transaction != null && transaction.HasStarted())
+                        transaction.RollBack();
                     transactionGroup.RollBack();
                 }
 
@@ -312,12 +314,11 @@ namespace BelviLix.Plugins.Revit.Ventilation
                         AddAdditionalParamsForVariant(familyManager, device.GetVariantById(deviceInstance.VariantId), doc, (float)deviceInstance.AirFlow, (float)deviceInstance.PressureDrop);
                     } else
                     {
-                        // When AddAllVariants is set, this alias is the device's own list.
-                        // Appending the selected variant then grows device.Variants, and the loop
-                        // visits the selected variant twice.
+                        // When AddAllVariants is set, this alias is the device's own list, which
+                        // already holds the selected variant.
                         List<AirDeviceVariant> productVariants = new List<AirDeviceVariant>();
                         if (device.AddAllVariants) productVariants = device.Variants;
-                        productVariants.Add(device.Variants[device.GetSelectedVariantIndex()]);
+                        else productVariants.Add(device.Variants[device.GetSelectedVariantIndex()]);
                         foreach (AirDeviceVariant variant in productVariants)
                         {
                             AddAdditionalParamsForVariant(familyManager, variant, doc, variant.AirFlow, variant.PressureDrop);
@@ -1328,8 +1329,8 @@ namespace BelviLix.Plugins.Revit.Ventilation
                         bend = bendElement as FamilyInstance;
                     }
                 }
-                // A bend picked by the user is used without a null check. Both neighbour lookups
-                // must find a duct, or the owner comparison below fails.
+                // A bend picked by the user is used without a null check. A neighbour lookup
+                // that finds no duct is skipped in the owner comparison below.
                 List<Connector> bendConnectors = bend.GetEndConnectors();
                 Connector firstNeighbourConnector = GetNeighbourDuctConnector(bendConnectors[0]);
                 Connector secondNeighbourConnector = GetNeighbourDuctConnector(bendConnectors[1]);
@@ -1349,11 +1350,11 @@ namespace BelviLix.Plugins.Revit.Ventilation
                         return false;
                     }
 
-                    if (adjacentDuct.Id.ElementIdValue() == firstNeighbourConnector.Owner.Id.ElementIdValue())
+                    if (firstNeighbourConnector != null && adjacentDuct.Id.ElementIdValue() == firstNeighbourConnector.Owner.Id.ElementIdValue())
                     {
                         adjacentConnector = firstNeighbourConnector;
                     }
-                    if (adjacentDuct.Id.ElementIdValue() == secondNeighbourConnector.Owner.Id.ElementIdValue())
+                    if (secondNeighbourConnector != null && adjacentDuct.Id.ElementIdValue() == secondNeighbourConnector.Owner.Id.ElementIdValue())
                     {
                         adjacentConnector = secondNeighbourConnector;
                     }
