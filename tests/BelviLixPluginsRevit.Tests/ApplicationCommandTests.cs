@@ -141,6 +141,18 @@ namespace BelviLixPluginsRevit.Tests
             Assert.NotNull(document.GetElement(new ElementId(30L)));
         }
 
+        [Fact]
+        public void EditingARoomOnASelectionOfNoDrawnLinesRefusesItAndKeepsTheSelection()
+        {
+            var document = Model.Load(Office);
+            var application = Start(document);
+            application.RoomSelectionElements = new List<Element> { document.GetElement(new ElementId(30L)) };
+
+            application.EditRoom(new System.Version(1, 0), RoomSelectionType.PolygonArea);
+
+            Assert.NotNull(document.GetElement(new ElementId(30L)));
+        }
+
         private class ShuntApplication : BelviLix.Plugins.Revit.Shunt.ShuntRevitApplication
         {
             public ShuntApplication() : base("Shunt") { }

@@ -150,6 +150,7 @@ namespace BelviLix.Plugins.Revit.Ventilation
             {
                 ShowRoomSelectionError(validateResult);
                 //Delete given room polygon area
+                if (validateResult != (int)ErrorType.WrongType)
                 using (var trans = new Transaction(revitUiDoc.Document, "Delete polygon area"))
                 {
                     trans.Start();
@@ -315,15 +316,19 @@ namespace BelviLix.Plugins.Revit.Ventilation
                 t.Start();
                 try
                 {
-                    // The schema is built from the link's guid every time. The entity replaces any
+                    // The schema is looked up by the link's guid and built when missing. The entity replaces any
                     // earlier link stored on the project information.
+                    Schema schema = Schema.Lookup(new Guid(projectLinkInfo.StorageGuid));
+                    if (schema == null)
+                    {
                     SchemaBuilder builder = new SchemaBuilder(new Guid(projectLinkInfo.StorageGuid));
                     builder.SetReadAccessLevel(AccessLevel.Public);
                     builder.SetWriteAccessLevel(AccessLevel.Public);
                     builder.AddSimpleField(projectLinkInfo.FieldName, typeof(string));
                     builder.AddSimpleField(projectLinkInfo.FieldNameProjExtId, typeof(string));
                     builder.SetSchemaName(projectLinkInfo.StorageName);
-                    Schema schema = builder.Finish();
+                    schema = builder.Finish();
+                    }
 
                     Entity entity = new Entity(schema);
                     Field fProjectInfo = schema.GetField(projectLinkInfo.FieldName);
