@@ -421,6 +421,10 @@ namespace BelviLix.Plugins.Revit.SH.Commands
                                         {
                                             bSuccess = false;
                                         }
+                                        finally
+                                        {
+                                            editdoc.Close(false);
+                                        }
                                     }
                                 }
                                 if (!bSuccess)
