@@ -414,6 +414,19 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
         }
 
+        private static void PrependQueuedIds(DocumentChangedData queued, Document doc, List<string> ids)
+        {
+            if (queued == null || queued.ChangedIDs == null || !doc.Equals(queued.CurrentDoc))
+                return;
+            List<string> earlier = new List<string>();
+            foreach (string id in queued.ChangedIDs)
+            {
+                if (!ids.Contains(id) && !earlier.Contains(id))
+                    earlier.Add(id);
+            }
+            ids.InsertRange(0, earlier);
+        }
+
         bool IsSplittingMEPSegment(Document doc, ICollection<ElementId> addedIds, ICollection<ElementId> modifiedIds, ICollection<ElementId> deletedIds)
         {
             bool isSplittingMEPSegment = false;
@@ -554,12 +567,14 @@ namespace BelviLix.Plugins.Revit.SH.Commands
                     }
                     if (tempId.Count > 0)
                     {
+                        PrependQueuedIds(m_docAddedData, doc, tempId);
                         m_docAddedData = new DocumentChangedData();
                         m_docAddedData.CurrentDoc = doc;
                         m_docAddedData.ChangedIDs = tempId;
                     }
                     if (copiedId.Count > 0)
                     {
+                        PrependQueuedIds(m_docCopiedData, doc, copiedId);
                         m_docCopiedData = new DocumentChangedData();
                         m_docCopiedData.CurrentDoc = doc;
                         m_docCopiedData.ChangedIDs = copiedId;
@@ -601,6 +616,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 
                     if (modified.Count > 0)
                     {
+                        PrependQueuedIds(m_docModifiedData, doc, modified);
                         m_docModifiedData = new DocumentChangedData();
                         m_docModifiedData.CurrentDoc = doc;
                         m_docModifiedData.ChangedIDs = modified;
@@ -628,6 +644,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
                         }
                         if (deletedId.Count > 0)
                         {
+                            PrependQueuedIds(m_docDeletedData, doc, deletedId);
                             m_docDeletedData = new DocumentChangedData();
                             m_docDeletedData.CurrentDoc = doc;
                             m_docDeletedData.ChangedIDs = deletedId;
