@@ -115,10 +115,13 @@ namespace BelviLix.Plugins.Revit.SH.Commands
         /// <param name="ci"></param>
         public void AddSingleButton(RibbonPanel rbnPanel, string btnName, CommandId ci)
         {
-            // A button with no label resource comes back null here and is passed on to AddItem
-            // unchecked.
+            // A button with no label resource comes back null here and is not added to the
+            // panel.
             PushButtonData buttonData = CreatePushButtonData(btnName, ci);
-            rbnPanel.AddItem(buttonData);
+            if (null != buttonData)
+            {
+                rbnPanel.AddItem(buttonData);
+            }
         }
 
         /// <summary>
