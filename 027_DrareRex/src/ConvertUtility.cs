@@ -177,11 +177,13 @@ namespace DrareRex
                     else if (revitParms.Count > 0)
                     {
                         // "DN" is stripped from the text, and the first value that parses as a
-                        // number wins. Values that fail to parse are skipped. A null string from
-                        // AsString would throw at Replace, outside the try.
+                        // number wins. Values that fail to parse are skipped, and so are
+                        // parameters with no text value.
                         foreach (Parameter p in revitParms)
                         {
                             string txt = p.AsString();
+                            if (txt == null)
+                                continue;
                             txt = txt.Replace("DN", "");
                             try
                             {
@@ -246,6 +248,8 @@ namespace DrareRex
                         foreach (Parameter p in combineParms)
                         {
                             string txt = p.AsString();
+                            if (txt == null)
+                                continue;
                             if (txt.Contains("Circular") || txt.Contains("Round"))
                             {
                                 bRound = true;
