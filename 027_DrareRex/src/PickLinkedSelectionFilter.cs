@@ -6,7 +6,7 @@ using Welvidor.RevitAPI.Element;
 namespace DrareRex
 {
     /// <summary>
-    /// Element-level picks pass only for RevitLinkInstance elements whose category is in the list.
+    /// Element-level picks pass for RevitLinkInstance elements, so items inside links can be picked.
     /// The wrapped filter is consulted only for references.
     /// </summary>
     public class PickLinkedSelectionFilter : ISelectionFilter
@@ -23,6 +23,11 @@ namespace DrareRex
             if (element.Category == null)
             {
                 return false;
+            }
+
+            if (element is RevitLinkInstance)
+            {
+                return true;
             }
 
             BuiltInCategory curCategory = Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id);
