@@ -646,10 +646,10 @@ namespace DrareRex
                 List<Document> refDocList = GetReferenceDocList(curDoc);
                 foreach (Document doc in refDocList)
                 {
-                    // The link document is matched by checking whether its title appears in the
-                    // link instance name. If no title matches, the link instance itself is
+                    // The link document is matched against the document of the referenced link
+                    // instance. If none matches, the link instance itself is
                     // returned and retDoc is left unchanged.
-                    if (element.Name.Contains(doc.Title) == true)
+                    if (doc.Equals((element as RevitLinkInstance).GetLinkDocument()))
                     {
                         element = doc.GetElement(reference.LinkedElementId);
                         retDoc = doc;
