@@ -101,10 +101,10 @@ namespace DrareRex
             // edits in the model.
             Transaction trans = new Transaction(UIDoc.Document);
             TransactionStatus status = trans.Start("Pipe Pick");
-            // If the transaction cannot start, the command reports success without picking
-            // anything; callers then read whatever branch tree is left from an earlier run.
+            // If the transaction cannot start, the command reports failure without picking
+            // anything.
             if (status != TransactionStatus.Started)
-                return true;
+                return false;
             try
             {
                 m_sysType = sysType;
@@ -122,10 +122,10 @@ namespace DrareRex
                 try
                 {
                     m_bEndByBox = false;
-                    // On the false path the hook is not stopped here; only the success and
-                    // exception paths call Stop.
+                    // The hook is stopped on every path out of the pick.
                     if (!PickPipes())
                     {
+                        pHook.Stop();
                         return false;
                     }
                     else 
