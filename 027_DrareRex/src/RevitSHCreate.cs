@@ -116,7 +116,12 @@ namespace DrareRex
                             // Example: vecZ (0,0,1) and insertZ (1,0,0) give axis (0,1,0) and 90
                             // degrees.
                             double radian = insertZ.AngleTo(vecZ);
-                            Transform transform1 = Transform.CreateRotation(vecZ.CrossProduct(insertZ), radian);
+                            XYZ rotAxis = vecZ.CrossProduct(insertZ);
+                            if (rotAxis.IsZeroLength())
+                            {
+                                rotAxis = vecX;
+                            }
+                            Transform transform1 = Transform.CreateRotation(rotAxis, radian);
                             vecX = transform1.OfVector(vecX);
                             VecY = transform1.OfVector(VecY);
                             Vector3D xv = new Vector3D(vecX.X, vecX.Y, vecX.Z);
@@ -197,7 +202,7 @@ namespace DrareRex
             }    
 
             LocationCurve mepLocationCurve = mepElem.Location as LocationCurve;
-            if (mepLocationCurve.Curve.GetType() != typeof(Line))
+            if (mepLocationCurve == null || mepLocationCurve.Curve.GetType() != typeof(Line))
             {              
                 return false;
             }
