@@ -305,6 +305,11 @@ namespace DrareRex
                         sh = ConvertUtility.convertElementToSHInstance(shelem);
                     }
 
+                    if (!success)
+                    {
+                        return false;
+                    }
+
                     if (success)
                     {
                         Dictionary<string, SHInstance> shdb = SHInstanceDB.GetDB().GetAllSHInDocument(curdoc.GetHashCode());
@@ -337,8 +342,8 @@ namespace DrareRex
                         }
                     }
                 }
-                // This returns true even when getSHInstance failed; in that case RelatedSHList is
-                // left untouched.
+                // This is reached only when the SH instance was resolved; RelatedSHList is left
+                // untouched when no valid group remains.
                 return true;
 
             }
