@@ -118,20 +118,19 @@ namespace DrareRex
             {
                 try
                 {
-                    // File.Copy throws if the temp file already exists. The empty catch then
-                    // swallows the error, so the method still returns true while newFamily may be
-                    // unset.
-                    File.Copy(strOldPath, strPath);
+                    // An existing temp file is overwritten. If copying or loading fails, the temp
+                    // copy is removed and false is returned.
+                    File.Copy(strOldPath, strPath, true);
                     familyLOpt = new FamilyLoadOpts();
                     currentDoc.LoadFamily(strPath, familyLOpt, out newFamily);
                 }
                 catch(Exception)
                 {
-
+                    File.Delete(strPath);
+                    return false;
                 }
                 File.Delete(strPath);
-                // True means only that the source file existed. It does not mean the family was
-                // loaded.
+                // True means the source file existed and the family load did not throw.
                 return true;
             }
             return false;
