@@ -137,14 +137,15 @@ namespace DrareRex
             }
 
             // Only when the commit fails, and only for a child, is the relationship entry cleaned
-            // up in a separate transaction. The method returns true whether or not the commit
-            // succeeded.
+            // up in a separate transaction. The method returns false when the commit does not
+            // succeed.
             if (trans.Commit() != TransactionStatus.Committed)
             {
                 if (sh.RootSHID != null)//rollback creation, remove relationship
                 {
                     deleteSHRelatedDataInTransaction(sh.InstanceID, sh.RootSHID);
                 }
+                return false;
             }
             return true;
         }
