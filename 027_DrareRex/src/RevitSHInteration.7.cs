@@ -382,9 +382,13 @@ namespace DrareRex
                 {
                     str = " " + str;
                 }
-                // Both the parameter and the fluid element are used without null checks, so a
-                // system type with no fluid set throws here.
+                // The parameter is used without a null check; a system type with no fluid set
+                // yields no material.
                 FluidType element = (FluidType)doc.GetElement(elem.get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_TYPE_PARAM).AsElementId());
+                if (element == null)
+                {
+                    return null;
+                }
                 property.UniqueID = element.UniqueId + str;
                 property.Name = element.Name + str;
             }
@@ -597,9 +601,12 @@ namespace DrareRex
                     {
                         Debug.Assert(false, "Create Instance Failed!");
                     }
-                    // The id is recorded even when instance creation fails, so the original is
-                    // still deleted below; a failed family conversion keeps the original.
-                    replacedIds.Add(instanceID);
+                    else
+                    {
+                        // The id is recorded only when the new instance exists, so a failed
+                        // family conversion or instance creation keeps the original.
+                        replacedIds.Add(instanceID);
+                    }
                 }
             }
             // Deletion runs after all replacements so the originals stay readable while the new

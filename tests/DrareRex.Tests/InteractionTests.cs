@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using AlveVia;
 using BrabeRex;
@@ -81,6 +82,22 @@ namespace DrareRex.Tests
 
             sh.SymbolData.Name = "DN200";
             Assert.False(host.createInstanceInTransaction(sh, new List<MEPModelData> { pipe }, true));
+        }
+
+        [Fact]
+        public void PipingSystemsAreListedWhenOneHasNoFluid()
+        {
+            var doc = Host.Load("systems-model.txt");
+            var host = new RevitSHInteration(null, doc);
+            var materials = new List<MaterialProperty>();
+            var materialOf = new Dictionary<string, string>();
+            var shapeOf = new Dictionary<string, int>();
+
+            var systems = host.GetMepSystemList(TemplateNames.PipingSystems, ref materials, ref materialOf, ref shapeOf);
+
+            Assert.Equal(new[] { "Domestic Cold Water", "Vent" }, systems.Values.OrderBy(n => n));
+            Assert.StartsWith("Water", Assert.Single(materials).Name);
+            Assert.Equal(doc.GetElement(new ElementId(7)).UniqueId, Assert.Single(materialOf).Key);
         }
     }
 }
