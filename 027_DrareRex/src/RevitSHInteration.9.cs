@@ -90,7 +90,13 @@ namespace DrareRex
 
                             if (isNeedNumbering && !isExistTag && firstElementInGroup!=null && numberTagEleID != ElementId.InvalidElementId) {
                                 //add numbering element 
-                                var locatonFirstEle = (firstElementInGroup.Location as LocationPoint).Point;
+                                var locPointFirstEle = firstElementInGroup.Location as LocationPoint;
+                                var locCurveFirstEle = firstElementInGroup.Location as LocationCurve;
+                                XYZ locatonFirstEle = locPointFirstEle != null ? locPointFirstEle.Point
+                                    : (locCurveFirstEle != null && locCurveFirstEle.Curve != null ? locCurveFirstEle.Curve.Evaluate(0.5, true) : null);
+                                if (locatonFirstEle == null) {
+                                    continue;
+                                }
                                 Reference shRef = new Reference(firstElementInGroup);
                                 IndependentTag tag = IndependentTag.Create(curDoc, curDoc.ActiveView.Id, shRef, true,
                                                                 TagMode.TM_ADDBY_CATEGORY, TagOrientation.Horizontal, locatonFirstEle);
@@ -259,10 +265,10 @@ namespace DrareRex
             {           
                 {
                     XYZ ptCenter = new XYZ(box3d.CenterPoint.X, box3d.CenterPoint.Y, box3d.CenterPoint.Z);
-                    // The centre is already in millimetres when the link transform is applied, so
-                    // the transform's translation is added unscaled. Axes go through OfVector so
+                    // The centre is already in millimetres, so it is taken back to feet for the
+                    // link transform and then converted again. Axes go through OfVector so
                     // the translation does not affect them.
-                    ptCenter = transform.OfPoint(ptCenter);
+                    ptCenter = transform.OfPoint(ptCenter.Divide(304.8)).Multiply(304.8);
 
                     XYZ pt3X = new XYZ(box3d.AxisX.X, box3d.AxisX.Y, box3d.AxisX.Z);
                     pt3X = transform.OfVector(pt3X);
