@@ -470,6 +470,55 @@ namespace DrareRex
 
                 items = SelectionWrapper.PickObjectsExt(uiDoc, string_manager.GetString("INTERACTION_OK_Selecte"), mepFilter,
                 mepLinkedFilter, refList, false);
+
+                List<String> lstRefeceId = new List<String>();
+                for (Int32 j = 0; j < outPipeDatas.Count; j++)
+                {
+                    String existId = outPipeDatas[j].Id;
+                    if (!String.IsNullOrEmpty(outPipeDatas[j].LinkInstanceID))
+                        existId = existId + outPipeDatas[j].LinkInstanceID;
+                    lstRefeceId.Add(existId);
+                }
+
+                foreach (Autodesk.Revit.DB.Reference item in items)
+                {
+                    Document curDocument = doc;
+                    Autodesk.Revit.DB.Element pickElem;
+                    String uniqueId = "";
+                    Transform transform = Transform.Identity;
+                    if (ElemId.GetValue(item.LinkedElementId) > 0)
+                    {
+                        linkedInstance = (RevitLinkInstance)doc.GetElement(item.ElementId);
+                        curDocument = linkedInstance.GetLinkDocument();
+                        pickElem = curDocument.GetElement(item.LinkedElementId);
+                        uniqueId = ((Element)linkedInstance).UniqueId;
+                        transform = ((Instance)linkedInstance).GetTotalTransform();
+                    }
+                    else
+                    {
+                        pickElem = doc.GetElement(item.ElementId);
+                    }
+                    if (pickElem == null)
+                        continue;
+
+                    XYZ xyz = item.GlobalPoint;
+                    if (lstPt != null && lstPt.Count > 0)
+                        xyz = ConvertUtility.ConvertToInchXYZ(lstPt[0]);
+
+                    MEPModelData mepModel = ConvertUtility.ConvertMEPModelData(curDocument, transform, pickElem, uniqueId, xyz);
+                    if (mepModel == null)
+                        continue;
+
+                    String ptId = mepModel.Id;
+                    if (!String.IsNullOrEmpty(mepModel.LinkInstanceID))
+                        ptId = ptId + mepModel.LinkInstanceID;
+
+                    if (!lstRefeceId.Contains(ptId))
+                    {
+                        lstRefeceId.Add(ptId);
+                        outPipeDatas.Add(mepModel);
+                    }
+                }
             }
             catch (Autodesk.Revit.Exceptions.OperationCanceledException)
             {
