@@ -65,7 +65,7 @@ namespace DrareRex
         {
             // Exact type checks cover the segment, insulation and mullion classes. Category-based
             // checks cover IFC segments, fittings, and straight fabrication parts.
-            if (element.GetType() != typeof(Pipe) && element.GetType() != typeof(Duct) && element.GetType() != typeof(CableTray) && element.GetType() != typeof(Conduit) && element.GetType() != typeof(PipeInsulation) && element.GetType() != typeof(DuctInsulation) && element.GetType() != typeof(Mullion) && !IsIFCMEPSegment(element) && !IsPipeFitting(element) && !IsDuctFitting(element) && !IsCableTrayFitting(element) && !IsConduitFitting(element) && !IsMEPFabricationPart(element))
+            if (element.GetType() != typeof(Pipe) && element.GetType() != typeof(Duct) && element.GetType() != typeof(CableTray) && element.GetType() != typeof(Conduit) && element.GetType() != typeof(PipeInsulation) && element.GetType() != typeof(DuctInsulation) && element.GetType() != typeof(Mullion) && !IsIFCMEPSegment(element) && !IsFitting(element) && !IsMEPFabricationPart(element))
             {
                 return false;
             }
