@@ -197,7 +197,7 @@ namespace DrareRex
                 foreach (ElementId modifiedId in modifiedIds)
                 {
                     long eleId = modifiedId.GetValue();
-                    if (!eleID2MEPLocationCurve.ContainsKey(eleId))
+                    if (!eleID2MEPLocationCurve.ContainsKey(eleId) && !eleID2FittingLocationCurve.ContainsKey(eleId))
                     {
                         continue;
                     }
