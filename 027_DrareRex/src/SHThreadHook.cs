@@ -149,16 +149,18 @@ namespace DrareRex
 				}
 				else
 				{
-					// Only left and right buttons map. Middle-button and double-click messages
-					// keep None, get a click count of 0 and raise no event.
+					// Only left and right buttons map, double-clicks included. Middle-button
+					// messages keep None, get a click count of 0 and raise no event.
 					switch (wParam)
 					{
 					case 513:
 					case 514:
+					case 515:
 						mouseButtons = MouseButtons.Left;
 						break;
 					case 516:
 					case 517:
+					case 518:
 						mouseButtons = MouseButtons.Right;
 						break;
 					}
@@ -182,7 +184,9 @@ namespace DrareRex
 					switch (wParam)
 					{
 					case 513:
+					case 515:
 					case 516:
+					case 518:
 					{
 						MouseEventHandler mouseEventHandler2 = mouseDownHandler;
 						if (mouseEventHandler2 != null)
