@@ -58,9 +58,9 @@ namespace AldaZa
                         if (rfaFileNames.Contains(destFileName))
                         {
                             sourceFileName = rfaFolderPath + destFileName;
-                            // File.Copy without overwrite throws if the target exists, so a second
-                            // run fails on the first already copied file; there is no catch here.
-                            File.Copy(sourceFileName, destFolderPath+destFileName);
+                            // File.Copy overwrites an existing target, so a second run replaces
+                            // the already copied files; there is no catch here.
+                            File.Copy(sourceFileName, destFolderPath+destFileName, true);
 
                         }
                     }
