@@ -52,14 +52,16 @@ namespace AldaZa
                 //选择sh
                 if (!SHInstallLogic.PickSHInstance(ref m_shInstace, false, ref m_outSHPt))
                 {
-                    // Returns inside the try skip the culture restore; only the catch blocks and
-                    // the normal end restore it.
+                    // Returns inside the try restore the culture first, as do the catch blocks and
+                    // the normal end.
+                    this.restoreRevitUICulture();
                     return false;
                 }
                 //1.判断该部件是否存在可配防震的部件
                 allRelatedShs = SHCommonLogic.getAllRelatedSHInCurDoc(m_shInstace.InstanceID);
                 if (allRelatedShs == null)
                 {
+                    this.restoreRevitUICulture();
                     return false;
                 }
                 db = SHInstanceDB.GetDB();
@@ -96,6 +98,7 @@ namespace AldaZa
                 meps = SHInteractionManager.GetInstance().SHInteraction.getMepDatasBySH(m_shInstace);
                 if (meps == null || meps.Count == 0)
                 {
+                    this.restoreRevitUICulture();
                     return false;
                 }
 
