@@ -38,8 +38,9 @@ namespace AldaZa
             {
                 if (!SHInstallLogic.PickSHInstance(ref m_shInstace, false, ref m_outSHPt))
                 {
-                    // This return and the others inside the try skip the culture restore below;
-                    // only the catch restores it before rethrowing.
+                    // This return and the others inside the try restore the culture themselves;
+                    // the catch restores it before rethrowing.
+                    this.restoreRevitUICulture();
                     return false;
                 }
 
@@ -50,6 +51,7 @@ namespace AldaZa
                 // pipe.
                 if (meps == null || meps.Count == 0)
                 {
+                    this.restoreRevitUICulture();
                     return false;
                 }
 
