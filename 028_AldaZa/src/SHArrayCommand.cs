@@ -56,6 +56,7 @@ namespace AldaZa
                 m_arraySHIds.Clear();
                 if (!SHEditLogic.checkArraySHIsAvailable())
                 {
+                    UserOperationManager.CleanUp();
                     goto endremark1;
                 }
                 var shInteraction = SHInteractionManager.GetInstance().SHInteraction;
@@ -251,11 +252,13 @@ namespace AldaZa
                     {
                         MessageBox.Show(resourceManager.GetString("BL_ArrayOutOfRange"), resourceManager.GetString("UI_WaringTitle"));
                         ok = false;
+                        UserOperationManager.CleanUp();
                     }
                     else if (realCount < vm.ArrayNum &&
                              MessageBox.Show(resourceManager.GetString("BL_ArrayPromtYesNo"), resourceManager.GetString("UI_WaringTitle"), MessageBoxButtons.YesNo) == DialogResult.No)
                     {
                         ok = false;
+                        UserOperationManager.CleanUp();
                     }
                     else
                     {
@@ -306,6 +309,10 @@ namespace AldaZa
                         SHCommonSettings.IsOriginalRootInfo = false;
                         ok = true;
                     }
+                }
+                else
+                {
+                    UserOperationManager.CleanUp();
                 }
             }
             catch (Exception ex)
