@@ -40,10 +40,10 @@ namespace AldaZa
                 Point3D pipedir = new Point3D(0.0, 0.0, 0.0);
                 director = new BatchArrangementDirector();
                 IntPtr hwnd = SHInteractionManager.GetInstance().RevitHwnd;
-                // Returning here skips restoreRevitUICulture even though the culture was already
-                // set.
+                // The culture was already set, so it is restored before returning here.
                 if (!director.showDialog(null, pipedir, hwnd))
                 {
+                    restoreRevitUICulture();
                     return false;
                 }
 
