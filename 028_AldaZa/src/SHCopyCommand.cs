@@ -68,6 +68,13 @@ namespace AldaZa
                 // Fetches the current instance data by id instead of using the stored object,
                 // which may be out of date.
                 shInteraction.getSHInstance(m_originalSH.InstanceID, ref shTmp, true);
+                if (null == shTmp)
+                {
+                    // The stored instance no longer exists; pick again on the next run.
+                    m_originalSH = null;
+                    ok = false;
+                    goto endremark;
+                }
                 ok = SHEditLogic.copySHToPipe(shTmp, m_copiedSHIds);
             endremark:
                 UserOperationManager.EndOperation();
