@@ -133,7 +133,12 @@ internal static class Module1
                 }
                 break;
             }
-            foreach (string parentId in instance.InstanceData.getAssemblingRelationship().ParentIds)
+            BrabeRex.AssemblingSHRelationship relationship = instance.InstanceData.getAssemblingRelationship();
+            if (relationship == null)
+            {
+                continue;
+            }
+            foreach (string parentId in relationship.ParentIds)
             {
                 queue.Enqueue(parentId);
             }
