@@ -16,7 +16,7 @@ namespace BrabeRex
         public static string SHVersion = "6.0";                                     //插件版本号
         public static string SHModelVersion = "5.0";                                  //模型版本号
         public static Language CurrentLanguage = Language.LNGENGLISH;
-        public static string CurrentLngId = LngEn;
+        public static string CurrentLngId = "en";
         public static string LngEn = "en";
         public static string LngZhCN = "zh-CN";
         public static string LngDe = "de";

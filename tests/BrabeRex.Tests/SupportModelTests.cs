@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using BrabeRex;
 using Xunit;
 
@@ -88,6 +90,27 @@ namespace BrabeRex.Tests
             // Only related ids hang in the tree.
             using (var tree = new RegenSHObjectContainerWrapper(all, new HashSet<string> { "A" }))
                 Assert.Equal(new HashSet<string> { "A" }, tree.SearchDescendantIds("R"));
+        }
+
+        [Fact]
+        public void ALanguageWithoutTextsOfItsOwnShowsTheEnglishOnes()
+        {
+            Language language = SHCommonSettings.CurrentLanguage;
+            string material = SHCommonSettings.CurrentCheckMaterial;
+            CultureInfo before = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                SHCommonSettings.CurrentLanguage = Language.DANISH;
+                SHCommonSettings.setCurrentLngId();
+                SHCommonSettings.setCurrentCulture();
+                Assert.Equal("en", Thread.CurrentThread.CurrentUICulture.Name);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = before;
+                SHCommonSettings.CurrentLanguage = language;
+                SHCommonSettings.CurrentCheckMaterial = material;
+            }
         }
     }
 }
