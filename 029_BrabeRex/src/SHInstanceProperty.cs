@@ -71,7 +71,7 @@ namespace BrabeRex
             this.RootPointDirection = sourceInstance.RootPointDirection;
             this.IsAutoIntergrated = sourceInstance.IsAutoIntergrated;
             this.iTypeWeld = sourceInstance.iTypeWeld;
-            // SystemDirTypeInstance is not copied, so a copy always has the enum's zero value.
+            this.SystemDirTypeInstance = sourceInstance.SystemDirTypeInstance;
             this.IsPossitive = sourceInstance.IsPossitive;
         }
 
