@@ -12,11 +12,10 @@ namespace BrabeRex
         {
             if (line1 == null || line2 == null) return 0;
 
-            // When both lines are Middle this still returns -1, so two Middle lines never compare
-            // as equal.
+            // When both lines are Middle they compare as equal.
             if (line1.m_lineSide == SHSingleLineSide.Middle)
             {
-                return -1;
+                return line2.m_lineSide == SHSingleLineSide.Middle ? 0 : -1;
             }
 
             if (line2.m_lineSide == SHSingleLineSide.Middle)
@@ -65,13 +64,16 @@ namespace BrabeRex
                 return result;
             }
 
-            // Vertical lines never return 0, even when the start X values are equal, so compare(a,
-            // b) and compare(b, a) can both be 1.
+            // Vertical lines are ordered by start X; equal start X values compare as equal.
             if (line1.IsVertical)
             {
                 if (line1.m_startPt.X < line2.m_startPt.X)
                 {
                     return -1;
+                }
+                else if (line1.m_startPt.X == line2.m_startPt.X)
+                {
+                    return 0;
                 }
                 else
                 {
@@ -90,6 +92,10 @@ namespace BrabeRex
                     if (line1.m_startPt.Z < line2.m_startPt.Z)
                     {
                         return -1;
+                    }
+                    else if (line1.m_startPt.Z == line2.m_startPt.Z)
+                    {
+                        return 0;
                     }
                     else
                     {
