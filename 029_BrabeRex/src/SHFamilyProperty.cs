@@ -71,7 +71,7 @@ namespace BrabeRex
                 this.SubPartList.Add(curSubPart.Key, curSubPart.Value);
             }
             this.SubPartEDList = new Dictionary<int, SHSubPartED>();
-            foreach (var curSubPart in familyData.SubPartEDList)
+            foreach (var curSubPart in familyData.SubPartEDList ?? new Dictionary<int, SHSubPartED>())
             {
                 this.SubPartEDList.Add(curSubPart.Key, new SHSubPartED(curSubPart.Value));
             }

@@ -60,7 +60,7 @@ namespace BrabeRex
             this.Version = sourceInstance.Version;
             this.DistanceToMepHead = sourceInstance.DistanceToMepHead;
             this.InstallPointsList = new Dictionary<string, RootInstallInfo>();
-            foreach (var curInstallationPoint in sourceInstance.InstallPointsList)
+            foreach (var curInstallationPoint in sourceInstance.InstallPointsList ?? new Dictionary<string, RootInstallInfo>())
             {
                 RootInstallInfo rootInstallInfo = new RootInstallInfo(curInstallationPoint.Value.CurConnectionMode, curInstallationPoint.Value.CurBoltLayout);
                 // IsEditablePro is not taken by the RootInstallInfo constructor, so it is copied

@@ -16,7 +16,7 @@ namespace BrabeRex
         public List<SHConditionProperty> ConditionPropertyList;
         /// <summary>
         /// Not serialized, so after deserialization TypeParameters is null. The copy constructor
-        /// would then throw on it.
+        /// then treats it as empty.
         /// </summary>
         [NonSerialized]
         public Dictionary<string, double> TypeParameters;
@@ -54,13 +54,13 @@ namespace BrabeRex
             }
 
             this.TypeParameters = new Dictionary<string, double>();
-            foreach (var typeParamter in sourceSHSymbol.TypeParameters)
+            foreach (var typeParamter in sourceSHSymbol.TypeParameters ?? new Dictionary<string, double>())
             {
                 this.TypeParameters.Add(typeParamter.Key, typeParamter.Value);
             }
 
             this.InstallPointsList = new Dictionary<string, RootInstallInfo>();
-            foreach (var curInstallationPoint in sourceSHSymbol.InstallPointsList)
+            foreach (var curInstallationPoint in sourceSHSymbol.InstallPointsList ?? new Dictionary<string, RootInstallInfo>())
             {
                 // Only the connection mode and bolt layout are carried over. Unlike the instance
                 // copy, IsEditablePro is not copied and keeps its default.
@@ -68,7 +68,7 @@ namespace BrabeRex
             }
 
             this.SubPartSpecEDList = new Dictionary<int, SubPartSpecED>();
-            foreach (var curSubPart in sourceSHSymbol.SubPartSpecEDList)
+            foreach (var curSubPart in sourceSHSymbol.SubPartSpecEDList ?? new Dictionary<int, SubPartSpecED>())
             {
                 this.SubPartSpecEDList.Add(curSubPart.Key, new SubPartSpecED(curSubPart.Value));
             }

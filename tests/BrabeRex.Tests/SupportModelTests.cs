@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Runtime.Serialization;
 using System.Threading;
 using BrabeRex;
 using Xunit;
@@ -90,6 +92,27 @@ namespace BrabeRex.Tests
             // Only related ids hang in the tree.
             using (var tree = new RegenSHObjectContainerWrapper(all, new HashSet<string> { "A" }))
                 Assert.Equal(new HashSet<string> { "A" }, tree.SearchDescendantIds("R"));
+        }
+
+        [Fact]
+        public void ASymbolReadBackFromTheProductFilesXmlFormCopies()
+        {
+            SHSymbolProperty symbol = new SHSymbolProperty { ID = "DN50", Name = "DN50" };
+            symbol.TypeParameters.Add(SHPredefinedParam.pLT, 1000);
+            DataContractSerializer serializer = new DataContractSerializer(typeof(SHSymbolProperty));
+            SHSymbolProperty read;
+            using (MemoryStream stream = new MemoryStream())
+            {
+                serializer.WriteObject(stream, symbol);
+                stream.Position = 0;
+                read = (SHSymbolProperty)serializer.ReadObject(stream);
+            }
+
+            SHSymbolProperty copy = new SHSymbolProperty(read);
+
+            Assert.Equal("DN50", copy.Name);
+            // Type parameters are not kept in the file.
+            Assert.Empty(copy.TypeParameters);
         }
 
         [Fact]
