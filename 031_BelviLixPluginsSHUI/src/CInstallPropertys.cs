@@ -144,8 +144,9 @@ namespace BelviLix.Plugins.SH.UI
                 }
                 else
                 {
-                    // Other codes get the next key after the largest one so far. For example, keys
-                    // {3, 1} give 4, and an empty list gives 1.
+                    // Other codes get the next key after the largest one so far, skipping keys that
+                    // three-character codes take. For example, keys {3, 1} give 4, and an empty
+                    // list gives 1.
                     if (rootCodeKeys.Count > 0)
                     {
                         rootCodeKeys.Sort();
@@ -153,13 +154,17 @@ namespace BelviLix.Plugins.SH.UI
                     }
 
                     code++;
+                    while (shRootInstallInfo.Exists(r => r.OriConnectionMode != InstallConnectionMode.InstallConnectionNone
+                        && r.RootCode.Length == 3 && (int)(r.RootCode[2] - 48) == code))
+                    {
+                        code++;
+                    }
                 }
 
                 rootCodeKeys.Add(code);
 
                 // Keys must be unique: SortedList.Add throws ArgumentException on a duplicate.
-                // That happens if two codes share a third digit, or if a generated key equals a
-                // later digit key.
+                // That happens if two codes share a third digit.
                 newSHRootInstallInfo.Add(code, shRootInfo);
             }
 
@@ -219,7 +224,7 @@ namespace BelviLix.Plugins.SH.UI
                 // 拼接的根目录之间可用的安装方式。
                 RootInstallInfo rootInstallInfo = shRootInfo.m_RootInstallInfo;
                 // Any other instance whose current mode differs turns the shared mode into None.
-                // None then takes the branch that clears the bolt layout.
+                // None then shows no plate or bolt rows.
                 InstallConnectionMode availableMode = rootInstallInfo.CurConnectionMode;
                 foreach (RootInstallInfo otherRootInfo in rootInstallList)
                 {
@@ -254,8 +259,9 @@ namespace BelviLix.Plugins.SH.UI
                     availableMode == InstallConnectionMode.InstallConnectionNone)
                 {
                     // This writes to the model, not only the grid. Building the rows drops this
-                    // instance's bolt layout whenever the shared mode is not bolt.
-                    if (rootInstallInfo.CurBoltLayout != null)
+                    // instance's bolt layout whenever its own mode is not bolt.
+                    if (rootInstallInfo.CurBoltLayout != null
+                        && rootInstallInfo.CurConnectionMode != InstallConnectionMode.InstallConnectionBolt)
                     {
                         rootInstallInfo.CurBoltLayout = null;
                     }

@@ -37,6 +37,28 @@ namespace BelviLixPluginsSHUI.Tests
             Assert.Equal(3.1, steel.UnitWeight);
         }
 
+        /// <summary>
+        /// Two supports of one family selected for the modify dialog: this one bolted at its root,
+        /// the other welded there. The install rows show no shared mode, and this one keeps its
+        /// bolts.
+        /// </summary>
+        [Fact]
+        public void BuildingTheInstallRowsOfTwoSupportsKeepsTheBoltsOfTheBoltedOne()
+        {
+            var bolted = new SHInstance { InstanceID = "SH-1" };
+            bolted.FamilyData.ID = "F1";
+            var welded = new SHInstance { InstanceID = "SH-2" };
+            welded.FamilyData.ID = "F1";
+            welded.InstanceData.InstallPointsList["LT"] = new RootInstallInfo(InstallConnectionMode.Welding);
+            var bolts = new RootInstallInfo(InstallConnectionMode.BoltConnection, new BoltCenterPointLayout());
+            var root = new ShRootInstallInfo(bolts) { RootCode = "LT", OriConnectionMode = InstallConnectionMode.BoltConnection };
+
+            var rows = CInstallPropertys.ConvertToProperties(bolted, new System.Collections.Generic.List<ShRootInstallInfo> { root }, new System.Collections.Generic.List<SHInstance> { welded }, null);
+
+            Assert.Equal((int)InstallConnectionMode.InstallConnectionNone, rows.Single(p => p.Name == CInstallPropertys.AvailableConnectionModeName + 1).Value);
+            Assert.NotNull(bolts.CurBoltLayout);
+        }
+
         [Fact]
         public void NumberingOptionsAreKeptForTheNextDialog()
         {
