@@ -436,7 +436,8 @@ namespace BelviLix.Plugins.SH.UI
                         {
                             // The spec turns into the multiple-value marker as soon as one other
                             // instance differs.
-                            if (curSHData.InstanceData.SubPartSpecList[partNo].Specification != str)
+                            if (!curSHData.InstanceData.SubPartSpecList.ContainsKey(partNo) ||
+                                curSHData.InstanceData.SubPartSpecList[partNo].Specification != str)
                             {
                                 str = MultipleValueString();
                                 break;
