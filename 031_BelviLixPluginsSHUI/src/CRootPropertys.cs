@@ -322,12 +322,12 @@ namespace BelviLix.Plugins.SH.UI
                             double lastDirX = -planeLast.Normal.X;
                             double lastDirY = -planeLast.Normal.Y;
                             // Acos of the reversed normal's XY direction gives 0..180, rounded to
-                            // whole degrees. Directions with negative Y are raised by 180, e.g.
+                            // whole degrees. Directions with negative Y take 360 minus that, e.g.
                             // (0,-1) gives 270.
                             double varAngle = Math.Round(Math.Acos(lastDirX / Math.Sqrt((lastDirX * lastDirX) + (lastDirY * lastDirY))) * (180 / System.Math.PI), 0);
                             if (lastDirY < 0)
                             {
-                                varAngle += 180.0;
+                                varAngle = (360.0 - varAngle) % 360.0;
                             }
 
                             Property angleValue = new Property(AngleName + rootIndex, varAngle, false, true, rootInfo);
@@ -365,7 +365,7 @@ namespace BelviLix.Plugins.SH.UI
                         {
                             //create offset property
                             if (planeLast == null)
-                                return retPropertys;
+                                continue;
 
                             double lenth = SHGeometryUitl.Distance(rootInfo.RefPoint, planeLast);
                             lenth = Convert.ToDouble(lenth.ToString(formatStr));
@@ -498,7 +498,7 @@ namespace BelviLix.Plugins.SH.UI
                     Vector3D dirVec = new Vector3D(Math.Cos(angle), Math.Sin(angle), 0);
                     if (rootInfo.PipeDatas != null)
                     {
-                        if (rootInfo.PipeDatas != null || rootInfo.PipeDatas.Count > 0)
+                        if (rootInfo.PipeDatas != null && rootInfo.PipeDatas.Count > 0)
                         {
                             rootInfo.RefPoint = GetVerticalPipeRefPoint(rootInfo, dirVec);
                         }
