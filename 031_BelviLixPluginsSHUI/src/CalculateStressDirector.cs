@@ -698,6 +698,7 @@ namespace BelviLix.Plugins.SH.UI
                 if (view.ModelSelectionData != null)
                 {
                     m_StressVM.CloudApplyToModel(view.ModelSelectionData);
+                    ret = true;
                 }
                 // The uploaded model is deleted after the browser closes, whether or not a result
                 // was applied.
