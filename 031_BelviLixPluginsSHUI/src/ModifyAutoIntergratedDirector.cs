@@ -82,7 +82,7 @@ namespace BelviLix.Plugins.SH.UI
                     shInstances.Add(sh1);
                 }
                 // If several root instances are listed, the last one found is kept.
-                if (sh1.IsRootSH())
+                if (sh1 != null && sh1.IsRootSH())
                 {
                     m_rootSH = sh1;
                 }
