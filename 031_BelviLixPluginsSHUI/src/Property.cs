@@ -486,7 +486,7 @@ namespace BelviLix.Plugins.SH.UI
         {
             // The editor type follows whatever object the row holds now, e.g. an int key in a
             // combo row or a string in a text offset row.
-            get { return m_Property.Value.GetType(); }
+            get { return m_Property.Value != null ? m_Property.Value.GetType() : typeof(object); }
         }
 
         /// <summary>
