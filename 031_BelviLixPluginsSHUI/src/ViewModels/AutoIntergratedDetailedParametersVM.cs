@@ -800,9 +800,9 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
                         shModify = m_shLast;
                         iModify = m_iLatsVerticalIndex;
-                        if (m_dictAffectedVertical.ContainsKey(m_SHListVertical.Count - 1))
+                        if (m_dictAffectedVertical.ContainsKey(m_iLatsVerticalIndex))
                         {
-                            iHoriModify = m_dictAffectedVertical[m_SHListVertical.Count - 1];
+                            iHoriModify = m_dictAffectedVertical[m_iLatsVerticalIndex];
                         }
                     }
                     m_shLast.SetOutParams(dictLDis);
@@ -844,9 +844,9 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                         shModify = m_shLast;
                         iModify = m_iLatsVerticalIndex;
 
-                        if (m_dictAffectedVertical.ContainsKey(m_SHListVertical.Count - 1))
+                        if (m_dictAffectedVertical.ContainsKey(m_iLatsVerticalIndex))
                         {
-                            iHoriModify = m_dictAffectedVertical[m_SHListVertical.Count - 1];
+                            iHoriModify = m_dictAffectedVertical[m_iLatsVerticalIndex];
                         }
                     }
                     m_shLast.SetOutParams(dictRDis);
@@ -1447,7 +1447,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
         /// <summary>
         /// Moves the vertical's root plane by the FH change and re-picks its roots. With two
-        /// install infos FH0 is ignored, since FH0 is then read-only in the grid.
+        /// install infos FH0 is ignored in mode 1, since FH0 is then read-only in the grid.
         /// </summary>
         private void resetRootPlaneByFH(string strValue, double dOldFH, double dNewFH, BrabeRex.SHInstance shVertical)
         {
@@ -1456,7 +1456,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
             if (m_selectedSH.ShRootInstallInfoList.Count == 2)
             {
-                if (strValue == BrabeRex.SHPredefinedParam.pFH0)
+                if (strValue == BrabeRex.SHPredefinedParam.pFH0 && m_iSupportHanger == 1)
                 {
                     return;
                 }
@@ -1586,7 +1586,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             double dMinDis = 0.05;
             int iCurIndex = m_NameItem.IntValue;
             Dictionary<string, double> dictFirst = m_shFirst.GetAllParameters();
-            Dictionary<string, double> dictLast = m_shLast.GetAllParameters();
+            Dictionary<string, double> dictLast = m_shLast != null ? m_shLast.GetAllParameters() : new Dictionary<string, double>();
             if (strName == BrabeRex.SHPredefinedParam.pLT)
             {
                 // A distance under 0.05 means that side has no wall, so there is nothing to
@@ -2236,6 +2236,14 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             {
                 m_SHListVertical[iIndex] = m_selectedSH;
                 m_dictVerticalSH[iIndex] = m_selectedSH;
+                if (iIndex == 0)
+                {
+                    m_shFirst = m_selectedSH;
+                }
+                if (iIndex == m_iLatsVerticalIndex)
+                {
+                    m_shLast = m_selectedSH;
+                }
                 return;
             }
 
@@ -4066,6 +4074,11 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     }
                 }
 
+                if (curPlaneRef == null)
+                {
+                    break;
+                }
+
                 shRootInfo.CurRootType = curType;
                 if (shRootInfo.AvRootPlanes.ContainsKey(curType) && curPlaneRef != null)
                 {
@@ -4082,9 +4095,12 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             }
             foreach (KeyValuePair<BrabeRex.RootPoint, BrabeRex.PlaneReference> item in dictPlane)
             {
-                // The level list is indexed by vertical key and grows by appending. An appended
-                // height lands at iIndex only when the verticals are visited in key order starting
-                // at 0, which the sorted dictionary gives when keys run 0..n-1.
+                // The level list is indexed by vertical key and grows by appending. Gaps left by
+                // verticals without a root plane are filled so the height lands at iIndex.
+                while (m_lstLevelOld.Count < iIndex)
+                {
+                    m_lstLevelOld.Add(item.Value.GeometryPlane.OrginalPt.Z);
+                }
                 if (m_lstLevelOld.Count < (iIndex + 1))
                 {
                     m_lstLevelOld.Add(item.Value.GeometryPlane.OrginalPt.Z);
