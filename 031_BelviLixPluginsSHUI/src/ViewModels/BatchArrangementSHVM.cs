@@ -1332,6 +1332,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     }
                     else
                     {
+                        m_installWnd.ShowDialog();
                         return;
                     }
                 }//while
