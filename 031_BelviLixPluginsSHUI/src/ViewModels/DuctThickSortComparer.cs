@@ -15,7 +15,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             {
                 if (a.MinDiameter == b.MinDiameter)
                 {
-                    return a.MaxDiameter < b.MaxDiameter ? -1 : 1;
+                    return a.MaxDiameter < b.MaxDiameter ? -1 : (a.MaxDiameter > b.MaxDiameter ? 1 : 0);
                 }
                 return a.MinDiameter < b.MinDiameter ? -1 : 1;
             }
