@@ -13,6 +13,7 @@ using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 using MessageBox = System.Windows.Forms.MessageBox;
 using System.Windows.Forms;
 using System.Resources;
+using System.Globalization;
 
 namespace BelviLix.Plugins.SH.UI.ViewModels
 {
@@ -204,13 +205,13 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     {
                         // Skips an instance already recorded, including one returned as a child of
                         // an earlier instance, so a support is listed only once.
-                        if (hasContainSH.Contains(sh.InstanceID))
-                            continue;
                         string recordUseSHInstanceID = sh.InstanceID;
                         if (!string.IsNullOrWhiteSpace(sh.InstanceLinkId))
                         {
                             recordUseSHInstanceID += sh.InstanceLinkId;
                         }
+                        if (hasContainSH.Contains(sh.InstanceID) || hasContainSH.Contains(recordUseSHInstanceID))
+                            continue;
                         // The recorded key is the instance ID with InstanceLinkId appended when
                         // that is not blank.
                         hasContainSH.Add(recordUseSHInstanceID);
@@ -479,11 +480,11 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 str = "";
                 str += iPointItem.PointName;
                 str += ",";
-                str += iPointItem.Coordination.X;
+                str += iPointItem.Coordination.X.ToString(CultureInfo.InvariantCulture);
                 str += ",";
-                str += iPointItem.Coordination.Y;
+                str += iPointItem.Coordination.Y.ToString(CultureInfo.InvariantCulture);
                 str += ",";
-                str += iPointItem.Coordination.Z;
+                str += iPointItem.Coordination.Z.ToString(CultureInfo.InvariantCulture);
                 str += ",";
                 str += iPointItem.PointDes;
                 str += ",";
