@@ -243,8 +243,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
       m_dictSortedHorizon = new Dictionary<int, int>();
       m_lstHorizonRoot = new List<SHInstance>();
       m_dictRootInfos = new Dictionary<int, List<SHRootInfo>>();
-      // Seeded at the extremes so that the first vertical line sets both values. GetMaxMinZ only
-      // widens them, and nothing here resets them between runs.
+      // Seeded at the extremes so that the first vertical line sets both values. GetMaxMinZ
+      // reseeds them for each layout.
       m_dMinz = double.MaxValue;
       m_dMaxz = double.MinValue;
       m_fAngel = 270f;
@@ -580,7 +580,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
           {
             if (strSteel == "O")
             {
-              allRodBarFamily.Add(SHRodAndBarType.HangerRodCrossArm, familyCur);
+              if (!allRodBarFamily.ContainsKey(SHRodAndBarType.HangerRodCrossArm))
+              {
+                allRodBarFamily.Add(SHRodAndBarType.HangerRodCrossArm, familyCur);
+              }
             } else
             {
               if (familyCur.FamilyData.ConnectType == SHConnectType.CommonBarAndRod && (!allRodBarFamily.ContainsKey(SHRodAndBarType.HangerVerticalRodAndBar)))
@@ -608,7 +611,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
           {
             if (strSteel == "O")
             {
-              allRodBarFamily.Add(SHRodAndBarType.HangerArmCrossArm, familyCur);
+              if (!allRodBarFamily.ContainsKey(SHRodAndBarType.HangerArmCrossArm))
+              {
+                allRodBarFamily.Add(SHRodAndBarType.HangerArmCrossArm, familyCur);
+              }
             } else
             {
               if (familyCur.FamilyData.ConnectType == SHConnectType.CommonBarAndRod && (!allRodBarFamily.ContainsKey(SHRodAndBarType.HangerRightRodCrossArm)))
@@ -667,7 +673,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
           {
             if (strSteel == "O")
             {
-              allRodBarFamily.Add(SHRodAndBarType.HangerRodRow, familyCur);
+              if (!allRodBarFamily.ContainsKey(SHRodAndBarType.HangerRodRow))
+              {
+                allRodBarFamily.Add(SHRodAndBarType.HangerRodRow, familyCur);
+              }
             }
             else
             {
@@ -1873,6 +1882,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         m_dictVerticalSH = localVerticalSHDict;
         m_dictHorizonSH = localHorizonSHDict;
         m_SHList = localListSH;
+        SetSelectedSolutionDatas(m_iSelectedNo);
       }
       ShowPreview3D();
     }
@@ -2362,8 +2372,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
       return true;
     }
     /// <summary>
-    /// Writes into m_lst3DGeometries at the selected index, so it requires a layout to have been
-    /// created.
+    /// Writes into m_lst3DGeometries at the selected index when a layout has been created.
     /// </summary>
     private bool ShowPreview3D()
     {
@@ -2376,7 +2385,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
       m_CalModelGeo.RestZoom = true;
       m_CalModelGeo.Is3dGeo = true;
       m_CalModelGeo.Geometry = geomerty;
-      m_lst3DGeometries[m_iSelectedNo] = m_CalModelGeo;
+      if (m_lst3DGeometries != null && m_iSelectedNo < m_lst3DGeometries.Count)
+      {
+        m_lst3DGeometries[m_iSelectedNo] = m_CalModelGeo;
+      }
       OnPropertyChanged("CalcuationModel");
       return true;
     }
@@ -3274,6 +3286,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
     /// </summary>
     private void GetMaxMinZ()
     {
+      m_dMinz = double.MaxValue;
+      m_dMaxz = double.MinValue;
       foreach (SHSingleLine singleLine in m_currentSHSingleLine)
       {
         if (singleLine.IsVertical)
@@ -3464,7 +3478,11 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         m_allSHSingleLine.Sort(new SHSingleLineSolutionSortComparer());
         m_allSHSingleLine = m_allSHSingleLine.Distinct(new SHSingleLineDistinct()).ToList();
         m_pf.Increment(7);
-        ChangeLinesForSupport();
+        foreach (List<SHSingleLine> layoutLines in m_allSHSingleLine)
+        {
+          m_currentSHSingleLine = layoutLines;
+          ChangeLinesForSupport();
+        }
         m_currentSHSingleLine = m_allSHSingleLine[0];
         GetMaxMinZ();
         // Every per-solution list gets one empty slot per layout before any calculation, so
@@ -3493,6 +3511,12 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         m_pf.IncrementToEnd();
       } catch (Exception)
       {
+        InitialAllDataSomeSolution();
+        m_allSHSingleLine = new List<List<SHSingleLine>>();
+        ClearAllData();
+        ShowAllProjectList();
+        ResourceManager resMan = SHCommonSettings.SHResourceManager;
+        MessageBox.Show(resMan.GetString("Warning_AutomaticIntegrateNoSolution"), resMan.GetString("UI_WaringTitle"));
       }
       // The progress form is closed after the try block whether or not the calculation threw.
       m_pf.Close();
@@ -3544,6 +3568,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
     private void CalculateCurrentSolution()
     {
       ClearAllData();
+      GetMaxMinZ();
       m_allSHSingleEdgeLine = SHAutoIntergratedLogic.ConvertToMEPModelFrameRelationData(m_currentSHSingleLine);
       Dictionary<int, int> dictLeft = null, dictRight = null;
       JudgeIsUnderlying(ref dictLeft, ref dictRight);
