@@ -59,8 +59,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         {
             get { return m_tabIndex; }
             // Tab 0 enables the manufacturer combo. Any other tab disables it and resets the
-            // selection to the first manufacturer. It assigns the field directly, so the
-            // CurrentManufacturer setter's copy-back does not run.
+            // selection to the first manufacturer. It goes through the CurrentManufacturer
+            // setter, so pending edits are copied back before the tables are refilled.
             set
             {
                 m_tabIndex = value;
@@ -73,8 +73,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     m_bIsProviderComEnable = false;
                     if (m_ManufacturerList.Count > 0)
                     {
-                        m_currentManufacturer = m_ManufacturerList[0];
-                        OnPropertyChanged("CurrentManufacturer");
+                        CurrentManufacturer = m_ManufacturerList[0];
+                        UpdateToDataTable();
                     }
                 }
                 OnPropertyChanged("ProviderComCanUse");
@@ -587,7 +587,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     }
                 }
             }
-            UpdateToDataTable();
+            if (m_currentManufacturer != null)
+            {
+                UpdateToDataTable();
+            }
 
             // The usage flag picks the tab by writing the field directly. The setter's side
             // effects do not run, and ProviderComCanUse keeps its initial value.
@@ -837,7 +840,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                                 }
                                 else
                                 {
-                                    clamp.AnchorClampID = clampAnchorItem.ClampGUID;
+                                    clamp.AnchorClampID = null;
                                 }
                             }
                         }
@@ -885,6 +888,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 // first.
                 dataView.Sort = description.ValuePath;
                 var clampIndex = dataView.Find(key);
+                if (clampIndex < 0)
+                    return key;
 
                 return dataView[clampIndex][InstallClampSettingVM.ClampDescStr];
             }
@@ -908,6 +913,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             // Find needs the view sorted by ClampGUID, the value being looked up.
             dataView.Sort = InstallClampSettingVM.ClampGUIDStr;
             var clampIndex = dataView.Find(value);
+            if (clampIndex < 0)
+                return null;
 
             return dataView[clampIndex][InstallClampSettingVM.ClampDescStr];
         }
