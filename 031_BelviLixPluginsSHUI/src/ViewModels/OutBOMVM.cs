@@ -441,7 +441,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
                                     // The column is at least 40 characters wide, or as wide as the
                                     // caption text.
-                                    double curImgWidth = Math.Max(newRowPara.Value.SingleData.Length, 40);
+                                    double curImgWidth = Math.Max(newRowPara.Value.SingleData != null ? newRowPara.Value.SingleData.Length : 0, 40);
                                     if (sheet.colWidth(ii) < curImgWidth)
                                     {
                                         sheet.setCol(ii, curImgWidth);
