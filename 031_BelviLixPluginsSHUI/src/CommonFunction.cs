@@ -30,6 +30,7 @@ namespace BelviLix.Plugins.SH.UI
                 // PNG encoding keeps transparency and gives WPF a format it can decode from the
                 // stream.
                 bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                ms.Seek(0, System.IO.SeekOrigin.Begin);
                 bitmapImage.BeginInit();
                 bitmapImage.StreamSource = ms;
                 // OnLoad decodes during EndInit, so the image no longer needs the stream after the

@@ -432,6 +432,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             using (MemoryStream ms = new MemoryStream())
             {
                 bitmap.Save(ms, bitmap.RawFormat);
+                ms.Seek(0, SeekOrigin.Begin);
                 bitmapImage.BeginInit();
                 bitmapImage.StreamSource = ms;
                 bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
