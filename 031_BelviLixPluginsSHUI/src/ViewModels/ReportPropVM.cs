@@ -165,7 +165,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
             foreach (var temName in m_templateTypeNameLocalMaps)
             {
-                m_templateTypeNames.Add(temName.Value);
+                if (m_templatecfgs.ContainsKey(temName.Key))
+                    m_templateTypeNames.Add(temName.Value);
             }
         }
         public List<string> GetProjectsPath()
