@@ -133,7 +133,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             set
             {
                 m_currentTempType = value;
-                OnPropertyChanged("CurrentTempName");
+                OnPropertyChanged("CurrentTempType");
             }
             get
             {
