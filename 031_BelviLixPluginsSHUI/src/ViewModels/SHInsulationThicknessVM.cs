@@ -134,14 +134,14 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 				{
 					foreach (XMLSpecificationPro info in DefaultData.SpecificationPropertys)
 					{
-						m_CircleGridDatas.Add(info);
+						m_CircleGridDatas.Add(new XMLSpecificationPro { Width = info.Width, Height = info.Height, OutPara1 = info.OutPara1, OutPara2 = info.OutPara2 });
 					}
 				}
 				else if (DefaultData.Shape == (int)SH_ENUM_SHAPE.SH_RECTANGLE)
 				{
 					foreach (XMLSpecificationPro info in DefaultData.SpecificationPropertys)
 					{
-						m_RectangleGridDatas.Add(info);
+						m_RectangleGridDatas.Add(new XMLSpecificationPro { Width = info.Width, Height = info.Height, OutPara1 = info.OutPara1, OutPara2 = info.OutPara2 });
 					}
 				}
 			}
