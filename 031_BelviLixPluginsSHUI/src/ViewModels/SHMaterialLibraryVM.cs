@@ -199,15 +199,15 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         }
 
         /// <summary>
-        /// A null result means the file could not be read. The collections are then left as they
-        /// are.
+        /// A null result means the file could not be read. The collections are then left
+        /// empty.
         /// </summary>
         private void InitializeDensityTable()
         {
             List<XMLDenTem> DensityTemplates = SHDenComfig.GetAllDenTemplates(SHCommonSettings.SHDensitylConfigFileName());
             if (DensityTemplates == null)
             {
-                return;
+                DensityTemplates = new List<XMLDenTem>();
             }
 
             InitializeDensityTable(DensityTemplates);
@@ -580,9 +580,9 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         }
 
         /// <summary>
-        /// The new type starts with the rows of the type selected now, or with no rows if none is
-        /// selected. The dialog gets the existing names, and its result must not be among them,
-        /// because Dictionary.Add below throws on a duplicate key.
+        /// The new type starts with copies of the rows of the type selected now, or with no rows
+        /// if none is selected. The dialog gets the existing names, and its result must not be
+        /// among them, because Dictionary.Add below throws on a duplicate key.
         /// </summary>
         public void ButtonAddThicknessType_Click(object sender, EventArgs e)
         {
@@ -604,7 +604,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 {
                     foreach (DuctThicknessData item in m_typeToDuctThicknessItems[m_SelectThicknessType])
                     {
-                        dataItems.Add(item);
+                        dataItems.Add(new DuctThicknessData(item.Shape, item.MinDiameter, item.MaxDiameter, item.Thickness));
                     }
                 }
                 m_typeToDuctThicknessItems.Add(AddNameModel.Name, dataItems);
