@@ -46,7 +46,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
             // This is set through the field, not through EnumProperty, so no change notification
             // is raised during construction.
-            m_isRangeListBoxEnabled = false;
+            m_isRangeListBoxEnabled = m_RangeOption == RangeEnum.SelectProjects || m_RangeOption == RangeEnum.SelectLevels;
 
             m_RangeLevels = new ObservableCollection<ListBoxData>();
             foreach (var level in Levels)
