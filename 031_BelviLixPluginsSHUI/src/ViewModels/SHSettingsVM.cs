@@ -858,13 +858,18 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 ReadAllCheckConfigsFromXML(tempPath);
                 InitCalculationTable();
 
-                SeismicCalculate = tmpConfigProperty.SeismicCalculate;
-                m_CloudTokenID = tmpConfigProperty.CloudTokenID;
-                m_CloudUserName = tmpConfigProperty.CloudUserName;
+                if (tmpConfigProperty != null)
+                {
+                    SeismicCalculate = tmpConfigProperty.SeismicCalculate;
+                    m_CloudTokenID = tmpConfigProperty.CloudTokenID;
+                    m_CloudUserName = tmpConfigProperty.CloudUserName;
+                }
             }
 
-            if (viewModel.OthersChecked && bomConfigFile != null)
+            if (viewModel.OthersChecked && bomConfigFile != null && tmpConfigProperty != null)
             {
+                bIsSettingsChanged = true;
+                m_modifiedFlag = true;
                 SHUpdataAutoFlag = tmpConfigProperty.SHUpdateAutoFlag;
                 InsulationCanBeIgnored = tmpConfigProperty.InsulationCanBeIgnored;
                 SHContinuouslyInstall = tmpConfigProperty.SHContinuouslyInstall;
