@@ -120,6 +120,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         void InitAllSupportMaterialList()
         {
             m_allSupportMaterial = new List<SupportMaterial>();
+            if (m_supportSpacingDict == null)
+                return;
             List<int> materialIDList = new List<int>();
             foreach (var systemSpacingDict in m_supportSpacingDict)
             {
@@ -404,7 +406,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     SupportMaterialList.Add(supportMaterial);
                 }
             }
-            CurSupportMaterial = SupportMaterialList[SupportMaterialList.Count - 1];
+            CurSupportMaterial = SupportMaterialList.First(m => m.MaterialId == supportMaterial.MaterialId);
 
 
             // When both the system and the material already exist and that pair already has rows,
@@ -416,6 +418,11 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     var materialSpacingDict = m_supportSpacingDict[solutionID];
                     if (materialSpacingDict.ContainsKey(materialID))
                     {
+                        m_curSupportSystem = solutionID;
+                        m_curSupportMaterial = materialID;
+                        SupportSpacingDataView.RowFilter = string.Format("{0} = '{1}' AND {2} = {3}",
+                            SpacingTableKey.SupportSpacing_SHSystem, m_curSupportSystem,
+                            SpacingTableKey.SupportSpacing_Material, m_curSupportMaterial);
                         return;
                     }
                 }
