@@ -460,7 +460,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 // A load counts as user-editable when its unit mass is user defined, it comes from
                 // an IFC object, or it is a general rectangle. The read-only flag stored for the
                 // same key is always the inverse.
-                bool flag2 = (load.loadUnitMass.IsUserDefined() || load.MepModelData.bIFCObject) || (load.MepModelData is GeneralRectData);
+                bool flag2 = (load.loadUnitMass.IsUserDefined() || ((load.MepModelData != null) && load.MepModelData.bIFCObject)) || (load.MepModelData is GeneralRectData);
                 SHStressCalculateVM.m_curLoadUnitMassFlag = flag;
                 // A user-defined unit mass is always marked available, whatever the material
                 // checks above found.
