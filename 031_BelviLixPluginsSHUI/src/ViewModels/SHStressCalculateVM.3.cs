@@ -145,6 +145,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     {
                         SHIsSatisfied = 0;
                     }
+                    if (m_checkResultList != null)
                     foreach (var it in m_checkResultList)
                     {
                         bool bAllEleSatisfy = true;
@@ -211,10 +212,11 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             if (m_installWnd != null && resetCursor != null)
             {
                 m_installWnd.Cursor = resetCursor;
-                // Moving the pointer down one pixel makes the restored cursor shape appear at
-                // once. Each run leaves the pointer one pixel lower.
-                SetCursorPos(System.Windows.Forms.Cursor.Position.X, System.Windows.Forms.Cursor.Position.Y + 1);
-                mouse_event(514, 0, 0, 0, IntPtr.Zero);
+                // Moving the pointer down one pixel and back makes the restored cursor shape
+                // appear at once.
+                System.Drawing.Point curPos = System.Windows.Forms.Cursor.Position;
+                SetCursorPos(curPos.X, curPos.Y + 1);
+                SetCursorPos(curPos.X, curPos.Y);
             }
         }
         /// <summary>
