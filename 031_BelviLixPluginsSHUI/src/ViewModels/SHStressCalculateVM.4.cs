@@ -301,7 +301,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
                 if (valueStr == TK.LOAD_PIPE_INSULATION_MATERIAL_KEY || valueStr == TK.LOAD_DUCT_INSULATION_MATERIAL_KEY)
                 {
-                    if (mepLoad.loadUnitMass.InsulationMaterial.Density == 0 || mepLoad.loadUnitMass.InsulationMaterial == null)
+                    if (mepLoad.loadUnitMass.InsulationMaterial == null || mepLoad.loadUnitMass.InsulationMaterial.Density == 0)
                     {
                         // Going from no insulation with zero thickness to a material with positive
                         // density marks this parent's thickness row as available.
@@ -322,7 +322,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                         }
                     }
 
-                    if(mepLoad.loadUnitMass.InsulationMaterial.Density > 0 || mepLoad.loadUnitMass.InsulationMaterial != null)
+                    if((mepLoad.loadUnitMass.InsulationMaterial != null && mepLoad.loadUnitMass.InsulationMaterial.Density > 0) || mepLoad.loadUnitMass.InsulationMaterial != null)
                     {
                         // Switching to a zero-density insulation material also marks the thickness
                         // row as available.
