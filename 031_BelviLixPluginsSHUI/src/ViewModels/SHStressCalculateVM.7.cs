@@ -576,7 +576,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                                 // further down in the same pass. A later element that shares a
                                 // part number is therefore caught by the cache lookup above, and
                                 // the lookup by index there finds its entry.
-                                symblePartNo2idxDict.Add(symblePartNo, idxAvailableSect);
+                                symblePartNo2idxDict[symblePartNo] = idxAvailableSect;
                             }
                             for (int i = 0; i < p.Value.Count; i++)
                             {
@@ -899,7 +899,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     }
                     else
                     {
-                        findRowHave = m_selectedRow.Row.GetParentRows(BelviLix.Plugins.SH.UI.Views.TK.LOAD_DETAIL_PARENTTOCHILED)[0];
+                        findRowHave = m_selectedRow.Row.GetParentRows(m_selectedRow.DataView.Table.TableName == BelviLix.Plugins.SH.UI.Views.TK.LOAD_BASIC_TABLE_NAME ? BelviLix.Plugins.SH.UI.Views.TK.LOAD_BASIC_PARENTTOCHILED : BelviLix.Plugins.SH.UI.Views.TK.LOAD_DETAIL_PARENTTOCHILED)[0];
                     }
                     if (findRowHave != null)
                     {
