@@ -51,14 +51,14 @@ namespace Verification
 
                     // The sign is always printed. Factors 1.2 and -1.3 give the name "1.20DL
                     // -1.30Rx".
-                    strName += String.Format(" {0:+F2;-F2;0}Rx", workingCondition.EarthloadFactor);
+                    strName += String.Format(" {0:+0.00;-0.00;0}Rx", workingCondition.EarthloadFactor);
                 }
 
                 if (Math.Abs(workingCondition.EarthloadFactorY) > 1e-07)
                 {
                     dictLoadFactorInfo.Add(3, workingCondition.EarthloadFactorY);
 
-                    strName += String.Format(" {0:+F2;-F2;0}Ry", workingCondition.EarthloadFactorY);
+                    strName += String.Format(" {0:+0.00;-0.00;0}Ry", workingCondition.EarthloadFactorY);
                 }
 
                 ComboGroup.dictLoadFactorInfo = dictLoadFactorInfo;

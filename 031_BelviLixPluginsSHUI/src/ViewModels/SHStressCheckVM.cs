@@ -77,9 +77,9 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             // "(1.00DL)". An earth term is appended only when its factor's magnitude exceeds 1e-3.
             string strLoadCaseName = string.Format("{0:F2}DL", m_caseGroup.SHloadFactor);
             if (Math.Abs(m_caseGroup.EarthloadFactor) > 1e-3)
-                strLoadCaseName += string.Format("{0:+F2;-F2;0}Eh", m_caseGroup.EarthloadFactor);
+                strLoadCaseName += string.Format("{0:+0.00;-0.00;0}Eh", m_caseGroup.EarthloadFactor);
             if (Math.Abs(m_caseGroup.EarthloadFactorY) > 1e-3)
-                strLoadCaseName += string.Format("{0:+F2;-F2;0}Ev", m_caseGroup.EarthloadFactorY);
+                strLoadCaseName += string.Format("{0:+0.00;-0.00;0}Ev", m_caseGroup.EarthloadFactorY);
 
             strLoadCaseName = "(" + strLoadCaseName + ")";
             return strLoadCaseName;
