@@ -601,9 +601,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 {
                     File.Delete(selectedPath);
                 }
-                // The source is the QSTL file of CurrentSteelStandard, not of the selected code.
-                // If that file is absent, the method returns without a message.
-                string defFileName = SHCommonSettings.SHQSTLFullName(SHCommonSettings.GetQSTLNameByManufacturer(SHCommonSettings.CurrentSteelStandard));
+                // The source is the QSTL file of the selected code, or of CurrentSteelStandard when
+                // the code is blank. If that file is absent, the method returns without a message.
+                string exportCode = string.IsNullOrWhiteSpace(m_selectedSTLCode) ? SHCommonSettings.CurrentSteelStandard : m_selectedSTLCode;
+                string defFileName = SHCommonSettings.SHQSTLFullName(SHCommonSettings.GetQSTLNameByManufacturer(exportCode));
                 if (!File.Exists(defFileName))
                 {
                     return;
@@ -888,6 +889,11 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 // An empty or unchanged name is ignored.
                 if (selectedSymbol.Specification != nextSpecification && nextSpecification != "")
                 {
+                    if (m_bakManuCodeToSteelDataList[m_selectedSTLCode].ContainsKey(nextSpecification))
+                    {
+                        MessageBox.Show(resManager.GetString("Warning_DuplicateSpecName"), resManager.GetString("UI_WaringTitle"));
+                        return;
+                    }
                     selectedSymbol.Specification = nextSpecification;
                     if (m_bakManuCodeToSteelDataList[m_selectedSTLCode].ContainsKey(specification))
                     {
