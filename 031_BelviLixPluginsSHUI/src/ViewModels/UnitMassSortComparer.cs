@@ -12,7 +12,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         {
              if (a.Width == b.Width)
             {
-                return a.Height < b.Height ? -1 : 1;
+                return a.Height < b.Height ? -1 : (a.Height > b.Height ? 1 : 0);
             }
              return a.Width < b.Width ? -1 : 1;
         }
