@@ -54,7 +54,7 @@ namespace Welvidor.BelviLix.GUI.UserControls
             selectionBoxHost = StaticDialogUtils.FindVisualChild<ContentPresenter>(this);
             // The template may have been set before the control had a template, when the change
             // callback had no host to update.
-            if (selectionBoxHost != null) selectionBoxHost.ContentTemplate = SelectionBoxTemplate;
+            if (selectionBoxHost != null && SelectionBoxTemplate != null) selectionBoxHost.ContentTemplate = SelectionBoxTemplate;
         }
 
         protected override void OnMouseEnter(MouseEventArgs e)
