@@ -27,7 +27,7 @@ namespace Welvidor.BelviLix.GUI.UserControls
     private static void OnTopicChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
       var control = d as SeparatorTopicUC;
-      control.TextTopic.Text = e.NewValue.ToString();
+      control.TextTopic.Text = e.NewValue as string ?? string.Empty;
     }
   }
 }
