@@ -119,6 +119,8 @@ namespace Welvidor.BelviLix.GUI.Utility
             ObservableCollection < CRevGridColumnVM > collection = e.NewValue as ObservableCollection<CRevGridColumnVM>;
 
             grid.Columns.Clear();
+            if (collection == null)
+                return;
             foreach (CRevGridColumnVM column in collection)
             {
                 Style headerStyle = new Style(typeof(GridViewColumnHeader));
@@ -170,7 +172,7 @@ namespace Welvidor.BelviLix.GUI.Utility
             {
                 grid.Columns.RemoveAt(3);
             }
-            if(collection.Count < 4 )
+            if(collection == null || collection.Count < 4 )
             {
                 return;
             }
@@ -241,6 +243,8 @@ namespace Welvidor.BelviLix.GUI.Utility
             {
                 grid.Columns.RemoveAt(3);
             }
+            if (collection == null)
+                return;
             for (int j = 0; j < 3 && j < collection.Count && j < grid.Columns.Count; ++j)
             {
                 var column = collection[j];
@@ -290,6 +294,8 @@ namespace Welvidor.BelviLix.GUI.Utility
         {
             GridView grid = source as GridView;
             ObservableCollection<SpaceGridColumnVM> collection = e.NewValue as ObservableCollection<SpaceGridColumnVM>;
+            if (collection == null)
+                return;
             for (int j = 0; j < collection.Count && j < grid.Columns.Count; ++j)
             {
                 var column = collection[j];
