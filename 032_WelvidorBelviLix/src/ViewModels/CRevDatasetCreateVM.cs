@@ -238,6 +238,11 @@ namespace Welvidor.BelviLix.ViewModels
                 return false;
             }
 
+            if (DatasetPath.TextField.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+            {
+                return false;
+            }
+
             string fileName = Path.GetFileName(DatasetPath.TextField);
             if (string.IsNullOrEmpty(fileName))
             {
