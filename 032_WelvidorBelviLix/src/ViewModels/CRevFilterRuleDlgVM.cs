@@ -17,7 +17,7 @@ namespace Welvidor.BelviLix.ViewModels
             Dictionary<long, HashSet<string>> allParameterValueList)
                         : base(logicFilterRuleList, availCategoryList, availParameterList, availOperatorList, allParameterValueList)
         {
-            // CloseCommand is assigned only in this constructor.
+            // CloseCommand is assigned in each constructor.
             CloseCommand = new RelayCommand(o => { ExecuteCloseCommand(); }, o => true);
         }
 
@@ -25,7 +25,7 @@ namespace Welvidor.BelviLix.ViewModels
             Dictionary<long, HashSet<string>> allParameterValueList, FilterRuleItemVM.CanAddRulesOrSetsDelegate canAddRules, FilterRuleItemVM.CanAddRulesOrSetsDelegate canAddSets)
             : base(logicFilterRule, allCategories, allParameters, allOperations, allParameterValueList, canAddRules, canAddSets)
         {
-
+            CloseCommand = new RelayCommand(o => { ExecuteCloseCommand(); }, o => true);
         }
 
         public bool IsOpen
