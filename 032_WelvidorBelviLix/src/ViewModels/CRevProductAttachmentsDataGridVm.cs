@@ -39,9 +39,11 @@ namespace Welvidor.BelviLix.ViewModels
             switch (pacid)
             {
                 case ProductAttachmentCommands.Abort:
-                case ProductAttachmentCommands.Ok:
                 case ProductAttachmentCommands.Close:
-                    // The closing commands need a current item in the grid.
+                    return true;
+
+                case ProductAttachmentCommands.Ok:
+                    // Ok needs a current item in the grid.
                     return DeviceListView.CurrentItem != null;
 
                 case ProductAttachmentCommands.CreateMarkers:
