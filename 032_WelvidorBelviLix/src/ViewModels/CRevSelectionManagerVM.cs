@@ -439,8 +439,9 @@ namespace Welvidor.BelviLix.ViewModels
 
                     /// File is not valid, and load operation has to be aborted.
                     TextField = string.Empty;
-                    // Returning here skips the final reset of OpenFileDialog, so it stays true
-                    // after a failed validation.
+                    // Returning here skips the final reset, so OpenFileDialog is cleared first to
+                    // let the dialog reopen.
+                    OpenFileDialog = false;
                     return;
                 }
 
