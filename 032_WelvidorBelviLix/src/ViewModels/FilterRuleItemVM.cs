@@ -391,20 +391,27 @@ namespace Welvidor.BelviLix.ViewModels
             // updating to the first visible element
             foreach (SimpleItemVM curItem in AvailOperatorList.SourceCollection)
             {
-                // curOperator can be null when the view has no current item; it is dereferenced
-                // here without a check.
-                if (curItem.IsVisible && curItem.Id == curOperator.Id)
+                // curOperator can be null when the view has no current item; then no item matches.
+                if (curItem.IsVisible && curOperator != null && curItem.Id == curOperator.Id)
                 {
                     // updating the new ID
                     isNewItemAvailable |= AvailOperatorList.MoveCurrentTo(curItem);
                 }
             }
-            // Falls back to the first item in the source, which may itself be hidden by the
-            // filter.
+            // Falls back to the first visible item in the source, or to the first item when none
+            // is visible.
             if (!isNewItemAvailable)
             {
-                // moving to the first item
-                AvailOperatorList.MoveCurrentToFirst();
+                var firstVisible = AvailOperatorList.SourceCollection.Cast<SimpleItemVM>().FirstOrDefault(i => i.IsVisible);
+                if (firstVisible != null)
+                {
+                    AvailOperatorList.MoveCurrentTo(firstVisible);
+                }
+                else
+                {
+                    // moving to the first item
+                    AvailOperatorList.MoveCurrentToFirst();
+                }
             }
             // refreshing the available operators
             AvailOperatorList.Refresh();
