@@ -44,6 +44,8 @@ namespace Welvidor.BelviLix
             // is missing there.
             strPath = MrModel.serverPath().GetString() + @"\Design\cabletray.rvt";
             tempDoc = m_application.OpenDocumentFile(strPath);
+            try
+            {
             CopyPasteOptions copyPasteOptions = new CopyPasteOptions();
             List<ElementType> list = ElementIter.ElementTypes(tempDoc, BuiltInCategory.OST_CableTray);
             List<ElementId> filterElements = new List<ElementId>();
@@ -73,7 +75,11 @@ namespace Welvidor.BelviLix
             // The copy has to run while the template document is open, and the template is closed
             // right after it. If no type matched, the id list is empty.
             newElementIds = ElementTransformUtils.CopyElements(tempDoc, filterElements, m_document, null, copyPasteOptions);
-            tempDoc.Close();
+            }
+            finally
+            {
+                tempDoc.Close();
+            }
             
             newElementId = null;
             
