@@ -42,11 +42,14 @@ namespace Welvidor.BelviLix
         {
             CGmPointArray* areaPoints_mm = m_areaPoints_mm;
             void* ptr = ((areaPoints_mm != null) ? areaPoints_mm->_vtype(1) : null);
+            m_areaPoints_mm = null;
             CMrvFloorHeatCircuit* circuit = m_circuit;
             void* ptr2 = ((circuit != null) ? circuit->_vtype(1) : null);
+            m_circuit = null;
             if (m_viewCs != null)
             {
                 delete(m_viewCs, 128u);
+                m_viewCs = null;
             }
 
             if (m_toolWnd != null)
