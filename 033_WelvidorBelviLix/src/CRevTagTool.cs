@@ -1343,9 +1343,18 @@ namespace Welvidor.BelviLix
                 options.OverwriteExistingFile = true;
 
                 // Reference lines are hidden for the saved file. They are shown again only when
-                // the family document was already open and is kept.
+                // the family document was already open and is kept. A family document that was
+                // already open is not saved; its file on disk is copied instead.
                 CRevFamilyDocument.setReferenceLineVisibility(familyDoc, false);
-                familyDoc.SaveAs(familiFilees, options);
+                if (!familyDocumentAlreadyOpened)
+                    familyDoc.SaveAs(familiFilees, options);
+                else if (!String.IsNullOrEmpty(familyDoc.PathName) && File.Exists(familyDoc.PathName))
+                    File.Copy(familyDoc.PathName, familiFilees, true);
+                else
+                {
+                    CRevFamilyDocument.setReferenceLineVisibility(familyDoc, true);
+                    return null;
+                }
 
                 bool copied = true;
                 try
