@@ -16,9 +16,10 @@ namespace Welvidor.BelviLix
         {
             if (m_series != null)
             {
-                // Only a non-null series is deleted. The pointer is not cleared here, so a second
-                // call would reach the delete again.
+                // Only a non-null series is deleted. The pointer is cleared afterwards, so a second
+                // call does not reach the delete again.
                 Module1.deleteDuctSeries(m_series, 1u);
+                m_series = null;
             }
         }
 
