@@ -21,8 +21,8 @@ namespace Welvidor.BelviLix
         private unsafe CQpdPipeSeries* m_series;
 
         /// <summary>
-        /// Releases the native series when one is set; the pointer is not cleared afterwards, so
-        /// releasing twice passes the same pointer again.
+        /// Releases the native series when one is set; the pointer is cleared afterwards, so
+        /// releasing twice does nothing the second time.
         /// </summary>
         private unsafe void releaseSeries()
         {
@@ -31,6 +31,7 @@ namespace Welvidor.BelviLix
             if (series != null)
             {
                 released = Module1.kro(series, 1u);
+                this.m_series = null;
             }
             else
             {
