@@ -52,7 +52,8 @@ namespace DalneNex.Connect.App
 
 		protected async Task UpdateConfigAndUIAsync(bool suppressErrors = false)
 		{
-			// The UI refresh runs first, before the new config has been loaded.
+			// The UI refresh is requested first: it waits on idle for the config loaded below and
+			// applies it when it arrives.
 			UpdateUIAfterConfigChange();
 			await UpdateConfigAsync(suppressErrors);
 		}
@@ -64,9 +65,8 @@ namespace DalneNex.Connect.App
 
 		protected async void UpdateConfigAndShowErrors()
 		{
-			// This blocks on the async work with Wait; called on the UI thread, it may deadlock if
-			// that work needs to resume on the same thread.
-			UpdateConfigAndShowErrorsAsync().Wait();
+			// This awaits the async work, so the calling thread is not blocked.
+			await UpdateConfigAndShowErrorsAsync();
 		}
 
 		protected async Task UpdateConfigAndShowErrorsAsync()
@@ -76,7 +76,7 @@ namespace DalneNex.Connect.App
 
 		protected void UpdateConfigAndSuppressErrors()
 		{
-			UpdateConfigAndSuppressErrorsAsync().Wait();
+			Task.Run(() => UpdateConfigAndSuppressErrorsAsync()).Wait();
 		}
 
 		protected async Task UpdateConfigAndSuppressErrorsAsync()
