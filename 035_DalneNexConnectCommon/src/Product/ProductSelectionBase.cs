@@ -652,7 +652,10 @@ namespace DalneNex.Connect.Common.Product
                 }
             }
 
-            // This step also runs after a cancel, using the last measured area.
+            if (!isSuccessful)
+                return false;
+
+            // This step runs only after the area is accepted.
             var ceilingInputData = new VentilationCeilingInputData
             {
                 AreaLength = areaData.Length,
