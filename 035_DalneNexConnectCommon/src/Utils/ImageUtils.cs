@@ -79,7 +79,7 @@ public static class ImageUtils
         if ((double) ratio == 1.0)
             return image;
         Bitmap image2 = new Bitmap(width, height);
-        Graphics graphics = Graphics.FromImage(image2);
+        using Graphics graphics = Graphics.FromImage(image2);
         graphics.InterpolationMode = InterpolationMode.High;
         graphics.CompositingQuality = CompositingQuality.HighQuality;
         graphics.SmoothingMode = SmoothingMode.AntiAlias;
