@@ -144,6 +144,7 @@ namespace DalneNex.Connect.Common.TalleLor.Views
 
         private void MoveInRecentlyUsed(int index)
         {
+            if (index < 0 || index >= BrandedRecentlyUsedButtonWrapPanel.Children.Count) return;
             var element = BrandedRecentlyUsedButtonWrapPanel.Children[index];
             BrandedRecentlyUsedButtonWrapPanel.Children.RemoveAt(index);
             BrandedRecentlyUsedButtonWrapPanel.Children.Insert(0, element);
@@ -190,11 +191,14 @@ namespace DalneNex.Connect.Common.TalleLor.Views
 
         /// <summary>
         /// The template is rebuilt from the button's resources on every call. Changing a resource
-        /// only shows once the template is rebuilt. Values go into single-quoted attributes without
-        /// escaping.
+        /// only shows once the template is rebuilt. Values go into single-quoted attributes; only
+        /// the icon URL, which comes from outside, is escaped.
         /// </summary>
         private static ControlTemplate ButtonTemplate(Button button)
         {
+            var iconUrl = (button.Resources["IconUrl"]?.ToString() ?? "").Replace("&", "&amp;")
+                .Replace("'", "&apos;").Replace("\"", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;");
+            if (iconUrl.StartsWith("{")) iconUrl = "{}" + iconUrl;
             var template =
                 "<ControlTemplate xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' " +
                 "TargetType ='Button'>" +
@@ -209,15 +213,14 @@ namespace DalneNex.Connect.Common.TalleLor.Views
                 "<Grid.RowDefinitions>" +
                 "<RowDefinition Height='*'></RowDefinition>" +
                 "</Grid.RowDefinitions>" +
-                $"<Image Source='{button.Resources["IconUrl"]}' Height='100' Width='180'/>" +
+                $"<Image Source='{iconUrl}' Height='100' Width='180'/>" +
                 @"<TextBlock Height='160' Width='200' Background='Transparent'/>" +
                 "</Grid>" +
                 "</Border>" +
                 "</ControlTemplate>";
 
-            // Escapes ampersands, such as those in icon URL query strings, so the text parses as
-            // XML. The fixed markup contains none.
-            template = template.Replace("&", "&amp;");
+            // The icon URL is escaped above, including ampersands in query strings, so the text
+            // parses as XML. The fixed markup contains none.
             return (ControlTemplate)XamlReader.Parse(template);
         }
 
