@@ -144,10 +144,10 @@ namespace DalneNex.Connect.Integration
                 ErrorUtils.LogMessage($"Attempting to load an extension module '{file}'.");
                 var assembly = Assembly.LoadFrom(file);
                 // Only types that directly list IExtensionModule among their implemented
-                // interfaces are kept. Abstract types also match, and creating them fails later.
+                // interfaces are kept. Abstract types and interfaces are skipped, since they cannot be created.
                 return assembly.DefinedTypes
                     .ToList()
-                    .Where(ti => ti.ImplementedInterfaces.Contains(typeof(IExtensionModule)))
+                    .Where(ti => !ti.IsAbstract && !ti.IsInterface && ti.ImplementedInterfaces.Contains(typeof(IExtensionModule)))
                     .ToList()
                     .ConvertAll(ti => ti.AsType());
             }

@@ -36,6 +36,58 @@ namespace Sample
     }
 }";
 
+        // An extension whose module derives from its own abstract base module.
+        private const string LayeredExtensionSource = @"
+using System;
+using System.Collections.Generic;
+using DalneNex.Connect.Extension.Data;
+using DalneNex.Connect.Extension.Interfaces;
+
+namespace Layered
+{
+    public abstract class ModuleBase : IExtensionModule
+    {
+        public abstract ModuleInfo Info { get; }
+
+        public bool Initialize(params object[] args) { return true; }
+    }
+
+    public class LayeredModule : ModuleBase
+    {
+        public override ModuleInfo Info { get; } = new ModuleInfo
+        {
+            ModuleKey = ""LayeredModule"",
+            ModuleName = ""Layered"",
+            ModuleVersion = new Version(1, 0),
+            PanelName = () => ""Layered Panel"",
+            Features = new List<FeatureInfo>(),
+        };
+    }
+}";
+
+        [Fact]
+        public void AModuleBesideItsAbstractBaseModuleIsLoaded()
+        {
+            var folder = Path.Combine(ExtensionModuleHandler.ExtensionDirectory, "Layered");
+            Directory.CreateDirectory(folder);
+            var parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Drawing.dll",
+                typeof(ExtensionModuleHandler).Assembly.Location })
+            { OutputAssembly = Path.Combine(folder, "LayeredExtension.dll") };
+            try
+            {
+                var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, LayeredExtensionSource);
+                Assert.False(compiled.Errors.HasErrors, string.Join("\n", compiled.Errors.Cast<CompilerError>()));
+
+                var modules = ExtensionModuleHandler.TryGetExtensionModules();
+
+                Assert.Contains(modules, m => m.Info.ModuleKey == "LayeredModule");
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Fact]
         public void ExtensionModulesAreLoadedFromTheExtensionsFolder()
         {
