@@ -171,11 +171,12 @@ namespace DalneNex.Connect.Revit.Commands
         public sealed override bool TryStartPreOperation(params object[] parameters)
         {
             bool result = false;
+            bool listening = false;
             try
             {
                 if (IsEnabled)
                 {
-                    TryListenProductCreationEvents(parameters);
+                    listening = TryListenProductCreationEvents(parameters);
                     result = StartPreOperation(parameters);
                 }
             }
@@ -196,9 +197,10 @@ namespace DalneNex.Connect.Revit.Commands
             }
             finally
             {
-                // This runs a second time after the try block. If the first call subscribed, the
-                // handlers are attached twice and each creation event reaches them twice.
-                TryListenProductCreationEvents((parameters[0] as ExternalCommandData)?.Application.ActiveUIDocument.Document);
+                // After a successful pre-operation, subscribe here only if the first call did not
+                // attach the handlers, so each creation event reaches them once.
+                if (result && !listening)
+                    TryListenProductCreationEvents((parameters[0] as ExternalCommandData)?.Application.ActiveUIDocument.Document);
                 InvokeOnFeatureInvoked(new FeatureInvokeEventArgs(PreOperating, result.ToFeatureStatus(), parameters));
             }
             return result;
