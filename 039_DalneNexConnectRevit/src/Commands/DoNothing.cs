@@ -23,8 +23,8 @@ public class DoNothing : IExternalCommand, IIgnoreFeature
 {
     /// <summary>
     /// Matches the names produced by GetStackedRibbonButtonData, for example EmptyStackSlot
-    /// followed by 32 uppercase hex digits. Guid.ToString() emits lowercase digits, so a
-    /// case-sensitive match does not recognise these names.
+    /// followed by 32 uppercase hex digits. The GUID in the name is written without hyphens
+    /// and in uppercase, so a case-sensitive match recognises these names.
     /// </summary>
     public static string Regex { get; } = "EmptyStackSlot[0-9A-F]{32}";
 
@@ -40,7 +40,7 @@ public class DoNothing : IExternalCommand, IIgnoreFeature
     public static RibbonItemData GetStackedRibbonButtonData()
     {
         return new PushButtonData(
-            $"EmptyStackSlot{Guid.NewGuid()}",
+            $"EmptyStackSlot{Guid.NewGuid().ToString("N").ToUpperInvariant()}",
             "\u2009\u200A\u200B\u202F",
             Assembly.GetExecutingAssembly().Location,
             typeof(DoNothing).FullName);
