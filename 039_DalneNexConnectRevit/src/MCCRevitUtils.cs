@@ -308,9 +308,9 @@ namespace DalneNex.Connect.Revit
                 if (!returnNullIfNotLoaded || IsBelviLixLoaded(revitVersionNumber))
                 {
                     TryGetValueFromBelviLixPlatformRegistry(revitVersionNumber, "CurrentVersionNumber", out var versionNumberObj);
-                    // When the value is missing, versionNumberObj is null and ToString throws; the
-                    // catch below reports it and the method returns null.
-                    var versionStr = versionNumberObj.ToString().ToUpper();
+                    // When the value is missing, versionStr is null and the CurrentVersion value
+                    // below is tried instead.
+                    var versionStr = versionNumberObj?.ToString().ToUpper();
 
                     if (!string.IsNullOrEmpty(versionStr) && Regex.IsMatch(versionStr, "[0-9]{4}"))
                     {
