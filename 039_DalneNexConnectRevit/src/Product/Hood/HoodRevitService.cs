@@ -480,6 +480,10 @@ namespace DalneNex.Connect.Revit.Product.Hood
         private void PreloadSupplyProduct()
         {
             supplyFamilySymbol = familyCreator.Create(SupplyProduct());
+            if (supplyFamilySymbol == null)
+            {
+                throw new TransactionCancelledException();
+            }
         }
 
         private bool HasSupplyProduct()
