@@ -62,7 +62,7 @@ namespace BelviLixPluginsRevitSHCommands.Tests
                     string drawings = Directory.GetDirectories(dir).Single();
                     Assert.Equal(new[] { "Summary.dxf", "hg1_1.dxf" }, Directory.GetFiles(drawings).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
                     Assert.Contains("LINE\n8\n0\n10\n0\n20\n0\n30\n0\n11\n0\n21\n700\n", File.ReadAllText(Path.Combine(drawings, "hg1_1.dxf")));
-                    for (int i = 0; i < 50 && !File.Exists(shown); i++) System.Threading.Thread.Sleep(100);
+                    for (int i = 0; i < 50 && !(File.Exists(shown) && new FileInfo(shown).Length > 0); i++) System.Threading.Thread.Sleep(100);
                     Assert.StartsWith(dir, File.ReadAllText(shown));
                     // the dialog's OK keeps its choices for the next export
                     Assert.True(File.Exists(SHCommonSettings.SHAppDataPath.Replace('\\', '/') + "ExprotDXFUI.xml"));
