@@ -357,7 +357,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             }
             catch (FormatException)
             {
-                MessageBox.Show(m_myWnd, "Please enter a valid number in each tolerance field.");
+                MessageBox.Show(m_myWnd, MCClashRes.UI_WarningInvalidDataFormat);
                 return;
             }
 

@@ -448,7 +448,7 @@ namespace BelviLix.Plugins.Clash.UI.ViewModels
             }
             catch (FormatException)
             {
-                MessageBox.Show(m_myWnd, "Please enter a valid number in each height field.");
+                MessageBox.Show(m_myWnd, MCClashRes.UI_WarningInvalidDataFormat);
                 return;
             }
 
