@@ -153,8 +153,9 @@ namespace DalneNex.Connect.Revit
 
                 CreateDuctSeries(manufacturer, seriesName, size, manufacturerUrl, ductType, duplicateName);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                ErrorUtils.LogError("Adding duct series '" + manufacturer + " " + seriesName + "' failed.", e);
             }
         }
 
