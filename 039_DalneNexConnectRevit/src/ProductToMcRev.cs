@@ -231,7 +231,7 @@ namespace DalneNex.Connect.Revit
         [System.Obsolete("Use other overloads of 'CheckResultFromBelviLix' instead.")]
         private bool CheckResultFromBelviLix(ApiStatusCode magiResult, string additionalInfo = null)
         {
-            return CheckResultFromBelviLix(magiResult, additionalInfo);
+            return CheckResultFromBelviLix((MCREVApiStatusCode)magiResult, additionalInfo);
         }
 
         /// <summary>
