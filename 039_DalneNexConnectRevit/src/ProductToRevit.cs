@@ -137,6 +137,8 @@ namespace DalneNex.Connect.Revit
                 catch (Exception e)
                 {                 
                     success = false;
+                    if (CurrentTransaction != null && CurrentTransaction.IsValidObject && CurrentTransaction.GetStatus() == TransactionStatus.Started)
+                        CurrentTransaction.RollBack();
                     // Rolling back the group also undoes transactions inside it that have already
                     // committed.
                     transGroup.RollBack();
@@ -147,6 +149,8 @@ namespace DalneNex.Connect.Revit
                     // The updater is stopped whatever the outcome, including an early failure
                     // before it was started.
                     ProductPropertyService.EndDynamicModelUpdater();
+                    CurrentTransaction?.Dispose();
+                    CurrentTransaction = null;
                 }
             }
             return (success);
