@@ -32,7 +32,7 @@ namespace DalneNex.Connect.Revit
             : base(appSettings, app, uiDoc, productData) { }
 
         /// <summary>
-        /// Returns -1 on failure, 0 while more steps remain, and 1 once the stored counter passes
+        /// Returns -1 on failure, 0 while more steps remain, and 1 once the stored counter reaches
         /// the variant count. With 3 variants, calls return 0, 0, 1 as the counter goes 1, 2, 3.
         /// </summary>
         public int AddProductIncremental()
@@ -44,7 +44,7 @@ namespace DalneNex.Connect.Revit
             {
                 return -1; // error!
             }
-            else if (Increment <= productData.VariantIDs.Count)
+            else if (Increment < productData.VariantIDs.Count)
             {
                 return 0;
             }
@@ -247,12 +247,11 @@ namespace DalneNex.Connect.Revit
         {
             if (isFamilyInsert)
             {
-                // Here the last step is index Count, unlike in the caller where it is Count-1.
-                // Index Count is rejected before this method is reached, so OrigVariantId is never
-                // restored on this path.
+                // Here the last step is index Count-1, as in the caller, so OrigVariantId is
+                // restored after the last variant is built.
                 bool isFirstIncrement = increment == 0,
                     isMidIncrement = increment >= 0 && increment < productData.VariantIDs.Count,
-                    isLastIncrement = increment == productData.VariantIDs.Count,
+                    isLastIncrement = increment == productData.VariantIDs.Count - 1,
                     result = true;
 
                 if (isFirstIncrement)
