@@ -51,7 +51,7 @@ namespace DalneNex.Connect.Revit
 			TryFixTooltipLogoSize();
 			CreateRibbonTab();
 			var panel = CreateRibbonPanel();
-			var ribbonItems = panel.GetItems().ToList();
+			var ribbonItems = panel?.GetItems().ToList() ?? new List<RibbonItem>();
 			var splitButtons = ribbonItems
 				.Where(item => item is SplitButton)
 				.ToList()
@@ -320,7 +320,7 @@ namespace DalneNex.Connect.Revit
 				}
 				// Once two or more items are stacked, the originals are hidden so each command
 				// shows only once.
-				if (itemTuples.Count >= 2)
+				if (itemTuples.Count(t => t.Item2.Visible) >= 2)
 				{
 					foreach (var item in kv.Value)
 					{

@@ -51,6 +51,25 @@ namespace DalneNexConnectApp.Tests
         }
 
         [Fact]
+        public void AButtonLeftAloneVisibleInItsStackStaysOnThePanel()
+        {
+            var document = Model.Load(EmptyModel);
+            var application = Model.Controlled(document);
+            var module = new DalneNex.Connect.Revit.Welvidor.MCCApp();
+            Assert.Equal(Result.Succeeded, module.InitializeOnStartup(application, false));
+
+            // The configuration hides Help and Contact, which share About's stack.
+            Assert.Equal(Result.Succeeded, module.InitializeModuleUIOnStartup(application, new List<ConnectFeatureInfo>
+            {
+                new ConnectFeatureInfo { Key = "DalneNexHelp", ModuleKey = "DalneNex", IsEnabled = true, IsVisible = false },
+                new ConnectFeatureInfo { Key = "DalneNexContact", ModuleKey = "DalneNex", IsEnabled = true, IsVisible = false }
+            }));
+
+            var panel = application.GetRibbonPanels("BelviLix Connect").Single();
+            Assert.Contains(panel.GetItems(), i => i is PushButton b && b.ClassName == typeof(DalneNex.Connect.Revit.Welvidor.About).FullName && b.Visible);
+        }
+
+        [Fact]
         public void TheNewsAreOfferedOnlyWithABelviLixVersion()
         {
             var handler = new DalneNex.Connect.Revit.MagiNewsHandler("2024", "2024.1");
