@@ -54,5 +54,20 @@ namespace DalneNexConnectApp.Tests
 
             Assert.False(new BelviLixAPIAccessWrapper(null).HasValidAccess);
         }
+
+        [Fact]
+        public void TheAttributesHandedToBelviLixKeepAnAmpersandAndAPointDecimal()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fi-FI");
+            try
+            {
+                var xml = new System.Xml.XmlDocument();
+                xml.LoadXml(new DalneNex.Connect.Revit.Utils.MCRevApiXMLHelper { Description = "Fire & smoke damper", DeviceInstallationLevel = 1.5f }.ToString());
+                Assert.Equal("Fire & smoke damper", xml.SelectSingleNode("//attributeValueString").InnerText);
+                Assert.Equal("1.5", xml.SelectSingleNode("//attributeValueFloat").InnerText);
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
     }
 }

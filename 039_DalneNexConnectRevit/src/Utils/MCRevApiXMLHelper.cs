@@ -2,6 +2,8 @@ using Welvidor.RevitCommonUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
+using System.Security;
 using System.Xml;
 
 namespace DalneNex.Connect.Revit.Utils
@@ -106,10 +108,10 @@ namespace DalneNex.Connect.Revit.Utils
             // an id or name changes what the receiving side sees.
             if (RFAFilename != null)
             {
-                // Values are concatenated without escaping, so a value containing '<' or '&' makes
-                // LoadXml below throw an XmlException.
+                // Values are escaped before concatenation, so characters such as '<' or '&' keep
+                // the built string well formed for LoadXml below.
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + RFAFilename + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(RFAFilename) + @"</attributeValueString> 
          <name>AID_QPDRFAFILENAME</name> 
          <id>1563</id> 
          <dataType>DataTypeString</dataType> 
@@ -120,7 +122,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (Symbol != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + Symbol + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(Symbol) + @"</attributeValueString> 
          <name>AID_REF2DSYMBOL_</name> 
          <id>1567</id> 
          <dataType>DataTypeString</dataType> 
@@ -131,7 +133,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (AdditionalSymbol != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + AdditionalSymbol + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(AdditionalSymbol) + @"</attributeValueString> 
          <name>AID_ADDITIONALSYMBOL</name> 
          <id>1599</id> 
          <dataType>DataTypeString</dataType> 
@@ -143,7 +145,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (UserCode != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + UserCode + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(UserCode) + @"</attributeValueString> 
          <name>AID_CODEUTF8</name> 
          <id>1576</id> 
          <dataType>DataTypeString</dataType> 
@@ -156,7 +158,7 @@ namespace DalneNex.Connect.Revit.Utils
                 // Description is emitted under the same name and id (1508) used for the name item
                 // in Test.
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + Description + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(Description) + @"</attributeValueString> 
          <name>AID_NAMEUTF8</name> 
          <id>1508</id> 
          <dataType>DataTypeString</dataType> 
@@ -167,7 +169,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (NationalCode != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + NationalCode + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(NationalCode) + @"</attributeValueString> 
          <name>AID_QPDNATIONALCODE</name> 
          <id>1566</id> 
          <dataType>DataTypeString</dataType> 
@@ -178,7 +180,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (URLAddress != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + URLAddress + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(URLAddress) + @"</attributeValueString> 
          <name>AID_QPDWEBLINK</name> 
          <id>8529</id> 
          <dataType>DataTypeString</dataType> 
@@ -189,7 +191,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (ProductVariable1 != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + ProductVariable1 + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(ProductVariable1) + @"</attributeValueString> 
          <name>AID_QPDPRODUCTVAR1</name> 
          <id>1570</id> 
          <dataType>DataTypeString</dataType> 
@@ -200,7 +202,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (ProductVariable2 != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + ProductVariable2 + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(ProductVariable2) + @"</attributeValueString> 
          <name>AID_QPDPRODUCTVAR2</name> 
          <id>1571</id> 
          <dataType>DataTypeString</dataType> 
@@ -211,7 +213,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (ProductVariable3 != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + ProductVariable3 + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(ProductVariable3) + @"</attributeValueString> 
          <name>AID_QPDPRODUCTVAR3</name> 
          <id>1572</id> 
          <dataType>DataTypeString</dataType> 
@@ -222,7 +224,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (ProductVariable4 != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + ProductVariable4 + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(ProductVariable4) + @"</attributeValueString> 
          <name>AID_QPDPRODUCTVAR4</name> 
          <id>1573</id> 
          <dataType>DataTypeString</dataType> 
@@ -233,7 +235,7 @@ namespace DalneNex.Connect.Revit.Utils
             if (ProductVariable5 != null)
             {
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-         <attributeValueString>" + ProductVariable5 + @"</attributeValueString> 
+         <attributeValueString>" + SecurityElement.Escape(ProductVariable5) + @"</attributeValueString> 
          <name>AID_QPDPRODUCTVAR5</name> 
          <id>1574</id> 
          <dataType>DataTypeString</dataType> 
@@ -245,10 +247,9 @@ namespace DalneNex.Connect.Revit.Utils
             // are strings.
             if (DeviceInstallationLevel != null)
             {
-                // String.Format uses the current culture, so under a comma-decimal culture 1.5 is
-                // written as "1,5".
+                // String.Format uses the invariant culture, so 1.5 is always written as "1.5".
                 xmlDocument += @"      <CRevDatasetAttributeItem> 
-" + String.Format(@"         <attributeValueFloat>{0}</attributeValueFloat> 
+" + String.Format(CultureInfo.InvariantCulture, @"         <attributeValueFloat>{0}</attributeValueFloat> 
 ", DeviceInstallationLevel) +
 @"         <name>AID_DEVICEH</name> 
          <id>1306</id> 
