@@ -94,8 +94,8 @@ namespace DalneNex.Connect.Revit.Extensions
             {
                 ErrorUtils.LogMessage(e.ToString(), ConnectErrorLevel.Critical, ConnectErrorCode.DynamicAssemblyLoading);
                 // Runs after a failure, so if settings were never assigned, the dialog title
-                // lookup itself throws out of the catch.
-                TaskDialog.Show(StaticAllSettingsOfDerivedType.AppName, e.Message, TaskDialogCommonButtons.Close, TaskDialogResult.Close);
+                // falls back to the module key.
+                TaskDialog.Show((StaticAllSettingsOfDerivedTypeProperty?.GetValue(this) as DynamicAppSettingsBase)?.AppName ?? Key, e.Message, TaskDialogCommonButtons.Close, TaskDialogResult.Close);
                 return Result.Failed;
             }
 
