@@ -238,8 +238,7 @@ namespace DalneNex.Connect.Revit.ELTEZA.Commands
                         MepElement productMepElement = productProvisionData.MepElements.First();
 
                         // A null MEP element on either side skips the identity and size checks,
-                        // but the insulation lookup below reads the same element, so a null there
-                        // throws.
+                        // and the insulation lookup below treats a null there as no insulation.
                         if (mepElement != null && productMepElement != null)
                         {
                             if (!mepElement.UniqueId.Equals(productMepElement.UniqueId)
@@ -274,8 +273,8 @@ namespace DalneNex.Connect.Revit.ELTEZA.Commands
                             }
                         }
 
-                        MepInsulation insulation = provisionForVoid.MepElements.First().Insulation;
-                        MepInsulation productInsulation = productProvisionData.MepElements.First().Insulation;
+                        MepInsulation insulation = mepElement?.Insulation;
+                        MepInsulation productInsulation = productMepElement?.Insulation;
 
                         // Insulation must be absent on both sides or present on both sides with
                         // equal fields; insulation added or removed on only one side deletes the
