@@ -49,8 +49,8 @@ namespace DalneNex.Connect.Revit.ELTEZA.Commands {
                 foreach (Element product in products) {
                     string detail = product.GetNamedStringParameter("ELTEZA firestop detail", out _);
                     // Linear search keeps first-seen order; a null detail is added once and then
-                    // makes Equals throw on the next product.
-                    if (!productDetails.Exists(d => d.Equals(detail))) productDetails.Add(detail);
+                    // compared like any other value.
+                    if (!productDetails.Exists(d => string.Equals(d, detail))) productDetails.Add(detail);
                 }
 
                 // Defensive only: at least one product exists here, so one detail, even null, was
