@@ -318,7 +318,7 @@ namespace AlveVia
             object telemetry = _OyKey.GetValue("TelemetryEnabled");
             if (telemetry != null)
             {
-                SHTelemetrySettings.sTelemetryFlag = (int)telemetry;
+                SHTelemetrySettings.sTelemetryFlag = Convert.ToInt32(telemetry);
             }
 
             RegistryKey _SHRegistryKey = getSHRegistryKey();

@@ -153,7 +153,7 @@ namespace RenriRix.Config
                     throw MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorRegistryValueIsMissingOrCorrupted, "(telemetry)", $"{WelvidorOyRegistryKey}->{TelemetryEnabledRegistryName}");
                 }
 
-                return (bool) (telemetryEnabled ?? false);
+                return Convert.ToInt32(telemetryEnabled ?? 0) > 0;
             }
             catch (MCCException)
             {
@@ -182,7 +182,7 @@ namespace RenriRix.Config
                     throw MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorRegistryValueIsMissingOrCorrupted, "(telemetry)", $"{WelvidorOyRegistryKey}->{TelemetryEnabledRegistryName}");
                 }
 
-                return (bool) (telemetryEnabled ?? false);
+                return Convert.ToInt32(telemetryEnabled ?? 0) > 0;
             }
             catch (MCCException)
             {
