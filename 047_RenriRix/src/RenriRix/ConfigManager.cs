@@ -487,10 +487,10 @@ namespace RenriRix
 
         private static void UpgradeTLSSupport()
         {
-            // This sets a process-wide value. It replaces the current protocol set instead of
-            // adding to it, so any protocol not listed here is turned off for every connection in
-            // the process.
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            // This sets a process-wide value. The system default is kept, as it already offers the
+            // current protocols; any other set gets TLS 1.2 added to it.
+            if (ServicePointManager.SecurityProtocol != SecurityProtocolType.SystemDefault)
+                ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
         }
 
 
