@@ -94,8 +94,6 @@ namespace RenriRix.Extensions
                     default:
                         break;
                 }
-
-                productData.TryMarkAsFailed(localizedMessage);
             }
 
             // The cancel flag for all items is set when the result itself is marked or when at
