@@ -342,9 +342,9 @@ namespace RenriRix.Extensions
 						object productDataValue = property.GetValue(productData);
 						bool isProductDataValueMissingOrEmptyString = (productDataValue == null ||
 							(type == typeof(string) && string.IsNullOrEmpty((string)productDataValue)));
-						// When onlyMissingValues is false, nothing is written at all, because this
-						// check requires the field to be missing.
-						if (onlyMissingValues &&
+						// When onlyMissingValues is false, every value is written; otherwise only
+						// missing fields are filled.
+						if (!onlyMissingValues ||
 							isProductDataValueMissingOrEmptyString)
 						{
 							//Avoid QPD insert problems if the productRef is different of variantRef.
