@@ -23,7 +23,7 @@ namespace RenriRix.Extensions
 		/// <summary>
 		/// Splits on the first delimiter found, checked in the order ';', ',', ' '; the other
 		/// delimiters stay inside the parts, so "a;b c" gives "a" and "b c". Returns null when
-		/// Bypass is empty or has only one entry.
+		/// Bypass is empty.
 		/// </summary>
 		public static string[] GetBypassArray(this ProxyInfo proxyInfo)
 		{
@@ -40,6 +40,8 @@ namespace RenriRix.Extensions
 						break;
 					}
 				}
+				if (bypassString == null)
+					bypassString = new[] { proxyInfo.Bypass };
 			}
 
 			return bypassString;
