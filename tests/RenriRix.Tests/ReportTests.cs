@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using RenriRix.Enums;
+using RenriRix.Extensions;
 using RenriRix.Handlers;
 using RenriRix.Handlers.Cryptography;
 using Xunit;
@@ -33,6 +34,14 @@ namespace RenriRix.Tests
 
             Assert.Contains("wt11 report marker", debugData);
             Assert.Contains(ConfigManager.UserIdHash, debugData);
+        }
+
+        [Fact]
+        public void ErrorCodeIsFoundAfterACapitalisedWord()
+        {
+            var message = "Error while reading settings: " + ResourceHandler.GetTextResourceLog(ResourceCode.ErrorRegistryAccess);
+
+            Assert.Equal(ResourceCode.ErrorRegistryAccess.GetErrorCode(), message.ExtractFirstErrorCodeFromMessage());
         }
     }
 }

@@ -52,7 +52,7 @@ namespace RenriRix.Extensions
 			}
 
 			MatchCollection result =
-				Regex.Matches(errorMsg, ResourceCodeInitialLettersRegex + "[0-9]*");
+				Regex.Matches(errorMsg, ResourceCodeInitialLettersRegex + "[0-9]+");
 			if (result.Count > 0)
 			{
 				return result[0].Value;
