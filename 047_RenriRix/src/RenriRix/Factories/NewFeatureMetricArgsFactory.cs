@@ -54,9 +54,9 @@ namespace RenriRix.Factories
             {
                 Result = result2
                 ,
-                StartTimestamp = useActiveFeatureData ? ConfigManager.Feature.ActiveFeatureMetaData.CreatedTimeUtc : (DateTime?)null
+                StartTimestamp = useActiveFeatureData && ConfigManager.Feature.ActiveFeatureMetaData != null ? ConfigManager.Feature.ActiveFeatureMetaData.CreatedTimeUtc : (DateTime?)null
                 ,
-                Duration = useActiveFeatureData ? ConfigManager.Feature.ActiveFeatureMetaData.Duration : TimeSpan.Zero
+                Duration = useActiveFeatureData && ConfigManager.Feature.ActiveFeatureMetaData != null ? ConfigManager.Feature.ActiveFeatureMetaData.Duration : TimeSpan.Zero
                 ,
                 ConversionDuration = conversionTime
                 ,
