@@ -51,5 +51,20 @@ namespace RenriRix.Tests
             Assert.True(ResultHandler.TryGetResultFromData(handler.Data, handler.Function, handler.HasCustomFunctionInvokerHandler, out var result));
             Assert.Equal("host:door-42", result.ProductDataSet.CustomData);
         }
+
+        [Fact]
+        public void HostsCustomFunctionGetsACallWithoutArguments()
+        {
+            var handler = new FunctionInvokeHandler
+            {
+                CustomFunctionInvokerHandler = (func, response) => new CustomFunctionInvokeResult { ResultData = "rows", ReturnValue = "ok" },
+            };
+            var call = new JSExtInvokeArgs("GetData", new object[0]);
+
+            handler.OnFunctionInvoke(null, call);
+
+            Assert.Equal("ok", call.ReturnValue);
+            Assert.Equal("rows", handler.Data);
+        }
     }
 }

@@ -113,7 +113,7 @@ namespace RenriRix.Handlers
 
         // A custom handler gets the first chance to handle the call; a non-null result skips the
         // built-in dispatch entirely.
-        CustomFunctionInvokeResult customFunctionInvokeResult = CustomFunctionInvokerHandler?.Invoke(args?.FunctionName, args?.Arguments[0] as string);
+        CustomFunctionInvokeResult customFunctionInvokeResult = CustomFunctionInvokerHandler?.Invoke(args?.FunctionName, args?.Arguments.Length >= 1 ? args.Arguments[0] as string : null);
         if(customFunctionInvokeResult != null)
         {
           Data = customFunctionInvokeResult.ResultData;
