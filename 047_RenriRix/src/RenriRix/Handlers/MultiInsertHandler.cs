@@ -300,7 +300,7 @@ namespace RenriRix.Handlers
           ProductData productData = null;
           // A finished task that returns an unfinished product with variants left to insert is run
           // again for that same product before any other Finalized product is picked.
-          if ((CurrentInsertTask is object) && CurrentInsertTask.IsCompleted)
+          if ((CurrentInsertTask is object) && CurrentInsertTask.Status == TaskStatus.RanToCompletion)
           {
             productData = CurrentInsertTask.Result;
             if (productData is object)
