@@ -434,9 +434,9 @@ namespace RenriRix.Handlers
 
         private static string GetSuggestionBody(Report report)
         {
-            // The suggestion body is escaped here. It goes through EscapeUriString a second time
-            // in SendReportViaEmail, so its escape characters get encoded twice.
-            return Uri.EscapeUriString("Hello," + "\n" + "\n" +
+            // The suggestion body is returned unescaped. SendReportViaEmail escapes it once for
+            // the mailto URI.
+            return ("Hello," + "\n" + "\n" +
                                        "I would like to make a suggestion..." + "\n\n" +
                                        "\n" +
                                        "Best Regards" + "," + "\n" +
