@@ -23,6 +23,7 @@ namespace RenriRix.Resolvers
 
         public static void InitTypeResolver()
         {
+            InitTypeToReferencedAssemblyMapping();
             AppDomain.CurrentDomain.TypeResolve += OnTypeResolveHandler;
         }
 
