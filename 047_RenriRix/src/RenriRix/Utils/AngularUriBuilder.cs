@@ -52,8 +52,7 @@ namespace RenriRix.Utils
         }
 
         /// <summary>
-        /// Only a '?' after the '#' counts. That query text is removed from Query, but AngularQuery
-        /// is not set from it.
+        /// Only a '?' after the '#' counts. That query text is moved from Fragment to AngularQuery.
         /// </summary>
         private void InitAngularQuery(string uri)
         {
@@ -64,7 +63,8 @@ namespace RenriRix.Utils
                 var queryStart = uri.IndexOf('?', urlAfterPound);
                 if (queryStart < 0) return;
                 string query = uri.Substring(queryStart);
-                Query = Query.Replace(query, "");
+                Fragment = Fragment.TrimStart('#').Replace(query, "");
+                AngularQuery = query;
             }
         }
 
