@@ -176,11 +176,11 @@ namespace RenriRix.Utils
             }
             var cloudClassName = PcIdToCloudClassName(pcid);
             var encodedFamilyQpdId = QpdIdAsBase64EncodedString(familyQpdId);
-            url = url.TrimEnd('/') + "/api/products/permalink/" + cloudClassName + "/" + encodedFamilyQpdId;
+            url = url.TrimEnd('/') + "/api/products/permalink/" + cloudClassName + "/" + Uri.EscapeDataString(encodedFamilyQpdId);
             if (!string.IsNullOrEmpty(variantQpdId))
             {
                 var encodedVariantQpdId = QpdIdAsBase64EncodedString(variantQpdId);
-                url += "?encodedVariantQpdId=" + encodedVariantQpdId;
+                url += "?encodedVariantQpdId=" + Uri.EscapeDataString(encodedVariantQpdId);
             }
             // Uses the configured proxy. The WebClient is not disposed, and its timeout is not
             // set.
