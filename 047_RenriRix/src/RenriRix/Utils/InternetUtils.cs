@@ -110,7 +110,7 @@ namespace RenriRix.Utils
                 return "localhost";
             if (url.StartsWith("*."))
             {
-                var regexMatch = Regex.Match(url, @"\*\.([a-zA-Z][a-zA-Z0-9\-]*\.)[a-zA-Z0-9]*");
+                var regexMatch = Regex.Match(url, @"\*\.([a-zA-Z][a-zA-Z0-9\-]*\.)+[a-zA-Z0-9]*");
                 if (regexMatch != null && regexMatch.Success)
                 {
                     return regexMatch.Value;
