@@ -11,6 +11,9 @@ namespace RenriRix.Utils.QPD
     /// </summary>
     public class CompareUtils
     {
+        [ThreadStatic]
+        private static List<KeyValuePair<object, object>> comparing;
+
         /// <summary>
         /// Checks if two objects are equal by value.
         /// </summary>
@@ -49,7 +52,7 @@ namespace RenriRix.Utils.QPD
                 {
                     isEqual = first.Equals(second);
                 }
-                else if (firstType.IsArray || firstType.IsGenericType)
+                else if (firstType.IsArray || (firstType.IsGenericType && first is IEnumerable))
                 {
                     Type elementType = null;
                     if (firstType.IsArray)
@@ -166,7 +169,7 @@ namespace RenriRix.Utils.QPD
                 }
                 else
                 {
-                    // Anything that is neither an array nor a generic type, including enums,
+                    // Anything that is neither an array nor a generic collection, including enums,
                     // decimals and structs, is compared field by field.
                     isEqual &= AreObjectsEqual(first, second);
                 }
@@ -203,21 +206,41 @@ namespace RenriRix.Utils.QPD
                 return false;
             }
 
-            // Static fields are read too, so they are shared by both objects and always match.
-            // Inherited private fields are not included, so they are not compared.
-            FieldInfo[] fields = source.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-            foreach (FieldInfo field in fields)
+            if (comparing == null)
             {
-                object firstValue = field.GetValue(source);
-                object secondValue = field.GetValue(target);
+                comparing = new List<KeyValuePair<object, object>>();
+            }
 
-                // Each field value goes back through AreEqual, so the comparison goes as deep as
-                // the object graph. The recursion has no guard, so a cycle of references between
-                // objects keeps recursing until the stack overflows.
-                if (!AreEqual(firstValue, secondValue))
+            // A pair already being compared further up the stack is assumed equal here; any
+            // difference is still found by that outer comparison.
+            if (comparing.Any(p => ReferenceEquals(p.Key, source) && ReferenceEquals(p.Value, target)))
+            {
+                return true;
+            }
+
+            comparing.Add(new KeyValuePair<object, object>(source, target));
+            try
+            {
+                // Static fields are read too, so they are shared by both objects and always match.
+                // Inherited private fields are not included, so they are not compared.
+                FieldInfo[] fields = source.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+                foreach (FieldInfo field in fields)
                 {
-                    return false;
+                    object firstValue = field.GetValue(source);
+                    object secondValue = field.GetValue(target);
+
+                    // Each field value goes back through AreEqual, so the comparison goes as deep as
+                    // the object graph. A cycle of references between objects stops at a pair that
+                    // is already being compared.
+                    if (!AreEqual(firstValue, secondValue))
+                    {
+                        return false;
+                    }
                 }
+            }
+            finally
+            {
+                comparing.RemoveAt(comparing.Count - 1);
             }
 
             return true;
