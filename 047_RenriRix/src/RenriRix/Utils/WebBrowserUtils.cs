@@ -29,7 +29,7 @@ namespace RenriRix.Utils
                 bool r = LaunchInDefaultBrowser(url);
 
                 // LaunchInDefaultBrowser returns false without throwing when the shell start
-                // yields no process.
+                // fails.
                 ch.Status = r ? Enums.FunctionEndStatus.Success : Enums.FunctionEndStatus.Failed;
             }
             catch (Exception ex)
@@ -94,18 +94,16 @@ namespace RenriRix.Utils
 
         private static bool TryOpenInDefaultWebBrowser(string url, out Process? process)
         {
+            bool started = false;
             try
             {
-                // Every ampersand gets a caret prefix before the string is passed to the shell.
-                url = url.Replace("&", "^&");
-
                 // UseShellExecute lets the shell pick the handler registered for the URL scheme
                 // rather than starting it as an executable.
                 process = Process.Start(new ProcessStartInfo(url)
                 {
                     UseShellExecute = true
                 });
-
+                started = true;
             }
             catch (Exception ex)
             {
@@ -113,9 +111,9 @@ namespace RenriRix.Utils
                 Handlers.ErrorHandler.LogError(ex);
             }
 
-            // A null process counts as failure, although the shell may still have handed the URL
-            // to a running browser.
-            return process is not null;
+            // A null process still counts as success when the shell start did not throw, since the
+            // shell may have handed the URL to a running browser.
+            return started;
         }
 
         private static bool TryOpenInInternetExplorer(string url, out Process? process)
