@@ -216,9 +216,9 @@ namespace RenriRix.ViewModels
         {
             // Serialises callers so one message's colour, text and placement are not mixed with
             // another's.
-            lock (lockShowMessage)
+            Dispatcher.Invoke(delegate
             {
-                Dispatcher.Invoke(delegate
+                lock (lockShowMessage)
                 {
                     switch (lvl)
                     {
@@ -248,8 +248,8 @@ namespace RenriRix.ViewModels
                     // The popup is closed rather than shown while the main window is hidden.
                     if (View.IsVisible) View.InfoPopup.IsOpen = true;
                     else View.InfoPopup.IsOpen = false;
-                });
-            }
+                }
+            });
         }
 
         private void NavigatorOnNavigated(object sender, NavigationEventArgs navigationEventArgs)
@@ -367,6 +367,7 @@ namespace RenriRix.ViewModels
         //Main window command: hide window buttons
         private void MinimizeButtonsExecute(object parameter)
         {
+            this.AdditionalButtonsGridVisibility = Visibility.Collapsed;
             this.WindowButtonsMaximized = false;
 
             //Propertychangedevent(null) is important for WindowBackButton visibility since it won't be able to detect this.WindowButtonsMaximized has changed.
