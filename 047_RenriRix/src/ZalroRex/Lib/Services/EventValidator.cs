@@ -43,11 +43,12 @@ namespace ZalroRex.Lib.Services
 
         private bool ValidateAttributeCount(TelemetryEvent telemetryEvent)
         {
-            // Counts the public properties of the Data object's runtime type, so an anonymous type
-            // with 3 members counts as 3.
-            if (telemetryEvent.Data.GetType().GetProperties().Count() > AttributeCount)
+            // Counts the entries of a dictionary Data object; otherwise counts the public properties of
+            // the Data object's runtime type, so an anonymous type with 3 members counts as 3.
+            var attributeCount = telemetryEvent.Data is System.Collections.IDictionary dataDict ? dataDict.Count : telemetryEvent.Data.GetType().GetProperties().Count();
+            if (attributeCount > AttributeCount)
             {
-                throw new ArgumentException($"Too many ({telemetryEvent.Data.GetType().GetProperties().Count()}) attributes defined in data, only {AttributeCount} can be assigned");
+                throw new ArgumentException($"Too many ({attributeCount}) attributes defined in data, only {AttributeCount} can be assigned");
             }
 
             return true;
@@ -55,7 +56,20 @@ namespace ZalroRex.Lib.Services
 
         private bool ValidateAttributeSize(TelemetryEvent telemetryEvent)
         {
-            // Only string-typed properties are measured; a null string value makes ToString throw.
+            // Only string values are measured; for non-dictionary data a null string property makes ToString throw.
+            if (telemetryEvent.Data is System.Collections.IDictionary dataDict)
+            {
+                foreach (System.Collections.DictionaryEntry entry in dataDict)
+                {
+                    if (entry.Value is string s && Encoding.UTF8.GetByteCount(s) > this.MaxStringSize)
+                    {
+                        throw new ArgumentException($"Max size for a string attribute is {MaxStringSize}B, {entry.Key} is {Encoding.UTF8.GetByteCount(s)}B");
+                    }
+                }
+
+                return true;
+            }
+
             var tooLargeString = telemetryEvent.Data.GetType().GetProperties().Where(p => p.PropertyType == typeof(string)).FirstOrDefault(p => Encoding.UTF8.GetByteCount(p.GetValue(telemetryEvent.Data, null).ToString()) > this.MaxStringSize);
             if (tooLargeString != null)
             {
