@@ -71,14 +71,20 @@ namespace QProductBrowse.Common
 			// The size is cast to short. When drawing fails, the picture stays as reset left it.
 			if (m_fpc.drawTechDiagramPng(ref m_dgr, ref iostr, m_prId, (short)ctrlSize.Width, (short)ctrlSize.Height))
 			{
-				m_infoField.diagramPicture = Image.FromStream(iostr);
+				using (Image img = Image.FromStream(iostr))
+				{
+					m_infoField.diagramPicture = new Bitmap(img);
+				}
 				iostr.Close();
 			}
 			iostr = new MemoryStream();
 			ctrlSize = m_infoField.soundGraphSize;
 			if (m_fpc.drawSoundSpectrumPng(ref iostr, m_prId, (byte)255, (byte)0, (byte)0, (short)ctrlSize.Width, (short)ctrlSize.Height))
 			{
-				m_infoField.soundGraphPicture = Image.FromStream(iostr);
+				using (Image img = Image.FromStream(iostr))
+				{
+					m_infoField.soundGraphPicture = new Bitmap(img);
+				}
 				iostr.Close();
 			}
 		} // updateDiagram
@@ -188,6 +194,7 @@ namespace QProductBrowse.Common
 			m_fpc.getProcessIdsForDiagram(ref prIds);
 			if (prIds.Length == 0)
 			{
+				m_tab.ResumeLayout();
 				m_selfChange = false;
 				return;
 			}

@@ -88,7 +88,10 @@ namespace QProductBrowse.Common
 			if (m_ppc.drawTechDiagramPng(ref m_dgr, ref iostr,
 				(short)pbSize.Width, (short)pbSize.Height))
 			{
-				m_infoField.diagramPicture = Image.FromStream(iostr);
+				using (Image img = Image.FromStream(iostr))
+				{
+					m_infoField.diagramPicture = new Bitmap(img);
+				}
 				iostr.Close();
 			}
 

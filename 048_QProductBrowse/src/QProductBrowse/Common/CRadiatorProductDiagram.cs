@@ -54,7 +54,10 @@ namespace QProductBrowse.Common
 				30.0f, 50.0f, 
 				(short)pbSize.Width, (short)pbSize.Height))
 			{
-				m_infoField.diagramPicture = Image.FromStream(iostr);
+				using (Image img = Image.FromStream(iostr))
+				{
+					m_infoField.diagramPicture = new Bitmap(img);
+				}
 				iostr.Close();
 			}
 		} // updateDiagram
