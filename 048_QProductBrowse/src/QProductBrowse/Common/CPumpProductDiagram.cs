@@ -82,6 +82,8 @@ namespace QProductBrowse.Common
 		protected override void updateDiagram()
 		{
 			m_infoField.reset();
+			if (m_ppc == null)
+				return;
 			m_dgr = new CDiagram();
 			System.Drawing.Size pbSize = m_infoField.diagramSize;
 			MemoryStream iostr = new MemoryStream();
