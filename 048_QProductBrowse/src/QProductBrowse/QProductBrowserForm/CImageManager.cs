@@ -92,7 +92,7 @@ namespace QProductBrowse.QProductBrowserForm
             m_ImgCacheLock.EnterReadLock();
             try
             {
-                if (m_ImgCache.ContainsKey(key))
+                if (m_ImgCache.ContainsKey(key) && System.IO.File.Exists(m_ImgCache[key]))
                 {
                     string imagePath = m_ImgCache[key];
                     img = Image.FromFile(imagePath);
