@@ -412,10 +412,10 @@ namespace QProductBrowse.QProductBrowserForm
             if (this.height <= 0.0) return "";
 
             // Same unit format as length, e.g. height 2.5 gives "u|0|1.0|2.5"; numbers use the
-            // current culture's ToString.
+            // invariant culture's ToString.
             string filterStr = ((int)m_units.lengthUnitId).ToString();
             filterStr += "|0|1.0|";
-            filterStr += this.height.ToString();
+            filterStr += this.height.ToString(System.Globalization.CultureInfo.InvariantCulture);
             return filterStr;
         }
 
@@ -428,7 +428,7 @@ namespace QProductBrowse.QProductBrowserForm
 
             string filterStr = m_units.lengthUnitId.ToString("D");
             filterStr += "|0|1.0|";
-            filterStr += this.length.ToString();
+            filterStr += this.length.ToString(System.Globalization.CultureInfo.InvariantCulture);
             return filterStr;
         }
 
