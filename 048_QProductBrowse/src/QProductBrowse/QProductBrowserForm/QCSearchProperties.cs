@@ -363,12 +363,17 @@ namespace QProductBrowse.QProductBrowserForm
     {
       double lRes;
 
-      if (double.TryParse(valueAsStr, out lRes) == true)
+      if (double.TryParse(valueAsStr, System.Globalization.NumberStyles.Float,
+        System.Globalization.CultureInfo.CurrentCulture, out lRes) == true)
       {
         return lRes;
       }
       else if (double.TryParse(valueAsStr, System.Globalization.NumberStyles.Float,
         System.Globalization.CultureInfo.InvariantCulture, out lRes) == true)
+      {
+        return lRes;
+      }
+      else if (double.TryParse(valueAsStr, out lRes) == true)
       {
         return lRes;
       }

@@ -14,12 +14,13 @@ namespace QProductBrowse.QProductBrowserForm
     {
       dVal = 0.0;
 
-      if (double.TryParse(doubleStr, out dVal) == true)
+      if (double.TryParse(doubleStr, System.Globalization.NumberStyles.Float,
+        System.Globalization.CultureInfo.CurrentCulture, out dVal) == true)
       {
         return true;
       }
       return double.TryParse(doubleStr, System.Globalization.NumberStyles.Float,
-        System.Globalization.CultureInfo.InvariantCulture, out dVal);
+        System.Globalization.CultureInfo.InvariantCulture, out dVal) || double.TryParse(doubleStr, out dVal);
     }
   }
 
