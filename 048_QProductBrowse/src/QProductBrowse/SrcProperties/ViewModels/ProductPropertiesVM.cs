@@ -159,6 +159,11 @@ namespace QProductBrowse.SrcProperties.ViewModels
                 (int)pr.ProcessId == m_activeProcess).FirstOrDefault();
 
             if (prc != null) SelectedProcess = prc;
+            else
+            {
+                m_selectedProcess = null;
+                OnPropertyChanged("SelectedProcess");
+            }
         }
 
         private void initDefaultProcess()
@@ -264,7 +269,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
             Processes = new List<ProductProcessVM>(processes);
 
             // Set active process to tab strip
-            if ((m_previousProcess != 0 && activeProc) || m_firstRun)
+            if (activeProc || m_firstRun)
                 initDefaultProcess();
             else
                 m_activeProcess = (int)m_previousProcess;
