@@ -43,7 +43,9 @@ namespace QProductProperties
                 // before the stream is closed.
                 MemoryStream diagramStreamPng = new MemoryStream();
                 if (cAHUCalculator.drawTechDiagramPng(ref diagram, ref diagramStreamPng, sysId, (short)diagramSize.Width, (short)diagramSize.Height)) {
-                    diagramPng = System.Drawing.Image.FromStream(diagramStreamPng);
+                    using (System.Drawing.Image decodedPng = System.Drawing.Image.FromStream(diagramStreamPng)) {
+                        diagramPng = new System.Drawing.Bitmap(decodedPng);
+                    }
                     diagramStreamPng.Close();
                     return true;
                 }
@@ -73,7 +75,9 @@ namespace QProductProperties
 
                 MemoryStream soundStreamPng = new MemoryStream();
                 if(cAHUCalculator.drawSoundSpectrumPng(ref soundStreamPng, sysId, 255, 0, 0, (short)soundSize.Width, (short)soundSize.Height)) {
-                    soundPng = System.Drawing.Image.FromStream(soundStreamPng);
+                    using (System.Drawing.Image decodedPng = System.Drawing.Image.FromStream(soundStreamPng)) {
+                        soundPng = new System.Drawing.Bitmap(decodedPng);
+                    }
                     soundStreamPng.Close();
                     return true;
                 }
