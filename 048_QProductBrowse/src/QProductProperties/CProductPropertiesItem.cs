@@ -122,7 +122,7 @@ namespace QProductProperties
             if(pi is CProductPropertiesItem) {
                 CProductPropertiesItem srcPi = pi as CProductPropertiesItem;
                 m_sizeItems = new List<CPropertySizeListITem>();
-                m_sizeItems.AddRange(srcPi.sizeItems);
+                m_sizeItems.AddRange(srcPi.sizes);
             }
         }
 
@@ -162,7 +162,9 @@ namespace QProductProperties
 
                 MemoryStream diagramStreamPng = new MemoryStream();
                 if (cFPC.drawTechDiagramPng(ref diagram, ref diagramStreamPng, process, (short)diagramSize.Width, (short)diagramSize.Height)) {
-                    diagramPng = System.Drawing.Image.FromStream(diagramStreamPng);
+                    using (System.Drawing.Image streamPng = System.Drawing.Image.FromStream(diagramStreamPng)) {
+                        diagramPng = new System.Drawing.Bitmap(streamPng);
+                    }
                     diagramStreamPng.Close();
                     return true;
                 }
@@ -173,7 +175,9 @@ namespace QProductProperties
 
                 MemoryStream diagramStreamPng = new MemoryStream();
                 if (cPUC.drawTechDiagramPng(ref diagram, ref diagramStreamPng, (short)diagramSize.Width, (short)diagramSize.Height)) {
-                    diagramPng = System.Drawing.Image.FromStream(diagramStreamPng);
+                    using (System.Drawing.Image streamPng = System.Drawing.Image.FromStream(diagramStreamPng)) {
+                        diagramPng = new System.Drawing.Bitmap(streamPng);
+                    }
                     diagramStreamPng.Close();
                     return true;
                 }
@@ -184,7 +188,9 @@ namespace QProductProperties
 
                 MemoryStream diagramStreamPng = new MemoryStream();
                 if (cRC.drawPowerDiagramPng(ref diagram, ref diagramStreamPng, 30, 50, (short)diagramSize.Width, (short)diagramSize.Height)) {
-                    diagramPng = System.Drawing.Image.FromStream(diagramStreamPng);
+                    using (System.Drawing.Image streamPng = System.Drawing.Image.FromStream(diagramStreamPng)) {
+                        diagramPng = new System.Drawing.Bitmap(streamPng);
+                    }
                     diagramStreamPng.Close();
                     return true;
                 }
@@ -205,7 +211,9 @@ namespace QProductProperties
                 var cFlowProdCalc = processInfo.flowProduct;
                 var soundStreamPng = new MemoryStream();
                 if (cFlowProdCalc.drawSoundSpectrumPng(ref soundStreamPng, process, 255, 0, 0, (short)soundSize.Width, (short)soundSize.Height)) {
-                    soundPng = System.Drawing.Image.FromStream(soundStreamPng);
+                    using (System.Drawing.Image streamPng = System.Drawing.Image.FromStream(soundStreamPng)) {
+                        soundPng = new System.Drawing.Bitmap(streamPng);
+                    }
                     soundStreamPng.Close();
                     return true;
                 }
