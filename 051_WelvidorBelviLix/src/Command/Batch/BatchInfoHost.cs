@@ -142,7 +142,13 @@ namespace Welvidor.BelviLix.Command.Batch
 
 					return null;
 				}).Where(t => t != null && !TriggerCommands.ContainsKey(t.Item2)).ToList();
-				typeTuples.ForEach(tuple => TriggerCommands.Add(tuple.Item2, tuple.Item1));
+				typeTuples.ForEach(tuple =>
+				{
+					if (!TriggerCommands.ContainsKey(tuple.Item2))
+					{
+						TriggerCommands.Add(tuple.Item2, tuple.Item1);
+					}
+				});
 			}
 		}
 
