@@ -186,6 +186,28 @@ namespace WelvidorBelviLix.Tests
             Assert.Empty(saved.BatchProcesses.Single(p => p.Name != current && (p.Name == "Nightly" || p.Name == "Weekly")).Items);
         }
     
+        /// <summary>
+        /// Two processes that run each other are expanded, as the batch manager's post-run and the reactors expand a process
+        /// before running it, into each one's own commands once.
+        /// </summary>
+        [Fact]
+        public void BatchProcessesThatRunEachOtherExpandOnce()
+        {
+            var config = new Welvidor.BelviLix.Command.Batch.BatchProcessConfiguration();
+            var a = new Welvidor.BelviLix.Command.Batch.BatchProcess { Name = "Weekly" };
+            var b = new Welvidor.BelviLix.Command.Batch.BatchProcess { Name = "Nightly" };
+            a.Items.Add(new Welvidor.BelviLix.Command.Batch.BatchItem(new Welvidor.BelviLix.Command.Batch.BatchCommand(Guid.NewGuid(), "Sizing", "")));
+            a.Items.Add(new Welvidor.BelviLix.Command.Batch.BatchItem(b.Name, b.GlobalId));
+            b.Items.Add(new Welvidor.BelviLix.Command.Batch.BatchItem(new Welvidor.BelviLix.Command.Batch.BatchCommand(Guid.NewGuid(), "Balancing", "")));
+            b.Items.Add(new Welvidor.BelviLix.Command.Batch.BatchItem(a.Name, a.GlobalId));
+            config.BatchProcesses.Add(a);
+            config.BatchProcesses.Add(b);
+
+            var runnable = config.CreateRunnableProcesses(a);
+
+            Assert.Equal(new[] { "Sizing", "Balancing" }, runnable.SelectMany(p => p.Items).Select(i => i.Name));
+        }
+    
         private static void LinkNode(Element node, string toProject, string toUniqueId)
         {
             new Welvidor.BelviLix.Common.Data.Serialization.LinkedElement { ProjectId = toProject, UniqueId = toUniqueId }.SaveToString(out var xml);

@@ -60,9 +60,18 @@ namespace Welvidor.BelviLix.Command.Batch
 		/// </summary>
 		public List<BatchProcess> CreateRunnableProcesses(BatchProcess bp)
 		{
+			return CreateRunnableProcesses(bp, new HashSet<Guid>());
+		}
+
+		private List<BatchProcess> CreateRunnableProcesses(BatchProcess bp, HashSet<Guid> path)
+		{
 			var validBatches = new List<BatchProcess>();
 			if (bp.Items.Any()) // virtual batch
 			{
+				if (!path.Add(bp.GlobalId))
+				{
+					return validBatches;
+				}
 				var virtualBatch = new BatchProcess { GlobalId = Guid.NewGuid() };
 				virtualBatch.CopyInfoPropertiesFrom(bp);
 				validBatches.Add(virtualBatch);
@@ -77,10 +86,11 @@ namespace Welvidor.BelviLix.Command.Batch
 						var nbp = FindBatchProcess(item.ProcessRef);
 						if (nbp != null)
 						{
-							validBatches.AddRange(CreateRunnableProcesses(nbp));
+							validBatches.AddRange(CreateRunnableProcesses(nbp, path));
 						}
 					}
 				}
+				path.Remove(bp.GlobalId);
 			}
 			else // physical batch
 			{
@@ -89,7 +99,7 @@ namespace Welvidor.BelviLix.Command.Batch
 				var nbp = FindBatchProcess(bp.GlobalId);
 				if (nbp?.IsActive == true && !ReferenceEquals(bp, nbp))
 				{
-					validBatches.AddRange(CreateRunnableProcesses(nbp));
+					validBatches.AddRange(CreateRunnableProcesses(nbp, path));
 				}
 			}
 
