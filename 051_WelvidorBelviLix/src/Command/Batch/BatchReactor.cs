@@ -93,9 +93,9 @@ namespace Welvidor.BelviLix.Command.Batch
                 app.DocumentSavingAs += AppOnDocumentSavingAs;
                 app.DocumentPrinting += AppOnDocumentPrinting;
                 app.FileExporting += AppOnFileExporting;
+                app.DocumentSynchronizingWithCentral += AppOnDocumentSynchronizingWithCentral;
                 // The dialog watcher needs a UIApplication, so it is attached only once the
-                // application has finished initializing. DocumentSynchronizingWithCentral is not
-                // subscribed here.
+                // application has finished initializing.
                 app.ApplicationInitialized += AppOnApplicationInitialized;
             }
         }
