@@ -99,7 +99,7 @@ namespace Welvidor.BelviLix.Command
                 {
                     string url = helpDirectives.GetFullUrlOf(directive, ActiveLanguage?.AppLang);
                     
-                    ch = new ContextualHelp(ContextualHelpType.ChmFile, url);
+                    ch = new ContextualHelp(ContextualHelpType.Url, url);
 
                     return true;
                 }
@@ -122,7 +122,7 @@ namespace Welvidor.BelviLix.Command
                 // language segment.
                 string url = helpDirectives.GetFullUrlOf(directive, ActiveLanguage?.AppLang);
 
-                ch = new ContextualHelp(ContextualHelpType.ChmFile, url);
+                ch = new ContextualHelp(ContextualHelpType.Url, url);
 
                 return true;
             }
