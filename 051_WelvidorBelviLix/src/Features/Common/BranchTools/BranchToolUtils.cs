@@ -390,7 +390,8 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                 //  attribute value
                 string attributeValueCurElement = String.Empty;
                 // Elements that do not have the parameter are skipped, not created.
-                if (revitElement.Parameters.tryGetValue<String>(if_defs.SpaceCads_Attribute_ID, 
+                if (getAttributeValueOfMainSection &&
+                    revitElement.Parameters.tryGetValue<String>(if_defs.SpaceCads_Attribute_ID, 
                                                                 ref attributeValueCurElement))
                 {
                     // When an element's value contains the branch's old value, only that part is
@@ -418,7 +419,8 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
 
                 //  system code
                 string sysCodeCurElement = String.Empty;
-                if (revitElement.Parameters.tryGetValue<String>(if_defs.SpaceCads_MEP_systemcode_ID, 
+                if (getSystemCodeOfMainSegment &&
+                    revitElement.Parameters.tryGetValue<String>(if_defs.SpaceCads_MEP_systemcode_ID, 
                                                          ref sysCodeCurElement))
                 {
                     if (!sysCodeCurElement.Equals(systemCodeOfMainSegment))
