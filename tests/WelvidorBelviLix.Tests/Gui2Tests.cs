@@ -290,6 +290,24 @@ namespace WelvidorBelviLix.Tests
         }
     
         /// <summary>
+        /// Two preselected ducts, each with one open end, get a row each with a link id of its own: the first two that no
+        /// connection node holds.
+        /// </summary>
+        [Fact]
+        public void ConnectionNodeLinkOffersEachPreselectedEndItsOwnFreeLinkId()
+        {
+            var (document, dir) = RunBHost.LoadInFolder("u-link-pair.txt");
+            var uiDocument = new UIDocument(document);
+            uiDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(40L), new ElementId(41L) });
+            List<LinkedElementPairItemVM> rows = null;
+            UserDoesOnModeless<Welvidor.BelviLix.GUI.Views.ConnectionNodeLinkWindow>(w => rows = ((List<LinkedElementPairItemVM>)Property(w.DataContext, "SelectedItems")).ToList());
+
+            RunAModel.Run(new CExtConnectionNodeLink(), uiDocument);
+
+            Assert.Equal(new[] { "2", "4" }, rows.Select(r => r.FirstLinkItem.ParameterLinkId).OrderBy(id => id));
+        }
+    
+        /// <summary>
         /// Managing the electrical connection nodes lists a mechanical object's power connector that has no node,
         /// and for which the dataset offers none, as one whose node the user has to choose.
         /// </summary>

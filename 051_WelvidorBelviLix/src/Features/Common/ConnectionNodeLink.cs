@@ -516,15 +516,17 @@ namespace Welvidor.BelviLix.Features.Common
     List<LinkedElementPairItemVM> GetLinkedElementList(List<CRevConnector> connectors)
     {
       List<LinkedElementPairItemVM> pairedList = new List<LinkedElementPairItemVM>();
+      ISet<int> proposedLinkIds = new HashSet<int>(oldNodeLinkIds);
       
       // make pair unknown element
       for (int i = 0; i < connectors.Count; i++)
       {
         LinkedElementPairItemVM item = new LinkedElementPairItemVM();
         item.FirstLinkItem = new LinkedElementItemVM(connectors[i]);
-        // oldNodeLinkIds is not updated inside this loop, so every connector picked in one run
-        // gets the same proposed link id. Distinct ids depend on later editing in the view model.
-        int nextFreeLinkId = ConnectionNodeLink.FetchNextFreeId(oldNodeLinkIds);
+        // Each proposed id is recorded in a local copy of the used ids, so every connector picked
+        // in one run gets a distinct proposed link id.
+        int nextFreeLinkId = ConnectionNodeLink.FetchNextFreeId(proposedLinkIds);
+        proposedLinkIds.Add(nextFreeLinkId);
         item.FirstLinkItem.ParameterLinkId = nextFreeLinkId.ToString();
         item.FirstLinkItem.Comments = string.Empty;
         item.SecondLinkItem = new LinkedElementItemVM();
@@ -548,8 +550,8 @@ namespace Welvidor.BelviLix.Features.Common
       // Symbols of connection node
       CRevCategoryFilterRule category = new CRevCategoryFilterRule();
       
-      // The electrical domain is handled with pipes here, and any other domain with ducts.
-      if (domain == Domain.DomainElectrical)
+      // The HVAC domain is handled with ducts here, and any other domain with pipes.
+      if (domain != Domain.DomainHvac)
       {
         category.addCondition(BuiltInCategory.OST_PipeCurves);
       }
@@ -583,7 +585,7 @@ namespace Welvidor.BelviLix.Features.Common
         cnt.matchExactly = false;
         XYZ pt = null;
         Reference refOut = null;
-        if (domain == Domain.DomainElectrical)
+        if (domain != Domain.DomainHvac)
         {
           sel.statusBarTip = CRevString.localStr(LangItem.id_m_link_select_pipe_open_end, "Select pipe which contains at least one open end.");
         }
