@@ -234,8 +234,7 @@ namespace Welvidor.BelviLix.Features.Common
         private void ResetSelector(disciplineId discipId, List<BuiltInCategory> cats, RangeType range)
         {
             Elements.Clear();
-            categories.Clear();
-            categories.AddRange(cats);
+            categories = new List<BuiltInCategory>(cats);
             Range = range;
             discipline = discipId;
             Selections.filter.clearRules();
@@ -347,7 +346,7 @@ namespace Welvidor.BelviLix.Features.Common
 
                 if (HasClassification(endConns, list))
                 {
-                    return CalculationDiscipline.HEATING;
+                    return CalculationDiscipline.FIRE;
                 }
 
                 list.Clear();
@@ -375,6 +374,10 @@ namespace Welvidor.BelviLix.Features.Common
         {
             // Find returns the enum default when nothing matches, which the next line treats as
             // "not found".
+            if (conns == null)
+            {
+                return false;
+            }
             MEPSystemClassification classif = classifs.Find(item => conns.hasSystemClassification(item));
             return classif != MEPSystemClassification.UndefinedSystemClassification;
         }
