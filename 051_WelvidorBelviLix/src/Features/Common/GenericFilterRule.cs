@@ -462,7 +462,7 @@ namespace Welvidor.BelviLix.Features.Common
                 }
                 SimpleItemVM vm = new SimpleItemVM(LabelUtils.GetLabelFor(cat));
 				vm.Text3 = Guid.NewGuid().ToString();
-				vm.Id = -2000175;
+				vm.Id = (long)cat;
                 vmList.Add(vm);
             }
             vmList.Sort();
