@@ -410,7 +410,10 @@ namespace Welvidor.BelviLix.Features.Common
         private void EditGroup(ElementGroup activeGroup)
         {
             if (activeGroup == null)
+            {
+                this.state = ManageGroupState.PickElement;
                 return;
+            }
 
             ShowEditWindow(activeGroup, activeGroup.UpdateFrom);
         }
