@@ -119,7 +119,7 @@ namespace Welvidor.BelviLix.Features.Common
                 // Initial capacity assumes about five characters per item. It only sizes the
                 // buffer and does not limit the length.
                 var sb = new StringBuilder(conf.items.Count * 5);
-                var elem = new CRevElement(opPara.Element);
+                var elem = opPara != null ? new CRevElement(opPara.Element) : null;
                 CRevResultMessage msg = null;
                 // Read-only or non-string targets are reported and skipped, since Set would fail
                 // or apply the wrong storage.
