@@ -1186,6 +1186,11 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     coordinateSystem.RoutingPathStartFrom == RoutingStartFrom.PointOnMEPCurve)
                 {
                     IsModifyDirectionAfterAtoH = false;
+                    if (null == SelectedMEPCurve)
+                    {
+                        coordinateSystem.SelectedAxisOrArcId = selectedAxisId;
+                        return;
+                    }
 
                     // BIMMAGIC-44924 [Plan7] Default direction is wrong after converted from Pipe to Conduit.
                     CRevCurveElement startCurve = new CRevCurveElement(SelectedMEPCurve);
