@@ -225,7 +225,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 
                     // Record the selected axis by position, because the marker is recreated with
                     // new element ids.
-                    int index = RoutingCoordinateSystem.AllElementIds.FindIndex(RubberStripSegment.CoordinateSystem.SelectedAxisOrArcId.Equals);
+                    int index = RoutingCoordinateSystem.AllElementIds.FindIndex(id => id.Equals(RubberStripSegment.CoordinateSystem.SelectedAxisOrArcId));
                     CurrentOpenTransaction.SetName("Draw Coordinate");
 
 
@@ -236,11 +236,15 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     RoutingCoordinateSystem.CreateCoordinateByDirectShape(CurrentCategoryInRouting);
                     // The recreated marker must list its elements in the same order, or this index
                     // selects a different axis.
-                    RoutingCoordinateSystem.SelectedAxisOrArcId = RoutingCoordinateSystem.AllElementIds[index];
+                    if (index >= 0) {
+                        RoutingCoordinateSystem.SelectedAxisOrArcId = RoutingCoordinateSystem.AllElementIds[index];
+                    }
                     CurrentOpenTransaction.Commit();
                     CurrentOpenTransaction.Start("Create a new MEP Curve");
 
-                    RubberStripSegment.ScaleAxisOrArcIdByKeyboard = RoutingCoordinateSystem.AllElementIds[index];
+                    if (index >= 0) {
+                        RubberStripSegment.ScaleAxisOrArcIdByKeyboard = RoutingCoordinateSystem.AllElementIds[index];
+                    }
                     RubberStripSegment.SendESC(ESC_Key_Flag.Continue);
                     
                     return 1;
