@@ -105,7 +105,14 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 MTrace.WriteLine(MTrace.Error, "OnRubberUpdatePosition failed, exception: %s" + ex.Message);
                 // If resizing fails, the curve is still relocated so it keeps following the
                 // cursor.
-                this.UpdateLocationCurveWhenMouseMove();
+                try
+                {
+                    this.UpdateLocationCurveWhenMouseMove();
+                }
+                catch (Exception relocateEx)
+                {
+                    MTrace.WriteLine(MTrace.Error, "OnRubberUpdatePosition relocation failed, exception: %s" + relocateEx.Message);
+                }
             }
         }
 
