@@ -806,7 +806,9 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
         private bool AlignEndPointToReferenceElement(ElementId pickedElementId, XYZ axisDirection, ref CRevCurveElement referenceCurveResult)
         {
             //MEP Element
-            MEPCurve refMEPCurve = RevitUIDoc.Document.GetElement(pickedElementId) as MEPCurve;
+            Element pickedElement = RevitUIDoc.Document.GetElement(pickedElementId);
+            InsulationLiningBase pickedInsulation = pickedElement as InsulationLiningBase;
+            MEPCurve refMEPCurve = (pickedInsulation != null ? RevitUIDoc.Document.GetElement(pickedInsulation.HostElementId) : pickedElement) as MEPCurve;
             if (refMEPCurve != null)
             {
                 return AlignEndPointToMEPCurve(refMEPCurve, axisDirection, ref referenceCurveResult);
