@@ -67,7 +67,9 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool {
 			XYZ norm = end1ToPoint.CrossProduct(end0ToPoint);
 			var plane = Plane.CreateByNormalAndOrigin(norm, end0);
 			var sketchPlane = SketchPlane.Create(doc, plane);
-			ModelCurve mCurve = doc.Create.NewModelCurve(arc, sketchPlane);
+			ModelCurve mCurve = (doc.IsFamilyDocument) ?
+				doc.FamilyCreate.NewModelCurve(arc, sketchPlane) :
+				doc.Create.NewModelCurve(arc, sketchPlane);
 
 			// Cast
 			return mCurve as ModelArc;
