@@ -38,14 +38,17 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 				{
 					// 创建铰接的角度值
 					SpecificFittingAngles = new List<double>();
-					// The allowed angle list is always this fixed set in degrees, not the
-					// project's own angle list. It is built only for the specific-angles and
-					// ninety-degree modes.
+					// The allowed angle list is a fixed set in degrees, not the project's own angle
+					// list; ninety-degree mode keeps only 0 and 90. It is built only for the
+					// specific-angles and ninety-degree modes.
 					SpecificFittingAngles.Add(0.0);
-					SpecificFittingAngles.Add(15.0);
-					SpecificFittingAngles.Add(30.0);
-					SpecificFittingAngles.Add(45.0);
-					SpecificFittingAngles.Add(60.0);
+					if (FittingAngleUsageType == FittingAngleUsage.UseSpecificAngles)
+					{
+						SpecificFittingAngles.Add(15.0);
+						SpecificFittingAngles.Add(30.0);
+						SpecificFittingAngles.Add(45.0);
+						SpecificFittingAngles.Add(60.0);
+					}
 					SpecificFittingAngles.Add(90.0);
 				}
 			}

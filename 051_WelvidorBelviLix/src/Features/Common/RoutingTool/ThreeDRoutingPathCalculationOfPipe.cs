@@ -36,13 +36,16 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 				{
 					// 创建铰接的角度值
 					SpecificFittingAngles = new List<double>();
-					// A fixed angle list in degrees is used for both restricted modes. In
+					// A fixed angle list in degrees is used; ninety-degree mode keeps only 0 and 90. In
 					// all-angles mode SpecificFittingAngles is not set here.
 					SpecificFittingAngles.Add(0.0);
-					SpecificFittingAngles.Add(15.0);
-					SpecificFittingAngles.Add(30.0);
-					SpecificFittingAngles.Add(45.0);
-					SpecificFittingAngles.Add(60.0);
+					if (FittingAngleUsageType == FittingAngleUsage.UseSpecificAngles)
+					{
+						SpecificFittingAngles.Add(15.0);
+						SpecificFittingAngles.Add(30.0);
+						SpecificFittingAngles.Add(45.0);
+						SpecificFittingAngles.Add(60.0);
+					}
 					SpecificFittingAngles.Add(90.0);
 				}
 			}
