@@ -344,7 +344,11 @@ namespace Welvidor.BelviLix.Features.Common
                 CRevUtil.sendEscToRevit();
                 return false;
             }
-            // A failed primary with no error text still gets here with a null element.
+            else
+            {
+                return false;
+            }
+            // Only a valid primary element gets here.
             CRevElement crElem = new CRevElement(primElem);
             // The offset rotates and positions relative to the primary element's location.
             currentElementOffset = primEl.offset.xyz();
