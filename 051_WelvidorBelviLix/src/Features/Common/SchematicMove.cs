@@ -255,7 +255,12 @@ namespace Welvidor.BelviLix.Features.Common
             this.moveTimer.Elapsed -= new ElapsedEventHandler(this.OnTimedEvent);
           }
         }
-        this.MakeFinalMove(pickPoint);
+        if (!this.MakeFinalMove(pickPoint))
+        {
+          transactionGroup.RollBack();
+          this.HandleErrorMessage(this.CurrentElement?.element, 66166, "The selected object cannot be moved.");
+          return true;
+        }
         // Assimilate merges the preview and final transactions into a single undo step.
         transactionStatus1 = transactionGroup.Assimilate();
         MTrace.WriteLine(MTrace.Note, "Actions done");
