@@ -657,6 +657,14 @@ namespace Welvidor.BelviLix.Features.Common
             // Collect data
             collarData.Add(Tuple.Create(terminal, connList[0], newCollarLength));
           }
+          else
+          {
+            foreach (var formerConn in connList)
+            {
+              var nearestConn = terminal.endConnectors.nearestConnector(formerConn.connector.Origin);
+              nearestConn?.connector.ConnectTo(formerConn.connector);
+            }
+          }
         }
 
         return collarData;
