@@ -158,7 +158,7 @@ namespace Welvidor.BelviLix.Features.Common
             // each call.
             Loops.Clear();
 
-            List<ModelCurve> cyclics = modelCurves.Where(c => c.GeometryCurve.IsCyclic).ToList();
+            List<ModelCurve> cyclics = modelCurves.Where(c => c.GeometryCurve.IsCyclic && !c.GeometryCurve.IsBound).ToList();
             List<ModelCurve> boundeds = modelCurves.Where(c => c.GeometryCurve.IsBound).ToList();
 
             // Loop tracing starts from a bound curve only; a cyclic start curve falls back to the
@@ -401,10 +401,12 @@ namespace Welvidor.BelviLix.Features.Common
                             {
                                 MTrace.WriteLine(MTraceLevel.Info, "Selection area (Mass) family can not be created: " + e.Message);
                                 CRevUIUtils.errMsg(73001, "Can not define selection area. Define only one area by closed model lines.");
+                                transaction.RollBack();
+                                familyDocument.Close(false);
+                                return false;
                             }
 
-                            // LoadFamily and Commit run even after a caught exception from
-                            // Mass.Create; the failure is only reported to the user.
+                            // LoadFamily and Commit run only when Mass.Create succeeded.
                             FamilyLoadOptions familyLoadOptions = new FamilyLoadOptions();
                             newFamily = familyDocument.LoadFamily(Document, familyLoadOptions);
                             transaction.Commit();
