@@ -93,11 +93,11 @@ namespace Welvidor.BelviLix.Features.Common
                         CRevString.localStr((int)CommonTxtId.SystemTypeModifying, "System type modifying. This may take a while."),
                         false);
 
-                    // Edits are applied before any deletion, so a type that is both edited and
-                    // deleted is still written and then removed.
+                    // Edits are applied before any deletion, so an existing type that is both edited
+                    // and deleted is still written and then removed.
                     foreach (SystemTypeItemVM item in typeList)
                     {
-                        if (item.IsEdited)
+                        if (item.IsEdited && !(item.IsNew && item.IsDeleted))
                         {
                             using (var tx = new Transaction(Document, "System type changed"))
                             {
@@ -212,7 +212,10 @@ namespace Welvidor.BelviLix.Features.Common
                                 MEPSystemType sysType = item.SystemType;
                                 // Deleting a type may also remove elements that depend on it,
                                 // which is why deletions run after all edits.
-                                Document.Delete(sysType.Id);
+                                if (!item.IsNew)
+                                {
+                                    Document.Delete(sysType.Id);
+                                }
 
                                 tx.Commit();
                             }
