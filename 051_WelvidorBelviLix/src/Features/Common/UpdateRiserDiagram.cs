@@ -474,7 +474,7 @@ namespace Welvidor.BelviLix.Features.Common
 				if ( panel == null ) continue;
 				if ( !ElectricalPanel.IsElectricalPanel( panel ) ) continue;
 				ElectricalPanel panelData = new ElectricalPanel( panel );
-				if ( !IsELVDiagram && !panelData.IsMainPanel && IsELVDiagram && !panelData.IsELVMainPanel )
+				if ( ( !IsELVDiagram && !panelData.IsMainPanel ) || ( IsELVDiagram && !panelData.IsELVMainPanel ) )
 				{
 					continue;
 				}
@@ -909,15 +909,16 @@ namespace Welvidor.BelviLix.Features.Common
 				isUpdateCircuitDevicegroup = false;
 				return true;
 			}
-			// If the circuit already has an entry updating its device groups, no second
-			// UpdateCircuit entry is asked for; adding one under the same key would clash.
+			// If the circuit already has an entry, its device group update is set on that entry
+			// and no second UpdateCircuit entry is asked for; adding one under the same key would clash.
 			if ( schematicElementsInDiagram.TryGetValue( deviceData.Circuit.UniqueId, out RiserDiagramSchematicElementData data ) )
 			{
-				if ( data.IsUpdateDevicegroups )
+				if ( data.Action == RiserDiagramUpdateActions.UpdateCircuit )
 				{
-					isUpdateCircuitDevicegroup = false;
-					return true;
+					data.IsUpdateDevicegroups = true;
 				}
+				isUpdateCircuitDevicegroup = false;
+				return true;
 			}
 			isUpdateCircuitDevicegroup = true;
 			return true;
