@@ -119,6 +119,10 @@ namespace Welvidor.BelviLix.Features.Common.Utils
             Line dirLine = Line.CreateBound(newLocation, newLocation + lineAxisVector);
 
             Line line = SchematicMoveUtils.GetLine(ConnectedPart);
+            if (line == null)
+            {
+                return XYZ.Zero;
+            }
 
             XYZ lineIntersection = CRevGeomUtils.intersectionPointIn2D(line, dirLine);
 
