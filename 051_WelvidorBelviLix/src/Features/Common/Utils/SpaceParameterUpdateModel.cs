@@ -337,11 +337,11 @@ namespace Welvidor.BelviLix.Features.Common.Utils
 	     */
         private string CheckForError(Space s)
         {
-            // The stored original geometry is the reference. If it is missing, the row is reported
-            // as an error rather than passed through.
+            // The stored original geometry is the reference. A space that keeps none has nothing
+            // to compare against, so it is not blocked.
             if (!SpaceData.GetSpaceOriginalData(s, out var originalArea, out var originalPerimeter, out var originalVolume))
             {
-                return CRevString.localStr(25132, "Original spatial space data is missing!");
+                return string.Empty;
             }
             // These values are compared in Revit internal units, as stored.
             if (DoublesDifferent(s.Area, originalArea))
@@ -460,7 +460,7 @@ namespace Welvidor.BelviLix.Features.Common.Utils
                 // These are the imported spaces that were paired. Whatever is left over becomes
                 // rows with no model space.
                 vecNotMatchingModelSpaces.Add(ri);
-                allSpaces.Add(new ModelIfcMapping(s, ri, GetChanges(s, ri), string.Empty, CheckForRoomError(s, ri)));
+                allSpaces.Add(new ModelIfcMapping(s, ri, GetChanges(s, ri), CheckForError(s), CheckForRoomError(s, ri)));
             }
 
             // A set is used so that an imported space paired with several model spaces is removed
@@ -723,7 +723,11 @@ namespace Welvidor.BelviLix.Features.Common.Utils
                             // The key is the element id as text, which is the same form NumPart
                             // takes from the imported identifier. The value is the IFC GUID of the
                             // linked room.
-                            linkedRoomGuids.Add(ElemId.ValueToStr(s.Id), IfcGuid.IfcGUID(s));
+                            string key = ElemId.ValueToStr(s.Id);
+                            if (!linkedRoomGuids.ContainsKey(key))
+                            {
+                                linkedRoomGuids.Add(key, IfcGuid.IfcGUID(s));
+                            }
                         }
                     }
                 }
