@@ -914,7 +914,7 @@ namespace Welvidor.BelviLix.Features.Electrical
                     HashSet<ElementId> circuits = GetCircuits(packet, result);
                     if (circuits == null)
                     {
-                        return false;
+                        continue;
                     }
                     foreach (ElementId circuitId in circuits)
                     {
