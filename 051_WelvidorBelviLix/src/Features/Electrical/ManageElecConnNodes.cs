@@ -680,6 +680,11 @@ namespace Welvidor.BelviLix.Features.Electrical
         {
           elements.Add(node.HostInstance);
         }
+        else
+        {
+          MTrace.WriteLine(MTrace.Note, "host instance is null");
+          return 0;
+        }
 
         // The group is never assimilated, so disposing it rolls back the committed temporary
         // material and marker shape once the dialog closes. The preview therefore leaves nothing
