@@ -370,8 +370,8 @@ namespace Welvidor.BelviLix.Features.Electrical
 
         private SimpleItemVM GetElementData(string elementUId)
         {
-            // A null or empty id gives a blank item, but an id that no longer resolves to an
-            // element returns null.
+            // A null or empty id, or an id that no longer resolves to an element, gives a blank
+            // item.
             if (string.IsNullOrEmpty(elementUId))
             {
                 return new SimpleItemVM();
@@ -379,7 +379,7 @@ namespace Welvidor.BelviLix.Features.Electrical
 
             Element elem = this.Document.GetElement(elementUId);
 
-            SimpleItemVM ret = null;
+            SimpleItemVM ret = new SimpleItemVM();
 
             if (elem != null)
             {
