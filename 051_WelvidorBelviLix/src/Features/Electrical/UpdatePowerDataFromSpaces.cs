@@ -1068,14 +1068,14 @@ namespace Welvidor.BelviLix.Features.Electrical
                 }
                 ElectricalEquipment electricpPanel = mepModel as ElectricalEquipment;
                 DistributionSysType distributionSystem = electricpPanel.DistributionSystem;
-                if(distributionSystem == null )
+                if(distributionSystem == null || distributionSystem.VoltageLineToLine == null )
                 {
                     MTrace.WriteLine(MTrace.Note, String.Format("Distribution system does not exist for switchboard instance {0}", ElemId.GetValue(switchboardElement.Id)));
                     voltageDistributionSystem = 0;
                     return false;
                 }
                 // This is the line-to-line voltage of the distribution system.
-                voltageDistributionSystem = distributionSystem.VoltageLineToLine.ActualValue;
+                voltageDistributionSystem = UnitUtils.ConvertFromInternalUnits(distributionSystem.VoltageLineToLine.ActualValue, UnitTypeId.Volts);
                 return true;
             }
             // Transformer
@@ -1099,13 +1099,13 @@ namespace Welvidor.BelviLix.Features.Electrical
                     // The parameter holds only an element id. The distribution system type is
                     // looked up from it and can be null if the id refers to nothing.
                     DistributionSysType distributionSystem = ElementIterGeneric.FetchElement<DistributionSysType>(Document, distributionSystemID);
-                    if(distributionSystem == null)
+                    if(distributionSystem == null || distributionSystem.VoltageLineToLine == null)
                     {
                         MTrace.WriteLine(MTrace.Note, String.Format("Secondary Distribution system does not exist for switchboard (transformer) instance {0}", ElemId.GetValue(switchboardElement.Id)));
                         voltageDistributionSystem = 0;
                         return false;
                     }
-                    voltageDistributionSystem = distributionSystem.VoltageLineToLine.ActualValue;
+                    voltageDistributionSystem = UnitUtils.ConvertFromInternalUnits(distributionSystem.VoltageLineToLine.ActualValue, UnitTypeId.Volts);
                     return true;
                 }
             }
