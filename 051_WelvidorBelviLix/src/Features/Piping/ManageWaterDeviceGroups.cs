@@ -168,6 +168,7 @@ namespace Welvidor.BelviLix.Features.Piping
         private bool ShowDialog()
         {
             var showAgain = true;
+            var confirmed = false;
             // The loop ends on a close that was not interrupted. After an Edit or Add interrupt,
             // showAgain is set to false, so the list window is built again from the updated
             // Groups.
@@ -192,6 +193,7 @@ namespace Welvidor.BelviLix.Features.Piping
                 }
 
                 var show = WindowManager.Instance.ShowWindow(view, CreateDefaultWindowConfiguration(vm));
+                confirmed = show == true;
                 if (vm.Interrupted)
                 {
                     // CurrentGroup may be null, for example when nothing is selected. EditGroup
@@ -206,7 +208,7 @@ namespace Welvidor.BelviLix.Features.Piping
             }
             while (!showAgain);
 
-            return true;
+            return confirmed;
         }
 
         private void AddNewGroup()
