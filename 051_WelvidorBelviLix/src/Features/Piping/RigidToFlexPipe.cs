@@ -138,7 +138,7 @@ namespace Welvidor.BelviLix.Features.Piping
                 string pipe_curve_type_name = null;
                 string pipe_diameter = null;
                 string pipe_length = null;
-                if (CalculateRoute())
+                if (flexPipeCurveTypes != null && flexPipeCurveTypes.Count > 0 && CalculateRoute())
                 {
                     if (pipeCurveType != null)
                     {
