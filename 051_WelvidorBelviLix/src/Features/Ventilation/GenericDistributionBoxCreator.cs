@@ -239,7 +239,11 @@ namespace Welvidor.BelviLix.Features.Ventilation
                                     tr.Start();
                                     // Family load
                                     Family family = null;
-                                    Document.LoadFamily(rfaPath, out family);
+                                    if (!Document.LoadFamily(rfaPath, out family) || family == null)
+                                    {
+                                        MTrace.WriteLine(MTrace.Error, "Error: Family could not be loaded from the template.");
+                                        return false;
+                                    }
                                     StaticUtils.RemoveIllegalRevitCharacters(ref name);
                                     // Renaming right after loading lets the next run load the same
                                     // template again as a new family.
