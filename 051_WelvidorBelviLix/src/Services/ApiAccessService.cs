@@ -260,7 +260,15 @@ namespace Welvidor.BelviLix.Services
 				return false;
 			}
 
-			short nver = ApiUtils.ApiVersionNumber(server.ApiVersionRequired);
+			short nver;
+			try {
+				nver = ApiUtils.ApiVersionNumber(server.ApiVersionRequired);
+			}
+			catch (InvalidOperationException) {
+				// An unknown version id is denied through the newest client interface the server implements.
+				nver = (short)(server is Welvidor.BelviLix.API.V5.Client.IApiAccessServer ? 5 : server is Welvidor.BelviLix.API.V4.Client.IApiAccessServer ? 4 :
+					server is Welvidor.BelviLix.API.V3.Client.IApiAccessServer ? 3 : server is Welvidor.BelviLix.API.V2.Client.IApiAccessServer ? 2 : 1);
+			}
 
 			// The wrapper is built on both paths because grants and denials are both delivered
 			// through it.
@@ -321,7 +329,14 @@ namespace Welvidor.BelviLix.Services
 		private bool ValidateVersionConsistency(IApiVersionDependent server)
 		{
 			// version number has dedicated means to get
-			short nver = ApiUtils.ApiVersionNumber(server.ApiVersionRequired);
+			short nver;
+			try {
+				nver = ApiUtils.ApiVersionNumber(server.ApiVersionRequired);
+			}
+			catch (InvalidOperationException) {
+				MTrace.WriteLine(MTrace.Warning, "API: InvalidOperationException cauth.");
+				return false;
+			}
 
 			// Each client interface counts only when paired with its own version number. A server
 			// implementing several interfaces passes if any one pairing matches.
