@@ -26,6 +26,8 @@ namespace Welvidor.BelviLix.Telemetry
         private Dictionary<Guid, ProjectTelemetry> projectSessions;
         private ProjectInfo? closingDocument;
 
+        private List<Document> newDocuments = new List<Document>();
+
         private bool revitCommandSuspended;
 
         private int commandCountRevit;
@@ -290,6 +292,8 @@ namespace Welvidor.BelviLix.Telemetry
             }
 
             // A new project gets its session once it has been saved.
+            newDocuments.Add(args.Document);
+            args.Document.Application.DocumentSavedAs -= OnNewDocumentSaved;
             args.Document.Application.DocumentSavedAs += OnNewDocumentSaved;
         }
 
@@ -311,9 +315,20 @@ namespace Welvidor.BelviLix.Telemetry
                 return;
             }
 
+            newDocuments.RemoveAll(d => !d.IsValidObject);
+            int removed = newDocuments.RemoveAll(d => d.Equals(args.Document));
+            if (newDocuments.Count == 0)
+            {
+                args.Document.Application.DocumentSavedAs -= OnNewDocumentSaved;
+            }
+
+            if (removed == 0)
+            {
+                return;
+            }
+
             InitProjectTelemetry(args.Document);
             HandleProjectOpenedTelemetry(args.Document);
-            args.Document.Application.DocumentSavedAs -= OnNewDocumentSaved;
         }
 
         private void PrepareForDocumentClosing(Document doc)
