@@ -260,9 +260,9 @@ namespace Welvidor.BelviLix.ViewModels
       
       SaveConfig();
 
-      // After saving, a process is flagged valid when its Validate returns false; this is the
-      // reverse of CanExecuteRunCommand, which allows running only when Validate returns true.
-      BatchProcessList.SourceCollection.OfType<BatchProcessItemVM>().ToList().ForEach(bpsi => bpsi.IsValid = !bpsi.Attachment.Validate());
+      // After saving, a process is flagged valid when its Validate returns true; this matches
+      // CanExecuteRunCommand, which allows running only when Validate returns true.
+      BatchProcessList.SourceCollection.OfType<BatchProcessItemVM>().ToList().ForEach(bpsi => bpsi.IsValid = bpsi.Attachment.Validate());
       changesDone = false;
     }
 

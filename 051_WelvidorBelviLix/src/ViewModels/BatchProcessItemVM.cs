@@ -10,8 +10,8 @@ namespace Welvidor.BelviLix.ViewModels
       public BatchProcessItemVM(BatchProcess bp) : base(bp.Name, bp.Description, bp)
       {
          UniqueId = bp.GlobalId;
-         // Validate returning true marks the process invalid, so the result is negated.
-         IsValid = !bp.Validate();
+         // A process is valid when its Validate returns true, as in BatchManagerVM.
+         IsValid = bp.Validate();
          Role = (int)bp.Type;
          // Only role 3 counts as reactive, and only a reactive process can be Revit reactive.
          IsReactive = Role == 3;
