@@ -334,7 +334,7 @@ namespace Welvidor.BelviLix.ViewModels
                 if (CenterOffsetRelative > MaxOffsetRelative)
                 {
                     OffsetMaxError = true;
-                    ProgressBarCalcOffset = MinOffsetRelative - 1;
+                    ProgressBarCalcOffset = MaxOffsetRelative + 1;
                 }
                 return false;
             }
