@@ -214,8 +214,8 @@ namespace Welvidor.BelviLix.ViewModels
             {
                 // Work on a clone so the group passed in stays untouched until the result is used.
                 // Each read builds a new object. Only the name, part class and device list are
-                // taken from the dialog; everything else comes from the original.
-                ElementGroup group = (ElementGroup)this.original.Clone();
+                // taken from the dialog; everything else comes from the original, when there is one.
+                ElementGroup group = this.original != null ? (ElementGroup)this.original.Clone() : new ElementGroup();
                 group.Name = this.Name.Value;
                 group.PartClassId = this.PartClassId;
                 group.DeviceList.Clear();
