@@ -454,8 +454,17 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
 				{
 					if (ListItemsView != null)
 					{
+						// List items of unit parameters hold UI-unit texts, so the engine value is
+						// converted the same way before matching.
+						var itemText = newVal;
+						var convertedText = string.Empty;
+						if (Attachment.HasUIUnits && CRevUnitUtils.convertValue(Attachment.EcodialUnit, newVal, Attachment.UIUnit, ref convertedText))
+						{
+							itemText = convertedText;
+						}
+
 						var list = ListItemsView.Cast<SimpleItemVM>()
-										.Where(item => string.Equals(newVal, item.Text1));
+										.Where(item => string.Equals(itemText, item.Text1));
 
 						ListItemsView.MoveCurrentTo(list.FirstOrDefault());
 						ListItemsView.Refresh();
