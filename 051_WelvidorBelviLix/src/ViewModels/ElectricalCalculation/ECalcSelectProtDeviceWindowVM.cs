@@ -95,7 +95,8 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
             //get the parameters from Ecodial
             if (!elem.GetParametersByComponentType(elem.ProtectiveDeviceComponentType.Id, ref elemParams))
             {       
-                // Leaves Properties unchanged when the component's parameters cannot be read.
+                // Shows an empty property list when the component's parameters cannot be read.
+                Properties = new ListCollectionView(list);
                 return;
             }
 
