@@ -372,7 +372,7 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
             });
           // A data override changes only a target that is still defaulted. An installation-method
           // update applies whatever the target's current state.
-          if ((targetParam?.IsDefaulted ?? false) || rel.IsInstallationMethodUpdate)
+          if (targetParam != null && (targetParam.IsDefaulted || rel.IsInstallationMethodUpdate))
           {
             Autodesk.Revit.DB.Element elem = msg.NetworkItemVm.ParametricModel.ApiElement;
             ElementId elemId = elem.Id;
@@ -564,6 +564,10 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
       catch (OperationCanceledException)
       {
         cancelled = true;
+      }
+      catch (AggregateException)
+      {
+        cancelled = t.IsCanceled;
       }
 
       if (cancelled)
