@@ -38,6 +38,21 @@ namespace WelvidorBelviLix.Tests
         }
 
         [Fact]
+        public void SelectionFilterHandsBackTheItemOfAnUnknownLeaf()
+        {
+            var unnamed = new SelectionFilterItem(null);
+            var pump = new SelectionFilterItem(null) { Family = "Pump" };
+            var vm = new GenericSelectionFilterVM(new List<SelectionFilterItem> { unnamed, pump }, "Schematic 1", true, false);
+
+            TreeItemVM category = vm.SelectionTree.Items.Single().Nodes.Single();
+            category.IsChecked = true;
+            category.Nodes.Single(n => n.Text1 == "Unknown").IsChecked = true;
+            vm.OkCommand.Execute(null);
+
+            Assert.Same(unnamed, vm.SelectedFilterItems.Single().Item1);
+        }
+
+        [Fact]
         public void CableTrayFillingBuildsTheLayoutFromTheSlots()
         {
             var config = new CableTrayFillingConfig();

@@ -766,7 +766,7 @@ namespace Welvidor.BelviLix.ViewModels
         {
             m_checkedItemVm = new List<Tuple<TreeItemVM, List<GenericSelectionFilterViewData>>>();
             var tempParentViewData = new List<GenericSelectionFilterViewData>();
-            var treeVm = SelectionTree.Items.FirstOrDefault()?.Nodes;
+            var treeVm = SelectionTree.Items.FirstOrDefault()?.Nodes ?? new TreeItemCollection();
             
             GetCheckedNodes(treeVm, tempParentViewData);
 
@@ -803,11 +803,11 @@ namespace Welvidor.BelviLix.ViewModels
 
                     if (typeof(TGenericOption) == typeof(SelectionOptions))
                     {
-                        selectedFilterItems = (selectedFilterItems.Where(x => GetPropertyForOption<SelectionOptions>((int) checkedItemOptions.Id, x, m_isSchematic) == checkedItemOptions.Text1)).ToList();
+                        selectedFilterItems = (selectedFilterItems.Where(x => (GetPropertyForOption<SelectionOptions>((int) checkedItemOptions.Id, x, m_isSchematic) ?? string.Empty) == checkedItemOptions.Text1)).ToList();
                     }
                     if (typeof(TGenericOption) == typeof(SelectionOptionsSchema))
                     {
-                        selectedFilterItems = (selectedFilterItems.Where(x => GetPropertyForOption<SelectionOptionsSchema>((int) checkedItemOptions.Id, x, m_isSchematic) == checkedItemOptions.Text1)).ToList();
+                        selectedFilterItems = (selectedFilterItems.Where(x => (GetPropertyForOption<SelectionOptionsSchema>((int) checkedItemOptions.Id, x, m_isSchematic) ?? string.Empty) == checkedItemOptions.Text1)).ToList();
                     }
                     
                 }
