@@ -108,26 +108,23 @@ namespace Welvidor.BelviLix.ViewModels
 
 		protected void OkClicked(object buttonObj)
 		{
-			// Rows are matched back to pairs by parameter name, so every pair whose first
-			// parameter has that name gets the row's choice.
-			foreach (SimpleItemVM tmp in parameterPairItems)
+			// Rows are matched back to pairs by position, since CreateParameterList adds one row
+			// per pair in the same order.
+			for (int i = 0; i < parameterPairItems.Count; i++)
 			{
-				foreach (Tuple<Parameter, Parameter> p in parameterPairs)
-				{
-					if (p.Item1.Definition.Name == tmp.Text1)
-					{
-						if (tmp.ValueBool)
-						{
-							// SelectParameterPairs is never cleared, so clicking OK twice adds the
-							// same pairs again.
-							SelectParameterPairs.Add(p);
-						}
+				SimpleItemVM tmp = parameterPairItems[i];
+				Tuple<Parameter, Parameter> p = parameterPairs[i];
 
-						// Unchecked rows are remembered too, so next time they open unchecked
-						// rather than falling back to the default.
-						SetParamSelectionValue(p.Item1, tmp.ValueBool);
-					}
+				if (tmp.ValueBool)
+				{
+					// SelectParameterPairs is never cleared, so clicking OK twice adds the
+					// same pairs again.
+					SelectParameterPairs.Add(p);
 				}
+
+				// Unchecked rows are remembered too, so next time they open unchecked
+				// rather than falling back to the default.
+				SetParamSelectionValue(p.Item1, tmp.ValueBool);
 			}
 		}
 
@@ -221,7 +218,7 @@ namespace Welvidor.BelviLix.ViewModels
 					selected = GetParamSelectionValue(p.Item1);
 				}
 
-				// Text1 holds the parameter name, which OkClicked uses to find the pair again.
+				// Text1 holds the parameter name; OkClicked finds the pair again by row position.
 				SimpleItemVM item = new SimpleItemVM(p.Item1.Definition.Name, newVal);
 				item.Text3 = curVal;
 				item.ValueBool = selected;
