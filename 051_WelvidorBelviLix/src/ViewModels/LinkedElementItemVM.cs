@@ -219,9 +219,9 @@ namespace Welvidor.BelviLix.ViewModels
 
 		public virtual bool Equals(LinkedElementItemVM otherItem)
 		{
-			// Equal only when both rows hold live elements with the same project name and
-			// UniqueId. Deleted elements (IsValidObject false) never match, not even themselves.
-			return otherItem != null
+			// A row always equals itself. Otherwise equal only when both rows hold live elements
+			// with the same project name and UniqueId. Deleted elements (IsValidObject false) never match another row.
+			return ReferenceEquals(this, otherItem) || otherItem != null
 				&& Element != null
 				&& otherItem.Element != null
 				&& Element.IsValidObject
