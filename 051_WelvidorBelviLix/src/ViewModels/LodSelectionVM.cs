@@ -175,9 +175,10 @@ namespace Welvidor.BelviLix.ViewModels
 
             if (RangeVm.RangeListItems != null)
             {
+                Selections.SelectedViews.Clear();
                 foreach (SimpleItemVM view in RangeVm.RangeListItems.SelectedItems)
                 {
-                    // Previously saved views stay in the list and newly picked ones are appended.
+                    // The saved list is rebuilt from the views selected now.
                     // The Contains check keeps a view from being added twice.
                     if (!Selections.SelectedViews.Contains(view))
                     {
