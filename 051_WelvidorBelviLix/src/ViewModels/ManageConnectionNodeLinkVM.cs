@@ -391,10 +391,9 @@ namespace Welvidor.BelviLix.ViewModels
         /// <param name="item">Item which is checked against other items.</param>
         private void CheckParameterIdConflict(LinkedElementItemVM item, HashSet<int> usedIds)
         {
-            // Convert.ToInt32 throws on text that is not a number or is too large, and that
-            // exception is not caught here.
-            int enteredId = Convert.ToInt32(item.EditedParameterLinkId);
-            if(usedIds.Contains(enteredId))
+            // Text that is not a number or is too large is treated like a conflict.
+            int enteredId;
+            if(int.TryParse(item.EditedParameterLinkId, out enteredId) == false || usedIds.Contains(enteredId))
             {
                 //Conflict found. Find next free id
                 item.EditedParameterLinkId = FindNextFreeId().ToString();
