@@ -520,7 +520,7 @@ namespace Welvidor.BelviLix.ViewModels
       // list.
       if (SecondaryAngles == null)
       {
-        SecondaryAngles = new ListCollectionView(items);
+        SecondaryAngles = new ListCollectionView(angleSecondaryItems);
         SetFilters();
         SecondaryAngles.CurrentChanged += AnglePairSecondChanged;
       }
