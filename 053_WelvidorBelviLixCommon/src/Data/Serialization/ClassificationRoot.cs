@@ -100,7 +100,7 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
 			this.Version = XMLFormat;
 
 			// Sort the sequence of classifications in each level before serializing.
-			RootClassification.SortChildren();
+			RootClassification?.SortChildren();
 
 			// If saving fails, an empty string is returned.
 			var resultFlag = this.SaveToString(out xmlData, System.Text.Encoding.UTF8);
