@@ -89,8 +89,9 @@ namespace Welvidor.BelviLix.Common.Data.Serialization
             return ValueListString.Split(';').ToList();
           }
 
-          // In map form, the list is the map's keys.
-          return ValueMap.Keys.ToList();
+          // In map form, the list is the map's keys, or null if the map cannot be read.
+          var map = ValueMap;
+          return map != null ? map.Keys.ToList() : null;
         }
 
         return null;
