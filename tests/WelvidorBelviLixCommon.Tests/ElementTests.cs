@@ -43,5 +43,14 @@ namespace WelvidorBelviLixCommon.Tests
             Assert.Equal(3048, area.Orientation.Origin.X, 6);
             Assert.Equal("MC Sprinkler Operation Area", area.LineStyle.Name);
         }
+
+        [Fact]
+        public void An_element_that_is_not_in_the_document_has_the_invalid_id()
+        {
+            var doc = Model.Load("1 Level name=\"Level 1\" category=OST_Levels elevation=0");
+            var element = new ElementBase(doc, new ElementId(20));
+            Assert.Equal(ElementId.InvalidElementId, element.ElemID);
+        }
+
     }
 }

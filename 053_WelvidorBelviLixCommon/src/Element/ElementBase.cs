@@ -151,8 +151,8 @@ namespace Welvidor.BelviLix.Common.Element
         {
             get
             {
-                // Throws if the element was never fetched, because element is null then.
-                if (!element.IsValidObject)
+                // An element that was never fetched is null and yields the invalid id.
+                if (element == null || !element.IsValidObject)
                 {
                     return ElementId.InvalidElementId;
                 }
