@@ -59,11 +59,11 @@ namespace Welvidor.BelviLix.Common.Geometry.Pfv
 
 		public static bool operator ==(Edge o1, Edge o2)
 		{
-			return o1.Equals(o2);
+			return (object)o1 == null ? (object)o2 == null : o1.Equals(o2);
 		}
 		public static bool operator !=(Edge o1, Edge o2)
 		{
-			return !o1.Equals(o2);
+			return !(o1 == o2);
 		}
 
 		public bool Equals(Edge o)
