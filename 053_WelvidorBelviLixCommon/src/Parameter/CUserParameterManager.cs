@@ -146,11 +146,11 @@ namespace Welvidor.BelviLix.Common.Parameter
                 List < UserParameterDefinition > defs = new List<UserParameterDefinition>();
                 if(onlySharedParameters)
                 {
-                    defs = paramSource.ParameterDefinitionsShared;
+                    defs = paramSource?.ParameterDefinitionsShared ?? new List<UserParameterDefinition>();
                 }
                 else
                 {
-                    defs = paramSource.ParameterDefinitionsAll;
+                    defs = paramSource?.ParameterDefinitionsAll ?? new List<UserParameterDefinition>();
                 }
 
                 foreach (var def in defs)
@@ -185,7 +185,7 @@ namespace Welvidor.BelviLix.Common.Parameter
                 }
             }
 
-            if (setTypeParameters)
+            if (setTypeParameters && paramSource != null)
                 {
 
                 // Type parameters are set only from the first instance's type family, assuming all
