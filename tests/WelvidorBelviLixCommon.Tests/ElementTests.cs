@@ -1,3 +1,4 @@
+using System.Linq;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix.Common.Element;
 using Welvidor.BelviLix.Common.Geometry.OperationArea;
@@ -52,5 +53,21 @@ namespace WelvidorBelviLixCommon.Tests
             Assert.Equal(ElementId.InvalidElementId, element.ElemID);
         }
 
+        [Fact]
+        public void A_transition_offset_by_whole_millimetres_reports_them_in_full()
+        {
+            // Round ends of 100 and 200 mm, the big one 20 mm off the small one's axis.
+            var doc = Model.Load(
+                "20 FamilyInstance name=\"Transition\" category=OST_DuctFitting point=0,0,0 connector=DomainHvac@0,0,0;0,0,1 connector=DomainHvac@0,0.065616797900262,1;0,0,1");
+            var ends = ((FamilyInstance)doc.GetElement(new ElementId(20))).MEPModel.ConnectorManager.Connectors.Cast<Connector>().ToList();
+            ends[0].Radius = UnitUtils.ConvertToInternalUnits(50, UnitTypeId.Millimeters);
+            ends[1].Radius = UnitUtils.ConvertToInternalUnits(100, UnitTypeId.Millimeters);
+
+            var eccentricity = new GenericTransitionEccentricity(new MEPPart(new ElementBase(doc, new ElementId(20))));
+
+            Assert.Equal(6, eccentricity.Alternative);
+            Assert.Equal(50, eccentricity.OffsetEMM);
+            Assert.Equal(70, eccentricity.OffsetHMM);
+        }
     }
 }

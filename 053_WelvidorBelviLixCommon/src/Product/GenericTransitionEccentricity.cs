@@ -150,10 +150,10 @@ namespace Welvidor.BelviLix.Common.Product
             }
 
             Alternative = 6;
-            // Only class 6 sets offsets, in whole millimetres, after rounding to 4 decimals in
-            // internal units.
-            OffsetEMM = (int)UnitUtils.ConvertFromInternalUnits(Math.Round((smallVBasis.U - bigVBasis.U), 4), UnitTypeId.Millimeters);
-            OffsetHMM = (int)UnitUtils.ConvertFromInternalUnits(Math.Round(bigUZero.V - smallUZero.V,4), UnitTypeId.Millimeters);
+            // Only class 6 sets offsets, converted to millimetres and rounded to whole
+            // millimetres.
+            OffsetEMM = (int)Math.Round(UnitUtils.ConvertFromInternalUnits(smallVBasis.U - bigVBasis.U, UnitTypeId.Millimeters));
+            OffsetHMM = (int)Math.Round(UnitUtils.ConvertFromInternalUnits(bigUZero.V - smallUZero.V, UnitTypeId.Millimeters));
 
             return true;
         }
