@@ -106,6 +106,7 @@ namespace Welvidor.BelviLix.Common.Project
                 ds.Name = DatasetStorageElement.DatasetStorageName;
                 DatasetStorageElement ent = new DatasetStorageElement( ds ) { DataGroup = group };
                 ent.Save();
+                SeekAll();
 
                 return ent;
             }
