@@ -273,8 +273,8 @@ namespace Welvidor.BelviLix.Common.Project
 
 
         /// <summary>
-        /// Reference point that tag offsets are measured from. For a curve it is the vector from
-        /// the start to the end, not a point on the curve. It is zero when the element has neither
+        /// Reference point that tag offsets are measured from. For a curve it is the start point
+        /// of the curve. It is zero when the element has neither
         /// a point nor a curve location.
         /// </summary>
         private XYZ elementLocationPoint(Element elem)
@@ -287,7 +287,7 @@ namespace Welvidor.BelviLix.Common.Project
             if (lc != null)
             {
                 var lcCurve = lc.Curve;
-                return lcCurve.GetEndPoint(1) - lcCurve.GetEndPoint(0);
+                return lcCurve.GetEndPoint(0);
             }
 
             return XYZ.Zero;
