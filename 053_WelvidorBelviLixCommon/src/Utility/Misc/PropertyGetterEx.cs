@@ -26,7 +26,7 @@ namespace Welvidor.BelviLix.Common.Utility.Misc
             // Handle null value
             var refEqualMethod = typeof(object).GetMethod("ReferenceEquals");
             // A null object yields a null array instead of a NullReferenceException.
-            var refEqualExp = Expression.Call(refEqualMethod, objParam, Expression.Constant(null, typeof(TPropertyType)));
+            var refEqualExp = Expression.Call(refEqualMethod, objParam, Expression.Constant(null, typeof(object)));
             var test = Expression.Condition(refEqualExp, Expression.Constant(null, typeof(TPropertyType[])), arrayToReturn);
 
             //   new TPropertyType[]{ i.Prop1, i.Prop2 }
