@@ -119,13 +119,13 @@ namespace Welvidor.BelviLix.Common.View
             var lengthPosX = Math.Cos(angleDiffRad);
             var posLine = Line.CreateUnbound(new XYZ(0, 0, 0), posVector);
             // Picks the axis-parallel line that meets the snapped ray nearer the picked direction;
-            // when no intersection is found the unit direction is kept.
+            // when no intersection is found on the ray's side of the origin the unit direction is kept.
             if (Math.Abs(lengthPosY) < Math.Abs(posY))
             {
                 // Can have two ends, in here y diff is closer than x diff
                 var lineY = Line.CreateUnbound(new XYZ(0, lengthPosY, 0), BasisX);
                 var posCandidate = GeometryUtils.GetIntersectionPoint(posLine, lineY);
-                if (posCandidate != null)
+                if (posCandidate != null && posCandidate.DotProduct(posVector) > 0)
                 {
                     posVector = posCandidate;
                 }
@@ -134,7 +134,7 @@ namespace Welvidor.BelviLix.Common.View
             {
                 var lineX = Line.CreateUnbound(new XYZ(lengthPosX, 0, 0), XYZ.BasisY);
                 var posCandidate = GeometryUtils.GetIntersectionPoint(posLine, lineX);
-                if (posCandidate != null)
+                if (posCandidate != null && posCandidate.DotProduct(posVector) > 0)
                 {
                     posVector = posCandidate;
                 }
