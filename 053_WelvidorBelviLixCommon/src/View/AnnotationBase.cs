@@ -56,7 +56,7 @@ namespace Welvidor.BelviLix.Common.View
                 var dict = (IDictionary<string, object>)options;
                 // The runtime type must match T exactly; a derived type or a null value counts as
                 // absent.
-                return dict.ContainsKey(name) && dict[name].GetType() == typeof(T);
+                return dict.ContainsKey(name) && dict[name]?.GetType() == typeof(T);
             }
             // Null options give a null property and so return false.
             var prop = options?.GetType().GetProperty(name) as PropertyInfo;
