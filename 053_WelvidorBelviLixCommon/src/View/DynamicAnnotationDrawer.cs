@@ -69,6 +69,7 @@ namespace Welvidor.BelviLix.Common.View
 
         public void Dispose()
         {
+            Stop();
             ModelCoordinatePropagator.Default.UnRegister(this);
             annotations?.ToList().ForEach(a => a?.Dispose());
         }
