@@ -52,5 +52,25 @@ namespace WelvidorBelviLixElectrical.Tests
 
             Assert.Equal(new[] { "12,5", "4P3d+Nr", "Poles_4P3dNr" }, new[] { data.CircuitBreaker.Rating, poles[0], data.CircuitBreaker.Pole });
         }
+
+        [Fact]
+        public void The_curve_solution_is_fetched_for_the_curve_chosen()
+        {
+            Electrical.StartService();
+            var doc = Electrical.Load("switchboard.txt");
+            var circuit = Electrical.MainPanels(doc)[0].SubElements.Single(e => e.ApiElement.Id.Value == 30);
+            var calculation = new EcodialCalculation(doc);
+            var data = new EcodialProtDeviceData();
+            Assert.True(data.Init(circuit).IsSuccess);
+            foreach (var name in new[] { "Range", "BreakerDesignation", "Rating", "Pole", "Curve", "TripUnitRating" })
+            {
+                Assert.True(calculation.GetProtDeviceParamValues(name, ref data).IsSuccess);
+                Assert.True(data.GetValueList(name, out List<string> values));
+                data.SetParamValue(name, values.Last());
+            }
+
+            Assert.True(calculation.GetProtDeviceParamValues("CurveSolution", ref data).IsSuccess);
+            Assert.Equal(data.CurveValues.Last(), data.CircuitBreaker.CtcDesignation);
+        }
     }
 }

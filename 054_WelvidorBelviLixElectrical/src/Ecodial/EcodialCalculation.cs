@@ -69,6 +69,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
                 // The message size limits are set to the largest Int32 so that large project or
                 // report payloads are not refused.
                 binding.MaxReceivedMessageSize = 2147483647;
+                binding.MaxBufferSize = 2147483647;
                 binding.MaxBufferPoolSize = 2147483647;
                 // Calculations and exports can run for a long time, so both the send and receive
                 // timeouts are set to ten minutes.
@@ -736,6 +737,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
             }
             else if (paramName.Equals("Curve"))
             {
+                CircuitBreaker.Curve = value;
                 CircuitBreaker.CtcDesignation = value;
             }
             else if (paramName.Equals("TripUnitRating"))
