@@ -115,6 +115,7 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
                 case ComponentTypeId.NetMVCable:
                 case ComponentTypeId.NetMVProtection:
                 case ComponentTypeId.NetSocket:
+                case ComponentTypeId.NetSwitch:
                     return string.Empty;
                 default:
                     throw new ArgumentOutOfRangeException("type", type, null);
