@@ -610,9 +610,8 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
                 if (!string.IsNullOrEmpty(this.ecodialReference.MinValue))
                 {
                     int min = 0, max = 0;
-                    // Rejects only when both bounds fail to parse. A bound that fails keeps the
-                    // value 0, for example with min "5" and an unparsable max, 6 is rejected.
-                    if (!int.TryParse(this.ecodialReference.MinValue, out min) &&
+                    // Rejects when either bound fails to parse.
+                    if (!int.TryParse(this.ecodialReference.MinValue, out min) ||
                         !int.TryParse(this.ecodialReference.MaxValue, out max))
                     {
                         return false;
