@@ -28,5 +28,17 @@ namespace WelvidorBelviLixElectrical.Tests
             var db2 = mp.SubPanels.Single();
             Assert.Equal(new[] { "DB2", "MP", "2" }, new[] { db2.Name, db2.UpstreamPanel, db2.CircuitNumber });
         }
+
+        [Fact]
+        public void A_distribution_board_exports_the_panel_parameters()
+        {
+            var doc = Electrical.Load("distribution.txt");
+
+            var network = new ElecNWElementFactory(doc).CreateNetwork(new List<ElectricalPanel> { new ElectricalPanel(doc.GetElement(new Autodesk.Revit.DB.ElementId(10L))) });
+
+            var db2 = network.Panels.Single().SubPanels.Single();
+            Assert.Equal("PanelBoard", db2.Type);
+            Assert.Equal(new[] { "Diversity", "ExpansionSurplus", "Max1PhaseShortCircuitCurrent", "Max3PhaseShortCircuitCurrent", "Min1PhaseShortCircuitCurrent", "Voltage" }, db2.Parameters.Select(p => p.Name).OrderBy(n => n));
+        }
     }
 }

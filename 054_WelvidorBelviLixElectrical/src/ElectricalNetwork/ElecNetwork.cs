@@ -161,9 +161,9 @@ namespace Welvidor.BelviLix.Electrical.ElectricalNetwork
             }
 
             // then collect panel auxiliary parameters
-            if (panel.PanelType == PartType.PanelBoard)
+            if (panel.PanelType == PartType.Transformer)
             {
-                // PanelBoard panels export the Transformer parameter group, and every other panel
+                // Transformer panels export the Transformer parameter group, and every other panel
                 // type exports the Panel group.
                 panelData.Parameters = CreateParameters(panel.ApiElement, ElecNWParamGroup.Transformer);
             }
