@@ -23,6 +23,7 @@ namespace Welvidor.BelviLix.Electrical.Element
     private ElectricalPanel mainPanel;
     private FamilyInstance instance;
     private bool? isMainPanel;
+    private bool? isELVMainPanel;
 
     public ElectricalPanel(Autodesk.Revit.DB.Element elem)
         : base(elem)
@@ -247,18 +248,17 @@ namespace Welvidor.BelviLix.Electrical.Element
     {
       get
       {
-        // Shares the isMainPanel cache with IsMainPanel, so whichever of the two is read first
-        // fixes the answer for both.
-        if (isMainPanel.HasValue)
+        // Uses its own cache, separate from the one behind IsMainPanel.
+        if (isELVMainPanel.HasValue)
         {
-          return isMainPanel.Value;
+          return isELVMainPanel.Value;
         }
 
         // If any connected elec. system that is not a power sys has a base equipment that is not this --> this is not the main panel
         IEnumerable<ElectricalSystem> elsys = Instance?.MEPModel?.GetAllElectricalSystems();
         if (elsys == null)
         {
-          this.isMainPanel = false;
+          this.isELVMainPanel = false;
           return false;
         }
 
@@ -273,12 +273,12 @@ namespace Welvidor.BelviLix.Electrical.Element
               elSys.SystemType != ElectricalSystemType.UndefinedSystemType &&
               elSys.BaseEquipment.Id != ElemID)
           {
-            this.isMainPanel = false;
+            this.isELVMainPanel = false;
             return false;
           }
         }
 
-        this.isMainPanel = true;
+        this.isELVMainPanel = true;
         return true;
       }
     }
@@ -432,10 +432,8 @@ namespace Welvidor.BelviLix.Electrical.Element
     {
       deviceSetsByCircuits = new Dictionary<ElementId, List<ElectricalDevice>>();
 
-      // Shared across all circuits of the panel: it is not reset per circuit, so the second
-      // circuit's chain continues from where the first ended. Example: the first circuit chains
-      // devices 1, 2, 3; the first device of the next circuit also gets 3, because the counter
-      // only rises on downstream steps.
+      // Reset to 1 at the start of each circuit of the panel, so every circuit's chain starts
+      // at 1 and the counter rises on downstream steps.
       int wireRunningIndedx = 1; // Index indicating running number of device on a wire. Mainpanel -> 1 -> device #1 will get index 2 etc
 
       // Circuits connected to this panel
@@ -443,6 +441,7 @@ namespace Welvidor.BelviLix.Electrical.Element
       {
         if (!item.IsEmpty)
         {
+          wireRunningIndedx = 1;
           Dictionary<ElementId, ElectricalDevice> devPerCircuit = new Dictionary<ElementId, ElectricalDevice>();
 
           // 1/Find a device which is connected with a supply wire from the mainpanel
