@@ -154,6 +154,7 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
         public DiagramDeviceDecoratorForCircuit( Diagram decorable, Settings defaultSettingsIn, Element circuit) : base(decorable, defaultSettingsIn)
         {
             circuitElement = circuit;
+            SetPanelSymbols(decorable);
             CollectDevies(decorable);
         }
 
@@ -493,7 +494,7 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
             // Panels which are vertically inside the vertical connector
             var crossedPanels = new System.Collections.Generic.List<IDiagramItem>();
 
-            // Initialize dictionary with all vertical connector ElementIds and their RightEdge values
+            // Initialize dictionary with crossed panel ElementIds and the leftmost crossing connector RightEdge values
             var list2 = new System.Collections.Generic.Dictionary<long, double>();
 
             foreach (IDiagramItem linkItem in linkItems)
@@ -535,14 +536,19 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
                                         {
                                             if (Math.Abs(d1 + d2 - line1.Length) < .00001)
                                             {
-                                                // The key is the connector item's element id. The
-                                                // lookup below uses the crossed panel's id, so
-                                                // sub-items are shifted only where these ids
-                                                // coincide. Adding the same connector twice would
-                                                // throw.
-                                                list2.Add(Welvidor.RevitAPI.Element.ElemId.GetValue(linkItem.ElementReference.ApiElement.Id), linkItem.Orientation.LocationRight);
+                                                // The key is the crossed panel's element id, matching
+                                                // the lookup below. The leftmost crossing is kept.
+                                                long panelId = Welvidor.RevitAPI.Element.ElemId.GetValue(panel.ElementReference.ApiElement.Id);
+                                                if (!list2.ContainsKey(panelId))
+                                                {
+                                                    list2.Add(panelId, linkItem.Orientation.LocationRight);
 
-                                                crossedPanels.Add(panel);
+                                                    crossedPanels.Add(panel);
+                                                }
+                                                else if (linkItem.Orientation.LocationRight < list2[panelId])
+                                                {
+                                                    list2[panelId] = linkItem.Orientation.LocationRight;
+                                                }
                                             }
                                         }
 
