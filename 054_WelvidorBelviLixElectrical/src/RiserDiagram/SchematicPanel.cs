@@ -408,10 +408,12 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
             XYZ pt = Location;  //new point
             XYZ dir = LayOutDefaultSettings.CircuitSpanDirection;
             // The wire runs from this panel's location at a right angle onto the feeder's span
-            // line. If the panel already lies on that line, the bound line has zero length.
+            // line. If the panel already lies on that line, no wire is drawn.
             Line ln = Line.CreateUnbound(FeederPanel.Location, dir);
             IntersectionResult interSectRes = ln.Project(pt);
             XYZ onWirePoint = interSectRes.XYZPoint;
+            if (pt.DistanceTo(onWirePoint) < view.Document.Application.ShortCurveTolerance)
+                return;
             Line filtedLine = Line.CreateBound(pt, onWirePoint);
             var wireLine = DrawWire(LayOutDefaultSettings, view, filtedLine);
             if (wireLine != null)
