@@ -27,7 +27,7 @@ namespace Welvidor.BelviLix.Electrical.RiserDiagram
             if (string.IsNullOrEmpty(a.ElcPanel.Name) || string.IsNullOrEmpty(b.ElcPanel.Name))
                 return 0;
 
-            if (sortByFeederName)
+            if (sortByFeederName && a.FeederPanel != null && b.FeederPanel != null)
                 return string.Compare(a.FeederPanel.ElcPanel.Name, b.FeederPanel.ElcPanel.Name, StringComparison.OrdinalIgnoreCase);
 
             else if (sortByLevelElevation && a.InstanceLevel.Id != b.InstanceLevel.Id)
