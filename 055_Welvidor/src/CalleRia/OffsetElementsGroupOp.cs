@@ -379,6 +379,13 @@ namespace CalleRia
                                 }
                                 break;
                             }
+                            if (xYZ == null)
+                            {
+                                using (CRevCurveElement cRevCurveElement = new CRevCurveElement(dictionary2[list2[0]]))
+                                {
+                                    xYZ = cRevCurveElement.direction;
+                                }
+                            }
                             // The offset direction lies in the view plane and across the first
                             // selected segment.
                             XYZ offsetDir = basisZ.CrossProduct(xYZ);
