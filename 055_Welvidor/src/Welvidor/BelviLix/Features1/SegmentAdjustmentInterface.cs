@@ -498,10 +498,11 @@ namespace Welvidor.BelviLix.Features1
                     List<Element> eleList = alignmentPipe.GetPipeAndFittingByElevation();
 
                     OffsetInterfaceUtils instance = ModifyInterfaceManager.GetInstance().VerticalOffset;
-                    // The results are combined with OR across all segments, so a single non-OK
-                    // result keeps the combined value non-OK for the remaining iterations.
-                    result |= instance.GroupAndConnectMEPSegmentsInTrans(eleList, offsetXyz, true);
-                    if (result != EVerticalCrossingResult.eOK)
+                    // The results are combined with OR across all segments; the fallback below
+                    // looks at this segment's own result.
+                    EVerticalCrossingResult curResult = instance.GroupAndConnectMEPSegmentsInTrans(eleList, offsetXyz, true);
+                    result |= curResult;
+                    if (curResult != EVerticalCrossingResult.eOK)
                     {
                         using (Transaction tr = new Transaction(_doc))
                         {
@@ -629,7 +630,7 @@ namespace Welvidor.BelviLix.Features1
                 // about transform.
                 if (revElem.IsLinkedElement() && !revElem.TotalTransform.IsIdentity)
                 {
-                    tempReferEnd = revElem.TotalTransform.OfVector(tempReferEnd);
+                    tempReferEnd = revElem.TotalTransform.OfPoint(tempReferEnd);
                 }
 
                 eleHeight = tempReferEnd.Z * 304.8;
