@@ -192,7 +192,7 @@ namespace Welvidor.BelviLix.Modify {
             double tolerance = getAlignToleranceForTwoLines(curveEle1, curveEle2);
             // Only the second element's start point is tested against the first element's line,
             // with a further 0.1 added to the margin.
-            return CRevGeomUtils.isPointInLine(curveEle1.startPoint, ((CRevElement)curveEle1).direction, curveEle2.startPoint, tolerance + 0.1);
+            return CRevGeomUtils.isPointInLine(curveEle1.startPoint, ((CRevElement)curveEle1).direction, curveEle2.startPoint, (tolerance + 0.1) / 304.8);
         }
 
         public static IList<Solid> GetAllSolid(
