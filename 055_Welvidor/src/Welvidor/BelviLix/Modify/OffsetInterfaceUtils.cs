@@ -345,7 +345,13 @@ namespace Welvidor.BelviLix.Modify
 
                                     if (needSplit)
                                     {
-                                        splitCurveAndSaveConnectors(connInGroup, movedConnectors, otherConnectors);
+                                        foreach (CRevConnector splitCon in splitCurveElementNearConnector(connInGroup))
+                                        {
+                                            if (splitCon.ownerId64 != connInGroup.ownerId64)
+                                                otherConnectors.Add(new KeyValuePair<long, int>(ElemId.GetValue(splitCon.owner.Id), splitCon.connector.Id));
+                                            else
+                                                movedConnectors.Add(new KeyValuePair<Element, int>(splitCon.owner, splitCon.connector.Id));
+                                        }
                                     }
                                     else
                                     {
