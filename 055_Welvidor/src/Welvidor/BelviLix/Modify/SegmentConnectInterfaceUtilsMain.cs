@@ -2426,9 +2426,9 @@ namespace Welvidor.BelviLix.Modify
                 }
             }
 
-            // If a rect-to-round rule was already added and this branch adds a second rule, bFlag
-            // remains true. In that case cleanup removes only the rect-to-round rule.
-            if (mcFittings.IsCheckDuctReducer && firstSegmentElement.isDuct() && firstSegmentElement.isRectangular())
+            // If a rect-to-round rule was already added, no second rule or reducer is used here,
+            // and cleanup removes only the rect-to-round rule.
+            if (!bFlag && mcFittings.IsCheckDuctReducer && firstSegmentElement.isDuct() && firstSegmentElement.isRectangular())
             {
                 reducerFitting = getDuctRectEccentricReducerFitting();
                 if (!reducerFitting.IsActive)
@@ -2438,7 +2438,7 @@ namespace Welvidor.BelviLix.Modify
                 firstSegmentElement.curveType.curveType.RoutingPreferenceManager.AddRule(RoutingPreferenceRuleGroupType.Transitions, neededRule, 0);
 
             }
-            else if (mcFittings.IsCheckRoundDuctReducer && firstSegmentElement.isDuct() && firstSegmentElement.isRound())
+            else if (!bFlag && mcFittings.IsCheckRoundDuctReducer && firstSegmentElement.isDuct() && firstSegmentElement.isRound())
             {
                 // Each end is taken as the connector nearest to the other segment's start point.
                 CRevConnector firstEndConn = firstSegmentElement.mainConnectors().nearestConnector(secondSegmentElement.startPoint);
