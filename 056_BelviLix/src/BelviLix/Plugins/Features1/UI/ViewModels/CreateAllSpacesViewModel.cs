@@ -102,7 +102,9 @@ namespace BelviLix.Plugins.Features1.UI.ViewModels
             {
                // The first failure that is not a warning ends the loop at once, so any warnings
                // listed after it are left undeleted.
-               return FailureProcessingResult.ProceedWithCommit;
+               _hasError = true;
+               _failureMessage = failure.GetDescriptionText();
+               return FailureProcessingResult.ProceedWithRollBack;
             }
          }
 
