@@ -358,7 +358,14 @@ namespace BelviLix.Plugins.Features1.UI.ViewModels
             {
                 info.Element = element;
                 info.GridCurve = info.GridCurve.CreateTransformed(t);
-                info.GridOutline = new Outline(t.OfPoint(info.GridOutline.MinimumPoint), t.OfPoint(info.GridOutline.MaximumPoint));
+                XYZ mn = info.GridOutline.MinimumPoint;
+                XYZ mx = info.GridOutline.MaximumPoint;
+                Outline outline = new Outline(t.OfPoint(mn), t.OfPoint(mn));
+                for (int i = 1; i < 8; i++)
+                {
+                    outline.AddPoint(t.OfPoint(new XYZ((i & 1) == 0 ? mn.X : mx.X, (i & 2) == 0 ? mn.Y : mx.Y, (i & 4) == 0 ? mn.Z : mx.Z)));
+                }
+                info.GridOutline = outline;
             }
             IsEnable = !element.Pinned;
             DefaultEnable = IsEnable;
