@@ -95,7 +95,7 @@ namespace BelviLix.Plugins.Features1.UI.Views.Behavior
         }
         private static void text_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled =ViewScaleLimit(value+e.Text);
+            e.Handled =ViewScaleLimit(((TextBox)sender).Text+e.Text);
         }
 
         private static bool IsNotNumber(string content)
