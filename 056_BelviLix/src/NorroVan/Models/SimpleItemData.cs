@@ -336,7 +336,7 @@ namespace NorroVan.Models
             SimpleItemData otherItem = obj as SimpleItemData;
             if (otherItem == null)
                 return 0;
-            return 1;
+            return string.Compare(this.Text1, otherItem.Text1, StringComparison.CurrentCulture);
         }
 
         public override bool Equals(object obj)
