@@ -377,7 +377,7 @@ namespace NorroVan.Models
                             {
                                 var arc2 = boundaryCurve as Arc;
                                 var centerOfArcEquat = TransformXyz(arc1.Center, transform).IsEqualEx(TransformXyz(arc2.Center, this.Transform));
-                                var normalOfArcEquat = TransformXyz(arc1.Normal, transform).IsEqualEx(TransformXyz(arc2.Normal, this.Transform));
+                                var normalOfArcEquat = (transform != null ? transform.OfVector(arc1.Normal) : arc1.Normal).IsEqualEx(this.Transform != null ? this.Transform.OfVector(arc2.Normal) : arc2.Normal);
                                 if (!(centerOfArcEquat && normalOfArcEquat)) continue;
                                 flag = true;
                                 break;
