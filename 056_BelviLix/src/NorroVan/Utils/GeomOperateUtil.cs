@@ -226,9 +226,14 @@ namespace NorroVan.Utils
             for (int i = 0; i < numTriangles; i++)
             {
                 XYZ normal = new XYZ();
-                if (mesh.DistributionOfNormals == DistributionOfNormals.AtEachPoint)
+                if (mesh.DistributionOfNormals == DistributionOfNormals.OnEachFacet)
                 {
                     normal = mesh.GetNormal(i);
+                }
+                else if (mesh.DistributionOfNormals == DistributionOfNormals.AtEachPoint)
+                {
+                    MeshTriangle tri = mesh.get_Triangle(i);
+                    normal = (mesh.GetNormal((int)tri.get_Index(0)) + mesh.GetNormal((int)tri.get_Index(1)) + mesh.GetNormal((int)tri.get_Index(2))).Normalize();
                 }
 
                 if (normal.IsEqualEx(XYZ.BasisZ.Negate()))
@@ -347,7 +352,7 @@ namespace NorroVan.Utils
                 {
                     // Symbol geometry is mapped through the instance transform after the outer
                     // one.
-                    curves = GetGeometryBoundaryLines(item, trans.Multiply(gemInst.Transform));
+                    curves.AddRange(GetGeometryBoundaryLines(item, trans.Multiply(gemInst.Transform)));
                 }
             }
 
@@ -416,7 +421,7 @@ namespace NorroVan.Utils
                 GeometryInstance gemInst = geoObj as GeometryInstance;
                 foreach (GeometryObject item in gemInst.SymbolGeometry)
                 {
-                    points = GetGeometryVertices(item, trans.Multiply(gemInst.Transform));
+                    points.AddRange(GetGeometryVertices(item, gemInst.Transform));
                 }
             }
 
@@ -633,7 +638,7 @@ namespace NorroVan.Utils
                 GeometryInstance gemInst = geoObj as GeometryInstance;
                 foreach (GeometryObject item in gemInst.SymbolGeometry)
                 {
-                    resPoint = GetGeometryInternalPoint(item, trans.Multiply(gemInst.Transform));
+                    resPoint = GetGeometryInternalPoint(item, gemInst.Transform) ?? resPoint;
                 }
             }
 
@@ -669,10 +674,10 @@ namespace NorroVan.Utils
 
             if (geoElement != null)
             {
-                // The last geometry object's result wins, even when it is null.
+                // The last geometry object's non-null result wins.
                 foreach (GeometryObject geoObj in geoElement)
                 {
-                    resPoint = GetGeometryInternalPoint(geoObj, transform);
+                    resPoint = GetGeometryInternalPoint(geoObj, transform) ?? resPoint;
                 }
 
                 if (resPoint != null)
