@@ -108,8 +108,11 @@ namespace NorroVan.Utils
         {
             //因为递归时会遍历到obj的所有子节点，
             //因此在此处只需遍历obj下面的一级节点
-            foreach (DependencyObject child in LogicalTreeHelper.GetChildren(obj))
+            foreach (object logicalChild in LogicalTreeHelper.GetChildren(obj))
             {
+                DependencyObject child = logicalChild as DependencyObject;
+                if (child == null)
+                    continue;
                 //判断此节点是否是目标节点
                 childItemType item = child as childItemType;
                 if (item != null)
