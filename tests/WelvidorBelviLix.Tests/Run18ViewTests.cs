@@ -62,6 +62,15 @@ namespace WelvidorBelviLix.Tests
             Assert.Same(rows[1], rows[2].Parent);
         }
 
+        /// <summary>The user clears the plan's template box, then presses OK: the plan keeps no template.</summary>
+        [Fact]
+        public void AClearedTemplateBoxLeavesTheViewWithoutTemplate()
+        {
+            Document document = RunViewManager(true, rows => rows.Single(r => r.CView.Id.Value == 2).ViewTemplateSelected = null);
+
+            Assert.Equal(ElementId.InvalidElementId, document.GetElement(new ElementId(2L)).get_Parameter(BuiltInParameter.VIEW_TEMPLATE).AsElementId());
+        }
+
         private static void EditPlan(List<ViewManagerBaseModel> rows)
         {
             ViewManagerBaseModel row = rows.Single(r => r.CView.Id.Value == 2);

@@ -260,7 +260,7 @@ namespace NorroVan.ViewModels.ViewManager
 							model.FloorPlanTypeSelected = value;
 						}
 					}));
-					if (floorPlanTypeSelected.Data != null)
+					if (floorPlanTypeSelected?.Data != null)
 					{
 						ElementId defaultTemplateId = floorPlanTypeSelected.Data.DefaultTemplateId;
 						// A type with no default template selects the "none" entry. A default
@@ -972,9 +972,8 @@ namespace NorroVan.ViewModels.ViewManager
 
 		public void UpdateViewTemplateRelatedParameter(ViewManagerBaseModel model)
 		{
-			// ViewTemplateSelected must be non-null here. Its Data may be null, which means no
-			// template.
-			View data = model.ViewTemplateSelected.Data;
+			// ViewTemplateSelected or its Data may be null, which means no template.
+			View data = model.ViewTemplateSelected?.Data;
 			if (data == null)
 			{
 				// With no template, nothing is locked.
