@@ -186,13 +186,13 @@ internal class Module1
 	internal unsafe static void GetViewPlanElevations(ViewPlan viewPlane, UIDocument UIDoc, double* topEle, double* botEle)
 	{
 		PlanViewRange viewRange = viewPlane.GetViewRange();
-		ElementId levelId = viewRange.GetLevelId((PlanViewPlane)1);
+		ElementId levelId = viewRange.GetLevelId((PlanViewPlane)0);
 		double num;
 		// Ids of zero or less are skipped and leave the value unchanged.
 		if (ElemId.GetValue(levelId) > 0)
 		{
 			Element element = UIDoc.Document.GetElement(levelId);
-			double num2 = viewRange.GetOffset((PlanViewPlane)1);
+			double num2 = viewRange.GetOffset((PlanViewPlane)0);
 			if (element is Level level)
 			{
 				*topEle = level.ProjectElevation + num2;
