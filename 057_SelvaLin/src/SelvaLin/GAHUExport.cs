@@ -265,6 +265,11 @@ namespace SelvaLin
         private string GetAHUSideString(GenericAHUConnectionData connection)
         {
             string str = "";
+            if(m_excelLabelStrs == null)
+            {
+                return str;
+            }
+
             if(connection.AHUSide == AHUSideEnum.Left)
             {
                 m_excelLabelStrs.TryGetValue(GAHUExportLabel.LabelAHUSideLeft, out str);
@@ -305,7 +310,7 @@ namespace SelvaLin
         private string GetAHUSidePostionString(GenericAHUConnectionData connection)
         {
             string str = "";
-            if(connection.AHUSideRow>=0 && connection.AHUSideColumn>=0)
+            if(m_excelLabelStrs != null && connection.AHUSideRow>=0 && connection.AHUSideColumn>=0)
             {
                 //row
                 m_excelLabelStrs.TryGetValue(GAHUExportLabel.LabelAHUSideTop, out str);
