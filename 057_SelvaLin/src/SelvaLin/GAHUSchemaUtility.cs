@@ -38,7 +38,7 @@ namespace SelvaLin
                 // Unit data is stored as one opaque byte array, and its serialization layout is
                 // defined outside the schema.
                 schemaBuilder.AddArrayField("Data", typeof(byte)).SetDocumentation("AHU Instance Data");
-                m_instanceSchema = schemaBuilder.Finish();
+                m_instanceSchema = Schema.Lookup(instanceSchemaGuid) ?? schemaBuilder.Finish();
             }
 
             return m_instanceSchema;
