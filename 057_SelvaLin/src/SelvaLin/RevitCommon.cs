@@ -87,7 +87,7 @@ namespace SelvaLin
 							{
 								// The nested geometry is already transformed, so the recursive
 								// call passes true and takes an identity-transformed copy.
-								CurvesAndSolidsFromInstance(geomInstance.GetInstanceGeometry(geomInstance.Transform), curves, solids, true);
+								CurvesAndSolidsFromInstance(geomInstance.GetInstanceGeometry(), curves, solids, true);
 							}
 						}
 					}
@@ -437,7 +437,7 @@ namespace SelvaLin
 					// Puts the transaction back to its entry state: committed on entry means any
 					// open work is committed again, and started on entry means a new transaction
 					// is started for the caller.
-					if (preTranStatus == TransactionStatus.Committed && projectTrans.GetStatus() != TransactionStatus.Committed)
+					if (preTranStatus == TransactionStatus.Committed && projectTrans.HasStarted())
 					{
 						projectTrans.Commit();
 					}
