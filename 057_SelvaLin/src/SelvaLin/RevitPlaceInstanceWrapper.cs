@@ -60,7 +60,7 @@ using SelvaLin;
 
                 List<FamilyInstance> newInstances = new List<FamilyInstance>();
 
-                PromptForFamilyInstancePlacement(familySymbol, true);
+                PromptForFamilyInstancePlacement(familySymbol, false);
                 Document doc = m_uiapp.ActiveUIDocument.Document;
 
                 FamilyInstance newInstance;
