@@ -34,7 +34,7 @@ namespace BelviLix.PluginManager.PluginManagerLoaderMcRevit
             RibbonPanel belvilixRibbonPanel = null;
 
             // CreateRibbonPanel throws ArgumentException when a panel with that name already
-            // exists on the tab, so this falls back to reusing a panel named "Plugin Manager".
+            // exists on the tab, so this falls back to reusing the existing panel of that name.
             try
             {
                 belvilixRibbonPanel = app.CreateRibbonPanel(Tab.AddIns, "BelviLix Plugins");
@@ -45,7 +45,7 @@ namespace BelviLix.PluginManager.PluginManagerLoaderMcRevit
 
                 foreach (RibbonPanel item in panelsList)
                 {
-                    if (item.Name.Equals("Plugin Manager"))
+                    if (item.Name.Equals("BelviLix Plugins"))
                     {
                         belvilixRibbonPanel = item;
                     }
