@@ -212,6 +212,7 @@ namespace Welvidor.BelviLix.GeneralExcelExport
                         // The name after the marker must be a template sheet, because this indexer
                         // throws for an unknown key.
                         ExcelWorksheet subSourceSheet = m_sourceSheets[subSheetName];
+                        if (sheetComponentData.SubSheetComponents != null)
                         foreach (var subSheetComponentData in sheetComponentData.SubSheetComponents)
                         {
                             if (subSheetComponentData.SheetName != subSheetName)
