@@ -231,6 +231,24 @@ namespace WelvidorBelviLixExport.Tests
             Assert.Equal(100, progress.Total);
         }
 
+        [Fact]
+        public void WrappedPiecesOfALineStartingWithWideLettersFitTheWidth()
+        {
+            using (var bitmap = new Bitmap(10, 10))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            using (var font = new Font(FontFamily.GenericSansSerif, 10))
+            {
+                string text = new string('W', 20) + new string('i', 60);
+                float width = g.MeasureString(text, font).Width / 2.5f;
+
+                List<string> pieces = MutiTextGraphics.SplitStringAutoWrap(text, g, font, width);
+
+                Assert.Equal(text, string.Concat(pieces));
+                // The last piece takes what is left; every other one fits the width.
+                Assert.All(pieces.Take(pieces.Count - 1), piece => Assert.True(g.MeasureString(piece, font).Width <= width, piece));
+            }
+        }
+
         private static int DarkPixels(Bitmap bitmap)
         {
             int count = 0;

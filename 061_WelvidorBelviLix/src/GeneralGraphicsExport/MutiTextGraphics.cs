@@ -78,7 +78,7 @@ namespace Welvidor.BelviLix.GeneralGraphicsExport
                     // 空白の幅を求める
                     SizeF tmp = m_gfx.MeasureString("x 爔", value);
                     m_spaceWidth = tmp.Width;
-                    tmp = m_gfx.MeasureString("x　爔", value);
+                    tmp = m_gfx.MeasureString("x爔", value);
                     m_spaceWidth = m_spaceWidth - tmp.Width;
                 }
 
@@ -150,10 +150,15 @@ namespace Welvidor.BelviLix.GeneralGraphicsExport
                 double tmpY = 0;
                 if (m_blocks.Count > 0)
                 {
-                    // The last block may be a Stop block that layout never positioned. In that
-                    // case its Location is the value it had before this pass.
-                    tmpY = this.m_blocks[m_blocks.Count - 1].Location.Y;
-                    tmpY = tmpY + this.m_lineSpace;
+                    // Only text blocks positioned by layout count; Stop blocks and line ends are
+                    // skipped.
+                    for (int k = 0; k < m_blocks.Count; k++)
+                    {
+                        if (m_blocks[k].Stop)
+                            break;
+                        if (m_blocks[k].Type != BlockType.EndOfLine)
+                            tmpY = m_blocks[k].Location.Y + this.m_lineSpace;
+                    }
                 }
 
                 // When the text is taller than the box, no centring offset is applied and the text
@@ -392,9 +397,14 @@ namespace Welvidor.BelviLix.GeneralGraphicsExport
                     continue;
                 }
 
-                // Starts from an even share of the remaining characters, then extends one
-                // character at a time while the piece still fits.
+                // Starts from an even share of the remaining characters, shrinks it while it is too
+                // wide, then extends one character at a time while the piece still fits.
                 j = haveDrawCharCount + (totalStringLength - haveDrawCharCount) / (n - i);
+                while (j > haveDrawCharCount
+                    && gfx.MeasureString(text.Substring(haveDrawCharCount, j - haveDrawCharCount + 1), font).Width > recWidth)
+                {
+                    j--;
+                }
 
                 while (true)
                 {

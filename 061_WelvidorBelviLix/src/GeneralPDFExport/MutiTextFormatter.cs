@@ -53,7 +53,15 @@ namespace Welvidor.BelviLix.GeneralPDFExport
             double marginy = layoutRectangle.Y;
             if (format.LineAlignment == XLineAlignment.Center && m_blocks.Count > 0)
             {
-                double textHeight = m_blocks[m_blocks.Count - 1].Location.Y + m_lineSpace;
+                // Only text blocks placed by the layout count; a Stop block and line ends are skipped.
+                double textHeight = 0;
+                foreach (Block block in m_blocks)
+                {
+                    if (block.Stop)
+                        break;
+                    if (block.Type != BlockType.EndOfLine)
+                        textHeight = block.Location.Y + m_lineSpace;
+                }
                 if (layoutRectangle.Height > textHeight)
                     marginy += (layoutRectangle.Height - textHeight) / 2;
             }
