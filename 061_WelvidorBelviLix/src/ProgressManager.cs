@@ -91,7 +91,7 @@ namespace Welvidor.BelviLix
                     {
                         m_Progress.Increment(step);
                         this.m_curIntValue += step;
-                        this.m_curDValue += step * this.m_interval;
+                        this.m_curDValue = this.m_curSegmentMin + this.m_curSegmentLen;
                         if (this.m_curDValue > this.m_curSegmentMin + this.m_curSegmentLen)
                         {
                             this.m_curDValue = this.m_curSegmentMin + this.m_curSegmentLen;
