@@ -110,8 +110,9 @@ namespace Welvidor.RevitAPI.Element
       if (!IsValidSolid(unionSolid))
         return false;
 
-      // A strict comparison: equal volumes mean the cube was fully absorbed into the solid.
-      if (GetSolidVolume(unionSolid) > GetSolidVolume(solid))
+      // The cube counts as absorbed when the union adds less than half of the cube's volume, so
+      // rounding in the recomputed volume does not matter.
+      if (GetSolidVolume(unionSolid) - GetSolidVolume(solid) > GetSolidVolume(smallSolid) / 2.0)
         return false;
 
       return true;
