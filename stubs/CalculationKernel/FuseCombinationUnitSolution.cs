@@ -7,5 +7,7 @@ namespace JaldeMex.CustomerSoftware.Kernel.ElectricalSolution.Solutions.Neutral
     {
         /// <summary>Breaking capacity of the phase fuses, kA.</summary>
         public double PhaseBreakingCapacity { get; set; }
+
+        public string Poles { get; set; }
     }
 }

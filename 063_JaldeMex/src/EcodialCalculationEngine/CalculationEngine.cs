@@ -1439,8 +1439,8 @@ namespace EcodialCalculationEngine
 
         /// <summary>
         /// Collects the distinct "label - poles" strings of the component whose name matches
-        /// exactly. Fuse combination units are read through CircuitBreakerSolution too, and the
-        /// cast throws InvalidCastException for any other solution type.
+        /// exactly. Breakers are read through CircuitBreakerSolution and fuse combination units
+        /// through FuseCombinationUnitSolution.
         /// </summary>
         private List<string> GetSwitchGearSolutionList(ElectricalNetwork electricalNetwork, string switchGearName)
         {
@@ -1485,7 +1485,7 @@ namespace EcodialCalculationEngine
 
                         foreach (Solution solution in fuseCombinationUnit.SizingResult.SolutionList)
                         {
-                            CircuitBreakerSolution cbSolution = (CircuitBreakerSolution)solution;
+                            FuseCombinationUnitSolution cbSolution = (FuseCombinationUnitSolution)solution;
                             if (!switchGearList.Contains(cbSolution.SolutionLabel + " - " + cbSolution.Poles))
                             {
                                 switchGearList.Add(cbSolution.SolutionLabel + " - " + cbSolution.Poles);
