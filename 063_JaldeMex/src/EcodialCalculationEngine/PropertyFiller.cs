@@ -330,10 +330,10 @@ namespace EcodialCalculationEngine
         /// </summary>
         public bool Fill(KernelController kc, FunctionalBunch bunch, FunctionalBlock block, bool bAddHandle)
         {
-            // This counter is shared by the whole loop. It advances only for bunch components
-            // whose type occurs more than once in the block, and it picks that position among the
-            // block's components of that type.
-            var count = 0;
+            // One counter is kept per component type for the whole loop. It advances only for
+            // bunch components whose type occurs more than once in the block, and it picks that
+            // position among the block's components of that type.
+            var count = new Dictionary<ElectricalNetworkComponentTypeEnumeration, int>();
             foreach (var c in bunch.Components)
             {
                 // Connector components have no electrical counterpart here and are skipped.
@@ -381,8 +381,11 @@ namespace EcodialCalculationEngine
                 // replaced by the positional lookup.
                 if (compTypeCount > 1)
                 {
-                    count++;
-                    electricalComp = GetElectricalComponent(bunchCompType, block, count);
+                    int typePosition;
+                    count.TryGetValue(bunchCompType, out typePosition);
+                    typePosition++;
+                    count[bunchCompType] = typePosition;
+                    electricalComp = GetElectricalComponent(bunchCompType, block, typePosition);
                 }
                 
                 // A missing match, including a position past the last component of that type,
