@@ -33,40 +33,39 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
                 ucCreate.LaunchUseCase(enc, ManualChoiceControllerSelectionListsSourceEnumeration.ElectricalSolution);
 
                 var mc = (FuseManualChoiceController)ucCreate.CreatedManualChoiceController;
-                // Every fuse property goes through the same mc.Range selection, one after another
-                // in this order, so each index is taken from the list as it stands after the
-                // previous selection.
+                // Each fuse property is selected on its own, one after another in this order, so
+                // each index is taken from the list as it stands after the previous selection.
                 int index = GetValueIndex(((ElectricalProperty)mc.HasFuseCarrier).AllowedDisplayedValues.ToList(), fuseCombinationUnit.HasFuseCarrier);
                 // An index from GetValueIndex is never negative; a saved value not in the allowed
                 // list throws instead of selecting anything.
-                mc.Range.SelectInValueList(index);
+                mc.HasFuseCarrier.SelectInValueList(index);
 
                 index = GetValueIndex(((ElectricalProperty)mc.HasNeutralFuse).AllowedDisplayedValues.ToList(), fuseCombinationUnit.HasNeutralFuse);
-                mc.Range.SelectInValueList(index);
+                mc.HasNeutralFuse.SelectInValueList(index);
 
                 index = GetValueIndex(((ElectricalProperty)mc.FuseTechnology).AllowedDisplayedValues.ToList(), fuseCombinationUnit.Technology);
-                mc.Range.SelectInValueList(index);
+                mc.FuseTechnology.SelectInValueList(index);
 
                 index = GetValueIndex(((ElectricalProperty)mc.FuseType).AllowedDisplayedValues.ToList(), fuseCombinationUnit.FuseTypeOf);
-                mc.Range.SelectInValueList(index);
+                mc.FuseType.SelectInValueList(index);
 
                 index = GetValueIndex(((ElectricalProperty)mc.FuseSize).AllowedDisplayedValues.ToList(), fuseCombinationUnit.FuseSize);
-                mc.Range.SelectInValueList(index);
+                mc.FuseSize.SelectInValueList(index);
 
                 index = GetValueIndex(((ElectricalProperty)mc.PhaseRating).AllowedDisplayedValues.ToList(), fuseCombinationUnit.PhaseRating);
-                mc.Range.SelectInValueList(index);
+                mc.PhaseRating.SelectInValueList(index);
 
                 index = GetValueIndex(((ElectricalProperty)mc.NeutralRating).AllowedDisplayedValues.ToList(), fuseCombinationUnit.NeutralRating);
-                mc.Range.SelectInValueList(index);
+                mc.NeutralRating.SelectInValueList(index);
 
                 index = GetValueIndex(((ElectricalProperty)mc.FuseCarrierRange).AllowedDisplayedValues.ToList(), fuseCombinationUnit.FuseCarrierRange);
-                mc.Range.SelectInValueList(index);
+                mc.FuseCarrierRange.SelectInValueList(index);
 
                 index = GetValueIndex(((ElectricalProperty)mc.FuseCarrierDesignation).AllowedDisplayedValues.ToList(), fuseCombinationUnit.FuseCarrierDesignation);
-                mc.Range.SelectInValueList(index);
+                mc.FuseCarrierDesignation.SelectInValueList(index);
 
                 index = GetValueIndex(((ElectricalProperty)mc.FuseCarrierPolarity).AllowedDisplayedValues.ToList(), fuseCombinationUnit.FuseCarrierPolarity);
-                mc.Range.SelectInValueList(index);
+                mc.FuseCarrierPolarity.SelectInValueList(index);
 
                 var ucSet = (CustomerSoftware.Kernel.Controller.ElecricalComponentUseCases.UseCaseSetManualChoiceController)kc.GetUseCase(KernelUseCaseTypeEnumeration.SetManualChoiceController);
                 // Only after all fuse properties are selected is the controller handed back to the
@@ -130,8 +129,7 @@ namespace JaldeMex.EAP.CalculationEngine.ManualChoiceController
             mc.Tempos.SelectInValueList(index);
 
             var ucSet = (CustomerSoftware.Kernel.Controller.ElecricalComponentUseCases.UseCaseSetManualChoiceController)kc.GetUseCase(KernelUseCaseTypeEnumeration.SetRcdManualChoiceControler);
-            // Each RCD property selects on its own value list, so unlike the fuse part the order
-            // between them does not share one range.
+            // Each RCD property selects on its own value list, as in the fuse part.
             ucSet.LaunchUseCase(enc, mc, true);
         }
     }
