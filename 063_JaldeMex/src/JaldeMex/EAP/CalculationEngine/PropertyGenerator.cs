@@ -844,12 +844,15 @@ namespace JaldeMex.EAP.CalculationEngine
 
             List<String> fuseCombinationOptions = CustomerSoftware.Kernel.ElectricalSolutionRuntimeData.ManualChoiceSwitchgearRuntimeDatabase.FindManualChoiceSwitchgearStandards();
 
-            if (param.GetFuseCombinationUnitValuesEnum == GetFuseCombinationUnitValuesEnumType.GetStandardList.ToString()
-                || param.GetFuseCombinationUnitValuesEnum == GetFuseCombinationUnitValuesEnumType.GetHasNeutralFuseList.ToString())
+            if (param.GetFuseCombinationUnitValuesEnum == GetFuseCombinationUnitValuesEnumType.GetStandardList.ToString())
+            {
+                // The standard selector receives the switchgear standards as loaded above.
+            }
+            else if (param.GetFuseCombinationUnitValuesEnum == GetFuseCombinationUnitValuesEnumType.GetHasNeutralFuseList.ToString())
             {
 
-                // The standard and has-neutral selectors both receive the switchgear standards
-                // with "True" and "False" appended.
+                // The has-neutral selector receives only "True" and "False".
+                fuseCombinationOptions = new List<string>();
                 fuseCombinationOptions.Add("True");
                 fuseCombinationOptions.Add("False");
 
