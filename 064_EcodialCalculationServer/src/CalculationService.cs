@@ -64,6 +64,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             var eapProject = JsonConvert.DeserializeObject<ElectricalProject>(eapJSONProject, settings);
             var result = GetSwitchGearSolutions(eapProject, switchgearName);
@@ -175,6 +176,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             var eapProject = JsonConvert.DeserializeObject<ElectricalProject>(eapJSONProject, settings);
             var result = Calculate(eapProject);
@@ -185,6 +187,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             var eapProject1 = JsonConvert.DeserializeObject<ElectricalProject>(eapProject, settings);
 
@@ -270,6 +273,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             List<Point> Result = GetCurvePointsList(circuitBreaker);
@@ -279,6 +283,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             List<DiscriminationCB> Result = GetDiscriminationDownStreamCb(circuitBreaker);
@@ -288,6 +293,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             List<DiscriminationCB> Result = GetDiscriminationUpStreamCb(circuitBreaker);
@@ -297,6 +303,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             List<string> Result = GetCascadingDownStreamCb(circuitBreaker);
@@ -306,6 +313,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             List<string> Result = GetCascadingUpStreamCb(circuitBreaker);
@@ -333,6 +341,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
             var eapProject = JsonConvert.DeserializeObject<ElectricalProject>(eapJSONProject, settings);
 
             var result = GetCircuitBreakerRanges(typeOf, eapProject, compatible, switchgearName, voltage);
@@ -348,6 +357,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             Collection<string> result = GetCircuitBreakerRanges(circuitBreaker);
@@ -363,6 +373,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
             var eapProject = JsonConvert.DeserializeObject<ElectricalProject>(eapJSONProject, settings);
 
             var result = GetCircuitBreakerBreakers(typeOf, range, eapProject, compatible, switchgearName, voltage);
@@ -378,6 +389,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             Collection<string> result = GetCircuitBreakerBreakers(circuitBreaker);
@@ -393,6 +405,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
             var eapProject = JsonConvert.DeserializeObject<ElectricalProject>(eapJSONProject, settings);
 
             var result = GetCircuitBreakerRatings(typeOf, range, breakerDesignation, eapProject, compatible, switchgearName, voltage);
@@ -408,6 +421,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             Collection<double> result = GetCircuitBreakerRatings(circuitBreaker);
@@ -423,6 +437,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
             var eapProject = JsonConvert.DeserializeObject<ElectricalProject>(eapJSONProject, settings);
 
             var result = GetCircuitBreakerPoles(typeOf, range, breakerDesignation, rating, eapProject, compatible, switchgearName, voltage);
@@ -438,6 +453,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             Collection<PoleTypes> result = GetCircuitBreakerPoles(circuitBreaker);
@@ -453,6 +469,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
             var eapProject = JsonConvert.DeserializeObject<ElectricalProject>(eapJSONProject, settings);
 
             var result = GetCircuitBreakerProtections(typeOf, range, breakerDesignation, rating, pole, eapProject, compatible, switchgearName, voltage);
@@ -468,6 +485,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             Collection<string> result = GetCircuitBreakerProtections(circuitBreaker);
@@ -483,6 +501,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
             var eapProject = JsonConvert.DeserializeObject<ElectricalProject>(eapJSONProject, settings);
 
             var result = GetCircuitBreakerProtectionRatings(typeOf, range, breakerDesignation, rating, pole, protection, eapProject, compatible, switchgearName, voltage);
@@ -498,6 +517,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             Collection<double> result = GetCircuitBreakerProtectionRatings(circuitBreaker);
@@ -513,6 +533,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker circuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strCircuitBreaker, settings);
             CircuitBreakerCurveSolutions result = GetCircuitBreakerSolutions(circuitBreaker);
@@ -528,6 +549,7 @@ namespace EcodialCalculationServer
         {
             var settings = new JsonSerializerSettings();
             settings.TypeNameHandling = TypeNameHandling.Auto;
+            settings.SerializationBinder = new KnownTypeBinder();
 
             NetCircuitBreaker upstreamCircuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strUpstreamCircuitBreaker, settings);
             NetCircuitBreaker downstreamCircuitBreaker = JsonConvert.DeserializeObject<NetCircuitBreaker>(strDownstreamCircuitBreaker, settings);
@@ -542,5 +564,42 @@ namespace EcodialCalculationServer
         }
 
         #endregion
+
+        private sealed class KnownTypeBinder : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                if (!IsKnownType(type))
+                {
+                    throw new JsonSerializationException("Type is not allowed: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsKnownType(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsKnownType(type.GetElementType());
+                }
+                if (type.IsGenericType)
+                {
+                    foreach (var argument in type.GetGenericArguments())
+                    {
+                        if (!IsKnownType(argument)) return false;
+                    }
+                    type = type.GetGenericTypeDefinition();
+                    if (type == typeof(Nullable<>) || type.Namespace == "System.Collections.Generic" || type.Namespace == "System.Collections.ObjectModel")
+                        return true;
+                }
+                if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime))
+                    return true;
+                return type.Assembly == typeof(ElectricalProject).Assembly
+                    || type.Assembly == typeof(NetCircuitBreaker).Assembly
+                    || type.Assembly == typeof(CalculationEngine).Assembly
+                    || (type.Namespace != null && type.Namespace.StartsWith("JaldeMex.", StringComparison.Ordinal));
+            }
+        }
     }
 }
