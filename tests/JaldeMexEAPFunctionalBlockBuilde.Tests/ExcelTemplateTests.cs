@@ -97,6 +97,16 @@ namespace JaldeMexEAPFunctionalBlockBuilde.Tests
         }
 
         [Fact]
+        public void LoadListWithAnUpperCaseExtensionIsRead()
+        {
+            string path = Path.Combine(folder, "LIST.XLSX");
+            File.Move(WriteLvTemplate(), path);
+
+            var reader = Assert.IsType<LvTemplateReader>(new ExcelTemplateFactory().Create(path));
+            Assert.Equal(2, reader.ReadTemplate().Loads.Count);
+        }
+
+        [Fact]
         public void WorkbookWithoutTheLoadSheetIsRefused()
         {
             string path = Path.Combine(folder, "other.xlsx");

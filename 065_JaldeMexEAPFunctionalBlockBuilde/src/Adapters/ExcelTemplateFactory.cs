@@ -90,14 +90,16 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
         {
             if (!string.IsNullOrEmpty(pathToExcelFile) && File.Exists(pathToExcelFile))
             {
-                IExcelDataReader excelReader = GetExcelReader(pathToExcelFile);
-                if (excelReader == null) return;
+                using (IExcelDataReader excelReader = GetExcelReader(pathToExcelFile))
+                {
+                    if (excelReader == null) return;
 
-                var ds = excelReader.AsDataSet();
-                // Needs a sheet named EcodialLoad with at least one column. A missing sheet or a
-                // sheet with no columns throws here. The removal changes only this local DataSet.
-                DataTable tableLoad = ds.Tables["EcodialLoad"];
-                tableLoad.Columns.RemoveAt(0);
+                    var ds = excelReader.AsDataSet();
+                    // Needs a sheet named EcodialLoad with at least one column. A missing sheet or a
+                    // sheet with no columns throws here. The removal changes only this local DataSet.
+                    DataTable tableLoad = ds.Tables["EcodialLoad"];
+                    tableLoad.Columns.RemoveAt(0);
+                }
 
 
             }
@@ -137,9 +139,12 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
             // template type.
             if (!string.IsNullOrEmpty(pathToExcelFile) && File.Exists(pathToExcelFile))
             {
-                IExcelDataReader excelReader = GetExcelReader(pathToExcelFile);
-                DataSet ds = excelReader.AsDataSet();
-                return ds;
+                using (IExcelDataReader excelReader = GetExcelReader(pathToExcelFile))
+                {
+                    if (excelReader == null) throw new GenericException("Unsupported adapter type");
+                    DataSet ds = excelReader.AsDataSet();
+                    return ds;
+                }
             }
             else
             {
@@ -153,9 +158,8 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
             FileStream stream = File.Open(pathToExcelFile, FileMode.Open, FileAccess.Read, FileShare.None);
 
             IExcelDataReader excelReader = null;
-            // The extension match is case-sensitive, so ".XLSX" or any other extension leaves the
-            // reader null.
-            switch (Path.GetExtension(pathToExcelFile))
+            // The extension match ignores case; any other extension leaves the reader null.
+            switch (Path.GetExtension(pathToExcelFile).ToLowerInvariant())
             {
                 case ".xls":
                     //Reading from a binary Excel file ('97-2003 format; *.xls)
@@ -170,6 +174,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
                     excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
                     break;
             }
+            if (excelReader == null) stream.Dispose();
             return excelReader;
         }
 
