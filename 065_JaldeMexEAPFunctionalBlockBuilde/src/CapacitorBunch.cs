@@ -49,10 +49,16 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         }
 
         /// <summary>
-        /// No DataMember, so after deserialization this field holds only what the constructor set,
-        /// if the constructor ran.
+        /// No DataMember, so it is set by the constructor or, on deserialization, by
+        /// OnDeserializing.
         /// </summary>
         ConnectorComponent _connector = null;
+
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            _connector = new ZConnector();
+        }
 
         public override FunctionalBunchTypeEnumeration BlockType
         {

@@ -23,6 +23,13 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
             bts = new NetBts();
             _connector = new ZConnector();
         }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            if (_connector == null)
+                _connector = new ZConnector();
+        }
         /// <summary>
         /// The type comes from the breaker, the cable and the busbar trunking. The connector is
         /// left out.

@@ -24,6 +24,13 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
             _connector = new ZConnector();
           
         }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            if (_connector == null)
+                _connector = new ZConnector();
+        }
         /// <summary>
         /// The type comes from both breakers and the cable, in top-to-bottom order.
         /// </summary>

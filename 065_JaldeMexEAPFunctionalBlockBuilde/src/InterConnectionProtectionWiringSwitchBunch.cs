@@ -25,6 +25,13 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
             switchgear = new NetSwitch();
             _connector = new ZConnector();
         }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            if (_connector == null)
+                _connector = new ZConnector();
+        }
         /// <summary>
         /// The type comes from the breaker, the cable and the switch. The connector is left out.
         /// </summary>
