@@ -30,18 +30,31 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
             FileStream stream = File.Open(pathToExcelFile, FileMode.Open, FileAccess.Read, FileShare.None);
             IExcelDataReader excelReader = null;
 
-            // The extension match ignores case; any other extension returns null.
-            switch (Path.GetExtension(pathToExcelFile).ToLowerInvariant())
+            try
             {
-                case ".xls":
-                    excelReader = ExcelReaderFactory.CreateBinaryReader(stream);
-                    break;
-                case ".xlsx":
-                    excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
-                    break;
-                case ".xlsm":    // corresponds to Xml Reader
-                    excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
-                    break;
+                // The extension match ignores case; any other extension returns null.
+                switch (Path.GetExtension(pathToExcelFile).ToLowerInvariant())
+                {
+                    case ".xls":
+                        excelReader = ExcelReaderFactory.CreateBinaryReader(stream);
+                        break;
+                    case ".xlsx":
+                        excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
+                        break;
+                    case ".xlsm":    // corresponds to Xml Reader
+                        excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
+                        break;
+                }
+            }
+            catch
+            {
+                stream.Dispose();
+                throw;
+            }
+
+            if (excelReader == null)
+            {
+                stream.Dispose();
             }
 
             return excelReader;
