@@ -31,6 +31,13 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
             // is not serialized.
             this._connector = new ZConnector();
         }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            if (_connector == null)
+                _connector = new ZConnector();
+        }
         
 
         /// <summary>
