@@ -12,6 +12,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     public class InterConnectionProtectionBunch : InterConnectionBunch
     {
         ProtectionComponent protection = null;
+        [DataMember(Name = "Connector")]
         ConnectorComponent _connector = null;
 
         public InterConnectionProtectionBunch()
@@ -82,7 +83,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         }
 
 
-        [DataMember]
         public override ConnectorComponent Connector
         {
             get
