@@ -13,6 +13,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     {
         ProtectionComponent topProtection = null;
         WiringComponent wiring = null;
+        [DataMember(Name = "Connector")]
         ConnectorComponent _connector = null;
 
         public InterConnectionProtectionWiringBunch()
@@ -100,7 +101,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
                 wiring = value;
             }
         }
-        [DataMember]
         public override ConnectorComponent Connector
         {
             get
