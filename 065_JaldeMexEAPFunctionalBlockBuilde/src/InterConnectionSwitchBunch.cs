@@ -14,6 +14,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
     public class InterConnectionSwitchBunch : InterConnectionBunch
     {
         SwitchgearComponent switchgear = null;
+        [DataMember(Name = "Connector")]
         ConnectorComponent _connector = null;
 
         public InterConnectionSwitchBunch()
@@ -81,7 +82,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
             }
         }
 
-        [DataMember]
         public override ConnectorComponent Connector
         {
             get
