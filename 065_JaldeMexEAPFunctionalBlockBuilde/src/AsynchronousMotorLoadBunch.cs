@@ -24,6 +24,13 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
             _connector = new ZConnector();
         }
 
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            if (_connector == null)
+                _connector = new ZConnector();
+        }
+
         private ProtectionComponent _switchgear = null;
         [DataMember]
         public ProtectionComponent Switchgear { get { return _switchgear; } set { _switchgear = value; } }

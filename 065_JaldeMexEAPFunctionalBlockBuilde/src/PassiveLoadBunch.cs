@@ -26,6 +26,13 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
             _connector = new ZConnector();
         }
 
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            if (_connector == null)
+                _connector = new ZConnector();
+        }
+
         #region Public Interface
 
         [DataMember]
