@@ -17,12 +17,12 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
         {
         }
         /// <summary>
-        /// Returns the ConnectorComponent subclasses, not the drive subclasses, as the known types
+        /// Returns the drive subclasses as the known types
         /// for this base.
         /// </summary>
         private static Type[] DerivedTypes()
         {
-            return ReflectionUtility.GetDerivedTypes(typeof(ConnectorComponent), Assembly.GetExecutingAssembly()).ToArray();
+            return ReflectionUtility.GetDerivedTypes(typeof(VariableSpeedDriveComponent), Assembly.GetExecutingAssembly()).ToArray();
         }
     }
 }
