@@ -34,6 +34,15 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder
           
             VariableSpeedDrive= new NetVariableSpeedDrive();
         }
+
+        [OnDeserialized]
+        private void RestoreConnector(StreamingContext context)
+        {
+            if (_connector == null)
+            {
+                _connector = new ZConnector();
+            }
+        }
         [DataMemberAttribute]
         public ProtectionComponent Switchgear
         {
