@@ -36,8 +36,9 @@ namespace JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.Current
             base.Migrate(param);
 
             //update the Visibility each parameter in DynamicBlockReferenceProperty (i.e from previous version)
-            PPMComponentBase cable = param.SourceBunch.Components.Find(x => x.Key == this.Key);
-            // Visibility is taken from the first cable in the source bunch.
+            // Visibility is taken from the source cable paired with this one, the one base.Migrate
+            // found by SourceSldCompObjectId.
+            PPMComponentBase cable = param.SourceBunch.Components.Find(x => x.ComponentId == param.SourceSldCompObjectId);
             object visibilityValue = Utils.Instance.Dwg.GetDynamicProperty(param.SourceDatabase, cable.ComponentId.Value, "Visibility1");
             Utils.Instance.Dwg.UpdateDynamicProperty(param.DestDatabase, param.DestSldComp.ComponentId.Value, "Visibility1", visibilityValue);
         }

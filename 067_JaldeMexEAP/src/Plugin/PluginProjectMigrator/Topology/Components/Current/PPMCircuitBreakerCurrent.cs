@@ -37,9 +37,9 @@ namespace JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.Current
             base.Migrate(param);
            
             //update the Visibility each parameter in DynamicBlockReferenceProperty (i.e from previous version)
-            PPMComponentBase circuitBreaker = param.SourceBunch.Components.Find(x => x.Key == this.Key);
+            PPMComponentBase circuitBreaker = param.SourceBunch.Components.Find(x => x.ComponentId == param.SourceSldCompObjectId);
 
-            // Visibility is taken from the first circuit breaker in the source bunch.
+            // Visibility is taken from the source circuit breaker paired with this one.
             object visibilityValue = Utils.Instance.Dwg.GetDynamicProperty(param.SourceDatabase, circuitBreaker.ComponentId.Value, "Visibility1");
           
             // Written after base.Migrate, so this value replaces whatever the attribute copy set.
