@@ -120,10 +120,11 @@ namespace JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology
                     sourceCompList = param.SourceBunch.Components.FindAll(x => x.Key.ToString() == NetBlockNameEnumerator.NetSocket.ToString()).ToList();
                 }
 
-                // With no source of this type, Migrate still runs, with SourceSldCompObjectId left
-                // from the previous item or at its default.
+                // With no source of this type, Migrate still runs, with SourceSldCompObjectId set
+                // to ObjectId.Null.
                 if (sourceCompList.Count == 0)
                 {
+                    param.SourceSldCompObjectId = ObjectId.Null;
                     destComp.Migrate(param);
                 }
                 else
