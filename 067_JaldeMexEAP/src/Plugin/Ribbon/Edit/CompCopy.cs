@@ -239,9 +239,10 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                         }
                     }
                 }
-                catch
+                catch (System.Exception ex)
                 {
-                    acTrans.Commit();
+                    acTrans.Abort();
+                    ed.WriteMessage("\n" + ex.Message);
                     return;
                 }
             }
