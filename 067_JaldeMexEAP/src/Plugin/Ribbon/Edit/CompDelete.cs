@@ -140,13 +140,13 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
 
                     if (res)
                     {
+                        // The topology now describes components that no longer exist, so it is
+                        // flagged to be rebuilt on next use.
+                        EditRibbon.Ribbon.IsTopologyBuildRequired = true;
                         // Propagation and hiding the palette run only when at least one
                         // distribution component is still left to update.
                         if (sldCompObjectIdList.Count > 0)
                         {
-                            // The topology now describes components that no longer exist, so it is
-                            // flagged to be rebuilt on next use.
-                            EditRibbon.Ribbon.IsTopologyBuildRequired = true;
                             EditRibbon.SLDBuilder.EditRibbon.Propogate(db, sldCompObjectIdList, false);
 
                             var containsKey = ProjectHelper.Instance.DwgProjectInfo.ContainsKey("ComponentProperties");
@@ -196,10 +196,9 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             bool isHVHV = false;
             foreach (DistributionBunch bunch in this.EditRibbon.Ribbon.Topology.Networks)
             {
-                // Returning here, not continuing, ends the whole search as soon as any network has
-                // no parallel source mapping, even if a later network would have matched the
-                // deleted source.
-                if (bunch.ParallelSourceBunchMapping.Count == 0) return;
+                // A network with no parallel source mapping is skipped and the search goes on
+                // with the next network.
+                if (bunch.ParallelSourceBunchMapping.Count == 0) continue;
 
                 List<SourceBunch> parallelSourceBunchMappingkeys = bunch.ParallelSourceBunchMapping.Keys.ToList();
 
