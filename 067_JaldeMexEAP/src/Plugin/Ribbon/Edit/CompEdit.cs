@@ -1013,7 +1013,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                     break;
 
                 case ModelInteractionCommand.GetCablePolarity:
-                    this.ModelInteractionGetPolarity();
+                    value = this.ModelInteractionGetPolarity();
                     break;
 
                 case ModelInteractionCommand.SwitchToBtsSolutionView:
