@@ -263,6 +263,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             // Also returns the start point, whether incremental naming applies, whether the
             // direction is flipped, and the ids of the old bunch.
             bool FoundBunch = EditRibbon.CompMove.GetBunchName(Entities, db, out start, out supportIncremental, out flipDirection, out oldbunch);
+            if (!EditRibbon.CompMove.BunchDropAccepted) return;
             // Copy objects
             ObjectIdCollection selectedIds = EditRibbon.FunctionalBunchCopy.CopyMoveBunchEntity(db, Entities, start, flipDirection);
             ObjectIdCollection selectedIdCollection = new ObjectIdCollection();

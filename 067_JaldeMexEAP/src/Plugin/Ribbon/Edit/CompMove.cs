@@ -17,6 +17,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
     {
         internal EditPanel EditRibbon { get; private set; }
 
+        internal bool BunchDropAccepted { get; private set; }
+
         public CompMove(EditPanel er)
         {
             EditRibbon = er;
@@ -261,8 +263,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                     // When the loop above finds a capacitor and the component was dropped onto a
                     // connection, and Propogate reports no reply needed, the whole transaction is
                     // aborted. The move, the vector graphics and the capacitor reset done in this
-                    // transaction are discarded. In every other case, including an exception, they
-                    // are committed.
+                    // transaction are discarded. In every other case they are committed; an
+                    // exception aborts them and reports the error.
                     if (!isRplyRequired & cp && isMove)
                     {
                         tr.Abort();
@@ -272,9 +274,10 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                         tr.Commit();
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-                    tr.Commit();
+                    tr.Abort();
+                    Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\n" + ex.Message);
                 }
             }
         }
@@ -296,9 +299,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             foreach (NetComponent netcomp in connectedCompList)
             {
                 // The keys are matched to connectedCompList while the index reads
-                // connectorCompList. The index only advances on the else branch, so a component
-                // whose downstream trace returns just itself reuses the same connector for the
-                // next item.
+                // connectorCompList. The index advances on every item, so each item keeps the
+                // connector at its own position.
                 SLDComponent sldNetComponent = sldComponentsList.Where(x => x.NetComponent == netcomp).Cast<SLDComponent>().FirstOrDefault();
 
                 NetComponent netConnetedcomp = connectorCompList[connectorIndex];
@@ -319,8 +321,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                 else
                 {
                     connectedComponentNameList[sldNetComponent] = connectedSLDComponent;
-                    connectorIndex++;
                 }
+                connectorIndex++;
 
             }
             //Logic for Displaing the Vectors from Vertical Bus
@@ -410,6 +412,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             isConnected = false;
             source = false;
             netCompIds = new List<ObjectId>();
+            BunchDropAccepted = false;
 
             // Attribute blocks are skipped. When several component blocks match, the last one
             // decides droppedPt, source and placedCorrectly, and each match prompts for its own
@@ -428,46 +431,46 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                 if (blkName == NetBlockNameEnumerator.NetSource.ToString())
                 {
                     EditRibbon.Helper.HideBusbarTerminals(HostApplicationServices.WorkingDatabase, true);
-                    EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.MVSourceFunctionalBlock, out droppedPt);
+                    BunchDropAccepted = EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.MVSourceFunctionalBlock, out droppedPt).Status == PromptStatus.OK;
                     placedCorrectly = EditRibbon.Helper.ValidateComponentConnection(HostApplicationServices.WorkingDatabase, droppedPt, true, false, out isConnected);
                     source = true;
                 }
                 else if (blkName == NetBlockNameEnumerator.NetLvNetworkFeeder.ToString())
                 {
                     EditRibbon.Helper.HideBusbarTerminals(HostApplicationServices.WorkingDatabase, true);
-                    EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.LVSourceFunctionalBlock, out droppedPt);
+                    BunchDropAccepted = EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.LVSourceFunctionalBlock, out droppedPt).Status == PromptStatus.OK;
                     placedCorrectly = EditRibbon.Helper.ValidateComponentConnection(HostApplicationServices.WorkingDatabase, droppedPt, true, false, out isConnected);
                     source = true;
                 }
                 else if (blkName == NetBlockNameEnumerator.NetLoad.ToString())
                 {
                     EditRibbon.Helper.HideBusbarTerminals(HostApplicationServices.WorkingDatabase, false);
-                    EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.PassiveLoadFunctionalBlock, out droppedPt);
+                    BunchDropAccepted = EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.PassiveLoadFunctionalBlock, out droppedPt).Status == PromptStatus.OK;
                     placedCorrectly = EditRibbon.Helper.ValidateComponentConnection(HostApplicationServices.WorkingDatabase, droppedPt, false, false, out isConnected);
                 }
                 else if (blkName == NetBlockNameEnumerator.NetSocket.ToString())
                 {
                     EditRibbon.Helper.HideBusbarTerminals(HostApplicationServices.WorkingDatabase, false);
-                    EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.SocketLoadFunctionalBlock, out droppedPt);
+                    BunchDropAccepted = EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.SocketLoadFunctionalBlock, out droppedPt).Status == PromptStatus.OK;
                     placedCorrectly = EditRibbon.Helper.ValidateComponentConnection(HostApplicationServices.WorkingDatabase, droppedPt, false, false, out isConnected);
                 }
                 else if (blkName == NetBlockNameEnumerator.NetSynchronousGenerator.ToString())
                 {
                     EditRibbon.Helper.HideBusbarTerminals(HostApplicationServices.WorkingDatabase, true);
-                    EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.GeneratorSourceFunctionalBlock, out droppedPt);
+                    BunchDropAccepted = EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.GeneratorSourceFunctionalBlock, out droppedPt).Status == PromptStatus.OK;
                     placedCorrectly = EditRibbon.Helper.ValidateComponentConnection(HostApplicationServices.WorkingDatabase, droppedPt, false, false, out isConnected);
                     source = true;
                 }
                 else if (blkName == NetBlockNameEnumerator.NetSwitch.ToString())
                 {
                     EditRibbon.Helper.HideBusbarTerminals(HostApplicationServices.WorkingDatabase, false);
-                    EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.InterconnectionBunchFunctionalBlock, out droppedPt);
+                    BunchDropAccepted = EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.InterconnectionBunchFunctionalBlock, out droppedPt).Status == PromptStatus.OK;
                     placedCorrectly = EditRibbon.Helper.ValidateComponentConnection(HostApplicationServices.WorkingDatabase, droppedPt, false, false, out isConnected);
                 }
                 else if (blkName == NetBlockNameEnumerator.NetCapacitor.ToString())
                 {
                     EditRibbon.Helper.HideBusbarTerminals(HostApplicationServices.WorkingDatabase, false);
-                    EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.CapacitorFunctionalBlock, out droppedPt);
+                    BunchDropAccepted = EditRibbon.Jigger.GetDroppedPoint(FunctionalBlockEnumerator.CapacitorFunctionalBlock, out droppedPt).Status == PromptStatus.OK;
                     placedCorrectly = EditRibbon.Helper.ValidateComponentConnection(HostApplicationServices.WorkingDatabase, droppedPt, false, false, out isConnected);
                 }
             }
@@ -723,6 +726,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             // Without a topology, the bunch is rebuilt from the drawing entities and moved by
             // block name. mIdsToBeHighlighted holds the non-attribute ids that were moved.
             bool isPlacedCorrectly = GetBunchName(objIds, db, out droppedPt, out isConnected, out isSource, out mIdsToBeHighlighted);
+            if (!BunchDropAccepted) return;
 
             EditRibbon.FunctionalBunchMove.MoveBunchEntity(db, mIdsToBeHighlighted, droppedPt, isSource);
 
