@@ -547,8 +547,13 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                     return;
                 }
                 // The first traced Z connector is the link that gets redrawn. If the trace found
-                // none, up is null and the next line throws.
+                // none, only the entities are moved and no connector is redrawn.
                 SLDComponent up = upconnectedcomp.Where(x => x.NetComponent is ZConnector).Cast<SLDComponent>().FirstOrDefault();
+                if (up == null)
+                {
+                    EditRibbon.FunctionalBunchMove.MoveEntity(db, objidtomove, oldPos, newPos);
+                    return;
+                }
                 Point3dCollection newterminals = new Point3dCollection();
                 // The connector's terminals are read before the move to give the busbar-move
                 // target, and again after the move to give the fixed end.
