@@ -163,11 +163,11 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                                 {
                                     foreach( ObjectId objGroup in group.GetAllEntityIds() )
                                     {
-                                        // Add throws if the same entity was already recorded, for
-                                        // example when two entities in OldEnts share one pair. The
-                                        // pair's first member records both, and the second
-                                        // member's pass meets its own id again.
-                                        ObjectIdCollectionDist.Add( objGroup, group.Name );
+                                        // The same entity may already be recorded, for example
+                                        // when two entities in OldEnts share one pair. The pair's
+                                        // first member records both, and the second member's pass
+                                        // meets its own id again and only overwrites it.
+                                        ObjectIdCollectionDist[objGroup] = group.Name;
                                     }
                                 }
                                 // Every group found on the entity is erased, not just the recorded
