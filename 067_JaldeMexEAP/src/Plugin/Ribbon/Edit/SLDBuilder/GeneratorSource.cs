@@ -83,9 +83,13 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                 SLDGenerator sldGenerator = new SLDGenerator(HostApplicationServices.WorkingDatabase);
                 List<SLDComponent> SLDComponents = sldGenerator.Generate(generatorSourceBunch, true);
 
-                // The last generated component is checked for parallel transformers on the busbar.
-                // The result is not used afterwards.
-                bool b = SLDBuilder.ParallelTransformer.ProcessParallelTransformeronBusbar(SLDComponents.Last(), null);
+                // A true result means the distribution check rejects this placement. The
+                // generated group is then deleted and nothing is propagated.
+                bool bValidation = (Override || !isHighVoltage) && SLDBuilder.EditRibbon.ValidateBtsDistribution(HostApplicationServices.WorkingDatabase, InsertPoint, dIntersectionDistance, false);
+
+                // The last generated component is checked for parallel transformers on the busbar,
+                // unless the group is to be deleted. The result is not used afterwards.
+                bool b = !bValidation && SLDBuilder.ParallelTransformer.ProcessParallelTransformeronBusbar(SLDComponents.Last(), null);
 
                 if (isHighVoltage)
                 {
@@ -104,10 +108,6 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                     // id.
                     TaggedObjects.Add(SLDComponents[0].ComponentId.Value);
                     SLDBuilder.EditRibbon.Ribbon.IsTopologyBuildRequired = true;
-
-                    // A true result means the distribution check rejects this placement. The
-                    // generated group is then deleted and nothing is propagated.
-                    bool bValidation = SLDBuilder.EditRibbon.ValidateBtsDistribution(HostApplicationServices.WorkingDatabase, InsertPoint, dIntersectionDistance, false);
 
                     if (bValidation)
                     {

@@ -48,8 +48,10 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                 Helpers.ComponentPropertyManager.Instance.UpdateAndGetCompConfig(typeof(NetPowerTransformer), netPropDictionary);
                 SLDGenerator sld = new SLDGenerator(HostApplicationServices.WorkingDatabase);
                 List<SLDComponent> slds = sld.Generate(mvSource, true);
+                //Deleting if source placed in distribution bts
+                bool isBtsDist = (IsValidConnection || !isConnectionStrokeRequired) && SLDBuilder.EditRibbon.ValidateBtsDistribution(HostApplicationServices.WorkingDatabase, pt, tolerance, false);
                 //Generate Parallel Trasnformer
-                bool isParallelProcess = SLDBuilder.ParallelTransformer.ProcessParallelTransformeronBusbar(slds.Last(), null);
+                bool isParallelProcess = !isBtsDist && SLDBuilder.ParallelTransformer.ProcessParallelTransformeronBusbar(slds.Last(), null);
 
                 if (isConnectionStrokeRequired)
                 {
@@ -61,10 +63,9 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                     List<ObjectId> objIDCol = new List<ObjectId>();
                     objIDCol.Add(slds[0].ComponentId.Value);
                     SLDBuilder.EditRibbon.Ribbon.IsTopologyBuildRequired = true;
-                    //Deleting if source placed in distribution bts
-                    bool isBtsDist = SLDBuilder.EditRibbon.ValidateBtsDistribution(HostApplicationServices.WorkingDatabase, pt, tolerance, false);
-                    // Deleting removes only the components listed in slds, not any parallel
-                    // transformers built from them.
+                    // No parallel transformers are built for a source on distribution busbar
+                    // trunking, so deleting the components listed in slds removes all that was
+                    // placed.
                     if (isBtsDist)
                     {
                         SLDBuilder.EditRibbon.FunctionalBunchDelete.DeleteBunch(slds);
