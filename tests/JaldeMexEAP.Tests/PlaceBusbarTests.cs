@@ -38,5 +38,19 @@ namespace JaldeMexEAP.Tests
             var terminals = Utils.Instance.Dwg.GetTerminals(db, placed.ComponentId.Value);
             Assert.Equal(new[] { new Point3d(100, 200, 0), new Point3d(80, 200, 0), new Point3d(120, 200, 0) }, terminals.Cast<Point3d>().ToArray());
         }
+
+        [Fact]
+        public void AGeneratorConnectedInParallelFindsNoIdenticalSourceInAnMvSourceOfMoreComponents()
+        {
+            // On the busbar an MV source (seven components); a generator (four) is being connected in parallel.
+            var mvSource = new MVSourceBunch();
+            var generator = new GeneratorSourceBunch();
+            int handle = 1;
+            foreach (var component in mvSource.Components.Concat(generator.Components))
+                component.Handle = (handle++).ToString("X");
+            var parallelTransformer = new JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder.ParallelTransformer(null);
+
+            Assert.Empty(parallelTransformer.GetIdentialBunchComponent(new System.Collections.Generic.List<SourceBunch> { mvSource }, generator));
+        }
     }
 }

@@ -439,7 +439,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
                         var distBetweenPnt = withoutDistance.TerminalPoint.GetDistanceTo(withDistance.TerminalPoint);
                         var vector = withoutDistance.TerminalPoint.GetVectorTo(withDistance.TerminalPoint);
                         var angle = vector.Angle;
-                        var degree = Math.Round((180 * angle) / Math.PI);
+                        var degree = Math.Round((180 * angle) / Math.PI) % 360; // just under 2π rounds to 360, taken as 0
 
                         if (distBetweenPnt.Equals(withoutDistance.Distance) && degree.Equals(withoutDistance.Angle))
                         {

@@ -316,11 +316,10 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                     continue;
 
                 //if true then save it. identical bunch
-                bool IsIdentical = true;
-                // Components are compared by position and type only, using the main bunch's count.
-                // The parallel bunch must therefore have at least as many components in the same
-                // order.
-                for (int i = 0; i < mainBunchComps.Count; i++)
+                bool IsIdentical = mainBunchComps.Count == parallelBunchComps.Count;
+                // Components are compared by position and type only. Both bunches must have the
+                // same number of components in the same order.
+                for (int i = 0; IsIdentical && i < mainBunchComps.Count; i++)
                 {
                     //if not the same then false
                     if (mainBunchComps[i].ComponentType != parallelBunchComps[i].ComponentType)
@@ -355,10 +354,11 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
 
             double dist = val1.GetDistanceTo(val11);
             // The vector runs from the parallel source to the main source, and its Angle is in
-            // radians from 0 to 2π, rounded to a whole number. Only angles that round to 0 give
-            // "0": for example 0.4 rad rounds to 0. Anything else gives "180": π (3.14) rounds to
-            // 3, and an angle just under 2π (6.2) rounds to 6.
-            double angle = Math.Round(val11.GetVectorTo(val1).Angle);
+            // radians from 0 to 2π. It is wrapped to the range -π to π and rounded to a whole
+            // number. Only angles that round to 0 give "0": for example 0.4 rad rounds to 0, and
+            // an angle just under 2π (6.2) wraps to about -0.08 and also rounds to 0. Anything
+            // else gives "180": π (3.14) rounds to 3.
+            double angle = Math.Abs(Math.Round(Math.IEEERemainder(val11.GetVectorTo(val1).Angle, 2 * Math.PI)));
 
             //modify dynamic properties of parallel component
             Instance.Dwg.UpdateDynamicProperty(db, parallelSource.ComponentId.Value, "Visibility1", "WithoutSource");
@@ -509,7 +509,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                     {
                         foreach (KeyValuePair<SourceBunch, List<SourceBunch>> bunchMap in bunch.ParallelSourceBunchMapping)
                         {
-                            if (!withParallelBunchList.Contains(bunchMap.Key))
+                            if (bunchMap.Value.Count > 0 && !withParallelBunchList.Contains(bunchMap.Key))
                             {
                                 withParallelBunchList.Add(bunchMap.Key);
                                 withParallelBunchList.AddRange(bunchMap.Value);
