@@ -479,6 +479,10 @@ namespace JaldeMex.EAP.Plugin.Ribbon
             string json = File.ReadAllText(filename);
 
             CalculationServiceReference.ICalculationService calcService = PluginManager.Instance.GetCalculationService();
+
+            if (calcService == null)
+                return;
+
             System.IO.Stream streamResult = calcService.JsonExportToEcodialDesktop(json);
             
             if (streamResult != null)
@@ -729,10 +733,10 @@ namespace JaldeMex.EAP.Plugin.Ribbon
         }
 
         /// <summary>
-        /// This command name is the same as the compatible-ranges command above. AutoCAD registers
-        /// one command per name, so only one of the two can be reached by typing it.
+        /// This command name differs from the compatible-ranges command above, because AutoCAD
+        /// registers one command per name.
         /// </summary>
-        [CommandMethod("SEJJCGCBRC")]
+        [CommandMethod("SEJJCGCBRAC")]
         public void Call_JsonGetCircuitBreakerRatingsCompatible()
         {
             string filename = GetJsonFile();
