@@ -213,12 +213,13 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Export
             }
             catch
             {
-                // Any failure while filling discards the unsaved changes, but the code still goes
-                // on to store and open the copy made from the template.
+                // Any failure while filling discards the unsaved changes and the error is passed
+                // on, so the copy made from the template is not stored or opened.
                 this.ExportPanel.Ribbon.CalculatePanel.ProgressMeterStop(progress);
-                wb.Saved = false;
+                wb.Saved = true;
                 wb.Close(Type.Missing, Type.Missing, Type.Missing);
                 excelApp.Quit();
+                throw;
             }
             this.ExportPanel.Ribbon.CalculatePanel.ProgressMeterIncrement(progress, 5);
 
