@@ -582,7 +582,10 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Project
                 filePathList[index] = filePathList[lastIndex];
                 filePathList[lastIndex] = tempString;
             }
-            filePathList.Add(fullProjectFileName);
+            else
+            {
+                filePathList.Add(fullProjectFileName);
+            }
             string strrecentfilepaths = JsonConvert.SerializeObject(filePathList);
             File.WriteAllText(recentprojectfilePath, strrecentfilepaths);
         }
