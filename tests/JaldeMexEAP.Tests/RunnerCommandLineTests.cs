@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using JaldeMex.EAP.Plugin.Ribbon;
 using Xunit;
 
@@ -54,6 +56,42 @@ namespace JaldeMexEAP.Tests
             Assert.Contains("Calculation failed", output);
             Assert.Contains("PrmRegistrationManager.ManagePrmRegistration", output);
             Assert.Empty(ModelSpaceBlocks(drawing));
+        }
+
+        [Fact]
+        public void AComponentErasedAfterTheCalculationFlagsTheDiagramForRebuild()
+        {
+            string drawing = NewDrawing();
+            AppDomain session = AppDomain.CreateDomain("session", null, AppDomain.CurrentDomain.SetupInformation);
+            session.SetData("drawing", drawing);
+            session.DoCallBack(CalculateThenErase);
+            bool rebuild = (bool)session.GetData("rebuild");
+            AppDomain.Unload(session);
+
+            Assert.True(rebuild);
+        }
+
+        /// <summary>The calculation command on a drawing with one block (refused here, as above), then the block erased as ERASE does.</summary>
+        private static void CalculateThenErase()
+        {
+            Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.Open((string)AppDomain.CurrentDomain.GetData("drawing"), false).Database;
+            ObjectId id;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var block = new BlockReference(Point3d.Origin, ObjectId.Null);
+                id = ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite)).AppendEntity(block);
+                tr.AddNewlyCreatedDBObject(block, true);
+                tr.Commit();
+            }
+            var ribbon = new SERibbon();
+            ribbon.CalculatePanelCall_CalculationCommand();
+            ribbon.IsTopologyBuildRequired = false;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                tr.GetObject(id, OpenMode.ForWrite).Erase();
+                tr.Commit();
+            }
+            AppDomain.CurrentDomain.SetData("rebuild", ribbon.IsTopologyBuildRequired);
         }
 
         private static string NewDrawing()

@@ -679,10 +679,12 @@ namespace JaldeMex.EAP.Plugin.Ribbon
                     prm.ManagePrmRegistration();
 }
                 PluginManager.Instance.EnableDisableItem(PluginManager.Instance.RibbonResource.CalculateButtonId, true);
+                this.CalculatePanel.Ribbon.SubscribeDatabaseEvents();
             }
             catch (Exception ex)
             {
                 PluginManager.Instance.EnableDisableItem(PluginManager.Instance.RibbonResource.CalculateButtonId, true);
+                this.CalculatePanel.Ribbon.SubscribeDatabaseEvents();
                 this.HandleErrorMessage(CompositeApplicationResource.resCalculationFailed, MsgType.Error, ex);
             }
         }
