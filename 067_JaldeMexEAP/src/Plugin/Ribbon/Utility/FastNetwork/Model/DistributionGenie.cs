@@ -233,9 +233,9 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Utility.FastNetwork.Model
 
         public SubDistributionGenie CreateSubNetwork(int numLoads = 3)
         {
-            // numLoads is not passed on, so the sub always gets the default of 3 loads.
+            // numLoads is passed on, so the sub gets the requested number of loads.
             var sub = new SubDistributionGenie();
-            sub.CreateDefaultNetwork();
+            sub.CreateDefaultNetwork(numLoads);
 
             return sub;
         }
