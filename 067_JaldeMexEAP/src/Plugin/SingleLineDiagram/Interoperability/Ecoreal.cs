@@ -65,10 +65,12 @@ namespace JaldeMex.EAP.Plugin.SingleLineDiagram.Interoperability
                 }
                 catch (Exception)
                 {
-                    // Any failure while writing closes the workbook and quits Excel, and the
-                    // exception is not rethrown to the caller.
+                    // Any failure while writing discards the unsaved changes, closes the workbook
+                    // and quits Excel, and the exception is then rethrown to the caller.
+                    Workbook.Saved = true;
                     Workbook.Close();
                     xlApp.Quit();
+                    throw;
                 }
 
             }
