@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -109,6 +110,89 @@ namespace JaldeMexEAP.Tests
                     if (!hadFolder) Directory.Delete(Path.GetDirectoryName(eap));
                 }
             }
+        }
+
+        [Fact]
+        public void ADiagramSavedToPlmGoesUpWithTheChangesNotYetOnDisk()
+        {
+            var (files, output) = SaveInPlm(SaveWithABusbar, out string name);
+
+            // The busbar was placed after the project was made, and not saved before the save to PLM.
+            StoredItem sld = files.SingleOrDefault(f => f.Name == name + "SLD.dwg");
+            Assert.True(sld != null, output);
+            Assert.Contains("NetBusbar", System.Text.Encoding.UTF8.GetString(sld.Content));
+        }
+
+        [Fact]
+        public void SavingADiagramToPlmLeavesTheDiagramOfAProjectWhoseNameEndsWithItsName()
+        {
+            var (files, output) = SaveInPlm(SaveTwoDiagrams, out string name);
+
+            // Two projects of one site, "Old P…" and "P…": each diagram is a file of its own.
+            Assert.True(files.Any(f => f.Name == "Old " + name + "SLD.dwg"), output);
+            Assert.True(files.Any(f => f.Name == name + "SLD.dwg"), output);
+        }
+
+        /// <summary>
+        /// Runs the step in a PLM session against a PLM server of its own, and gives the files of the site's PLM project.
+        /// The PLM save reads the drawing from a Windows path (profile + "\\PLM"): run under MONO_IOMAP=all, as .ci/run does.
+        /// </summary>
+        private static (List<StoredItem> Files, string Output) SaveInPlm(CrossAppDomainDelegate step, out string name)
+        {
+            var store = new CloudStore();
+            store.AddUser("alice", "secret");
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var server = new CloudServer(port, store))
+            {
+                server.Start();
+                name = "P" + Path.GetRandomFileName().Replace(".", "");
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PLM");
+                bool hadFolder = Directory.Exists(folder);
+                try
+                {
+                    var run = InPlmSession(step, server.BaseUrl, name);
+                    return (run.ProjectId == null ? new List<StoredItem>() : store.Children(run.ProjectId, "alice"), run.Output);
+                }
+                finally
+                {
+                    foreach (string project in new[] { name, "Old " + name })
+                    {
+                        File.Delete(Path.Combine(folder, project + ".eap"));
+                        File.Delete(Path.Combine(folder, project + "SLD.dwg"));
+                    }
+                    if (!hadFolder) Directory.Delete(folder, true);
+                }
+            }
+        }
+
+        private static void SaveWithABusbar()
+        {
+            InPlmSession(() =>
+            {
+                var window = new SaveToPLMViewModel { ElmProjectName = "Site", ProjectName = (string)AppDomain.CurrentDomain.GetData("name"), ProjectDescription = "Plant" };
+                window.CreateCommand.Execute(null);
+                var busbar = new JaldeMex.EAP.FunctionalBlockBuilder.BusbarDistributionBunch();
+                JaldeMex.EAP.SingleLineDiagram.ExtendedProperties.SetOrigin(busbar, new Autodesk.AutoCAD.Geometry.Point3d(100, 200, 0));
+                new JaldeMex.EAP.SingleLineDiagram.SLDGenerator(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database).Generate(busbar, false);
+                PluginManager.Instance.AdapterManager.InterfaceAdapter.Save(ProjectHelper.Instance.Project.AssociatedFileInfo.SldFileName);
+            });
+        }
+
+        private static void SaveTwoDiagrams()
+        {
+            InPlmSession(() =>
+            {
+                string name = (string)AppDomain.CurrentDomain.GetData("name");
+                foreach (string project in new[] { "Old " + name, name })
+                {
+                    var window = new SaveToPLMViewModel { ElmProjectName = "Site", ProjectName = project, ProjectDescription = "Plant" };
+                    window.CreateCommand.Execute(null);
+                    PluginManager.Instance.AdapterManager.InterfaceAdapter.Save(ProjectHelper.Instance.Project.AssociatedFileInfo.SldFileName);
+                }
+            });
         }
 
         /// <summary>The user has chosen PLM storage and signed in (the login window's part); the windows' view models do the rest.</summary>

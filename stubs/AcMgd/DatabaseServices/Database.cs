@@ -104,6 +104,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Filename = fileName;
         }
 
+        /// <summary>The drawing's security settings: none in the stand-in.</summary>
+        public SecurityParameters SecurityParameters => null;
+
+        /// <summary>As SaveAs above; the stand-in keeps no backup copy and writes no security settings.</summary>
+        public void SaveAs(string fileName, bool bBakAndRename, DwgVersion version, SecurityParameters security) => SaveAs(fileName, version);
+
         /// <summary>
         /// Copies the model space of the source database into a block definition of this one named
         /// blockName (replacing what a definition of that name held) and returns its id.

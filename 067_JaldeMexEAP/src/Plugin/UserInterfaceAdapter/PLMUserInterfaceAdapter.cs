@@ -73,9 +73,12 @@ namespace JaldeMex.EAP.Plugin.UserInterfaceAdapter
             try
             {
                 var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-                // Queues a quick save of the drawing; the file is then copied from the user's PLM
+                // Saves the drawing before returning; the file is then copied from the user's PLM
                 // folder to a temp copy for upload.
-                doc.SendStringToExecute(".qsave ", true, false, true);
+                using (doc.LockDocument())
+                {
+                    doc.Database.SaveAs(doc.Name, true, Autodesk.AutoCAD.DatabaseServices.DwgVersion.Current, doc.Database.SecurityParameters);
+                }
                 string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile).ToString();
                 folderPath += "\\PLM";
                 string SourceFile = Path.Combine(folderPath, fileName);
@@ -89,9 +92,8 @@ namespace JaldeMex.EAP.Plugin.UserInterfaceAdapter
                 System.IO.File.Copy(SourceFile, DestinationFile, true);
                 var storageAdapter = PluginManager.Instance.AdapterManager.StorageAdapter as IStorageProjectExplorer;
                 var fileList = storageAdapter.GetProjectFileList(ProjectHelper.Instance.ElmProject.ProjectId);
-                // Matching is by substring, so a different repository file whose name contains
-                // fileName can also match; the first match is used.
-                var selectedFile = fileList.Where(x => x.fileName.Contains(fileName)).ToList();
+                // Matching is by whole file name, ignoring case; the first match is used.
+                var selectedFile = fileList.Where(x => string.Equals(x.fileName, fileName, StringComparison.OrdinalIgnoreCase)).ToList();
                 var item = selectedFile.FirstOrDefault();
                 // An existing file is updated by its id with SaveAs; otherwise a new file is saved
                 // under the project id.
