@@ -816,9 +816,9 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             if (_tripUnitRatingValueList == null)
             {
                 _tripUnitRatingValueList = new ObservableCollection<string>(responseList);
-                // Unlike the other lists, the default trip unit rating is the last item, and it is
-                // chosen on the first fill too, whatever _isCalculationDone is.
-                TripUnitRating = responseList[_tripUnitRatingValueList.Count - 1];
+                // Unlike the other lists, the default trip unit rating is the last item. On the first
+                // fill it is chosen for an uncalculated breaker, or when the stored rating is not offered.
+                if (!_isCalculationDone || !responseList.Contains(TripUnitRating)) TripUnitRating = responseList[_tripUnitRatingValueList.Count - 1];
             }
             else
             {
