@@ -68,12 +68,11 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
         {
             CultureInfo culture = PluginManager.Instance.GetApplicationCulture();
             double val;
-            // The parse uses the application culture, but the round trip check below formats with
-            // the thread culture.
+            // The parse and the round trip check below both use the application culture.
             bool isDouble = Double.TryParse(value, System.Globalization.NumberStyles.Number, culture, out val);
             // The entry only passes if it reads back exactly as typed: "5" passes, while "5.0" or
             // "05" gives 5 and fails because 5 formats as "5".
-            if (value != val.ToString())
+            if (value != val.ToString(culture))
             {
                 isDouble = false;
             }
