@@ -557,7 +557,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                 var _hasFuseCarrier_Value = Decorator.Migrate<NetFuseCombinationUnit>(x => x.IsFuseSizedAlone, IsFuseSizedAlone, RegionalTypeEnumeration.IEC);
                 param.HasFuseCarrier = _hasFuseCarrier_Value;
 
-                var _hasFuseCarrier_ValueUI = Decorator.Migrate<NetFuseCombinationUnit>(x => x.Type, _hasFuseCarrier_Value, RegionalTypeEnumeration.ANSI);
+                var _hasFuseCarrier_ValueUI = Decorator.Migrate<NetFuseCombinationUnit>(x => x.HasFuseCarrier, _hasFuseCarrier_Value, RegionalTypeEnumeration.ANSI);
 
                 // With refreshValues, HasFuseCarrier is re-derived from IsFuseSizedAlone. This may
                 // trigger its own refresh through the setter before the chain below runs.
