@@ -866,7 +866,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                     // A composition with a PE but no separate PE needs a PE type whose value does
                     // not contain "Sep"; clearing refreshViewmodel first keeps this switch from
                     // also raising the view refresh below.
-                    if (internalConductorConstitution.Contains("TruePE_") && internalConductorConstitution.Contains("FalseSepPE") && internalPeConductorType != "includedpe")
+                    if (internalConductorConstitution.Contains("TruePE_") && internalConductorConstitution.Contains("FalseSepPE") && !string.Equals(internalPeConductorType, "includedpe", StringComparison.OrdinalIgnoreCase))
                     {
                         foreach (string itm in _peValueList)
                         {
