@@ -30,11 +30,34 @@ namespace JaldeMexEAP.Tests
             Assert.Equal("0.8", vm.LongTime);
         }
 
-        /// <summary>The component's config as the edit command makes it (CompEdit.GetNetCompConfig).</summary>
-        private static NetComponentConfig Config(NetComponent component)
+        [Fact]
+        public void AnLVSourceWithNoIk3maxTakesItsIefInTheEditor()
         {
-            var properties = ComponentPropertyManager.Instance.GetCompConfig(component.GetType()).PropertyList;
+            // No Ik3max is stored, so Ief has no Ik3max to be checked against.
+            var vm = new LVSourceViewModel(Config(new NetLvNetworkFeeder { Vr = "400", Ik3max = "", If = "10" },
+                Limit("EC.CMP.ATT.Vr"), Limit("EC.LVNF.ATT.CosPhiShortCircuit"), Limit("EC.LVNF.ATT.Ik1min"), Limit("EC.LVNF.ATT.Ik3max", "100"),
+                Limit("EC.LVNF.ATT.If", "100"), Limit("EC.CMP.ATT.SystemEarthingArrangement"), Limit("EC.LVNF.ATT.Ir"),
+                Limit("EC.LVNF.ATT.IsEquipotentialBonding"), Limit("EC.LVNF.ATT.VoltageDropPercentage")));
+
+            Assert.Equal("", vm.Ik3max);
+            Assert.Equal("10", vm.If);
+        }
+
+        /// <summary>
+        /// The component's config as the edit command makes it (CompEdit.GetNetCompConfig), from the calculation
+        /// service's property list, or from the given one where the service's list does not hold the component's ids.
+        /// </summary>
+        private static NetComponentConfig Config(NetComponent component, params ElectricalPropertyAttribute[] properties)
+        {
+            if (properties.Length == 0)
+                properties = ComponentPropertyManager.Instance.GetCompConfig(component.GetType()).PropertyList.ToArray();
             return new ConfigFactory().Create(component, properties);
+        }
+
+        /// <summary>A property of the component's configuration, with its upper limit if it has one.</summary>
+        private static ElectricalPropertyAttribute Limit(string id, string max = null)
+        {
+            return new ElectricalPropertyAttribute { Id = id, Max = max == null ? null : new Max { Text = max } };
         }
     }
 }

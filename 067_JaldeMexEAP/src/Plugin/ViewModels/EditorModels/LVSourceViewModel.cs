@@ -208,7 +208,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                 {
                     // Example: Ik3max 25 kA allows Ief up to 25 * 0.86 = 21.5 kA; the ceiling is
                     // rounded to two decimals before the comparison.
-                    double maxValueAdmitted = Math.Round((Convert.ToDouble(Ik3max) * 0.86), 2);
+                    double maxValueAdmitted = string.IsNullOrEmpty(Ik3max) ? double.MaxValue : Math.Round((Convert.ToDouble(Ik3max) * 0.86), 2);
                     if (maxValueAdmitted < Convert.ToDouble(value))
                     {
                         string message = "Value outside authroised range. Ief should be less than 0.86 * Ik3Max";
