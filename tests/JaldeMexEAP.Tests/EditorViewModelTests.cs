@@ -31,6 +31,16 @@ namespace JaldeMexEAP.Tests
         }
 
         [Fact]
+        public void AnMVSourceWhoseStoredMinimumPowerIsNotBelowItsMaximumOpensInTheEditor()
+        {
+            // 500 MVA at 20 kV; the minimum power is stored as it is, 600 MVA.
+            var vm = new MVSourceViewModel(Config(new NetSource { Vr = "20", Sk3max = "500", Sk3min = "600" }, Limit("EC.CMP.ATT.Vr"), Limit("EC.HVNF.ATT.Sk3max"), Limit("EC.HVNF.ATT.Sk3min")));
+
+            Assert.Equal("600", vm.Sk3min);
+            Assert.Equal(15.9, vm.Ik3max);
+        }
+
+        [Fact]
         public void AnLVSourceWithNoIk3maxTakesItsIefInTheEditor()
         {
             // No Ik3max is stored, so Ief has no Ik3max to be checked against.

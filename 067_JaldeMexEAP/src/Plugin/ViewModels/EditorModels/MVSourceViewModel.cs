@@ -35,8 +35,8 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             // While Sk3min is still empty this stores Sk3max without the comparison or the current
             // limit.
             Sk3max = this.GetPropertyLocalValue<NetSource>(x => x.Sk3max);
-            // Sk3min is checked here against the already loaded Sk3max and the voltage.
-            Sk3min = this.GetPropertyLocalValue<NetSource>(x => x.Sk3min);
+            // Sk3min is stored as loaded, like Sk3max, without the comparison or the current limit.
+            _sk3min = this.GetPropertyLocalValue<NetSource>(x => x.Sk3min);
 
             // Example: 500 MVA at 20 kV gives 500 / (20 * 1.732) * 1.1 = 15.9 kA, the factor 1.1
             // applying to the maximum only.
