@@ -53,6 +53,19 @@ namespace JaldeMexEAP.Tests
             Assert.Equal("10", vm.If);
         }
 
+        [Fact]
+        public void APassiveLoadsPowersFollowItsPowerAfterAnIrThatIsNoNumber()
+        {
+            var vm = new PassiveLoadViewModel(Config(new NetLoad { Pr = "10000", CosPhiRated = "0.8" }));
+            vm.ModelInteractionEvent += (command, args) => command == ModelInteractionCommand.GetSourceVr ? "400" : null;
+            string sr = vm.Sr;
+
+            Assert.Throws<FormatException>(() => vm.Ir = "ten");
+            vm.Pr = "20";
+
+            Assert.NotEqual(sr, vm.Sr);
+        }
+
         /// <summary>
         /// The component's config as the edit command makes it (CompEdit.GetNetCompConfig), from the calculation
         /// service's property list, or from the given one where the service's list does not hold the component's ids.

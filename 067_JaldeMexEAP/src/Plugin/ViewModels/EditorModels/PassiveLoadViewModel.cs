@@ -507,6 +507,8 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             // Clearing the flag stops the Sr, Pr and Ir setters called below from starting another
             // propagation pass. The flag is set back to true only at the end.
             propagation = false;
+            try
+            {
             if (bEditIr)
             {
                 // Ir was edited, so Sr = round(√3 · vr · Ir). For example, vr = 400 and Ir = 10
@@ -547,8 +549,12 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                 Pr = Decorator.Migrate<NetLoad>(x => x.Pr, dPr.ToString(), RegionalTypeEnumeration.native);
                 Pr = Math.Round(Convert.ToDouble(Pr), 3).ToString();
             }
-            // Propagation is enabled again, so later user edits trigger their own pass.
-            propagation = true;
+            }
+            finally
+            {
+                // Propagation is enabled again, so later user edits trigger their own pass.
+                propagation = true;
+            }
         }
         /// <summary>
         /// Returns round(Sr · cosφ) as a whole number. For example, Sr = 13 and cosφ = 0.85 give
