@@ -49,6 +49,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
         private bool _isRcdSolutionLocked = false;
         private bool _calculationDone = false;
         private bool refreshViewModel = false;
+        private int _catalogueLoadCount = 0;
 
         /// <summary>
         /// The constructor reads the stored values first and then builds each list from the
@@ -323,6 +324,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                 }
 
                 PropertyContainer calcEntireCatalog = ComponentPropertyManager.Instance.UpdateAndGetCompConfig(typeof(NetCircuitBreaker), data);
+                int loadId = ++_catalogueLoadCount;
 
                 // Records whether the setters that called this reload should lock the solution
                 // afterwards. It is set before the lists are refilled, so any setter reached
@@ -372,14 +374,24 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                 // Disabled states are set before the lists are refilled. They depend on the
                 // current implementation, not on any value the refill may change.
                 MakeDisable(calcEntireCatalog);
+                // A setter reached during a refill may start a newer reload, which refills every
+                // list itself; this older catalogue is then dropped.
                 FillClassValues(calcEntireCatalog);
+                if (loadId != _catalogueLoadCount) return;
                 FillDesignationValues(calcEntireCatalog);
+                if (loadId != _catalogueLoadCount) return;
                 FillRatingValues(calcEntireCatalog);
+                if (loadId != _catalogueLoadCount) return;
                 FillPolesValues(calcEntireCatalog);
+                if (loadId != _catalogueLoadCount) return;
                 FillSensmodeValues(calcEntireCatalog);
+                if (loadId != _catalogueLoadCount) return;
                 FillSensValues(calcEntireCatalog);
+                if (loadId != _catalogueLoadCount) return;
                 FillTempomodeValues(calcEntireCatalog);
+                if (loadId != _catalogueLoadCount) return;
                 FillTempoValues(calcEntireCatalog);
+                if (loadId != _catalogueLoadCount) return;
 
                 // Consumed once. The flag is set only by an implementation change made after
                 // initialisation.
