@@ -474,6 +474,8 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
             // Setters called below see this as false and therefore do not call back into this
             // method.
             propagation = false;
+            try
+            {
             if (bEditIr)
             {
                 //migrating MW to kW upon rounding off to 0 dec places
@@ -512,7 +514,11 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                 //migrating MW to kW upon rounding off to 0 dec places
                 Pr = Math.Round(Convert.ToDouble(Pr)).ToString();
             }
-            propagation = true;
+            }
+            finally
+            {
+                propagation = true;
+            }
         }
 
         public double getPr(string sr)
