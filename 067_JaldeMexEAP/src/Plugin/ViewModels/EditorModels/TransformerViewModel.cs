@@ -528,6 +528,8 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                 // stops nested updates.
                 isDonePropagation = true;
                 toBeChangeSrLocked = false;
+                try
+                {
 
                 Dictionary<string, string> inputs = new Dictionary<string, string>(System.StringComparer.InvariantCultureIgnoreCase)
                 {
@@ -612,10 +614,14 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
                     Sr = srProp.DisplayedDefaultValue.ToString();
                 }
 
-                // Restore both flags only at the end. If anything above throws, isDonePropagation
-                // stays true and later calls to this method return without doing anything.
-                isDonePropagation = false;
-                toBeChangeSrLocked = true;
+                }
+                finally
+                {
+                    // Restore both flags at the end, also when anything above throws, so later
+                    // calls to this method run again.
+                    isDonePropagation = false;
+                    toBeChangeSrLocked = true;
+                }
             }
         }
     }
