@@ -148,7 +148,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels
         }
         public ObservableCollection<string> CablesNeutralPhaseCsaRequestedList { get; set; }
         /// <summary>
-        /// A plain auto-property: assigning it, including during reset, raises no PropertyChanged.
+        /// A plain auto-property: assigning it raises no PropertyChanged, so the reset raises it itself.
         /// </summary>
         public string CablesMaxCsaRequested { get; set; }
         public ObservableCollection<string> CablesMaxCsaRequestedList { get; set; }
@@ -543,6 +543,7 @@ namespace JaldeMex.EAP.Plugin.ViewModels
             CablesAirAmbientTemperature = edn.CablesAirAmbientTemperature;
             CablesGroundAmbientTemperature = edn.CablesGroundAmbientTemperature;
             CablesMaxCsaRequested = edn.CablesMaxCsaRequested;
+            OnPropertyChanged("CablesMaxCsaRequested");
             CablesMaxDeltaU = edn.CablesMaxDeltaU;
             CablesNeutralPhaseCsaRequested = edn.CablesNeutralPhaseCsaRequested;
             CablesSizingCurrentChoice = edn.CablesSizingCurrentChoice;
