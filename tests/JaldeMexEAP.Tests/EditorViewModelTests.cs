@@ -66,6 +66,26 @@ namespace JaldeMexEAP.Tests
             Assert.NotEqual(sr, vm.Sr);
         }
 
+        [Fact]
+        public void APaletteButtonWithNoDrawingOpenDoesNothing()
+        {
+            // In a domain of its own, where no drawing has been opened.
+            AppDomain session = AppDomain.CreateDomain("palette", null, AppDomain.CurrentDomain.SetupInformation);
+            session.DoCallBack(ClickAPaletteButton);
+            AppDomain.Unload(session);
+        }
+
+        private static void ClickAPaletteButton()
+        {
+            var lists = new Dictionary<SLDPaletteElementEnumeration, List<SLDPaletteElement>>();
+            foreach (SLDPaletteElementEnumeration kind in Enum.GetValues(typeof(SLDPaletteElementEnumeration)))
+                lists[kind] = new List<SLDPaletteElement>();
+            var palette = new SLDToolPaletteViewModel(lists);
+            Assert.Null(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument);
+
+            palette.ButtonCommand.Execute("_ECODIALPLACEPASSIVELOAD");
+        }
+
         /// <summary>
         /// The component's config as the edit command makes it (CompEdit.GetNetCompConfig), from the calculation
         /// service's property list, or from the given one where the service's list does not hold the component's ids.

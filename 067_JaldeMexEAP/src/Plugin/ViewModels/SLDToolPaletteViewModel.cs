@@ -62,9 +62,10 @@ namespace JaldeMex.EAP.Plugin.ViewModels
             // CommandParameter are inert.
             if (!string.IsNullOrEmpty(commandName))
             {
-                // This assumes a document is open, because MdiActiveDocument is dereferenced
-                // straight away.
+                // Nothing is done when no document is open.
                 var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+                if (doc == null)
+                    return;
                 var ed = doc.Editor;
                 // The drawing is regenerated before the command is queued, so it starts from a
                 // refreshed display.
