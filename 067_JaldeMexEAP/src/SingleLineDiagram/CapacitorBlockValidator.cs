@@ -34,6 +34,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             var ret = topology.SldTracedResult;
 
             SLDBusbar busbar = null;
+            var sourceBusbars = new List<SLDBusbar>();
 
             foreach (var item in ret)
             {
@@ -44,13 +45,16 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
                 var compBusbar = (NetBusbar)item.Key;
 
-                // Only the last match across all traced roots is kept, so a single busbar serves
-                // as the reference for the whole check.
+                // The last match across all traced roots is the trace start; every matched busbar
+                // counts as a reference.
                 foreach (var bb in busbarList)
                 {
                     var b = bb.NetComponent as NetBusbar;
                     if (compBusbar.Handle == b.Handle)
+                    {
                         busbar = bb;
+                        sourceBusbars.Add(bb);
+                    }
                 }
             }
 
@@ -75,10 +79,10 @@ namespace JaldeMex.EAP.SingleLineDiagram
                     var upstreamComps = tracer.TraceStream(new Model.Composites.TraceParam(Model.Composites.StreamTypeEnumeration.Upstream, false, false, typeof(NetBusbar), true));
 
                     // Tracing upstream stops at busbars; reaching any busbar other than the
-                    // reference adds a defect, one for each such busbar found.
+                    // references adds a defect, one for each such busbar found.
                     foreach (var item in upstreamComps)
                     {
-                        if (item.NetComponent is NetBusbar && !ReferenceEquals(busbar, (SLDBusbar)item))
+                        if (item.NetComponent is NetBusbar && !sourceBusbars.Any(s => ReferenceEquals(s, (SLDBusbar)item)))
                         {
                             var msg = string.Format(Plugin.Resources.CompositeApplicationResource.resYouCannotAddaCapacitorBankToBusbarsThatAreNotConnectedToSource);
                             // The capacitor handle is stored as hexadecimal text, so it is parsed
@@ -108,13 +112,14 @@ namespace JaldeMex.EAP.SingleLineDiagram
             //for every distribution network
             foreach (var distNetwork in topology.Networks)
             {
-                // The busbar list and validation do not depend on distNetwork, so each network
-                // repeats the same check and adds the same defects again.
+                // The busbar list and validation do not depend on distNetwork, so the check
+                // runs only once.
                 var components = topology.Connections.Values.ToList();
                 var busbarList = components.Where(x => x is SLDBusbar).Cast<SLDBusbar>().ToList();
 
                 List<Defect> defects = Validate(topology, busbarList);
                 result.AddRange(defects);
+                break;
             }
 
             return result;
