@@ -54,13 +54,13 @@ namespace JaldeMex.EAP.SingleLineDiagram
             var xDifference = Math.Abs(Terminal.Point.X - other.Terminal.Point.X);
             if (xDifference <= _tolerance)
             {
-                // The cast truncates toward zero, so points less than one drawing unit apart
-                // compare as equal. For example, Y values 3.0 and 2.4 give 0, not a positive
-                // result.
-                return (int) (Terminal.Point.Y - other.Terminal.Point.Y);
+                // The comparison uses the sign of the difference, so points less than one drawing
+                // unit apart still compare correctly. For example, Y values 3.0 and 2.4 give a
+                // positive result.
+                return Terminal.Point.Y.CompareTo(other.Terminal.Point.Y);
             }
 
-            return (int) (Terminal.Point.X - other.Terminal.Point.X);
+            return Terminal.Point.X.CompareTo(other.Terminal.Point.X);
         }
     }    
 }
