@@ -59,10 +59,10 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 }
 
                 // A run that reaches the end of the list never gets closed by a distant point, so
-                // it is checked here, with a strict greater-than.
+                // it is checked here, with the same threshold.
                 if (i == syncronizedList.Count - 1)
                 {
-                    if (ctr > 2)
+                    if (ctr >= 2)
                     {
                         result.Add(new DuplicateTerminalsError(point2, syncronizedList[i].Handle, "Duplicate terminals"));
                     }
