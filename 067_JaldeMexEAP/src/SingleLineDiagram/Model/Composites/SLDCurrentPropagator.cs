@@ -462,7 +462,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                 NetLoad netld = loads[0].NetComponent as NetLoad;
                 if (netld.Polarity == "OnePhase" || netld.Polarity == "1Ph+N")
                 {
-                    loadCurrent = Math.Round(Convert.ToDouble(result) / (Convert.ToDouble(sourceCurrent) / Math.Sqrt(3))).ToString();
+                    loadCurrent = Math.Round(Convert.ToDouble(result) / (Convert.ToDouble(sourceCurrent) / Math.Sqrt(3)), 3).ToString();
                 }
             }
 
