@@ -16,6 +16,11 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
     {
         SLDComponent comp = null;
 
+        private static double SumShares(Dictionary<ObjectId, double[]> shares, int index)
+        {
+            return shares.Values.Sum(s => s[index]);
+        }
+
         public SLDPowerSumPropogator(JaldeMex.EAP.SingleLineDiagram.SLDComponent comp)
         {
             this.comp = comp;
@@ -42,6 +47,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
         /// </summary>
         private void UpdateBusbars(Autodesk.AutoCAD.DatabaseServices.Database db, Dictionary<DistributionComponent, List<List<SLDComponent>>> sldTracedResult, Dictionary<ObjectId, int> busBarLevels, SLDComponent reqNetworkComp)
         {
+            Dictionary<ObjectId, Dictionary<ObjectId, double[]>> childShares = new Dictionary<ObjectId, Dictionary<ObjectId, double[]>>();
 
 
             foreach (KeyValuePair<DistributionComponent, List<List<SLDComponent>>> entry in sldTracedResult)
@@ -116,8 +122,12 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                                         string connectingBusbarKs = string.Empty;
                                         GetconnectingBusbarPowerSum(traceachain[1], out connectingBusbarKVA, out connectingBusbarKVAR, out connectingBusbarKs, traceachain);
 
-                                        var updatedKVA = Convert.ToDouble(connectingBusbarKVA) + (Convert.ToDouble(connectingBusbarKs) * Convert.ToDouble(bottomBusbarKVA));
-                                        var updateKVAR = Convert.ToDouble(connectingBusbarKVAR) + (Convert.ToDouble(connectingBusbarKs) * Convert.ToDouble(bottomBusbarKVAR));
+                                        ObjectId feederId = traceachain[1].ComponentId.Value;
+                                        if (!childShares.ContainsKey(feederId))
+                                            childShares[feederId] = new Dictionary<ObjectId, double[]>();
+                                        childShares[feederId][currentbusbark] = new double[] { Convert.ToDouble(connectingBusbarKs) * Convert.ToDouble(bottomBusbarKVA), Convert.ToDouble(connectingBusbarKs) * Convert.ToDouble(bottomBusbarKVAR) };
+                                        var updatedKVA = Convert.ToDouble(connectingBusbarKVA) + SumShares(childShares[feederId], 0);
+                                        var updateKVAR = Convert.ToDouble(connectingBusbarKVAR) + SumShares(childShares[feederId], 1);
                                         ((ISLDPowerSumPropogator)traceachain[1]).UpdateBusbarPowerSum(db, updatedKVA.ToString(), updateKVAR.ToString());
                                         // Only one component in dist_comp can carry this ObjectId,
                                         // so the inner search stops after the first update.
@@ -225,10 +235,10 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                         tracer = (SldComponentTracer)comp1;
                         var childComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, false, false, typeof(DistributionComponent), true));
                         double ksval = 0.0;
-                        // The last busbar-type component in the upstream trace wins, both for Ks
+                        // The first busbar-type component in the upstream trace wins, both for Ks
                         // and for the owner test below. This relies on the trace order placing the
-                        // nearest feeding busbar last.
-                        foreach (var childComp in childComps)
+                        // nearest feeding busbar first.
+                        foreach (var childComp in childComps.Where(c => c is SLDBusbar || c is SLDBtsDistribution || c is SLDBtsRiser).Take(1))
                         {
                             if (childComp is SLDBusbar)
                             {
@@ -305,7 +315,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                         tracer = (SldComponentTracer)comp1;
                         var childComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, false, false, typeof(DistributionComponent), true));
                         double ksval = 0.0;
-                        foreach (var childComp1 in childComps)
+                        foreach (var childComp1 in childComps.Where(c => c is SLDBusbar || c is SLDBtsDistribution || c is SLDBtsRiser).Take(1))
                         {
                             if (childComp1 is SLDBusbar)
                             {
@@ -390,7 +400,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                         tracer = (SldComponentTracer)comp1;
                         var childComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, false, false, typeof(DistributionComponent), true));
 
-                        foreach (var childComp in childComps)
+                        foreach (var childComp in childComps.Where(c => c is SLDBusbar || c is SLDBtsDistribution || c is SLDBtsRiser).Take(1))
                         {
                             if (childComp is SLDBusbar)
                             {
@@ -453,7 +463,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                         tracer = (SldComponentTracer)comp1;
                         var childComps = tracer.TraceStream(new TraceParam(StreamTypeEnumeration.Upstream, false, false, typeof(DistributionComponent), true));
                         double ksval = 0.0;
-                        foreach (var childComp in childComps)
+                        foreach (var childComp in childComps.Where(c => c is SLDBusbar || c is SLDBtsDistribution || c is SLDBtsRiser).Take(1))
                         {
                             if (childComp is SLDBusbar)
                             {
