@@ -63,8 +63,8 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                 // closed.
                 if (cb.IsClosed == "No" || cb.IsClosed== "False")
                 {
-                  // StepBack matches neither Success nor DeadEnd/AllDone in TraceStream, so the
-                  // trace returns from this component without backtracking further.
+                  // StepBack makes TraceStream skip this breaker and continue from the component
+                  // that reached it, which may try its remaining terminals.
                   status = TraceStatus.StepBack;
                 }
            }
@@ -233,6 +233,14 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                         }
                     }
                 }
+            }
+            else if (status == TraceStatus.StepBack)
+            {
+                // The skipped component is not entered; this component tries its remaining
+                // terminals or backtracks.
+                tp.InitTracedList = false;
+                List<SLDComponent> comps = TraceStream(tp);
+                tracedComponentList.AddRange(comps);
             }
 
             // Clearing the terminal history lets a later trace from this component use all its
