@@ -54,8 +54,8 @@ namespace JaldeMex.EAP.SingleLineDiagram
         // Event of point monitor 
         private void GetPointMonitor(object sender, PointMonitorEventArgs e)
         {
-            // The monitor's computed point, not the sampled one, is used for both the preview and
-            // the result, so snapping and ortho are applied.
+            // The monitor's computed point, not the sampled one, is used for the preview,
+            // so snapping and ortho are applied.
             _point = e.Context.ComputedPoint;
         }
 
@@ -69,7 +69,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
             PromptResult pr = ed.Drag(this);
 
-            o_pnt = _point;
+            o_pnt = _jigPosPt;
             return pr;
         }
 
