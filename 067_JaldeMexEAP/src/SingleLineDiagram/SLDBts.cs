@@ -96,13 +96,12 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
             var attDic = Utils.Instance.Dwg.GetAttributes(db, this.AttributeId.Value);
             var length = Decorator.GetPropName<NetBts>(x => x.Length);
-            // The attribute dictionary is keyed by the upper-case name when read, but the write
-            // below uses the name as returned.
+            // The attribute dictionary is keyed by the upper-case name for both read and write.
             if (string.IsNullOrEmpty(attDic[length.ToUpper()]))
             {
                 var val = Decorator.GetDefaultValue<NetBts>(x => x.Length);
                 var lengthWithSuffix = Decorator.Concat<NetBts>(x => x.Length, val);
-                attDic[length] = lengthWithSuffix;
+                attDic[length.ToUpper()] = lengthWithSuffix;
                 Utils.Instance.Dwg.UpdateAttribute(db, this.AttributeId.Value, length, lengthWithSuffix);
             }
             // The default length is written with its suffix before migration, so the properties
@@ -208,8 +207,8 @@ namespace JaldeMex.EAP.SingleLineDiagram
             if (projectParameters.BTSParameters != null)
             {
                 netComp.AmbientTemperatureAir = projectParameters.BTSParameters.BtsAirAmbientTemperature.ToString();
-                // DeltaUMax is filled from the project air ambient temperature value.
-                netComp.DeltaUMax = projectParameters.BTSParameters.BtsAirAmbientTemperature.ToString();
+                // DeltaUMax is filled from the project BTS maximum voltage drop.
+                netComp.DeltaUMax = projectParameters.BTSParameters.BtsMaxDeltaU.ToString();
             }
             else
             {
