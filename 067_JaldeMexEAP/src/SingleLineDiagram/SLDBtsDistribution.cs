@@ -57,8 +57,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             var m = dist / 8.0 * 2;
             busbarDist += m; //adding the DISTIN Attribute Length.
 
-            // The TT visibility is kept in a field and reapplied when the earthing system changes.
-            // The field is never set back to WITHOUT_TT.
+            // The TT visibility is kept in a field and recomputed when the earthing system changes.
             if (netComponent.SystemEarthingArrangement == SystemEarthingArrangementEnumeration.TT)
             {
                 busbarVisibility = "WITH_TT";
@@ -167,6 +166,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             // the earthingSystem argument.
             string ss = pdi.Migrate("Sea", NetComponent.SystemEarthingArrangement.ToString(), RegionalTypeEnumeration.Europe);
             Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, Decorator.GetPropName<NetBtsDistribution>(x => x.Sea), ss);
+            busbarVisibility = earthingSystem == SystemEarthingArrangementEnumeration.TT ? "WITH_TT" : "WITHOUT_TT";
             Utils.Instance.Dwg.UpdateDynamicProperty(db, ComponentId.Value, visiblityField, busbarVisibility);
         }
 
