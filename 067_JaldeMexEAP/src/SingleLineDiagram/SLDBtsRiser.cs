@@ -68,8 +68,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             ptGap += xScalig;
 
             // A TT earthing system switches the dynamic block to its "WITH_TT" visibility state.
-            // The chosen state is stored in a field so that the earthing update can reapply it
-            // later.
+            // The chosen state is stored in a field, which the earthing update recomputes later.
             if (((NetComponent)netBusbar).SystemEarthingArrangement == SystemEarthingArrangementEnumeration.TT)
             {
                 busbarVisibility = "WITH_TT";
@@ -192,9 +191,9 @@ namespace JaldeMex.EAP.SingleLineDiagram
             var implementor = new PropertyDecorationImplementor(NetComponent.GetType());
             var seaMigrateValue = implementor.Migrate("Sea", NetComponent.SystemEarthingArrangement.ToString());
             Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, Decorator.GetPropName<NetBtsRiser>(x => x.Sea), seaMigrateValue);
-            // This reapplies the stored visibility state, which is set only in Draw. A change of
-            // earthing made after drawing therefore updates the Sea attribute but not the
-            // visibility state.
+            // The stored visibility state is recomputed from the given earthing system and
+            // reapplied, so a change of earthing made after drawing updates it too.
+            busbarVisibility = earthingSystem == SystemEarthingArrangementEnumeration.TT ? "WITH_TT" : "WITHOUT_TT";
             Utils.Instance.Dwg.UpdateDynamicProperty(db, ComponentId.Value, visiblityField, busbarVisibility);
         }
 
