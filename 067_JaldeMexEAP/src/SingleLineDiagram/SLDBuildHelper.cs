@@ -117,19 +117,19 @@ namespace JaldeMex.EAP.SingleLineDiagram
             double maxX = 0;
             double minY = 0;
             double maxY = 0;
+            bool firstExtent = true;
 
             foreach (ObjectId id in componentIds)
             {
                 Extents3d extent = Utils.Instance.Dwg.GetExtent(db, id);
                 try
                 {
-                    // Zero stands for "not set yet", so a bound that really lies on zero is
-                    // overwritten by the next component. With extents X from -5 to 0 and then 2 to
-                    // 8, maxX is set to 0, then replaced by 8, and minX ends up as 2, not -5.
-                    if (extent.MaxPoint.X > maxX || maxX.Equals(0)) maxX = extent.MaxPoint.X;
-                    if (extent.MinPoint.X < minX || minX.Equals(0)) minX = extent.MinPoint.X;
-                    if (extent.MaxPoint.Y > maxY || maxY.Equals(0)) maxY = extent.MaxPoint.Y;
-                    if (extent.MinPoint.Y < minY || minY.Equals(0)) minY = extent.MinPoint.Y;
+                    // The first component sets all bounds; later components only widen them.
+                    if (extent.MaxPoint.X > maxX || firstExtent) maxX = extent.MaxPoint.X;
+                    if (extent.MinPoint.X < minX || firstExtent) minX = extent.MinPoint.X;
+                    if (extent.MaxPoint.Y > maxY || firstExtent) maxY = extent.MaxPoint.Y;
+                    if (extent.MinPoint.Y < minY || firstExtent) minY = extent.MinPoint.Y;
+                    firstExtent = false;
                 }
                 catch { ed.WriteMessage("\nError occured while draw graphics line.\n"); }
             }
