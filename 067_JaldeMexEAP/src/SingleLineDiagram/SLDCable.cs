@@ -413,8 +413,8 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 if (_oldVisiblity.Contains(onephase) || _oldVisiblity.Contains(neutral))
                 {
                     // Under TN, one-phase or neutral variants get the "_TNC" suffix added to the
-                    // old name as read.
-                    _newVisiblity = _oldVisiblity + underscoreTNC;
+                    // stripped name.
+                    _newVisiblity = _newVisiblity + underscoreTNC;
                 }
             }
             Utils.Instance.Dwg.UpdateDynamicProperty(db, ComponentId.Value, visibility1, _newVisiblity);
