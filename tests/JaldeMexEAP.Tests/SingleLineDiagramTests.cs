@@ -81,6 +81,26 @@ namespace JaldeMexEAP.Tests
             AppDomain.CurrentDomain.SetData("result", Utils.Instance.Dwg.GetDynamicProperty(db, cable.ComponentId.Value, "Visibility1").ToString());
         }
 
+        /// <summary>The calculation's design current is on the breaker's label with its decoration ("ISizePhaseUser:25").</summary>
+        [Fact]
+        public void ABreakerKeepsItsDesignCurrentWhenTheSourceEarthingReachesIt()
+        {
+            Assert.Equal("25", InDomain(BreakerEarthingInDomain));
+        }
+
+        private static void BreakerEarthingInDomain()
+        {
+            Database db = OpenProject();
+            var bunch = new PassiveLoadBunch();
+            bunch.SetOrigin(new Point3d(100, 200, 0));
+            var breaker = new SLDGenerator(db).Generate(bunch, true).OfType<SLDCircuitBreaker>().Single();
+            ((ISLDCircuitBreakerIbPropagator)breaker).UpdateCircuitBreakerIb(db, "25");
+
+            ((ISLDEarthingVisibilityUpdator)breaker).UpdateVisibilityBasedOnEarthingSystem(db, SystemEarthingArrangementEnumeration.TNS);
+
+            AppDomain.CurrentDomain.SetData("result", ((NetCircuitBreaker)breaker.NetComponent).ISizePhaseUser);
+        }
+
         /// <summary>Runs the step in a domain of its own and gives back its result, or what it threw.</summary>
         private static string InDomain(CrossAppDomainDelegate step)
         {

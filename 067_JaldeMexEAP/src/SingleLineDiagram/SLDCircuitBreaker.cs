@@ -641,6 +641,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 circuitBreaker.Sea = this.NetComponent.SystemEarthingArrangement.ToString();
                 System.Collections.Generic.Dictionary<System.String, System.String> att = null;
                 att = Utils.Instance.Dwg.GetAttributes(db, this.AttributeId.Value);
+                Decorator.MigrateToEngine(ref att);
                 att["Sea"] = this.NetComponent.SystemEarthingArrangement.ToString();
 
                 // Sea is replaced in the attribute dictionary before it is copied to the

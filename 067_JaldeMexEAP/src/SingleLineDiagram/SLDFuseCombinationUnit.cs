@@ -379,6 +379,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 component.Sea = NetComponent.SystemEarthingArrangement.ToString();
                 Dictionary<string, string> attributes =
                     Utils.Instance.Dwg.GetAttributes(db, (Autodesk.AutoCAD.DatabaseServices.ObjectId)AttributeId);
+                Decorator.MigrateToEngine(ref attributes);
                 // The attributes are patched with the new earthing value before being loaded back.
                 // This way the properties reflect it even before the drawing attribute is
                 // rewritten below.

@@ -172,6 +172,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
             {
                 compSwitch.Sea = NetComponent.SystemEarthingArrangement.ToString();
                 var atts = Utils.Instance.Dwg.GetAttributes(db, AttributeId.Value);
+                Decorator.MigrateToEngine(ref atts);
                 // The new arrangement is written into the read attributes before
                 // AttributeToProperty, so that call does not restore the old Sea onto the model.
                 atts["Sea"] = NetComponent.SystemEarthingArrangement.ToString();
