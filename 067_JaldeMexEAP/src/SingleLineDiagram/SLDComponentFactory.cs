@@ -124,7 +124,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
         private NetComponent CreateNetSwitch(string visibility)
         {
-            var netComp = new NetFuseCombinationUnit();
+            var netComp = new NetSwitch();
             if (visibility.Equals("Switch_RCD"))
             {
                 netComp.HasRcd = "Yes";
