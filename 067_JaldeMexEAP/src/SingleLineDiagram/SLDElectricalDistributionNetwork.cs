@@ -220,8 +220,8 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
             ElectricalNetworkParameters electricalNetworkParameters = LocalProjectParameters.ElectricalNetworkParameters;
             electricalNetworkParameters.Frequency = Convert.ToInt16(decoImp.Migrate<ElectricalDistributionNetwork>(x => x.Frequency, electricalNetworkParameters.Frequency.ToString(), RegionalTypeEnumeration.RegionAMER));
-            electricalNetworkParameters.TargetCosPhi = Convert.ToDouble(decoImp.Migrate<ElectricalDistributionNetwork>(x => x.Frequency, electricalNetworkParameters.TargetCosPhi.ToString(), RegionalTypeEnumeration.RegionAMER));
-            electricalNetworkParameters.ReactivePowerForCompensationThreshold = Convert.ToDouble(decoImp.Migrate<ElectricalDistributionNetwork>(x => x.Frequency, electricalNetworkParameters.ReactivePowerForCompensationThreshold.ToString(), RegionalTypeEnumeration.RegionAMER));
+            electricalNetworkParameters.TargetCosPhi = Convert.ToDouble(decoImp.Migrate<ElectricalDistributionNetwork>(x => x.TargetCosPhi, electricalNetworkParameters.TargetCosPhi.ToString(), RegionalTypeEnumeration.RegionAMER));
+            electricalNetworkParameters.ReactivePowerForCompensationThreshold = Convert.ToDouble(decoImp.Migrate<ElectricalDistributionNetwork>(x => x.ReactivePowerForCompensationThreshold, electricalNetworkParameters.ReactivePowerForCompensationThreshold.ToString(), RegionalTypeEnumeration.RegionAMER));
 
 
 
