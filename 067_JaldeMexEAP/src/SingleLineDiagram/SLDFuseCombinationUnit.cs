@@ -111,8 +111,12 @@ namespace JaldeMex.EAP.SingleLineDiagram
                            Constants.DynamicBlockProperties.VISIBILITY1).ToString();
                 // Only the prefix of the current visibility is replaced, so the RCD state is kept.
                 // For example, if the migrated choice is "CircuitBreaker",
-                // "FuseCombinationUnit_RCD" becomes "CircuitBreaker_RCD".
-                string visibilityValue = visibility.Replace("FuseCombinationUnit_", Decorator.Migrate(attName, attVal, RegionalTypeEnumeration.Regional) + "_");
+                // "FuseCombinationUnit_RCD" becomes "CircuitBreaker_RCD". A state without "_", such
+                // as "NoProtection", takes its RCD suffix from HasRcd.
+                int separator = visibility.IndexOf('_');
+                string rcdSuffix = separator >= 0 ? visibility.Substring(separator)
+                    : (Utils.Instance.ParseBoolean(Decorator.Migrate(nameof(NetFuseCombinationUnit.HasRcd), (NetComponent as NetFuseCombinationUnit).HasRcd, RegionalTypeEnumeration.Regional)) ? "_RCD" : "_NO_RCD");
+                string visibilityValue = Decorator.Migrate(attName, attVal, RegionalTypeEnumeration.Regional) + rcdSuffix;
                 // The NoProtection state has a single visibility with no RCD variant, so any
                 // suffix is dropped.
                 if (visibilityValue.Contains("NoProtection"))
