@@ -113,9 +113,9 @@ namespace JaldeMex.EAP.SingleLineDiagram
         internal void UpdateLoadVisibility(Database db, string isMotor)
         {
             this.loadVisibility = "NON_MOTORLOAD";
-            // Only "YES", in any letter case, selects the motor look; any other value resets to
-            // NON_MOTORLOAD. A null value throws.
-            if (isMotor.ToUpper() == "YES")
+            // Only "YES" or "TRUE", in any letter case, selects the motor look; any other value
+            // resets to NON_MOTORLOAD. A null value throws.
+            if (isMotor.ToUpper() == "YES" || isMotor.ToUpper() == "TRUE")
             {
                 loadVisibility = "MOTORLOAD";
             }
