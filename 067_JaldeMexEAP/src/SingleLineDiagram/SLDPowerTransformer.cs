@@ -434,10 +434,9 @@ namespace JaldeMex.EAP.SingleLineDiagram
 
             Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, Decorator.GetPropName<NetPowerTransformer>(x => x.CurrentDemand), ratedCurrent);
 
-            // sourceCurrent is passed as the Vr argument. VrInput is converted to a 16-bit integer
-            // and multiplied by 1000, so a fractional value such as "20.5" makes Convert.ToInt16
-            // throw.
-            UpdateTransformerSolutionValues(db, currentDemand, sourceCurrent.ToString(), Convert.ToDouble(ratedCurrent), Convert.ToInt16(vr) * 1000);
+            // sourceCurrent is passed as the Vr argument. VrInput is converted to a double
+            // and multiplied by 1000, so a fractional value such as "20.5" is kept.
+            UpdateTransformerSolutionValues(db, currentDemand, sourceCurrent.ToString(), Convert.ToDouble(ratedCurrent), Convert.ToDouble(vr) * 1000);
         }
 
         #endregion
