@@ -194,9 +194,10 @@ namespace JaldeMex.EAP.SingleLineDiagram
         {
             NetLoad netComp = NetComponent as NetLoad;
             // The source current is split evenly across the grouped loads and rounded to 3
-            // decimals, e.g. 100 A over 3 loads gives 33.333. LoadsNumber must parse to a non-zero
-            // number.
-            netComp.Ir = Math.Round((Convert.ToDouble(ratedCurrent) / Convert.ToDouble(netComp.LoadsNumber)), 3).ToString();
+            // decimals, e.g. 100 A over 3 loads gives 33.333. LoadsNumber is first converted to a
+            // plain number, which must be non-zero.
+            string loadsNumber = Decorator.Migrate<NetLoad>(x => x.LoadsNumber, netComp.LoadsNumber, RegionalTypeEnumeration.International);
+            netComp.Ir = Math.Round((Convert.ToDouble(ratedCurrent) / Convert.ToDouble(loadsNumber)), 3).ToString();
             ratedCurrent = Decorator.Concat<NetLoad>(x => x.Ir, netComp.Ir.ToString());
             Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Ir", ratedCurrent);
         }

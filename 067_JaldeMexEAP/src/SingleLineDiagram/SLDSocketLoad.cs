@@ -158,9 +158,10 @@ namespace JaldeMex.EAP.SingleLineDiagram
             NetSocket socket = NetComponent as NetSocket;
 
             // The rated current is shared evenly across the socket's loads and rounded. Example:
-            // 32 with LoadsNumber 3 gives 10.67, which rounds to 11. LoadsNumber must already be a
-            // plain number.
-            socket.Ir = Math.Round(Convert.ToDouble(ratedCurrent) / Convert.ToDouble(socket.LoadsNumber)).ToString();
+            // 32 with LoadsNumber 3 gives 10.67, which rounds to 11. LoadsNumber is first
+            // converted to a plain number.
+            string socketLoadsNumber = Decorator.Migrate<NetSocket>(x => x.LoadsNumber, socket.LoadsNumber, RegionalTypeEnumeration.International);
+            socket.Ir = Math.Round(Convert.ToDouble(ratedCurrent) / Convert.ToDouble(socketLoadsNumber)).ToString();
             ratedCurrent = Decorator.Concat<NetSocket>(x => x.Ir, socket.Ir, RegionalTypeEnumeration.None);
             Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Ir", ratedCurrent);
         }
