@@ -147,9 +147,9 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 record["IK3MAX"] = "Ik3Max : " + var.ToString() + " kA";
 
                 // Ik3min uses the same formula without the 1.1 factor, and SK3MIN is parsed
-                // without removing "MVA". Both parses follow the current culture's decimal
+                // after removing "MVA" as well. Both parses follow the current culture's decimal
                 // separator.
-                var = Math.Round((Convert.ToDouble(record["SK3MIN"]) / (Convert.ToDouble(record["Vr"].Replace("kV", "").Trim()) * Math.Sqrt(3))), 1);
+                var = Math.Round((Convert.ToDouble(record["SK3MIN"].Replace("MVA", "").Trim()) / (Convert.ToDouble(record["Vr"].Replace("kV", "").Trim()) * Math.Sqrt(3))), 1);
                 record["IK3MIN"] = "Ik3min : " + var.ToString() + " kA";
 
                 Utils.Instance.Dwg.UpdateAttributes(attBlockId.Value, record, db, true);
