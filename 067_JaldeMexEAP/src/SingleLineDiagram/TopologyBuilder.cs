@@ -432,8 +432,8 @@ namespace JaldeMex.EAP.SingleLineDiagram
                     var parallelList = new List<SourceBunch>();
                     foreach (var withoutDistance in distanceWithoutSourceList)
                     {
-                        // A source counts as parallel only when the measured distance exactly
-                        // equals its Distance property and the rounded angle in degrees equals its
+                        // A source counts as parallel only when the measured distance is within
+                        // tolerance of its Distance property and the rounded angle in degrees equals its
                         // Lookup1 value. For example, a vector pointing straight up gives an angle
                         // of π/2, which rounds to 90.
                         var distBetweenPnt = withoutDistance.TerminalPoint.GetDistanceTo(withDistance.TerminalPoint);
@@ -441,7 +441,7 @@ namespace JaldeMex.EAP.SingleLineDiagram
                         var angle = vector.Angle;
                         var degree = Math.Round((180 * angle) / Math.PI) % 360; // just under 2π rounds to 360, taken as 0
 
-                        if (distBetweenPnt.Equals(withoutDistance.Distance) && degree.Equals(withoutDistance.Angle))
+                        if (Math.Abs(distBetweenPnt - withoutDistance.Distance) < _tolerance && degree.Equals(withoutDistance.Angle))
                         {
                            parallelList.Add(withoutDistance.Bunch) ;
                         }
