@@ -169,9 +169,8 @@ namespace JaldeMex.EAP.Plugin.Foliotage
                 // Add only components that are not in upstream, and exclude the busbar
                 foreach (NFR.Component comp in branchComponentsList)
                 {
-                    // Matches by Id substring, so a component whose Id is contained in an upstream
-                    // Id is also treated as already added.
-                    var compList = addedcomponents.Where(x => x.Id.Contains(comp.Id)).ToList();
+                    // Matches by exact Id, so only components already in an upstream are skipped.
+                    var compList = addedcomponents.Where(x => x.Id == comp.Id).ToList();
 
                     if (compList.Count > 0)
                     {

@@ -1,3 +1,4 @@
+using System.Linq;
 using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.Plugin.Foliotage;
 using Xunit;
@@ -25,6 +26,21 @@ namespace JaldeMexEAPPluginFoliotage.Tests
             var netLoad = Assert.IsType<NetLoad>(load.Load);
             Assert.Equal("L1", netLoad.Name);
             Assert.Equal("14.43", netLoad.Ir);
+        }
+
+        [Fact]
+        public void ConvertKeepsALoadWhoseIdIsPartOfTheSourcesId()
+        {
+            // The load's id "1" is contained in the source's id "S1".
+            ModelDataInfo model = new ModelDataFactory().Create(ModelDataAdapterEnumeration.NeutralFile).Convert(SmallNeutralFile.Xml(project =>
+            {
+                project.Network.Components.Component.Single(c => c.id == "L1").id = "1";
+                project.Network.Functions.Function.Single(f => f.id == "F-L1").Components[0] = "1";
+            }));
+
+            var board = Assert.IsType<BusbarDistributionBunch>(Assert.Single(model.Networks));
+            var load = Assert.IsType<PassiveLoadBunch>(Assert.Single(board.Downstream));
+            Assert.Equal("L1", load.Load.Name);
         }
     }
 }

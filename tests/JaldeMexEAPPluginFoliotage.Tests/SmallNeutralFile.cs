@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using JaldeMex.EAP.NeutralFileModel.XSD;
 
@@ -23,7 +24,8 @@ namespace JaldeMexEAPPluginFoliotage.Tests
             return function;
         }
 
-        public static string Xml()
+        /// <param name="change">Changes the file before it is written, as another project would have it.</param>
+        public static string Xml(Action<ElectricalProject> change = null)
         {
             var project = new ElectricalProject { id = "P1", Description = new ProjectDescription { Name = "Tiny", Number = "B" } };
             Network network = project.Network;
@@ -46,6 +48,7 @@ namespace JaldeMexEAPPluginFoliotage.Tests
             feed.SourceFunction.Type = ElectricalFunction_SourceType.LVsource;
             feed.SourceFunction.TypeSpecified = true;
             network.Functions.Function.AddRange(new List<ElectricalFunction> { feed, Function("B1", 0.5, 24000), Function("L1", 1.25, 12000) });
+            change?.Invoke(project);
             return project.Serialize();
         }
     }
