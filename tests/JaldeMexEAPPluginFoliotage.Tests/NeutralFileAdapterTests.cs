@@ -1,5 +1,8 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using JaldeMex.EAP.FunctionalBlockBuilder;
+using JaldeMex.EAP.NeutralFileModel.XSD;
 using JaldeMex.EAP.Plugin.Foliotage;
 using Xunit;
 
@@ -41,6 +44,34 @@ namespace JaldeMexEAPPluginFoliotage.Tests
             var board = Assert.IsType<BusbarDistributionBunch>(Assert.Single(model.Networks));
             var load = Assert.IsType<PassiveLoadBunch>(Assert.Single(board.Downstream));
             Assert.Equal("L1", load.Load.Name);
+        }
+
+        [Fact]
+        public void ConvertOnACommaDecimalCultureKeepsTheDecimals()
+        {
+            var product = new ProductPackProductCircuitBreaker();
+            product.CircuitBreaker.Rating = 40;
+            product.CircuitBreaker.Settings.Ti = "0.05";
+            string xml = SmallNeutralFile.Xml(project => SmallNeutralFile.InsertBeforeBusbar(project,
+                new ElectricalComponent { id = "Q1", FunctionalName = "Q1|1B", SwitchComponent = new ElectricalComponentSwitch { Item = new ElectricalComponent_Switch { Rating = 40 } } }, product));
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            ModelDataInfo model;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                model = new ModelDataFactory().Create(ModelDataAdapterEnumeration.NeutralFile).Convert(xml);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            var board = Assert.IsType<BusbarDistributionBunch>(Assert.Single(model.Networks));
+            var source = Assert.IsType<LVSourceBunch>(Assert.Single(board.Upstream));
+            var breaker = Assert.IsType<NetCircuitBreaker>(source.Switchgear);
+            Assert.Equal("0,05", breaker.Ti);
+            var load = Assert.IsType<PassiveLoadBunch>(Assert.Single(board.Downstream));
+            Assert.Equal("14,43", ((NetLoad)load.Load).Ir);
         }
     }
 }

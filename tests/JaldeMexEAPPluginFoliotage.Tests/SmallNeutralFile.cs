@@ -51,5 +51,24 @@ namespace JaldeMexEAPPluginFoliotage.Tests
             change?.Invoke(project);
             return project.Serialize();
         }
+
+        /// <summary>Puts a device between S1 and B1: its component, wired in, its function and its chosen product.</summary>
+        public static void InsertBeforeBusbar(ElectricalProject project, ElectricalComponent component, object product)
+        {
+            Network network = project.Network;
+            component.Terminals.Terminal.Add(Terminal(component.id + "-in"));
+            component.Terminals.Terminal.Add(Terminal(component.id + "-out"));
+            network.Components.Component.Insert(1, component);
+            network.PowerConnections.Connection[0].EndpointB = component.id + "-in";
+            network.PowerConnections.Connection.Add(new ElectricalComponentConnection { id = "c-" + component.id, EndpointA = component.id + "-out", EndpointB = "t2" });
+            network.Functions.Function.Add(Function(component.id, 0.5, 24000));
+            var device = new Device { id = "D-" + component.id, FunctionalName = component.FunctionalName, ProductInstance = "I-" + component.id };
+            device.Components.Add(component.id);
+            network.Devices.Device.Add(device);
+            var pack = new ProductPack { id = "K-" + component.id };
+            pack.Instances.Instance.Add(new EntityReference { id = device.ProductInstance });
+            pack.Product.Items.Add(product);
+            project.Products.ProductList1.Pack.Add(pack);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using JaldeMex.EAP.NeutralFileModel.XSD;
@@ -122,6 +123,9 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                                     var cbRangeName = ((ProductPackProductCircuitBreaker)product).CircuitBreaker.RangeDisplayName;
                                     currentCircuitBreakerComponent.SetComponentProperty(PropertyNameEnum.CircuitBreakerRange, cbRangeName, UnitEnum.None);
                                     var cbTi = ((ProductPackProductCircuitBreaker)product).CircuitBreaker.Settings.Ti;
+                                    // Ti is text in the file (invariant culture); a number is stored in the
+                                    // current culture like the other values, which are read back in it.
+                                    if (double.TryParse(cbTi, NumberStyles.Float, CultureInfo.InvariantCulture, out double cbTiValue)) cbTi = cbTiValue.ToString();
                                     currentCircuitBreakerComponent.SetComponentProperty(PropertyNameEnum.CircuitBreakerTi, cbTi.ToString(), UnitEnum.None);
                                     var cbpoleNb = EnumHelper.ToStringUsingXmlEnumAttribute(((ProductPackProductCircuitBreaker)product).CircuitBreaker.SwitchedPoleCount);
                                     currentCircuitBreakerComponent.SetComponentProperty(PropertyNameEnum.CircuitBreakerNumberOfPole, cbpoleNb, UnitEnum.None);
