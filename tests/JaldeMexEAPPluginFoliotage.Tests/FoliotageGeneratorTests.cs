@@ -100,6 +100,22 @@ namespace JaldeMexEAPPluginFoliotage.Tests
         }
 
         [Fact]
+        public void BuildNamesTheContractorWhoseCompanyIsNotGiven()
+        {
+            Document doc = AcadStandIn.Host.OpenDrawing(null);
+
+            new FoliotageGenerator().Build(SmallNeutralFile.Xml(project =>
+            {
+                project.Description.Contractor = new JaldeMex.EAP.NeutralFileModel.XSD.EntityReference { id = "A1" };
+                project.Contacts.Add(new JaldeMex.EAP.NeutralFileModel.XSD.Person { id = "A1", FirstName = "Ann", LastName = "Lee" });
+            }));
+
+            var text = Drawn(doc, new Dictionary<string, List<BlockReference>>());
+            Assert.Equal("Ann Lee", text["PROJECT_INFO.AUTHOR_NAME"]);
+            Assert.Equal("L1", text["Load.NAME"]);
+        }
+
+        [Fact]
         public void BuildRejectsAFileThatIsNoNeutralFile()
         {
             AcadStandIn.Host.OpenDrawing(null);

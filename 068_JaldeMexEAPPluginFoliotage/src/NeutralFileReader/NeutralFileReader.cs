@@ -75,9 +75,12 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                                     currentCapacitorComponent.SetComponentProperty(PropertyNameEnum.CapacitorRegulationType, capNature, UnitEnum.None);
 
                                     var capFunction = neutralFileProject.Network.Functions.Function.FirstOrDefault(function => function.Components.Contains(currentCapacitorComponent.Id));
-                                    var deltaU = Convert.ToDouble(capFunction.ExploitationModes.Properties.FirstOrDefault().CumulatedVoltageDrop.ThreePhases);
-                                    deltaU = Math.Round(deltaU, 3);
-                                    currentCapacitorComponent.SetComponentProperty(PropertyNameEnum.GeneralDeltaU, deltaU.ToString(), UnitEnum.Percent);
+                                    if (capFunction != null)
+                                    {
+                                        var deltaU = Convert.ToDouble(capFunction.ExploitationModes.Properties.FirstOrDefault().CumulatedVoltageDrop.ThreePhases);
+                                        deltaU = Math.Round(deltaU, 3);
+                                        currentCapacitorComponent.SetComponentProperty(PropertyNameEnum.GeneralDeltaU, deltaU.ToString(), UnitEnum.Percent);
+                                    }
                                 }
                                 if (product.GetType() == typeof(ProductPackProductCircuitBreaker))
                                 {
@@ -90,9 +93,12 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                                     if (device.FunctionalName.Contains("bis"))
                                     {
                                         var function = neutralFileProject.Network.Functions.Function.FirstOrDefault(scopedFunction => scopedFunction.Components.Contains(currentCircuitBreakerComponent.Id));
-                                        var func_deltaU = Convert.ToDouble(function.ExploitationModes.Properties.FirstOrDefault().CumulatedVoltageDrop.ThreePhases);
-                                        func_deltaU = Math.Round(func_deltaU, 3);
-                                        currentCircuitBreakerComponent.SetComponentProperty(PropertyNameEnum.GeneralDeltaU, func_deltaU.ToString(), UnitEnum.Percent);
+                                        if (function != null)
+                                        {
+                                            var func_deltaU = Convert.ToDouble(function.ExploitationModes.Properties.FirstOrDefault().CumulatedVoltageDrop.ThreePhases);
+                                            func_deltaU = Math.Round(func_deltaU, 3);
+                                            currentCircuitBreakerComponent.SetComponentProperty(PropertyNameEnum.GeneralDeltaU, func_deltaU.ToString(), UnitEnum.Percent);
+                                        }
                                     }
 
                                     var breakingCapacity = ((ProductPackProductCircuitBreaker)product).CircuitBreaker.BreakingCapacity.ToString();
@@ -1488,7 +1494,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                             properties.AuthorName = GetFullName(Person.FirstName, Person.MiddleName, Person.LastName);
                             // The author's company id comes from the contractor person. If several
                             // people match, the last one wins.
-                            authorCompanyId = Person.Company.id;
+                            if (Person.Company != null) authorCompanyId = Person.Company.id;
                         }
 
                     }
