@@ -277,6 +277,8 @@ namespace JaldeMex.EAP.Plugin.Foliotage
 
             cable.Length = comp.GetComponentProperty(Utils.Enum.PropertyNameEnum.CableLength, false)+" m";//ENH-4.3
             string pol = comp.GetComponentProperty(Utils.Enum.PropertyNameEnum.Polarity, false);//3.2.1 CS CT
+            if (child == null)
+                child = comp;
 
             // Polarity is tested on its first character only. A value starting with "3" gives the
             // three-phase label and one starting with "2" gives the two-phase label. Anything else
@@ -286,8 +288,8 @@ namespace JaldeMex.EAP.Plugin.Foliotage
                 // The verbatim string keeps the backslash sequences as literal text, so the
                 // drawing text receives the Unicode escape codes for the sigma and delta signs
                 // rather than characters converted by C#. The cumulative voltage drop is read from
-                // the child, not from the cable itself, so a cable needs a following component
-                // here.
+                // the child, not from the cable itself; a cable at the end of the list uses its
+                // own value.
                 cable.Deltau = @"\u+03a3\u+0394u3p : " + child.GetComponentProperty(Utils.Enum.PropertyNameEnum.GeneralDeltaU, false) + " %";
             }
             else if (pol.StartsWith("2"))

@@ -73,5 +73,25 @@ namespace JaldeMexEAPPluginFoliotage.Tests
             var load = Assert.IsType<PassiveLoadBunch>(Assert.Single(board.Downstream));
             Assert.Equal("14,43", ((NetLoad)load.Load).Ir);
         }
+
+        [Fact]
+        public void ConvertTakesTheVoltageDropOfACableThatEndsTheSourceLine()
+        {
+            var product = new ProductPackProductCable();
+            product.Cable.Phase = new CableConductors { ConductorCount = 3, ConductorCrossSection = 16 };
+            product.Cable.Neutral = new CableConductors { ConductorCount = 1, ConductorCrossSection = 16 };
+            product.Cable.PE = new CableConductors { ConductorCount = 1, ConductorCrossSection = 16 };
+            product.Cable.PEN = new CableConductors();
+
+            ModelDataInfo model = new ModelDataFactory().Create(ModelDataAdapterEnumeration.NeutralFile).Convert(SmallNeutralFile.Xml(project => SmallNeutralFile.InsertBeforeBusbar(project,
+                new ElectricalComponent { id = "C1", FunctionalName = "C1|1C", TransmissionComponent = new ElectricalComponentTransmission { Item = new ElectricalComponent_Cable() } }, product)));
+
+            var board = Assert.IsType<BusbarDistributionBunch>(Assert.Single(model.Networks));
+            var source = Assert.IsType<LVSourceBunch>(Assert.Single(board.Upstream));
+            var cable = Assert.IsType<NetCable>(source.Wiring);
+            Assert.Equal("C1", cable.Name);
+            // The busbar's 0.5 % at the cable's end.
+            Assert.EndsWith(" : 0.5 %", cable.Deltau);
+        }
     }
 }
