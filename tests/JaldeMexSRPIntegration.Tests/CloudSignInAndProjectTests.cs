@@ -97,5 +97,18 @@ namespace JaldeMexSRPIntegration.Tests
             Assert.Equal(RegistrationResult.Failure, result.RegistrationResult);
             Assert.False(registration.IsApplicationRegistered());
         }
+
+        [Fact]
+        public void ARefreshTokenUsedOnceIsRefusedWithNoToken()
+        {
+            var signIn = new BrowserSignIn(context, "alice", "secret");
+            string token = signIn.GetAuthenticationToken(signIn.GetUserId()).UnWrap();
+            string refreshToken = (string)Newtonsoft.Json.Linq.JObject.Parse(token)["refresh_token"];
+            var service = new DCESAuthenticationServiceFactory(DeploymentEnvironment.PPR).Create();
+
+            Assert.NotNull(service.RefreshToken(refreshToken.ToSecureString(), context.ClientCredentials));
+            // The server answers 400 invalid_grant to the same refresh token a second time.
+            Assert.Null(service.RefreshToken(refreshToken.ToSecureString(), context.ClientCredentials));
+        }
     }
 }

@@ -54,9 +54,14 @@ namespace JaldeMex.SRP.Integration.Authentication
         /// <returns></returns>
         public override SecureToken RefreshToken(SecureString refreshToken, ClientCredentials credentials)
         {
-            // The status code is not checked here. Whatever body comes back is deserialised as
-            // Token, and null is returned only when that yields null.
-            var responseToken = JsonConvert.DeserializeObject<Token>(_authenticationService.RefreshToken(refreshToken, credentials).Content);
+            // Only 200 counts as success. The body is then deserialised as Token, and null is
+            // also returned when that yields null.
+            var response = _authenticationService.RefreshToken(refreshToken, credentials);
+            if (response.StatusCode != HttpStatusCode.OK)
+            {
+                return null;
+            }
+            var responseToken = JsonConvert.DeserializeObject<Token>(response.Content);
             if (responseToken == null)
             {
                 return null;

@@ -42,11 +42,11 @@ namespace JaldeMex.SRP.Integration.oAuth.Contracts
         {
             // GetToken must return a token here. Its refresh token is exchanged, and the new token
             // is saved through the subclass, so PersistentTokenManager overwrites its file.
-            var updatedToken = _authenticationService.RefreshToken(GetToken().RefreshToken, _clientCredentials).ConvertToJson();
+            var updatedToken = _authenticationService.RefreshToken(GetToken().RefreshToken, _clientCredentials)?.ConvertToJson();
             if (string.IsNullOrEmpty(updatedToken))
             {
-                // When conversion yields an empty result nothing is saved, and the previous token
-                // remains.
+                // When the refresh is refused or conversion yields an empty result nothing is
+                // saved, and the previous token remains.
                 throw new InvalidOperationException("Unable to convert secureToken to Json");
             }
             SaveToken(updatedToken);
