@@ -110,5 +110,27 @@ namespace JaldeMexSRPIntegration.Tests
             // The server answers 400 invalid_grant to the same refresh token a second time.
             Assert.Null(service.RefreshToken(refreshToken.ToSecureString(), context.ClientCredentials));
         }
+
+        [Fact]
+        public void AContextWithoutLanguageSignsInInEnglish()
+        {
+            var noLanguage = new ApplicationContext(DeploymentEnvironment.PPR, "http://localhost/signed-in", "1.0", "state1",
+                new ClientCredentials("eap-plugin", "client-secret".ToSecureString()));
+
+            var registration = new PACERegistration(new BrowserSignIn(noLanguage, "alice", "secret"), persistenceStore);
+            RegistrationEventArgs result = null;
+            registration.OnRegistrationCompleted += (sender, e) => result = e;
+            registration.Register();
+            Assert.Equal(RegistrationResult.Success, result.RegistrationResult);
+            Assert.EndsWith("&currentLanguage=en", new ImplicitSignIn(noLanguage).Address().ToString());
+        }
+
+        /// <summary>The implicit flow's sign-in address, which its WPF window would open.</summary>
+        private class ImplicitSignIn : ImplicitCodeAuthentication
+        {
+            public ImplicitSignIn(ApplicationContext context) : base(context) { }
+
+            public Uri Address() => RequestUri();
+        }
     }
 }

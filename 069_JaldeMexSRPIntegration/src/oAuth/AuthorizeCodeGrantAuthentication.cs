@@ -36,8 +36,8 @@ namespace JaldeMex.SRP.Integration.oAuth
         protected override Uri RequestUri()
         {
             // Asks for response_type "code", so the redirect carries a code to exchange rather
-            // than a token; an empty Language falls back to "en".
-            return new Uri(string.Format("{0}/authorize?response_type={1}&redirect_uri={2}&client_id={3}&state={4}&currentLanguage={5}", AppHelpers.GetOAuthBaseUrl(ApplicationContext.DeploymentEnvironment), "code", ApplicationContext.RedirectUri, ApplicationContext.ClientCredentials.ClientId, ApplicationContext.State, (ApplicationContext.Language.Length == 0) ? "en" : ApplicationContext.Language));
+            // than a token; an empty or null Language falls back to "en".
+            return new Uri(string.Format("{0}/authorize?response_type={1}&redirect_uri={2}&client_id={3}&state={4}&currentLanguage={5}", AppHelpers.GetOAuthBaseUrl(ApplicationContext.DeploymentEnvironment), "code", ApplicationContext.RedirectUri, ApplicationContext.ClientCredentials.ClientId, ApplicationContext.State, string.IsNullOrEmpty(ApplicationContext.Language) ? "en" : ApplicationContext.Language));
         }
 
         protected override SecureString GetUserId(Uri uri)

@@ -36,7 +36,7 @@ namespace JaldeMex.SRP.Integration.oAuth
         {
             // Same address as the code flow, but response_type "token" makes the redirect carry
             // the token itself.
-            return new Uri(string.Format("{0}/authorize?response_type={1}&redirect_uri={2}&client_id={3}&state={4}&currentLanguage={5}", AppHelpers.GetOAuthBaseUrl(ApplicationContext.DeploymentEnvironment), "token", ApplicationContext.RedirectUri, ApplicationContext.ClientCredentials.ClientId, ApplicationContext.State, (ApplicationContext.Language.Length == 0) ? "en" : ApplicationContext.Language));
+            return new Uri(string.Format("{0}/authorize?response_type={1}&redirect_uri={2}&client_id={3}&state={4}&currentLanguage={5}", AppHelpers.GetOAuthBaseUrl(ApplicationContext.DeploymentEnvironment), "token", ApplicationContext.RedirectUri, ApplicationContext.ClientCredentials.ClientId, ApplicationContext.State, string.IsNullOrEmpty(ApplicationContext.Language) ? "en" : ApplicationContext.Language));
         }
 
         protected override SecureString GetUserId(Uri uri)
