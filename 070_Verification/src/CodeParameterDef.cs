@@ -1769,7 +1769,7 @@ namespace Verification
                             // compressed height. For α0 ≤ 1 the whole web height is used.
                             double dHc = GetHc(dHw, dAlpha0);
                             double dHce = dHc * dHwkEpsilonT23_temp1;
-                            double dHceToHw = (1 - dHwkEpsilonT23_temp1) * dHw;
+                            double dHceToHw = (1 - dHwkEpsilonT23_temp1) * dHc;
                             double dHwke = dHce * 0.4;
                             // When α0 ≤ 1, the upper effective strip becomes hce·2/(α0 + 4)
                             // instead of 0.4·hce. Example: α0 = 1 gives 0.4·hce, which matches the
@@ -1781,9 +1781,9 @@ namespace Verification
                             effectTemp.dWebCalcCoeff = dHwkEpsilonT23_temp1;
                            
                             // Web height kept as the lower effective strip. It is the full web
-                            // height minus the part lost to the width factor ((1 - ρ)·hw) and
-                            // minus the upper strip dHwke. Example: hw = 500 and ρ = 0.8 remove
-                            // 100; with α0 = 2, hc = 250, hce = 200 and dHwke = 80, so dhw = 320.
+                            // height minus the part lost to the width factor ((1 - ρ)·hc) and
+                            // minus the upper strip dHwke. Example: hw = 500 and α0 = 2 give hc =
+                            // 250; ρ = 0.8 gives hce = 200 and removes 50; dHwke = 80, so dhw = 370.
                             double dhw = dHw - dHceToHw - dHwke;
                             double dHwWe = dHce;
 
