@@ -461,8 +461,8 @@ public class ElementCheckDef
         if (dTw <= 0)
             return false;
 
-        // Shear-type terms are built as |My|·S/(I·tw) for both axes, and the larger one is used as
-        // τ.
+        // Shear-type terms are built as |V|·S/(I·tw) for both axes, and the larger one is used as
+        // τ. The helper returns the shear in dMaxMy and the axial force in dMaxFy.
         double dMaxFzTwSx = Math.Abs(dMaxMy) * sectionWrapper.Sx;
         double dMaxFzIx = dMaxFzTwSx / (sectionWrapper.Ix * dTw);
 
@@ -2025,6 +2025,7 @@ public class ElementCheckDef
                 if (!checkParameters.bPullStatus)
                     dMm = -dMm;
 
+                double dOffsetY = dOuterY;
                 if (checkParameters.BoltLayout.LayoutType != 0)
                 {
                     boltLayout = checkParameters.BoltLayout;
@@ -2032,12 +2033,12 @@ public class ElementCheckDef
                     // becomes (y + e) divided by that sum.
                     dOuterDis = BlotUtil.GetOuterDisSqure(ref boltLayout, 1, 0, dMm);
                     if (dOuterDis > 1E-3)
-                        dOuterY = (dRawOuterY + dMm) / dOuterDis;
+                        dOffsetY = (dRawOuterY + dMm) / dOuterDis;
                 }
 
-                dLn = ((Math.Abs(dMm) * dCoeff) + dHn) * dOuterY; //  大偏心受拉
+                dLn = ((Math.Abs(dMm) * dCoeff) + dHn) * dOffsetY; //  大偏心受拉
                 if (!checkParameters.bPullStatus)
-                    dLn = (dHn - Math.Abs(dMm) * dCoeff) * dOuterY;
+                    dLn = (dHn - Math.Abs(dMm) * dCoeff) * dOffsetY;
 
                 bOffsetPull = true;
             }
@@ -2357,17 +2358,18 @@ public class ElementCheckDef
                 if (!checkParameters.bPullStatus)
                     dMm = -dMm;
 
+                double dOffsetY = dOuterY;
                 if (checkParameters.BoltLayout.LayoutType != 0)
                 {
                     boltLayout = checkParameters.BoltLayout;
                     double dOuterDis = BlotUtil.GetOuterDisSqure(ref boltLayout, 1, 0, dMm);
                     if (dOuterDis > 1E-3)
-                        dOuterY = (dRawOuterY + dMm) / dOuterDis;
+                        dOffsetY = (dRawOuterY + dMm) / dOuterDis;
                 }
 
-                dLn = (Math.Abs(dMm) * dPull + dHn) * dOuterY;
+                dLn = (Math.Abs(dMm) * dPull + dHn) * dOffsetY;
                 if (!checkParameters.bPullStatus)
-                    dLn = (dHn - Math.Abs(dMm) * dPull) * dOuterY;
+                    dLn = (dHn - Math.Abs(dMm) * dPull) * dOffsetY;
             }
 
             // Groups without bolt tension are skipped here too, so shear-only groups never govern
