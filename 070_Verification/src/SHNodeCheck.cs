@@ -185,9 +185,9 @@ namespace Verification
 
             bool bIsStart = true;
             // The node is treated as the start of the main member unless it equals the member's
-            // EndNode, so a node matching neither end is treated as the start. Note that
-            // mainElemNo is used here without the -1 guard applied in InitSectionWrapper.
-            if (m_nodeNo == m_calModel.m_calElements[m_pNodeInfo.mainElemNo].EndNode)
+            // EndNode, so a node matching neither end is treated as the start. As in
+            // InitSectionWrapper, a mainElemNo of -1 is not looked up.
+            if (-1 != m_pNodeInfo.mainElemNo && m_nodeNo == m_calModel.m_calElements[m_pNodeInfo.mainElemNo].EndNode)
                 bIsStart = false;
 
             m_combSectionForces = new Dictionary<int, XMLSectionForce>();
@@ -197,7 +197,7 @@ namespace Verification
             if (null != m_checkManager)
             {
                 var allComboInfos = m_checkManager.GetLoadComboGroupInfo();
-                if (null != allComboInfos)
+                if (null != allComboInfos && null != m_eleResult)
                 {
                     // Returns, per combination number, the list of section forces along the main
                     // member.
@@ -285,9 +285,9 @@ namespace Verification
             if (null != curEleResults)//主杆结果不为空
             {
                 SHWeldCheck pCheckWeld = null;
-                // Only the 2017 code creates a weld check; any other code leaves the list empty
-                // without reporting an error.
-                switch (m_eStlCode)
+                // Only codes checked with the 2017 rules create a weld check; any other code leaves
+                // the list empty without reporting an error.
+                switch (GetInnerStlCode())
                 {
                     case VerificationCode.Check_GB50017_2017:
                         // 生成 建筑钢结构焊接技术规程（JGJ81-2002） 计算内容 的 SHWeldCheck_STL2017 实例
@@ -312,7 +312,7 @@ namespace Verification
             {
                 SHBlotCheck pCheckBlot = null;
                 // As for welds, only the 2017 code produces a bolt check.
-                switch (m_eStlCode)
+                switch (GetInnerStlCode())
                 {
                     case VerificationCode.Check_GB50017_2017:
                         pCheckBlot = new SHBlotCheck_STL2017(m_checkManager, m_pNodeInfo, m_eleResult, m_NetWCoeff, m_combSectionForces, m_mainSectionWrapper, m_dictEleSectionWrapper, m_dConnectAngle, VerificationCode.Check_GB50017_2017, m_eSeismicCode);
@@ -335,7 +335,7 @@ namespace Verification
             {
                 SHBoardCheck pCheckStiff = null;
                 // As for welds, only the 2017 code produces a stiffener board check.
-                switch (m_eStlCode)
+                switch (GetInnerStlCode())
                 {
                     case VerificationCode.Check_GB50017_2017:
                         pCheckStiff = new SHBoardCheck_STL2017(m_checkManager, m_pNodeInfo, m_eleResult, m_NetWCoeff, m_combSectionForces, m_mainSectionWrapper, m_dictEleSectionWrapper, m_dConnectAngle, VerificationCode.Check_GB50017_2017, m_eSeismicCode);
