@@ -216,12 +216,12 @@ namespace Verification
             // stay in place only when the section type is unknown; otherwise weld-group properties
             // replace them.
             tmpSecInfo.Ix = this.m_mainSectionWrapper.SectionData.Iy;
-            tmpSecInfo.Wx = Math.Max(this.m_mainSectionWrapper.SectionData.W1y, this.m_mainSectionWrapper.SectionData.W2y);
+            tmpSecInfo.Wx = Math.Min(this.m_mainSectionWrapper.SectionData.W1y, this.m_mainSectionWrapper.SectionData.W2y);
             tmpSecInfo.Sx = this.m_mainSectionWrapper.SectionData.Sy;
             tmpSecInfo.ey = this.m_mainSectionWrapper.SectionData.CToB;
 
             tmpSecInfo.Iy = this.m_mainSectionWrapper.SectionData.Iz;
-            tmpSecInfo.Wy = Math.Max(this.m_mainSectionWrapper.SectionData.W1z, this.m_mainSectionWrapper.SectionData.W2z);
+            tmpSecInfo.Wy = Math.Min(this.m_mainSectionWrapper.SectionData.W1z, this.m_mainSectionWrapper.SectionData.W2z);
             tmpSecInfo.Sy = this.m_mainSectionWrapper.SectionData.Sz;
             tmpSecInfo.ex = this.m_mainSectionWrapper.SectionData.CToL;
             tmpSecInfo.J = tmpSecInfo.Ix + tmpSecInfo.Iy;

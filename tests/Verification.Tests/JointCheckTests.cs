@@ -118,5 +118,32 @@ namespace Verification.Tests
             Assert.True(ElementCheckDef.CheckDiscountStress_SDL_2004_4_30_ExpandBlot(groups, smallOnly, AnchorBolts(), 1e5, 1e5, ref combinedSmall, VerificationCode.Check_GB50981_2014));
             Assert.Equal(combinedSmall.ResultValue, combinedBoth.ResultValue, 6);
         }
+
+        [Fact]
+        public void WeldOnAnUnlistedSectionUsesItsSmallerSectionModulus()
+        {
+            // The beam's start is butt-welded to the column; the beam's section code is not one the
+            // weld check knows, and its two moduli about y are 4.61e5 and 9.22e5 mm³.
+            XmlCalModel model = SmallFrame.Model();
+            XMLCalSteel steel = model.m_calElements[1].CalSteel;
+            steel.Code = "X";
+            steel.SectionData.W2y = 9.22e5;
+            var joint = new XMLGroupNodeInfo { nodeNo = 1 };
+            var info = new XMLSingleNodeInfo { itemNo = 0, mainElemNo = 1, strMainElemSpec = "X200", connectionType = 1, Weld = new NodeWeld { WeldConstructType = 0 } };
+            info.relateElemNos.Add(0);
+            joint.nodeInfos.Add(info);
+            model.m_calJointDatas.Add(joint);
+
+            XMLCalModelResult result = SmallFrame.Result(-1e5, 4.61e7);
+            result.EleCalResults[1].CalLoadCaseResults[0].CalSectForceResults[0] = new XMLSectionForce { dMy = 4.61e7 };
+            var manager = new verfiSHCheckManager(model, result, SmallFrame.Setting());
+            manager.PreInitCheck(false);
+            var nodes = manager.CheckNodeByConfig();
+            Assert.NotNull(nodes);
+
+            // σ = M / Wmin = 4.61e7 / 4.61e5 = 100 N/mm², not M / Wmax = 50.
+            XMLCheckResult normal = nodes[1].GenerateNodeCheckResult().CheckResults.Single().GetCheckDatas().Single(r => r.iCheckType == 17);
+            Assert.Equal(100, normal.ResultValue, 3);
+        }
     }
 }
