@@ -625,7 +625,7 @@ namespace Verification
             /// 此处Y轴弯矩需要特别注意，Y轴是y轴，是实际结构的x轴，XMLSectionForce结构体中的弯矩dMy
             /// 实际是结构的x轴弯矩，而dMz才是结构的y轴弯矩
             /// 计算fBeta_mx
-            if (Math.Abs(fM1) > 0.001 && Math.Abs(fM1_H) > 0.001)			//有两个弯矩数值，且不都为0
+            if (Math.Abs(fM1) > 0.001 || Math.Abs(fM1_H) > 0.001)			//有两个弯矩数值，且不都为0
             {
                 if (Math.Abs(fM1) < Math.Abs(fM1_H))					//调整顺序，取两个弯矩中较大为分母
                 {
@@ -648,7 +648,7 @@ namespace Verification
             }
 
             /// 计算fBeta_my
-            if (Math.Abs(fM2) > 0.001 && Math.Abs(fM2_H) > 0.001)			//有两个弯矩数值，且不都为0
+            if (Math.Abs(fM2) > 0.001 || Math.Abs(fM2_H) > 0.001)			//有两个弯矩数值，且不都为0
             {
                 if (Math.Abs(fM2) < Math.Abs(fM2_H))					//调整顺序，取两个弯矩中较大为分母
                 {
