@@ -502,8 +502,8 @@ namespace Verification
 						Get_ButtWeld_WyIySy(verfiSectionType.Sec_C, H1, dBitLw, dHe, dHe, ref Ix_NV, ref Wx_NV, ref Sx_NV, ref A_NV, ref exNV);
 						if (bTwoSide)
 						{
-							Iy = Ix_NV * 2 + Ix_NH;
-							Sy = Sx_NV * 2 + Sx_NH;
+							Iy = (Ix_NV + A_NV * (tw * 0.5 + exNV) * (tw * 0.5 + exNV)) * 2 + Ix_NH;
+							Sy = A_NV * (tw * 0.5 + exNV) + Sx_NH;
 							A = A_NV * 2 + A_NH;
 							// Two-sided H welds are symmetric about the web, so the extreme fibre
 							// is half the width less one leg.
@@ -634,8 +634,8 @@ namespace Verification
 						Get_ButtWeld_WyIySy(verfiSectionType.Sec_L, delta1, dlw, dHe, dHe, ref Ix_N, ref Wx_N, ref Sx_N, ref A_N, ref exN);
 						if (bTwoSide)
 						{
-							Iy = Ix_N * 2 + Ix_Q;
-							Sy = Sx_N * 2 + Sx_Q;
+							Iy = (Ix_N + A_N * (tw * 0.5 + exN) * (tw * 0.5 + exN)) * 2 + Ix_Q;
+							Sy = A_N * (tw * 0.5 + exN) + Sx_Q;
 							A = A_N * 2 + A_Q;
 							tmp = B * 0.5 - dHf;
 							ex = tmp;
