@@ -218,6 +218,7 @@ namespace Verification
             }
             catch (System.Exception)
             {
+                return false;
             }
 
             return true;
