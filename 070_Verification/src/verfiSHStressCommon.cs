@@ -101,7 +101,7 @@ namespace Verification
 
         /// <summary>
         /// Beams always get 1; columns get a factor from bisection over [1.03, 6.02], or stay at 1
-        /// when either end stiffness ratio is below 0.001.
+        /// when both end stiffness ratios are below 0.001.
         /// </summary>
         public static double CalcElementLengthCoef(XmlCalModel calModel, XMLCalModelResult calResult, System.Collections.Generic.List<LoadComboGroupInfo> partFactorGroup, int eleNo, int iDir)
         {
@@ -116,9 +116,9 @@ namespace Verification
 
             GetColumn_K1_K2(calModel, calResult, partFactorGroup, eleNo, iDir, out Index_K_A, out Index_K_B);
 
-            // A near-zero ratio at either end is treated as a pinned end with no bracket, so the
+            // A near-zero ratio at both ends is treated as pinned ends with no bracket, so the
             // default 1 is kept.
-            if ((Index_K_A >= 0.001) && (Index_K_B >= 0.001))
+            if ((Index_K_A >= 0.001) || (Index_K_B >= 0.001))
             {
                 double Start = 1.03;
                 double End = 6.02;

@@ -31,5 +31,18 @@ namespace Verification.Tests
             Assert.False(fail.bValid);
             Assert.True(fail.ResultValue > fail.LimitValue);
         }
+
+        [Fact]
+        public void ColumnFixedAtTheBaseAndFreeAtTheTopGetsTheSwayLengthFactor()
+        {
+            // The column alone: fixed at node 0, nothing meets its top, so K1 = 10 and K2 = 0, and the
+            // sway equation gives μ ≈ 2.03.
+            XmlCalModel model = SmallFrame.Model();
+            model.m_calElements.RemoveAt(1);
+            var manager = new verfiSHCheckManager(model, SmallFrame.Result(-1e5, 0), SmallFrame.Setting());
+            manager.PreInitCheck(true);
+            Assert.InRange(model.m_calElements[0].ux, 2.0, 2.1);
+            Assert.InRange(model.m_calElements[0].uy, 2.0, 2.1);
+        }
     }
 }
