@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -128,6 +129,112 @@ namespace JaldeMexEAP.Tests
             File.WriteAllText(Path.Combine(folder, "PSLD.dwg"), RunnerCommandLineTests.BlankDrawing);
             ProjectHelper.Instance.New(folder, new PluginProject { ProjectName = "P", ProjectParameters = new ProjectParameters { CablesParameters = new CablesParameters(), LoadParameters = new LoadParameters() } }, false);
             return Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
+        }
+
+        /// <summary>A busbar trunking's defaults on a project with BTS parameters: their maximum voltage drop and air temperature.</summary>
+        [Fact]
+        public void ABtsTakesTheProjectsBtsMaximumVoltageDrop()
+        {
+            AppDomain domain = AppDomain.CreateDomain("bts", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(BtsDefaultsInDomain);
+            var deltaUMax = (string)domain.GetData("DeltaUMax");
+            var airTemperature = (string)domain.GetData("AmbientTemperatureAir");
+            AppDomain.Unload(domain);
+
+            Assert.Equal("4", deltaUMax);
+            Assert.Equal("35", airTemperature);
+        }
+
+        private static void BtsDefaultsInDomain()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "PSLD.dwg"), RunnerCommandLineTests.BlankDrawing);
+            var parameters = new ProjectParameters { CablesParameters = new CablesParameters(), LoadParameters = new LoadParameters(), BTSParameters = new BTSParameters { BtsMaxDeltaU = 4, BtsAirAmbientTemperature = 35 } };
+            ProjectHelper.Instance.New(folder, new PluginProject { ProjectName = "P", ProjectParameters = parameters }, false);
+            var bts = new SLDBts(new NetBts());
+
+            bts.UpdateDefaultValues();
+
+            AppDomain.CurrentDomain.SetData("DeltaUMax", ((NetBts)bts.NetComponent).DeltaUMax);
+            AppDomain.CurrentDomain.SetData("AmbientTemperatureAir", ((NetBts)bts.NetComponent).AmbientTemperatureAir);
+        }
+
+        /// <summary>A single-phase load of 100 VA on a 400 V busbar draws 100 / (400 / √3) = 0.433 A.</summary>
+        [Fact]
+        public void ASmallSinglePhaseLoadsCurrentKeepsItsDecimals()
+        {
+            AppDomain domain = AppDomain.CreateDomain("current", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(LoadCurrentInDomain);
+            var current = (string)domain.GetData("current");
+            AppDomain.Unload(domain);
+
+            Assert.Equal(0.433, double.Parse(current), 3);
+        }
+
+        private static void LoadCurrentInDomain()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "PSLD.dwg"), RunnerCommandLineTests.BlankDrawing);
+            ProjectHelper.Instance.New(folder, new PluginProject { ProjectName = "P", ProjectParameters = new ProjectParameters { CablesParameters = new CablesParameters(), LoadParameters = new LoadParameters() } }, false);
+            var busbar = new SLDBusbar(new NetBusbar { Ks = "1" });
+            var load = new SLDLoad(new NetLoad { Sr = "100", Ku = "1", LoadsNumber = "1", Polarity = "OnePhase" });
+            busbar.Terminals.Add(1, load);
+            load.Terminals.Add(1, busbar);
+
+            string current = ((SLDCurrentPropagator)load).GetCurrentValue("400", new List<SLDComponent> { load });
+
+            AppDomain.CurrentDomain.SetData("current", current);
+        }
+
+        /// <summary>A switchboard feeding two sub-switchboards of 10 and 20 kVA (Ks 1) carries both: 30 kVA.</summary>
+        [Fact]
+        public void AFeederBusbarSumsEachOfTheBusbarsItFeeds()
+        {
+            AppDomain domain = AppDomain.CreateDomain("powersum", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(PowerSumInDomain);
+            var kva = (string)domain.GetData("kva");
+            AppDomain.Unload(domain);
+
+            Assert.Equal("30", kva);
+        }
+
+        private static void PowerSumInDomain()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "PSLD.dwg"), RunnerCommandLineTests.BlankDrawing);
+            ProjectHelper.Instance.New(folder, new PluginProject { ProjectName = "P", ProjectParameters = new ProjectParameters { CablesParameters = new CablesParameters(), LoadParameters = new LoadParameters() } }, false);
+            Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
+            SLDComponent Place(double x, string kva)
+            {
+                var bunch = new BusbarDistributionBunch();
+                bunch.SetOrigin(new Point3d(x, 200, 0));
+                var placed = new SLDGenerator(db).Generate(bunch, false).Single();
+                var busbar = (NetBusbar)placed.NetComponent;
+                busbar.Ks = "1";
+                busbar.KVA = kva;
+                busbar.KVAR = "0";
+                return placed;
+            }
+            var feeder = Place(100, "0");
+            var first = Place(200, "10");
+            var second = Place(300, "20");
+            // The sub-switchboards hang by their upstream (even) terminal from the feeder's outgoing (odd) ones.
+            feeder.Terminals.Add(1, first);
+            first.Terminals.Add(2, feeder);
+            feeder.Terminals.Add(3, second);
+            second.Terminals.Add(2, feeder);
+            var traced = new Dictionary<DistributionComponent, List<List<SLDComponent>>>
+            {
+                { (DistributionComponent)feeder.NetComponent, new List<List<SLDComponent>> { new List<SLDComponent> { first }, new List<SLDComponent> { second } } }
+            };
+            var levels = new Dictionary<ObjectId, int> { { feeder.ComponentId.Value, 0 }, { first.ComponentId.Value, 1 }, { second.ComponentId.Value, 1 } };
+
+            ((SLDPowerSumPropogator)feeder).PropogatePowerSumForBusbar(db, levels, traced, feeder);
+
+            AppDomain.CurrentDomain.SetData("kva", ((NetBusbar)feeder.NetComponent).KVA);
         }
     }
 }
