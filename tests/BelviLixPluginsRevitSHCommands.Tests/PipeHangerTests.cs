@@ -10,20 +10,20 @@ using Xunit;
 namespace BelviLixPluginsRevitSHCommands.Tests
 {
     /// <summary>
-    /// Issue 41: the support-hanger jobs on the model m41-pipes (a slab over DN50, DN80 and DN150
+    /// The support-hanger jobs on the model pipes-under-slab (a slab over DN50, DN80 and DN150
     /// pipes), out of the product library 026 ships (SHData): manufacturer M1's rod hanger HG4 (its
     /// model a 1000 mm cross beam hung from two roots, a clamp on it) in the three sizes, each size
     /// for the pipes of its DN.
     /// </summary>
-    public class Run41Tests
+    public class PipeHangerTests
     {
-        /// <summary>The model (m41-pipes) opened as a saved project, known to the add-in's support database.</summary>
-        private static Document Open(string model = "m41-pipes")
+        /// <summary>The model (pipes-under-slab) opened as a saved project, known to the add-in's support database.</summary>
+        private static Document Open(string model = "pipes-under-slab")
         {
             var application = (Autodesk.Revit.ApplicationServices.Application)Activator.CreateInstance(typeof(Autodesk.Revit.ApplicationServices.Application), true);
             Directory.CreateDirectory(Revit.Root);
-            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Run41Tests).Assembly.Location), "Models", model + ".txt"), Revit.Root + "/m41.rvt", true);
-            var doc = RevitHost.ModelFile.Load(application, Revit.Root + "/m41.rvt");
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(PipeHangerTests).Assembly.Location), "Models", model + ".txt"), Revit.Root + "/pipes.rvt", true);
+            var doc = RevitHost.ModelFile.Load(application, Revit.Root + "/pipes.rvt");
             new DrareRex.RevitSHInteration(null, doc).SyncSHInstanceDB();
             return doc;
         }
@@ -69,13 +69,13 @@ namespace BelviLixPluginsRevitSHCommands.Tests
             }
         }
 
-        /// <summary>Issue 59: the hanger's roots, 500 mm either side of it, turn with it along its pipe along Y, under a slab whose edge runs 300 mm beside the pipe.</summary>
+        /// <summary>The hanger's roots, 500 mm either side of it, turn with it along its pipe along Y, under a slab whose edge runs 300 mm beside the pipe.</summary>
         [Fact]
         public void TheRootsOfAHangerOnAPipeAlongYRunAlongIt()
         {
             using (var revit = new Revit(33))
             {
-                var doc = Open("m59-slab-edge");
+                var doc = Open("slab-edge-beside-pipe");
                 SHInstance sh = DrareRex.ConvertUtility.convertElementToSHInstance(Install(revit, doc, 10));
                 Assert.All(sh.InstanceData.RootPlanes.Values, p => Assert.Equal(0, p.GeometryPlane.OrginalPt.X, 3));
             }
