@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DalneNexConnectApp.Tests
 {
-    /// <summary>Issue 39.7: the runner is idle before the command as Revit is, so the configuration that comes online after the start reaches the command of the same run.</summary>
+    /// <summary>The runner is idle before the command as Revit is, so the configuration that comes online after the start reaches the command of the same run.</summary>
     public class RunIdleTests
     {
         private const string RenriRixKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Welvidor Oy\RenriRix";
@@ -30,7 +30,7 @@ namespace DalneNexConnectApp.Tests
                 initialized.SetValue(null, false);
                 Console.SetOut(output);
                 RevitHost.Program.Main(new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DalneNexConnectApp.addin"),
-                    "--command", typeof(SelectHood).FullName, "--model", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "m42-void.txt") });
+                    "--command", typeof(SelectHood).FullName, "--model", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "void-provision.txt") });
             }
             finally
             {

@@ -12,7 +12,7 @@ using Xunit;
 namespace DalneNexConnectApp.Tests
 {
     /// <summary>ELTEZA's insert for a void needs BelviLix: its API access, granted when both add-ins run in one session of the runner; then the product chosen goes onto the provision.</summary>
-    public class Run42BelviLixTests
+    public class InsertForVoidTests
     {
         private static readonly System.Reflection.PropertyInfo RuntimeInitialized = typeof(RenriRix.ConfigManager).GetProperty(nameof(RenriRix.ConfigManager.RuntimeInitialized));
 
@@ -34,7 +34,7 @@ namespace DalneNexConnectApp.Tests
         /// <summary>The product selection's start of InsertForVoid, as its first step runs it.</summary>
         private static bool SelectionStarts()
         {
-            var document = Model.Load(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "m42-void.txt")));
+            var document = Model.Load(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "void-provision.txt")));
             var command = new InsertForVoid();
             return command.GetProductSelectionBase().Initialize(Model.CommandData(document));
         }
@@ -80,7 +80,7 @@ namespace DalneNexConnectApp.Tests
         [Fact]
         public void InsertForVoidIsRefusedWithoutBelviLixAndWithBothAddInsLoadedPlacesAProvisionProductOnTheProvision()
         {
-            var model = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "m42-void.txt");
+            var model = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "void-provision.txt");
             var access = typeof(McRevApiClient).GetProperty(nameof(McRevApiClient.ApiAccess));
             var runtimeInitialized = RenriRix.ConfigManager.RuntimeInitialized;
             int port = RenriRix.Tests.LocalServer.FreePort(), accountPort = RenriRix.Tests.LocalServer.FreePort(), productPort = RenriRix.Tests.LocalServer.FreePort();

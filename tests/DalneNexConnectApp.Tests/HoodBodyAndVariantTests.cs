@@ -11,7 +11,7 @@ using Xunit;
 namespace DalneNexConnectApp.Tests
 {
     /// <summary>SymeRel's hoods: one with a body part of its own, one whose extract product is a size variant.</summary>
-    public class Run42HoodTests
+    public class HoodBodyAndVariantTests
     {
         private static readonly uint ExtractClass = MagiQpdSrv.QpdSrv.pcIdToQpdClassId(MagiQpdSrv.partClassId.dExtractType);
 
