@@ -7,9 +7,9 @@ using Xunit;
 namespace FenroRia.Tests
 {
     /// <summary>The import of an IFC file with the shipped mapping, as README's example calls it.</summary>
-    public class Import37Tests
+    public class ShippedMappingImportTests
     {
-        private static readonly string Dir = Path.GetDirectoryName(typeof(Import37Tests).Assembly.Location);
+        private static readonly string Dir = Path.GetDirectoryName(typeof(ShippedMappingImportTests).Assembly.Location);
 
         /// <summary>
         /// A fitting's system is the system type its own properties give, as its pipes' (Data/two-systems.ifc: the elbow and its
