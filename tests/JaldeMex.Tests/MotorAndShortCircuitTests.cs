@@ -11,7 +11,7 @@ using NF = JaldeMex.EAP.NeutralFileModel.XSD;
 namespace JaldeMex.Tests
 {
     /// <summary>Motor loads and the short-circuit currents along the network.</summary>
-    public class Run38Tests
+    public class MotorAndShortCircuitTests
     {
         /// <summary>A 400 V feeder (25 kA) on a board with a 7.5 kW motor on 40 m of cable and a 30 kW motor on 60 m.</summary>
         private static NF.ElectricalProject MotorBoard()
