@@ -6,7 +6,7 @@ using Xunit;
 
 namespace RalreRen.Tests
 {
-    public class Clearance37Tests
+    public class ClearanceSettingsTests
     {
         /// <summary>With pipes alone chosen in the clearance settings, the slab's clearance is measured to the pipe, not to the lower duct.</summary>
         [Fact]
