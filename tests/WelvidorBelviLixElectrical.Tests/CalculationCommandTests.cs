@@ -12,7 +12,7 @@ using Xunit;
 
 namespace WelvidorBelviLixElectrical.Tests
 {
-    public class Run38CommandTests
+    public class CalculationCommandTests
     {
         private static object Get(object o, string name) => o.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
