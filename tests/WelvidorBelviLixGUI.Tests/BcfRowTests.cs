@@ -3,7 +3,7 @@ using Xunit;
 
 namespace WelvidorBelviLixGUI.Tests
 {
-    public class Gui2Tests
+    public class BcfRowTests
     {
         /// <summary>The BCF manager's topic and component rows clone into copies of their texts and state that change alone.</summary>
         [Fact]
