@@ -141,9 +141,9 @@ internal partial class Module1
         return (std.fk*)a;
     }
 
-    internal unsafe static void ThrowIfRegexStateInvalid(std.akv* a, int A_0)
+    internal unsafe static void ThrowIfRegexStateInvalid(std.akv* a, int value)
     {
-        if (Module1.vhw(a, 16, A_0) != 0)
+        if (Module1.vhw(a, 16, value) != 0)
         {
             Module1.ThrowRegexError(std.regex_constants.error_type.error_escape);
         }
@@ -155,16 +155,16 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsRegexStateSet(std.akv* a)
     {
-        int d;
+        int isSet;
         if (Module1.vhw(a, 8, 3) == 3)
         {
-            d = 0;
+            isSet = 0;
         }
         else
         {
-            d = 1;
+            isSet = 1;
         }
-        return d != 0;
+        return isSet != 0;
     }
 
     /// <summary>
@@ -226,16 +226,16 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsAsciiByte(sbyte* __unnamed000, byte* _Val)
     {
-        int a;
+        int isAscii;
         if (*_Val > 127u)
         {
-            a = 0;
+            isAscii = 0;
         }
         else
         {
-            a = 1;
+            isAscii = 1;
         }
-        return a != 0;
+        return isAscii != 0;
     }
 
     internal unsafe static std.alt* ForwardAltRef(std.alt* _Arg)
@@ -248,23 +248,23 @@ internal partial class Module1
         return a;
     }
 
-    internal unsafe static void NoOpRangeOperation(sbyte* A_0, sbyte* A_1, std.fk* A_2, std.jo A_3)
+    internal unsafe static void NoOpRangeOperation(sbyte* _First, sbyte* _Last, std.fk* _Al, std.jo tag)
     {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsAsciiByteWithTraits(byte* _Val, std.jo __unnamed001, std.bf __unnamed002, std.bf __unnamed003)
     {
-        int a;
+        int isAscii;
         if (*_Val > 127u)
         {
-            a = 0;
+            isAscii = 0;
         }
         else
         {
-            a = 1;
+            isAscii = 1;
         }
-        return a != 0;
+        return isAscii != 0;
     }
 
     internal unsafe static ulong GetMaxElementCount(std.aml* a)
@@ -831,31 +831,31 @@ internal partial class Module1
 
     /// <summary>
     /// True only for a value inside the double range that is not NaN, so infinities and NaN both
-    /// give false. d != d holds only for NaN.
+    /// give false. number != number holds only for NaN.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsFiniteValue(double* value)
     {
-        double d = *value;
-        int a;
-        if (double.MinValue <= d && d <= double.MaxValue)
+        double number = *value;
+        int isFinite;
+        if (double.MinValue <= number && number <= double.MaxValue)
         {
-            int d2;
-            if (d != d)
+            int isNaN;
+            if (number != number)
             {
-                d2 = 1;
+                isNaN = 1;
             }
             else
             {
-                d2 = 0;
+                isNaN = 0;
             }
-            a = (d2 == 0) ? 1 : 0;
+            isFinite = (isNaN == 0) ? 1 : 0;
         }
         else
         {
-            a = 0;
+            isFinite = 0;
         }
-        return a != 0;
+        return isFinite != 0;
     }
 
     internal unsafe static void ReleaseNodeSlot(std.aqh* _Al, std.apz** _Ptr)
@@ -894,10 +894,10 @@ internal partial class Module1
     /// Always runs the destructor; the 48-byte storage is freed only when bit 0 of the flags is
     /// set, so callers that own the memory elsewhere pass 0.
     /// </summary>
-    internal unsafe static void* FreeClashDatabase(LannoTro.ClashDatabase* a, uint A_0)
+    internal unsafe static void* FreeClashDatabase(LannoTro.ClashDatabase* a, uint flags)
     {
         Module1.vmj(a);
-        if ((A_0 & 1U) != 0U)
+        if ((flags & 1U) != 0U)
         {
             Module1.delete((void*)a, 48UL);
         }
@@ -921,33 +921,33 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsWithinDoubleRange(double* value)
     {
-        double d = *value;
-        int a;
-        if (double.MinValue <= d && d <= double.MaxValue)
+        double number = *value;
+        int isOutside;
+        if (double.MinValue <= number && number <= double.MaxValue)
         {
-            a = 0;
+            isOutside = 0;
         }
         else
         {
-            a = 1;
+            isOutside = 1;
         }
-        return a != 0;
+        return isOutside != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsNaNDouble(double* value)
     {
-        double d = *value;
-        int d2;
-        if (d != d)
+        double number = *value;
+        int isNaN;
+        if (number != number)
         {
-            d2 = 1;
+            isNaN = 1;
         }
         else
         {
-            d2 = 0;
+            isNaN = 0;
         }
-        return d2 != 0;
+        return isNaN != 0;
     }
 
     internal unsafe static void NoOpReleaseNodeSlot(std.aqh* a, std.apz** _Ptr)
@@ -970,10 +970,10 @@ internal partial class Module1
     /// <summary>
     /// Same rule as above: destroy always, free the 48 bytes only when bit 0 is set.
     /// </summary>
-    internal unsafe static void* FreeNodeValue(std.apo* a, uint A_0)
+    internal unsafe static void* FreeNodeValue(std.apo* a, uint flags)
     {
         Module1.vtm(a);
-        if ((A_0 & 1U) != 0U)
+        if ((flags & 1U) != 0U)
         {
             Module1.delete((void*)a, 48UL);
         }
@@ -1184,16 +1184,16 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool __scrt_is_safe_for_managed_code()
     {
-        int a;
+        int isSafe;
         if (__scrt_native_dllmain_reason > 1U)
         {
-            a = 1;
+            isSafe = 1;
         }
         else
         {
-            a = 0;
+            isSafe = 0;
         }
-        return a != 0;
+        return isSafe != 0;
     }
 
     [SecuritySafeCritical]
@@ -1207,18 +1207,18 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsNativeShutdown()
     {
-        int a;
+        int needed;
         // Shutdown work is needed when one of the vuy or vuz checks holds and its own done flag is
         // still clear; the vuz path also requires native start-up to be uninitialized.
         if ((Module1.vuy() && !Module1.mte) || (Module1.vuz() && !Module1.mtk && Module1.__scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized))
         {
-            a = 1;
+            needed = 1;
         }
         else
         {
-            a = 0;
+            needed = 0;
         }
-        return a != 0;
+        return needed != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

@@ -33,27 +33,27 @@ internal partial class Module1
     /// </summary>
     internal static unsafe uint EncodeSapValue(ZenvaTo.BroadPhaseSap* a, double* val, int isMax)
     {
-        double num1 = *val;
+        double value = *val;
         // Truncates toward zero, so 5.7 and 5.2 both give 5. Fractional parts never reach the key,
         // and values closer together than one unit can share a key.
-        uint num2 = (uint) System.Math.Abs(num1);
+        uint magnitude = (uint) System.Math.Abs(value);
         // Clamps the magnitude to 2^30 - 1 (1073741823) so it still fits in 30 bits once shifted
         // left by one. Anything larger in size encodes the same as 1073741823.
-        uint num3 = num2 > 1073741823U ? 1073741823U : num2;
+        uint clamped = magnitude > 1073741823U ? 1073741823U : magnitude;
         // Negative magnitudes are inverted so that a more negative value gives a smaller key. For
         // example, -5.7 gives 1073741823 - 5 = 1073741818, and -1 gives 1073741822.
-        if (num1 < 0.0)
-            num3 = 1073741823U - num3;
+        if (value < 0.0)
+            clamped = 1073741823U - clamped;
         // The shift frees bit 0 for the isMax flag.
-        uint num4 = num3 << 1;
+        uint encoded = clamped << 1;
         // Non-negative values get bit 31 set, so every one of them sorts above every negative
         // value. -0.0 fails the < 0 test, so it takes this branch like +0.0. Example: 5.7 gives 5
         // << 1 = 10, then 0x8000000A.
-        if (num1 >= 0.0)
-            num4 |= 2147483648U;
+        if (value >= 0.0)
+            encoded |= 2147483648U;
         // isMax must be 0 or 1. Any larger value would spill into the magnitude bits. With equal
         // coordinates a min endpoint (0) sorts just before the max endpoint (1).
-        return num4 | (uint) isMax;
+        return encoded | (uint) isMax;
     }
 
     /// <summary>
@@ -202,15 +202,15 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int TranslateOpenMode(std.FileBuffer* a, int _Mode)
     {
-        int num1 = 0;
-        int num2 = (_Mode & 1) == 0 ? 4 : num1;
+        int noFlags = 0;
+        int flags = (_Mode & 1) == 0 ? 4 : noFlags;
         if ((_Mode & 2) == 0)
-            num2 |= 2;
+            flags |= 2;
         if ((_Mode & 8) != 0)
-            num2 |= 8;
+            flags |= 8;
         if ((_Mode & 4) != 0)
-            num2 |= 16;
-        return num2;
+            flags |= 16;
+        return flags;
     }
 
     internal static unsafe std.TagHolderA* IdentityTagHolderA(std.TagHolderA* a) => a;
@@ -405,36 +405,36 @@ internal partial class Module1
     /// </summary>
     internal static unsafe uint GetBucketShift(Block48B* a, EnumBucketCapacity bucketCapacity)
     {
-        uint num = 0;
+        uint shift = 0;
         if (bucketCapacity == EnumBucketCapacity.Capacity4)
-            num = 2U;
+            shift = 2U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity8)
-            num = 3U;
+            shift = 3U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity16)
-            num = 4U;
+            shift = 4U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity32)
-            num = 5U;
+            shift = 5U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity64)
-            num = 6U;
+            shift = 6U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity128)
-            num = 7U;
+            shift = 7U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity256)
-            num = 8U;
+            shift = 8U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity512)
-            num = 9U;
+            shift = 9U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity1024)
-            num = 10U;
+            shift = 10U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity2048)
-            num = 11U;
+            shift = 11U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity4096)
-            num = 12U;
+            shift = 12U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity8192)
-            num = 13U;
+            shift = 13U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity16384)
-            num = 14U;
+            shift = 14U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity32768)
-            num = 15U;
-        return num;
+            shift = 15U;
+        return shift;
     }
 
     /// <summary>
@@ -442,36 +442,36 @@ internal partial class Module1
     /// </summary>
     internal static unsafe uint GetBucketShift(Block48C* a, EnumBucketCapacity bucketCapacity)
     {
-        uint num = 0;
+        uint shift = 0;
         if (bucketCapacity == EnumBucketCapacity.Capacity4)
-            num = 2U;
+            shift = 2U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity8)
-            num = 3U;
+            shift = 3U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity16)
-            num = 4U;
+            shift = 4U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity32)
-            num = 5U;
+            shift = 5U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity64)
-            num = 6U;
+            shift = 6U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity128)
-            num = 7U;
+            shift = 7U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity256)
-            num = 8U;
+            shift = 8U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity512)
-            num = 9U;
+            shift = 9U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity1024)
-            num = 10U;
+            shift = 10U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity2048)
-            num = 11U;
+            shift = 11U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity4096)
-            num = 12U;
+            shift = 12U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity8192)
-            num = 13U;
+            shift = 13U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity16384)
-            num = 14U;
+            shift = 14U;
         else if (bucketCapacity == EnumBucketCapacity.Capacity32768)
-            num = 15U;
-        return num;
+            shift = 15U;
+        return shift;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
