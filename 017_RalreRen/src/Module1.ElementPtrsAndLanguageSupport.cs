@@ -174,11 +174,11 @@ internal partial class Module1
 		{
 			jzl();
 		}
-		ulong num = _Count * 8;
+		ulong byteCount = _Count * 8;
 		// Blocks of 4096 bytes or more go through krs and smaller ones through @new; a count of
 		// zero yields null with no allocation. For example 512 pointers need 4096 bytes and take
 		// the krs path, while 511 need 4088 and take @new.
-		void* result = ((num >= 4096) ? krs(num) : ((num != 0) ? @new(num) : null));
+		void* result = ((byteCount >= 4096) ? krs(byteCount) : ((byteCount != 0) ? @new(byteCount) : null));
 		return (ClashElement**)result;
 	}
 
@@ -399,8 +399,8 @@ internal partial class Module1
 		{
 			jzl();
 		}
-		ulong num = _Count * 8;
-		void* result = ((num >= 4096) ? krs(num) : ((num != 0) ? @new(num) : null));
+		ulong byteCount = _Count * 8;
+		void* result = ((byteCount >= 4096) ? krs(byteCount) : ((byteCount != 0) ? @new(byteCount) : null));
 		return (ClashPair**)result;
 	}
 
@@ -642,8 +642,8 @@ internal partial class Module1
 		{
 			return;
 		}
-		string text = inNode.WindowClassName.ToUpper();
-		if (inNode.Nodes.Count == 3 && text.Contains("#32770"))
+		string className = inNode.WindowClassName.ToUpper();
+		if (inNode.Nodes.Count == 3 && className.Contains("#32770"))
 		{
 			SortedList<int, WindowTreeNode> sortedList = new SortedList<int, WindowTreeNode>();
 			bool allButtons = true;
@@ -660,14 +660,14 @@ internal partial class Module1
 			}
 			if (allButtons)
 			{
-				int num = 0;
+				int buttonIndex = 0;
 				using (IEnumerator<KeyValuePair<int, WindowTreeNode>> enumerator = sortedList.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						KeyValuePair<int, WindowTreeNode> current = enumerator.Current;
-						num++;
-						if (num == 2)
+						buttonIndex++;
+						if (buttonIndex == 2)
 						{
 							finishNode = current.Value;
 							break;
@@ -679,9 +679,9 @@ internal partial class Module1
 			}
 		}
 		// Reached when this node is not a matching dialog.
-		foreach (WindowTreeNode item2 in inNode.Nodes)
+		foreach (WindowTreeNode childNode in inNode.Nodes)
 		{
-			FindOkButtonNode(item2, ref finishNode);
+			FindOkButtonNode(childNode, ref finishNode);
 		}
 	}
 
@@ -694,8 +694,8 @@ internal partial class Module1
 		{
 			return;
 		}
-		string text = inNode.WindowClassName.ToUpper();
-		if (inNode.Nodes.Count == 3 && text.Contains("#32770"))
+		string className = inNode.WindowClassName.ToUpper();
+		if (inNode.Nodes.Count == 3 && className.Contains("#32770"))
 		{
 			SortedList<int, WindowTreeNode> sortedList = new SortedList<int, WindowTreeNode>();
 			bool allButtons = true;
@@ -710,14 +710,14 @@ internal partial class Module1
 			}
 			if (allButtons)
 			{
-				int num = 0;
+				int buttonIndex = 0;
 				using (IEnumerator<KeyValuePair<int, WindowTreeNode>> enumerator = sortedList.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						KeyValuePair<int, WindowTreeNode> current = enumerator.Current;
-						num++;
-						if (num == 3)
+						buttonIndex++;
+						if (buttonIndex == 3)
 						{
 							cancelNode = current.Value;
 							break;
@@ -727,9 +727,9 @@ internal partial class Module1
 				}
 			}
 		}
-		foreach (WindowTreeNode item2 in inNode.Nodes)
+		foreach (WindowTreeNode childNode in inNode.Nodes)
 		{
-			FindCancelButtonNode(item2, ref cancelNode);
+			FindCancelButtonNode(childNode, ref cancelNode);
 		}
 	}
 
@@ -754,14 +754,14 @@ internal partial class Module1
 		{
 			return null;
 		}
-		bool flag = ele.GetType() != typeof(Autodesk.Revit.DB.Architecture.Room);
-		if (flag)
+		bool notRoom = ele.GetType() != typeof(Autodesk.Revit.DB.Architecture.Room);
+		if (notRoom)
 		{
-			bool flag2 = ele.GetType() != typeof(Autodesk.Revit.DB.Mechanical.Space);
-			if (flag2)
+			bool notSpace = ele.GetType() != typeof(Autodesk.Revit.DB.Mechanical.Space);
+			if (notSpace)
 			{
-				bool flag3 = ele.GetType() != typeof(Autodesk.Revit.DB.Area);
-				if (flag3)
+				bool notArea = ele.GetType() != typeof(Autodesk.Revit.DB.Area);
+				if (notArea)
 				{
 					return null;
 				}
@@ -779,8 +779,8 @@ internal partial class Module1
 				// Only top-level Line objects are kept; arcs, other curves and nested geometry
 				// instances are skipped.
 				Autodesk.Revit.DB.Line line = enumerator.Current as Autodesk.Revit.DB.Line;
-				bool flag4 = line != null;
-				if (flag4)
+				bool isLine = line != null;
+				if (isLine)
 				{
 					list.Add(line);
 				}
@@ -881,9 +881,9 @@ internal partial class Module1
 
 	internal unsafe static void SwapInts(int* _Left, int* _Right)
 	{
-		int num = *_Left;
+		int leftValue = *_Left;
 		*_Left = *_Right;
-		*_Right = num;
+		*_Right = leftValue;
 	}
 
 	internal unsafe static afb* AfbPass(afb* _Val)
@@ -1081,9 +1081,9 @@ internal partial class Module1
 		{
 			// rox runs only for the caller whose decrement brings jvd to zero, and only after the
 			// app exit callback.
-			bool flag = Interlocked.Decrement(ref jvd) == 0;
+			bool reachedZero = Interlocked.Decrement(ref jvd) == 0;
 			RunAppExitCallback();
-			if (flag)
+			if (reachedZero)
 			{
 				rox();
 			}
@@ -1101,9 +1101,9 @@ internal partial class Module1
 	{
 		try
 		{
-			bool flag = Interlocked.Decrement(ref jvd) == 0;
+			bool reachedZero = Interlocked.Decrement(ref jvd) == 0;
 			RunAppExitCallback();
-			if (flag)
+			if (reachedZero)
 			{
 				rox();
 			}

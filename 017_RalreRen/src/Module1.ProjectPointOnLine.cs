@@ -4,10 +4,10 @@ internal partial class Module1
 {
 	internal static XYZ ProjectPointOnLine(XYZ refPt, XYZ oriPt, XYZ dir, ref double t)
 	{
-		XYZ xYZ = dir.Normalize();
+		XYZ unitDir = dir.Normalize();
 		// t is the signed distance from oriPt, negative behind it.
-		double num = (refPt - oriPt).DotProduct(xYZ) / xYZ.DotProduct(xYZ);
-		t = num;
-		return oriPt + num * xYZ;
+		double distance = (refPt - oriPt).DotProduct(unitDir) / unitDir.DotProduct(unitDir);
+		t = distance;
+		return oriPt + distance * unitDir;
 	}
 }

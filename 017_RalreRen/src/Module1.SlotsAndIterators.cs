@@ -157,18 +157,18 @@ internal partial class Module1
 		{
 			jzl();
 		}
-		ulong num = _Count * 8;
+		ulong byteCount = _Count * 8;
 		void* result;
 		// Requests of 4096 bytes or more go through krs, and smaller ones through @new. For
 		// example, 512 slots is 4096 bytes and takes the krs path. Memory must be released by the
 		// routine that matches the path that allocated it.
-		if (num >= 4096)
+		if (byteCount >= 4096)
 		{
-			result = krs(num);
+			result = krs(byteCount);
 		}
-		else if (num != 0)
+		else if (byteCount != 0)
 		{
-			result = @new(num);
+			result = @new(byteCount);
 		}
 		else
 		{
@@ -409,16 +409,16 @@ internal partial class Module1
 		{
 			jzl();
 		}
-		ulong num = _Count * 80;
+		ulong byteCount = _Count * 80;
 		void* result;
 		// 52 nodes (4160 bytes) take the krs path, while 51 nodes (4080 bytes) go through @new.
-		if (num >= 4096)
+		if (byteCount >= 4096)
 		{
-			result = krs(num);
+			result = krs(byteCount);
 		}
-		else if (num != 0)
+		else if (byteCount != 0)
 		{
-			result = @new(num);
+			result = @new(byteCount);
 		}
 		else
 		{
@@ -933,15 +933,15 @@ internal partial class Module1
 		{
 			jzl();
 		}
-		ulong num = _Count * 64;
+		ulong byteCount = _Count * 64;
 		void* result;
-		if (num >= 4096)
+		if (byteCount >= 4096)
 		{
-			result = krs(num);
+			result = krs(byteCount);
 		}
-		else if (num != 0)
+		else if (byteCount != 0)
 		{
-			result = @new(num);
+			result = @new(byteCount);
 		}
 		else
 		{
