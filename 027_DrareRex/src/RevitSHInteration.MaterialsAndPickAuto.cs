@@ -24,7 +24,7 @@ namespace DrareRex
             // Starts as the current document and is replaced only when a linked element is found,
             // so every later GetElement call searches the document that owns the element.
             Document rvtLinkDoc = this.getCurDoc();
-            Autodesk.Revit.DB.Element element1 = (Autodesk.Revit.DB.Element)null;
+            Autodesk.Revit.DB.Element element = (Autodesk.Revit.DB.Element)null;
             if (!string.IsNullOrEmpty(strLinkInstanceID))
             {
                 RevitLinkInstance linkInstance = (RevitLinkInstance)rvtDoc.GetElement(strLinkInstanceID);
@@ -33,55 +33,55 @@ namespace DrareRex
                     Document document = linkInstance.GetLinkDocument();
                     if (document != null)
                     {
-                        element1 = document.GetElement(strElementID);
+                        element = document.GetElement(strElementID);
                         rvtLinkDoc = document;
                     }
                 }
             }
             else
-                element1 = rvtDoc.GetElement(strElementID);
+                element = rvtDoc.GetElement(strElementID);
             // Stays null when the link instance is missing, unloaded or lacks the id, so a linked
             // element that cannot be resolved is reported as not found rather than looked up in
             // the host document.
-            if (element1 == null)
+            if (element == null)
                 return false;
-            Autodesk.Revit.DB.Element element2 = element1;
+            Autodesk.Revit.DB.Element mepElement = element;
             // An insulation element is swapped for the pipe or duct it wraps, so the lookups below
             // always read the host segment. The host id is resolved in rvtLinkDoc because
             // insulation and host live in the same document.
-            if (element1.GetType() == typeof(PipeInsulation) || element1.GetType() == typeof(DuctInsulation))
+            if (element.GetType() == typeof(PipeInsulation) || element.GetType() == typeof(DuctInsulation))
             {
                 if (rvtLinkDoc != null)
                 {
-                    InsulationLiningBase insulationLiningBase = (InsulationLiningBase)element1;
-                    element2 = rvtLinkDoc.GetElement(insulationLiningBase.HostElementId);
+                    InsulationLiningBase insulationLiningBase = (InsulationLiningBase)element;
+                    mepElement = rvtLinkDoc.GetElement(insulationLiningBase.HostElementId);
                 }
             }
-            if (element2.GetType() == typeof(Pipe) || SHRevitCommon.IsPipeFitting(element2))
+            if (mepElement.GetType() == typeof(Pipe) || SHRevitCommon.IsPipeFitting(mepElement))
             {
-                Parameter parameter = element2.get_Parameter(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
+                Parameter parameter = mepElement.get_Parameter(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
                 if (parameter == null)
                     return false;
-                Autodesk.Revit.DB.Element element3 = rvtLinkDoc.GetElement(parameter.AsElementId());
-                if (element3 != null)
+                Autodesk.Revit.DB.Element systemType = rvtLinkDoc.GetElement(parameter.AsElementId());
+                if (systemType != null)
                 {
                     mediumMaterial = new MaterialProperty();
                     // Density comes from the piping system type's fluid settings, not from the
                     // pipe, and is converted to metric before it is stored.
-                    mediumMaterial.Density = ConvertUtility.ConvertDensityMetricValue(element3.get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_DENSITY_PARAM).AsDouble());
-                    string str = element3.get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_VISCOSITY_PARAM).AsValueString();
+                    mediumMaterial.Density = ConvertUtility.ConvertDensityMetricValue(systemType.get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_DENSITY_PARAM).AsDouble());
+                    string viscosityText = systemType.get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_VISCOSITY_PARAM).AsValueString();
                     // The viscosity text is added to the id and the name with a leading space, so
                     // two system types that share a fluid type but differ in viscosity give
                     // different materials. With no viscosity text, the fluid type's own id and
                     // name are used unchanged.
-                    if (string.IsNullOrEmpty(str))
-                        str = "";
+                    if (string.IsNullOrEmpty(viscosityText))
+                        viscosityText = "";
                     else
-                        str = " " + str;
-                    parameter = element3.get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_TYPE_PARAM);
-                    Autodesk.Revit.DB.Plumbing.FluidType element4 = (Autodesk.Revit.DB.Plumbing.FluidType)rvtLinkDoc.GetElement(parameter.AsElementId());
-                    mediumMaterial.UniqueID = element4.UniqueId + str;
-                    mediumMaterial.Name = element4.Name + str;
+                        viscosityText = " " + viscosityText;
+                    parameter = systemType.get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_TYPE_PARAM);
+                    Autodesk.Revit.DB.Plumbing.FluidType fluidType = (Autodesk.Revit.DB.Plumbing.FluidType)rvtLinkDoc.GetElement(parameter.AsElementId());
+                    mediumMaterial.UniqueID = fluidType.UniqueId + viscosityText;
+                    mediumMaterial.Name = fluidType.Name + viscosityText;
                 }
                 // The result depends on whether mediumMaterial is non-null, not on whether it was
                 // filled here. A caller that passes in an existing object gets true even when the
@@ -90,7 +90,7 @@ namespace DrareRex
             }
             // Ducts and duct fittings carry no fluid, so they only report whatever mediumMaterial
             // already held. Any other element category gives false.
-            if (!(element2.GetType() == typeof(Duct)) && !SHRevitCommon.IsDuctFitting(element2))
+            if (!(mepElement.GetType() == typeof(Duct)) && !SHRevitCommon.IsDuctFitting(mepElement))
                 return false;
             return mediumMaterial != null;
         }
@@ -105,7 +105,7 @@ namespace DrareRex
             string strLinkInstanceID = mepData.LinkInstanceID;
             Document rvtDoc = this.getCurDoc();
             Document rvtLinkDoc = this.getCurDoc();
-            Autodesk.Revit.DB.Element element1 = (Autodesk.Revit.DB.Element)null;
+            Autodesk.Revit.DB.Element element = (Autodesk.Revit.DB.Element)null;
             if (!string.IsNullOrEmpty(strLinkInstanceID))
             {
                 RevitLinkInstance linkInstance = (RevitLinkInstance)rvtDoc.GetElement(strLinkInstanceID);
@@ -114,39 +114,39 @@ namespace DrareRex
                     Document document = linkInstance.GetLinkDocument();
                     if (document != null)
                     {
-                        element1 = document.GetElement(strElementID);
+                        element = document.GetElement(strElementID);
                         rvtLinkDoc = document;
                     }
                 }
             }
             else
-                element1 = rvtDoc.GetElement(strElementID);
-            if (element1 == null)
+                element = rvtDoc.GetElement(strElementID);
+            if (element == null)
                 return false;
-            Autodesk.Revit.DB.Element element2 = element1;
-            if (element1.GetType() == typeof(PipeInsulation) || element1.GetType() == typeof(DuctInsulation))
+            Autodesk.Revit.DB.Element mepElement = element;
+            if (element.GetType() == typeof(PipeInsulation) || element.GetType() == typeof(DuctInsulation))
             {
                 if (rvtLinkDoc != null)
                 {
-                    InsulationLiningBase insulationLiningBase = (InsulationLiningBase)element1;
-                    element2 = rvtLinkDoc.GetElement(insulationLiningBase.HostElementId);
+                    InsulationLiningBase insulationLiningBase = (InsulationLiningBase)element;
+                    mepElement = rvtLinkDoc.GetElement(insulationLiningBase.HostElementId);
                 }
             }
-            if (element2.GetType() == typeof(Pipe) || SHRevitCommon.IsPipeFitting(element2))
+            if (mepElement.GetType() == typeof(Pipe) || SHRevitCommon.IsPipeFitting(mepElement))
             {
-                Material element3 = null;
+                Material pipeInsulationMaterial = null;
                 string UniqueID = null;
-                if (this.GetInslationMaterialFromMEPData(rvtLinkDoc, element2, ref element3, ref UniqueID))
+                if (this.GetInslationMaterialFromMEPData(rvtLinkDoc, mepElement, ref pipeInsulationMaterial, ref UniqueID))
                 {
                     insulationMaterial = new MaterialProperty();
-                    insulationMaterial.UniqueID = element3.UniqueId.ToString();
-                    insulationMaterial.Name = element3.Name.ToString();
+                    insulationMaterial.UniqueID = pipeInsulationMaterial.UniqueId.ToString();
+                    insulationMaterial.Name = pipeInsulationMaterial.Name.ToString();
                     string nameOut = null;
                     double densityOut = 0.0;
                     // The name from GetMaterialDensity replaces the material's own name only when
                     // a density is found. Otherwise Density keeps the default value of a new
                     // MaterialProperty.
-                    if (this.GetMaterialDensity(rvtLinkDoc, element3, ref densityOut, ref nameOut))
+                    if (this.GetMaterialDensity(rvtLinkDoc, pipeInsulationMaterial, ref densityOut, ref nameOut))
                     {
                         insulationMaterial.Name = nameOut;
                         insulationMaterial.Density = ConvertUtility.ConvertDensityMetricValue(densityOut);
@@ -156,18 +156,18 @@ namespace DrareRex
                 // gives true even when no insulation was found.
                 return insulationMaterial != null;
             }
-            if (!(element2.GetType() == typeof(Duct)) && !SHRevitCommon.IsDuctFitting(element2))
+            if (!(mepElement.GetType() == typeof(Duct)) && !SHRevitCommon.IsDuctFitting(mepElement))
                 return false;
-            Material material1 = null;
+            Material ductInsulationMaterial = null;
             string UniqueID1 = null;
-            if (this.GetInslationMaterialFromMEPData(rvtLinkDoc, element2, ref material1, ref UniqueID1))
+            if (this.GetInslationMaterialFromMEPData(rvtLinkDoc, mepElement, ref ductInsulationMaterial, ref UniqueID1))
             {
                 insulationMaterial = new MaterialProperty();
-                insulationMaterial.UniqueID = material1.UniqueId.ToString();
-                insulationMaterial.Name = material1.Name.ToString();
+                insulationMaterial.UniqueID = ductInsulationMaterial.UniqueId.ToString();
+                insulationMaterial.Name = ductInsulationMaterial.Name.ToString();
                 string nameOut = null;
                 double densityOut = 0.0;
-                if (this.GetMaterialDensity(rvtLinkDoc, material1, ref densityOut, ref nameOut))
+                if (this.GetMaterialDensity(rvtLinkDoc, ductInsulationMaterial, ref densityOut, ref nameOut))
                 {
                     insulationMaterial.Name = nameOut;
                     insulationMaterial.Density = ConvertUtility.ConvertDensityMetricValue(densityOut);
@@ -187,7 +187,7 @@ namespace DrareRex
             string strLinkInstanceID = mepData.LinkInstanceID;
             Document rvtDoc = this.getCurDoc();
             Document rvtLinkDoc = this.getCurDoc();
-            Autodesk.Revit.DB.Element element1 = (Autodesk.Revit.DB.Element)null;
+            Autodesk.Revit.DB.Element element = (Autodesk.Revit.DB.Element)null;
             if (!string.IsNullOrEmpty(strLinkInstanceID))
             {
                 RevitLinkInstance linkInstance = (RevitLinkInstance)rvtDoc.GetElement(strLinkInstanceID);
@@ -196,75 +196,75 @@ namespace DrareRex
                     Document document = linkInstance.GetLinkDocument();
                     if (document != null)
                     {
-                        element1 = document.GetElement(strElementID);
+                        element = document.GetElement(strElementID);
                         rvtLinkDoc = document;
                     }
                 }
             }
             else
-                element1 = rvtDoc.GetElement(strElementID);
-            if (element1 == null)
+                element = rvtDoc.GetElement(strElementID);
+            if (element == null)
                 return false;
-            Autodesk.Revit.DB.Element element2 = element1;
-            if (element1.GetType() == typeof(PipeInsulation) || element1.GetType() == typeof(DuctInsulation))
+            Autodesk.Revit.DB.Element mepElement = element;
+            if (element.GetType() == typeof(PipeInsulation) || element.GetType() == typeof(DuctInsulation))
             {
                 if (rvtLinkDoc != null)
                 {
-                    InsulationLiningBase insulationLiningBase = (InsulationLiningBase)element1;
-                    element2 = rvtLinkDoc.GetElement(insulationLiningBase.HostElementId);
+                    InsulationLiningBase insulationLiningBase = (InsulationLiningBase)element;
+                    mepElement = rvtLinkDoc.GetElement(insulationLiningBase.HostElementId);
                 }
             }
-            if (element2.GetType() == typeof(Pipe) || SHRevitCommon.IsPipeFitting(element2))
+            if (mepElement.GetType() == typeof(Pipe) || SHRevitCommon.IsPipeFitting(mepElement))
             {
-                Parameter parameter = element2.get_Parameter(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
+                Parameter parameter = mepElement.get_Parameter(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
                 if (parameter == null)
                     return false;
-                Autodesk.Revit.DB.Element element3 = rvtLinkDoc.GetElement(parameter.AsElementId());
-                if (element3 != null)
-                    mepPropertyIDs.SystemID = element3.UniqueId.ToString();
+                Autodesk.Revit.DB.Element systemType = rvtLinkDoc.GetElement(parameter.AsElementId());
+                if (systemType != null)
+                    mepPropertyIDs.SystemID = systemType.UniqueId.ToString();
                 // A system type that cannot be resolved is skipped, but a missing type parameter
                 // ends the call with false after SystemID may already have been written.
-                Parameter parameter1 = element2.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM);
+                Parameter parameter1 = mepElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM);
                 if (parameter1 == null)
                     return false;
-                Autodesk.Revit.DB.Element element4 = rvtLinkDoc.GetElement(parameter1.AsElementId());
-                if (element4 != null)
-                    mepPropertyIDs.TypeID = element4.UniqueId.ToString();
-                Material element5 = null;
+                Autodesk.Revit.DB.Element elementType = rvtLinkDoc.GetElement(parameter1.AsElementId());
+                if (elementType != null)
+                    mepPropertyIDs.TypeID = elementType.UniqueId.ToString();
+                Material material = null;
                 string UniqueID = null;
-                if (this.GetInslationMaterialFromMEPData(rvtLinkDoc, element2, ref element5, ref UniqueID))
+                if (this.GetInslationMaterialFromMEPData(rvtLinkDoc, mepElement, ref material, ref UniqueID))
                     mepPropertyIDs.InsulationID = UniqueID;
                 // Returns true once the type parameter exists, even if the type element or the
                 // insulation was not found. The matching ids are then simply left unset.
                 return true;
             }
-            if (element2.GetType() == typeof(Duct) || SHRevitCommon.IsDuctFitting(element2))
+            if (mepElement.GetType() == typeof(Duct) || SHRevitCommon.IsDuctFitting(mepElement))
             {
-                Parameter parameter = element2.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM);
+                Parameter parameter = mepElement.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM);
                 if (parameter == null)
                     return false;
-                Autodesk.Revit.DB.Element element3 = rvtLinkDoc.GetElement(parameter.AsElementId());
-                if (element3 != null)
-                    mepPropertyIDs.SystemID = element3.UniqueId.ToString();
-                Parameter parameter1 = element2.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM);
+                Autodesk.Revit.DB.Element systemType = rvtLinkDoc.GetElement(parameter.AsElementId());
+                if (systemType != null)
+                    mepPropertyIDs.SystemID = systemType.UniqueId.ToString();
+                Parameter parameter1 = mepElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM);
                 if (parameter1 == null)
                     return false;
-                Autodesk.Revit.DB.Element element4 = rvtLinkDoc.GetElement(parameter1.AsElementId());
-                if (element4 != null)
-                    mepPropertyIDs.TypeID = element4.UniqueId.ToString();
-                Material element5 = null;
+                Autodesk.Revit.DB.Element elementType = rvtLinkDoc.GetElement(parameter1.AsElementId());
+                if (elementType != null)
+                    mepPropertyIDs.TypeID = elementType.UniqueId.ToString();
+                Material material = null;
                 string UniqueID = null;
-                if (this.GetInslationMaterialFromMEPData(rvtLinkDoc, element2, ref element5, ref UniqueID))
+                if (this.GetInslationMaterialFromMEPData(rvtLinkDoc, mepElement, ref material, ref UniqueID))
                     mepPropertyIDs.InsulationID = UniqueID;
                 return true;
             }
-            if (!(element2.GetType() == typeof(Autodesk.Revit.DB.Electrical.CableTray)) && !(element2.GetType() == typeof(Autodesk.Revit.DB.Electrical.Conduit)) && (!SHRevitCommon.IsCableTrayFitting(element2) && !SHRevitCommon.IsConduitFitting(element2)))
+            if (!(mepElement.GetType() == typeof(Autodesk.Revit.DB.Electrical.CableTray)) && !(mepElement.GetType() == typeof(Autodesk.Revit.DB.Electrical.Conduit)) && (!SHRevitCommon.IsCableTrayFitting(mepElement) && !SHRevitCommon.IsConduitFitting(mepElement)))
                 return false;
-            Parameter parameter2 = element2.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM);
+            Parameter parameter2 = mepElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM);
             if (parameter2 == null)
                 return false;
-            Autodesk.Revit.DB.Element element6 = rvtLinkDoc.GetElement(parameter2.AsElementId());
-            mepPropertyIDs.SystemID = element6.UniqueId.ToString();
+            Autodesk.Revit.DB.Element typeElement = rvtLinkDoc.GetElement(parameter2.AsElementId());
+            mepPropertyIDs.SystemID = typeElement.UniqueId.ToString();
             return true;
         }
 
@@ -304,48 +304,48 @@ namespace DrareRex
                     return false;
                 // AsValueString returns the display name of the system type, not its id, so the
                 // key changes if the system type is renamed.
-                string valueString1 = parameter.AsValueString();
+                string systemName = parameter.AsValueString();
                 Pipe pipe = element as Pipe;
-                string name1 = ((Autodesk.Revit.DB.Element)pipe.PipeType).Name;
-                string name2 = ((Autodesk.Revit.DB.Element)pipe.PipeSegment).Name;
-                string str = "_";
-                strInfo = valueString1 + str + name1 + str + name2;
+                string pipeTypeName = ((Autodesk.Revit.DB.Element)pipe.PipeType).Name;
+                string segmentName = ((Autodesk.Revit.DB.Element)pipe.PipeSegment).Name;
+                string separator = "_";
+                strInfo = systemName + separator + pipeTypeName + separator + segmentName;
             }
             else if (SHRevitCommon.IsPipeFitting(element))
             {
                 Parameter parameter = element.get_Parameter(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM);
                 if (parameter == null)
                     return false;
-                string valueString1 = parameter.AsValueString();
+                string systemName = parameter.AsValueString();
                 string name = ((Autodesk.Revit.DB.Element)(element as FamilyInstance).Symbol).Name;
-                strInfo = valueString1 + "_" + name;
+                strInfo = systemName + "_" + name;
             }
             else if (element.GetType() == typeof(Duct))
             {
                 Parameter parameter = element.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM);
                 if (parameter == null)
                     return false;
-                string valueString1 = parameter.AsValueString();
+                string systemName = parameter.AsValueString();
                 string name = ((Autodesk.Revit.DB.Element)(element as Duct).DuctType).Name;
-                strInfo = valueString1 + "_" + name;
+                strInfo = systemName + "_" + name;
             }
             else if (SHRevitCommon.IsDuctFitting(element))
             {
                 Parameter parameter = element.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM);
                 if (parameter == null)
                     return false;
-                string valueString1 = parameter.AsValueString();
+                string systemName = parameter.AsValueString();
                 string name = ((Autodesk.Revit.DB.Element)(element as FamilyInstance).Symbol).Name;
-                strInfo = valueString1 + "_" + name;
+                strInfo = systemName + "_" + name;
             }
             else if (element.GetType() == typeof(FabricationPart))
             {
                 Parameter parameter = element.get_Parameter(BuiltInParameter.FABRICATION_SERVICE_PARAM);
                 if (parameter == null)
                     return false;
-                string valueString1 = parameter.AsValueString();
-                string str1 = element.GetTypeId().ToString();
-                strInfo = valueString1 + "_" + str1;
+                string serviceName = parameter.AsValueString();
+                string typeId = element.GetTypeId().ToString();
+                strInfo = serviceName + "_" + typeId;
             }
             else
                 strInfo = element.GetTypeId().ToString();
@@ -410,17 +410,17 @@ namespace DrareRex
         {
             // The returned document is discarded.
             this.getCurDoc();
-            List<string> stringList = new List<string>();
+            List<string> ids = new List<string>();
             foreach (SHRelationShipWithMEP relationShipWithMep in sh.InstanceData.getRelationshipWithMep())
             {
                 string mepModelId = relationShipWithMep.MEPModelId;
                 string linkInstanceId = relationShipWithMep.LinkInstanceID;
                 if (!string.IsNullOrEmpty(linkInstanceId))
-                    stringList.Add(mepModelId + linkInstanceId);
+                    ids.Add(mepModelId + linkInstanceId);
                 else
-                    stringList.Add(mepModelId);
+                    ids.Add(mepModelId);
             }
-            return stringList;
+            return ids;
         }
 
         /// <summary>

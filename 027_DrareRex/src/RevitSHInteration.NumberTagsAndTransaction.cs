@@ -183,7 +183,7 @@ namespace DrareRex
         /// not found in the host document, linked models are searched too.
         /// </summary>
         public virtual string GetSHNumbering(String id) {
-            string str = null;
+            string numbering = null;
             Document curDoc = getCurDoc();
             Element element = curDoc.GetElement(id);
             if (element == null) {
@@ -194,10 +194,10 @@ namespace DrareRex
             if (element != null) {
                 var numberingParam = element.get_Parameter(new Guid(RevitSharedParameter.MC_PartNumber));
                 if (numberingParam != null) {
-                    str = numberingParam.AsString();
+                    numbering = numberingParam.AsString();
                 }
             }
-            return str;
+            return numbering;
         }
         /// <summary>
         /// Fills box3d with an oriented box in millimetres, placed in host coordinates when linkId

@@ -112,7 +112,7 @@ namespace DrareRex
         /// </summary>
         public virtual bool getSHLocation(string id, ref Placement shlocation)
         {
-            bool num;
+            bool found;
             Document curDoc = getCurDoc();
             Document doc = curDoc;
             Autodesk.Revit.DB.Element elementIncludeLink = PickRevitModel.GetElementIncludeLink(curDoc, id, ref doc);
@@ -128,18 +128,18 @@ namespace DrareRex
                     Vector3D right = new Vector3D(transform.BasisX.X, transform.BasisX.Y, transform.BasisX.Z);
                     Vector3D forward = new Vector3D(transform.BasisY.X, transform.BasisY.Y, transform.BasisY.Z);
                     shlocation = new Placement(ref location, ref right, ref forward);
-                    num = true;
+                    found = true;
                 }
                 else
                 {
-                    num = false;
+                    found = false;
                 }
             }
             else
             {
-                num = false;
+                found = false;
             }
-            return num;
+            return found;
         }
 
         /// <summary>
@@ -373,14 +373,14 @@ namespace DrareRex
                 // The temperature is kept in its display form and appended after a space, so the
                 // same fluid at two temperatures gets two ids; for example a fluid named Water at
                 // 20 °C becomes "Water 20 °C".
-                string str = elem.get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_TEMPERATURE_PARAM).AsValueString();
-                if (string.IsNullOrEmpty(str))
+                string temperatureText = elem.get_Parameter(BuiltInParameter.RBS_PIPE_FLUID_TEMPERATURE_PARAM).AsValueString();
+                if (string.IsNullOrEmpty(temperatureText))
                 {
-                    str = "";
+                    temperatureText = "";
                 }
                 else
                 {
-                    str = " " + str;
+                    temperatureText = " " + temperatureText;
                 }
                 // The parameter is used without a null check; a system type with no fluid set
                 // yields no material.
@@ -389,8 +389,8 @@ namespace DrareRex
                 {
                     return null;
                 }
-                property.UniqueID = element.UniqueId + str;
-                property.Name = element.Name + str;
+                property.UniqueID = element.UniqueId + temperatureText;
+                property.Name = element.Name + temperatureText;
             }
             return property;
         }
@@ -633,61 +633,61 @@ namespace DrareRex
                 Autodesk.Revit.DB.FamilyInstance instance = (Autodesk.Revit.DB.FamilyInstance)element;
                 if (instance.Parameters != null)
                 {
-                    foreach (Parameter current in instance.Parameters)
+                    foreach (Parameter instanceParameter in instance.Parameters)
                     {
-                        string str;
+                        string value;
                         // Integers and doubles are written with ToString under the current
                         // culture; the setter reads them back with Convert, so both must run under
                         // the same culture.
-                        if (((current.HasValue && !current.IsReadOnly) && current.IsShared) && (current.StorageType == StorageType.Integer))
+                        if (((instanceParameter.HasValue && !instanceParameter.IsReadOnly) && instanceParameter.IsShared) && (instanceParameter.StorageType == StorageType.Integer))
                         {
-                            str = current.AsInteger().ToString();
+                            value = instanceParameter.AsInteger().ToString();
                         }
-                        else if (((current.HasValue && !current.IsReadOnly) && current.IsShared) && (current.StorageType == StorageType.Double))
+                        else if (((instanceParameter.HasValue && !instanceParameter.IsReadOnly) && instanceParameter.IsShared) && (instanceParameter.StorageType == StorageType.Double))
                         {
-                            str = current.AsDouble().ToString();
+                            value = instanceParameter.AsDouble().ToString();
                         }
                         else
                         {
-                            if (((!current.HasValue || current.IsReadOnly) || !current.IsShared) || (current.StorageType != StorageType.String))
+                            if (((!instanceParameter.HasValue || instanceParameter.IsReadOnly) || !instanceParameter.IsShared) || (instanceParameter.StorageType != StorageType.String))
                             {
                                 continue;
                             }
-                            str = current.AsString();
+                            value = instanceParameter.AsString();
                         }
                         // Instance values are read first, so when the instance and its type share
                         // a GUID the instance value is the one kept; null strings are never
                         // stored.
-                        if (!ParaGuidValue.ContainsKey(current.GUID.ToString()) && (str != null))
+                        if (!ParaGuidValue.ContainsKey(instanceParameter.GUID.ToString()) && (value != null))
                         {
-                            ParaGuidValue.Add(current.GUID.ToString(), str);
+                            ParaGuidValue.Add(instanceParameter.GUID.ToString(), value);
                         }
                     }
                 }
                 if (instance.Symbol.Parameters != null)
                 {
-                    foreach (Parameter parameter2 in instance.Symbol.Parameters)
+                    foreach (Parameter symbolParameter in instance.Symbol.Parameters)
                     {
-                        string str2;
-                        if (((parameter2.HasValue && !parameter2.IsReadOnly) && parameter2.IsShared) && (parameter2.StorageType == StorageType.Integer))
+                        string symbolValue;
+                        if (((symbolParameter.HasValue && !symbolParameter.IsReadOnly) && symbolParameter.IsShared) && (symbolParameter.StorageType == StorageType.Integer))
                         {
-                            str2 = parameter2.AsInteger().ToString();
+                            symbolValue = symbolParameter.AsInteger().ToString();
                         }
-                        else if (((parameter2.HasValue && !parameter2.IsReadOnly) && parameter2.IsShared) && (parameter2.StorageType == StorageType.Double))
+                        else if (((symbolParameter.HasValue && !symbolParameter.IsReadOnly) && symbolParameter.IsShared) && (symbolParameter.StorageType == StorageType.Double))
                         {
-                            str2 = parameter2.AsDouble().ToString();
+                            symbolValue = symbolParameter.AsDouble().ToString();
                         }
                         else
                         {
-                            if (((!parameter2.HasValue || parameter2.IsReadOnly) || !parameter2.IsShared) || (parameter2.StorageType != StorageType.String))
+                            if (((!symbolParameter.HasValue || symbolParameter.IsReadOnly) || !symbolParameter.IsShared) || (symbolParameter.StorageType != StorageType.String))
                             {
                                 continue;
                             }
-                            str2 = parameter2.AsString();
+                            symbolValue = symbolParameter.AsString();
                         }
-                        if (!ParaGuidValue.ContainsKey(parameter2.GUID.ToString()) && (str2 != null))
+                        if (!ParaGuidValue.ContainsKey(symbolParameter.GUID.ToString()) && (symbolValue != null))
                         {
-                            ParaGuidValue.Add(parameter2.GUID.ToString(), str2);
+                            ParaGuidValue.Add(symbolParameter.GUID.ToString(), symbolValue);
                         }
                     }
                 }
@@ -707,31 +707,31 @@ namespace DrareRex
                 if (element != null)
                 {
                     Parameter parameter;
-                    Parameter parameter2;
-                    Parameter parameter3;
+                    Parameter symbolParameter;
+                    Parameter instanceParameter;
                     System.Guid guid;
                     foreach (KeyValuePair<string, string> pair in ParaGuidValue)
                     {
                         parameter = null;
-                        parameter3 = null;
-                        parameter2 = null;
+                        instanceParameter = null;
+                        symbolParameter = null;
                         // A key that is not a GUID, or a value that does not convert, throws and
                         // is swallowed below, stopping the remaining keys as well.
                         guid = new System.Guid(pair.Key);
-                        parameter3 = element.get_Parameter(guid);
+                        instanceParameter = element.get_Parameter(guid);
                         if (element.GetType() == typeof(Autodesk.Revit.DB.FamilyInstance))
                         {
                             Autodesk.Revit.DB.FamilyInstance instance = (Autodesk.Revit.DB.FamilyInstance)element;
                             guid = new System.Guid(pair.Key);
-                            parameter2 = instance.Symbol.get_Parameter(guid);
+                            symbolParameter = instance.Symbol.get_Parameter(guid);
                         }
-                        if (((parameter3 != null) && !parameter3.IsReadOnly) && parameter3.IsShared)
+                        if (((instanceParameter != null) && !instanceParameter.IsReadOnly) && instanceParameter.IsShared)
                         {
-                            parameter = parameter3;
+                            parameter = instanceParameter;
                         }
-                        if (((parameter2 != null) && !parameter2.IsReadOnly) && parameter2.IsShared)
+                        if (((symbolParameter != null) && !symbolParameter.IsReadOnly) && symbolParameter.IsShared)
                         {
-                            parameter = parameter2;
+                            parameter = symbolParameter;
                         }
                         if (parameter != null)
                         {
