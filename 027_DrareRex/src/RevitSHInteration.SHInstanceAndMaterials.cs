@@ -559,7 +559,7 @@ namespace DrareRex
                 return false;
             }
             getCurDoc();
-            List<SHInstance> list = new List<SHInstance>();
+            List<SHInstance> reloadedInstances = new List<SHInstance>();
             foreach (SHInstance sourceInstance in shInstances)
             {
                 SHInstance foundInstance = null;
@@ -567,14 +567,14 @@ namespace DrareRex
                 // and data rather than the values passed in.
                 if (this.getSHInstance(sourceInstance.InstanceID, ref foundInstance, false))
                 {
-                    list.Add(foundInstance);
+                    reloadedInstances.Add(foundInstance);
                 }
             }
             string fullPath = SHCommonSettings.SHQPDFullName(qPDNameByManufacturer);
             string ddqFullPath = SHCommonSettings.MagiqpdDdqFullName();
             string dataFamilyTemplatePath = SHCommonSettings.SHDataFamilyTemplatePath;
             List<string> replacedIds = new List<string>();
-            foreach (SHInstance instance in list)
+            foreach (SHInstance instance in reloadedInstances)
             {
                 string instanceID = instance.InstanceID;
                 Dictionary<string, double> dictionary = new Dictionary<string, double>();
