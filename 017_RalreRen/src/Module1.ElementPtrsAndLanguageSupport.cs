@@ -20,7 +20,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("RalreRenNative", EntryPoint = "delete")]
-	internal unsafe static extern void delete(void* p0, ulong p1);
+	internal unsafe static extern void delete(void* ptr, ulong size);
 
 	internal unsafe static ClashElement** ElementPtrIdentity(ClashElement** _Arg)
 	{

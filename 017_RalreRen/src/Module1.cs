@@ -200,7 +200,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("RalreRenNative", EntryPoint = "new")]
-	internal unsafe static extern void* @new(ulong param0);
+	internal unsafe static extern void* @new(ulong size);
 
 	/// <summary>
 	/// Throws a C++ exception and never returns. The second argument describes the thrown type, so
@@ -258,7 +258,7 @@ internal partial class Module1
 	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "memmove", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	internal unsafe static extern void* memmove(void* param0, void* param1, ulong param2);
+	internal unsafe static extern void* memmove(void* dest, void* src, ulong size);
 
 	/// <summary>
 	/// Rounds toward positive infinity, so ceilf(2.1f) is 3 and ceilf(-2.1f) is -2, not -3.
@@ -266,7 +266,7 @@ internal partial class Module1
 	[DllImport("msvcrt.dll", EntryPoint = "ceilf", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern float ceilf(float param0);
+	internal static extern float ceilf(float value);
 
 	/// <summary>
 	/// param0 is storage supplied by the caller, which the constructor fills with the three
@@ -679,7 +679,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "malloc", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-	internal unsafe static extern void* malloc(ulong param0);
+	internal unsafe static extern void* malloc(ulong size);
 
 	/// <summary>
 	/// Accepts only pointers from the msvcrt malloc declared above. Passing null does nothing.
@@ -688,7 +688,7 @@ internal partial class Module1
 	[DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "free", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	internal unsafe static extern void free(void* param0);
+	internal unsafe static extern void free(void* ptr);
 
 	/// <summary>
 	/// DoubleVector128 holds two 64-bit doubles. The magnitude is the square root of the squared
@@ -1026,7 +1026,7 @@ internal partial class Module1
 	[DllImport("api-ms-win-core-synch-l1-1-0", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.None, EntryPoint = "Sleep", ExactSpelling = true, PreserveSig = true, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void Sleep(uint param0);
+	internal static extern void Sleep(uint milliseconds);
 
 	/// <summary>
 	/// Ends the process at once and never returns. Exit handlers and stream flushing do not run.
