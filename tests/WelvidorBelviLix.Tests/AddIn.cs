@@ -11,7 +11,7 @@ namespace WelvidorBelviLix.Tests
     public static class AddIn
     {
         /// <summary>Revit starts the add-in before any of its commands runs; so do the tests, once.</summary>
-        static AddIn() => RunAModel.Start();
+        static AddIn() => CommandUser.Start();
 
         public static Application NewApplication() => (Application)Activator.CreateInstance(typeof(Application), true);
 

@@ -9,7 +9,7 @@ namespace WelvidorBelviLix.Tests
     /// <summary>What the command base checks before a command runs, through real commands.</summary>
     public class CommandTests
     {
-        public CommandTests() { RunBHost.Start(); }
+        public CommandTests() { StartedSession.Start(); }
 
         [Fact]
         public void DatasetDemandRefusesAProjectWithoutDataset()

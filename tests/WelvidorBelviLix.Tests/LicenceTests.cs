@@ -8,7 +8,7 @@ namespace WelvidorBelviLix.Tests
     /// <summary>The licence management command: its dialog is the native core's, whose stand-in refuses.</summary>
     public class LicenceTests
     {
-        public LicenceTests() { RunBHost.Start(); }
+        public LicenceTests() { StartedSession.Start(); }
 
         /// <summary>
         /// The command reaches the native licence dialog (a missing entry would fail the run) and leaves the model

@@ -87,8 +87,8 @@ namespace WelvidorBelviLix.Tests
             // the start's last step binds the WPF windows' owner, which WPF alone does (see Issue18Tests)
             Record.Exception(() => new BelviLixforRevit().OnStartup(AddIn.Controlled(document.Application)));
             typeof(View).GetProperty("IsTemplate").SetValue(document.GetElement(new ElementId(30L)), true);
-            RunAModel.Picks();
-            RunAModel.Answer(w =>
+            CommandUser.Picks();
+            CommandUser.Answer(w =>
             {
                 DataGrid grid = null;
                 foreach (object child in ((DockPanel)w.Content).Children)

@@ -14,7 +14,7 @@ namespace WelvidorBelviLix.Tests
     /// <summary>The commands whose features nothing created (issue 36), run as commands.</summary>
     public class Run36Tests
     {
-        public Run36Tests() { RunBHost.Start(); }
+        public Run36Tests() { StartedSession.Start(); }
 
         private static void Save<T>(T configs, string dir, string file)
         {
@@ -26,7 +26,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void BillOfMaterialWritesTheActiveConfiguration()
         {
-            var (document, dir) = RunBHost.LoadInFolder("b-bom.txt");
+            var (document, dir) = StartedSession.LoadInFolder("b-bom.txt");
             string bom = Path.Combine(dir, "terminals.csv");
             var configs = new CRevBillOfMaterialsExportConfigurations();
             configs.items.Add(new CRevBillOfMaterialsExportConfiguration { name = "Terminals", path = bom, categories = { (int)BuiltInCategory.OST_DuctTerminal }, parameters = { "Size" } });
@@ -42,7 +42,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void IfcBatchExportWritesEachActiveConfiguration()
         {
-            var (document, dir) = RunBHost.LoadInFolder("b-bom.txt");
+            var (document, dir) = StartedSession.LoadInFolder("b-bom.txt");
             string folder = Path.Combine(dir, "ifc");
             var configs = new CRevIFCExportConfigurations();
             configs.items.Add(new CRevIFCExportConfiguration { name = "Terminals", path = folder, fileName = "terminals" });
@@ -62,8 +62,8 @@ namespace WelvidorBelviLix.Tests
         public void PanelBorderArrowIsPlacedWithTheChosenPanel()
         {
             var document = AddIn.Load("m36-arrows.txt");
-            RunAModel.Picks(30);
-            RunAModel.Answer(w =>
+            CommandUser.Picks(30);
+            CommandUser.Answer(w =>
             {
                 var vm = (PanelBorderArrowVM)w.DataContext;
                 vm.SelectedPrimaryPanel = vm.Panels.Single(p => p.Text1 == "PK2");
@@ -89,8 +89,8 @@ namespace WelvidorBelviLix.Tests
 
             for (int run = 0; run < 2; run++)
             {
-                RunAModel.Answer(w => w.DialogResult = true);
-                var (result, message) = RunAModel.Run(new CExtPanelBorderArrows(), uiDocument);
+                CommandUser.Answer(w => w.DialogResult = true);
+                var (result, message) = CommandUser.Run(new CExtPanelBorderArrows(), uiDocument);
                 Assert.True(result == Result.Succeeded, message);
             }
             Assert.Equal("", arrow.LookupParameter("B2").AsString());
@@ -106,7 +106,7 @@ namespace WelvidorBelviLix.Tests
         public void MoveMultipleCircuitsMovesThePickedRowsToTheTarget()
         {
             var document = AddIn.Load("m36-rows.txt");
-            RunAModel.Picks(30, 31, 32);
+            CommandUser.Picks(30, 31, 32);
 
             var (result, message) = AddIn.Run(new CExtMoveMultipleCircuits(), document);
 
@@ -122,13 +122,13 @@ namespace WelvidorBelviLix.Tests
         public void GasDiversityTakesGasPipesOnly()
         {
             var document = AddIn.Load("a-diversity.txt");
-            RunAModel.Answer(window =>
+            CommandUser.Answer(window =>
             {
                 var vm = (DiversityFactorVM)window.DataContext;
                 vm.DiversityFactor.Value = 0.8;
                 vm.OKCloseCommand.Execute(null);
             });
-            RunAModel.Picks(10, 20, 30);
+            CommandUser.Picks(10, 20, 30);
 
             var (result, message) = AddIn.Run(new CExtGasDiversity(), document);
 
@@ -144,8 +144,8 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void MapParametersSavesTheAddedMapping()
         {
-            var (document, dir) = RunBHost.LoadInFolder("m36-mapping.txt");
-            RunAModel.Answer(w =>
+            var (document, dir) = StartedSession.LoadInFolder("m36-mapping.txt");
+            CommandUser.Answer(w =>
             {
                 var vm = (ParameterMapConfigVM)w.DataContext;
                 var edit = vm.EditVm;

@@ -22,7 +22,7 @@ namespace WelvidorBelviLix.Tests
         /// <summary>The clash checking's range dialog: the current view, its report kept (re-checked) or not.</summary>
         private static void ClashRange(bool keep)
         {
-            RunAModel.Answer(w =>
+            CommandUser.Answer(w =>
             {
                 Set(w.DataContext, "ReCalculateBeforeClearChecked", keep);
                 Answers.Enqueue(true);
@@ -91,7 +91,7 @@ namespace WelvidorBelviLix.Tests
         {
             var document = AddIn.Load("m37-clash.txt");
             ClearanceInterface.GetClearanceManager().GetClearanceSettingData().SetTreeFilterCollector(new RalreRen.TreeFilterCollector(), document.GetHashCode());
-            RunAModel.Answer(w => Answers.Enqueue(true));
+            CommandUser.Answer(w => Answers.Enqueue(true));
 
             var (result, message) = AddIn.Run(new CExtClearanceAnalysisForGrids(), document);
 

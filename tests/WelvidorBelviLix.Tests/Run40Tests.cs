@@ -27,7 +27,7 @@ namespace WelvidorBelviLix.Tests
         {
             var document = AddIn.Load("m40-spaces.txt");
             RevitHost.Program.AnswerDialogs("ok");
-            RunAModel.Picks(40);
+            CommandUser.Picks(40);
 
             var (result, message) = AddIn.Run(new CExtLinkSpacesToSwitchboards(), document);
 
@@ -52,7 +52,7 @@ namespace WelvidorBelviLix.Tests
         public void StandardConnectionClosesAGapInLineAndLinksParallelDuctsAtTheElbowAngle()
         {
             var inLine = AddIn.Load("m40-gap.txt");
-            RunAModel.Picks(10, 11);
+            CommandUser.Picks(10, 11);
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), inLine);
             Assert.True(result == Result.Succeeded, message);
             var joint = new XYZ(5.5, 0, 9);
@@ -62,7 +62,7 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(11L, Joined(first).Id.Value);
 
             var parallel = AddIn.Load("m40-parallel.txt");
-            RunAModel.Picks(10, 11);
+            CommandUser.Picks(10, 11);
             (result, message) = AddIn.Run(new CExtSpecialConnections(), parallel);
             Assert.True(result == Result.Succeeded, message);
             var far = new XYZ(4 + 2 / Math.Tan(15 * Math.PI / 180), 2, 9);
@@ -77,7 +77,7 @@ namespace WelvidorBelviLix.Tests
         public void StandardConnectionJoinsThreeDuctsWithATee()
         {
             var document = AddIn.Load("m40-tee.txt");
-            RunAModel.Picks(10, 11, 12);
+            CommandUser.Picks(10, 11, 12);
 
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
 
@@ -94,7 +94,7 @@ namespace WelvidorBelviLix.Tests
         public void SwapConnectorsTurnsAReducerJoinedToDucts()
         {
             var document = AddIn.Load("m40-reducer.txt");
-            RunAModel.Picks(30);
+            CommandUser.Picks(30);
 
             var (result, message) = AddIn.Run(new CExtSwapConnectors(), document);
 

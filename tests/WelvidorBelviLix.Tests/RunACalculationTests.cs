@@ -22,13 +22,13 @@ namespace WelvidorBelviLix.Tests
         public void DuctSizesFollowTheTerminalFlows()
         {
             var document = AddIn.Load("a-ducts.txt");
-            RunAModel.Picks(21);
+            CommandUser.Picks(21);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtDuctWorkSizingNew(), document).result);
             double Diameter(long id) => Millimeters(document, id, e => ((Duct)e).Diameter);
             Assert.Equal(new double[] { 250, 200, 160 }, new[] { Diameter(10), Diameter(11), Diameter(12) });
 
-            RunAModel.Set(document, 21, BuiltInParameter.RBS_DUCT_FLOW_PARAM, UnitUtils.ConvertToInternalUnits(300, UnitTypeId.LitersPerSecond));
-            RunAModel.Picks(21);
+            CommandUser.Set(document, 21, BuiltInParameter.RBS_DUCT_FLOW_PARAM, UnitUtils.ConvertToInternalUnits(300, UnitTypeId.LitersPerSecond));
+            CommandUser.Picks(21);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtDuctWorkSizingNew(), document).result);
             Assert.Equal(new double[] { 400, 315, 160 }, new[] { Diameter(10), Diameter(11), Diameter(12) });
             Assert.Equal(350, System.Math.Round(UnitUtils.ConvertFromInternalUnits(document.GetElement(new ElementId(10L)).get_Parameter(BuiltInParameter.RBS_DUCT_FLOW_PARAM).AsDouble(), UnitTypeId.LitersPerSecond)));
@@ -42,11 +42,11 @@ namespace WelvidorBelviLix.Tests
         public void PipeBalancingWritesThePressureDropsOfTheSizedPipes()
         {
             var document = AddIn.Load("a-pipes.txt");
-            RunAModel.Picks(20);
+            CommandUser.Picks(20);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtPipeWorkSizingNew(), document).result);
             Assert.Equal(new double[] { 32, 32, 20 }, new long[] { 10, 11, 12 }.Select(id => Millimeters(document, id, e => ((Pipe)e).Diameter)));
 
-            RunAModel.Picks(20);
+            CommandUser.Picks(20);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtPipeWorkBalancingNew(), document).result);
             double Drop(long id) => ((Pipe)document.GetElement(new ElementId(id))).ConnectorManager.Connectors.Cast<Connector>()
                 .Select(c => UnitUtils.ConvertFromInternalUnits(c.PressureDrop, UnitTypeId.Pascals)).Max();
@@ -59,9 +59,9 @@ namespace WelvidorBelviLix.Tests
         public void NetworkWithoutFlowIsRefused()
         {
             var document = AddIn.Load("a-ducts.txt");
-            RunAModel.Set(document, 21, BuiltInParameter.RBS_DUCT_FLOW_PARAM, 0);
-            RunAModel.Set(document, 22, BuiltInParameter.RBS_DUCT_FLOW_PARAM, 0);
-            RunAModel.Picks(10);
+            CommandUser.Set(document, 21, BuiltInParameter.RBS_DUCT_FLOW_PARAM, 0);
+            CommandUser.Set(document, 22, BuiltInParameter.RBS_DUCT_FLOW_PARAM, 0);
+            CommandUser.Picks(10);
             Assert.NotEqual(Result.Succeeded, AddIn.Run(new CExtDuctWorkSizingNew(), document).result);
             Assert.Equal(250, Millimeters(document, 11, e => ((Duct)e).Diameter));
         }

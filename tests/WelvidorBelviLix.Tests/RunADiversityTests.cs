@@ -16,13 +16,13 @@ namespace WelvidorBelviLix.Tests
         public void ChosenFactorIsWrittenOnThePickedDucts()
         {
             var document = AddIn.Load("a-diversity.txt");
-            RunAModel.Answer(window =>
+            CommandUser.Answer(window =>
             {
                 var vm = (DiversityFactorVM)window.DataContext;
                 vm.DiversityFactor.Value = 0.8;
                 vm.OKCloseCommand.Execute(null);
             });
-            RunAModel.Picks(10);
+            CommandUser.Picks(10);
 
             var (result, message) = AddIn.Run(new CExtDiversityFactors(), document);
 
@@ -36,13 +36,13 @@ namespace WelvidorBelviLix.Tests
         public void HeatingAndCoolingFactorIsWrittenOnThePickedSupplyAndReturnPair()
         {
             var document = AddIn.Load("a-diversity.txt");
-            RunAModel.Answer(window =>
+            CommandUser.Answer(window =>
             {
                 var vm = (DiversityFactorVM)window.DataContext;
                 vm.DiversityFactor.Value = 0.8;
                 vm.OKCloseCommand.Execute(null);
             });
-            RunAModel.Picks(30, 31);
+            CommandUser.Picks(30, 31);
 
             var (result, message) = AddIn.Run(new CExtHeatingAndCoolingDiversity(), document);
 
@@ -55,17 +55,17 @@ namespace WelvidorBelviLix.Tests
         public void CancelledDialogChangesNothing()
         {
             var document = AddIn.Load("a-diversity.txt");
-            RunAModel.Answer(window =>
+            CommandUser.Answer(window =>
             {
                 var vm = (DiversityFactorVM)window.DataContext;
                 vm.DiversityFactor.Value = 0.5;
                 vm.CloseCommand.Execute(null);
             });
-            RunAModel.Picks(10);
+            CommandUser.Picks(10);
 
             Assert.NotEqual(Result.Succeeded, AddIn.Run(new CExtDiversityFactors(), document).result);
             Assert.Equal(1, Factor(document, 10));
-            RunAModel.Picks();
+            CommandUser.Picks();
         }
     }
 }

@@ -13,7 +13,7 @@ namespace WelvidorBelviLix.Tests
         public void UnlinkClearsThePickedSpacesSwitchboard()
         {
             var document = AddIn.Load("a-spaces.txt");
-            RunAModel.Picks(40);
+            CommandUser.Picks(40);
 
             var (result, message) = AddIn.Run(new CExtUnlinkSpacesToSwitchboards(), document);
 

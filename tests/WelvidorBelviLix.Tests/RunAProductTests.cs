@@ -18,12 +18,12 @@ namespace WelvidorBelviLix.Tests
         public void CirculationPointInstallsTheSelectedProductWherePlaced()
         {
             var document = AddIn.Load("a-product.txt");
-            RunAModel.ConnectDataset(document);
+            CommandUser.ConnectDataset(document);
             var uiDocument = new UIDocument(document);
             uiDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(20L) });
-            RunAModel.Picks(10);
+            CommandUser.Picks(10);
 
-            var (result, message) = RunAModel.Run(new CExtAddCirculationPoint(), uiDocument);
+            var (result, message) = CommandUser.Run(new CExtAddCirculationPoint(), uiDocument);
 
             Assert.True(result == Result.Succeeded, message);
             var placed = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Id.Value != 20);
@@ -37,9 +37,9 @@ namespace WelvidorBelviLix.Tests
         public void NothingSelectedInstallsNothing()
         {
             var document = AddIn.Load("a-product.txt");
-            RunAModel.ConnectDataset(document);
-            RunAModel.Picks();
-            var (result, _) = RunAModel.Run(new CExtAddCirculationPoint(), new UIDocument(document));
+            CommandUser.ConnectDataset(document);
+            CommandUser.Picks();
+            var (result, _) = CommandUser.Run(new CExtAddCirculationPoint(), new UIDocument(document));
             Assert.NotEqual(Result.Succeeded, result);
             Assert.Single(new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)));
         }

@@ -17,7 +17,7 @@ namespace WelvidorBelviLix.Tests
         public void EraseBranchRemovesTheBranchAndJoinsTheMainRun()
         {
             var document = AddIn.Load("a-branch.txt");
-            RunAModel.Picks(12);
+            CommandUser.Picks(12);
 
             var (result, message) = AddIn.Run(new CExtEraseBranch(), document);
 

@@ -11,7 +11,7 @@ namespace WelvidorBelviLix.Tests
 {
     public class RunBDatasetTests
     {
-        public RunBDatasetTests() { RunBHost.Start(); }
+        public RunBDatasetTests() { StartedSession.Start(); }
 
         /// <summary>
         /// Manage dataset: the user presses Disconnect in the dialog and closes it; the project is
@@ -20,7 +20,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageDatasetDisconnectsTheProject()
         {
-            var (document, dir) = RunBHost.LoadInFolder("b-dataset.txt");
+            var (document, dir) = StartedSession.LoadInFolder("b-dataset.txt");
             Assert.True(new DatasetDocumentReference(document).IsConnected);
 
             var window = typeof(System.Windows.Window);

@@ -10,7 +10,7 @@ namespace WelvidorBelviLix.Tests
 {
     public class RunBExportTests
     {
-        public RunBExportTests() { RunBHost.Start(); }
+        public RunBExportTests() { StartedSession.Start(); }
 
         /// <summary>
         /// The bill of materials export writes the project's active configuration: one row per size of
@@ -19,7 +19,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void BillOfMaterialsCountsTheTerminalsBySize()
         {
-            var (document, dir) = RunBHost.LoadInFolder("b-bom.txt");
+            var (document, dir) = StartedSession.LoadInFolder("b-bom.txt");
             string bom = Path.Combine(dir, "terminals.csv");
             var configs = new CRevBillOfMaterialsExportConfigurations();
             configs.items.Add(new CRevBillOfMaterialsExportConfiguration

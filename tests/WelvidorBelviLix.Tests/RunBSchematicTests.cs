@@ -7,14 +7,14 @@ namespace WelvidorBelviLix.Tests
 {
     public class RunBSchematicTests
     {
-        public RunBSchematicTests() { RunBHost.Start(); }
+        public RunBSchematicTests() { StartedSession.Start(); }
 
         /// <summary>Match properties: the picked symbol gets the first symbol's circuit and duty.</summary>
         [Fact]
         public void MatchPropertiesCopiesThePrimarySymbolsValues()
         {
             var document = AddIn.Load("b-schematic.txt");
-            RunBHost.Pick(20, 21);
+            StartedSession.Pick(20, 21);
             var (result, message) = AddIn.Run(new CExtSchematicMatchProperties(), document);
             Assert.Equal(Result.Succeeded, result);
             var target = document.GetElement(new ElementId(21L));

@@ -6,7 +6,7 @@ namespace WelvidorBelviLix.Tests
 {
     public class RunBTextsTests
     {
-        public RunBTextsTests() { RunBHost.Start(); }
+        public RunBTextsTests() { StartedSession.Start(); }
 
         /// <summary>
         /// A command's message is looked up by its id in the text table the start loads into

@@ -15,7 +15,7 @@ namespace WelvidorBelviLix.Tests
         public void SwapConnectorsTurnsThePickedReducerEndForEnd()
         {
             var document = AddIn.Load("c-reducer.txt");
-            RunAModel.Picks(30);
+            CommandUser.Picks(30);
 
             var (result, message) = AddIn.Run(new CExtSwapConnectors(), document);
 
@@ -38,14 +38,14 @@ namespace WelvidorBelviLix.Tests
             System.IO.File.WriteAllLines(file, new[] { "GROUP\t1\tBelviLix" }.Concat(new[] { "MCPanelCode", "MCPhases", "SpacesHidden_1", "SpacesHidden_2" }
                 .Select((name, i) => "PARAM\t" + new System.Guid(i + 1, 0, 0, new byte[8]) + "\t" + name + "\tautodesk.spec:spec.string-2.0.0\t\t1\t1\t\t1")));
             document.Application.SharedParametersFilename = file;
-            RunAModel.Answer(window =>
+            CommandUser.Answer(window =>
             {
                 var vm = (LinkSpacesToSwitchboardsVM)window.DataContext;
                 vm.SwitchBoards.MoveCurrentToFirst();
                 vm.OkButtonClickedCmd.Execute(null);
                 window.DialogResult = true;
             });
-            RunAModel.Picks(40);
+            CommandUser.Picks(40);
 
             var (result, message) = AddIn.Run(new CExtLinkSpacesToSwitchboards(), document);
 

@@ -12,7 +12,7 @@ namespace WelvidorBelviLix.Tests
     /// <summary>Issue 22's jobs run from their commands: part numbering, dataset selection.</summary>
     public class RunDTests
     {
-        public RunDTests() { RunBHost.Start(); }
+        public RunDTests() { StartedSession.Start(); }
 
         /// <summary>
         /// Part numbering: the user picks "Part Number" as the first term, keeps the other choices
@@ -21,8 +21,8 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void PartNumberingWritesNumbers()
         {
-            var document = RunBHost.Load("d-numbering.txt");
-            RunAModel.Answer(w => { var vm = (PartNumberingVM)w.DataContext; vm.SelectedOption1 = vm.Options[1]; });
+            var document = StartedSession.Load("d-numbering.txt");
+            CommandUser.Answer(w => { var vm = (PartNumberingVM)w.DataContext; vm.SelectedOption1 = vm.Options[1]; });
             ((Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null)).Enqueue(true);
             var (result, message) = AddIn.Run(new CExtPartNumbering(), document);
 
@@ -37,7 +37,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageDatasetSelectsAnotherFile()
         {
-            var (document, dir) = RunBHost.LoadInFolder("b-dataset.txt");
+            var (document, dir) = StartedSession.LoadInFolder("b-dataset.txt");
             string other = Path.Combine(dir, "other.mrv");
             File.WriteAllBytes(other, new CRevDataset().toBytes());
 

@@ -17,7 +17,7 @@ namespace WelvidorBelviLix.Tests
     /// </summary>
     public class RunGTests
     {
-        public RunGTests() { RunBHost.Start(); }
+        public RunGTests() { StartedSession.Start(); }
 
         private static readonly Queue<Action<System.Windows.Window>> UserActions
             = (Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null);
@@ -60,11 +60,11 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageSymbolGroupsStoresANewGroup()
         {
-            var document = RunBHost.Load("g-symbols.txt");
-            RunBHost.Pick();
+            var document = StartedSession.Load("g-symbols.txt");
+            StartedSession.Pick();
             UserActions.Clear();
             UserActions.Enqueue(w => Press(w, "AddGroup"));
-            UserActions.Enqueue(w => { ((EditElementGroupVM)w.DataContext).Name.Value = "Pumps"; RunBHost.Pick(20, 21); });
+            UserActions.Enqueue(w => { ((EditElementGroupVM)w.DataContext).Name.Value = "Pumps"; StartedSession.Pick(20, 21); });
             UserActions.Enqueue(Ok);
             var (result, message) = AddIn.Run(new CExtManageSymbolGroups(), document);
 
@@ -82,14 +82,14 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageSymbolGroupsEditsAndRemovesThePickedGroups()
         {
-            var document = RunBHost.Load("g-symbols.txt");
+            var document = StartedSession.Load("g-symbols.txt");
             var manager = Store(document, ("Pumps", new[] { 20L, 21L }), ("Valves", new[] { 22L }));
 
-            RunBHost.Pick(21);
+            StartedSession.Pick(21);
             UserActions.Clear();
             UserActions.Enqueue(w => Press(w, "EditGroup"));
-            UserActions.Enqueue(w => { ((CRevDomesticWaterDeviceGroupEditPanelVM)((EditElementGroupVM)w.DataContext).ToolPanels.GetItemAt(0)).ButtonClicked(14); RunBHost.Pick(21); });
-            UserActions.Enqueue(w => { RunBHost.Pick(22); Ok(w); });
+            UserActions.Enqueue(w => { ((CRevDomesticWaterDeviceGroupEditPanelVM)((EditElementGroupVM)w.DataContext).ToolPanels.GetItemAt(0)).ButtonClicked(14); StartedSession.Pick(21); });
+            UserActions.Enqueue(w => { StartedSession.Pick(22); Ok(w); });
             UserActions.Enqueue(w => Press(w, "RemoveGroup"));
             var (result, message) = AddIn.Run(new CExtManageSymbolGroups(), document);
 
@@ -106,13 +106,13 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageSymbolGroupsLeavesOutSymbolsOfOtherGroups()
         {
-            var document = RunBHost.Load("g-symbols.txt");
+            var document = StartedSession.Load("g-symbols.txt");
             var manager = Store(document, ("Pumps", new[] { 20L, 21L }));
 
-            RunBHost.Pick();
+            StartedSession.Pick();
             UserActions.Clear();
             UserActions.Enqueue(w => Press(w, "AddGroup"));
-            UserActions.Enqueue(w => { ((EditElementGroupVM)w.DataContext).Name.Value = "Other"; RunBHost.Pick(21, 22); });
+            UserActions.Enqueue(w => { ((EditElementGroupVM)w.DataContext).Name.Value = "Other"; StartedSession.Pick(21, 22); });
             UserActions.Enqueue(Ok);
             AddIn.Run(new CExtManageSymbolGroups(), document);
 
@@ -136,7 +136,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageDatasetCreatesANewDatasetFile()
         {
-            var (document, dir) = RunBHost.LoadInFolder("b-dataset.txt");
+            var (document, dir) = StartedSession.LoadInFolder("b-dataset.txt");
             string created = System.IO.Path.Combine(dir, "new.mrv");
             var result = ManageDataset(document, vm =>
             {
@@ -157,7 +157,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageDatasetImportsAFileIntoTheProjectsDataset()
         {
-            var (document, dir) = RunBHost.LoadInFolder("b-dataset.txt");
+            var (document, dir) = StartedSession.LoadInFolder("b-dataset.txt");
             string source = System.IO.Path.Combine(dir, "pumps.mrv");
             var dataset = new CRevDataset();
             dataset.addProduct(new CRevDatasetProduct { id = "P1", partClass = 201, name = "Pump" });

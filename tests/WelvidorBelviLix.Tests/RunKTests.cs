@@ -23,7 +23,7 @@ namespace WelvidorBelviLix.Tests
         public void StandardConnectionJoinsTwoPickedDuctsWithAnElbowAtTheirCorner()
         {
             var document = AddIn.Load("k-corner.txt");
-            RunAModel.Picks(10, 11);
+            CommandUser.Picks(10, 11);
 
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
 
@@ -42,7 +42,7 @@ namespace WelvidorBelviLix.Tests
         public void StandardConnectionJoinsDuctsOfOneSizeInLineDirectly()
         {
             var document = AddIn.Load("k-inline.txt");
-            RunAModel.Picks(10, 11);
+            CommandUser.Picks(10, 11);
 
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
 
@@ -57,7 +57,7 @@ namespace WelvidorBelviLix.Tests
         public void StandardConnectionEndsCancelledOnEsc()
         {
             var document = AddIn.Load("k-corner.txt");
-            RunAModel.Picks();
+            CommandUser.Picks();
 
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
 
@@ -72,7 +72,7 @@ namespace WelvidorBelviLix.Tests
         public void DeviceConnectionIsNotAStandardConnection()
         {
             var document = AddIn.Load("k-corner.txt");
-            RunAModel.Picks(10, 11);
+            CommandUser.Picks(10, 11);
 
             var (result, message) = AddIn.Run(new CExtDuctConnection(), document);
 
@@ -93,13 +93,13 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SchematicDuctLineDrawingPlacesTheChosenLineTypeAndGivesTheLineTheSystemOfTheLastOne()
         {
-            var (document, _) = RunBHost.LoadInFolder("k-lines.txt");
+            var (document, _) = StartedSession.LoadInFolder("k-lines.txt");
             var symbol = (FamilySymbol)document.GetElement(new ElementId(6L));
             Give(symbol, "Duct Line Type", StorageType.Double, 1.0);
 
             var user = new UIDocument(document);
 
-            var (result, message) = RunAModel.Run(new CExtSchematicDuctDrawing(), user);
+            var (result, message) = CommandUser.Run(new CExtSchematicDuctDrawing(), user);
 
             Assert.True(result == Result.Succeeded, message);
             var manager = Welvidor.BelviLix.Utils.DockableWindowManager.Instance;

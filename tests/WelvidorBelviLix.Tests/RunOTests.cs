@@ -18,7 +18,7 @@ namespace WelvidorBelviLix.Tests
             string shown = null;
             try
             {
-                RunAModel.Answer(w => { var vm = (CRevOptionsVM)w.DataContext; shown = vm.dataFolderBrowse.TextField; user(vm); });
+                CommandUser.Answer(w => { var vm = (CRevOptionsVM)w.DataContext; shown = vm.dataFolderBrowse.TextField; user(vm); });
                 var result = AddIn.Run(new CExtBelviLixOptions(), AddIn.Load("o-options.txt")).result;
                 check();
                 return (result, shown);
@@ -38,7 +38,7 @@ namespace WelvidorBelviLix.Tests
             var (result, _) = Options(vm => { vm.dataFolderBrowse.TextField = folder; vm.OKCloseCommand.Execute(null); }, () =>
             {
                 content = CRevAppUtils.contentFolder();
-                RunAModel.Answer(w => { shownNext = ((CRevOptionsVM)w.DataContext).dataFolderBrowse.TextField; ((CRevOptionsVM)w.DataContext).CloseCommand.Execute(null); });
+                CommandUser.Answer(w => { shownNext = ((CRevOptionsVM)w.DataContext).dataFolderBrowse.TextField; ((CRevOptionsVM)w.DataContext).CloseCommand.Execute(null); });
                 AddIn.Run(new CExtBelviLixOptions(), AddIn.Load("o-options.txt"));
             });
 

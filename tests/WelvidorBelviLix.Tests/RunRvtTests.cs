@@ -12,7 +12,7 @@ namespace WelvidorBelviLix.Tests
     /// <summary>Commands whose features stopped for want of stand-in behaviour or model data, run to their work.</summary>
     public class RunRvtTests
     {
-        public RunRvtTests() { RunBHost.Start(); }
+        public RunRvtTests() { StartedSession.Start(); }
 
         /// <summary>
         /// Unhide conduit shows again the conduit between the picked hide union and its neighbour, and asks again until the
@@ -21,7 +21,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void UnhideConduitShowsTheConduitOfThePickedUnionUntilCancelled()
         {
-            var (document, _) = RunBHost.LoadInFolder("mr-unhide.txt");
+            var (document, _) = StartedSession.LoadInFolder("mr-unhide.txt");
             var conduit = document.GetElement(new ElementId(10L));
             using (var transaction = new Transaction(document, "Hide"))
             {
@@ -29,7 +29,7 @@ namespace WelvidorBelviLix.Tests
                 document.ActiveView.HideElements(new[] { conduit.Id });
                 transaction.Commit();
             }
-            RunAModel.Picks(20);
+            CommandUser.Picks(20);
 
             var (result, message) = AddIn.Run(new CExtUnhideConduit(), document);
 
@@ -47,14 +47,14 @@ namespace WelvidorBelviLix.Tests
             string design = Path.Combine(Welvidor.BelviLix.Interop.Utils.CRevAppUtils.contentFolder(), "Design");
             Directory.CreateDirectory(design);
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "mr-box-family.txt"), Path.Combine(design, "MC Generic Distribution Box.rfa"), true);
-            var (document, _) = RunBHost.LoadInFolder("mr-box.txt");
-            RunAModel.Answer(w =>
+            var (document, _) = StartedSession.LoadInFolder("mr-box.txt");
+            CommandUser.Answer(w =>
             {
                 var vm = (GenericDistributionBoxVM)w.DataContext;
                 vm.Length.Value = 800;
                 w.DialogResult = true;
             });
-            RunAModel.Picks(5);
+            CommandUser.Picks(5);
 
             var (result, message) = AddIn.Run(new CExtCreateGenericDistributionBox(), document);
 
@@ -75,8 +75,8 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void DistributionBoxUpdateJoinsTheDuctMeetingItsFace()
         {
-            var document = RunBHost.Load("mr-boxupdate.txt");
-            RunAModel.Picks(20);
+            var document = StartedSession.Load("mr-boxupdate.txt");
+            CommandUser.Picks(20);
 
             var (result, message) = AddIn.Run(new CExtUpdateGenericDistributionBox(), document);
 
@@ -94,9 +94,9 @@ namespace WelvidorBelviLix.Tests
         public void ComponentSizingGivesTheDamperItsDuctsSize()
         {
             new MagiQpdSrv.CProductSearch().setUserDb(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "mr-sizing-products.txt"));
-            var (document, _) = RunBHost.LoadInFolder("mr-sizing.txt");
-            RunAModel.Answer(w => w.DialogResult = true);
-            RunAModel.Picks(20);
+            var (document, _) = StartedSession.LoadInFolder("mr-sizing.txt");
+            CommandUser.Answer(w => w.DialogResult = true);
+            CommandUser.Picks(20);
 
             var (result, message) = AddIn.Run(new CExtComponentSizingVen(), document);
 

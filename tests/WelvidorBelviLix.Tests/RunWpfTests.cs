@@ -15,7 +15,7 @@ namespace WelvidorBelviLix.Tests
     /// <summary>The commands that ran on to WPF members the run-time stand-ins lacked, run as commands.</summary>
     public class RunWpfTests
     {
-        public RunWpfTests() { RunBHost.Start(); }
+        public RunWpfTests() { StartedSession.Start(); }
 
         /// <summary>The user's answer after the steps given (the WPF stand-in's answers: true presses the dialog's default button).</summary>
         private static void Then(bool? answer)
@@ -28,8 +28,8 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SystemTypeManagerWritesTheEditAndTheDeletion()
         {
-            var (document, _) = RunBHost.LoadInFolder("mw-systemtypes.txt");
-            RunAModel.Answer(w =>
+            var (document, _) = StartedSession.LoadInFolder("mw-systemtypes.txt");
+            CommandUser.Answer(w =>
             {
                 var types = ((SystemTypeManagerVM)w.DataContext).PipingSystemTypes.SystemTypes;
                 types[0].Abbreviation = "DCW";
@@ -52,7 +52,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SchematicCreateAssemblyTakesTheNamedAssemblyFromItsDialog()
         {
-            var (document, _) = RunBHost.LoadInFolder("mw-assembly.txt");
+            var (document, _) = StartedSession.LoadInFolder("mw-assembly.txt");
             var groups = new CRevSymbolGroupManager(document);
             var stored = groups.readGroups();
             stored.AddGroup().Name = "Valves";
@@ -64,8 +64,8 @@ namespace WelvidorBelviLix.Tests
             }
             var uiDocument = new UIDocument(document);
             uiDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(20L), new ElementId(21L), new ElementId(22L) });
-            RunAModel.Picks(20);
-            RunAModel.Answer(w =>
+            CommandUser.Picks(20);
+            CommandUser.Answer(w =>
             {
                 var parts = new List<object>();
                 foreach (var part in ((StackPanel)w.Content).Children) parts.Add(part);
@@ -75,7 +75,7 @@ namespace WelvidorBelviLix.Tests
             });
             Then(true);
 
-            var (result, message) = RunAModel.Run(new CExtSchematicCreateAssembly(), uiDocument);
+            var (result, message) = CommandUser.Run(new CExtSchematicCreateAssembly(), uiDocument);
 
             Assert.True(result == Result.Succeeded, message);
             Assert.Equal("Valve pair", Assert.Single(CRevSchematicAssembly.allAssemblies(document)).description);
@@ -91,9 +91,9 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void GenericSelectionFilterSelectsTheCheckedBranch()
         {
-            var (document, _) = RunBHost.LoadInFolder("mw-filter.txt");
+            var (document, _) = StartedSession.LoadInFolder("mw-filter.txt");
             var uiDocument = new UIDocument(document);
-            RunAModel.Answer(w =>
+            CommandUser.Answer(w =>
             {
                 var vm = (GenericSelectionFilterVM)w.DataContext;
                 TreeItemVM level = vm.SelectionTree.Items.Single().Nodes.Single();
@@ -104,7 +104,7 @@ namespace WelvidorBelviLix.Tests
                 vm.OkCommand.Execute(null);
             });
 
-            var (result, message) = RunAModel.Run(new CExtGenericSelectionFilter(), uiDocument);
+            var (result, message) = CommandUser.Run(new CExtGenericSelectionFilter(), uiDocument);
 
             Assert.True(result == Result.Succeeded, message);
             Assert.Equal(new long[] { 30, 31 }, uiDocument.Selection.GetElementIds().Select(id => id.Value).OrderBy(v => v));
@@ -117,7 +117,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SpaceParameterUpdateWritesTheChosenFilesHeatLoad()
         {
-            var (document, dir) = RunBHost.LoadInFolder("mw-spaces.txt");
+            var (document, dir) = StartedSession.LoadInFolder("mw-spaces.txt");
             string ifc = System.IO.Path.Combine(dir, "spaces.ifc");
             System.IO.File.WriteAllText(ifc, "ISO-10303-21;\nHEADER;\nENDSEC;\nDATA;\n"
                 + "#1=IFCSPACE('2N1qr5Fbz0Bv0aP2lYzN8x',$,'A101',$,$,$,$,'Office',.ELEMENT.,.INTERNAL.,$);\n"
@@ -125,7 +125,7 @@ namespace WelvidorBelviLix.Tests
                 + "#3=IFCPROPERTYSET('0mPx2dYbP3uf6Yz1l0aL7k',$,'Loads',$,(#2));\n"
                 + "#4=IFCRELDEFINESBYPROPERTIES('1kTt9mXc51nQ0aQ3r4bG2s',$,$,$,(#1),#3);\nENDSEC;\nEND-ISO-10303-21;\n");
             ((Queue<string>)typeof(Microsoft.Win32.FileDialog).GetField("FileNames").GetValue(null)).Enqueue(ifc);
-            RunAModel.Answer(w => w.DialogResult = true);
+            CommandUser.Answer(w => w.DialogResult = true);
 
             var (result, message) = AddIn.Run(new CExtSpaceParameterUpdate(), document);
 

@@ -19,7 +19,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void OnStartupBuildsTheRibbon()
         {
-            var controlled = RunBHost.Start();
+            var controlled = StartedSession.Start();
 
             var panels = controlled.GetRibbonPanels(BelviLixforRevit.TabName);
             Assert.Equal(22, panels.Count);

@@ -7,7 +7,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>Answers the command's picks as the runner's --pick list does.</summary>
-    public static class RunBHost
+    public static class StartedSession
     {
         private static UIControlledApplication controlled;
         private static Autodesk.Revit.ApplicationServices.Application application;
@@ -18,7 +18,7 @@ namespace WelvidorBelviLix.Tests
         /// </summary>
         public static UIControlledApplication Start()
         {
-            lock (typeof(RunBHost))
+            lock (typeof(StartedSession))
             {
                 if (controlled == null)
                 {
@@ -45,7 +45,7 @@ namespace WelvidorBelviLix.Tests
         /// </summary>
         public static (Document document, string dir) LoadInFolder(string model)
         {
-            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "runb-" + System.Guid.NewGuid().ToString("N"));
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "session-" + System.Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dir, "BelviLix"));
             System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "dataset.mrv"), string.Empty);
             string path = System.IO.Path.Combine(dir, model);

@@ -10,8 +10,8 @@ using Autodesk.Revit.UI;
 
 namespace WelvidorBelviLix.Tests
 {
-    /// <summary>What the user answers in runA's jobs: the picks, as the runner's --pick list gives them.</summary>
-    internal static class RunAModel
+    /// <summary>What the user answers in the commands: the picks, as the runner's --pick list gives them.</summary>
+    internal static class CommandUser
     {
         /// <summary>
         /// Starts the add-in as Revit does before its commands run, once in the test run (the start
@@ -60,7 +60,7 @@ namespace WelvidorBelviLix.Tests
         /// <summary>Connects the project to a file dataset, as the dataset tool leaves it.</summary>
         public static void ConnectDataset(Document document)
         {
-            var file = Path.Combine(Path.GetTempPath(), "runA-dataset.mrv");
+            var file = Path.Combine(Path.GetTempPath(), "connected-dataset.mrv");
             File.WriteAllText(file, "");
             using (var t = new Transaction(document, "Dataset"))
             {
