@@ -8,7 +8,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The diversity factor tool: a factor chosen in its dialog, written on the ducts picked after it.</summary>
-    public class RunADiversityTests
+    public class DiversityFactorCommandTests
     {
         private static double Factor(Document document, long id) => document.GetElement(new ElementId(id)).LookupParameter("DiversityFactor").AsDouble();
 

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    public class RunBalancingFromModelTests
+    public class BalancingFromModelTests
     {
         /// <summary>Balancing straight from the model file: each pipe's connectors have the diameter the file gives it.</summary>
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>Installing a product as the add-product commands do.</summary>
-    public class RunAProductTests
+    public class AddProductCommandTests
     {
         /// <summary>
         /// With a circulation point selected, the command installs its product again where the user

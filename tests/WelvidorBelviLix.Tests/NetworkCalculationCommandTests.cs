@@ -9,7 +9,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The network calculations, run as commands on a small network with terminals.</summary>
-    public class RunACalculationTests
+    public class NetworkCalculationCommandTests
     {
         private static double Millimeters(Document document, long id, System.Func<Element, double> size)
             => System.Math.Round(UnitUtils.ConvertFromInternalUnits(size(document.GetElement(new ElementId(id))), UnitTypeId.Millimeters));

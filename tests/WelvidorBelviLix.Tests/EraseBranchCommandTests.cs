@@ -7,7 +7,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The branch tools of the drawing and routing group, run as commands.</summary>
-    public class RunARoutingTests
+    public class EraseBranchCommandTests
     {
         /// <summary>
         /// Erasing the branch the user picks takes away the branch and its tee, and joins the two

@@ -6,7 +6,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The spaces' link to the switchboards that feed them.</summary>
-    public class RunAElectricalTests
+    public class UnlinkSpacesCommandTests
     {
         /// <summary>The spaces the user picks lose their switchboard and phases (the user confirms); the others keep theirs.</summary>
         [Fact]
