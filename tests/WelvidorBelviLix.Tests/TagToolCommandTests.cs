@@ -10,7 +10,7 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    public class RunBTagToolTests
+    public class TagToolCommandTests
     {
         /// <summary>
         /// The tag tool's dialog, answered as a user would (tag override ticked, OK), saves the

@@ -8,9 +8,9 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    public class RunBExportTests
+    public class BillOfMaterialsExportTests
     {
-        public RunBExportTests() { StartedSession.Start(); }
+        public BillOfMaterialsExportTests() { StartedSession.Start(); }
 
         /// <summary>
         /// The bill of materials export writes the project's active configuration: one row per size of

@@ -9,9 +9,9 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    public class RunBDatasetTests
+    public class ManageDatasetDisconnectTests
     {
-        public RunBDatasetTests() { StartedSession.Start(); }
+        public ManageDatasetDisconnectTests() { StartedSession.Start(); }
 
         /// <summary>
         /// Manage dataset: the user presses Disconnect in the dialog and closes it; the project is

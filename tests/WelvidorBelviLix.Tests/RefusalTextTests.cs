@@ -4,9 +4,9 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    public class RunBTextsTests
+    public class RefusalTextTests
     {
-        public RunBTextsTests() { StartedSession.Start(); }
+        public RefusalTextTests() { StartedSession.Start(); }
 
         /// <summary>
         /// A command's message is looked up by its id in the text table the start loads into

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    public class RunBValidationTests
+    public class SegmentPickRuleTests
     {
         /// <summary>
         /// The segment tools' pick rule with only pipes asked for refuses the duct and takes the pipe.

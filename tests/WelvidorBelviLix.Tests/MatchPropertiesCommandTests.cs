@@ -5,9 +5,9 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    public class RunBSchematicTests
+    public class MatchPropertiesCommandTests
     {
-        public RunBSchematicTests() { StartedSession.Start(); }
+        public MatchPropertiesCommandTests() { StartedSession.Start(); }
 
         /// <summary>Match properties: the picked symbol gets the first symbol's circuit and duty.</summary>
         [Fact]
