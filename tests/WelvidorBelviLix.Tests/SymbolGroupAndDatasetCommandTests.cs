@@ -12,12 +12,12 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>
-    /// Issue 22's jobs run from their commands: symbol groups (a modeless window with picks in
-    /// Revit's view; the user turns to the window when no pick is left), datasets new and modify.
+    /// Symbol groups (a modeless window with picks in
+    /// Revit's view; the user turns to the window when no pick is left) and datasets new and modified, run from their commands.
     /// </summary>
-    public class RunGTests
+    public class SymbolGroupAndDatasetCommandTests
     {
-        public RunGTests() { StartedSession.Start(); }
+        public SymbolGroupAndDatasetCommandTests() { StartedSession.Start(); }
 
         private static readonly Queue<Action<System.Windows.Window>> UserActions
             = (Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null);

@@ -8,7 +8,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The connections group, and the spaces' link to switchboards, run as commands.</summary>
-    public class RunCConnectionTests
+    public class ConnectionGroupCommandTests
     {
         /// <summary>Swapping the connectors of the reducer the user picks turns it end for end: each end stands where the other stood.</summary>
         [Fact]
@@ -34,7 +34,7 @@ namespace WelvidorBelviLix.Tests
         public void LinkSpacesWritesTheChosenSwitchboardToThePickedSpace()
         {
             var document = AddIn.Load("c-spaces.txt");
-            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "runC-shared-parameters.txt");
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "link-spaces-shared-parameters.txt");
             System.IO.File.WriteAllLines(file, new[] { "GROUP\t1\tBelviLix" }.Concat(new[] { "MCPanelCode", "MCPhases", "SpacesHidden_1", "SpacesHidden_2" }
                 .Select((name, i) => "PARAM\t" + new System.Guid(i + 1, 0, 0, new byte[8]) + "\t" + name + "\tautodesk.spec:spec.string-2.0.0\t\t1\t1\t\t1")));
             document.Application.SharedParametersFilename = file;

@@ -10,9 +10,9 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>Commands whose features stopped for want of stand-in behaviour or model data, run to their work.</summary>
-    public class RunRvtTests
+    public class RevitStandInCommandTests
     {
-        public RunRvtTests() { StartedSession.Start(); }
+        public RevitStandInCommandTests() { StartedSession.Start(); }
 
         /// <summary>
         /// Unhide conduit shows again the conduit between the picked hide union and its neighbour, and asks again until the

@@ -9,7 +9,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The connection commands whose work the managed code carries, run as commands.</summary>
-    public class RunKTests
+    public class ManagedConnectionCommandTests
     {
         private static Connector End(Document document, long id, XYZ at)
             => ((MEPCurve)document.GetElement(new ElementId(id))).ConnectorManager.Connectors.Cast<Connector>().OrderBy(c => c.Origin.DistanceTo(at)).First();

@@ -9,10 +9,10 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    /// <summary>Issue 22's jobs run from their commands: part numbering, dataset selection.</summary>
-    public class RunDTests
+    /// <summary>Part numbering and dataset selection, run from their commands.</summary>
+    public class PartNumberingAndDatasetSelectionTests
     {
-        public RunDTests() { StartedSession.Start(); }
+        public PartNumberingAndDatasetSelectionTests() { StartedSession.Start(); }
 
         /// <summary>
         /// Part numbering: the user picks "Part Number" as the first term, keeps the other choices

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    /// <summary>Issue 23's options and log: the settings saved by the options command and read back; the log written where its settings say.</summary>
-    public class RunOTests
+    /// <summary>The options and the log: the settings saved by the options command and read back; the log written where its settings say.</summary>
+    public class OptionsAndLogTests
     {
         /// <summary>Runs the options command, the user's answer given; the settings file is put back as it was after.</summary>
         private static (Result result, string shown) Options(Action<CRevOptionsVM> user, Action check)

@@ -13,9 +13,9 @@ using TextBox = System.Windows.Controls.TextBox;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The commands that ran on to WPF members the run-time stand-ins lacked, run as commands.</summary>
-    public class RunWpfTests
+    public class WpfStandInCommandTests
     {
-        public RunWpfTests() { StartedSession.Start(); }
+        public WpfStandInCommandTests() { StartedSession.Start(); }
 
         /// <summary>The user's answer after the steps given (the WPF stand-in's answers: true presses the dialog's default button).</summary>
         private static void Then(bool? answer)
