@@ -17,7 +17,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The air handling unit, segment adjustment, project wizard and view manager tools, each run from its add-in command.</summary>
-    public class Issue18Tests
+    public class AhuSegmentWizardAndViewManagerTests
     {
         /// <summary>Revit's part before a command: the add-in started on the document's application.</summary>
         private static Document Open(string model)
@@ -92,7 +92,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SegmentsAreSpacedAsTheSavedSettingsSayAndTheSettingsSavedAgain()
         {
-            SerializationUtil.Instance.Folder = Path.Combine(Path.GetTempPath(), "i18-" + Guid.NewGuid().ToString("N"));
+            SerializationUtil.Instance.Folder = Path.Combine(Path.GetTempPath(), "segment-adjustment-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(SerializationUtil.Instance.Folder);
             string settings = Path.Combine(SerializationUtil.Instance.Folder, "SegmentAdjustmentData.xml");
             File.WriteAllText(settings, "<SegmentAdjustmentData><IsCheckedAlignment>false</IsCheckedAlignment><IsCheckedSpacing>true</IsCheckedSpacing>"

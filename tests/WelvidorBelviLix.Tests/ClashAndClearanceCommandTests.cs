@@ -11,7 +11,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The clash and clearance commands of the ribbon, run on m37-clash.txt.</summary>
-    public class Run37Tests
+    public class ClashAndClearanceCommandTests
     {
         private static System.Collections.Generic.Queue<bool?> Answers
             => (System.Collections.Generic.Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null);

@@ -11,7 +11,7 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The view manager run from its command on i18-viewedit.txt, its rows edited in the window.</summary>
-    public class Run18ViewTests
+    public class ViewManagerEditTests
     {
         /// <summary>
         /// The user renames the plan (2) and gives it another phase, a phase filter and the template (30), then presses OK:
@@ -84,7 +84,7 @@ namespace WelvidorBelviLix.Tests
         private static Document RunViewManager(bool ok, Action<List<ViewManagerBaseModel>> user)
         {
             Document document = AddIn.Load("i18-viewedit.txt");
-            // the start's last step binds the WPF windows' owner, which WPF alone does (see Issue18Tests)
+            // the start's last step binds the WPF windows' owner, which WPF alone does (see AhuSegmentWizardAndViewManagerTests)
             Record.Exception(() => new BelviLixforRevit().OnStartup(AddIn.Controlled(document.Application)));
             typeof(View).GetProperty("IsTemplate").SetValue(document.GetElement(new ElementId(30L)), true);
             CommandUser.Picks();

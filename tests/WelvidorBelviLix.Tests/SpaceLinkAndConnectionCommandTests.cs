@@ -8,8 +8,8 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    /// <summary>Issue 40: the spaces' link, the standard connection and the connector swap, run as commands as a new user meets them.</summary>
-    public class Run40Tests
+    /// <summary>The spaces' link, the standard connection and the connector swap, run as commands as a new user meets them.</summary>
+    public class SpaceLinkAndConnectionCommandTests
     {
         private static Connector End(Element element, XYZ at)
             => (element is MEPCurve curve ? curve.ConnectorManager : ((FamilyInstance)element).MEPModel.ConnectorManager).Connectors.Cast<Connector>().OrderBy(c => c.Origin.DistanceTo(at)).First();

@@ -11,10 +11,10 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    /// <summary>The commands whose features nothing created (issue 36), run as commands.</summary>
-    public class Run36Tests
+    /// <summary>The commands whose features nothing created, run as commands.</summary>
+    public class UncreatedFeatureCommandTests
     {
-        public Run36Tests() { StartedSession.Start(); }
+        public UncreatedFeatureCommandTests() { StartedSession.Start(); }
 
         private static void Save<T>(T configs, string dir, string file)
         {
