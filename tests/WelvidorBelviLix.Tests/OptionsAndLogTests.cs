@@ -33,7 +33,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void OkSavesTheDataFolderAndTheAddInReadsItBack()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "o-data-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "options-data-" + Guid.NewGuid().ToString("N"));
             string content = null, shownNext = null;
             var (result, _) = Options(vm => { vm.dataFolderBrowse.TextField = folder; vm.OKCloseCommand.Execute(null); }, () =>
             {

@@ -16,9 +16,9 @@ namespace WelvidorBelviLix.Tests
     /// The feature windows whose view models the add-in's commands create: the command runs on a model, the
     /// window's user does the steps given, and what the feature computes from the answer is checked.
     /// </summary>
-    public class Gui2Tests
+    public class FeatureWindowCommandTests
     {
-        public Gui2Tests() { StartedSession.Start(); }
+        public FeatureWindowCommandTests() { StartedSession.Start(); }
 
         private static void UserDoes(Action<System.Windows.Window> steps, bool? answer)
         {

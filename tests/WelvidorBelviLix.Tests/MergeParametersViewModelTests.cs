@@ -9,14 +9,14 @@ using Xunit;
 namespace WelvidorBelviLix.Tests
 {
     /// <summary>The feature windows' view models of the add-in assembly, driven as their windows drive them.</summary>
-    public class Gui3Tests
+    public class MergeParametersViewModelTests
     {
         [Fact]
         public void MergeParametersSavedSelectionLoadsBackTheCheckedConfigurationsRangeAndLevels()
         {
             var confs = new CRevParameterConfigs { new CRevParameterConfig { name = "Room code", id = "a" }, new CRevParameterConfig { name = "System", id = "b" } };
             List<SimpleItemVM> Levels() => new List<SimpleItemVM> { new SimpleItemVM("Level 1", 11), new SimpleItemVM("Level 2", 12) };
-            string file = Path.Combine(Path.GetTempPath(), "gui3-merge-" + System.Guid.NewGuid() + ".xml");
+            string file = Path.Combine(Path.GetTempPath(), "merge-parameters-" + System.Guid.NewGuid() + ".xml");
 
             var vm = new CRevMergeParametersVM(confs, Levels(), true);
             Assert.Equal(RangeType.selected_in_platform, vm.rangeVm.Range);
