@@ -17,7 +17,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void CirculationPointInstallsTheSelectedProductWherePlaced()
         {
-            var document = AddIn.Load("a-product.txt");
+            var document = AddIn.Load("circulation-point.txt");
             CommandUser.ConnectDataset(document);
             var uiDocument = new UIDocument(document);
             uiDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(20L) });
@@ -36,7 +36,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void NothingSelectedInstallsNothing()
         {
-            var document = AddIn.Load("a-product.txt");
+            var document = AddIn.Load("circulation-point.txt");
             CommandUser.ConnectDataset(document);
             CommandUser.Picks();
             var (result, _) = CommandUser.Run(new CExtAddCirculationPoint(), new UIDocument(document));

@@ -13,7 +13,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void BalancingWritesThePressureDropsOfThePipesSizedInTheModelFile()
         {
-            var document = AddIn.Load("a-pipes.txt");
+            var document = AddIn.Load("pipe-network.txt");
             CommandUser.Picks(20);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtPipeWorkBalancingNew(), document).result);
             Assert.All(new long[] { 10, 11, 12 }, id => Assert.True(((Pipe)document.GetElement(new ElementId(id))).ConnectorManager.Connectors.Cast<Connector>().All(c => c.PressureDrop > 0)));

@@ -19,7 +19,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void BillOfMaterialsCountsTheTerminalsBySize()
         {
-            var (document, dir) = StartedSession.LoadInFolder("b-bom.txt");
+            var (document, dir) = StartedSession.LoadInFolder("bill-of-materials.txt");
             string bom = Path.Combine(dir, "terminals.csv");
             var configs = new CRevBillOfMaterialsExportConfigurations();
             configs.items.Add(new CRevBillOfMaterialsExportConfiguration

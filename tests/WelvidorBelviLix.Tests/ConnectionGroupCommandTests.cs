@@ -14,7 +14,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SwapConnectorsTurnsThePickedReducerEndForEnd()
         {
-            var document = AddIn.Load("c-reducer.txt");
+            var document = AddIn.Load("free-reducer.txt");
             CommandUser.Picks(30);
 
             var (result, message) = AddIn.Run(new CExtSwapConnectors(), document);
@@ -33,7 +33,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void LinkSpacesWritesTheChosenSwitchboardToThePickedSpace()
         {
-            var document = AddIn.Load("c-spaces.txt");
+            var document = AddIn.Load("unlinked-spaces.txt");
             var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "link-spaces-shared-parameters.txt");
             System.IO.File.WriteAllLines(file, new[] { "GROUP\t1\tBelviLix" }.Concat(new[] { "MCPanelCode", "MCPhases", "SpacesHidden_1", "SpacesHidden_2" }
                 .Select((name, i) => "PARAM\t" + new System.Guid(i + 1, 0, 0, new byte[8]) + "\t" + name + "\tautodesk.spec:spec.string-2.0.0\t\t1\t1\t\t1")));

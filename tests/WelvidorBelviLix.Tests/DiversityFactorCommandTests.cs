@@ -15,7 +15,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ChosenFactorIsWrittenOnThePickedDucts()
         {
-            var document = AddIn.Load("a-diversity.txt");
+            var document = AddIn.Load("diversity.txt");
             CommandUser.Answer(window =>
             {
                 var vm = (DiversityFactorVM)window.DataContext;
@@ -35,7 +35,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void HeatingAndCoolingFactorIsWrittenOnThePickedSupplyAndReturnPair()
         {
-            var document = AddIn.Load("a-diversity.txt");
+            var document = AddIn.Load("diversity.txt");
             CommandUser.Answer(window =>
             {
                 var vm = (DiversityFactorVM)window.DataContext;
@@ -54,7 +54,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void CancelledDialogChangesNothing()
         {
-            var document = AddIn.Load("a-diversity.txt");
+            var document = AddIn.Load("diversity.txt");
             CommandUser.Answer(window =>
             {
                 var vm = (DiversityFactorVM)window.DataContext;

@@ -22,10 +22,10 @@ namespace WelvidorBelviLix.Tests
         private static readonly Queue<Action<System.Windows.Window>> UserActions
             = (Queue<Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null);
 
-        /// <summary>Runs the export of the whole project of e-ducts.txt to a new file, as the export window's user asks.</summary>
+        /// <summary>Runs the export of the whole project of ducts-without-short-names.txt to a new file, as the export window's user asks.</summary>
         private static (Result result, string target) Export(bool usePartNumbers, params Action<System.Windows.Window>[] thenUserDoes)
         {
-            var (document, dir) = StartedSession.LoadInFolder("e-ducts.txt");
+            var (document, dir) = StartedSession.LoadInFolder("ducts-without-short-names.txt");
             string target = Path.Combine(dir, "order.xml");
             var answers = (Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null);
             UserActions.Clear();

@@ -16,7 +16,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void EraseBranchRemovesTheBranchAndJoinsTheMainRun()
         {
-            var document = AddIn.Load("a-branch.txt");
+            var document = AddIn.Load("branch.txt");
             CommandUser.Picks(12);
 
             var (result, message) = AddIn.Run(new CExtEraseBranch(), document);

@@ -20,7 +20,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageDatasetDisconnectsTheProject()
         {
-            var (document, dir) = StartedSession.LoadInFolder("b-dataset.txt");
+            var (document, dir) = StartedSession.LoadInFolder("file-dataset.txt");
             Assert.True(new DatasetDocumentReference(document).IsConnected);
 
             var window = typeof(System.Windows.Window);

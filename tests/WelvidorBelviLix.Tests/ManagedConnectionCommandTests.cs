@@ -22,7 +22,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void StandardConnectionJoinsTwoPickedDuctsWithAnElbowAtTheirCorner()
         {
-            var document = AddIn.Load("k-corner.txt");
+            var document = AddIn.Load("corner-ducts.txt");
             CommandUser.Picks(10, 11);
 
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
@@ -41,7 +41,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void StandardConnectionJoinsDuctsOfOneSizeInLineDirectly()
         {
-            var document = AddIn.Load("k-inline.txt");
+            var document = AddIn.Load("inline-ducts.txt");
             CommandUser.Picks(10, 11);
 
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
@@ -56,7 +56,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void StandardConnectionEndsCancelledOnEsc()
         {
-            var document = AddIn.Load("k-corner.txt");
+            var document = AddIn.Load("corner-ducts.txt");
             CommandUser.Picks();
 
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
@@ -71,7 +71,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void DeviceConnectionIsNotAStandardConnection()
         {
-            var document = AddIn.Load("k-corner.txt");
+            var document = AddIn.Load("corner-ducts.txt");
             CommandUser.Picks(10, 11);
 
             var (result, message) = AddIn.Run(new CExtDuctConnection(), document);
@@ -93,7 +93,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SchematicDuctLineDrawingPlacesTheChosenLineTypeAndGivesTheLineTheSystemOfTheLastOne()
         {
-            var (document, _) = StartedSession.LoadInFolder("k-lines.txt");
+            var (document, _) = StartedSession.LoadInFolder("schematic-duct-lines.txt");
             var symbol = (FamilySymbol)document.GetElement(new ElementId(6L));
             Give(symbol, "Duct Line Type", StorageType.Double, 1.0);
 

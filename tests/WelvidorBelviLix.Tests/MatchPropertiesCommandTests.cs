@@ -13,7 +13,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void MatchPropertiesCopiesThePrimarySymbolsValues()
         {
-            var document = AddIn.Load("b-schematic.txt");
+            var document = AddIn.Load("schematic-symbols.txt");
             StartedSession.Pick(20, 21);
             var (result, message) = AddIn.Run(new CExtSchematicMatchProperties(), document);
             Assert.Equal(Result.Succeeded, result);

@@ -21,7 +21,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void DuctSizesFollowTheTerminalFlows()
         {
-            var document = AddIn.Load("a-ducts.txt");
+            var document = AddIn.Load("duct-network.txt");
             CommandUser.Picks(21);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtDuctWorkSizingNew(), document).result);
             double Diameter(long id) => Millimeters(document, id, e => ((Duct)e).Diameter);
@@ -41,7 +41,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void PipeBalancingWritesThePressureDropsOfTheSizedPipes()
         {
-            var document = AddIn.Load("a-pipes.txt");
+            var document = AddIn.Load("pipe-network.txt");
             CommandUser.Picks(20);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtPipeWorkSizingNew(), document).result);
             Assert.Equal(new double[] { 32, 32, 20 }, new long[] { 10, 11, 12 }.Select(id => Millimeters(document, id, e => ((Pipe)e).Diameter)));
@@ -58,7 +58,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void NetworkWithoutFlowIsRefused()
         {
-            var document = AddIn.Load("a-ducts.txt");
+            var document = AddIn.Load("duct-network.txt");
             CommandUser.Set(document, 21, BuiltInParameter.RBS_DUCT_FLOW_PARAM, 0);
             CommandUser.Set(document, 22, BuiltInParameter.RBS_DUCT_FLOW_PARAM, 0);
             CommandUser.Picks(10);

@@ -19,7 +19,7 @@ namespace WelvidorBelviLix.Tests
             try
             {
                 CommandUser.Answer(w => { var vm = (CRevOptionsVM)w.DataContext; shown = vm.dataFolderBrowse.TextField; user(vm); });
-                var result = AddIn.Run(new CExtBelviLixOptions(), AddIn.Load("o-options.txt")).result;
+                var result = AddIn.Run(new CExtBelviLixOptions(), AddIn.Load("options.txt")).result;
                 check();
                 return (result, shown);
             }
@@ -39,7 +39,7 @@ namespace WelvidorBelviLix.Tests
             {
                 content = CRevAppUtils.contentFolder();
                 CommandUser.Answer(w => { shownNext = ((CRevOptionsVM)w.DataContext).dataFolderBrowse.TextField; ((CRevOptionsVM)w.DataContext).CloseCommand.Execute(null); });
-                AddIn.Run(new CExtBelviLixOptions(), AddIn.Load("o-options.txt"));
+                AddIn.Run(new CExtBelviLixOptions(), AddIn.Load("options.txt"));
             });
 
             Assert.Equal(Result.Succeeded, result);

@@ -21,7 +21,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void PartNumberingWritesNumbers()
         {
-            var document = StartedSession.Load("d-numbering.txt");
+            var document = StartedSession.Load("part-numbering.txt");
             CommandUser.Answer(w => { var vm = (PartNumberingVM)w.DataContext; vm.SelectedOption1 = vm.Options[1]; });
             ((Queue<bool?>)typeof(System.Windows.Window).GetField("Answers").GetValue(null)).Enqueue(true);
             var (result, message) = AddIn.Run(new CExtPartNumbering(), document);
@@ -37,7 +37,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageDatasetSelectsAnotherFile()
         {
-            var (document, dir) = StartedSession.LoadInFolder("b-dataset.txt");
+            var (document, dir) = StartedSession.LoadInFolder("file-dataset.txt");
             string other = Path.Combine(dir, "other.mrv");
             File.WriteAllBytes(other, new CRevDataset().toBytes());
 

@@ -12,7 +12,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SegmentPickRuleRefusesADuctWhenOnlyPipesAreAskedFor()
         {
-            var document = AddIn.Load("b-segments.txt");
+            var document = AddIn.Load("duct-and-pipe.txt");
             var onlyPipes = new SegmentCategoryFileterFilterValidation(false, true, false, false);
             Assert.False(onlyPipes.IsValid(document.GetElement(new ElementId(40L))));
             Assert.True(onlyPipes.IsValid(document.GetElement(new ElementId(41L))));

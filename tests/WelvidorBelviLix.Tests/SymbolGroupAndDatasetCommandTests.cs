@@ -60,7 +60,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageSymbolGroupsStoresANewGroup()
         {
-            var document = StartedSession.Load("g-symbols.txt");
+            var document = StartedSession.Load("symbol-groups.txt");
             StartedSession.Pick();
             UserActions.Clear();
             UserActions.Enqueue(w => Press(w, "AddGroup"));
@@ -82,7 +82,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageSymbolGroupsEditsAndRemovesThePickedGroups()
         {
-            var document = StartedSession.Load("g-symbols.txt");
+            var document = StartedSession.Load("symbol-groups.txt");
             var manager = Store(document, ("Pumps", new[] { 20L, 21L }), ("Valves", new[] { 22L }));
 
             StartedSession.Pick(21);
@@ -106,7 +106,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageSymbolGroupsLeavesOutSymbolsOfOtherGroups()
         {
-            var document = StartedSession.Load("g-symbols.txt");
+            var document = StartedSession.Load("symbol-groups.txt");
             var manager = Store(document, ("Pumps", new[] { 20L, 21L }));
 
             StartedSession.Pick();
@@ -136,7 +136,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageDatasetCreatesANewDatasetFile()
         {
-            var (document, dir) = StartedSession.LoadInFolder("b-dataset.txt");
+            var (document, dir) = StartedSession.LoadInFolder("file-dataset.txt");
             string created = System.IO.Path.Combine(dir, "new.mrv");
             var result = ManageDataset(document, vm =>
             {
@@ -157,7 +157,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ManageDatasetImportsAFileIntoTheProjectsDataset()
         {
-            var (document, dir) = StartedSession.LoadInFolder("b-dataset.txt");
+            var (document, dir) = StartedSession.LoadInFolder("file-dataset.txt");
             string source = System.IO.Path.Combine(dir, "pumps.mrv");
             var dataset = new CRevDataset();
             dataset.addProduct(new CRevDatasetProduct { id = "P1", partClass = 201, name = "Pump" });

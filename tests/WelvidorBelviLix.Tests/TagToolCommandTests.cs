@@ -19,7 +19,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void TagToolSavesTheTagOverrideOnTheProjectInformation()
         {
-            var document = StartedSession.Load("b-tags.txt");
+            var document = StartedSession.Load("tag-settings.txt");
             EventHandler answer = null;
             answer = (s, e) =>
             {

@@ -26,7 +26,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void BillOfMaterialWritesTheActiveConfiguration()
         {
-            var (document, dir) = StartedSession.LoadInFolder("b-bom.txt");
+            var (document, dir) = StartedSession.LoadInFolder("bill-of-materials.txt");
             string bom = Path.Combine(dir, "terminals.csv");
             var configs = new CRevBillOfMaterialsExportConfigurations();
             configs.items.Add(new CRevBillOfMaterialsExportConfiguration { name = "Terminals", path = bom, categories = { (int)BuiltInCategory.OST_DuctTerminal }, parameters = { "Size" } });
@@ -42,7 +42,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void IfcBatchExportWritesEachActiveConfiguration()
         {
-            var (document, dir) = StartedSession.LoadInFolder("b-bom.txt");
+            var (document, dir) = StartedSession.LoadInFolder("bill-of-materials.txt");
             string folder = Path.Combine(dir, "ifc");
             var configs = new CRevIFCExportConfigurations();
             configs.items.Add(new CRevIFCExportConfiguration { name = "Terminals", path = folder, fileName = "terminals" });
@@ -121,7 +121,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void GasDiversityTakesGasPipesOnly()
         {
-            var document = AddIn.Load("a-diversity.txt");
+            var document = AddIn.Load("diversity.txt");
             CommandUser.Answer(window =>
             {
                 var vm = (DiversityFactorVM)window.DataContext;

@@ -12,7 +12,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void UnlinkClearsThePickedSpacesSwitchboard()
         {
-            var document = AddIn.Load("a-spaces.txt");
+            var document = AddIn.Load("linked-spaces.txt");
             CommandUser.Picks(40);
 
             var (result, message) = AddIn.Run(new CExtUnlinkSpacesToSwitchboards(), document);
