@@ -47,8 +47,8 @@ namespace WelvidorBelviLix.Tests
         {
             string design = Path.Combine(Welvidor.BelviLix.Interop.Utils.CRevAppUtils.contentFolder(), "Design");
             Directory.CreateDirectory(design);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "i18-ahu.rfa"), Path.Combine(design, "MC Generic AHU.rfa"), true);
-            var document = Open("i18-ahu.txt");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "ahu-template.rfa"), Path.Combine(design, "MC Generic AHU.rfa"), true);
+            var document = Open("ahu-plant-room.txt");
             using (var transaction = new Transaction(document, "New dataset"))
             {
                 transaction.Start();
@@ -98,7 +98,7 @@ namespace WelvidorBelviLix.Tests
             File.WriteAllText(settings, "<SegmentAdjustmentData><IsCheckedAlignment>false</IsCheckedAlignment><IsCheckedSpacing>true</IsCheckedSpacing>"
                 + "<IsCenterToCenterChecked>true</IsCenterToCenterChecked><CenterToCenterValue>500</CenterToCenterValue></SegmentAdjustmentData>");
             SegmentAdjustmentDirector.segmentAdjustmentData = null;
-            var document = Open("i18-segments.txt");
+            var document = Open("segment-adjustment.txt");
 
             Answer(null, 10, 11);
             var (result, message) = AddIn.Run(new CExtSegmentAdjustment(), document);
@@ -162,10 +162,10 @@ namespace WelvidorBelviLix.Tests
             window.Close();
         }
 
-        /// <summary>The wizard run from its command on i18-wizard.txt (60 the survey point), its project page's tab clicked.</summary>
+        /// <summary>The wizard run from its command on base-points.txt (60 the survey point), its project page's tab clicked.</summary>
         private static (Document, ProjectWizardWindow, ProjectWizardVm, MainInfo) OpenWizardAtProjectPage()
         {
-            var document = Open("i18-wizard.txt");
+            var document = Open("base-points.txt");
             typeof(BasePoint).GetProperty("IsShared").SetValue(document.GetElement(new ElementId(60L)), true);
             Answer(null);
             Assert.Equal(Result.Succeeded, AddIn.Run(new CExtProjectWizard(), document).result);
@@ -192,7 +192,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void TheViewManagerOpensOnTheViewsAndWritesNothingUnedited()
         {
-            var document = Open("i18-views.txt");
+            var document = Open("plan-and-section.txt");
             Answer("ok");
             var output = new StringWriter();
             TextWriter console = Console.Out;

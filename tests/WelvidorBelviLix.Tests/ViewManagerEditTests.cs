@@ -10,7 +10,7 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    /// <summary>The view manager run from its command on i18-viewedit.txt, its rows edited in the window.</summary>
+    /// <summary>The view manager run from its command on view-manager-edit.txt, its rows edited in the window.</summary>
     public class ViewManagerEditTests
     {
         /// <summary>
@@ -83,7 +83,7 @@ namespace WelvidorBelviLix.Tests
         /// <summary>Runs the command; in its window the user acts on the grid's rows, then presses OK or Cancel.</summary>
         private static Document RunViewManager(bool ok, Action<List<ViewManagerBaseModel>> user)
         {
-            Document document = AddIn.Load("i18-viewedit.txt");
+            Document document = AddIn.Load("view-manager-edit.txt");
             // the start's last step binds the WPF windows' owner, which WPF alone does (see AhuSegmentWizardAndViewManagerTests)
             Record.Exception(() => new BelviLixforRevit().OnStartup(AddIn.Controlled(document.Application)));
             typeof(View).GetProperty("IsTemplate").SetValue(document.GetElement(new ElementId(30L)), true);
