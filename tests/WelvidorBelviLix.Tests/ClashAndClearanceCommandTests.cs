@@ -105,7 +105,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void TheGridClearanceIsRefusedInA3DViewWithItsMessage()
         {
-            var document = AddIn.Load("m37-3d.txt");
+            var document = AddIn.Load("3d-view.txt");
             RevitHost.Program.AnswerDialogs(null);
             var output = new StringWriter();
             var console = Console.Out;

@@ -25,7 +25,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void LinkSpacesWithoutASharedParameterFileWritesTheSwitchboardChosenWithOk()
         {
-            var document = AddIn.Load("m40-spaces.txt");
+            var document = AddIn.Load("spaces-without-shared-parameters.txt");
             RevitHost.Program.AnswerDialogs("ok");
             CommandUser.Picks(40);
 
@@ -51,7 +51,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void StandardConnectionClosesAGapInLineAndLinksParallelDuctsAtTheElbowAngle()
         {
-            var inLine = AddIn.Load("m40-gap.txt");
+            var inLine = AddIn.Load("duct-gap.txt");
             CommandUser.Picks(10, 11);
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), inLine);
             Assert.True(result == Result.Succeeded, message);
@@ -61,7 +61,7 @@ namespace WelvidorBelviLix.Tests
             Assert.True(((LocationCurve)Get(inLine, 10).Location).Curve.GetEndPoint(1).IsAlmostEqualTo(joint));
             Assert.Equal(11L, Joined(first).Id.Value);
 
-            var parallel = AddIn.Load("m40-parallel.txt");
+            var parallel = AddIn.Load("parallel-ducts.txt");
             CommandUser.Picks(10, 11);
             (result, message) = AddIn.Run(new CExtSpecialConnections(), parallel);
             Assert.True(result == Result.Succeeded, message);
@@ -76,7 +76,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void StandardConnectionJoinsThreeDuctsWithATee()
         {
-            var document = AddIn.Load("m40-tee.txt");
+            var document = AddIn.Load("short-branch.txt");
             CommandUser.Picks(10, 11, 12);
 
             var (result, message) = AddIn.Run(new CExtSpecialConnections(), document);
@@ -93,7 +93,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SwapConnectorsTurnsAReducerJoinedToDucts()
         {
-            var document = AddIn.Load("m40-reducer.txt");
+            var document = AddIn.Load("joined-reducer.txt");
             CommandUser.Picks(30);
 
             var (result, message) = AddIn.Run(new CExtSwapConnectors(), document);

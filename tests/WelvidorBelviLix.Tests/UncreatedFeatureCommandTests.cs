@@ -61,7 +61,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void PanelBorderArrowIsPlacedWithTheChosenPanel()
         {
-            var document = AddIn.Load("m36-arrows.txt");
+            var document = AddIn.Load("panel-border-arrows.txt");
             CommandUser.Picks(30);
             CommandUser.Answer(w =>
             {
@@ -82,7 +82,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void PanelBorderArrowSavedBlankIsClearedAndOpensAgain()
         {
-            var document = AddIn.Load("m36-arrows.txt");
+            var document = AddIn.Load("panel-border-arrows.txt");
             var arrow = document.GetElement(new ElementId(40L));
             var uiDocument = new UIDocument(document);
             uiDocument.Selection.SetElementIds(new System.Collections.Generic.List<ElementId> { arrow.Id });
@@ -105,7 +105,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void MoveMultipleCircuitsMovesThePickedRowsToTheTarget()
         {
-            var document = AddIn.Load("m36-rows.txt");
+            var document = AddIn.Load("switchboard-rows.txt");
             CommandUser.Picks(30, 31, 32);
 
             var (result, message) = AddIn.Run(new CExtMoveMultipleCircuits(), document);
@@ -144,7 +144,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void MapParametersSavesTheAddedMapping()
         {
-            var (document, dir) = StartedSession.LoadInFolder("m36-mapping.txt");
+            var (document, dir) = StartedSession.LoadInFolder("parameter-mapping.txt");
             CommandUser.Answer(w =>
             {
                 var vm = (ParameterMapConfigVM)w.DataContext;
