@@ -55,7 +55,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void EKlimaxExportOrdersEqualPartsOnceAndMarksThem()
         {
-            var (document, dir) = StartedSession.LoadInFolder("u-eklimax.txt");
+            var (document, dir) = StartedSession.LoadInFolder("eklimax-ducts.txt");
             string target = Path.Combine(dir, "order.xml");
             UserDoes(w =>
             {
@@ -83,7 +83,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void EKlimaxExportWithAForbiddenPartNumberWritesAndMarksNothing()
         {
-            var (document, dir) = StartedSession.LoadInFolder("u-eklimax.txt");
+            var (document, dir) = StartedSession.LoadInFolder("eklimax-ducts.txt");
             string target = Path.Combine(dir, "order.xml");
             UserDoes(w =>
             {
@@ -107,7 +107,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ErrorsAndWarningsListsTheWarnedElementsAndFiltersThem()
         {
-            var (document, dir) = StartedSession.LoadInFolder("u-warnings.txt");
+            var (document, dir) = StartedSession.LoadInFolder("duct-warnings.txt");
             using (var transaction = new Transaction(document, "calculation"))
             {
                 transaction.Start();
@@ -153,7 +153,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void BatchManagerSavesTheCommandAddedToTheCurrentProcess()
         {
-            var (document, dir) = StartedSession.LoadInFolder("u-warnings.txt");
+            var (document, dir) = StartedSession.LoadInFolder("duct-warnings.txt");
             string path = Path.Combine(dir, "BelviLix", "BATCH_INFO.xml");
             var config = new Welvidor.BelviLix.Command.Batch.BatchProcessConfiguration();
             config.BatchProcesses.Add(new Welvidor.BelviLix.Command.Batch.BatchProcess { Name = "Weekly" });
@@ -224,8 +224,8 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ConnectionNodeLinksAreListedOnceWithTheirState()
         {
-            var (a, dirA) = StartedSession.LoadInFolder("u-node-a.txt");
-            var (b, dirB) = StartedSession.LoadInFolder("u-node-b.txt");
+            var (a, dirA) = StartedSession.LoadInFolder("connection-nodes-a.txt");
+            var (b, dirB) = StartedSession.LoadInFolder("connection-nodes-b.txt");
             Element nodeA = a.GetElement(new ElementId(20)), nodeC = a.GetElement(new ElementId(21)), nodeB = b.GetElement(new ElementId(20));
             string storage = Welvidor.BelviLix.Common.Utility.Misc.ConnectionNodeLinkUtils.ConnectionNodeLinkProjectDataStorageName;
             string pa = Guid.NewGuid().ToString(), pb = Guid.NewGuid().ToString(), pc = Guid.NewGuid().ToString();
@@ -276,7 +276,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ConnectionNodeLinkOffersTheFirstFreeLinkId()
         {
-            var (document, dir) = StartedSession.LoadInFolder("u-link.txt");
+            var (document, dir) = StartedSession.LoadInFolder("connection-node-link.txt");
             List<LinkedElementPairItemVM> rows = null;
             UserDoesOnModeless<Welvidor.BelviLix.GUI.Views.ConnectionNodeLinkWindow>(w => rows = ((List<LinkedElementPairItemVM>)Property(w.DataContext, "SelectedItems")).ToList());
             StartedSession.Pick(40);
@@ -296,7 +296,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ConnectionNodeLinkOffersEachPreselectedEndItsOwnFreeLinkId()
         {
-            var (document, dir) = StartedSession.LoadInFolder("u-link-pair.txt");
+            var (document, dir) = StartedSession.LoadInFolder("connection-node-link-pair.txt");
             var uiDocument = new UIDocument(document);
             uiDocument.Selection.SetElementIds(new List<ElementId> { new ElementId(40L), new ElementId(41L) });
             List<LinkedElementPairItemVM> rows = null;
@@ -314,7 +314,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ElectricalConnectionNodesListAFreeConnectorAsNeedingANode()
         {
-            var (document, dir) = StartedSession.LoadInFolder("u-elecnodes.txt");
+            var (document, dir) = StartedSession.LoadInFolder("electrical-nodes.txt");
             List<(long host, int status)> nodes = null;
             UserDoes(w => nodes = ((System.Collections.IEnumerable)Property(w.DataContext, "Nodes")).Cast<object>()
                 .Select(n => Property(n, "Attachment")).Select(n => (((Element)Property(n, "HostInstance")).Id.Value, (int)Property(n, "StatusFlags"))).ToList(), false);

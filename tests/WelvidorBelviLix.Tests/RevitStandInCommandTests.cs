@@ -21,7 +21,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void UnhideConduitShowsTheConduitOfThePickedUnionUntilCancelled()
         {
-            var (document, _) = StartedSession.LoadInFolder("mr-unhide.txt");
+            var (document, _) = StartedSession.LoadInFolder("hidden-conduit.txt");
             var conduit = document.GetElement(new ElementId(10L));
             using (var transaction = new Transaction(document, "Hide"))
             {
@@ -46,8 +46,8 @@ namespace WelvidorBelviLix.Tests
         {
             string design = Path.Combine(Welvidor.BelviLix.Interop.Utils.CRevAppUtils.contentFolder(), "Design");
             Directory.CreateDirectory(design);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "mr-box-family.txt"), Path.Combine(design, "MC Generic Distribution Box.rfa"), true);
-            var (document, _) = StartedSession.LoadInFolder("mr-box.txt");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "distribution-box-family.txt"), Path.Combine(design, "MC Generic Distribution Box.rfa"), true);
+            var (document, _) = StartedSession.LoadInFolder("distribution-box.txt");
             CommandUser.Answer(w =>
             {
                 var vm = (GenericDistributionBoxVM)w.DataContext;
@@ -75,7 +75,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void DistributionBoxUpdateJoinsTheDuctMeetingItsFace()
         {
-            var document = StartedSession.Load("mr-boxupdate.txt");
+            var document = StartedSession.Load("distribution-box-update.txt");
             CommandUser.Picks(20);
 
             var (result, message) = AddIn.Run(new CExtUpdateGenericDistributionBox(), document);
@@ -93,8 +93,8 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void ComponentSizingGivesTheDamperItsDuctsSize()
         {
-            new MagiQpdSrv.CProductSearch().setUserDb(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "mr-sizing-products.txt"));
-            var (document, _) = StartedSession.LoadInFolder("mr-sizing.txt");
+            new MagiQpdSrv.CProductSearch().setUserDb(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "damper-products.txt"));
+            var (document, _) = StartedSession.LoadInFolder("damper-sizing.txt");
             CommandUser.Answer(w => w.DialogResult = true);
             CommandUser.Picks(20);
 

@@ -28,7 +28,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SystemTypeManagerWritesTheEditAndTheDeletion()
         {
-            var (document, _) = StartedSession.LoadInFolder("mw-systemtypes.txt");
+            var (document, _) = StartedSession.LoadInFolder("system-types.txt");
             CommandUser.Answer(w =>
             {
                 var types = ((SystemTypeManagerVM)w.DataContext).PipingSystemTypes.SystemTypes;
@@ -52,7 +52,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SchematicCreateAssemblyTakesTheNamedAssemblyFromItsDialog()
         {
-            var (document, _) = StartedSession.LoadInFolder("mw-assembly.txt");
+            var (document, _) = StartedSession.LoadInFolder("valve-assembly.txt");
             var groups = new CRevSymbolGroupManager(document);
             var stored = groups.readGroups();
             stored.AddGroup().Name = "Valves";
@@ -91,7 +91,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void GenericSelectionFilterSelectsTheCheckedBranch()
         {
-            var (document, _) = StartedSession.LoadInFolder("mw-filter.txt");
+            var (document, _) = StartedSession.LoadInFolder("selection-filter.txt");
             var uiDocument = new UIDocument(document);
             CommandUser.Answer(w =>
             {
@@ -117,7 +117,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void SpaceParameterUpdateWritesTheChosenFilesHeatLoad()
         {
-            var (document, dir) = StartedSession.LoadInFolder("mw-spaces.txt");
+            var (document, dir) = StartedSession.LoadInFolder("space-heating-load.txt");
             string ifc = System.IO.Path.Combine(dir, "spaces.ifc");
             System.IO.File.WriteAllText(ifc, "ISO-10303-21;\nHEADER;\nENDSEC;\nDATA;\n"
                 + "#1=IFCSPACE('2N1qr5Fbz0Bv0aP2lYzN8x',$,'A101',$,$,$,$,'Office',.ELEMENT.,.INTERNAL.,$);\n"
