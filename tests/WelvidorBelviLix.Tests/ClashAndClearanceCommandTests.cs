@@ -10,7 +10,7 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    /// <summary>The clash and clearance commands of the ribbon, run on m37-clash.txt.</summary>
+    /// <summary>The clash and clearance commands of the ribbon, run on clash-and-clearance.txt.</summary>
     public class ClashAndClearanceCommandTests
     {
         private static System.Collections.Generic.Queue<bool?> Answers
@@ -57,7 +57,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void TheClashReportFindsTheCrossingPairAndItsRecheckFollowsAnEdit()
         {
-            var document = AddIn.Load("m37-clash.txt");
+            var document = AddIn.Load("clash-and-clearance.txt");
             DuctsAgainstPipes(document);
             ClashRange(false);
 
@@ -89,7 +89,7 @@ namespace WelvidorBelviLix.Tests
         [Fact]
         public void TheGridClearanceWritesOneViewWithCellsOfTheDialogsSize()
         {
-            var document = AddIn.Load("m37-clash.txt");
+            var document = AddIn.Load("clash-and-clearance.txt");
             ClearanceInterface.GetClearanceManager().GetClearanceSettingData().SetTreeFilterCollector(new RalreRen.TreeFilterCollector(), document.GetHashCode());
             CommandUser.Answer(w => Answers.Enqueue(true));
 
