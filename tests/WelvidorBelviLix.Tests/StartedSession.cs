@@ -6,7 +6,7 @@ using Xunit;
 
 namespace WelvidorBelviLix.Tests
 {
-    /// <summary>Answers the command's picks as the runner's --pick list does.</summary>
+    /// <summary>The add-in's session, started as Revit starts it, and the models opened in it; answers the command's picks as the runner's --pick list does.</summary>
     public static class StartedSession
     {
         private static UIControlledApplication controlled;
