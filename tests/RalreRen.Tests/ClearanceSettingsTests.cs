@@ -44,7 +44,7 @@ namespace RalreRen.Tests
         [Fact]
         public void TheLegendIsHeadedByTheTextsOfTheSettings()
         {
-            var doc = Model.Load("m37-clash.txt");
+            var doc = Model.Load("clash-and-clearance.txt");
             var manager = new RevitClashManager();
             var config = new ClearanceConfigureData { m_headerTextHeight = "Free height", m_headerTextColor = "Colour" };
             config.m_colorRegionValues = new List<ColorRegionData> { new ColorRegionData(9, 255, 0, 0), new ColorRegionData(100000, 0, 255, 0) };
@@ -68,7 +68,7 @@ namespace RalreRen.Tests
         [Fact]
         public void ARegionWithoutAResultGetsNoHeightText()
         {
-            var doc = Model.Load("m37-clash.txt");
+            var doc = Model.Load("clash-and-clearance.txt");
             var manager = new RevitClashManager();
             var config = new ClearanceConfigureData();
             config.m_colorRegionValues = new List<ColorRegionData> { new ColorRegionData(100000, 0, 255, 0) };
