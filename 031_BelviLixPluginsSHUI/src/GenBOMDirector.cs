@@ -49,7 +49,7 @@ namespace BelviLix.Plugins.SH.UI
                     windowInteropHelper.Owner = parentWnd;
                 }
                 nullable = reportPropWnd.ShowDialog();
-                Dictionary<string, List<List<SHInstance>>> strs = null;
+                Dictionary<string, List<List<SHInstance>>> foundByFactory = null;
                 if (nullable == true)
                 {
                     try
@@ -58,30 +58,30 @@ namespace BelviLix.Plugins.SH.UI
                         switch (enumProperty)
                         {
                             case RangeEnum.SelectObjects:
-                                nullable = new bool?(SHGenBOMLogic.SelectSHObjectsByFactory(out strs));
+                                nullable = new bool?(SHGenBOMLogic.SelectSHObjectsByFactory(out foundByFactory));
                                 break;
 
                             case RangeEnum.CurrentView:
-                                nullable = new bool?(SHGenBOMLogic.SelectSHInCurrentViewByFactory(out strs));
+                                nullable = new bool?(SHGenBOMLogic.SelectSHInCurrentViewByFactory(out foundByFactory));
                                 break;
 
                             case RangeEnum.SelectedObjects:
-                                nullable = new bool?(SHGenBOMLogic.GetPreSelectedSHByFactory(out strs));
+                                nullable = new bool?(SHGenBOMLogic.GetPreSelectedSHByFactory(out foundByFactory));
                                 break;
 
                             case RangeEnum.SelectProjects:
                                 List<string> projectsPath = this.m_ReportPropVM.GetProjectsPath();
-                                nullable = new bool?(SHGenBOMLogic.GetSHInProjectsByFactory(projectsPath, out strs));
+                                nullable = new bool?(SHGenBOMLogic.GetSHInProjectsByFactory(projectsPath, out foundByFactory));
                                 break;
 
                             case RangeEnum.SelectLevels:
                                 List<string> buildngLevels = this.m_ReportPropVM.GetBuildngLevels();
-                                nullable = new bool?(SHGenBOMLogic.GetSHInLevelsByFactory(buildngLevels, out strs));
+                                nullable = new bool?(SHGenBOMLogic.GetSHInLevelsByFactory(buildngLevels, out foundByFactory));
                                 break;
                         }
                         // A gather call that returns false, or a null or empty result, is treated
                         // the same as an empty range.
-                        if (nullable == false || strs == null || strs.Count == 0)
+                        if (nullable == false || foundByFactory == null || foundByFactory.Count == 0)
                         {
                             System.Windows.Forms.MessageBox.Show(resourceManager.GetString("UI_NoSHInRange"), resourceManager.GetString("UI_WaringTitle"));
                             return false;
@@ -91,15 +91,15 @@ namespace BelviLix.Plugins.SH.UI
                     {
                         return false;
                     }
-                    Dictionary<string, bool> strs1 = new Dictionary<string, bool>();
+                    Dictionary<string, bool> factoryToIsPartHidden = new Dictionary<string, bool>();
                     // Every SystemType key read below must be present in this dictionary, or the
                     // indexer throws KeyNotFoundException.
                     Dictionary<SystemType, bool> selectedType = this.m_ReportPropVM.GetSelectedType();
-                    Dictionary<string, List<List<SHInstance>>> strs2 = new Dictionary<string, List<List<SHInstance>>>();
-                    foreach (KeyValuePair<string, List<List<SHInstance>>> keyValuePair in strs)
+                    Dictionary<string, List<List<SHInstance>>> factoryToSHs = new Dictionary<string, List<List<SHInstance>>>();
+                    foreach (KeyValuePair<string, List<List<SHInstance>>> keyValuePair in foundByFactory)
                     {
-                        bool flag = false;
-                        List<List<SHInstance>> lists = new List<List<SHInstance>>();
+                        bool isPartHidden = false;
+                        List<List<SHInstance>> keptGroups = new List<List<SHInstance>>();
                         foreach (List<SHInstance> value in keyValuePair.Value)
                         {
                             if (value.Count == 0)
@@ -152,20 +152,20 @@ namespace BelviLix.Plugins.SH.UI
                             {
                                 if ((selectedType[SystemType.MultiHanger] && sHInstallMode == SHInstallMode.SupportWithHanger) || (selectedType[SystemType.MultiSupport] && sHInstallMode == SHInstallMode.Support && mEPSystemDirection == MEPSystemDirection.Horizontal) || (selectedType[SystemType.MultiSupportForRiser] && sHInstallMode == SHInstallMode.Support && mEPSystemDirection == MEPSystemDirection.Vertical))
                                 {
-                                    lists.Add(value);
+                                    keptGroups.Add(value);
                                 }
                             }
                             else if (mEPSystem != MEPSystem.Unknow && selectedType[SystemType.Single])
                             {
                                 if ((selectedType[SystemType.SingleHanger] && sHInstallMode == SHInstallMode.SupportWithHanger) || (selectedType[SystemType.SingleSupport] && sHInstallMode == SHInstallMode.Support && mEPSystemDirection == MEPSystemDirection.Horizontal) || (selectedType[SystemType.SingleSupportForRiser] && sHInstallMode == SHInstallMode.Support && mEPSystemDirection == MEPSystemDirection.Vertical))
                                 {
-                                    lists.Add(value);
+                                    keptGroups.Add(value);
                                 }
                             }
                             // The hidden-part flag is checked on every non-empty group under the
                             // key, including groups the type filter dropped above. Once any group
                             // sets it, later groups skip the scan.
-                            if (!flag)
+                            if (!isPartHidden)
                             {
                                 foreach (SHInstance sHInstance in value)
                                 {
@@ -178,11 +178,11 @@ namespace BelviLix.Plugins.SH.UI
                                         // BOM.
                                         if ((sHInstance.SymbolData.SubPartSpecList.ContainsKey(key) || sHInstance.InstanceData.SubPartSpecList.ContainsKey(key)) && !subPartPP.IsVisibleInBOM)
                                         {
-                                            flag = true;
+                                            isPartHidden = true;
                                             break;
                                         }
                                     }
-                                    if (flag)
+                                    if (isPartHidden)
                                     {
                                         break;
                                     }
@@ -191,18 +191,18 @@ namespace BelviLix.Plugins.SH.UI
                         }
                         // A key is kept only if at least one of its groups passed the filter, so
                         // the BOM never receives an empty entry.
-                        if (lists.Count > 0)
+                        if (keptGroups.Count > 0)
                         {
-                            strs2.Add(keyValuePair.Key, lists);
-                            if (!strs1.ContainsKey(keyValuePair.Key))
+                            factoryToSHs.Add(keyValuePair.Key, keptGroups);
+                            if (!factoryToIsPartHidden.ContainsKey(keyValuePair.Key))
                             {
-                                strs1.Add(keyValuePair.Key, flag);
+                                factoryToIsPartHidden.Add(keyValuePair.Key, isPartHidden);
                             }
                         }
                     }
                     // The range held supports, but none matched the selected types. The user sees
                     // the same message as for an empty range.
-                    if (strs2.Count == 0)
+                    if (factoryToSHs.Count == 0)
                     {
                         System.Windows.Forms.MessageBox.Show(resourceManager.GetString("UI_NoSHInRange"), resourceManager.GetString("UI_WaringTitle"));
                         return false;
@@ -213,7 +213,7 @@ namespace BelviLix.Plugins.SH.UI
                     {
                         return false;
                     }
-                    this.m_BOMVM = new OutBOMVM(strs2, strs1, selectedBomCfg);
+                    this.m_BOMVM = new OutBOMVM(factoryToSHs, factoryToIsPartHidden, selectedBomCfg);
                     OutputBOM outputBOM = new OutputBOM();
                     if (parentWnd != IntPtr.Zero)
                     {

@@ -51,7 +51,7 @@ namespace BelviLix.Plugins.SH.UI
                     windowInteropHelper.Owner = parentWnd;
                 }
                 nullable = sHSelector.ShowDialog();
-                Dictionary<string, List<List<SHInstance>>> strs = null;
+                Dictionary<string, List<List<SHInstance>>> foundByFactory = null;
                 if (nullable == true)
                 {
                     try
@@ -60,29 +60,29 @@ namespace BelviLix.Plugins.SH.UI
                         switch (enumProperty)
                         {
                             case RangeEnum.SelectObjects:
-                                nullable = new bool?(SHGenBOMLogic.SelectSHObjectsByFactory(out strs));
+                                nullable = new bool?(SHGenBOMLogic.SelectSHObjectsByFactory(out foundByFactory));
                                 break;
 
                             case RangeEnum.CurrentView:
-                                nullable = new bool?(SHGenBOMLogic.SelectSHInCurrentViewByFactory(out strs));
+                                nullable = new bool?(SHGenBOMLogic.SelectSHInCurrentViewByFactory(out foundByFactory));
                                 break;
 
                             case RangeEnum.SelectedObjects:
-                                nullable = new bool?(SHGenBOMLogic.GetPreSelectedSHByFactory(out strs));
+                                nullable = new bool?(SHGenBOMLogic.GetPreSelectedSHByFactory(out foundByFactory));
                                 break;
 
                             case RangeEnum.SelectProjects:
                                 List<string> projectsPath = this.m_SHSelectorVM.GetProjectsPath();
-                                nullable = new bool?(SHGenBOMLogic.GetSHInProjectsByFactory(projectsPath, out strs));
+                                nullable = new bool?(SHGenBOMLogic.GetSHInProjectsByFactory(projectsPath, out foundByFactory));
                                 break;
 
                             case RangeEnum.SelectLevels:
                                 List<string> buildngLevels = this.m_SHSelectorVM.GetBuildngLevels();
-                                nullable = new bool?(SHGenBOMLogic.GetSHInLevelsByFactory(buildngLevels, out strs));
+                                nullable = new bool?(SHGenBOMLogic.GetSHInLevelsByFactory(buildngLevels, out foundByFactory));
                                 break;
                         }
                         // A failed gather and an empty result show the same message.
-                        if (nullable == false || strs == null || strs.Count == 0)
+                        if (nullable == false || foundByFactory == null || foundByFactory.Count == 0)
                         {
                             System.Windows.Forms.MessageBox.Show(resourceManager.GetString("UI_NoSHInRange"), resourceManager.GetString("UI_WaringTitle"));
                             return false;
@@ -92,15 +92,15 @@ namespace BelviLix.Plugins.SH.UI
                     {
                         return false;
                     }
-                    Dictionary<string, bool> strs1 = new Dictionary<string, bool>();
+                    Dictionary<string, bool> factoryToIsPartHidden = new Dictionary<string, bool>();
                     // Every SystemType key read below must be present, or the indexer throws
                     // KeyNotFoundException.
                     Dictionary<SystemType, bool> selectedType = this.m_SHSelectorVM.GetSelectedType();
-                    Dictionary<string, List<List<SHInstance>>> strs2 = new Dictionary<string, List<List<SHInstance>>>();
-                    foreach (KeyValuePair<string, List<List<SHInstance>>> keyValuePair in strs)
+                    Dictionary<string, List<List<SHInstance>>> factoryToSHs = new Dictionary<string, List<List<SHInstance>>>();
+                    foreach (KeyValuePair<string, List<List<SHInstance>>> keyValuePair in foundByFactory)
                     {
-                        bool flag = false;
-                        List<List<SHInstance>> lists = new List<List<SHInstance>>();
+                        bool isPartHidden = false;
+                        List<List<SHInstance>> keptGroups = new List<List<SHInstance>>();
                         foreach (List<SHInstance> value in keyValuePair.Value)
                         {
                             if (value.Count == 0)
@@ -150,20 +150,20 @@ namespace BelviLix.Plugins.SH.UI
                             {
                                 if ((selectedType[SystemType.MultiHanger] && sHInstallMode == SHInstallMode.SupportWithHanger) || (selectedType[SystemType.MultiSupport] && sHInstallMode == SHInstallMode.Support && mEPSystemDirection == MEPSystemDirection.Horizontal) || (selectedType[SystemType.MultiSupportForRiser] && sHInstallMode == SHInstallMode.Support && mEPSystemDirection == MEPSystemDirection.Vertical))
                                 {
-                                    lists.Add(value);
+                                    keptGroups.Add(value);
                                 }
                             }
                             else if (mEPSystem != MEPSystem.Unknow && selectedType[SystemType.Single])
                             {
                                 if ((selectedType[SystemType.SingleHanger] && sHInstallMode == SHInstallMode.SupportWithHanger) || (selectedType[SystemType.SingleSupport] && sHInstallMode == SHInstallMode.Support && mEPSystemDirection == MEPSystemDirection.Horizontal) || (selectedType[SystemType.SingleSupportForRiser] && sHInstallMode == SHInstallMode.Support && mEPSystemDirection == MEPSystemDirection.Vertical))
                                 {
-                                    lists.Add(value);
+                                    keptGroups.Add(value);
                                 }
                             }
                             // The hidden-part flag covers every non-empty group under the key,
                             // whether or not it passed the filter. After the first hit, the scan
                             // is skipped.
-                            if (!flag)
+                            if (!isPartHidden)
                             {
                                 foreach (SHInstance sHInstance in value)
                                 {
@@ -173,28 +173,28 @@ namespace BelviLix.Plugins.SH.UI
                                         SHSubPartProperty subPartPP = sHInstance.GetSubPartPP(key);
                                         if ((sHInstance.SymbolData.SubPartSpecList.ContainsKey(key) || sHInstance.InstanceData.SubPartSpecList.ContainsKey(key)) && !subPartPP.IsVisibleInBOM)
                                         {
-                                            flag = true;
+                                            isPartHidden = true;
                                             break;
                                         }
                                     }
-                                    if (flag)
+                                    if (isPartHidden)
                                     {
                                         break;
                                     }
                                 }
                             }
                         }
-                        if (lists.Count > 0)
+                        if (keptGroups.Count > 0)
                         {
-                            strs2.Add(keyValuePair.Key, lists);
-                            if (!strs1.ContainsKey(keyValuePair.Key))
+                            factoryToSHs.Add(keyValuePair.Key, keptGroups);
+                            if (!factoryToIsPartHidden.ContainsKey(keyValuePair.Key))
                             {
-                                strs1.Add(keyValuePair.Key, flag);
+                                factoryToIsPartHidden.Add(keyValuePair.Key, isPartHidden);
                             }
                         }
                     }
                     // Nothing matched the selected types.
-                    if (strs2.Count == 0)
+                    if (factoryToSHs.Count == 0)
                     {
                         System.Windows.Forms.MessageBox.Show(resourceManager.GetString("UI_NoSHInRange"), resourceManager.GetString("UI_WaringTitle"));
                         return false;
@@ -202,17 +202,17 @@ namespace BelviLix.Plugins.SH.UI
                     // All kept groups are flattened into one list so every matching instance gets
                     // its points transformed in a single call.
                     List<SHInstance> sHInstances = new List<SHInstance>();
-                    foreach (KeyValuePair<string, List<List<SHInstance>>> keyValuePair1 in strs2)
+                    foreach (KeyValuePair<string, List<List<SHInstance>>> factoryEntry in factoryToSHs)
                     {
-                        foreach (List<SHInstance> value1 in keyValuePair1.Value)
+                        foreach (List<SHInstance> shGroup in factoryEntry.Value)
                         {
-                            sHInstances.AddRange(value1);
+                            sHInstances.AddRange(shGroup);
                         }
                     }
                     // This runs on the instances before the export view model is built from the
                     // same groups.
                     SHCalculateRootInstallInfo.TransformInstallationPoints(sHInstances);
-                    m_DringPointsVM = new ExportInstallationPointVM(strs2);
+                    m_DringPointsVM = new ExportInstallationPointVM(factoryToSHs);
                     Views.ExportInstallationPoints exportInstallationPoint = new Views.ExportInstallationPoints();
                     if (parentWnd != IntPtr.Zero)
                     {

@@ -74,11 +74,11 @@ namespace BelviLix.Plugins.SH.UI
 
 				resultFromTheDialog = v.ShowDialog();
 			}
-				catch (DataException ex1)
+				catch (DataException dataException)
 				{
 					// Data errors are shown to the user and reported as a cancelled dialog; any
 					// other exception reaches the caller.
-					MessageBox.Show(ex1.Message, resourceManager.GetString("UI_WaringTitle"));
+					MessageBox.Show(dataException.Message, resourceManager.GetString("UI_WaringTitle"));
 					return false;
 				}
 				catch (Exception ex)
@@ -138,9 +138,9 @@ namespace BelviLix.Plugins.SH.UI
 
 				resultFromTheDialog = v.ShowDialog();
 			}
-			catch (DataException ex1)
+			catch (DataException dataException)
 			{
-				MessageBox.Show(ex1.Message, resourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(dataException.Message, resourceManager.GetString("UI_WaringTitle"));
 				return false;
 			}
 			catch (Exception ex)
@@ -200,9 +200,9 @@ namespace BelviLix.Plugins.SH.UI
 
 				resultFromTheDialog = v.ShowDialog();
 			}
-			catch (DataException ex1)
+			catch (DataException dataException)
 			{
-				MessageBox.Show(ex1.Message, resourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(dataException.Message, resourceManager.GetString("UI_WaringTitle"));
 				return false;
 			}
 			catch (Exception ex)

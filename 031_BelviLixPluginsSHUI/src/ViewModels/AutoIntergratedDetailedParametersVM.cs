@@ -1791,11 +1791,11 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                                     if (m_dictVerticalHorizon.ContainsKey(item))
                                     {
                                         List<int> lstIntemp = m_dictVerticalHorizon[item];
-                                        foreach (int i2 in lstIntemp)
+                                        foreach (int horizonIndex in lstIntemp)
                                         {
-                                            if (m_dictHorizonSH.ContainsKey(i2))
+                                            if (m_dictHorizonSH.ContainsKey(horizonIndex))
                                             {
-                                                lstTemp.Add(m_dictHorizonSH[i2]);
+                                                lstTemp.Add(m_dictHorizonSH[horizonIndex]);
                                             }
                                         }
                                     }
@@ -3518,19 +3518,19 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             BrabeRex.SHInstance shH = m_dictHorizonSH[iIndex];
             double dval = 0;
             double tval = 0;
-            string str1 = GetSteelShapeName(m_selectedSH);
+            string shapeName = GetSteelShapeName(m_selectedSH);
             ZalveZo.SHAutoIntergratedLogic.GetSingleVerticalBarWidth(m_selectedSH, ref dval);
-            Dictionary<string, double> dict1 = m_selectedSH.GetAllParameters();
-            Dictionary<string, double> dict2 = shH.GetAllParameters();
-            if (dict1.ContainsKey(BrabeRex.SHPredefinedParam.pLT))
+            Dictionary<string, double> verticalParams = m_selectedSH.GetAllParameters();
+            Dictionary<string, double> horizonParams = shH.GetAllParameters();
+            if (verticalParams.ContainsKey(BrabeRex.SHPredefinedParam.pLT))
             {
-                if (dict2.ContainsKey(BrabeRex.SHPredefinedParam.pLED))
+                if (horizonParams.ContainsKey(BrabeRex.SHPredefinedParam.pLED))
                 {
-                    if (str1 == "O")
+                    if (shapeName == "O")
                     {
                         tval = dval + m_dEDForCircle;
                     }
-                    else if(m_bDocking && strOri == str1)
+                    else if(m_bDocking && strOri == shapeName)
                     {
                         if (m_dictAffectedHorizon.ContainsKey(iIndex) && m_dictVerticalIsInner.ContainsKey(m_NameItem.IntValue) && m_dictVerticalIsInner[m_NameItem.IntValue])
                         {
@@ -3541,18 +3541,18 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     {
                         tval = 0;
                     }
-                    dict2[BrabeRex.SHPredefinedParam.pLED] = tval;
+                    horizonParams[BrabeRex.SHPredefinedParam.pLED] = tval;
                 }
             }
-            else if (dict1.ContainsKey(BrabeRex.SHPredefinedParam.pRT))
+            else if (verticalParams.ContainsKey(BrabeRex.SHPredefinedParam.pRT))
             {
-                if (dict2.ContainsKey(BrabeRex.SHPredefinedParam.pRED))
+                if (horizonParams.ContainsKey(BrabeRex.SHPredefinedParam.pRED))
                 {
-                    if (str1 == "O")
+                    if (shapeName == "O")
                     {
                         tval = dval + m_dEDForCircle;
                     }
-                    else if (m_bDocking && strOri == str1)
+                    else if (m_bDocking && strOri == shapeName)
                     {
                         if (m_dictAffectedHorizon.ContainsKey(iIndex) && m_dictVerticalIsInner.ContainsKey(m_NameItem.IntValue) && m_dictVerticalIsInner[m_NameItem.IntValue])
                         {
@@ -3563,10 +3563,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     {
                         tval = 0;
                     }
-                    dict2[BrabeRex.SHPredefinedParam.pRED] = tval;
+                    horizonParams[BrabeRex.SHPredefinedParam.pRED] = tval;
                 }
             }
-            shH.SetOutParams(dict2);
+            shH.SetOutParams(horizonParams);
 
         }
 
