@@ -44,8 +44,7 @@ namespace Welvidor.BelviLix
         /// </summary>
         private protected override bool installProduct(CRevProduct product)
         {
-            bool result = installProductNew(product);
-            return result;
+            return installProductNew(product);
         }
 
         /// <summary>

@@ -35,9 +35,7 @@ namespace Welvidor.BelviLix
 
         private protected override bool performCommandTasks()
         {
-            bool flag = base.performCommandTasks();
-            bool result = flag;
-            return result;
+            return base.performCommandTasks();
         }
 
         /// <summary>
@@ -50,8 +48,7 @@ namespace Welvidor.BelviLix
 
         private protected override bool installationDataNeeded()
         {
-            bool flag = false;
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -62,8 +59,7 @@ namespace Welvidor.BelviLix
         {
             FamilySymbol familySymbol = product.familySymbol;
             System.GC.KeepAlive(this);
-            FamilySymbol result = familySymbol;
-            return result;
+            return familySymbol;
         }
 
         /// <summary>
@@ -72,8 +68,7 @@ namespace Welvidor.BelviLix
         /// </summary>
         private protected override unsafe bool getInstallationData(CRevProduct product, CMrvDeviceInstallationInfo* iData)
         {
-            bool flag = true;
-            return flag;
+            return true;
         }
 
         /// <summary>
@@ -83,8 +78,7 @@ namespace Welvidor.BelviLix
         protected virtual bool init()
         {
             this.m_qpdSystemType = 0;
-            bool flag = true;
-            return flag;
+            return true;
         }
 
         /// <summary>
@@ -93,16 +87,14 @@ namespace Welvidor.BelviLix
         /// </summary>
         protected virtual bool saveData()
         {
-            bool flag = true;
-            return flag;
+            return true;
         }
 
         protected FamilySymbol familySymbol
         {
             get
             {
-                FamilySymbol familySymbol = this.m_familySymbol;
-                return familySymbol;
+                return this.m_familySymbol;
             }
             set
             {
@@ -114,8 +106,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                FamilyInstance familyInstance = this.m_familyInstance;
-                return familyInstance;
+                return this.m_familyInstance;
             }
             set
             {
@@ -127,8 +118,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                Reference reference = this.m_reference;
-                return reference;
+                return this.m_reference;
             }
             set
             {
@@ -140,8 +130,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                Connector curveConnector = this.m_curveConnector;
-                return curveConnector;
+                return this.m_curveConnector;
             }
             set
             {
@@ -153,8 +142,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                XYZ installationPoint = this.m_installationPoint;
-                return installationPoint;
+                return this.m_installationPoint;
             }
             set
             {
@@ -166,8 +154,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                Level installationLevel = this.m_installationLevel;
-                return installationLevel;
+                return this.m_installationLevel;
             }
             set
             {
@@ -179,8 +166,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                string filename = this.m_filename;
-                return filename;
+                return this.m_filename;
             }
             set
             {
@@ -195,8 +181,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                bool userCanceled = this.m_userCanceled;
-                return userCanceled;
+                return this.m_userCanceled;
             }
             set
             {
@@ -212,8 +197,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                int pipeType = this.m_pipeType;
-                return pipeType;
+                return this.m_pipeType;
             }
             set
             {
@@ -228,8 +212,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                int qpdSystemType = this.m_qpdSystemType;
-                return qpdSystemType;
+                return this.m_qpdSystemType;
             }
             set
             {
@@ -241,8 +224,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                Connector supplyPipeConnector = this.m_supplyPipeConnector;
-                return supplyPipeConnector;
+                return this.m_supplyPipeConnector;
             }
             set
             {
@@ -254,8 +236,7 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                Connector returnPipeConnector = this.m_returnPipeConnector;
-                return returnPipeConnector;
+                return this.m_returnPipeConnector;
             }
             set
             {

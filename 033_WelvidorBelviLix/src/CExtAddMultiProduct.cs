@@ -38,8 +38,7 @@ namespace Welvidor.BelviLix
         }
         private protected override bool installProduct(CRevProduct product)
         {
-            bool res = false;
-            return res;
+            return false;
         }
         /// <summary>
         /// Fills the dialog installation data from the whole product list. The base version accepts
@@ -54,8 +53,7 @@ namespace Welvidor.BelviLix
 
         private protected override unsafe bool getInstallationData(CRevProduct product, CMrvDeviceInstallationInfo* iData)
         {
-            bool res = true;
-            return res;
+            return true;
         }
 
         private protected abstract List<CRevProduct> selectProducts();

@@ -52,8 +52,7 @@ namespace Welvidor.BelviLix
 
         private protected override unsafe bool getInstallationData(CRevProduct product, CMrvDeviceInstallationInfo* iData)
         {
-            bool flag = true;
-            return flag;
+            return true;
         }
 
         /// <summary>
@@ -197,8 +196,7 @@ namespace Welvidor.BelviLix
                 }
             }
             transaction.Dispose();
-            bool result = saved;
-            return result;
+            return saved;
         }
 
         /// <summary>
@@ -237,8 +235,7 @@ namespace Welvidor.BelviLix
                 num = parsedCount;
             }
             System.GC.KeepAlive(this);
-            int result = num;
-            return result;
+            return num;
         }
         static CExtAddPipingConnectionNode()
         {

@@ -23,7 +23,6 @@ public class CExtBillOfMaterial : CExtBaseCommand, IBatchFeature, IBatchCommand
 	public virtual BatchCommandContext GetBatchExecutionContext()
 	{
 		// The batch log goes to the default location under the "BOM" name.
-		BatchCommandContext result = new BatchCommandContext(this, BatchUtils.DefaultLogFileLocation("BOM"), environmentDemands);
-		return result;
+		return new BatchCommandContext(this, BatchUtils.DefaultLogFileLocation("BOM"), environmentDemands);
 	}
 }

@@ -21,8 +21,7 @@ namespace Welvidor.BelviLix
 		/// </summary>
 		private protected override bool isOptionsCommand()
 		{
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		private protected override List<BuiltInCategory> categories

@@ -26,8 +26,7 @@ namespace Welvidor.BelviLix
 		{
 			get
 			{
-				List<BuiltInCategory> list = mlb;
-				return list;
+				return mlb;
 			}
 			set
 			{
@@ -40,8 +39,7 @@ namespace Welvidor.BelviLix
 		/// </summary>
 		private protected virtual bool isOptionsCommand()
 		{
-			bool result = false;
-			return result;
+			return false;
 		}
 	}
 }

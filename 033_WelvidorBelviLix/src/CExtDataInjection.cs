@@ -74,8 +74,7 @@ namespace Welvidor.BelviLix
 		{
 			get
 			{
-				Element result = target;
-				return result;
+				return target;
 			}
 			set
 			{

@@ -28,8 +28,7 @@ namespace Welvidor.BelviLix
 			{
 				// Each get creates a new factory, and each new factory resets the shared
 				// description provider.
-				CRevProjectProductItemFactory result = new CRevDscProjectProductItemFactory(m_document);
-				return result;
+				return new CRevDscProjectProductItemFactory(m_document);
 			}
 		}
 
@@ -55,8 +54,7 @@ namespace Welvidor.BelviLix
 		{
 			get
 			{
-				IList<CRevProjectItem> list = m_products;
-				return list;
+				return m_products;
 			}
 		}
 
@@ -64,8 +62,7 @@ namespace Welvidor.BelviLix
 		{
 			get
 			{
-				CRevDescription result = m_descriptions;
-				return result;
+				return m_descriptions;
 			}
 		}
 

@@ -17,10 +17,8 @@ namespace Welvidor.BelviLix
         {
             DiversityFactor factor = null;
             factor = new DiversityFactor(m_uiApplication);
-            bool result;
-            bool flag = factor.Do();
+            bool result = factor.Do();
             System.GC.KeepAlive(this);
-            result = flag;
             return result;
         }
     }

@@ -87,8 +87,7 @@ namespace Welvidor.BelviLix
         {
             // The command acts as its own trigger source, so OnBefore and OnAfter subscribers
             // receive its events.
-            ITriggerEventSource result = this;
-            return result;
+            return this;
         }
     }
 }

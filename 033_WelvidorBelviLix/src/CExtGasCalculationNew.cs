@@ -20,10 +20,8 @@ namespace Welvidor.BelviLix
             // picks the kind.
             CalculationsCommon<CRevGasCalculation> common = null;
             common = new CalculationsCommon<CRevGasCalculation>(m_uiApplication);
-            bool result;
-            bool flag = common.Do();
+            bool result = common.Do();
             System.GC.KeepAlive(this);
-            result = flag;
             return result;
         }
     }

@@ -35,8 +35,7 @@ namespace Welvidor.BelviLix
         /// <returns>True for making links tab active</returns>
         protected virtual bool activeManageLinksTab()
         {
-            bool flag = false;
-            return flag;
+            return false;
         }
 
         /// <summary>

@@ -21,8 +21,7 @@ namespace Welvidor.BelviLix
         protected override bool activeManageLinksTab()
         {
             // Same manage-circuits command, but the dialog opens on the links tab.
-            bool flag = true;
-            return flag;
+            return true;
         }
     }
 }

@@ -26,8 +26,7 @@ namespace Welvidor.BelviLix
 		/// </summary>
 		private protected override bool isOptionsCommand()
 		{
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		private protected override List<BuiltInCategory> categories

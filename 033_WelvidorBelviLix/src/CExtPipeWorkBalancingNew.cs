@@ -19,10 +19,8 @@ namespace Welvidor.BelviLix
             // command result.
             CalculationsCommon<CRevPipeWorkBalancing> common = null;
             common = new CalculationsCommon<CRevPipeWorkBalancing>(m_uiApplication);
-            bool result;
-            bool flag = common.Do();
+            bool result = common.Do();
             System.GC.KeepAlive(this);
-            result = flag;
             return result;
         }
     }

@@ -18,10 +18,8 @@ namespace Welvidor.BelviLix
             // The runner is typed for water sizing and its Do result is returned.
             CalculationsCommon<CRevPipeWorkWaterSizing> common = null;
             common = new CalculationsCommon<CRevPipeWorkWaterSizing>(m_uiApplication);
-            bool result;
-            bool flag = common.Do();
+            bool result = common.Do();
             System.GC.KeepAlive(this);
-            result = flag;
             return result;
         }
     }

@@ -18,10 +18,8 @@ namespace Welvidor.BelviLix
             // The runner is typed for pressure drop; Do decides the command result.
             CalculationsCommon<CRevPipeWorkPressureDropCalculation> common = null;
             common = new CalculationsCommon<CRevPipeWorkPressureDropCalculation>(m_uiApplication);
-            bool result;
-            bool flag = common.Do();
+            bool result = common.Do();
             System.GC.KeepAlive(this);
-            result = flag;
             return result;
         }
     }

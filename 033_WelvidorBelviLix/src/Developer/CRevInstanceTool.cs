@@ -126,9 +126,7 @@ namespace Welvidor.BelviLix.Developer
       [return: MarshalAs(UnmanagedType.U1)]
       get
       {
-        bool result;
-        result= m_enbl350;
-        return result;
+        return m_enbl350;
       }
       [param: MarshalAs(UnmanagedType.U1)]
       set
@@ -142,9 +140,7 @@ namespace Welvidor.BelviLix.Developer
       [return: MarshalAs(UnmanagedType.U1)]
       get
       {
-        bool result;
-        result= m_enbl200;
-        return result;
+        return m_enbl200;
       }
       [param: MarshalAs(UnmanagedType.U1)]
       set
@@ -362,11 +358,7 @@ namespace Welvidor.BelviLix.Developer
     {
       get
       {
-        Tuple<double, double> result;
-        Tuple<double, double> value;
-        value = m_sizeAndAngle;
-        result= value;
-        return result;
+        return m_sizeAndAngle;
       }
       set
       {
@@ -378,11 +370,7 @@ namespace Welvidor.BelviLix.Developer
     {
       get
       {
-        Tuple<double, double> result;
-        Tuple<double, double> value;
-        value= m_sizeAndAngleHeader;
-        result= value;
-        return result;
+        return m_sizeAndAngleHeader;
       }
       set
       {
@@ -394,11 +382,7 @@ namespace Welvidor.BelviLix.Developer
     {
       get
       {
-        CRevElement result;
-        CRevElement value;
-        value= m_element;
-        result= value;
-        return result;
+        return m_element;
       }
       set
       {
@@ -410,11 +394,7 @@ namespace Welvidor.BelviLix.Developer
     {
       get
       {
-        InstallResult result;
-        InstallResult value;
-        value= m_installResult;
-        result= value;
-        return result;
+        return m_installResult;
       }
       set
       {
@@ -456,9 +436,7 @@ namespace Welvidor.BelviLix.Developer
     {
       get
       {
-        List<List<CRevLevelInstallGridItem>> result;
-        result= m_gridItems;
-        return result;
+        return m_gridItems;
       }
     }
     

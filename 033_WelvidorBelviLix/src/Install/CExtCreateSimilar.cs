@@ -20,8 +20,7 @@ namespace Welvidor.BelviLix.Install
 		{
 			get
 			{
-				CRevElement result = m_referenceElement;
-				return result;
+				return m_referenceElement;
 			}
 			set
 			{
