@@ -64,12 +64,12 @@ namespace Welvidor.BelviLix
             CElementParameters parameters;
             Transaction transaction = null;
             parameters = null;
-            int num;
+            int useHigherHeatingValue;
             bool saved;
             CElementParameters newParameters;
             // The transaction name is localized and appears in undo history.
             Transaction newTransaction = new Transaction(m_document, CRevString.localStr(0xf232, "Connection node"));
-            bool flag = false;
+            bool transactionDone = false;
             try
             {
                 transaction = newTransaction;
@@ -101,13 +101,13 @@ namespace Welvidor.BelviLix
                         {
                             if (m_useHigherHeating)
                             {
-                                num = 1;
+                                useHigherHeatingValue = 1;
                             }
                             else
                             {
-                                num = 0;
+                                useHigherHeatingValue = 0;
                             }
-                            parameters.setValue<int>(CParamIds.SYSTEM_USE_HIGHER_HEATING_VALUE, num);
+                            parameters.setValue<int>(CParamIds.SYSTEM_USE_HIGHER_HEATING_VALUE, useHigherHeatingValue);
                         }
                     }
                     // Domestic water codes; which of the unit count, coefficient or device counter
@@ -186,11 +186,11 @@ namespace Welvidor.BelviLix
                     }
                 }
                 parameters.Dispose();
-                flag = true;
+                transactionDone = true;
             }
             finally
             {
-                if (!flag)
+                if (!transactionDone)
                 {
                     transaction.Dispose();
                 }
@@ -204,19 +204,19 @@ namespace Welvidor.BelviLix
         /// </summary>
         protected bool isCiphe()
         {
-            bool flag;
+            bool result;
             CRevDocument document = null;
             document = CRevDocument.get(m_document);
             if (document.gasStandard == 5)
             {
                 System.GC.KeepAlive(this);
-                flag = false;
+                result = false;
             }
             else
             {
-                flag = true;
+                result = true;
             }
-            return flag;
+            return result;
         }
 
         /// <summary>
@@ -225,17 +225,17 @@ namespace Welvidor.BelviLix
         /// </summary>
         protected int getNumberOfFireHydrants(ListCollectionView listCollectionView)
         {
-            int num;
+            int count;
             SimpleItemVM currentItem = null;
-            num = 0;
+            count = 0;
             currentItem = (SimpleItemVM) listCollectionView.CurrentItem;
             int parsedCount = 0;
             if (int.TryParse(currentItem.Description, out parsedCount))
             {
-                num = parsedCount;
+                count = parsedCount;
             }
             System.GC.KeepAlive(this);
-            return num;
+            return count;
         }
         static CExtAddPipingConnectionNode()
         {

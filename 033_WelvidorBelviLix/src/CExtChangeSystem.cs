@@ -10,14 +10,14 @@ namespace Welvidor.BelviLix
 	{
 		protected int getClassificationOfSystemTypeQpd(int systemTypeId)
 		{
-			int num = NativeModule.mapSectypeIdToClassificationId(systemTypeId);
+			int classificationId = NativeModule.mapSectypeIdToClassificationId(systemTypeId);
 			// System type 50 is given classification 1 when the native mapping returns 0.
-			if (num == 0 && systemTypeId == 50)
+			if (classificationId == 0 && systemTypeId == 50)
 			{
-				num = 1;
+				classificationId = 1;
 			}
 			GC.KeepAlive(this);
-			return num;
+			return classificationId;
 		}
 	}
 }

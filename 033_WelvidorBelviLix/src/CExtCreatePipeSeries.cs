@@ -26,20 +26,20 @@ namespace Welvidor.BelviLix
         public static bool hasSize(Autodesk.Revit.DB.Plumbing.PipeSegment segment, double diameter)
         {
             IEnumerator<MEPSize> enumerator = null;
-            bool flag;
+            bool found;
             try
             {
-                double num = UnitUtils.ConvertFromInternalUnits(diameter, UnitTypeId.Millimeters);
+                double diameterMm = UnitUtils.ConvertFromInternalUnits(diameter, UnitTypeId.Millimeters);
                 enumerator = segment.GetSizes().GetEnumerator();
                 while (enumerator.MoveNext())
                 {
                     MEPSize current = enumerator.Current;
-                    if (Math.Abs(UnitUtils.ConvertFromInternalUnits(current.NominalDiameter, UnitTypeId.Millimeters) - num) < 0.0001)
+                    if (Math.Abs(UnitUtils.ConvertFromInternalUnits(current.NominalDiameter, UnitTypeId.Millimeters) - diameterMm) < 0.0001)
                     {
                         return true;
                     }
                 }
-                flag = false;
+                found = false;
             }
             finally
             {
@@ -47,7 +47,7 @@ namespace Welvidor.BelviLix
                 IEnumerator<MEPSize> enumerator2 = enumerator;
                 enumerator2?.Dispose();
             }
-            return flag;
+            return found;
         }
 
     }

@@ -458,23 +458,23 @@ namespace Welvidor.BelviLix
         {
             // Linear scan that returns the first host of mechanical kind by either check, or null
             // if the array has none.
-            int num = 0;
+            int index = 0;
             CConnectionHost* ptr;
             while (true)
             {
-                if (num >= Module1.kwq((CObjArray*)m_hostArray))
+                if (index >= Module1.kwq((CObjArray*)m_hostArray))
                 {
                     GC.KeepAlive(this);
                     return null;
                 }
 
-                ptr = Module1.leq(m_hostArray, num);
+                ptr = Module1.leq(m_hostArray, index);
                 if (ptr != null && (Module1.lrq(ptr, CConnectionHost.hostTypeKinds.htkMechanical) || Module1.lrp(ptr, CConnectionHost.hostTypeKinds.htkMechanical)))
                 {
                     break;
                 }
 
-                num++;
+                index++;
             }
 
             return ptr;

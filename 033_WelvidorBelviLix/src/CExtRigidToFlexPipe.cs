@@ -53,7 +53,7 @@ namespace Welvidor.BelviLix
             view = null;
             this.m_RigidToFlexPipeImp = new RigidToFlexPipe(this.m_uiApplication);
             list = ElementIter.ViewInstances(this.m_document, BuiltInCategory.OST_Viewers, ViewType.ThreeD);
-            bool flag = false;
+            bool hasEditableView = false;
             // Keeps scanning after a match, so every candidate is checked; one editable
             // non-perspective, unlocked view is enough.
             foreach (View candidate in list)
@@ -64,11 +64,11 @@ namespace Welvidor.BelviLix
                     CRevElement element = CRevElementFactory.instance.createDetailedElement(candidate);
                     if (element.PermissionToEdit)
                     {
-                        flag = true;
+                        hasEditableView = true;
                     }
                 }
             }
-            if ((list.Count == 0) || !flag)
+            if ((list.Count == 0) || !hasEditableView)
             {
                 familyType = null;
                 enumerator = ElementIterGeneric.Elements<ViewFamilyType>(this.m_document).GetEnumerator();
@@ -132,7 +132,7 @@ namespace Welvidor.BelviLix
             if (m_temporary3DView != null)
             {
                 Transaction newTransaction = new Transaction(this.m_document, "Delete temporary 3D View");
-                bool flag = false;
+                bool committed = false;
                 try
                 {
                     transaction = newTransaction;
@@ -157,11 +157,11 @@ namespace Welvidor.BelviLix
                     transaction.Commit();
                     // Cleared only after commit, so a failed delete leaves the reference in place.
                     m_temporary3DView = null;
-                    flag = true;
+                    committed = true;
                 }
                 finally
                 {
-                    if (!flag)
+                    if (!committed)
                     {
                         transaction.Dispose();
                     }

@@ -34,15 +34,15 @@ namespace Welvidor.BelviLix
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool checkSimultaneousFactor(int val, ref string err)
 		{
-			bool flag;
+			bool isValid;
 			if (val > 100)
 			{
 				err = CRevString.localStr(62406, "The maximum value is 100.");
-				flag = false;
+				isValid = false;
 			}
 			else
-				flag = true;
-			return flag;
+				isValid = true;
+			return isValid;
 		}
 
 		/// <summary>

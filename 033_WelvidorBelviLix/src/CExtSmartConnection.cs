@@ -72,7 +72,7 @@ namespace Welvidor.BelviLix
 						break;
 				}
 				Transaction transaction1 = new Transaction(this.m_document, "Create 3D View");
-				bool flag = false;
+				bool committed = false;
 				try
 				{
 					transaction = transaction1;
@@ -83,11 +83,11 @@ namespace Welvidor.BelviLix
 					((Element)view3D2).Name = localStr;
 					transaction.Commit();
 					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement((Element)view3D2);
-					flag = true;
+					committed = true;
 				}
 				finally
 				{
-					if (!flag)
+					if (!committed)
 						transaction.Dispose();
 				}
 				transaction.Dispose();
@@ -104,7 +104,7 @@ namespace Welvidor.BelviLix
 			if ((bool)this.m_temporary3DView)
 			{
 				Transaction transaction2 = new Transaction(this.m_document, "Delete temporary 3D View");
-				bool flag = false;
+				bool committed = false;
 				try
 				{
 					transaction1 = transaction2;
@@ -122,11 +122,11 @@ namespace Welvidor.BelviLix
 					transaction1.Commit();
 					// Cleared so a repeated finish does not try to delete the view again.
 					this.m_temporary3DView = (CRevElement)null;
-					flag = true;
+					committed = true;
 				}
 				finally
 				{
-					if (!flag)
+					if (!committed)
 						transaction1.Dispose();
 				}
 				transaction1.Dispose();

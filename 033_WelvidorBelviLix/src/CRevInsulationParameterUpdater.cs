@@ -43,26 +43,26 @@ namespace Welvidor.BelviLix
             {
                 return false;
             }
-            bool flag = false;
+            bool changed = false;
             if (!string.IsNullOrEmpty(parameterText))
             {
                 // Results are OR-ed, so one successful write is enough to report a change.
-                flag = flag | CRevUtil.insulate(document, elem.element, parameterText);
+                changed = changed | CRevUtil.insulate(document, elem.element, parameterText);
                 id = null;
                 this.checkInsulationTypes(document);
-                List<ElementType> list2 = null;
+                List<ElementType> insulationTypes = null;
                 // These four categories take the duct insulation types; every other category takes
                 // the pipe insulation types.
                 if ((((elem.category64 == -2008000L) || (elem.category64 == -2008010L)) || (elem.Category64 == -2008016L)) || (elem.Category64 == -2008020L))
                 {
-                    list2 = this.ductInsulationTypes;
+                    insulationTypes = this.ductInsulationTypes;
                 }
                 else
                 {
-                    list2 = this.pipeInsulationTypes;
+                    insulationTypes = this.pipeInsulationTypes;
                 }
                 // No break: when several types share the name, the last match wins.
-                foreach (ElementType type in list2)
+                foreach (ElementType type in insulationTypes)
                 {
                     if (type.Name.Equals(parameterText))
                     {
@@ -86,22 +86,22 @@ namespace Welvidor.BelviLix
                 }
                 if (string.IsNullOrEmpty(negativeMetric))
                 {
-                    flag |= elem.Parameters.setValue<string>(0xa7f, parameterText);
+                    changed |= elem.Parameters.setValue<string>(0xa7f, parameterText);
                 }
                 else
                 {
-                    flag |= elem.Parameters.setValue<string>(0xa7f, negativeMetric);
+                    changed |= elem.Parameters.setValue<string>(0xa7f, negativeMetric);
                 }
                 // Writes the insulation text back whichever branch above was taken.
-                flag |= elem.Parameters.setValue<string>(0x7e1, parameterText);
+                changed |= elem.Parameters.setValue<string>(0x7e1, parameterText);
             }
             else
             {
                 // An empty value clears every insulation-related parameter; the source parameter
                 // is cleared too.
-                flag = ((((((flag | elem.Parameters.resetValue(0x7e1)) | elem.Parameters.resetValue(0xa0d)) | elem.Parameters.resetValue(0xa6f)) | elem.Parameters.resetValue(0xa0e)) | elem.Parameters.resetValue(0xa70)) | elem.Parameters.resetValue(0xa72)) | elem.Parameters.resetValue(0xa7f);
+                changed = ((((((changed | elem.Parameters.resetValue(0x7e1)) | elem.Parameters.resetValue(0xa0d)) | elem.Parameters.resetValue(0xa6f)) | elem.Parameters.resetValue(0xa0e)) | elem.Parameters.resetValue(0xa70)) | elem.Parameters.resetValue(0xa72)) | elem.Parameters.resetValue(0xa7f);
             }
-            return flag;
+            return changed;
         }
 
         /// <summary>

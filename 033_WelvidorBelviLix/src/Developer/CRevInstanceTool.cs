@@ -242,19 +242,19 @@ namespace Welvidor.BelviLix.Developer
                       
                       if (cz2)
                       {
-                        bool flag;
+                        bool isInnerFace;
                         // Of the two long faces, the one whose normal points against
                         // wall.Orientation is taken as the inner face; swapping the sign would
                         // return the outer face.
                         if (normal.DotProduct(pface.FaceNormal) < 0.0)
                         {
-                          flag= true;
+                          isInnerFace= true;
                         }
                         else
                         {
-                          flag= false;
+                          isInnerFace= false;
                         }
-                        bool cz3= flag;
+                        bool cz3= isInnerFace;
                         if (cz3)
                         {
                           face= tmpface;
