@@ -52,7 +52,7 @@ namespace DalneNex.Connect.Revit.SymeRel.Commands
         }
         public override bool StartPreOperation(params object[] parameters)
         {
-            bool flag = false;
+            bool initialized = false;
             if (IsEnabled)
             {
                 // Assumes the first parameter is the Revit command data; a wrong type gives null,
@@ -62,10 +62,10 @@ namespace DalneNex.Connect.Revit.SymeRel.Commands
                 {
                     // 转为BELVILIX系统
                     productSelection.BelviLixSystems = RevitSystemsService.GetVentilationAndHeatingAndCoolingSystems(externalCommandData?.Application.ActiveUIDocument, (Instance)null);
-                    flag = true;
+                    initialized = true;
                 }
             }
-            return flag;
+            return initialized;
         }
 
         public override bool StartPostOperation(params object[] parameters)
