@@ -233,14 +233,14 @@ namespace RenriRix.Handlers
       /// Takes three digits as year offset and minor version, for example 211 gives 21 and 1, which
       /// becomes Version 2021.1. Values outside 100 to 999 give null.
       /// </summary>
-      private static Version IntToBelviLixVersion( int num )
+      private static Version IntToBelviLixVersion( int versionNumber )
       {
-         if( ( num >= 100 ) && ( num <= 999 ) )
+         if( ( versionNumber >= 100 ) && ( versionNumber <= 999 ) )
          {
-            int num2 = num / 10;
-            int num3 = num - ( num2 * 10 );
+            int yearOffset = versionNumber / 10;
+            int minor = versionNumber - ( yearOffset * 10 );
 
-            return new Version( 2000 + num2, num3 );
+            return new Version( 2000 + yearOffset, minor );
          }
 
          return null;
