@@ -599,7 +599,7 @@ internal partial class Module1 {
     [System.Runtime.ConstrainedExecution.PrePrepareMethod]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     [System.Security.SecurityCritical]
-    internal static void jk(object A_0, System.EventArgs A_1)
+    internal static void jk(object sender, System.EventArgs e)
     {
         // ej must be nonzero, and the exchange on ea lets only the first of several unload events
         // run the exit callbacks; later events see ea already 1 and do nothing.
