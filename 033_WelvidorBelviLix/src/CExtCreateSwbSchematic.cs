@@ -86,10 +86,10 @@ namespace Welvidor.BelviLix
             int numberSuffixId = 74823;
             textId = 74822;
             // The numeric ids are passed as text, such as "74822", not as resolved strings.
-            schematicSheetCreationSettings.SheetNumbering = new SchematicSheetNaming("MODEL-", textId.ToString(), "-", numberSuffixId.ToString(), (string)null);
+            schematicSheetCreationSettings.SheetNumbering = new SchematicSheetNaming("MODEL-", textId.ToString(), "-", numberSuffixId.ToString(), null);
             nameSuffixId = 42020;
             textId = 42020;
-            schematicSheetCreationSettings.SheetNaming = new SchematicSheetNaming("SLD(MODEL)", textId.ToString(), (string)null, nameSuffixId.ToString(), (string)null);
+            schematicSheetCreationSettings.SheetNaming = new SchematicSheetNaming("SLD(MODEL)", textId.ToString(), null, nameSuffixId.ToString(), null);
             schematicSheetCreationSettings.AppearOnSheetList = false;
             GC.KeepAlive(this);
             return schematicSheetCreationSettings;
@@ -104,15 +104,15 @@ namespace Welvidor.BelviLix
             int nameSuffixId;
             int textId;
             SchematicSheetCreationSettings schematicSheetCreationSettings = new SchematicSheetCreationSettings();
-            schematicSheetCreationSettings.TitleSheetTemplate = new SchematicSheetTemplateSelection(true, (string)null);
-            schematicSheetCreationSettings.FeederBlockSheetTemplate = new SchematicSheetTemplateSelection(true, (string)null);
+            schematicSheetCreationSettings.TitleSheetTemplate = new SchematicSheetTemplateSelection(true, null);
+            schematicSheetCreationSettings.FeederBlockSheetTemplate = new SchematicSheetTemplateSelection(true, null);
             schematicSheetCreationSettings.DataBlockSheetTemplate = new SchematicSheetTemplateSelection(true, null);
             int numberSuffixId = 74823;
             textId = 74822;
-            schematicSheetCreationSettings.SheetNumbering = new SchematicSheetNaming((string)null, textId.ToString(), "-", numberSuffixId.ToString(), (string)null);
+            schematicSheetCreationSettings.SheetNumbering = new SchematicSheetNaming(null, textId.ToString(), "-", numberSuffixId.ToString(), null);
             nameSuffixId = 42020;
             textId = 42020;
-            schematicSheetCreationSettings.SheetNaming = new SchematicSheetNaming("SLD", textId.ToString(), (string)null, nameSuffixId.ToString(), (string)null);
+            schematicSheetCreationSettings.SheetNaming = new SchematicSheetNaming("SLD", textId.ToString(), null, nameSuffixId.ToString(), null);
             schematicSheetCreationSettings.AppearOnSheetList = true;
             GC.KeepAlive(this);
             return schematicSheetCreationSettings;

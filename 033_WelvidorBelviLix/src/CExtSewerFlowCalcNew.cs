@@ -25,7 +25,7 @@ namespace Welvidor.BelviLix
 			CalculationsCommon<CRevSewerFlowCalc> calculationsCommon = new CalculationsCommon<CRevSewerFlowCalc>(this.m_uiApplication);
 			// The runner's result becomes the command's success flag.
 			bool result = calculationsCommon.Do();
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 			return result;
 		}
 	}

@@ -54,13 +54,13 @@ namespace Welvidor.BelviLix
 		{
 			CRevDetailedElement revDetailedElement = null;
 			FilteredElementCollector elementCollector = null;
-			BoundingBoxXYZ boundingBoxXyz = (BoundingBoxXYZ)null;
+			BoundingBoxXYZ boundingBoxXyz = null;
 			CRevElementFilter revElementFilter = null;
 			List<CRevDetailedElement> revDetailedElementList = new List<CRevDetailedElement>();
 			elementCollector = new FilteredElementCollector(this.m_document);
 			if (space != null)
 			{
-				boundingBoxXyz = space.get_BoundingBox((View)null);
+				boundingBoxXyz = space.get_BoundingBox(null);
 				if (boundingBoxXyz != null)
 				{
 					Outline outline = new Outline(boundingBoxXyz.Min, boundingBoxXyz.Max);
@@ -84,7 +84,7 @@ namespace Welvidor.BelviLix
 					}
 				}
 			}
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 			return revDetailedElementList;
 		}
 	}

@@ -34,15 +34,15 @@ namespace Welvidor.BelviLix
 		  : base()
 		{
 			m_cmdDefaultTxt = "Smart connection";
-			this.m_toolVm = (CRevToolBarVM)null;
-			this.m_toolWnd = (ToolWindow)null;
-			this.m_temporary3DView = (CRevElement)null;
+			this.m_toolVm = null;
+			this.m_toolWnd = null;
+			this.m_temporary3DView = null;
 		}
 
 		protected override void init()
 		{
-			Transaction transaction = (Transaction)null;
-			ViewFamilyType viewFamilyType = (ViewFamilyType)null;
+			Transaction transaction = null;
+			ViewFamilyType viewFamilyType = null;
 
 			// The base init runs first, and the view check follows it.
 			base.init();
@@ -53,7 +53,7 @@ namespace Welvidor.BelviLix
 				View3D element = current as View3D;
 				if (element != null && !element.IsPerspective && !element.IsLocked)
 				{
-					CRevElement crevElement = CRevElementFactory.instance.createDetailedElement((Element)current);
+					CRevElement crevElement = CRevElementFactory.instance.createDetailedElement(current);
 					if (crevElement.PermissionToEdit)
 						hasEditableView = true;
 				}
@@ -82,7 +82,7 @@ namespace Welvidor.BelviLix
 					string localStr = CRevString.localStr(local, "Temporary 3D View");
 					((Element)view3D2).Name = localStr;
 					transaction.Commit();
-					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement((Element)view3D2);
+					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement(view3D2);
 					committed = true;
 				}
 				finally
@@ -92,13 +92,13 @@ namespace Welvidor.BelviLix
 				}
 				transaction.Dispose();
 			}
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 		}
 
 		private protected override void finishCommand()
 		{
-			Element element = (Element)null;
-			Transaction transaction1 = (Transaction)null;
+			Element element = null;
+			Transaction transaction1 = null;
 			// Unlike sewer connection, the base cleanup runs before the temporary view is deleted.
 			base.finishCommand();
 			if ((bool)this.m_temporary3DView)
@@ -109,7 +109,7 @@ namespace Welvidor.BelviLix
 				{
 					transaction1 = transaction2;
 					transaction1.Start();
-					element = (Element)null;
+					element = null;
 					Element element1;
 					// The cached element may no longer be valid, so it is looked up again by id.
 					if (!this.m_temporary3DView.element.IsValidObject)
@@ -121,7 +121,7 @@ namespace Welvidor.BelviLix
 						this.m_document.Delete(element.Id);
 					transaction1.Commit();
 					// Cleared so a repeated finish does not try to delete the view again.
-					this.m_temporary3DView = (CRevElement)null;
+					this.m_temporary3DView = null;
 					committed = true;
 				}
 				finally

@@ -25,7 +25,7 @@ namespace Welvidor.BelviLix
 			CRevTagTool.editConfiguration(m_document);
 			// Clearing the binding keeps no reference to the UI application once the command
 			// returns.
-			CRevTagTool.setObjects((UIApplication)null);
+			CRevTagTool.setObjects(null);
 			GC.KeepAlive(this);
 			return true;
 		}

@@ -267,7 +267,7 @@ namespace Welvidor.BelviLix.Developer
                 }
                 // Stops at the first solid that yields a match, so later solids in the geometry
                 // are not searched.
-                if (face!=(Face)null)
+                if (face!=null)
                   break;
               }
             }
