@@ -376,9 +376,9 @@ namespace BelviLix.Plugins.SH.UI
                     property.Category = CProductPropertys.IgnorePipeInsulation;
                     property.DisplayName = propertyName;
                     Hashtable hashTable1 = new Hashtable();
-                    hashTable1.Add((int)0, CProductPropertys.GetYesOrNoForIgnoreInsulation(false));
+                    hashTable1.Add(0, CProductPropertys.GetYesOrNoForIgnoreInsulation(false));
                     // Key 0 is No and key 1 is Yes, matching the stored integer.
-                    hashTable1.Add((int)1, CProductPropertys.GetYesOrNoForIgnoreInsulation(true));
+                    hashTable1.Add(1, CProductPropertys.GetYesOrNoForIgnoreInsulation(true));
 
                     property.Converter = new ComboBoxItemTypeConvert(hashTable1);
 
@@ -856,8 +856,8 @@ namespace BelviLix.Plugins.SH.UI
                 pNormal.Category = CategoryPositionParam;
                 pNormal.DisplayName = rm.GetString("UI_SHNormal");
                 Hashtable hashTable1 = new Hashtable();
-                hashTable1.Add((int)0, CProductPropertys.GetYesOrNoString(false));
-                hashTable1.Add((int)1, CProductPropertys.GetYesOrNoString(true));
+                hashTable1.Add(0, CProductPropertys.GetYesOrNoString(false));
+                hashTable1.Add(1, CProductPropertys.GetYesOrNoString(true));
                 pNormal.Converter = new ComboBoxItemTypeConvert(hashTable1);
                 retProperties.Add(pNormal);
             }            

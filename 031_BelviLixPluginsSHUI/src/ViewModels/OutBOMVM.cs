@@ -453,7 +453,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                                     // font size and capped at 7 per character of column width.
                                     // Example: height 15 × 15 rows = 225, font 11, so 1.3 × 214 =
                                     // 278; a width of 40 caps it at 280, so the side is 278.
-                                    int iWidthOrHeight = (int)((double)1.3 * (double)(imgHeight - dataFormat.font.size));
+                                    int iWidthOrHeight = (int)(1.3 * (double)(imgHeight - dataFormat.font.size));
                                     int iMaxWidth = (int)(sheet.colWidth(ii) * 7.0);
                                     iWidthOrHeight = (iWidthOrHeight > iMaxWidth ? iMaxWidth : iWidthOrHeight);
 
