@@ -13,7 +13,7 @@ namespace Welvidor.BelviLix.GUI.Utility
 
     public object Data
     {
-      get { return (object)GetValue(DataProperty); }
+      get { return GetValue(DataProperty); }
       set { SetValue(DataProperty, value); }
     }
 
