@@ -61,7 +61,7 @@ namespace DalneNex.Connect.Revit.SymeRel.Commands
                 if (productSelection.Initialize(new object[] { externalCommandData }))
                 {
                     // 转为BELVILIX系统
-                    productSelection.BelviLixSystems = RevitSystemsService.GetVentilationAndHeatingAndCoolingSystems(externalCommandData?.Application.ActiveUIDocument, (Instance)null);
+                    productSelection.BelviLixSystems = RevitSystemsService.GetVentilationAndHeatingAndCoolingSystems(externalCommandData?.Application.ActiveUIDocument, null);
                     initialized = true;
                 }
             }
