@@ -13,19 +13,19 @@ namespace RenriRix.Extensions
         public static void MarkDownloadAsCancelled(this BrowseResult result, bool markResultItselfAsCancelled = false)
         {
             ErrorHandler.LogError("Marking downloads as cancelled...", ErrorLevel.INFO);
-            result.MarkAsFailedOrCancelled(BrowseResultType.Cancel, (String)null, markResultItselfAsCancelled, true, false);
+            result.MarkAsFailedOrCancelled(BrowseResultType.Cancel, null, markResultItselfAsCancelled, true, false);
         }
 
         public static void MarkInsertAsCancelled(this BrowseResult result, bool markResultItselfAsCancelled = false)
         {
             ErrorHandler.LogError("Marking inserts as cancelled...", ErrorLevel.INFO);
-            result.MarkAsFailedOrCancelled(BrowseResultType.Cancel, (String)null, markResultItselfAsCancelled, false, true);
+            result.MarkAsFailedOrCancelled(BrowseResultType.Cancel, null, markResultItselfAsCancelled, false, true);
         }
 
         public static void MarkAsCancelled(this BrowseResult result, bool markResultItselfAsCancelled = true)
         {
             ErrorHandler.LogError("Marking all as cancelled...", ErrorLevel.INFO);
-            result.MarkAsFailedOrCancelled(BrowseResultType.Cancel, (String)null, markResultItselfAsCancelled, false, false);
+            result.MarkAsFailedOrCancelled(BrowseResultType.Cancel, null, markResultItselfAsCancelled, false, false);
         }
 
         public static void MarkDownloadAsFailed(this BrowseResult result, bool markResultItselfAsFailed = false, string localizedMessage = null)

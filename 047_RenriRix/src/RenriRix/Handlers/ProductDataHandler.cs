@@ -68,7 +68,7 @@ namespace RenriRix.Handlers
             }
             catch (Exception ex)
             {
-                throw MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorFinalizeDataFailed, ex, (string) null);
+                throw MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorFinalizeDataFailed, ex, null);
             }
         }
 
@@ -452,7 +452,7 @@ namespace RenriRix.Handlers
             }
             catch (Exception ex)
             {
-                throw MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorZipUnzipFailed, ex, (string) null);
+                throw MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorZipUnzipFailed, ex, null);
             }
         }
 
@@ -713,7 +713,7 @@ namespace RenriRix.Handlers
             }
             catch (Exception ex)
             {
-                throw MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorGetProductMetaData, ex, (string) null);
+                throw MCCExceptionFactory.CreateMCCException(ResourceCode.ErrorGetProductMetaData, ex, null);
             }
         }
 

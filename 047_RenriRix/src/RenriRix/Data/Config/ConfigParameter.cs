@@ -19,18 +19,18 @@ namespace RenriRix.Data.Config
 
 
         [JsonProperty("ctrlver", NullValueHandling = NullValueHandling.Ignore)]
-        public string ControllerVersionStr { get => ControllerVersion?.ToString(3); set => ControllerVersion = value != null ? Version.Parse(value) : (Version)null; }
+        public string ControllerVersionStr { get => ControllerVersion?.ToString(3); set => ControllerVersion = value != null ? Version.Parse(value) : null; }
         [JsonIgnore]
         public Version ControllerVersion { get; set; }
         [JsonProperty("pluginver", NullValueHandling = NullValueHandling.Ignore)]
-        public string ConnectVersionStr { get => ConnectVersion?.ToString(3); set => ConnectVersion = value != null ? Version.Parse(value) : (Version)null; }
+        public string ConnectVersionStr { get => ConnectVersion?.ToString(3); set => ConnectVersion = value != null ? Version.Parse(value) : null; }
         [JsonIgnore]
         public Version ConnectVersion { get; set; }
         [JsonProperty("belvilixver", NullValueHandling = NullValueHandling.Ignore)]
         public int? BelviLixVersion { get; set; }
         [JsonProperty("platformver", NullValueHandling = NullValueHandling.Ignore)]
 
-        public string PlatformVersionnStr { get => PlatformVersion?.ToString(3); set => PlatformVersion = value != null ? Version.Parse(value) : (Version)null; }
+        public string PlatformVersionnStr { get => PlatformVersion?.ToString(3); set => PlatformVersion = value != null ? Version.Parse(value) : null; }
 
         [JsonIgnore]
         public Version PlatformVersion { get; set; }

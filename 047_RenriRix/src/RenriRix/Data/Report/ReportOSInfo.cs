@@ -23,7 +23,7 @@ namespace RenriRix.Data.Report
         /// and null clears Version.
         /// </summary>
         [JsonProperty("version")]
-        public string VersionStr { get => Version?.ToString(); set => Version = value != null ? Version.Parse(value) : (Version)null; }
+        public string VersionStr { get => Version?.ToString(); set => Version = value != null ? Version.Parse(value) : null; }
 
         [JsonProperty("servicepack")]
         public string ServicePack { get; set; }
