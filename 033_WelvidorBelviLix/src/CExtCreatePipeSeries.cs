@@ -44,8 +44,7 @@ namespace Welvidor.BelviLix
             finally
             {
                 // The enumerator is disposed even on the early return from inside the loop.
-                IEnumerator<MEPSize> enumerator2 = enumerator;
-                enumerator2?.Dispose();
+                enumerator?.Dispose();
             }
             return found;
         }

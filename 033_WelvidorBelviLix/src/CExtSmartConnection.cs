@@ -78,8 +78,7 @@ namespace Welvidor.BelviLix
 					transaction = transaction1;
 					transaction.Start();
 					View3D view3D2 = View3D.CreateIsometric(this.m_document, viewFamilyType.Id);
-					int local = 61011;
-					string localStr = CRevString.localStr(local, "Temporary 3D View");
+					string localStr = CRevString.localStr(61011, "Temporary 3D View");
 					((Element)view3D2).Name = localStr;
 					transaction.Commit();
 					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement(view3D2);

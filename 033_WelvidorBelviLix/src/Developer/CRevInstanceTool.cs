@@ -254,8 +254,7 @@ namespace Welvidor.BelviLix.Developer
                         {
                           isInnerFace= false;
                         }
-                        bool cz3= isInnerFace;
-                        if (cz3)
+                        if (isInnerFace)
                         {
                           face= tmpface;
                           
