@@ -19,7 +19,7 @@ namespace Welvidor.BelviLix
     /// Piping connection node: stores comments, flow, pressure, power and sprinkler data on the
     /// placed instance.
     /// </summary>
-    [CommandId(0xbce), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
+    [CommandId(CommandId.ConnectionNodeP), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
     public class CExtAddPipingConnectionNode : CExtAddConnectionNode
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Command entry with no body; behavior comes entirely from the base command.
     /// </summary>
-    [CommandId(0xbdd), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
+    [CommandId(CommandId.BendChanger), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
     public class CExtBendChanger : CExtBaseCommand
     {
     }

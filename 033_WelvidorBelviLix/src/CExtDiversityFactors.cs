@@ -10,7 +10,7 @@ namespace Welvidor.BelviLix
     /// Opens diversity factors for the active application; the result of Do is returned as the
     /// command result.
     /// </summary>
-    [CommandId(0x7e1), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
+    [CommandId(CommandId.DiversityFactors), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
     public class CExtDiversityFactors : CExtBaseCommand
     {
         private protected override bool performCommandTasks()

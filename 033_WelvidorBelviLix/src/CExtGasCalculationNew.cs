@@ -11,7 +11,7 @@ namespace Welvidor.BelviLix
     /// Gas calculation; the attribute lists the gas, base and property-calculation data the command
     /// needs.
     /// </summary>
-    [CommandId(0xbd2), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevVirtualDbContentId(VirtualDataContentId.AptpGas, VirtualDataContentId.AptpBase, VirtualDataContentId.AptpPropertyCalculation)]
+    [CommandId(CommandId.GasCalculation), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevVirtualDbContentId(VirtualDataContentId.AptpGas, VirtualDataContentId.AptpBase, VirtualDataContentId.AptpPropertyCalculation)]
     public class CExtGasCalculationNew : CExtBaseCommand
     {
         private protected override bool performCommandTasks()

@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The diversity factors command for gas pipes, under its own command id.
     /// </summary>
-    [CommandId(0xbd3), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
+    [CommandId(CommandId.GasDiversity), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
     public class CExtGasDiversity : CExtDiversityFactors
     {
         /// <summary>The diversity of its own pipes: gas pipes picked, the gas diversity written.</summary>

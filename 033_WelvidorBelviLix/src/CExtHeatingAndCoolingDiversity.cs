@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The diversity factors command for heating and cooling pipes, under its own command id.
     /// </summary>
-    [CommandId(0xbd4), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
+    [CommandId(CommandId.HeatingDiversity), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false)]
     public class CExtHeatingAndCoolingDiversity : CExtDiversityFactors
     {
         /// <summary>The diversity of its own pipes: heating and cooling pipes picked in supply and return pairs, their diversity written.</summary>

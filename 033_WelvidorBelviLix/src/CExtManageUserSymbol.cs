@@ -8,7 +8,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Runs with no dataset demand and skips view checking, so it can start from any active view.
     /// </summary>
-    [ARevDatasetDemand(false), CommandId(0x494), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevIgnoreViewChecking(true)]
+    [ARevDatasetDemand(false), CommandId(CommandId.ManageSymbols), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevIgnoreViewChecking(true)]
     public class CExtManageUserSymbol : CExtBaseCommand
     {
         [return: MarshalAs(UnmanagedType.U1)]

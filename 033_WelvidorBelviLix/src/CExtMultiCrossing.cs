@@ -8,7 +8,7 @@ namespace Welvidor.BelviLix
     /// Manual transaction mode: the command opens and commits its own transactions, and journaling
     /// records no command data.
     /// </summary>
-    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), CommandId(0x41f), Journaling(JournalingMode.NoCommandData)]
+    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), CommandId(CommandId.MultiCrossing), Journaling(JournalingMode.NoCommandData)]
     public class CExtMultiCrossing : CExtBaseCommand
     {
         /// <summary>

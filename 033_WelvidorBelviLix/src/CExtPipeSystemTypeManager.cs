@@ -11,7 +11,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Has the same command id as the ventilation system type manager.
     /// </summary>
-    [CommandId(0x4ef), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevIgnoreViewChecking(true), ARevDatasetDemand(true)]
+    [CommandId(CommandId.SystemTypeManager), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevIgnoreViewChecking(true), ARevDatasetDemand(true)]
     public class CExtPipeSystemTypeManager : CExtBaseCommand
     {
         /// <summary>The dispatcher's system type manager by this id is the ventilation one; this command opens the piping one.</summary>

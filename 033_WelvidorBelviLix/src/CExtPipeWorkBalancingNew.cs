@@ -10,7 +10,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Balancing uses the piping and property-calculation data only.
     /// </summary>
-    [CommandId(0xbc1), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevVirtualDbContentId(VirtualDataContentId.AptpPiping, VirtualDataContentId.AptpPropertyCalculation)]
+    [CommandId(CommandId.HeatingBalancing), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevVirtualDbContentId(VirtualDataContentId.AptpPiping, VirtualDataContentId.AptpPropertyCalculation)]
     public class CExtPipeWorkBalancingNew : CExtBaseCommand
     {
         private protected override bool performCommandTasks()

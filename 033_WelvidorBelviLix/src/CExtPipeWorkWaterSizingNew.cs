@@ -10,7 +10,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Water sizing needs the water and property-calculation data.
     /// </summary>
-    [CommandId(0xbc2), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevVirtualDbContentId(VirtualDataContentId.AptpWater, VirtualDataContentId.AptpPropertyCalculation)]
+    [CommandId(CommandId.WaterSizing), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevVirtualDbContentId(VirtualDataContentId.AptpWater, VirtualDataContentId.AptpPropertyCalculation)]
     public class CExtPipeWorkWaterSizingNew : CExtBaseCommand
     {
         private protected override bool performCommandTasks()

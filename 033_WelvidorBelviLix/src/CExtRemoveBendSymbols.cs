@@ -10,7 +10,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Allowed only in floor plan views; the base command holds all behavior.
     /// </summary>
-    [CommandId(0xbdc), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevValidViewType(new ViewType[] { ViewType.FloorPlan })]
+    [CommandId(CommandId.RemoveBendSymbols), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevValidViewType(new ViewType[] { ViewType.FloorPlan })]
     public class CExtRemoveBendSymbols : CExtBaseCommand
     {
     }

@@ -13,7 +13,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Manual regeneration: the model is not refreshed after each change inside the command.
     /// </summary>
-    [CommandId(0xbda), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(true), ARevVirtualDbCategories(BuiltInCategory.OST_FlexPipeCurves), Regeneration(RegenerationOption.Manual)]
+    [CommandId(CommandId.RigidToFlexPipe), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(true), ARevVirtualDbCategories(BuiltInCategory.OST_FlexPipeCurves), Regeneration(RegenerationOption.Manual)]
     public class CExtRigidToFlexPipe : CExtBaseCommand
     {
         private RigidToFlexPipe m_RigidToFlexPipeImp;

@@ -9,7 +9,7 @@ namespace Welvidor.BelviLix
     /// Limited to drafting views; started from any other view type, the command is rejected by the
     /// view check.
     /// </summary>
-    [Transaction(TransactionMode.Manual), ARevIgnoreViewChecking(false), ARevDatasetDemand(false), CommandId(0x4e7), ARevValidViewType(new ViewType[] { ViewType.DraftingView }), Journaling(JournalingMode.NoCommandData)]
+    [Transaction(TransactionMode.Manual), ARevIgnoreViewChecking(false), ARevDatasetDemand(false), CommandId(CommandId.SchematicMatchProperties), ARevValidViewType(new ViewType[] { ViewType.DraftingView }), Journaling(JournalingMode.NoCommandData)]
     public class CExtSchematicMatchProperties : CExtBaseCommand
     {
     }

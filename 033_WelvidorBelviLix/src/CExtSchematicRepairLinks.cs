@@ -9,7 +9,7 @@ namespace Welvidor.BelviLix
     /// Accepts plan, elevation, section, legend, detail, drafting and 3D views; other view types
     /// fail the view check.
     /// </summary>
-    [CommandId(0x4e3), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.EngineeringPlan, ViewType.AreaPlan, ViewType.Elevation, ViewType.Section, ViewType.Legend, ViewType.Detail, ViewType.DraftingView, ViewType.ThreeD })]
+    [CommandId(CommandId.RepairSchematicLinks), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.EngineeringPlan, ViewType.AreaPlan, ViewType.Elevation, ViewType.Section, ViewType.Legend, ViewType.Detail, ViewType.DraftingView, ViewType.ThreeD })]
     public class CExtSchematicRepairLinks : CExtBaseCommand
     {
     }

@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// View checking is ignored, so the settings can be opened whatever the active view is.
     /// </summary>
-    [ARevIgnoreViewChecking(true), CommandId(0x4d2), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData)]
+    [ARevIgnoreViewChecking(true), CommandId(CommandId.SchematicSettings), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData)]
     public class CExtSchematicSettings : CExtBaseCommand
     {
     }

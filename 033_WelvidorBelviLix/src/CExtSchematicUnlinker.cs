@@ -8,7 +8,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The allowed view types include 3D and section views, as for the split command.
     /// </summary>
-    [CommandId(0x4c7), Transaction(TransactionMode.Manual), ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.EngineeringPlan, ViewType.AreaPlan, ViewType.Elevation, ViewType.Section, ViewType.Legend, ViewType.Detail, ViewType.DraftingView, ViewType.ThreeD }), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData)]
+    [CommandId(CommandId.SchematicUnlink), Transaction(TransactionMode.Manual), ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.EngineeringPlan, ViewType.AreaPlan, ViewType.Elevation, ViewType.Section, ViewType.Legend, ViewType.Detail, ViewType.DraftingView, ViewType.ThreeD }), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData)]
     public class CExtSchematicUnlinker : CExtBaseCommand
     {
     }

@@ -8,7 +8,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The same ten view types as the schematic link commands, listed in a different order.
     /// </summary>
-    [ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.EngineeringPlan, ViewType.AreaPlan, ViewType.Elevation, ViewType.Section, ViewType.ThreeD, ViewType.DraftingView, ViewType.Legend, ViewType.Detail }), CommandId(0x4f2), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData)]
+    [ARevValidViewType(new ViewType[] { ViewType.FloorPlan, ViewType.CeilingPlan, ViewType.EngineeringPlan, ViewType.AreaPlan, ViewType.Elevation, ViewType.Section, ViewType.ThreeD, ViewType.DraftingView, ViewType.Legend, ViewType.Detail }), CommandId(CommandId.SelectionArea), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData)]
     public class CExtSelectionArea : CExtBaseCommand
     {
     }

@@ -13,7 +13,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The dialog state lives in a view model singleton, which finishCommand releases.
     /// </summary>
-    [Transaction(TransactionMode.Manual), CommandId(0x49a), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), ARevIgnoreViewChecking(true)]
+    [Transaction(TransactionMode.Manual), CommandId(CommandId.SetIfcType), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), ARevIgnoreViewChecking(true)]
     public class CExtSetIfcTypeTool : CExtProjectProductBase
     {
         private protected List<CRevIfcType> m_ifcTypes;

@@ -15,7 +15,7 @@ namespace Welvidor.BelviLix
 	[ARevDatasetDemand(false)]
 	[Transaction(TransactionMode.Manual)]
 	[Journaling(JournalingMode.NoCommandData)]
-	[CommandId((CommandId)3013)]
+	[CommandId(CommandId.SewerFlowCalc)]
 	[ARevVirtualDbContentId((VirtualDataContentId)1, (VirtualDataContentId)7)]
 	public class CExtSewerFlowCalcNew : CExtBaseCommand
 	{

@@ -16,7 +16,7 @@ namespace Welvidor.BelviLix
 {
 	[Transaction(TransactionMode.Manual)]
 	[Journaling(JournalingMode.NoCommandData)]
-	[CommandId((CommandId)3012)]
+	[CommandId(CommandId.Simultaneity)]
 	[ARevDatasetDemand(false)]
 	public class CExtSimultaneousFactor : CExtBaseCommand
 	{

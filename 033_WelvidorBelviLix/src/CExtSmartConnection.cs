@@ -18,7 +18,7 @@ namespace Welvidor.BelviLix
 	/// length of the command.
 	/// </summary>
 	[Regeneration(RegenerationOption.Manual)]
-	[CommandId((CommandId)3021)]
+	[CommandId(CommandId.SprinklerCon)]
 	[Transaction(TransactionMode.Manual)]
 	[Journaling(JournalingMode.NoCommandData)]
 	[ARevDatasetDemand(true)]

@@ -10,7 +10,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The virtual-database categories are limited to duct fittings and duct curves.
     /// </summary>
-    [CommandId(0x7e6), ARevDatasetDemand(false), ARevVirtualDbCategories(BuiltInCategory.OST_DuctFitting, BuiltInCategory.OST_DuctCurves), Journaling(JournalingMode.NoCommandData), Transaction(TransactionMode.Manual)]
+    [CommandId(CommandId.SmartProductLock), ARevDatasetDemand(false), ARevVirtualDbCategories(BuiltInCategory.OST_DuctFitting, BuiltInCategory.OST_DuctCurves), Journaling(JournalingMode.NoCommandData), Transaction(TransactionMode.Manual)]
     public class CExtSmartProductLock : CExtBaseCommand
     {
     }

@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Shares the path fields with the settings command through the base class.
     /// </summary>
-    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(0x4d9)]
+    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(CommandId.SpaceIdaView)]
     public class CExtSpaceIdaView : CExtSpaceIdaViewBase
     {
     }

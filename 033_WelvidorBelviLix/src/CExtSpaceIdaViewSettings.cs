@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The settings variant of the IDA view command, with its own id.
     /// </summary>
-    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(0x4da)]
+    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(CommandId.SpaceIdaViewSettings)]
     public class CExtSpaceIdaViewSettings : CExtSpaceIdaViewBase
     {
     }

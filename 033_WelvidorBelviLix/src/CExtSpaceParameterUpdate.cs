@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Base update command; each tool variant subclasses it with its own id.
     /// </summary>
-    [CommandId(0x4d8), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), Transaction(TransactionMode.Manual)]
+    [CommandId(CommandId.SpaceParameterUpdateIDAICE), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), Transaction(TransactionMode.Manual)]
     public class CExtSpaceParameterUpdate : CExtSpaceInformation
     {
     }

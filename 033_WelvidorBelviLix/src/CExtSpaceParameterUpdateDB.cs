@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Inherits all behaviour from the base update command; only the command id differs.
     /// </summary>
-    [CommandId(0x4f5), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData)]
+    [CommandId(CommandId.SpaceParameterUpdateDB), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData)]
     public class CExtSpaceParameterUpdateDB : CExtSpaceParameterUpdate
     {
     }

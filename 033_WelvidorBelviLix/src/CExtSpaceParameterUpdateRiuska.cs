@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Inherits all behaviour from the base update command; only the command id differs.
     /// </summary>
-    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(0x4f3)]
+    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(CommandId.SpaceParameterUpdateRiuska)]
     public class CExtSpaceParameterUpdateRiuska : CExtSpaceParameterUpdate
     {
     }

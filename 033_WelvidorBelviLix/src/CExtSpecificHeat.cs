@@ -13,7 +13,7 @@ namespace Welvidor.BelviLix
 	[ARevDatasetDemand(false)]
 	[Transaction(TransactionMode.Manual)]
 	[Journaling(JournalingMode.NoCommandData)]
-	[CommandId((CommandId)3017)]
+	[CommandId(CommandId.SpecificHeatCapa)]
 	public class CExtSpecificHeat : CExtBaseCommand
 	{
 		/// <summary>

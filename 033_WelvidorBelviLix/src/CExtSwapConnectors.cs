@@ -7,7 +7,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// The only setting here is the command id; the attributes match the other commands.
     /// </summary>
-    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), CommandId(0x7e5), Journaling(JournalingMode.NoCommandData)]
+    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), CommandId(CommandId.SwapConnectors), Journaling(JournalingMode.NoCommandData)]
     public class CExtSwapConnectors : CExtBaseCommand
     {
     }

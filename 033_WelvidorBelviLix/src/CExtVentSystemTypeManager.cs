@@ -11,7 +11,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Requires a dataset, unlike most commands in this folder.
     /// </summary>
-    [ARevDatasetDemand(true), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevIgnoreViewChecking(true), CommandId(0x4ef)]
+    [ARevDatasetDemand(true), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevIgnoreViewChecking(true), CommandId(CommandId.SystemTypeManager)]
     public class CExtVentSystemTypeManager : CExtBaseCommand
     {
     }

@@ -10,7 +10,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Pressure drop uses the same piping data as balancing.
     /// </summary>
-    [CommandId(0xbd1), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevVirtualDbContentId(VirtualDataContentId.AptpPiping, VirtualDataContentId.AptpPropertyCalculation)]
+    [CommandId(CommandId.PipePressureDrop), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), ARevVirtualDbContentId(VirtualDataContentId.AptpPiping, VirtualDataContentId.AptpPropertyCalculation)]
     public class CExtpipeWorkPressureDropCalculationNew : CExtBaseCommand
     {
         private protected override bool performCommandTasks()
