@@ -65,9 +65,9 @@ namespace Welvidor.BelviLix
                 element = item;
                 if (ElementBase.CategoryOf64(element) == (long)BuiltInCategory.OST_PipeFitting)
                 {
-                    using (CRevElement cRevElement2 = new CRevElement(element))
+                    using (CRevElement fitting = new CRevElement(element))
                     {
-                        cRevElement = cRevElement2;
+                        cRevElement = fitting;
                         // The fitting's neighbours are listed without the starting element, so the
                         // search does not step back to it. The list is reassigned while the outer
                         // foreach still iterates the enumerator it took at the start.

@@ -188,9 +188,9 @@ namespace Welvidor.BelviLix
                 }
                 else
                 {
-                    CRevConnector result2 = cRevElement.endConnectors.connectorById(Module1.lpv(Module1.log(host, 0)));
+                    CRevConnector connector = cRevElement.endConnectors.connectorById(Module1.lpv(Module1.log(host, 0)));
                     GC.KeepAlive(this);
-                    result = result2;
+                    result = connector;
                 }
 
                 return result;
@@ -217,9 +217,9 @@ namespace Welvidor.BelviLix
                 }
                 else
                 {
-                    CRevConnector result2 = cRevElement.endConnectors.connectorById(Module1.lrr(id));
+                    CRevConnector connector = cRevElement.endConnectors.connectorById(Module1.lrr(id));
                     GC.KeepAlive(this);
-                    result = result2;
+                    result = connector;
                 }
 
                 return result;

@@ -71,15 +71,15 @@ namespace Welvidor.BelviLix
         private unsafe void updateInstallationCodes(List<Autodesk.Revit.DB.Element> elements)
         {
             CRevElement cRevElement = null;
-            string stringUsingUTF = null;
-            string stringUsingUTF2 = null;
+            string installationCode = null;
+            string standardCode = null;
             foreach (Autodesk.Revit.DB.Element element in elements)
             {
                 cRevElement = new CRevElement(element);
-                stringUsingUTF = new string(get_chars(m_circuit->installationCodeRep()));
-                stringUsingUTF2 = new string(get_chars(m_circuit->standardCode()));
-                cRevElement.Parameters.setValue(CSharedParamId.PIPING_BELVILIX_INSTALLATION_CODE, stringUsingUTF);
-                cRevElement.Parameters.setValue(CSharedParamId.PIPING_STANDARDCODE, stringUsingUTF2);
+                installationCode = new string(get_chars(m_circuit->installationCodeRep()));
+                standardCode = new string(get_chars(m_circuit->standardCode()));
+                cRevElement.Parameters.setValue(CSharedParamId.PIPING_BELVILIX_INSTALLATION_CODE, installationCode);
+                cRevElement.Parameters.setValue(CSharedParamId.PIPING_STANDARDCODE, standardCode);
             }
         }
 

@@ -50,8 +50,8 @@ namespace Welvidor.BelviLix
 			bool hasEditableView = false;
 			foreach (View current in views)
 			{
-				View3D element = current as View3D;
-				if (element != null && !element.IsPerspective && !element.IsLocked)
+				View3D view3D = current as View3D;
+				if (view3D != null && !view3D.IsPerspective && !view3D.IsLocked)
 				{
 					CRevElement crevElement = CRevElementFactory.instance.createDetailedElement(current);
 					if (crevElement.PermissionToEdit)
@@ -71,17 +71,17 @@ namespace Welvidor.BelviLix
 					if (viewFamilyType.ViewFamily == ViewFamily.ThreeDimensional)
 						break;
 				}
-				Transaction transaction1 = new Transaction(this.m_document, "Create 3D View");
+				Transaction newTransaction = new Transaction(this.m_document, "Create 3D View");
 				bool committed = false;
 				try
 				{
-					transaction = transaction1;
+					transaction = newTransaction;
 					transaction.Start();
-					View3D view3D2 = View3D.CreateIsometric(this.m_document, viewFamilyType.Id);
+					View3D newView = View3D.CreateIsometric(this.m_document, viewFamilyType.Id);
 					string localStr = CRevString.localStr(61011, "Temporary 3D View");
-					((Element)view3D2).Name = localStr;
+					((Element)newView).Name = localStr;
 					transaction.Commit();
-					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement(view3D2);
+					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement(newView);
 					committed = true;
 				}
 				finally
@@ -97,28 +97,28 @@ namespace Welvidor.BelviLix
 		private protected override void finishCommand()
 		{
 			Element element = null;
-			Transaction transaction1 = null;
+			Transaction transaction = null;
 			// Unlike sewer connection, the base cleanup runs before the temporary view is deleted.
 			base.finishCommand();
 			if ((bool)this.m_temporary3DView)
 			{
-				Transaction transaction2 = new Transaction(this.m_document, "Delete temporary 3D View");
+				Transaction newTransaction = new Transaction(this.m_document, "Delete temporary 3D View");
 				bool committed = false;
 				try
 				{
-					transaction1 = transaction2;
-					transaction1.Start();
+					transaction = newTransaction;
+					transaction.Start();
 					element = null;
-					Element element1;
+					Element foundElement;
 					// The cached element may no longer be valid, so it is looked up again by id.
 					if (!this.m_temporary3DView.element.IsValidObject)
-						element1 = this.m_document.GetElement(ElemId.Create(this.m_temporary3DView.Id64));
+						foundElement = this.m_document.GetElement(ElemId.Create(this.m_temporary3DView.Id64));
 					else
-						element1 = this.m_temporary3DView.element;
-					element = element1;
+						foundElement = this.m_temporary3DView.element;
+					element = foundElement;
 					if (element != null)
 						this.m_document.Delete(element.Id);
-					transaction1.Commit();
+					transaction.Commit();
 					// Cleared so a repeated finish does not try to delete the view again.
 					this.m_temporary3DView = null;
 					committed = true;
@@ -126,9 +126,9 @@ namespace Welvidor.BelviLix
 				finally
 				{
 					if (!committed)
-						transaction1.Dispose();
+						transaction.Dispose();
 				}
-				transaction1.Dispose();
+				transaction.Dispose();
 			}
 		}
 
