@@ -184,14 +184,14 @@ namespace Welvidor.BelviLix.Developer
     
     protected static Face innerFaceOfWall(Wall wall)
     {
-      Face face2;
+      Face innerFace;
       if (wall == null)
-        face2= null;
+        innerFace= null;
       else
       {
         LocationCurve location= wall.Location as LocationCurve;
         if (location == null)
-          face2= null;
+          innerFace= null;
         else
         {
           Options options;
@@ -202,7 +202,7 @@ namespace Welvidor.BelviLix.Developer
           
           GeometryElement tmpgeom= wall.get_Geometry(options);
           if (tmpgeom== null)
-            face2= null;
+            innerFace= null;
           else
           {
             XYZ startpoint= location.Curve.GetEndPoint(0);
@@ -210,8 +210,8 @@ namespace Welvidor.BelviLix.Developer
             XYZ normal= wall.Orientation;
             // Direction of the location curve from start to end point; it is only meaningful for a
             // straight wall, since a curved wall's faces are not planar and are skipped.
-            XYZ XYZ2= new XYZ((endpoint.X - startpoint.X), (endpoint.Y - startpoint.Y), (endpoint.Z - startpoint.Z));
-            XYZ2.Normalize();
+            XYZ lineDirection= new XYZ((endpoint.X - startpoint.X), (endpoint.Y - startpoint.Y), (endpoint.Z - startpoint.Z));
+            lineDirection.Normalize();
             
             Face face= null;
             foreach (GeometryObject geomobj in tmpgeom)
@@ -224,23 +224,23 @@ namespace Welvidor.BelviLix.Developer
                   PlanarFace pface= tmpface as PlanarFace;
                   if (pface != null)
                   {
-                    bool cz= false;
+                    bool isVertical= false;
                     // A dot product with Z near zero means the face normal is horizontal, which
                     // keeps only the vertical side faces and drops the top and bottom.
                     double normcheck1= XYZ.BasisZ.DotProduct(pface.FaceNormal);
                     if (Math.Abs(normcheck1) < 0.0001)
-                      cz= true;
+                      isVertical= true;
                     
-                    if (cz)
+                    if (isVertical)
                     {
-                      bool cz2= false;
+                      bool isLongFace= false;
                       // A normal perpendicular to the location-line direction drops the end faces,
                       // leaving only the two long faces of the wall.
-                      double normcheck2= XYZ2.DotProduct(pface.FaceNormal);
+                      double normcheck2= lineDirection.DotProduct(pface.FaceNormal);
                       if (Math.Abs(normcheck2) < 0.0001)
-                        cz2= true;
+                        isLongFace= true;
                       
-                      if (cz2)
+                      if (isLongFace)
                       {
                         bool isInnerFace;
                         // Of the two long faces, the one whose normal points against
@@ -271,11 +271,11 @@ namespace Welvidor.BelviLix.Developer
               }
             }
             // Stays null when no planar face passes all three tests.
-            face2= face;
+            innerFace= face;
           }
         }
       }
-      return face2;
+      return innerFace;
     }
 
     /// <summary>
