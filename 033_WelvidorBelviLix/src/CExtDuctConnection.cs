@@ -181,7 +181,7 @@ namespace Welvidor.BelviLix
             {
                 CRevElement cRevElement = null;
                 CRevConnector result;
-                if ((cRevElement = deviceElement((long)Module1.lpx(host))) == null)
+                if ((cRevElement = deviceElement(Module1.lpx(host))) == null)
                 {
                     GC.KeepAlive(this);
                     result = null;

@@ -79,7 +79,7 @@ namespace Welvidor.BelviLix
 					transaction.Start();
 					View3D newView = View3D.CreateIsometric(this.m_document, viewFamilyType.Id);
 					string localStr = CRevString.localStr(61011, "Temporary 3D View");
-					((Element)newView).Name = localStr;
+					newView.Name = localStr;
 					transaction.Commit();
 					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement(newView);
 					committed = true;
