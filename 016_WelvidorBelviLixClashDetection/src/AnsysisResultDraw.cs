@@ -87,27 +87,27 @@ public class AnsysisResultDraw
 			System.GC.KeepAlive(this);
 			return null;
 		}
-		int num = m_AVFSchemaNameToSchemaIds[AVFSchemaName];
-		List<int> list = new List<int>();
+		int schemaIndex = m_AVFSchemaNameToSchemaIds[AVFSchemaName];
+		List<int> primitiveIndices = new List<int>();
 		Transform identity = Transform.Identity;
 		foreach (Face face in faces)
 		{
-			int num2 = m_sfm.AddSpatialFieldPrimitive(face, identity);
-			List<UV> list2 = new List<UV>();
+			int primitiveIndex = m_sfm.AddSpatialFieldPrimitive(face, identity);
+			List<UV> uvPoints = new List<UV>();
 			// Each face gets one field point, its UV box minimum, holding the single value.
 			BoundingBoxUV boundingBox = face.GetBoundingBox();
-			list2.Add(boundingBox.Min);
-			FieldDomainPointsByUV pnts = new FieldDomainPointsByUV(list2);
-			List<ValueAtPoint> list3 = new List<ValueAtPoint>();
-			List<double> list4 = new List<double>();
-			list4.Add(value);
-			list3.Add(new ValueAtPoint(list4));
-			FieldValues values = new FieldValues(list3);
-			m_sfm.UpdateSpatialFieldPrimitive(num2, pnts, values, num);
-			list.Add(num2);
+			uvPoints.Add(boundingBox.Min);
+			FieldDomainPointsByUV pnts = new FieldDomainPointsByUV(uvPoints);
+			List<ValueAtPoint> valuesAtPoints = new List<ValueAtPoint>();
+			List<double> pointValues = new List<double>();
+			pointValues.Add(value);
+			valuesAtPoints.Add(new ValueAtPoint(pointValues));
+			FieldValues values = new FieldValues(valuesAtPoints);
+			m_sfm.UpdateSpatialFieldPrimitive(primitiveIndex, pnts, values, schemaIndex);
+			primitiveIndices.Add(primitiveIndex);
 		}
 		System.GC.KeepAlive(this);
-		return list;
+		return primitiveIndices;
 	}
 
 	public View GetView()
@@ -165,8 +165,8 @@ public class AnsysisResultDraw
 				{
 					AnalysisResultSchema analysisResultSchema = new AnalysisResultSchema(item.Key, item.Key);
 					analysisResultSchema.AnalysisDisplayStyleId = item.Value;
-					int num = spatialFieldManager.RegisterResult(analysisResultSchema);
-					m_AVFSchemaNameToSchemaIds.Add(item.Key, num);
+					int schemaIndex = spatialFieldManager.RegisterResult(analysisResultSchema);
+					m_AVFSchemaNameToSchemaIds.Add(item.Key, schemaIndex);
 				}
 			}
 			System.GC.KeepAlive(this);

@@ -18,13 +18,13 @@ public struct ElementIdentify
 		}
 		if (strId.Contains(":"))
 		{
-			int num = strId.LastIndexOf(":");
-			int num2 = num + 1;
-			if (strId.Length > num2)
+			int colonIndex = strId.LastIndexOf(":");
+			int linkStart = colonIndex + 1;
+			if (strId.Length > linkStart)
 			{
-				LinkInstanceID = strId.Substring(num2);
+				LinkInstanceID = strId.Substring(linkStart);
 			}
-			Id = strId.Substring(0, num);
+			Id = strId.Substring(0, colonIndex);
 		}
 		else
 		{
