@@ -81,27 +81,27 @@ namespace RalreRen
                 Room rm = elem as Room;
                 // The description is the name parameter, a dash, then the number. For example,
                 // name "Office" and number "101" give "Office-101".
-                String num = elem.get_Parameter(BuiltInParameter.ROOM_NAME).AsString();
-                String nml = rm.Number;
-                des = num + "-" + nml;
+                String roomName = elem.get_Parameter(BuiltInParameter.ROOM_NAME).AsString();
+                String roomNumber = rm.Number;
+                des = roomName + "-" + roomNumber;
                 bb = elem.get_BoundingBox(null);
             }
             else if (elem.GetType() == typeof(Space))
             {
                 Space sp = elem as Space;
-                String num = elem.get_Parameter(BuiltInParameter.ROOM_NAME).AsString();
-                String nml = sp.Number;
-                des = num + "-" + nml;
+                String roomName = elem.get_Parameter(BuiltInParameter.ROOM_NAME).AsString();
+                String roomNumber = sp.Number;
+                des = roomName + "-" + roomNumber;
                 bb = elem.get_BoundingBox(null);
             }
             else if (elem.GetType() == typeof(FilledRegion))
             {
                 // Uses the Mark value when it is not blank; otherwise uses the element id in
                 // parentheses.
-                String num = elem.get_Parameter(BuiltInParameter.ALL_MODEL_MARK).AsString();
-                if (!string.IsNullOrWhiteSpace(num))
+                String mark = elem.get_Parameter(BuiltInParameter.ALL_MODEL_MARK).AsString();
+                if (!string.IsNullOrWhiteSpace(mark))
                 {
-                    des = regionText + "-" + num;
+                    des = regionText + "-" + mark;
                 }
                 else
                 {

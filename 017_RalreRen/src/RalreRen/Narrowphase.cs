@@ -678,10 +678,10 @@ namespace RalreRen
             return false;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Native maps are released only on explicit disposal. The false path frees nothing.
-            if (A_0)
+            if (disposing)
             {
                 ReleaseNativeMaps();
             }

@@ -290,7 +290,7 @@ namespace RalreRen
         {
             // The output list is always replaced, even when the input loops are empty.
             dealtCurveLoopList = new List<CurveLoop>();
-            int num = 0;
+            int shortCurveCount = 0;
             foreach (CurveLoop loop in curveLoopList)
             {
                 Curve curveLastShort = null;
@@ -304,7 +304,7 @@ namespace RalreRen
                     // dropped and its start point is carried forward.
                     if (curve.Length < tooShortLength + 0.0001)
                     {
-                        ++num;
+                        ++shortCurveCount;
                         // Only the first short curve of a run is kept. Its start point becomes the
                         // start of the merged line, and the rest of the run is dropped.
                         if (curveLastShort == null)
@@ -329,7 +329,7 @@ namespace RalreRen
                             {
                                 curveReplace = Autodesk.Revit.DB.Line.CreateBound(curveLastShort.GetEndPoint(0), curveMustBeTransformed.GetEndPoint(1));
                             }
-                            // num counts every short curve dropped, not the number of merges.
+                            // shortCurveCount counts every short curve dropped, not the number of merges.
                             curveLastShort = null;
                         }
                         tempCurveLoop.Append(curveReplace);
@@ -373,7 +373,7 @@ namespace RalreRen
                 }
             }
 
-            return num;
+            return shortCurveCount;
         }
         public static MEPSystem GetFabricationMEPSystemType(FabricationPart fpart)
         {

@@ -190,20 +190,20 @@ namespace RalreRen.Dc3dRender {
 		/// </summary>
 		protected void RemoveRenderingData() {
 			if (m_transparentFaceBufferStorageList != null) {
-				foreach (var obj in m_transparentFaceBufferStorageList) {
-					var obj2 = (object)obj as IDisposable;
+				foreach (var storage in m_transparentFaceBufferStorageList) {
+					var disposable = (object)storage as IDisposable;
 
-					if (obj2 != null) {
-						obj2.Dispose();
+					if (disposable != null) {
+						disposable.Dispose();
 					}
 				}
 				m_transparentFaceBufferStorageList.Clear();
 				m_transparentFaceBufferStorageList = null;
 			}
 			if (m_edgeBufferStorage != null) {
-				var obj = (object)m_edgeBufferStorage as IDisposable;
-				if (obj != null) {
-					obj.Dispose();
+				var disposable = (object)m_edgeBufferStorage as IDisposable;
+				if (disposable != null) {
+					disposable.Dispose();
 				}
 				m_edgeBufferStorage = null;
 			}

@@ -66,15 +66,15 @@ namespace RalreRen.Dc3dRender
             {
                 if (registeredServer.Equals(id))
                 {
-                    var _Server = (IDirectContext3DServerRuntimeInfo) multiServerService.GetServer(registeredServer);
-                    if (_Server != null)
+                    var server = (IDirectContext3DServerRuntimeInfo) multiServerService.GetServer(registeredServer);
+                    if (server != null)
                     {
                         // The server's own cleanup runs while it is still registered; removal
                         // follows whatever that call returns, and its result is what this method
                         // reports.
-                        bool flag = _Server.UnregisterServer();
+                        bool serverResult = server.UnregisterServer();
                         multiServerService.RemoveServer(registeredServer);
-                        return flag;
+                        return serverResult;
                     }
                 }
             }
