@@ -191,7 +191,7 @@ namespace RalreRen.Dc3dRender {
 		protected void RemoveRenderingData() {
 			if (m_transparentFaceBufferStorageList != null) {
 				foreach (var storage in m_transparentFaceBufferStorageList) {
-					var disposable = (object)storage as IDisposable;
+					var disposable = storage as IDisposable;
 
 					if (disposable != null) {
 						disposable.Dispose();
@@ -201,7 +201,7 @@ namespace RalreRen.Dc3dRender {
 				m_transparentFaceBufferStorageList = null;
 			}
 			if (m_edgeBufferStorage != null) {
-				var disposable = (object)m_edgeBufferStorage as IDisposable;
+				var disposable = m_edgeBufferStorage as IDisposable;
 				if (disposable != null) {
 					disposable.Dispose();
 				}

@@ -45,8 +45,7 @@ namespace RalreRen.Dc3dRender
                 {
                     // A direct cast, so a registered server that is not a T throws instead of
                     // yielding null.
-                    T obj = (T) multiServerService.GetServer(registeredServer);
-                    return obj;
+                    return (T) multiServerService.GetServer(registeredServer);
                 }
             }
             // Null when the id is not registered.
