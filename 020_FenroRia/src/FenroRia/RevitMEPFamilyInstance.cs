@@ -17,16 +17,16 @@ namespace FenroRia
 				FamilyInstance familyInstance = null;
 				IntersectionResult intersectionResult = Line.CreateBound(locationCurve.Curve.GetEndPoint(0), locationCurve.Curve.GetEndPoint(1)).Project(refPoint);
 				refPoint = new XYZ(intersectionResult.XYZPoint.X, intersectionResult.XYZPoint.Y, intersectionResult.XYZPoint.Z);
-				XYZ xYZ;
+				XYZ endPoint;
 				// The nearer pipe end is chosen from the projection of refPoint onto the pipe
 				// line.
 				if (refPoint.DistanceTo(locationCurve.Curve.GetEndPoint(0)) < refPoint.DistanceTo(locationCurve.Curve.GetEndPoint(1)))
 				{
-					xYZ = locationCurve.Curve.GetEndPoint(0);
+					endPoint = locationCurve.Curve.GetEndPoint(0);
 				}
 				else
 				{
-					xYZ = locationCurve.Curve.GetEndPoint(1);
+					endPoint = locationCurve.Curve.GetEndPoint(1);
 				}
 				ConnectorSetIterator connectorIterator = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
 				ConnectorSetIterator enumerator3 = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
@@ -41,23 +41,23 @@ namespace FenroRia
 						connector = current3;
 					}
 				}
-				int num = 0;
+				int connectedEndCount = 0;
 				connectorIterator.Reset();
 				while (connectorIterator.MoveNext())
 				{
 					Connector current = (Connector)connectorIterator.Current;
-					if (current.ConnectorType == ConnectorType.End && current.Origin.IsAlmostEqualTo(xYZ, 1E-06) && current.IsConnected == false)
+					if (current.ConnectorType == ConnectorType.End && current.Origin.IsAlmostEqualTo(endPoint, 1E-06) && current.IsConnected == false)
 					{
 						connector = current;
 					}
 					if (current.IsConnected && current.ConnectorType == ConnectorType.End)
 					{
-						num++;
+						connectedEndCount++;
 					}
 				}
 				// With both ends already connected, the last end connector is taken, and the
 				// IsConnected test below then returns null.
-				if (num == 2)
+				if (connectedEndCount == 2)
 				{
 					ConnectorSetIterator enumerator2 = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
 					enumerator2.Reset();
@@ -76,8 +76,8 @@ namespace FenroRia
 					{
 						return null;
 					}
-					xYZ = connector.Origin;
-					familyInstance = doc.Create.NewFamilyInstance(xYZ, symbol, level, StructuralType.NonStructural);
+					endPoint = connector.Origin;
+					familyInstance = doc.Create.NewFamilyInstance(endPoint, symbol, level, StructuralType.NonStructural);
 					doc.Regenerate();
 					ConnectorSetIterator enumerator = familyInstance.MEPModel.ConnectorManager.Connectors.GetConnectorSetIterator();
 					Connector instanceConnector = null;
@@ -100,22 +100,22 @@ namespace FenroRia
 			{
 				IntersectionResult intersectionResult = Line.CreateBound(refPipePtS, refPipePtE).Project(refPoint);
 				refPoint = new XYZ(intersectionResult.XYZPoint.X, intersectionResult.XYZPoint.Y, intersectionResult.XYZPoint.Z);
-				XYZ xYZ;
-				XYZ xYZ2;
+				XYZ endPoint;
+				XYZ outwardDirection;
 				if (refPoint.DistanceTo(refPipePtS) < refPoint.DistanceTo(refPipePtE))
 				{
-					xYZ = refPipePtS;
+					endPoint = refPipePtS;
 					// Direction points outward from the pipe at the chosen end. The instance is
 					// turned to it and then shifted so its connector sits on the end point.
-					xYZ2 = refPipePtS.Subtract(refPipePtE);
+					outwardDirection = refPipePtS.Subtract(refPipePtE);
 				}
 				else
 				{
-					xYZ = refPipePtE;
-					xYZ2 = refPipePtE.Subtract(refPipePtS);
+					endPoint = refPipePtE;
+					outwardDirection = refPipePtE.Subtract(refPipePtS);
 				}
-				xYZ2 = xYZ2.Normalize();
-				FamilyInstance familyInstance = doc.Create.NewFamilyInstance(xYZ, symbol, level, StructuralType.NonStructural);
+				outwardDirection = outwardDirection.Normalize();
+				FamilyInstance familyInstance = doc.Create.NewFamilyInstance(endPoint, symbol, level, StructuralType.NonStructural);
 				doc.Regenerate();
 				Connector connector = null;
 				ConnectorSetIterator connectorIterator = familyInstance.MEPModel.ConnectorManager.Connectors.GetConnectorSetIterator();
@@ -124,8 +124,8 @@ namespace FenroRia
 				{
 					connector = (Connector)connectorIterator.Current;
 				}
-				rotate(familyInstance, connector, xYZ2);
-				XYZ direction = xYZ.Subtract(connector.Origin);
+				rotate(familyInstance, connector, outwardDirection);
+				XYZ direction = endPoint.Subtract(connector.Origin);
 				familyInstance.Location.Move(direction);
 				return familyInstance;
 			}
@@ -141,14 +141,14 @@ namespace FenroRia
 				FamilyInstance familyInstance = null;
 				IntersectionResult intersectionResult = Line.CreateBound(locationCurve.Curve.GetEndPoint(0), locationCurve.Curve.GetEndPoint(1)).Project(refPoint);
 				refPoint = new XYZ(intersectionResult.XYZPoint.X, intersectionResult.XYZPoint.Y, intersectionResult.XYZPoint.Z);
-				XYZ xYZ;
+				XYZ endPoint;
 				if (refPoint.DistanceTo(locationCurve.Curve.GetEndPoint(0)) < refPoint.DistanceTo(locationCurve.Curve.GetEndPoint(1)))
 				{
-					xYZ = locationCurve.Curve.GetEndPoint(0);
+					endPoint = locationCurve.Curve.GetEndPoint(0);
 				}
 				else
 				{
-					xYZ = locationCurve.Curve.GetEndPoint(1);
+					endPoint = locationCurve.Curve.GetEndPoint(1);
 				}
 				ConnectorSetIterator connectorIterator = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
 				ConnectorSetIterator enumerator3 = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
@@ -161,21 +161,21 @@ namespace FenroRia
 						connector = current3;
 					}
 				}
-				int num = 0;
+				int connectedEndCount = 0;
 				connectorIterator.Reset();
 				while (connectorIterator.MoveNext())
 				{
 					Connector current = (Connector)connectorIterator.Current;
-					if (current.ConnectorType == ConnectorType.End && current.Origin.IsAlmostEqualTo(xYZ, 1E-06) && current.IsConnected == false)
+					if (current.ConnectorType == ConnectorType.End && current.Origin.IsAlmostEqualTo(endPoint, 1E-06) && current.IsConnected == false)
 					{
 						connector = current;
 					}
 					if (current.IsConnected && current.ConnectorType == ConnectorType.End)
 					{
-						num++;
+						connectedEndCount++;
 					}
 				}
-				if (num == 2)
+				if (connectedEndCount == 2)
 				{
 					ConnectorSetIterator enumerator2 = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
 					enumerator2.Reset();
@@ -194,8 +194,8 @@ namespace FenroRia
 					{
 						return null;
 					}
-					xYZ = connector.Origin;
-					familyInstance = doc.Create.NewFamilyInstance(xYZ, symbol, level, StructuralType.NonStructural);
+					endPoint = connector.Origin;
+					familyInstance = doc.Create.NewFamilyInstance(endPoint, symbol, level, StructuralType.NonStructural);
 					doc.Regenerate();
 					ConnectorSetIterator enumerator = familyInstance.MEPModel.ConnectorManager.Connectors.GetConnectorSetIterator();
 					Connector instanceConnector = null;
@@ -243,12 +243,12 @@ namespace FenroRia
 				doc.Regenerate();
 				Connector connector = null;
 				Connector connector2 = null;
-				XYZ param = familyInstance.HandOrientation.Negate();
+				XYZ sortDirection = familyInstance.HandOrientation.Negate();
 				List<Connector> allConnectors = RevAPIUtils.GetAllConnectors(familyInstance);
 				int count = allConnectors.Count;
 				if (count != 0)
 				{
-					int num;
+					int lastSwap;
 					// Bubble sort of the instance connectors by their angle to the negated hand
 					// orientation, smallest first. Each pass shrinks the range to the last swap
 					// position and stops once a pass makes no swap. Afterwards the first entry
@@ -256,24 +256,24 @@ namespace FenroRia
 					// from it.
 					while (true)
 					{
-						num = 0;
-						int num2 = 1;
+						lastSwap = 0;
+						int index = 1;
 						if (1 < count)
 						{
 							do
 							{
-								double num3 = Math.Abs(param.AngleTo(RevAPIUtils.ConnectorDirection(allConnectors[num2])));
-								if (Math.Abs(param.AngleTo(RevAPIUtils.ConnectorDirection(allConnectors[num2 - 1]))) > num3)
+								double angle = Math.Abs(sortDirection.AngleTo(RevAPIUtils.ConnectorDirection(allConnectors[index])));
+								if (Math.Abs(sortDirection.AngleTo(RevAPIUtils.ConnectorDirection(allConnectors[index - 1]))) > angle)
 								{
-									allConnectors.Reverse(num2 - 1, 2);
-									num = num2;
+									allConnectors.Reverse(index - 1, 2);
+									lastSwap = index;
 								}
-								num2++;
+								index++;
 							}
-							while (num2 < count);
+							while (index < count);
 						}
-						count = num;
-						if (num == 0)
+						count = lastSwap;
+						if (lastSwap == 0)
 						{
 							break;
 						}
@@ -305,7 +305,7 @@ namespace FenroRia
 						rotate(familyInstance, connector, connIn);
 					}
 					doc.Regenerate();
-					bool flag = false;
+					bool conflict = false;
 					XYZ direction2 = RevAPIUtils.ConnectorDirection(connector);
 					// After rotating, a neighbour whose direction is opposite the first instance
 					// connector's direction counts as a conflict unless it is connIn itself,
@@ -316,9 +316,9 @@ namespace FenroRia
 						{
 							if (item.Owner.Id.IntegerValue != connIn.Owner.Id.IntegerValue || !item.Origin.IsAlmostEqualTo(connIn.Origin, 0.01))
 							{
-								flag = true;
+								conflict = true;
 							}
-							if (flag)
+							if (conflict)
 							{
 								break;
 							}
@@ -327,11 +327,11 @@ namespace FenroRia
 					// On a conflict, connIn is moved back against its own direction by the
 					// distance between the two connectors, and the instance is turned toward it
 					// again.
-					if (flag)
+					if (conflict)
 					{
-						double num4 = connIn.Origin.DistanceTo(connector.Origin);
-						XYZ param2 = connIn.Origin + num4 * RevAPIUtils.ConnectorDirection(connIn).Negate();
-						moveNextTo(connIn, param2);
+						double distance = connIn.Origin.DistanceTo(connector.Origin);
+						XYZ moveTarget = connIn.Origin + distance * RevAPIUtils.ConnectorDirection(connIn).Negate();
+						moveNextTo(connIn, moveTarget);
 						rotate(familyInstance, connector, connIn);
 					}
 					// Connector origins are overwritten, not connected. connIn takes the first
@@ -361,7 +361,7 @@ namespace FenroRia
 				list.Add(connOut);
 			}
 			List<Connector> allConnectors = RevAPIUtils.GetAllConnectors(instance);
-			int num = 0;
+			int joinedCount = 0;
 			foreach (Connector connector in list)
 			{
 				if (connector == null)
@@ -397,7 +397,7 @@ namespace FenroRia
 					connector2.ConnectTo(connector);
 					if (connector.IsConnected)
 					{
-						num++;
+						joinedCount++;
 					}
 					continue;
 				}
@@ -431,15 +431,15 @@ namespace FenroRia
 						CheckAndRestoreMEPCurveLen(connector3.Owner, id, origin, mEPCurveDirectionInCurConnector);
 						CheckAndRestoreMEPCurveLen(connector4.Owner, id2, origin2, mEPCurveDirectionInCurConnector2);
 					}
-					num++;
+					joinedCount++;
 				}
 				catch (Autodesk.Revit.Exceptions.InvalidOperationException)
 				{
-					return num;
+					return joinedCount;
 				}
 			}
 			instance.Document.Regenerate();
-			return num;
+			return joinedCount;
 		}
 
 		public static FamilyInstance CreateComponentProduct(Document doc, FamilySymbol symbol, Level level, Connector connIn, Connector connOut)
@@ -537,24 +537,24 @@ namespace FenroRia
 				}
 				if (connector2 != null && connector != null)
 				{
-					double num = double.MaxValue;
+					double length = double.MaxValue;
 					// A null origin1 leaves the length at MaxValue, so only the direction test can
 					// trigger a revert. A null direction1 leaves the angle at 0, so only the
 					// length test can.
 					if (origin1 != null)
 					{
-						num = connector2.Origin.DistanceTo(connector.Origin);
+						length = connector2.Origin.DistanceTo(connector.Origin);
 					}
-					double num2 = 0.0;
+					double angle = 0.0;
 					if (direction1 != null)
 					{
-						num2 = direction1.AngleTo(GetMEPCurveDirectionInCurConnector(eleN1, connector));
+						angle = direction1.AngleTo(GetMEPCurveDirectionInCurConnector(eleN1, connector));
 					}
 					// The element is reverted when it has become shorter than the fixed minimum,
 					// or when its direction at the connector has turned by more than a right angle
 					// (pi/2), meaning it flipped. In that case the connector returns to its old
 					// origin and all its references are disconnected.
-					if (num < 0.00984251968503937 || num2 > 1.5707963267948966)
+					if (length < 0.00984251968503937 || angle > 1.5707963267948966)
 					{
 						connector.Origin = origin1;
 						ConnectorSetIterator connectorSetIterator2 = connector.AllRefs.GetConnectorSetIterator();
@@ -576,24 +576,24 @@ namespace FenroRia
 			if (thisConnector1 != null && thisConnector2 != null && refConnector1 != null && refConnector2 != null)
 			{
 				XYZ targetDirection = RevAPIUtils.ConnectorDirection(refConnector1).Negate();
-				XYZ xYZ3 = RevAPIUtils.ConnectorDirection(refConnector2).Negate();
+				XYZ targetDirection2 = RevAPIUtils.ConnectorDirection(refConnector2).Negate();
 				rotate(famInstance, thisConnector1, refConnector1);
 				famInstance.Document.Regenerate();
-				XYZ xYZ4 = RevAPIUtils.ConnectorDirection(thisConnector1);
+				XYZ rotationAxis = RevAPIUtils.ConnectorDirection(thisConnector1);
 				// After the first connector is aligned, the second is turned about the first
 				// connector's axis by the signed angle on that plane. Angles within 0.0001 are
 				// ignored.
-				double num = RevAPIUtils.ConnectorDirection(thisConnector2).AngleOnPlaneTo(xYZ3, xYZ4);
-				if (Math.Abs(num) > 0.0001)
+				double angle = RevAPIUtils.ConnectorDirection(thisConnector2).AngleOnPlaneTo(targetDirection2, rotationAxis);
+				if (Math.Abs(angle) > 0.0001)
 				{
-					rotate(famInstance, xYZ4, num);
+					rotate(famInstance, rotationAxis, angle);
 				}
 				famInstance.Document.Regenerate();
-				XYZ xYZ5 = RevAPIUtils.ConnectorDirection(thisConnector1);
-				XYZ xYZ6 = RevAPIUtils.ConnectorDirection(thisConnector2);
-				double num2 = xYZ5.AngleTo(targetDirection);
-				double num3 = xYZ6.AngleTo(xYZ3);
-				if (Math.Abs(num2) <= 0.0001 && Math.Abs(num3) <= 0.0001)
+				XYZ firstDirection = RevAPIUtils.ConnectorDirection(thisConnector1);
+				XYZ secondDirection = RevAPIUtils.ConnectorDirection(thisConnector2);
+				double firstAngle = firstDirection.AngleTo(targetDirection);
+				double secondAngle = secondDirection.AngleTo(targetDirection2);
+				if (Math.Abs(firstAngle) <= 0.0001 && Math.Abs(secondAngle) <= 0.0001)
 				{
 					return true;
 				}
@@ -619,22 +619,22 @@ namespace FenroRia
 			try
 			{
 				XYZ point = (famInstance.Location as LocationPoint).Point;
-				XYZ xYZ = RevAPIUtils.ConnectorDirection(deviceConnector).Negate();
+				XYZ currentDirection = RevAPIUtils.ConnectorDirection(deviceConnector).Negate();
 				// The angle is negated so that rotating about target cross current carries the
 				// current direction onto the target.
-				double num = targetDirection.AngleTo(xYZ) * -1.0;
-				if (num != 0.0)
+				double angle = targetDirection.AngleTo(currentDirection) * -1.0;
+				if (angle != 0.0)
 				{
 					// When the directions are exactly opposite, the cross product is zero. A half
 					// turn about the connector's BasisX is used instead. When they are already
 					// equal, nothing rotates.
-					if (!targetDirection.IsAlmostEqualTo(xYZ.Negate(), 1E-06))
+					if (!targetDirection.IsAlmostEqualTo(currentDirection.Negate(), 1E-06))
 					{
-						if (!targetDirection.IsAlmostEqualTo(xYZ, 1E-06))
+						if (!targetDirection.IsAlmostEqualTo(currentDirection, 1E-06))
 						{
-							XYZ direction = targetDirection.CrossProduct(xYZ);
+							XYZ direction = targetDirection.CrossProduct(currentDirection);
 							Line line = Line.CreateUnbound(point, direction);
-							ElementTransformUtils.RotateElement(famInstance.Document, famInstance.Id, line, num);
+							ElementTransformUtils.RotateElement(famInstance.Document, famInstance.Id, line, angle);
 						}
 					}
 					else
@@ -667,22 +667,22 @@ namespace FenroRia
 			}
 			if (allConnectors.Count == 2)
 			{
-				XYZ xYZ = RevAPIUtils.ConnectorDirection(allConnectors[0]);
-				XYZ zYZ = RevAPIUtils.ConnectorDirection(allConnectors[1]);
+				XYZ direction1 = RevAPIUtils.ConnectorDirection(allConnectors[0]);
+				XYZ direction2 = RevAPIUtils.ConnectorDirection(allConnectors[1]);
 				// For parallel or opposite connectors the cross product would vanish, so the hand
 				// orientation and its negation stand in as the pair.
-				if (RevAPIUtils.IsParallel(xYZ, zYZ, 1E-06))
+				if (RevAPIUtils.IsParallel(direction1, direction2, 1E-06))
 				{
-					xYZ = famInstance.HandOrientation.Normalize();
-					zYZ = xYZ.Negate();
+					direction1 = famInstance.HandOrientation.Normalize();
+					direction2 = direction1.Negate();
 				}
-				XYZ xYZ2 = RevAPIUtils.ConnectorDirection(refConnectors[0]);
-				XYZ xYZ3 = RevAPIUtils.ConnectorDirection(refConnectors[1]);
-				XYZ xYZ4 = xYZ.CrossProduct(zYZ);
-				XYZ xYZ5 = xYZ2.CrossProduct(xYZ3);
+				XYZ refDirection1 = RevAPIUtils.ConnectorDirection(refConnectors[0]);
+				XYZ refDirection2 = RevAPIUtils.ConnectorDirection(refConnectors[1]);
+				XYZ normal = direction1.CrossProduct(direction2);
+				XYZ refNormal = refDirection1.CrossProduct(refDirection2);
 				// A zero normal falls back to the flipped hand and facing orientation cross
 				// product. A zero reference normal falls back to the first reference's BasisY.
-				if (xYZ4.IsAlmostEqualTo(XYZ.Zero))
+				if (normal.IsAlmostEqualTo(XYZ.Zero))
 				{
 					XYZ handOrientation;
 					if (famInstance.HandFlipped)
@@ -702,49 +702,49 @@ namespace FenroRia
 					{
 						facingOrientation = famInstance.FacingOrientation;
 					}
-					xYZ4 = handOrientation.CrossProduct(facingOrientation);
+					normal = handOrientation.CrossProduct(facingOrientation);
 				}
-				if (xYZ5.IsAlmostEqualTo(XYZ.Zero))
+				if (refNormal.IsAlmostEqualTo(XYZ.Zero))
 				{
-					xYZ5 = refConnectors[0].CoordinateSystem.BasisY;
+					refNormal = refConnectors[0].CoordinateSystem.BasisY;
 				}
-				if (!xYZ4.IsAlmostEqualTo(xYZ5))
+				if (!normal.IsAlmostEqualTo(refNormal))
 				{
-					XYZ direction = xYZ4.CrossProduct(xYZ5);
+					XYZ direction = normal.CrossProduct(refNormal);
 					if (direction.IsAlmostEqualTo(XYZ.Zero))
 					{
-						direction = xYZ;
+						direction = direction1;
 					}
-					double num = xYZ4.AngleTo(xYZ5);
-					rotate(famInstance, direction, num);
+					double angle = normal.AngleTo(refNormal);
+					rotate(famInstance, direction, angle);
 				}
 				famInstance.Document.Regenerate();
-				XYZ xYZ6 = RevAPIUtils.ConnectorDirection(allConnectors[0]);
-				XYZ xYZ7 = RevAPIUtils.ConnectorDirection(allConnectors[1]);
-				int num2 = 0;
+				XYZ currentDirection1 = RevAPIUtils.ConnectorDirection(allConnectors[0]);
+				XYZ currentDirection2 = RevAPIUtils.ConnectorDirection(allConnectors[1]);
+				int turnCount = 0;
 				// Up to 11 corrective turns about the reference plane normal. The loop succeeds
 				// once both directions match the references in either pairing, and returns false
 				// if they never do.
 				do
 				{
-					if (xYZ6.IsAlmostEqualTo(xYZ2) && xYZ7.IsAlmostEqualTo(xYZ3) || xYZ6.IsAlmostEqualTo(xYZ3) && xYZ7.IsAlmostEqualTo(xYZ2))
+					if (currentDirection1.IsAlmostEqualTo(refDirection1) && currentDirection2.IsAlmostEqualTo(refDirection2) || currentDirection1.IsAlmostEqualTo(refDirection2) && currentDirection2.IsAlmostEqualTo(refDirection1))
 					{
 						return true;
 					}
-					double num = xYZ6.AngleTo(xYZ2);
+					double angle = currentDirection1.AngleTo(refDirection1);
 					// If the first connector already matches the first reference, it turns toward
 					// the second one instead.
-					if (Math.Abs(num) < 0.0001)
+					if (Math.Abs(angle) < 0.0001)
 					{
-						num = xYZ6.AngleTo(xYZ3);
+						angle = currentDirection1.AngleTo(refDirection2);
 					}
-					rotate(famInstance, xYZ5, num);
+					rotate(famInstance, refNormal, angle);
 					famInstance.Document.Regenerate();
-					xYZ6 = RevAPIUtils.ConnectorDirection(allConnectors[0]);
-					xYZ7 = RevAPIUtils.ConnectorDirection(allConnectors[1]);
-					num2++;
+					currentDirection1 = RevAPIUtils.ConnectorDirection(allConnectors[0]);
+					currentDirection2 = RevAPIUtils.ConnectorDirection(allConnectors[1]);
+					turnCount++;
 				}
-				while (num2 <= 10);
+				while (turnCount <= 10);
 				return false;
 			}
 			return true;
@@ -768,22 +768,22 @@ namespace FenroRia
 			{
 				return false;
 			}
-			XYZ xYZ = RevAPIUtils.ConnectorDirection(targetConnector).Negate();
+			XYZ targetDirection = RevAPIUtils.ConnectorDirection(targetConnector).Negate();
 			XYZ basisY = targetConnector.CoordinateSystem.BasisY.Negate();
 			try
 			{
 				XYZ origin = targetConnector.Origin;
-				XYZ xYZ2 = RevAPIUtils.ConnectorDirection(deviceConnector);
-				double num = xYZ.AngleTo(xYZ2) * -1.0;
-				if (num != 0.0)
+				XYZ deviceDirection = RevAPIUtils.ConnectorDirection(deviceConnector);
+				double angle = targetDirection.AngleTo(deviceDirection) * -1.0;
+				if (angle != 0.0)
 				{
-					if (!xYZ.IsAlmostEqualTo(xYZ2.Negate(), 1E-06))
+					if (!targetDirection.IsAlmostEqualTo(deviceDirection.Negate(), 1E-06))
 					{
-						if (!xYZ.IsAlmostEqualTo(xYZ2, 1E-06))
+						if (!targetDirection.IsAlmostEqualTo(deviceDirection, 1E-06))
 						{
-							XYZ direction = xYZ.CrossProduct(xYZ2);
+							XYZ direction = targetDirection.CrossProduct(deviceDirection);
 							Line line = Line.CreateUnbound(origin, direction);
-							ElementTransformUtils.RotateElement(famInstance.Document, famInstance.Id, line, num);
+							ElementTransformUtils.RotateElement(famInstance.Document, famInstance.Id, line, angle);
 						}
 					}
 					else
@@ -796,21 +796,21 @@ namespace FenroRia
 				// The second step aligns the instance's up direction with the target's negated
 				// BasisY. If that axis is parallel to the connection direction, the connector's
 				// BasisX cross BasisZ is used.
-				XYZ xYZ3 = famInstance.HandOrientation.CrossProduct(famInstance.FacingOrientation);
-				if (xYZ.IsAlmostEqualTo(xYZ3.Negate(), 1E-06) || xYZ.IsAlmostEqualTo(xYZ3, 1E-06))
+				XYZ upDirection = famInstance.HandOrientation.CrossProduct(famInstance.FacingOrientation);
+				if (targetDirection.IsAlmostEqualTo(upDirection.Negate(), 1E-06) || targetDirection.IsAlmostEqualTo(upDirection, 1E-06))
 				{
-					xYZ3 = deviceConnector.CoordinateSystem.BasisX.CrossProduct(deviceConnector.CoordinateSystem.BasisZ);
+					upDirection = deviceConnector.CoordinateSystem.BasisX.CrossProduct(deviceConnector.CoordinateSystem.BasisZ);
 				}
-				num = basisY.AngleTo(xYZ3) * -1.0;
-				if (num != 0.0)
+				angle = basisY.AngleTo(upDirection) * -1.0;
+				if (angle != 0.0)
 				{
-					if (!basisY.IsAlmostEqualTo(xYZ3.Negate(), 1E-06))
+					if (!basisY.IsAlmostEqualTo(upDirection.Negate(), 1E-06))
 					{
-						if (!basisY.IsAlmostEqualTo(xYZ3, 1E-06))
+						if (!basisY.IsAlmostEqualTo(upDirection, 1E-06))
 						{
-							XYZ direction2 = basisY.CrossProduct(xYZ3);
+							XYZ direction2 = basisY.CrossProduct(upDirection);
 							Line line2 = Line.CreateUnbound(origin, direction2);
-							ElementTransformUtils.RotateElement(famInstance.Document, famInstance.Id, line2, num);
+							ElementTransformUtils.RotateElement(famInstance.Document, famInstance.Id, line2, angle);
 						}
 					}
 					else
@@ -824,17 +824,17 @@ namespace FenroRia
 				// the connector axis makes both profiles wide or both tall.
 				if (targetConnector.Shape == ConnectorProfileType.Rectangular && deviceConnector.Shape == ConnectorProfileType.Rectangular && (deviceConnector.Owner.Category.Id.IntegerValue == -2008013 || deviceConnector.Owner.Category.Id.IntegerValue == -2008016))
 				{
-					bool param = false;
-					bool param2 = false;
+					bool targetIsWide = false;
+					bool deviceIsWide = false;
 					if (targetConnector.Width > targetConnector.Height)
 					{
-						param = true;
+						targetIsWide = true;
 					}
 					if (deviceConnector.Width > deviceConnector.Height)
 					{
-						param2 = true;
+						deviceIsWide = true;
 					}
-					if (param != param2)
+					if (targetIsWide != deviceIsWide)
 					{
 						Line line4 = Line.CreateUnbound(targetConnector.CoordinateSystem.Origin, deviceConnector.CoordinateSystem.BasisZ);
 						ElementTransformUtils.RotateElement(famInstance.Document, famInstance.Id, line4, Math.PI / 2.0);
@@ -878,14 +878,14 @@ namespace FenroRia
 				throw new ArgumentNullException("location");
 			}
 			Connector result = null;
-			XYZ xYZ = new XYZ(0.0, 0.0, 0.0);
-			XYZ xYZ2 = location.Normalize();
+			XYZ zero = new XYZ(0.0, 0.0, 0.0);
+			XYZ direction = location.Normalize();
 			foreach (Connector endConnector in endConnectors)
 			{
 				// Two unit vectors are opposite when their sum is near zero, within 0.0005. Only
 				// the first match is kept.
-				XYZ xYZ3 = endConnector.CoordinateSystem.BasisZ.Normalize().Add(xYZ2);
-				if (xYZ3 != null && xYZ3.IsAlmostEqualTo(xYZ, 0.0005) && result == null)
+				XYZ sum = endConnector.CoordinateSystem.BasisZ.Normalize().Add(direction);
+				if (sum != null && sum.IsAlmostEqualTo(zero, 0.0005) && result == null)
 				{
 					result = endConnector;
 				}
@@ -908,7 +908,7 @@ namespace FenroRia
 				return connect(instance, neighbourConnectors);
 			}
 			List<Connector> allConnectors = RevAPIUtils.GetAllConnectors(instance);
-			int num = 0;
+			int joinedCount = 0;
 			foreach (Connector current in neighbourConnectors)
 			{
 				if (current == null)
@@ -940,7 +940,7 @@ namespace FenroRia
 					connector.ConnectTo(current);
 					if (current.IsConnected)
 					{
-						num++;
+						joinedCount++;
 					}
 					continue;
 				}
@@ -959,15 +959,15 @@ namespace FenroRia
 						connector3 = connector;
 					}
 					instance.Document.Create.NewTransitionFitting(connector2, connector3);
-					num++;
+					joinedCount++;
 				}
 				catch (Autodesk.Revit.Exceptions.InvalidOperationException)
 				{
-					return num;
+					return joinedCount;
 				}
 			}
 			instance.Document.Regenerate();
-			return num;
+			return joinedCount;
 		}
 
 		private static int connect(FamilyInstance instance, List<Connector> neighbourConnectors)
@@ -981,7 +981,7 @@ namespace FenroRia
 				throw new ArgumentNullException("neighbourConnectors");
 			}
 			List<Connector> allConnectors = RevAPIUtils.GetAllConnectors(instance);
-			int num = 0;
+			int joinedCount = 0;
 			using (List<Connector>.Enumerator enumerator = neighbourConnectors.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -997,7 +997,7 @@ namespace FenroRia
 						connector.ConnectTo(current);
 						if (current.IsConnected)
 						{
-							num++;
+							joinedCount++;
 						}
 						if (!current.Origin.IsAlmostEqualTo(connector.Origin, 0.01))
 						{
@@ -1013,7 +1013,7 @@ namespace FenroRia
 					}
 				}
 			}
-			return num;
+			return joinedCount;
 		}
 
 		private static bool IsMEPCurve(Element e)
@@ -1036,51 +1036,51 @@ namespace FenroRia
 			{
 				throw new ArgumentNullException("revCon");
 			}
-			bool flag6 = false;
+			bool sameSize = false;
 			if (curCon.Shape == revCon.Shape)
 			{
 				if (curCon.Shape == ConnectorProfileType.Round)
 				{
-					flag6 = Math.Abs(curCon.Radius - revCon.Radius) < 1E-07;
+					sameSize = Math.Abs(curCon.Radius - revCon.Radius) < 1E-07;
 				}
 				else
 				{
-					flag6 = Math.Abs(curCon.Width - revCon.Width) < 1E-07 && Math.Abs(curCon.Height - revCon.Height) < 1E-07;
+					sameSize = Math.Abs(curCon.Width - revCon.Width) < 1E-07 && Math.Abs(curCon.Height - revCon.Height) < 1E-07;
 				}
 			}
 			// If either side is round, only the equal-size test decides. For rectangular profiles,
-			// flag7 tells whether the profiles are turned a quarter-turn relative to each other.
+			// quarterTurned tells whether the profiles are turned a quarter-turn relative to each other.
 			if (curCon.Shape == ConnectorProfileType.Round || revCon.Shape == ConnectorProfileType.Round)
 			{
-				return !flag6;
+				return !sameSize;
 			}
-			bool flag7;
+			bool quarterTurned;
 			if (RevAPIUtils.IsParallel(RevAPIUtils.ConnectorDirection(curCon), RevAPIUtils.ConnectorDirection(revCon), 0.1))
 			{
-				flag7 = RevAPIUtils.IsParallel(curCon.CoordinateSystem.BasisY, revCon.CoordinateSystem.BasisX, 0.1);
+				quarterTurned = RevAPIUtils.IsParallel(curCon.CoordinateSystem.BasisY, revCon.CoordinateSystem.BasisX, 0.1);
 			}
 			else
 			{
 				XYZ basisY = curCon.CoordinateSystem.BasisY;
 				XYZ basisY2 = revCon.CoordinateSystem.BasisY;
-				XYZ xYZ = basisY.CrossProduct(RevAPIUtils.ConnectorDirection(revCon));
-				if (xYZ.IsZeroLength())
+				XYZ crossAxis = basisY.CrossProduct(RevAPIUtils.ConnectorDirection(revCon));
+				if (crossAxis.IsZeroLength())
 				{
-					flag7 = !RevAPIUtils.IsParallel(basisY2.CrossProduct(RevAPIUtils.ConnectorDirection(curCon)).CrossProduct(RevAPIUtils.ConnectorDirection(curCon)), basisY, 0.1);
+					quarterTurned = !RevAPIUtils.IsParallel(basisY2.CrossProduct(RevAPIUtils.ConnectorDirection(curCon)).CrossProduct(RevAPIUtils.ConnectorDirection(curCon)), basisY, 0.1);
 				}
 				else
 				{
-					flag7 = !RevAPIUtils.IsParallel(xYZ.CrossProduct(RevAPIUtils.ConnectorDirection(revCon)), basisY2, 0.1);
+					quarterTurned = !RevAPIUtils.IsParallel(crossAxis.CrossProduct(RevAPIUtils.ConnectorDirection(revCon)), basisY2, 0.1);
 				}
 			}
 			// Same size but turned still needs a reducer, while same size and aligned does not.
-			if (flag6)
+			if (sameSize)
 			{
-				return flag7;
+				return quarterTurned;
 			}
 			// Swapped width and height on a quarter-turned profile match without a reducer. For
 			// example, a 0.5 by 0.3 connector fits a 0.3 by 0.5 connector rotated by 90 degrees.
-			if (flag7 && Math.Abs(curCon.Width - revCon.Height) < 1E-07 && Math.Abs(curCon.Height - revCon.Width) < 1E-07)
+			if (quarterTurned && Math.Abs(curCon.Width - revCon.Height) < 1E-07 && Math.Abs(curCon.Height - revCon.Width) < 1E-07)
 			{
 				return false;
 			}
