@@ -589,10 +589,10 @@ namespace DrareRex
             CGmPoint* a,
             XYZ pt)
         {
-            double num1 = pt.X * 304.8;
-            double num2 = pt.Y * 304.8;
-            double num3 = pt.Z * 304.8;
-            *a = new CGmPoint(num1, num2, num3);
+            double x = pt.X * 304.8;
+            double y = pt.Y * 304.8;
+            double z = pt.Z * 304.8;
+            *a = new CGmPoint(x, y, z);
             return a;
         }
 

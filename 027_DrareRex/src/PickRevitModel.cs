@@ -530,18 +530,18 @@ namespace DrareRex
 			{
 				return false;
 			}
-            bool flag;
+            bool isColumn;
             // Instances of category -2000100 are always treated as columns. Other categories need
             // StructuralType.Column.
             if ((long)ElemId.GetCategoryValue(column.Category.Id) != -2000100)
             {
-                flag = column.StructuralType == StructuralType.Column;
+                isColumn = column.StructuralType == StructuralType.Column;
             }
             else 
             {
-                flag = true;
+                isColumn = true;
             }
-            return flag;
+            return isColumn;
 		}
         public static List<Face> GetInstanceFaces(FamilyInstance instance)
         {
@@ -572,9 +572,9 @@ namespace DrareRex
                         Solid tmpSolid = item as Solid;
                         if (tmpSolid != null && tmpSolid.Faces.Size > 0)
                         {
-                            foreach (Face item2 in tmpSolid.Faces)
+                            foreach (Face face in tmpSolid.Faces)
                             {
-                                faces.Add(item2);
+                                faces.Add(face);
                             }
                         }
                     }

@@ -522,14 +522,14 @@ namespace DrareRex
             Parameter parameter = newDuct.get_Parameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM);
             if (parameter != null)
             {
-                double num = ConvertUtility.ConvertInchValue(duct.Width);
-                parameter.Set(num);
+                double widthValue = ConvertUtility.ConvertInchValue(duct.Width);
+                parameter.Set(widthValue);
             }
             parameter = newDuct.get_Parameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM);
             if (parameter != null)
             {
-                double num2 = ConvertUtility.ConvertInchValue(duct.Height);
-                parameter.Set(num2);
+                double heightValue = ConvertUtility.ConvertInchValue(duct.Height);
+                parameter.Set(heightValue);
             }
 
             // Same insulation rule as for pipes: skipped at zero thickness, matched by name
@@ -681,14 +681,14 @@ namespace DrareRex
             Parameter parameter = newCableTray.get_Parameter(BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM);
             if (parameter != null)
             {
-                double num = ConvertUtility.ConvertInchValue(cable.Width);
-                parameter.Set(num);
+                double widthValue = ConvertUtility.ConvertInchValue(cable.Width);
+                parameter.Set(widthValue);
             }
             parameter = newCableTray.get_Parameter(BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM);
             if (parameter != null)
             {
-                double num2 = ConvertUtility.ConvertInchValue(cable.Height);
-                parameter.Set(num2);
+                double heightValue = ConvertUtility.ConvertInchValue(cable.Height);
+                parameter.Set(heightValue);
             }
 
             return true;
@@ -884,9 +884,9 @@ namespace DrareRex
             {
                 foreach (Edge edge in retSolid.Edges)
                 {
-                    foreach (Autodesk.Revit.DB.XYZ xYZ in edge.Tessellate())
+                    foreach (Autodesk.Revit.DB.XYZ edgePoint in edge.Tessellate())
                     {
-                        point3D = new IFCExchangerData.Point3D(xYZ.X, xYZ.Y, xYZ.Z);
+                        point3D = new IFCExchangerData.Point3D(edgePoint.X, edgePoint.Y, edgePoint.Z);
                         point3Ds.Add(point3D);
                     }
                 }
