@@ -647,8 +647,7 @@ namespace BrabeRex
             // The count is 2*(HorNum+VerNum-2), so a 3x4 grid gives 2*(3+4-2)=10, not 12.
             if (HorNum >= 2 && VerNum >= 2)
             {
-                int num = HorNum + VerNum - 2;
-                return num * 2;
+                return (HorNum + VerNum - 2) * 2;
             }
             else
             {

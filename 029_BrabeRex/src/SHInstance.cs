@@ -281,7 +281,7 @@ namespace BrabeRex
             // Part family code lookup order: first an attached part instance in
             // PartToSHInstanceList, then the family's own sub-part list; null is passed on when
             // neither knows the part number.
-            var partFamilyCode = (string)null;
+            string partFamilyCode = null;
             if (PartToSHInstanceList.ContainsKey(partNo))
             {
                 partFamilyCode = PartToSHInstanceList[partNo].m_family.Code;
