@@ -48,9 +48,9 @@ namespace CheckForUpdates.Models
             {
                 // Both values come from application properties set elsewhere; a non-string value
                 // there makes these casts throw.
-                string str = (string)Application.Current.Properties["McrevVersion"];
-                string str2 = (string)Application.Current.Properties["RevitVersion"];
-                installPackCompareLocalizations.SelectedProgramVersion = CheckForUpdatesLib.McRev.GetVersion(str, str2);
+                string mcrevVersion = (string)Application.Current.Properties["McrevVersion"];
+                string revitVersion = (string)Application.Current.Properties["RevitVersion"];
+                installPackCompareLocalizations.SelectedProgramVersion = CheckForUpdatesLib.McRev.GetVersion(mcrevVersion, revitVersion);
             }
             else if (locationReader.Program == "mcbrx") // M.C. Brx.
             {
