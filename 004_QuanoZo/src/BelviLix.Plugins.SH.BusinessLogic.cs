@@ -151,10 +151,10 @@ internal partial class Module1
 	{
 		Double roundedNum = 0.000000;
 		Int32 pow = detaDigit * -1;
-		// num3 is always positive for finite detaDigit, but it underflows to 0 for very large
+		// scale is always positive for finite detaDigit, but it underflows to 0 for very large
 		// detaDigit. The check further down covers that case by returning the input unchanged.
-		Double num3 = Math.Pow(10.000000, (Double)(pow));
-		Double numtemp = legendVal * num3;
+		Double scale = Math.Pow(10.000000, (Double)(pow));
+		Double numtemp = legendVal * scale;
 		roundedNum = legendVal;
 		roundedNum = Math.Round(numtemp);
 		// Math.Round uses banker's rounding, so roundedNum can land above or below numtemp. Each
@@ -187,9 +187,9 @@ internal partial class Module1
 			roundedNum = doubletemp;
 		}
 		Double result = 0.000000;
-		if (num3 != 0.000000)
+		if (scale != 0.000000)
 		{
-			result = roundedNum / num3;
+			result = roundedNum / scale;
 		}
 		else
 		{
