@@ -61,7 +61,7 @@ namespace ConfigurationFileManager.ViewModels.Description
                     // suffix is whatever follows it. For example, parent "A1" and child "A1.3"
                     // give ".3". A child code shorter than its parent's code makes Substring
                     // throw.
-                    return Code.Substring(((CDescriptionTreeItemVM)(object)Parent).Code.Length);
+                    return Code.Substring(((CDescriptionTreeItemVM)Parent).Code.Length);
                 }
             }
         }

@@ -129,9 +129,9 @@ namespace ConfigurationFileManager.ViewModels.Description
         /// <returns>ViewModels for children</returns>
         public override List<ITreeItemVM> ItemsFromModel(CContentTreeVM owner, CTreeItemVM parent, IXmlObjectTree model)
         {
-            // The cast goes through object, so it is checked only at run time. The model must be a
+            // The cast is checked only at run time: the model must be a
             // CDescription or an InvalidCastException follows.
-            return CDescriptionTreeVM.ViewModelsFromModel(owner, parent, (CDescription)(object)model);
+            return CDescriptionTreeVM.ViewModelsFromModel(owner, parent, (CDescription)model);
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace ConfigurationFileManager.ViewModels.Description
                 AddRoot(copySource);
                 return;
             }
-            string parentCode = ((CDescriptionTreeItemVM)(object)SelectedItem.Parent).Code;
+            string parentCode = ((CDescriptionTreeItemVM)SelectedItem.Parent).Code;
             CDescriptionEditVM tmpVM;
             if (copySource is CDescriptionTreeItemVM)
             {
@@ -276,7 +276,7 @@ namespace ConfigurationFileManager.ViewModels.Description
             if (newRecordWindow.ShowDialog() == true)
             {
                 CDescriptionTreeItemVM newItem;
-                CDescriptionTreeItemVM parent = (CDescriptionTreeItemVM)(object)SelectedItem.Parent;
+                CDescriptionTreeItemVM parent = (CDescriptionTreeItemVM)SelectedItem.Parent;
                 tmpVM.GetResults(parent, out newItem);
                 parent.RefreshNodes();
                 SetSelectionByCode(newItem.Code, true);

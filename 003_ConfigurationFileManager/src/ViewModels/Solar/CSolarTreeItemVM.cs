@@ -164,7 +164,7 @@ namespace ConfigurationFileManager.ViewModels.Solar
             else
             {
                 Parent.RefreshNodes();
-                synchronizedItem = ((CSolarTreeItemVM)(object)Parent).FindNodeByCode(code, false);
+                synchronizedItem = ((CSolarTreeItemVM)Parent).FindNodeByCode(code, false);
             }
             if (IsSelected && synchronizedItem != null)
                 OwnerTree.SetSelectionByItem(synchronizedItem);

@@ -269,7 +269,7 @@ namespace ConfigurationFileManager.ViewModels.Solar
             vm.IsOpen = true;
             if (vm.DialogResult == EditDialogResult.Yes)
             {
-                CSolarTreeItemVM parent = (CSolarTreeItemVM)(object)SelectedItem.Parent;
+                CSolarTreeItemVM parent = (CSolarTreeItemVM)SelectedItem.Parent;
                 CSolarCategory newSolarItem;
                 vm.GetResults(parent.SolarItem, out newSolarItem);
                 parent.RefreshNodes();
