@@ -41,8 +41,8 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			// The cast yields null for any other interaction type. The transaction hand-off below
 			// is then skipped and the copy command works without it.
 			DrareRex.RevitSHInteration revitSHInteration = iSHInteraction as DrareRex.RevitSHInteration;
-			bool flag = true;
-			while (flag)
+			bool keepCopying = true;
+			while (keepCopying)
 			{
 				using (Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(document, sHResourceManager.GetString("TRANSACTION_CopySH")))
 				{
@@ -56,11 +56,11 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 							// is told not to commit it itself, because Commit below owns it.
 							revitSHInteration.SetNeedCommited(false);
 						}
-						flag = sHCopyCommand.execute();
+						keepCopying = sHCopyCommand.execute();
 						// False means the user ended copying. The loop exits inside the using
 						// block, so the started transaction is disposed without Commit, which
 						// rolls back anything left open in that pass.
-						if (!flag)
+						if (!keepCopying)
 						{
 							break;
 						}
@@ -68,11 +68,11 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 						Autodesk.Revit.DB.TransactionStatus transactionStatus = transaction.Commit();
 						if (transactionStatus == TransactionStatus.Committed)
 						{
-							flag = true;
+							keepCopying = true;
 						}
 						else if (transactionStatus == TransactionStatus.RolledBack)
 						{
-							flag = false;
+							keepCopying = false;
 							List<string> copiedSHIds = sHCopyCommand.getCopiedSHIds();
 							SHInstanceDB dB = SHInstanceDB.GetDB();
 							foreach (string item in copiedSHIds)
@@ -85,7 +85,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 						}
 						else
 						{
-							flag = false;
+							keepCopying = false;
 							// For any other status the database is rebuilt from the model rather
 							// than patched id by id.
 							iSHInteraction.SyncSHInstanceDB();
@@ -115,7 +115,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 						}
 						return Autodesk.Revit.UI.Result.Succeeded;
 					}
-					catch (Exception ex2)
+					catch (Exception ex)
 					{
 						SHTelemetrySettings.CurrentCommandName = SHCommandName.None;
 						transaction.RollBack();
@@ -124,7 +124,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 							revitSHInteration.SetNeedCommited(false);
 							revitSHInteration.SetTranstion(null);
 						}
-						MessageBox.Show(ex2.Message, sHResourceManager.GetString("UI_WaringTitle"));
+						MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
 						return Autodesk.Revit.UI.Result.Succeeded;
 					}
 				}
@@ -133,41 +133,41 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 					// Symbol checks run after Commit, outside the using block, so they see the
 					// committed copies. Deletions here rely on the interaction layer and not on
 					// this transaction.
-					if (flag)
+					if (keepCopying)
 					{
-						List<string> copiedSHIds2 = sHCopyCommand.getCopiedSHIds();
-						List<string> list = new List<string>();
-						foreach (string item2 in copiedSHIds2)
+						List<string> copiedSHIds = sHCopyCommand.getCopiedSHIds();
+						List<string> invalidSymbolIds = new List<string>();
+						foreach (string copiedId in copiedSHIds)
 						{
 							SHInstance instance = null;
-							iSHInteraction.getSHInstance(item2, ref instance, true);
+							iSHInteraction.getSHInstance(copiedId, ref instance, true);
 							// Assembly parts are skipped. A standalone copy whose family symbol
 							// cannot be updated is collected for removal.
 							if (instance != null && !instance.IsAssemblyPart() && !SHEditLogic.updateSHFamilySymbol(instance))
 							{
-								list.Add(instance.InstanceID);
+								invalidSymbolIds.Add(instance.InstanceID);
 							}
 						}
-						if (list.Count > 0)
+						if (invalidSymbolIds.Count > 0)
 						{
 							MessageBox.Show(sHResourceManager.GetString("Warning_CopySHNoValidSymbol"), sHResourceManager.GetString("UI_WaringTitle"));
 							Dictionary<string, SHInstance> allSHInDocument = SHInstanceDB.GetDB().GetAllSHInDocument(document.GetHashCode());
-							foreach (string item3 in list)
+							foreach (string invalidId in invalidSymbolIds)
 							{
 								// Only ids still present in the document database are deleted, so
 								// an id already removed, such as a part removed with its parent,
 								// is not deleted twice.
-								if (allSHInDocument.ContainsKey(item3))
+								if (allSHInDocument.ContainsKey(invalidId))
 								{
-									iSHInteraction.deleteSHInTransaction(item3, true);
+									iSHInteraction.deleteSHInTransaction(invalidId, true);
 								}
 							}
 						}
 					}
 				}
-				catch (Exception ex3)
+				catch (Exception ex)
 				{
-					MessageBox.Show(ex3.Message, sHResourceManager.GetString("UI_WaringTitle"));
+					MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
 					if (revitSHInteration != null)
 					{
 						revitSHInteration.SetNeedCommited(false);

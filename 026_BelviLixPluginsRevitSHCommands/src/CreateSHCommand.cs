@@ -54,11 +54,11 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				// Cleared here too because execute may have set the command name before failing.
 				SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
-				message = ex2.Message;
+				message = ex.Message;
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 		}
@@ -100,10 +100,10 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
-				message = ex2.Message;
+				message = ex.Message;
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 		}
@@ -145,10 +145,10 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
-				message = ex2.Message;
+				message = ex.Message;
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 		}
@@ -190,10 +190,10 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
-				message = ex2.Message;
+				message = ex.Message;
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 		}
@@ -235,10 +235,10 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
-				message = ex2.Message;
+				message = ex.Message;
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 		}
@@ -280,10 +280,10 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
-				message = ex2.Message;
+				message = ex.Message;
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 		}
@@ -325,10 +325,10 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
-				message = ex2.Message;
+				message = ex.Message;
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 		}

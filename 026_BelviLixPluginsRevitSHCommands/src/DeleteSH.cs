@@ -43,11 +43,11 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 					System.Windows.Forms.MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 					return Autodesk.Revit.UI.Result.Succeeded;
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
 					SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
 					transaction.RollBack();
-					message = ex2.Message;
+					message = ex.Message;
 					return Autodesk.Revit.UI.Result.Failed;
 				}
 			}

@@ -33,18 +33,18 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			{
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (SHActiveViewException ex2)
+			catch (SHActiveViewException ex)
 			{
 				// Message is set, but with Succeeded Revit does not show it; only the dialog below
 				// reaches the user.
-				message = ex2.Message;
+				message = ex.Message;
 				System.Windows.Forms.MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
 				SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
-				message = ex3.Message;
+				message = ex.Message;
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 			return Autodesk.Revit.UI.Result.Succeeded;
@@ -79,16 +79,16 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			{
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (SHActiveViewException ex2)
+			catch (SHActiveViewException ex)
 			{
-				message = ex2.Message;
+				message = ex.Message;
 				System.Windows.Forms.MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
 				SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
-				message = ex3.Message;
+				message = ex.Message;
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 			return Autodesk.Revit.UI.Result.Succeeded;
