@@ -361,8 +361,8 @@ namespace DrareRex
                             EnableFinishTimer(20);
                         }
                     }
-                    IList<Reference> list2 = null;
-                    list2 = UIDoc.Selection.PickObjects(ObjectType.Element, isfMainFilter, statusPrompt, prevPickedRefs);
+                    IList<Reference> pickedRefs = null;
+                    pickedRefs = UIDoc.Selection.PickObjects(ObjectType.Element, isfMainFilter, statusPrompt, prevPickedRefs);
                     List<long> newUnPickedElementIdList = new List<long>();
                     // A preselected host element that is missing from the result counts as
                     // deselected. Link references are skipped because only host ids are tracked.
@@ -372,7 +372,7 @@ namespace DrareRex
                             continue;
                         bool exist = false;
                         Int64 preId = preReference.ElementId.GetValue();
-                        foreach (Reference newReference in list2)
+                        foreach (Reference newReference in pickedRefs)
                         {
                             if (newReference.ElementId.GetValue() == preId)
                             {
@@ -411,7 +411,7 @@ namespace DrareRex
                         }
                     }
                     lastInPreSelected.Clear();
-                    foreach (Reference rRef in list2)
+                    foreach (Reference rRef in pickedRefs)
                     {
                         if (rRef.LinkedElementId.GetValue() >= 0)
                             continue;
@@ -535,9 +535,9 @@ namespace DrareRex
                         // The previous selection is replaced entirely by what the interface
                         // returns. Ids it leaves out are therefore dropped, even if the user
                         // picked them.
-                        IList<Int64> list3 = groupObjectsInterface.GetGroupObjects(checkList);
+                        IList<Int64> groupObjectIds = groupObjectsInterface.GetGroupObjects(checkList);
                         lastInPreSelected.Clear();
-                        foreach (Int64 others in list3)
+                        foreach (Int64 others in groupObjectIds)
                         {
                             if (!newReferenceDict.ContainsKey(others))
                             {
