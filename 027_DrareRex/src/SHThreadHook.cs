@@ -141,7 +141,7 @@ namespace DrareRex
 			if (nCode >= 0)
 			{
 				MouseButtons mouseButtons = MouseButtons.None;
-				if (wParam == 512)
+				if (wParam == User32.WM_MOUSEMOVE)
 				{
 					MouseHookStruct mouseHookStruct6 = (MouseHookStruct)Marshal.PtrToStructure(lParam, typeof(MouseHookStruct));
 					MouseEventArgs value = new MouseEventArgs(MouseButtons.None, 0, mouseHookStruct6.pt.x, mouseHookStruct6.pt.y, 0);
@@ -153,14 +153,14 @@ namespace DrareRex
 					// messages keep None, get a click count of 0 and raise no event.
 					switch (wParam)
 					{
-					case 513:
-					case 514:
-					case 515:
+					case User32.WM_LBUTTONDOWN:
+					case User32.WM_LBUTTONUP:
+					case User32.WM_LBUTTONDBLCLK:
 						mouseButtons = MouseButtons.Left;
 						break;
-					case 516:
-					case 517:
-					case 518:
+					case User32.WM_RBUTTONDOWN:
+					case User32.WM_RBUTTONUP:
+					case User32.WM_RBUTTONDBLCLK:
 						mouseButtons = MouseButtons.Right;
 						break;
 					}
@@ -169,8 +169,8 @@ namespace DrareRex
 					{
 						switch (wParam)
 						{
-						case 515:
-						case 518:
+						case User32.WM_LBUTTONDBLCLK:
+						case User32.WM_RBUTTONDBLCLK:
 							num = 2;
 							break;
 						default:
@@ -183,10 +183,10 @@ namespace DrareRex
 					MouseEventArgs e = new MouseEventArgs(mouseButtons, num, mouseHookStruct.pt.x, mouseHookStruct.pt.y, 0);
 					switch (wParam)
 					{
-					case 513:
-					case 515:
-					case 516:
-					case 518:
+					case User32.WM_LBUTTONDOWN:
+					case User32.WM_LBUTTONDBLCLK:
+					case User32.WM_RBUTTONDOWN:
+					case User32.WM_RBUTTONDBLCLK:
 					{
 						MouseEventHandler mouseEventHandler2 = mouseDownHandler;
 						if (mouseEventHandler2 != null)
@@ -195,8 +195,8 @@ namespace DrareRex
 						}
 						break;
 					}
-					case 514:
-					case 517:
+					case User32.WM_LBUTTONUP:
+					case User32.WM_RBUTTONUP:
 					{
 						MouseEventHandler mouseEventHandler = mouseUpHandler;
 						if (mouseEventHandler != null)
