@@ -143,8 +143,8 @@ namespace DrareRex
 				MouseButtons mouseButtons = MouseButtons.None;
 				if (wParam == User32.WM_MOUSEMOVE)
 				{
-					MouseHookStruct mouseHookStruct6 = (MouseHookStruct)Marshal.PtrToStructure(lParam, typeof(MouseHookStruct));
-					MouseEventArgs value = new MouseEventArgs(MouseButtons.None, 0, mouseHookStruct6.pt.x, mouseHookStruct6.pt.y, 0);
+					MouseHookStruct mouseHookStruct = (MouseHookStruct)Marshal.PtrToStructure(lParam, typeof(MouseHookStruct));
+					MouseEventArgs value = new MouseEventArgs(MouseButtons.None, 0, mouseHookStruct.pt.x, mouseHookStruct.pt.y, 0);
 					mouseMoveHandler?.Invoke(this, value);
 				}
 				else
@@ -164,23 +164,23 @@ namespace DrareRex
 						mouseButtons = MouseButtons.Right;
 						break;
 					}
-					int num = 0;
+					int clickCount = 0;
 					if (mouseButtons != MouseButtons.None)
 					{
 						switch (wParam)
 						{
 						case User32.WM_LBUTTONDBLCLK:
 						case User32.WM_RBUTTONDBLCLK:
-							num = 2;
+							clickCount = 2;
 							break;
 						default:
-							num = 1;
+							clickCount = 1;
 							break;
 						}
 					}
 					// For WH_MOUSE, pt is in screen coordinates.
 					MouseHookStruct mouseHookStruct = (MouseHookStruct)Marshal.PtrToStructure(lParam, typeof(MouseHookStruct));
-					MouseEventArgs e = new MouseEventArgs(mouseButtons, num, mouseHookStruct.pt.x, mouseHookStruct.pt.y, 0);
+					MouseEventArgs e = new MouseEventArgs(mouseButtons, clickCount, mouseHookStruct.pt.x, mouseHookStruct.pt.y, 0);
 					switch (wParam)
 					{
 					case User32.WM_LBUTTONDOWN:
