@@ -188,21 +188,13 @@ namespace DrareRex
 					case User32.WM_RBUTTONDOWN:
 					case User32.WM_RBUTTONDBLCLK:
 					{
-						MouseEventHandler mouseEventHandler2 = mouseDownHandler;
-						if (mouseEventHandler2 != null)
-						{
-							mouseEventHandler2(this, e);
-						}
+						mouseDownHandler?.Invoke(this, e);
 						break;
 					}
 					case User32.WM_LBUTTONUP:
 					case User32.WM_RBUTTONUP:
 					{
-						MouseEventHandler mouseEventHandler = mouseUpHandler;
-						if (mouseEventHandler != null)
-						{
-							mouseEventHandler(this, e);
-						}
+						mouseUpHandler?.Invoke(this, e);
 						break;
 					}
 					}
