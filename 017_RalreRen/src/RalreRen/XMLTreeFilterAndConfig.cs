@@ -225,26 +225,26 @@ namespace RalreRen
                 fileStream = new FileStream(xmlPath, FileMode.Open, FileAccess.Read);
                 // The stream is closed here and not by a using block; the catch closes it when an
                 // exception occurs.
-                XMLTreeFilterAndConfig xMLTreeFilterAndConfig2 = (XMLTreeFilterAndConfig)xmlSerializer.Deserialize(fileStream);
+                XMLTreeFilterAndConfig deserialized = (XMLTreeFilterAndConfig)xmlSerializer.Deserialize(fileStream);
                 fileStream.Close();
-                List<XMLTreeFilter> xmlTreeFilters = xMLTreeFilterAndConfig2._xmlTreeFilters;
+                List<XMLTreeFilter> xmlTreeFilters = deserialized._xmlTreeFilters;
                 treeFilterCollector = ConvertToTreeFilterCollector(xmlTreeFilters);
-                List<XMLSetting> configureSettings = xMLTreeFilterAndConfig2._configureSettings;
+                List<XMLSetting> configureSettings = deserialized._configureSettings;
                 config = ConvertToConfigure(configureSettings);
-                List<long> viewRanges2 = xMLTreeFilterAndConfig2._viewRanges;
+                List<long> viewRanges2 = deserialized._viewRanges;
                 viewRanges = viewRanges2;
                 // The element name acts as a marker, so an empty default setting leaves the
                 // caller's flag unchanged.
-                if (xMLTreeFilterAndConfig2._realTimeOn.Name == "RealTimeON")
+                if (deserialized._realTimeOn.Name == "RealTimeON")
                 {
-                    XMLSetting realTimeOn = xMLTreeFilterAndConfig2._realTimeOn;
+                    XMLSetting realTimeOn = deserialized._realTimeOn;
                     bRealTimeON = Convert.ToBoolean(realTimeOn.Value);
                 }
                 // A file without this element makes the field null; the caller's flag is then kept.
-                if (xMLTreeFilterAndConfig2._bIncludeClosedWorkset != null && xMLTreeFilterAndConfig2._bIncludeClosedWorkset.Name == "IncludeClosedWorkset")
+                if (deserialized._bIncludeClosedWorkset != null && deserialized._bIncludeClosedWorkset.Name == "IncludeClosedWorkset")
                 {
-                    XMLSetting bIncludeClosedWorkset2 = xMLTreeFilterAndConfig2._bIncludeClosedWorkset;
-                    bIncludeClosedWorkset = Convert.ToBoolean(bIncludeClosedWorkset2.Value);
+                    XMLSetting includeClosedWorkset = deserialized._bIncludeClosedWorkset;
+                    bIncludeClosedWorkset = Convert.ToBoolean(includeClosedWorkset.Value);
                 }
                 // Success needs both the filter tree and the settings list; the view ranges may be
                 // null.
@@ -278,8 +278,8 @@ namespace RalreRen
             XMLSetting realTimeOn = new XMLSetting("RealTimeON", value.ToString());
             xMLTreeFilterAndConfig._realTimeOn = realTimeOn;
             value = bIncludeClosedWorkset;
-            XMLSetting bIncludeClosedWorkset2 = new XMLSetting("IncludeClosedWorkset", value.ToString());
-            xMLTreeFilterAndConfig._bIncludeClosedWorkset = bIncludeClosedWorkset2;
+            XMLSetting includeClosedWorkset = new XMLSetting("IncludeClosedWorkset", value.ToString());
+            xMLTreeFilterAndConfig._bIncludeClosedWorkset = includeClosedWorkset;
             xMLTreeFilterAndConfig._viewRanges = viewRanges;
             FileStream fileStream = null;
             string directoryName = Path.GetDirectoryName(xmlPath);
@@ -320,19 +320,19 @@ namespace RalreRen
                 TreeIndex treeIndex = DataConvert.TreeIndexConvertToEnum(current.TreeIndex);
                 Dictionary<TreeOption, bool> dictionary = new Dictionary<TreeOption, bool>();
                 // A filter whose OptionList element is missing has a null list and throws here.
-                List<XMLSetting>.Enumerator enumerator2 = current.OptionList.GetEnumerator();
-                if (enumerator2.MoveNext())
+                List<XMLSetting>.Enumerator optionEnumerator = current.OptionList.GetEnumerator();
+                if (optionEnumerator.MoveNext())
                 {
                     do
                     {
-                        XMLSetting current2 = enumerator2.Current;
-                        TreeOption option = DataConvert.OptionConvertToEnum(current2.Name);
+                        XMLSetting setting = optionEnumerator.Current;
+                        TreeOption option = DataConvert.OptionConvertToEnum(setting.Name);
                         if (!dictionary.ContainsKey(option))
                         {
-                            dictionary.Add(option, Convert.ToBoolean(current2.Value));
+                            dictionary.Add(option, Convert.ToBoolean(setting.Value));
                         }
                     }
-                    while (enumerator2.MoveNext());
+                    while (optionEnumerator.MoveNext());
                 }
                 TreeFilter treeFilter = new TreeFilter();
                 treeFilter.m_treeIdx = treeIndex;
@@ -388,11 +388,11 @@ namespace RalreRen
             value = config.m_softClashConduitLessThan;
             item = new XMLSetting("ConduitLessThan", value.ToString("G", CultureInfo.InvariantCulture));
             list.Add(item);
-            bool value3 = config.m_bIsSupportSoftClash;
-            item = new XMLSetting("IsSupportSoftClash", value3.ToString());
+            bool boolValue = config.m_bIsSupportSoftClash;
+            item = new XMLSetting("IsSupportSoftClash", boolValue.ToString());
             list.Add(item);
-            value3 = config.m_bIsDoHardClashFirst;
-            item = new XMLSetting("IsDoHardClashFirst", value3.ToString());
+            boolValue = config.m_bIsDoHardClashFirst;
+            item = new XMLSetting("IsDoHardClashFirst", boolValue.ToString());
             list.Add(item);
             byte b = config.m_hardClashColorR;
             item = new XMLSetting("HardClashColorR", b.ToString());
