@@ -231,8 +231,7 @@ namespace RalreRen
                 treeFilterCollector = ConvertToTreeFilterCollector(xmlTreeFilters);
                 List<XMLSetting> configureSettings = deserialized._configureSettings;
                 config = ConvertToConfigure(configureSettings);
-                List<long> viewRanges2 = deserialized._viewRanges;
-                viewRanges = viewRanges2;
+                viewRanges = deserialized._viewRanges;
                 // The element name acts as a marker, so an empty default setting leaves the
                 // caller's flag unchanged.
                 if (deserialized._realTimeOn.Name == "RealTimeON")
