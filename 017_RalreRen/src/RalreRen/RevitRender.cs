@@ -613,10 +613,10 @@ namespace RalreRen
             RenderingPassBufferStorage edgeBufferStorage = this.m_edgeBufferStorage;
             if (edgeBufferStorage != null)
             {
-                IDisposable disposable2 = edgeBufferStorage as IDisposable;
-                if (disposable2 != null)
+                IDisposable disposable = edgeBufferStorage as IDisposable;
+                if (disposable != null)
                 {
-                    disposable2.Dispose();
+                    disposable.Dispose();
                 }
                 this.m_edgeBufferStorage = null;
             }

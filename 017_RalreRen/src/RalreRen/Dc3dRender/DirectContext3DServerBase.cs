@@ -164,12 +164,12 @@ namespace RalreRen.Dc3dRender {
 
 			        if (displayStyle != DisplayStyle.Shading) {
 			            RenderingPassBufferStorage edgeBufferStorage = this.m_edgeBufferStorage;
-			            int primitiveCount2 = edgeBufferStorage.PrimitiveCount;
-			            if (primitiveCount2 > 0) {
+			            int edgePrimitiveCount = edgeBufferStorage.PrimitiveCount;
+			            if (edgePrimitiveCount > 0) {
 			                DrawContext.FlushBuffer(edgeBufferStorage.m_vertexBuffer, edgeBufferStorage.VertexBufferCount,
 			                    edgeBufferStorage.m_indexBuffer, edgeBufferStorage.IndexBufferCount,
 			                    edgeBufferStorage.m_vertexFormat, edgeBufferStorage.m_effectInstance,
-			                    PrimitiveType.LineList, 0, primitiveCount2);
+			                    PrimitiveType.LineList, 0, edgePrimitiveCount);
 			            }
 			        }
 			    }
