@@ -482,13 +482,13 @@ namespace CloudData
         {
             if (ModelIdToModelDataPath != null)
             {
-                bool flag = false;
+                bool lockTaken = false;
                 try
                 {
-                    // The ref flag form of Enter ensures Exit runs only if the lock was actually
+                    // The ref lockTaken form of Enter ensures Exit runs only if the lock was actually
                     // taken. Adding an id that is already present is ignored, so the first path
                     // wins.
-                    System.Threading.Monitor.Enter(ModelIdToModelDataPath, ref flag);
+                    System.Threading.Monitor.Enter(ModelIdToModelDataPath, ref lockTaken);
                     if (!ModelIdToModelDataPath.ContainsKey(modelId))
                     {
                         ModelIdToModelDataPath.Add(modelId, modelPath);
@@ -496,7 +496,7 @@ namespace CloudData
                 }
                 finally
                 {
-                    if (flag)
+                    if (lockTaken)
                     {
                         System.Threading.Monitor.Exit(ModelIdToModelDataPath);
                     }
@@ -508,12 +508,12 @@ namespace CloudData
         {
             if (ModelIdToModelDataPath != null)
             {
-                bool flag = false;
+                bool lockTaken = false;
                 try
                 {
                     // Removing an id that is absent is a no-op. Both edits lock on the dictionary
                     // object itself.
-                    System.Threading.Monitor.Enter(ModelIdToModelDataPath, ref flag);
+                    System.Threading.Monitor.Enter(ModelIdToModelDataPath, ref lockTaken);
                     if (ModelIdToModelDataPath.ContainsKey(modelId))
                     {
                         ModelIdToModelDataPath.Remove(modelId);
@@ -521,7 +521,7 @@ namespace CloudData
                 }
                 finally
                 {
-                    if (flag)
+                    if (lockTaken)
                     {
                         System.Threading.Monitor.Exit(ModelIdToModelDataPath);
                     }
