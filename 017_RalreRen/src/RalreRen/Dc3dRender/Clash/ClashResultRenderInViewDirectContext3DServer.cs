@@ -54,12 +54,12 @@ namespace RalreRen.Dc3dRender.Clash {
             Outline outline = null;
 
             // The box spans every vertex of every registered mesh.
-            foreach (KeyValuePair<int, MeshInfo> current in this._renderId2MeshInfo) {
-                foreach (XYZ current2 in current.Value.m_mesh.Vertices) {
+            foreach (KeyValuePair<int, MeshInfo> meshEntry in this._renderId2MeshInfo) {
+                foreach (XYZ vertex in meshEntry.Value.m_mesh.Vertices) {
                     if (outline == null) {
-                        outline = new Outline(current2, current2);
+                        outline = new Outline(vertex, vertex);
                     } else {
-                        outline.AddPoint(current2);
+                        outline.AddPoint(vertex);
                     }
                 }
             }
