@@ -65,9 +65,9 @@ namespace LannoTro
             }
         }
 
-        protected virtual void Dispose(bool flag)
+        protected virtual void Dispose(bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 this.Destroy();
             }

@@ -163,12 +163,12 @@ namespace LannoTro
         }
 
         /// <summary>
-        /// With flag false nothing is released; native memory is cleared only through
+        /// With disposing false nothing is released; native memory is cleared only through
         /// Dispose(true).
         /// </summary>
-        protected virtual void Dispose(bool flag)
+        protected virtual void Dispose(bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 this.ClearMemory();
             }
