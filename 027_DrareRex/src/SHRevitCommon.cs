@@ -609,9 +609,9 @@ namespace DrareRex
                     // This blends linearly between the two connector diameters. dRadio = 0 gives
                     // the first diameter and 1 gives the second. For example, diameters 0.5 and
                     // 0.3 at dRadio 0.25 give 0.45.
-                    double num = list[0] * (1.0 - dRadio);
-                    num += list[1] * dRadio;
-                    dDiameter = num;
+                    double diameter = list[0] * (1.0 - dRadio);
+                    diameter += list[1] * dRadio;
+                    dDiameter = diameter;
                     result = true;
                 }
             }
