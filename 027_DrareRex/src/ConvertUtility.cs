@@ -202,15 +202,15 @@ namespace DrareRex
                     pddt.Dn = dn;
 
                     // Insulation thickness and diameter are converted from feet to millimetres.
-                    double instOffset = ((FlowSegment)pipeBase).InsulationThickness * 304.8;
+                    double instOffset = pipeBase.InsulationThickness * 304.8;
                     mepModelDt.Insualthickness = instOffset;
                     double outdia = (double)pipeBase.Diameter * 304.8;
                     double revitOutDiameter = (double)pipeBase.Diameter;
                     pddt.OutDiameter = outdia;
                     pddt.Thickness = ((outdia - revitOutDiameter * 304.8) * 0.5);
 
-                    Autodesk.Revit.DB.XYZ ctrPnt = new Autodesk.Revit.DB.XYZ(((FlowSegment)pipeBase).CenterPoint.X, ((FlowSegment)pipeBase).CenterPoint.Y, ((FlowSegment)pipeBase).CenterPoint.Z);
-                    Autodesk.Revit.DB.XYZ ctrDir = new Autodesk.Revit.DB.XYZ(((FlowSegment)pipeBase).Direction.X, ((FlowSegment)pipeBase).Direction.Y, ((FlowSegment)pipeBase).Direction.Z);
+                    Autodesk.Revit.DB.XYZ ctrPnt = new Autodesk.Revit.DB.XYZ(pipeBase.CenterPoint.X, pipeBase.CenterPoint.Y, pipeBase.CenterPoint.Z);
+                    Autodesk.Revit.DB.XYZ ctrDir = new Autodesk.Revit.DB.XYZ(pipeBase.Direction.X, pipeBase.Direction.Y, pipeBase.Direction.Z);
                     // The centre and direction are taken into host coordinates before the ends are
                     // computed. The point uses OfPoint, which applies translation, and the
                     // direction uses OfVector, which ignores it.
@@ -220,9 +220,9 @@ namespace DrareRex
                     // centre, and the end is half a length back. Example: centre (0,0,10) ft,
                     // direction (1,0,0), length 4 ft gives start (2,0,10) ft = (609.6,0,3048) mm
                     // and end (-2,0,10) ft = (-609.6,0,3048) mm.
-                    var stPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt + ctrDir * ((FlowSegment)pipeBase).Length / 2));
+                    var stPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt + ctrDir * pipeBase.Length / 2));
                     ((PipeData)mepModelDt).StartPoint = stPnt;
-                    var endPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt - ctrDir * ((FlowSegment)pipeBase).Length / 2));
+                    var endPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt - ctrDir * pipeBase.Length / 2));
                     ((PipeData)mepModelDt).EndPoint = endPnt;
                 }
             }
@@ -264,7 +264,7 @@ namespace DrareRex
                     }
                     mepModelDt = new DuctData();
                     var mddt = mepModelDt as DuctData;
-                    double insWidth = ((FlowSegment)ductSeg).InsulationThickness * 304.8;
+                    double insWidth = ductSeg.InsulationThickness * 304.8;
                     mepModelDt.Insualthickness = insWidth;
                     if (bRound)
                     {
@@ -288,13 +288,13 @@ namespace DrareRex
                     }
                     // Duct wall thickness is always recorded as 0.
                     mddt.Thickness = 0;
-                    Autodesk.Revit.DB.XYZ ctrPnt = new Autodesk.Revit.DB.XYZ(((FlowSegment)ductSeg).CenterPoint.X, ((FlowSegment)ductSeg).CenterPoint.Y, ((FlowSegment)ductSeg).CenterPoint.Z);
-                    Autodesk.Revit.DB.XYZ ctrDir = new Autodesk.Revit.DB.XYZ(((FlowSegment)ductSeg).Direction.X, ((FlowSegment)ductSeg).Direction.Y, ((FlowSegment)ductSeg).Direction.Z);
+                    Autodesk.Revit.DB.XYZ ctrPnt = new Autodesk.Revit.DB.XYZ(ductSeg.CenterPoint.X, ductSeg.CenterPoint.Y, ductSeg.CenterPoint.Z);
+                    Autodesk.Revit.DB.XYZ ctrDir = new Autodesk.Revit.DB.XYZ(ductSeg.Direction.X, ductSeg.Direction.Y, ductSeg.Direction.Z);
                     ctrPnt = linkTransform.OfPoint(ctrPnt);
                     ctrDir = linkTransform.OfVector(ctrDir);
-                    var stPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt + ctrDir * ((FlowSegment)ductSeg).Length / 2));
+                    var stPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt + ctrDir * ductSeg.Length / 2));
                     ((DuctData)mepModelDt).StartPoint = stPnt;
-                    var endPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt - ctrDir * ((FlowSegment)ductSeg).Length / 2));
+                    var endPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt - ctrDir * ductSeg.Length / 2));
                     ((DuctData)mepModelDt).EndPoint = endPnt;
                 }
             }
@@ -333,13 +333,13 @@ namespace DrareRex
                         mddt.HeightVec = new Vector3D(heightVec.X, heightVec.Y, heightVec.Z);
                     }
 
-                    Autodesk.Revit.DB.XYZ ctrPnt = new Autodesk.Revit.DB.XYZ(((FlowSegment)trayBase).CenterPoint.X, ((FlowSegment)trayBase).CenterPoint.Y, ((FlowSegment)trayBase).CenterPoint.Z);
-                    Autodesk.Revit.DB.XYZ ctrDir = new Autodesk.Revit.DB.XYZ(((FlowSegment)trayBase).Direction.X, ((FlowSegment)trayBase).Direction.Y, ((FlowSegment)trayBase).Direction.Z);
+                    Autodesk.Revit.DB.XYZ ctrPnt = new Autodesk.Revit.DB.XYZ(trayBase.CenterPoint.X, trayBase.CenterPoint.Y, trayBase.CenterPoint.Z);
+                    Autodesk.Revit.DB.XYZ ctrDir = new Autodesk.Revit.DB.XYZ(trayBase.Direction.X, trayBase.Direction.Y, trayBase.Direction.Z);
                     ctrPnt = linkTransform.OfPoint(ctrPnt);
                     ctrDir = linkTransform.OfVector(ctrDir);
-                    var stPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt + ctrDir * ((FlowSegment)trayBase).Length / 2));
+                    var stPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt + ctrDir * trayBase.Length / 2));
                     ((CableTrayConduitBaseData)mepModelDt).StartPoint = stPnt;
-                    var endPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt - ctrDir * ((FlowSegment)trayBase).Length / 2));
+                    var endPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt - ctrDir * trayBase.Length / 2));
                     ((CableTrayConduitBaseData)mepModelDt).EndPoint = endPnt;
                 }
             }
@@ -547,13 +547,13 @@ namespace DrareRex
             (mepModelDt as GeneralRectData).WidthVec = Width_Vec;
             Vector3D Height_Vec = new Vector3D(heightVec.X, heightVec.Y, heightVec.Z);
             (mepModelDt as GeneralRectData).HeightVec = Height_Vec;
-            Autodesk.Revit.DB.XYZ ctrPnt = new Autodesk.Revit.DB.XYZ(((FlowSegment)ductSeg).CenterPoint.X, ((FlowSegment)ductSeg).CenterPoint.Y, ((FlowSegment)ductSeg).CenterPoint.Z);
-            Autodesk.Revit.DB.XYZ ctrDir = new Autodesk.Revit.DB.XYZ(((FlowSegment)ductSeg).Direction.X, ((FlowSegment)ductSeg).Direction.Y, ((FlowSegment)ductSeg).Direction.Z);
+            Autodesk.Revit.DB.XYZ ctrPnt = new Autodesk.Revit.DB.XYZ(ductSeg.CenterPoint.X, ductSeg.CenterPoint.Y, ductSeg.CenterPoint.Z);
+            Autodesk.Revit.DB.XYZ ctrDir = new Autodesk.Revit.DB.XYZ(ductSeg.Direction.X, ductSeg.Direction.Y, ductSeg.Direction.Z);
             ctrPnt = linkTransform.OfPoint(ctrPnt);
             ctrDir = linkTransform.OfVector(ctrDir);
-            Point3D stPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt + ctrDir * ((FlowSegment)ductSeg).Length / 2));
+            Point3D stPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt + ctrDir * ductSeg.Length / 2));
             mepModelDt.StartPoint = stPnt;
-            Point3D endPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt - ctrDir * ((FlowSegment)ductSeg).Length / 2));
+            Point3D endPnt = ConvertMetricValue(ConvertPoint3D(ctrPnt - ctrDir * ductSeg.Length / 2));
             mepModelDt.EndPoint = endPnt;
             // Mullions are flagged as not IFC objects, unlike the segments built from the IFC
             // parser.

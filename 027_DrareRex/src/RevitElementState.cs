@@ -150,7 +150,7 @@ namespace DrareRex
             }
             else if (null != lc)
             {
-                positionString = PointArrayString(lc.Curve.Tessellate() as IList<XYZ>);
+                positionString = PointArrayString(lc.Curve.Tessellate());
             }
             string return_value = string.Format("{0}({1}) {2}{3}", "Rotate", rotationString, "Position", positionString);
             return return_value;
@@ -233,7 +233,7 @@ namespace DrareRex
 
         static string CurveTessellateString(Curve curve)
         {
-            return PointArrayString(curve.Tessellate() as IList<XYZ>);
+            return PointArrayString(curve.Tessellate());
         }
 
         static void AddVertices(

@@ -308,7 +308,7 @@ namespace DrareRex
                 }
                 else
                 {
-                    ele = (Autodesk.Revit.DB.Element)doc.GetElement(selPipe.ElementId);
+                    ele = doc.GetElement(selPipe.ElementId);
                 }
                 
                 // The check uses the exact runtime type, so subclasses and fabrication parts fall

@@ -94,7 +94,7 @@ namespace DrareRex
                                     for (int i = 1; i <= m_data.Num; ++i)
                                     {
                                         XYZ offsetVector;
-                                        offsetVector = ConvertUtility.ConvertInchValue(m_data.Offset) * (double)(i) * ConvertUtility.ConvertXYZ(ref direction);
+                                        offsetVector = ConvertUtility.ConvertInchValue(m_data.Offset) * i * ConvertUtility.ConvertXYZ(ref direction);
                                         newInstances = ElementTransformUtils.CopyElement(m_doc, instance.Id, offsetVector);
                                     }
                                     // m_instanceID moves to the last copy, so the next request

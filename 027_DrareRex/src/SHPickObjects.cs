@@ -869,7 +869,7 @@ namespace DrareRex
 			// so each call fires once.
 			if (ClickFinishTimer == null)
 			{
-				ClickFinishTimer = new System.Timers.Timer((double)interval);
+				ClickFinishTimer = new System.Timers.Timer(interval);
 				ClickFinishTimer.AutoReset = false;
 				ClickFinishTimer.Elapsed += FinishTimer_Elapsed;
 			}
@@ -1112,7 +1112,7 @@ namespace DrareRex
 				{
 					return null;
 				}
-                Autodesk.Revit.DB.View thisView = uidoc.ActiveView as Autodesk.Revit.DB.View;
+                Autodesk.Revit.DB.View thisView = uidoc.ActiveView;
                 List<Reference> nonLinkList = new List<Reference>();
 				if (bInside)
 				{

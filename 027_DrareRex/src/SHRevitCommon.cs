@@ -111,7 +111,7 @@ namespace DrareRex
             // category count as IFC segments. An element without a category is rejected.
             if (!element.GetType().IsSubclassOf(typeof(MEPCurve)) && element.Category != null)
             {
-                BuiltInCategory categoryValue = (BuiltInCategory)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id);
+                BuiltInCategory categoryValue = Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id);
                 if (categoryValue == BuiltInCategory.OST_PipeCurves || categoryValue == BuiltInCategory.OST_DuctCurves || categoryValue == BuiltInCategory.OST_CableTray)
                 {
                     return true;
@@ -129,7 +129,7 @@ namespace DrareRex
         {
             // Assumes the element has a category. IsFitting checks this first, but direct callers
             // must too.
-            if ((BuiltInCategory)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id) == BuiltInCategory.OST_PipeFitting)
+            if (Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id) == BuiltInCategory.OST_PipeFitting)
             {
                 return IsValidFitting(element as FamilyInstance);
             }
@@ -143,7 +143,7 @@ namespace DrareRex
         /// <returns></returns>
         public static bool IsDuctFitting(Element element)
         {
-            if ((BuiltInCategory)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id) == BuiltInCategory.OST_DuctFitting)
+            if (Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id) == BuiltInCategory.OST_DuctFitting)
             {
                 if (IsValidFitting(element as FamilyInstance))
                 {
@@ -160,7 +160,7 @@ namespace DrareRex
         /// <returns></returns>
         public static bool IsCableTrayFitting(Element element)
         {
-            if ((BuiltInCategory)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id) == BuiltInCategory.OST_CableTrayFitting)
+            if (Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id) == BuiltInCategory.OST_CableTrayFitting)
             {
                 return IsValidFitting(element as FamilyInstance);
             }
@@ -174,7 +174,7 @@ namespace DrareRex
         /// <returns></returns>
         public static bool IsConduitFitting(Element element)
         {
-            if ((BuiltInCategory)Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id) == BuiltInCategory.OST_ConduitFitting)
+            if (Welvidor.RevitAPI.Element.ElemId.GetCategoryValue(element.Category.Id) == BuiltInCategory.OST_ConduitFitting)
             {
                 return IsValidFitting(element as FamilyInstance);
             }
@@ -423,7 +423,7 @@ namespace DrareRex
             // Curves are collected from the element geometry and from nested instance geometry.
             // Instance geometry is already in model coordinates. Only exact Arc and Line types are
             // kept, so other curve types are ignored.
-            foreach (GeometryObject item in ((Element)instance).get_Geometry(options))
+            foreach (GeometryObject item in instance.get_Geometry(options))
             {
                 if (item is Curve curve)
                 {

@@ -85,7 +85,7 @@ namespace DrareRex
 			_ = Process.GetCurrentProcess().MainModule;
 			if (hMouseHook == 0)
 			{
-				MouseHookProcedure = (HookProc)MouseHookProc;
+				MouseHookProcedure = MouseHookProc;
 				try
 				{
 					// A null module plus the current native thread id makes this a hook on this
@@ -107,7 +107,7 @@ namespace DrareRex
 			{
 				return;
 			}
-			KeyboardHookProcedure = (HookProc)KeyboardHookProc;
+			KeyboardHookProcedure = KeyboardHookProc;
 			try
 			{
 				hKeyboardHook = Module1.SetWindowsHookEx(WH_KEYBOARD, KeyboardHookProcedure, IntPtr.Zero, AppDomain.GetCurrentThreadId());
