@@ -571,7 +571,7 @@ namespace RalreRen
                 Selection sel = uiDoc.Selection;
                 List<ElementId> selElemIds = new List<ElementId>();
                 // Setting an empty id list clears the current selection.
-                sel.SetElementIds((ICollection<ElementId>)selElemIds);
+                sel.SetElementIds(selElemIds);
             }
         }
         /// <summary>
@@ -819,7 +819,7 @@ namespace RalreRen
 
             if (selElemIds.Count > 0)
             {
-                sel.SetElementIds((ICollection<ElementId>)selElemIds);
+                sel.SetElementIds(selElemIds);
                 return true;
             }
 
@@ -858,7 +858,7 @@ namespace RalreRen
                 //设置选择集
                 List<ElementId> selElemIds = new List<ElementId>();
                 selElemIds.Add(elemId);
-                sel.SetElementIds((ICollection<ElementId>)selElemIds);
+                sel.SetElementIds(selElemIds);
 
                 return true;
             }

@@ -189,7 +189,7 @@ namespace RalreRen
 
             List<Curve> result = new List<Curve>();
 
-            foreach (GeometryObject item in ((Element)pFittingInstance).get_Geometry(option))
+            foreach (GeometryObject item in pFittingInstance.get_Geometry(option))
             {
                 GeometryInstance instance = item as GeometryInstance;
 

@@ -126,7 +126,7 @@ namespace RalreRen
                 else
                 {
                     // 位相整合 見つからなかった場合
-                    highestPhaseNum = ((double)-0.5) / (double)linkedElementPhaseIndex;
+                    highestPhaseNum = ((double)-0.5) / linkedElementPhaseIndex;
                 }
             }
             GC.KeepAlive(this);

@@ -358,7 +358,7 @@ namespace RalreRen
             {
                 return 0;
             }
-            int category = (int)element.Category.Id.IntegerValue;
+            int category = element.Category.Id.IntegerValue;
             return (groupA.Contains(category) ? 1 : 0) | (groupB.Contains(category) ? 2 : 0);
         }
 

@@ -182,7 +182,7 @@ namespace RalreRen
             {
                 return totalXYZ;
             }
-            return totalXYZ / (double)totalCount;
+            return totalXYZ / totalCount;
         }
         /// <summary>
         /// 计算一个curveLoop的中心点
@@ -215,7 +215,7 @@ namespace RalreRen
                 // Returning the origin here avoids dividing by zero.
                 return totalXYZ;
             }
-            return totalXYZ / (double)totalCount;
+            return totalXYZ / totalCount;
         }
         
         /// <summary>
@@ -230,7 +230,7 @@ namespace RalreRen
             // The sketch plane is horizontal at the active view's level elevation. If the view has
             // no level, the view origin's Z is used. Curves not in that plane cannot become model
             // curves.
-            Level level = (Level)doc.GetElement((doc.ActiveView as View).LevelId);
+            Level level = (Level)doc.GetElement(doc.ActiveView.LevelId);
             XYZ zeroPt = XYZ.Zero;
             if (null == level)
             {
@@ -260,7 +260,7 @@ namespace RalreRen
         /// <returns></returns>
         public static int CreateModelCurvesByCurve(Autodesk.Revit.DB.Document doc, Curve curve)
         {
-            Level level = (Level)doc.GetElement((doc.ActiveView as View).LevelId);
+            Level level = (Level)doc.GetElement(doc.ActiveView.LevelId);
             XYZ zeroPt = XYZ.Zero;
             Line line = curve as Line;
             XYZ tempDir;
@@ -3787,7 +3787,7 @@ namespace RalreRen
                 }
                 else//后来的边线需要判断后续线段的端点和最后一个端点的距离
                 {
-                    Autodesk.Revit.DB.XYZ pLastPt = (Autodesk.Revit.DB.XYZ)retVal[retVal.Count - 1];
+                    Autodesk.Revit.DB.XYZ pLastPt = retVal[retVal.Count - 1];
                     tempDisMin = ptEnd.DistanceTo(pLastPt);
                     tempDisMax = ptFirst.DistanceTo(pLastPt);
                     // Later edges are reversed when their end point is nearer the last point added

@@ -407,7 +407,7 @@ namespace RalreRen
                             // so later passes add the same Reference object.
                             if (!AssemblyIDRefeMap.ContainsKey(item))
                             {
-                                Element ele = (Element)uidoc.Document.GetElement(item);
+                                Element ele = uidoc.Document.GetElement(item);
                                 AssemblyIDRefeMap.Add(item, new Reference(ele));
                             }
                             pListToShow.Add(AssemblyIDRefeMap[item]);

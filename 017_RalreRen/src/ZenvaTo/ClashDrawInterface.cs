@@ -53,7 +53,7 @@ namespace ZenvaTo
             {
                 // Each channel is cast to Byte, so a value outside 0..255 wraps instead of
                 // failing, for example 256 becomes 0 and 300 becomes 44.
-                color = new Color((Byte)globalConfig.m_hardClashColorR, (Byte)globalConfig.m_hardClashColorG, (Byte)globalConfig.m_hardClashColorB);
+                color = new Color(globalConfig.m_hardClashColorR, globalConfig.m_hardClashColorG, globalConfig.m_hardClashColorB);
             }
 
             AnalysisDisplayColoredSurfaceSettings AVFColorSettings = new AnalysisDisplayColoredSurfaceSettings();
@@ -116,7 +116,7 @@ namespace ZenvaTo
             {
                 // Each channel is cast to Byte, so out-of-range values wrap around rather than
                 // fail.
-                color = new Color((Byte)globalConfig.m_softClashColorR, (Byte)globalConfig.m_softClashColorG, (Byte)globalConfig.m_softClashColorB);
+                color = new Color(globalConfig.m_softClashColorR, globalConfig.m_softClashColorG, globalConfig.m_softClashColorB);
             }
 
             AnalysisDisplayColoredSurfaceSettings AVFColorSettings = new AnalysisDisplayColoredSurfaceSettings();
@@ -233,7 +233,7 @@ namespace ZenvaTo
             // With no configuration the existing style is returned unchanged.
             if (globalConfig != null)
             {
-                Color color = new Color((Byte)globalConfig.m_hardClashColorR, (Byte)globalConfig.m_hardClashColorG, (Byte)globalConfig.m_hardClashColorB);
+                Color color = new Color(globalConfig.m_hardClashColorR, globalConfig.m_hardClashColorG, globalConfig.m_hardClashColorB);
 
                 AnalysisDisplayStyle AVFColor = doc.GetElement(analysisDisplayStyleId) as AnalysisDisplayStyle;
                 if (AVFColor != null)
@@ -274,7 +274,7 @@ namespace ZenvaTo
 
             if (globalConfig != null)
             {
-                Color color = new Color((Byte)globalConfig.m_softClashColorR, (Byte)globalConfig.m_softClashColorG, (Byte)globalConfig.m_softClashColorB);
+                Color color = new Color(globalConfig.m_softClashColorR, globalConfig.m_softClashColorG, globalConfig.m_softClashColorB);
 
                 AnalysisDisplayStyle AVFColor = doc.GetElement(analysisDisplayStyleId) as AnalysisDisplayStyle;
                 if (AVFColor != null)

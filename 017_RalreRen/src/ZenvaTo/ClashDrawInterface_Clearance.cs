@@ -40,7 +40,7 @@ namespace ZenvaTo
             if (globalConfig != null)
             {
                 // The Byte casts wrap values outside 0..255 instead of rejecting them.
-                color = new Color((Byte)globalConfig.m_clearanceColorR, (Byte)globalConfig.m_clearanceColorG, (Byte)globalConfig.m_clearanceColorB);
+                color = new Color(globalConfig.m_clearanceColorR, globalConfig.m_clearanceColorG, globalConfig.m_clearanceColorB);
             }
 
             AnalysisDisplayColoredSurfaceSettings AVFColorSettings = new AnalysisDisplayColoredSurfaceSettings();
@@ -104,7 +104,7 @@ namespace ZenvaTo
 
             if (globalConfig != null)
             {
-                Color color = new Color((Byte)globalConfig.m_clearanceColorR, (Byte)globalConfig.m_clearanceColorG, (Byte)globalConfig.m_clearanceColorB);
+                Color color = new Color(globalConfig.m_clearanceColorR, globalConfig.m_clearanceColorG, globalConfig.m_clearanceColorB);
 
                 AnalysisDisplayStyle AVFColor = doc.GetElement(analysisDisplayStyleId) as AnalysisDisplayStyle;
                 if (AVFColor != null)

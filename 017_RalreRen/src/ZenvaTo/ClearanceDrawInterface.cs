@@ -53,7 +53,7 @@ namespace ZenvaTo
                 {
                     // The colour channels are cast to byte, so the ColorRegionData values are
                     // expected to lie between 0 and 255.
-                    colorValues.Add(new Color((byte)colorData.m_colorR, (byte)colorData.m_colorG, (byte)colorData.m_colorB));
+                    colorValues.Add(new Color(colorData.m_colorR, colorData.m_colorG, colorData.m_colorB));
                 }
                 CreateColorFilledRegionTypes(doc, ClearanceDrawInterface.FilledRegionTypeNameForColorRegion, colorValues);
                 CreateColorTextNoteType(doc, ClearanceDrawInterface.TextNoteTypeNameForColorRegion);
@@ -256,7 +256,7 @@ namespace ZenvaTo
                 RalreRen.ProgressManager.GetInstance().ProgressAddNewRange(8, 0.15);
 
                 if (suffixCheckName.Contains(suffixName))
-                    newCreateView = originalView as View;
+                    newCreateView = originalView;
 
                 if (newCreateView == null)
                 {
@@ -787,9 +787,9 @@ namespace ZenvaTo
             {
                 if (colorRangeData.isInRange(clearHeight))
                 {
-                    targetColor = new Color((byte)(colorRangeData.m_colorR),
-                                                           (byte)(colorRangeData.m_colorG),
-                                                           (byte)(colorRangeData.m_colorB));
+                    targetColor = new Color(colorRangeData.m_colorR,
+                                                           colorRangeData.m_colorG,
+                                                           colorRangeData.m_colorB);
                     break;
                 }
             }
@@ -1652,7 +1652,7 @@ namespace ZenvaTo
             ignoreBics.Add(BuiltInCategory.OST_PipingSystem);
             ignoreBics.Add(BuiltInCategory.OST_DuctSystem);
             ignoreBics.Add(BuiltInCategory.OST_SectionBox);
-            ElementMulticategoryFilter muliCategories = new ElementMulticategoryFilter((ICollection<BuiltInCategory>)ignoreBics, true);
+            ElementMulticategoryFilter muliCategories = new ElementMulticategoryFilter(ignoreBics, true);
 
             FilteredElementCollector collector = new FilteredElementCollector(document, lengendInView.Id);
             collector.WhereElementIsNotElementType().WherePasses(muliCategories);
