@@ -579,7 +579,7 @@ namespace CloudData
             this.EndRigidValue = calModelEle.EndRigidValue;
             BusiEle = null;
 
-            this.eleType = (int)calModelEle.eleType;
+            this.eleType = calModelEle.eleType;
         }
 
         public CloudCalModelElement()
