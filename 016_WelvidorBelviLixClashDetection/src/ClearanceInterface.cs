@@ -209,7 +209,7 @@ namespace Welvidor.BelviLix.ClashDetection
 
             Dictionary<string, Dictionary<string, double>> _updatedClearanceHeight_Add = null;
 
-            var doc = args.GetDocument() as Document;
+            var doc = args.GetDocument();
 
             // Per-document settings are keyed by doc.GetHashCode(), the same key used everywhere
             // in this class.
