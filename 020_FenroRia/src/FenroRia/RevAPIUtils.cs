@@ -348,7 +348,7 @@ namespace FenroRia
         public static Element activeJunctionType(MEPCurveType curveType, PartType fittingType)
         {
             // Any other part type is rejected up front, before any rule is read.
-            if ((int)PartType.Undefined != (int)fittingType &&
+            if (PartType.Undefined != fittingType &&
                 PartType.Tee != fittingType &&
                 PartType.TapAdjustable != fittingType &&
                 PartType.TapPerpendicular != fittingType)
