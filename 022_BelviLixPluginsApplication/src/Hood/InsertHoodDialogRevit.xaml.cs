@@ -212,13 +212,13 @@ namespace BelviLix.Plugins.Application.Hood
             var selectedSystem = SupplySystemsComboBox.SelectedValue.ToString();
             // Maps the shown name back to its key; with duplicate names the first matching key
             // wins.
-            SupplySystemId = SupplySystems.FirstOrDefault(system => (string)system.Value == selectedSystem).Key;
+            SupplySystemId = SupplySystems.FirstOrDefault(system => system.Value == selectedSystem).Key;
         }
 
         private void ExtractSystemsComboBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var selectedSystem = ExtractSystemsComboBox.SelectedValue.ToString();
-            ExtractSystemId = ExhaustSystems.FirstOrDefault(system => (string)system.Value == selectedSystem).Key;
+            ExtractSystemId = ExhaustSystems.FirstOrDefault(system => system.Value == selectedSystem).Key;
         }
 
         private void DescriptionTextBoxTextChanged(object sender, TextChangedEventArgs e)
