@@ -886,7 +886,7 @@ namespace BelviLix.Plugins.Revit
           // validation unless partClassId is 0.
           int classId = 0;
           ep.tryGetValue(CParamId.BELVILIX_PRODUCT_CLASSID, ref classId);
-          if (classId != (long)partClassId)
+          if (classId != partClassId)
           {
             return false;
           }
@@ -911,7 +911,7 @@ namespace BelviLix.Plugins.Revit
           var ep = new CElementParameters(sym);
           int cId = 0;
           ep.tryGetValue(CParamId.BELVILIX_PRODUCT_CLASSID, ref cId);
-          if (cId == (long) partClassId)
+          if (cId == partClassId)
           {
             return true;
           }

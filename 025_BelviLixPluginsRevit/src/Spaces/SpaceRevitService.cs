@@ -425,7 +425,7 @@ namespace BelviLix.Plugins.Revit.Spaces
                 if (pluginSpaces[spaceIndex].ProductInstances == null)
                     pluginSpaces[spaceIndex].ProductInstances = new List<ProductInstance>();
 
-                pluginSpaces[spaceIndex].ProductInstances.Add((ProductInstance) productInstance);
+                pluginSpaces[spaceIndex].ProductInstances.Add(productInstance);
 
                 // Devices are de-duplicated by id. The first deserialized copy is kept and later
                 // copies only add variants it lacks.

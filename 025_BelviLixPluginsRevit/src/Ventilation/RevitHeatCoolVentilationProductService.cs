@@ -172,7 +172,7 @@ namespace BelviLix.Plugins.Revit.Ventilation
                 SourceQb = heatingCoolingProduct.QpdMemoryStream,
                 ProductID = variant.ID,
                 VariantID = variant.ID,
-                SizingMode = (int)heatingCoolingProduct.SizingMode,
+                SizingMode = heatingCoolingProduct.SizingMode,
                 RfaName = FamilyName,
                 Dictionary = Path.Combine(addInPath, "MagiMcs.ddq"),
                 SymbolPath = CustomerSpecificData.SymbolDbPath,

@@ -654,7 +654,7 @@ namespace BelviLix.Plugins.Revit.Ventilation
                         RevitUtils.SetElementMetaData(i.Symbol.Family, CustomerSpecificData.XRecordVariableName, metaData);
 
                         // All duct sizes are sent to Revit in mm
-                        i.SetNamedParameter("MC_D", (int)device.AirDeviceDimData.D1, UnitTypeId.Millimeters);
+                        i.SetNamedParameter("MC_D", device.AirDeviceDimData.D1, UnitTypeId.Millimeters);
                     }
                 }
                 Transaction.Commit();
