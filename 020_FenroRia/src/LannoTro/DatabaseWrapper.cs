@@ -43,8 +43,7 @@ namespace LannoTro
         private unsafe void Destroy()
         {
             SQLite.Database* ptrDB = this.m_sqlDB;
-            bool flag = ptrDB != null;
-            if (flag)
+            if (ptrDB != null)
             {
                 Module1.CloseDatabase(ptrDB);
                 Module1.delete((void*)ptrDB, 40ul);
@@ -56,8 +55,7 @@ namespace LannoTro
         public unsafe void CloseDatabase()
         {
             SQLite.Database* ptrDB = this.m_sqlDB;
-            bool flag = ptrDB != null;
-            if (flag)
+            if (ptrDB != null)
             {
                 Module1.CloseDatabase(ptrDB);
                 Module1.delete((void*)ptrDB, 40ul);
