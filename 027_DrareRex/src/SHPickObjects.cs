@@ -789,7 +789,7 @@ namespace DrareRex
 				// message is being sent, and the pick loop must already see that the plug-in
 				// caused it.
 				bDealedByPlug = true;
-				int word = 245;
+				int word = User32.BM_CLICK;
 				IntPtr xl = new IntPtr();
 				User32.SendMessage(hwnd, word, xl, xl);
 			}
@@ -806,8 +806,8 @@ namespace DrareRex
 			}
 			// This is set first, so the cancel this key causes is treated as plug-in made.
 			bDealedByPlug = true;
-			IntPtr bitVector = new IntPtr(27);
-			User32.PostMessage(RevitHwnd, 257, bitVector, IntPtr.Zero);
+			IntPtr bitVector = new IntPtr(SHRevitCommon.ESCKEY);
+			User32.PostMessage(RevitHwnd, User32.WM_KEYUP, bitVector, IntPtr.Zero);
         }
         /// <summary>
         /// 发送ESC
@@ -819,8 +819,8 @@ namespace DrareRex
                 RevitHwnd = User32._revit_window_handle;
             }
             bDealedByPlug = true;
-            IntPtr bitVector = new IntPtr(27);
-            User32.PostMessage(RevitHwnd, 256, bitVector, IntPtr.Zero);
+            IntPtr bitVector = new IntPtr(SHRevitCommon.ESCKEY);
+            User32.PostMessage(RevitHwnd, User32.WM_KEYDOWN, bitVector, IntPtr.Zero);
         }
         /// <summary>
         /// 发送撤销指令
