@@ -170,7 +170,7 @@ namespace RalreRen
         public static void SendESC(ESCPurpose flag)
         {
             ESCFlag = flag;
-            IntPtr ptrWparam = new IntPtr(27);
+            IntPtr ptrWparam = new IntPtr(SHRevitCommon.ESCKEY);
             User32.PostMessage(RevitHwnd, User32.WM_KEYDOWN, ptrWparam, System.IntPtr.Zero);
         }
 
