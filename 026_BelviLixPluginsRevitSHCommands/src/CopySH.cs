@@ -20,15 +20,15 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
 			Autodesk.Revit.DB.Document document = revit.Application.ActiveUIDocument.Document;
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
-			SHCopyCommand sHCopyCommand = new SHCopyCommand();
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
+			SHCopyCommand copyCommand = new SHCopyCommand();
 			try
 			{
 				// An Init failure here ends with a dialog and Succeeded, not Failed as in the
 				// other commands.
 				if (!PluginInit.Init(revit))
 				{
-					MessageBox.Show("S&H initialize failed", sHResourceManager.GetString("UI_WaringTitle"));
+					MessageBox.Show("S&H initialize failed", resourceManager.GetString("UI_WaringTitle"));
 					return Autodesk.Revit.UI.Result.Succeeded;
 				}
 			}
@@ -37,14 +37,14 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				MessageBox.Show("S&H initialize failed");
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
-			ISHInteraction iSHInteraction = AlveVia.SHInteractionManager.GetInstance().SHInteraction;
+			ISHInteraction shInteraction = AlveVia.SHInteractionManager.GetInstance().SHInteraction;
 			// The cast yields null for any other interaction type. The transaction hand-off below
 			// is then skipped and the copy command works without it.
-			DrareRex.RevitSHInteration revitSHInteration = iSHInteraction as DrareRex.RevitSHInteration;
+			DrareRex.RevitSHInteration revitSHInteration = shInteraction as DrareRex.RevitSHInteration;
 			bool keepCopying = true;
 			while (keepCopying)
 			{
-				using (Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(document, sHResourceManager.GetString("TRANSACTION_CopySH")))
+				using (Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(document, resourceManager.GetString("TRANSACTION_CopySH")))
 				{
 					try
 					{
@@ -56,7 +56,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 							// is told not to commit it itself, because Commit below owns it.
 							revitSHInteration.SetNeedCommited(false);
 						}
-						keepCopying = sHCopyCommand.execute();
+						keepCopying = copyCommand.execute();
 						// False means the user ended copying. The loop exits inside the using
 						// block, so the started transaction is disposed without Commit, which
 						// rolls back anything left open in that pass.
@@ -73,11 +73,11 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 						else if (transactionStatus == TransactionStatus.RolledBack)
 						{
 							keepCopying = false;
-							List<string> copiedSHIds = sHCopyCommand.getCopiedSHIds();
+							List<string> copiedSHIds = copyCommand.getCopiedSHIds();
 							SHInstanceDB dB = SHInstanceDB.GetDB();
 							foreach (string item in copiedSHIds)
 							{
-								iSHInteraction.deleteSHRelatedDataInTransaction(item);
+								shInteraction.deleteSHRelatedDataInTransaction(item);
 								// The instance database is keyed by the document's hash code, so
 								// the same hash must be used wherever it is read, as at line 525.
 								dB.RemoveSHInstance(document.GetHashCode(), item);
@@ -88,7 +88,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 							keepCopying = false;
 							// For any other status the database is rebuilt from the model rather
 							// than patched id by id.
-							iSHInteraction.SyncSHInstanceDB();
+							shInteraction.SyncSHInstanceDB();
 						}
 					}
 					catch (SHNoGenericLicenseException ex)
@@ -102,7 +102,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 							revitSHInteration.SetNeedCommited(false);
 							revitSHInteration.SetTranstion(null);
 						}
-						MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+						MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 						return Autodesk.Revit.UI.Result.Succeeded;
 					}
 					catch (SHLicenseException)
@@ -124,7 +124,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 							revitSHInteration.SetNeedCommited(false);
 							revitSHInteration.SetTranstion(null);
 						}
-						MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+						MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 						return Autodesk.Revit.UI.Result.Succeeded;
 					}
 				}
@@ -135,12 +135,12 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 					// this transaction.
 					if (keepCopying)
 					{
-						List<string> copiedSHIds = sHCopyCommand.getCopiedSHIds();
+						List<string> copiedSHIds = copyCommand.getCopiedSHIds();
 						List<string> invalidSymbolIds = new List<string>();
 						foreach (string copiedId in copiedSHIds)
 						{
 							SHInstance instance = null;
-							iSHInteraction.getSHInstance(copiedId, ref instance, true);
+							shInteraction.getSHInstance(copiedId, ref instance, true);
 							// Assembly parts are skipped. A standalone copy whose family symbol
 							// cannot be updated is collected for removal.
 							if (instance != null && !instance.IsAssemblyPart() && !SHEditLogic.updateSHFamilySymbol(instance))
@@ -150,7 +150,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 						}
 						if (invalidSymbolIds.Count > 0)
 						{
-							MessageBox.Show(sHResourceManager.GetString("Warning_CopySHNoValidSymbol"), sHResourceManager.GetString("UI_WaringTitle"));
+							MessageBox.Show(resourceManager.GetString("Warning_CopySHNoValidSymbol"), resourceManager.GetString("UI_WaringTitle"));
 							Dictionary<string, SHInstance> allSHInDocument = SHInstanceDB.GetDB().GetAllSHInDocument(document.GetHashCode());
 							foreach (string invalidId in invalidSymbolIds)
 							{
@@ -159,7 +159,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 								// is not deleted twice.
 								if (allSHInDocument.ContainsKey(invalidId))
 								{
-									iSHInteraction.deleteSHInTransaction(invalidId, true);
+									shInteraction.deleteSHInTransaction(invalidId, true);
 								}
 							}
 						}
@@ -167,7 +167,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				}
 				catch (Exception ex)
 				{
-					MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+					MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 					if (revitSHInteration != null)
 					{
 						revitSHInteration.SetNeedCommited(false);

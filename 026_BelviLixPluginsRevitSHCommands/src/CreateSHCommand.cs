@@ -19,7 +19,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 		/// </summary>
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
 			try
 			{
 				// Init must succeed before any plugin object is created. A false result becomes a
@@ -42,7 +42,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHNoGenericLicenseException ex)
 			{
-				MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (SHLicenseException)
@@ -51,7 +51,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHActiveViewException)
 			{
-				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (Exception ex)
@@ -71,7 +71,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 	{
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
 			try
 			{
 				if (!PluginInit.Init(revit))
@@ -88,7 +88,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHNoGenericLicenseException ex)
 			{
-				MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (SHLicenseException)
@@ -97,7 +97,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHActiveViewException)
 			{
-				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (Exception ex)
@@ -116,7 +116,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 	{
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
 			try
 			{
 				if (!PluginInit.Init(revit))
@@ -133,7 +133,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHNoGenericLicenseException ex)
 			{
-				MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (SHLicenseException)
@@ -142,7 +142,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHActiveViewException)
 			{
-				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (Exception ex)
@@ -161,7 +161,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 	{
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
 			try
 			{
 				if (!PluginInit.Init(revit))
@@ -178,7 +178,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHNoGenericLicenseException ex)
 			{
-				MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (SHLicenseException)
@@ -187,7 +187,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHActiveViewException)
 			{
-				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (Exception ex)
@@ -206,7 +206,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 	{
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
 			try
 			{
 				if (!PluginInit.Init(revit))
@@ -223,7 +223,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHNoGenericLicenseException ex)
 			{
-				MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (SHLicenseException)
@@ -232,7 +232,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHActiveViewException)
 			{
-				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (Exception ex)
@@ -251,7 +251,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 	{
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
 			try
 			{
 				if (!PluginInit.Init(revit))
@@ -268,7 +268,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHNoGenericLicenseException ex)
 			{
-				MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (SHLicenseException)
@@ -277,7 +277,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHActiveViewException)
 			{
-				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (Exception ex)
@@ -296,7 +296,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 	{
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
 			try
 			{
 				if (!PluginInit.Init(revit))
@@ -313,7 +313,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHNoGenericLicenseException ex)
 			{
-				MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (SHLicenseException)
@@ -322,7 +322,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHActiveViewException)
 			{
-				MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+				MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (Exception ex)

@@ -14,9 +14,9 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
 			Autodesk.Revit.DB.Document document = revit.Application.ActiveUIDocument.Document;
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
-			SHDeleteCommand sHDeleteCommand = new SHDeleteCommand();
-			using (Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(document, sHResourceManager.GetString("TRANSACTION_DeleteSH")))
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
+			SHDeleteCommand deleteCommand = new SHDeleteCommand();
+			using (Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(document, resourceManager.GetString("TRANSACTION_DeleteSH")))
 			{
 				try
 				{
@@ -25,13 +25,13 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 					{
 						throw new Exception("S&H initialize failed");
 					}
-					sHDeleteCommand.execute();
+					deleteCommand.execute();
 					SHTelemetrySettings.CurrentCommandName =  SHCommandName.None;
 					transaction.Commit();
 				}
 				catch (SHNoGenericLicenseException ex)
 				{
-					System.Windows.Forms.MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+					System.Windows.Forms.MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 					return Autodesk.Revit.UI.Result.Succeeded;
 				}
 				catch (SHLicenseException)
@@ -40,7 +40,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				}
 				catch (SHActiveViewException)
 				{
-					System.Windows.Forms.MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+					System.Windows.Forms.MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 					return Autodesk.Revit.UI.Result.Succeeded;
 				}
 				catch (Exception ex)

@@ -13,7 +13,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 		/// </summary>
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
 			try
 			{
 				if (!PluginInit.Init(revit))
@@ -26,7 +26,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHNoGenericLicenseException ex)
 			{
-				System.Windows.Forms.MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+				System.Windows.Forms.MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (SHLicenseException)
@@ -38,7 +38,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 				// Message is set, but with Succeeded Revit does not show it; only the dialog below
 				// reaches the user.
 				message = ex.Message;
-				System.Windows.Forms.MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+				System.Windows.Forms.MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (Exception ex)
@@ -59,7 +59,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 	{
 		public Autodesk.Revit.UI.Result Execute(Autodesk.Revit.UI.ExternalCommandData revit, ref string message, Autodesk.Revit.DB.ElementSet elements)
 		{
-			System.Resources.ResourceManager sHResourceManager = SHCommonSettings.SHResourceManager;
+			System.Resources.ResourceManager resourceManager = SHCommonSettings.SHResourceManager;
 			try
 			{
 				if (!PluginInit.Init(revit))
@@ -72,7 +72,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			}
 			catch (SHNoGenericLicenseException ex)
 			{
-				System.Windows.Forms.MessageBox.Show(ex.Message, sHResourceManager.GetString("UI_WaringTitle"));
+				System.Windows.Forms.MessageBox.Show(ex.Message, resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (SHLicenseException)
@@ -82,7 +82,7 @@ namespace BelviLix.Plugins.Revit.SH.Commands
 			catch (SHActiveViewException ex)
 			{
 				message = ex.Message;
-				System.Windows.Forms.MessageBox.Show(sHResourceManager.GetString("Warning_ModelViewNotActive"), sHResourceManager.GetString("UI_WaringTitle"));
+				System.Windows.Forms.MessageBox.Show(resourceManager.GetString("Warning_ModelViewNotActive"), resourceManager.GetString("UI_WaringTitle"));
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (Exception ex)
