@@ -342,13 +342,13 @@ namespace CloudData
                 }
                 foreach (var item1 in loadPoint.m_loadList)
                 {
-                    MEPBasicLoad mEPBasicLoad = item1.Value;
+                    MEPBasicLoad basicLoad = item1.Value;
                     // GetUnitMass chooses between computed and user mass. Loads still get a mass
                     // when MepModelData is null, using the stored unit mass.
-                    double nFloorMassOneMeter = loadPoint.loadUnitMass.GetUnitMass() * mEPBasicLoad.LoadSpace;
+                    double nFloorMassOneMeter = loadPoint.loadUnitMass.GetUnitMass() * basicLoad.LoadSpace;
                     // The 0.001 scales the load space; for example a unit mass of 20, space 1500
                     // and factor 1.2 gives 36.
-                    mEPBasicLoad.LoadMass = mEPBasicLoad.LoadFactor * nFloorMassOneMeter * 0.001;
+                    basicLoad.LoadMass = basicLoad.LoadFactor * nFloorMassOneMeter * 0.001;
                 }
             }
             XMLPipelineMaterialConfig.SaveHistroyMaterialDict(dictMaterial);
