@@ -136,9 +136,9 @@ namespace RalreRen.Dc3dRender.Clash
         {
             // The UIDocument is disposed straight after the refresh, so no reference to it is
             // kept.
-            using (Autodesk.Revit.UI.UIDocument uIDocument = new Autodesk.Revit.UI.UIDocument(_doc))
+            using (Autodesk.Revit.UI.UIDocument uiDocument = new Autodesk.Revit.UI.UIDocument(_doc))
             {
-                uIDocument.UpdateAllOpenViews();
+                uiDocument.UpdateAllOpenViews();
             }
             GC.KeepAlive(this);
         }
