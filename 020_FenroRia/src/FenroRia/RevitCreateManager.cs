@@ -1635,7 +1635,7 @@ namespace FenroRia
 
                     // The cast gives null for a non-MEPCurve element. NewTakeoffFitting then
                     // throws, and the error is swallowed.
-                    MEPCurve mEPCurve = pipeR41 as MEPCurve;
+                    MEPCurve mepCurve = pipeR41 as MEPCurve;
                     if (connector1Select1 != null)
                     {
                         try
@@ -1643,7 +1643,7 @@ namespace FenroRia
                             XYZ connectorOrig1Pipe1 = connector1Select1.Origin;
                             XYZ connecter1Dir1Select1 = RevitMEPFamilyInstance.GetMEPCurveDirectionInCurConnector(pipeR41, connector1Select1);
                             int pipeTryCreatePlace1ConnId = connector1Select1.Id;
-                            fittingToCreate = doc.Create.NewTakeoffFitting(connector1Select1, mEPCurve);
+                            fittingToCreate = doc.Create.NewTakeoffFitting(connector1Select1, mepCurve);
                             if (fittingToCreate != null)
                             {
                                 RevitMEPFamilyInstance.CheckAndRestoreMEPCurveLen(pipeR41, pipeTryCreatePlace1ConnId, connectorOrig1Pipe1, connecter1Dir1Select1);

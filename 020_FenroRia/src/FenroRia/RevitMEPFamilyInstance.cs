@@ -422,14 +422,14 @@ namespace FenroRia
 					// Directions and connector ids are captured before the transition fitting is
 					// made, because creating it can move the curve ends. They let
 					// CheckAndRestoreMEPCurveLen undo a collapse or flip afterwards.
-					XYZ mEPCurveDirectionInCurConnector = GetMEPCurveDirectionInCurConnector(connector3.Owner, connector3);
-					XYZ mEPCurveDirectionInCurConnector2 = GetMEPCurveDirectionInCurConnector(connector4.Owner, connector4);
+					XYZ firstCurveDirection = GetMEPCurveDirectionInCurConnector(connector3.Owner, connector3);
+					XYZ secondCurveDirection = GetMEPCurveDirectionInCurConnector(connector4.Owner, connector4);
 					int id = connector3.Id;
 					int id2 = connector4.Id;
 					if (instance.Document.Create.NewTransitionFitting(connector3, connector4) != null)
 					{
-						CheckAndRestoreMEPCurveLen(connector3.Owner, id, origin, mEPCurveDirectionInCurConnector);
-						CheckAndRestoreMEPCurveLen(connector4.Owner, id2, origin2, mEPCurveDirectionInCurConnector2);
+						CheckAndRestoreMEPCurveLen(connector3.Owner, id, origin, firstCurveDirection);
+						CheckAndRestoreMEPCurveLen(connector4.Owner, id2, origin2, secondCurveDirection);
 					}
 					joinedCount++;
 				}
@@ -471,12 +471,12 @@ namespace FenroRia
 
 		public static XYZ GetMEPCurveDirectionInCurConnector(Element ele, Connector curCon)
 		{
-			Connector mEPCurveOtherConnector = GetMEPCurveOtherConnector(ele, curCon);
-			if (mEPCurveOtherConnector != null)
+			Connector otherConnector = GetMEPCurveOtherConnector(ele, curCon);
+			if (otherConnector != null)
 			{
 				// The vector runs from the other end to this connector, so it points outward at
 				// curCon and its length equals the element's length.
-				return curCon.Origin - mEPCurveOtherConnector.Origin;
+				return curCon.Origin - otherConnector.Origin;
 			}
 			return null;
 		}
