@@ -267,19 +267,19 @@ namespace RalreRen
         [return: MarshalAs(UnmanagedType.U1)]
         public static bool Serialize(TreeFilterCollector treeFilterCollector, ConfigureData config, List<long> viewRanges, bool bRealTimeON, bool bIncludeClosedWorkset, string xmlPath)
         {
-            List<XMLTreeFilter> xMLTreeFilters = ConvertToTreeFilterConfig(treeFilterCollector);
+            List<XMLTreeFilter> xmlTreeFilters = ConvertToTreeFilterConfig(treeFilterCollector);
             List<XMLSetting> settings = ConvertToSettings(config);
-            XMLTreeFilterAndConfig xMLTreeFilterAndConfig = new XMLTreeFilterAndConfig();
-            xMLTreeFilterAndConfig._xmlTreeFilters = xMLTreeFilters;
-            xMLTreeFilterAndConfig._configureSettings = settings;
+            XMLTreeFilterAndConfig toSave = new XMLTreeFilterAndConfig();
+            toSave._xmlTreeFilters = xmlTreeFilters;
+            toSave._configureSettings = settings;
             bool value;
             value = bRealTimeON;
             XMLSetting realTimeOn = new XMLSetting("RealTimeON", value.ToString());
-            xMLTreeFilterAndConfig._realTimeOn = realTimeOn;
+            toSave._realTimeOn = realTimeOn;
             value = bIncludeClosedWorkset;
             XMLSetting includeClosedWorkset = new XMLSetting("IncludeClosedWorkset", value.ToString());
-            xMLTreeFilterAndConfig._bIncludeClosedWorkset = includeClosedWorkset;
-            xMLTreeFilterAndConfig._viewRanges = viewRanges;
+            toSave._bIncludeClosedWorkset = includeClosedWorkset;
+            toSave._viewRanges = viewRanges;
             FileStream fileStream = null;
             string directoryName = Path.GetDirectoryName(xmlPath);
             byte result;
@@ -292,7 +292,7 @@ namespace RalreRen
                 }
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(XMLTreeFilterAndConfig));
                 fileStream = new FileStream(xmlPath, FileMode.Create, FileAccess.Write);
-                xmlSerializer.Serialize(fileStream, xMLTreeFilterAndConfig);
+                xmlSerializer.Serialize(fileStream, toSave);
                 fileStream.Close();
                 result = 1;
             }
