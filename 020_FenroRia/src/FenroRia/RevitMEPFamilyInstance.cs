@@ -241,8 +241,8 @@ namespace FenroRia
 					return null;
 				}
 				doc.Regenerate();
-				Connector connector = null;
-				Connector connector2 = null;
+				Connector firstConnector = null;
+				Connector lastConnector = null;
 				XYZ sortDirection = familyInstance.HandOrientation.Negate();
 				List<Connector> allConnectors = RevAPIUtils.GetAllConnectors(familyInstance);
 				int count = allConnectors.Count;
@@ -279,17 +279,17 @@ namespace FenroRia
 						}
 					}
 				}
-				// With one connector, connector2 stays null and the instance is returned unplaced.
+				// With one connector, lastConnector stays null and the instance is returned unplaced.
 				// With zero connectors, both stay null.
 				if (allConnectors.Count >= 1)
 				{
-					connector = allConnectors[0];
+					firstConnector = allConnectors[0];
 				}
 				if (allConnectors.Count >= 2)
 				{
-					connector2 = allConnectors[allConnectors.Count - 1];
+					lastConnector = allConnectors[allConnectors.Count - 1];
 				}
-				if (connector != null && connector2 != null)
+				if (firstConnector != null && lastConnector != null)
 				{
 					XYZ direction = origin.Subtract((familyInstance.Location as LocationPoint).Point);
 					familyInstance.Location.Move(direction);
@@ -302,11 +302,11 @@ namespace FenroRia
 					}
 					else
 					{
-						rotate(familyInstance, connector, connIn);
+						rotate(familyInstance, firstConnector, connIn);
 					}
 					doc.Regenerate();
 					bool conflict = false;
-					XYZ direction2 = RevAPIUtils.ConnectorDirection(connector);
+					XYZ direction2 = RevAPIUtils.ConnectorDirection(firstConnector);
 					// After rotating, a neighbour whose direction is opposite the first instance
 					// connector's direction counts as a conflict unless it is connIn itself,
 					// matched by owner id and by origin within 0.01.
@@ -329,17 +329,17 @@ namespace FenroRia
 					// again.
 					if (conflict)
 					{
-						double distance = connIn.Origin.DistanceTo(connector.Origin);
+						double distance = connIn.Origin.DistanceTo(firstConnector.Origin);
 						XYZ moveTarget = connIn.Origin + distance * RevAPIUtils.ConnectorDirection(connIn).Negate();
 						moveNextTo(connIn, moveTarget);
-						rotate(familyInstance, connector, connIn);
+						rotate(familyInstance, firstConnector, connIn);
 					}
 					// Connector origins are overwritten, not connected. connIn takes the first
 					// sorted connector's position and connOut takes the last one's.
-					connIn.Origin = connector.Origin;
+					connIn.Origin = firstConnector.Origin;
 					if (connOut != null)
 					{
-						connOut.Origin = connector2.Origin;
+						connOut.Origin = lastConnector.Origin;
 					}
 					return familyInstance;
 				}
@@ -355,47 +355,47 @@ namespace FenroRia
 		/// </summary>
 		public static int ConnectComponentProduct(FamilyInstance instance, Connector connIn, Connector connOut)
 		{
-			List<Connector> list = new List<Connector> { connIn };
+			List<Connector> neighbourConnectors = new List<Connector> { connIn };
 			if (connOut != null)
 			{
-				list.Add(connOut);
+				neighbourConnectors.Add(connOut);
 			}
 			List<Connector> allConnectors = RevAPIUtils.GetAllConnectors(instance);
 			int joinedCount = 0;
-			foreach (Connector connector in list)
+			foreach (Connector neighbour in neighbourConnectors)
 			{
-				if (connector == null)
+				if (neighbour == null)
 				{
 					continue;
 				}
-				if (!connector.IsValidObject)
+				if (!neighbour.IsValidObject)
 				{
 					continue;
 				}
-				Connector connector2 = oppositeDirectionConnector(allConnectors, RevAPIUtils.ConnectorDirection(connector));
-				if (connector2 == null)
+				Connector facingConnector = oppositeDirectionConnector(allConnectors, RevAPIUtils.ConnectorDirection(neighbour));
+				if (facingConnector == null)
 				{
 					continue;
 				}
 				// A gap above 0.01 is closed by moving whichever side belongs to a curve element.
 				// When neither is a curve, the gap is left as it is.
-				if (!connector.Origin.IsAlmostEqualTo(connector2.Origin, 0.01))
+				if (!neighbour.Origin.IsAlmostEqualTo(facingConnector.Origin, 0.01))
 				{
-					if (IsMEPCurve(connector.Owner))
+					if (IsMEPCurve(neighbour.Owner))
 					{
-						moveNextTo(connector, connector2.Origin);
+						moveNextTo(neighbour, facingConnector.Origin);
 					}
-					else if (IsMEPCurve(connector2.Owner))
+					else if (IsMEPCurve(facingConnector.Owner))
 					{
-						moveNextTo(connector2, connector.Origin);
+						moveNextTo(facingConnector, neighbour.Origin);
 					}
 				}
 				// When no reducer is needed, the two are connected directly and counted only if
 				// the connection took effect.
-				if (!isReducerNeededWith(connector2, connector))
+				if (!isReducerNeededWith(facingConnector, neighbour))
 				{
-					connector2.ConnectTo(connector);
-					if (connector.IsConnected)
+					facingConnector.ConnectTo(neighbour);
+					if (neighbour.IsConnected)
 					{
 						joinedCount++;
 					}
@@ -403,33 +403,33 @@ namespace FenroRia
 				}
 				try
 				{
-					Connector connector3;
-					Connector connector4;
+					Connector firstConnector;
+					Connector secondConnector;
 					// For a curve instance the instance connector goes first in the transition
 					// call; otherwise the neighbour's connector goes first.
 					if (IsMEPCurve(instance))
 					{
-						connector3 = connector2;
-						connector4 = connector;
+						firstConnector = facingConnector;
+						secondConnector = neighbour;
 					}
 					else
 					{
-						connector3 = connector;
-						connector4 = connector2;
+						firstConnector = neighbour;
+						secondConnector = facingConnector;
 					}
-					XYZ origin = connector3.Origin;
-					XYZ origin2 = connector4.Origin;
+					XYZ origin = firstConnector.Origin;
+					XYZ origin2 = secondConnector.Origin;
 					// Directions and connector ids are captured before the transition fitting is
 					// made, because creating it can move the curve ends. They let
 					// CheckAndRestoreMEPCurveLen undo a collapse or flip afterwards.
-					XYZ firstCurveDirection = GetMEPCurveDirectionInCurConnector(connector3.Owner, connector3);
-					XYZ secondCurveDirection = GetMEPCurveDirectionInCurConnector(connector4.Owner, connector4);
-					int id = connector3.Id;
-					int id2 = connector4.Id;
-					if (instance.Document.Create.NewTransitionFitting(connector3, connector4) != null)
+					XYZ firstCurveDirection = GetMEPCurveDirectionInCurConnector(firstConnector.Owner, firstConnector);
+					XYZ secondCurveDirection = GetMEPCurveDirectionInCurConnector(secondConnector.Owner, secondConnector);
+					int id = firstConnector.Id;
+					int id2 = secondConnector.Id;
+					if (instance.Document.Create.NewTransitionFitting(firstConnector, secondConnector) != null)
 					{
-						CheckAndRestoreMEPCurveLen(connector3.Owner, id, origin, firstCurveDirection);
-						CheckAndRestoreMEPCurveLen(connector4.Owner, id2, origin2, secondCurveDirection);
+						CheckAndRestoreMEPCurveLen(firstConnector.Owner, id, origin, firstCurveDirection);
+						CheckAndRestoreMEPCurveLen(secondConnector.Owner, id2, origin2, secondCurveDirection);
 					}
 					joinedCount++;
 				}
@@ -451,15 +451,15 @@ namespace FenroRia
 				{
 					return null;
 				}
-				List<Connector> list = new List<Connector> { connIn };
+				List<Connector> neighbourConnectors = new List<Connector> { connIn };
 				if (connOut != null)
 				{
-					list.Add(connOut);
+					neighbourConnectors.Add(connOut);
 				}
 				// forceTransition is true, so neighbours whose sizes differ get transition
 				// fittings. The instance can become invalid during connecting, in which case null
 				// is returned.
-				connect(familyInstance, list, forceTransition: true);
+				connect(familyInstance, neighbourConnectors, forceTransition: true);
 				if (familyInstance.IsValidObject)
 				{
 					return familyInstance;
@@ -494,12 +494,12 @@ namespace FenroRia
 				connectorSetIterator.Reset();
 				while (connectorSetIterator.MoveNext())
 				{
-					Connector connector = (Connector)connectorSetIterator.Current;
-					if (connector.Id == curCon.Id)
+					Connector candidate = (Connector)connectorSetIterator.Current;
+					if (candidate.Id == curCon.Id)
 					{
 						continue;
 					}
-					result = connector;
+					result = candidate;
 					break;
 				}
 			}
@@ -520,22 +520,22 @@ namespace FenroRia
 				}
 				ConnectorSet connectorSet = RevAPIUtils.GetConnectorSet(eleN1);
 				ConnectorSetIterator connectorSetIterator = connectorSet.GetConnectorSetIterator();
-				Connector connector = null;
-				Connector connector2 = null;
+				Connector checkedConnector = null;
+				Connector otherConnector = null;
 				connectorSetIterator.Reset();
 				while (connectorSetIterator.MoveNext())
 				{
-					Connector connector3 = (Connector)connectorSetIterator.Current;
-					if (connector3.Id == id1)
+					Connector candidate = (Connector)connectorSetIterator.Current;
+					if (candidate.Id == id1)
 					{
-						connector = connector3;
+						checkedConnector = candidate;
 					}
 					else
 					{
-						connector2 = connector3;
+						otherConnector = candidate;
 					}
 				}
-				if (connector2 != null && connector != null)
+				if (otherConnector != null && checkedConnector != null)
 				{
 					double length = double.MaxValue;
 					// A null origin1 leaves the length at MaxValue, so only the direction test can
@@ -543,12 +543,12 @@ namespace FenroRia
 					// length test can.
 					if (origin1 != null)
 					{
-						length = connector2.Origin.DistanceTo(connector.Origin);
+						length = otherConnector.Origin.DistanceTo(checkedConnector.Origin);
 					}
 					double angle = 0.0;
 					if (direction1 != null)
 					{
-						angle = direction1.AngleTo(GetMEPCurveDirectionInCurConnector(eleN1, connector));
+						angle = direction1.AngleTo(GetMEPCurveDirectionInCurConnector(eleN1, checkedConnector));
 					}
 					// The element is reverted when it has become shorter than the fixed minimum,
 					// or when its direction at the connector has turned by more than a right angle
@@ -556,13 +556,13 @@ namespace FenroRia
 					// origin and all its references are disconnected.
 					if (length < 0.00984251968503937 || angle > 1.5707963267948966)
 					{
-						connector.Origin = origin1;
-						ConnectorSetIterator connectorSetIterator2 = connector.AllRefs.GetConnectorSetIterator();
+						checkedConnector.Origin = origin1;
+						ConnectorSetIterator connectorSetIterator2 = checkedConnector.AllRefs.GetConnectorSetIterator();
 						connectorSetIterator2.Reset();
 						while (connectorSetIterator2.MoveNext())
 						{
 							Connector target = (Connector)connectorSetIterator2.Current;
-							connector.DisconnectFrom(target);
+							checkedConnector.DisconnectFrom(target);
 						}
 						return false;
 					}
@@ -919,25 +919,25 @@ namespace FenroRia
 				{
 					continue;
 				}
-				Connector connector = oppositeDirectionConnector(allConnectors, RevAPIUtils.ConnectorDirection(current));
-				if (connector == null)
+				Connector facingConnector = oppositeDirectionConnector(allConnectors, RevAPIUtils.ConnectorDirection(current));
+				if (facingConnector == null)
 				{
 					continue;
 				}
-				if (!current.Origin.IsAlmostEqualTo(connector.Origin, 0.01))
+				if (!current.Origin.IsAlmostEqualTo(facingConnector.Origin, 0.01))
 				{
 					if (IsMEPCurve(current.Owner))
 					{
-						moveNextTo(current, connector.Origin);
+						moveNextTo(current, facingConnector.Origin);
 					}
-					else if (IsMEPCurve(connector.Owner))
+					else if (IsMEPCurve(facingConnector.Owner))
 					{
-						moveNextTo(connector, current.Origin);
+						moveNextTo(facingConnector, current.Origin);
 					}
 				}
-				if (!isReducerNeededWith(connector, current))
+				if (!isReducerNeededWith(facingConnector, current))
 				{
-					connector.ConnectTo(current);
+					facingConnector.ConnectTo(current);
 					if (current.IsConnected)
 					{
 						joinedCount++;
@@ -946,19 +946,19 @@ namespace FenroRia
 				}
 				try
 				{
-					Connector connector2;
-					Connector connector3;
+					Connector firstConnector;
+					Connector secondConnector;
 					if (IsMEPCurve(instance))
 					{
-						connector2 = connector;
-						connector3 = current;
+						firstConnector = facingConnector;
+						secondConnector = current;
 					}
 					else
 					{
-						connector2 = current;
-						connector3 = connector;
+						firstConnector = current;
+						secondConnector = facingConnector;
 					}
-					instance.Document.Create.NewTransitionFitting(connector2, connector3);
+					instance.Document.Create.NewTransitionFitting(firstConnector, secondConnector);
 					joinedCount++;
 				}
 				catch (Autodesk.Revit.Exceptions.InvalidOperationException)
@@ -991,23 +991,23 @@ namespace FenroRia
 					{
 						continue;
 					}
-					Connector connector = oppositeDirectionConnector(allConnectors, RevAPIUtils.ConnectorDirection(current));
-					if (connector != null)
+					Connector facingConnector = oppositeDirectionConnector(allConnectors, RevAPIUtils.ConnectorDirection(current));
+					if (facingConnector != null)
 					{
-						connector.ConnectTo(current);
+						facingConnector.ConnectTo(current);
 						if (current.IsConnected)
 						{
 							joinedCount++;
 						}
-						if (!current.Origin.IsAlmostEqualTo(connector.Origin, 0.01))
+						if (!current.Origin.IsAlmostEqualTo(facingConnector.Origin, 0.01))
 						{
 							if (IsMEPCurve(current.Owner))
 							{
-								moveNextTo(current, connector.Origin);
+								moveNextTo(current, facingConnector.Origin);
 							}
-							else if (IsMEPCurve(connector.Owner))
+							else if (IsMEPCurve(facingConnector.Owner))
 							{
-								moveNextTo(connector, current.Origin);
+								moveNextTo(facingConnector, current.Origin);
 							}
 						}
 					}
