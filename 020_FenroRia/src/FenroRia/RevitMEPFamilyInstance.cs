@@ -12,7 +12,7 @@ namespace FenroRia
 		{
 			if (doc != null && refPipe != null && symbol != null && level != null)
 			{
-				Connector connector = null;
+				Connector pipeConnector = null;
 				LocationCurve locationCurve = refPipe.Location as LocationCurve;
 				FamilyInstance familyInstance = null;
 				IntersectionResult intersectionResult = Line.CreateBound(locationCurve.Curve.GetEndPoint(0), locationCurve.Curve.GetEndPoint(1)).Project(refPoint);
@@ -29,28 +29,28 @@ namespace FenroRia
 					endPoint = locationCurve.Curve.GetEndPoint(1);
 				}
 				ConnectorSetIterator connectorIterator = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
-				ConnectorSetIterator enumerator3 = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
-				enumerator3.Reset();
+				ConnectorSetIterator freeEndIterator = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
+				freeEndIterator.Reset();
 				// First pass takes the last free end connector, as a fallback when none lies
 				// exactly at the chosen end.
-				while (enumerator3.MoveNext())
+				while (freeEndIterator.MoveNext())
 				{
-					Connector current3 = (Connector)enumerator3.Current;
-					if (current3.ConnectorType == ConnectorType.End && current3.IsConnected == false)
+					Connector pipeEnd = (Connector)freeEndIterator.Current;
+					if (pipeEnd.ConnectorType == ConnectorType.End && pipeEnd.IsConnected == false)
 					{
-						connector = current3;
+						pipeConnector = pipeEnd;
 					}
 				}
 				int connectedEndCount = 0;
 				connectorIterator.Reset();
 				while (connectorIterator.MoveNext())
 				{
-					Connector current = (Connector)connectorIterator.Current;
-					if (current.ConnectorType == ConnectorType.End && current.Origin.IsAlmostEqualTo(endPoint, 1E-06) && current.IsConnected == false)
+					Connector pipeEnd = (Connector)connectorIterator.Current;
+					if (pipeEnd.ConnectorType == ConnectorType.End && pipeEnd.Origin.IsAlmostEqualTo(endPoint, 1E-06) && pipeEnd.IsConnected == false)
 					{
-						connector = current;
+						pipeConnector = pipeEnd;
 					}
-					if (current.IsConnected && current.ConnectorType == ConnectorType.End)
+					if (pipeEnd.IsConnected && pipeEnd.ConnectorType == ConnectorType.End)
 					{
 						connectedEndCount++;
 					}
@@ -59,35 +59,35 @@ namespace FenroRia
 				// IsConnected test below then returns null.
 				if (connectedEndCount == 2)
 				{
-					ConnectorSetIterator enumerator2 = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
-					enumerator2.Reset();
-					while (enumerator2.MoveNext())
+					ConnectorSetIterator endIterator = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
+					endIterator.Reset();
+					while (endIterator.MoveNext())
 					{
-						Connector current2 = (Connector)enumerator2.Current;
-						if (current2.ConnectorType == ConnectorType.End)
+						Connector pipeEnd = (Connector)endIterator.Current;
+						if (pipeEnd.ConnectorType == ConnectorType.End)
 						{
-							connector = current2;
+							pipeConnector = pipeEnd;
 						}
 					}
 				}
-				if (connector != null)
+				if (pipeConnector != null)
 				{
-					if (connector.IsConnected)
+					if (pipeConnector.IsConnected)
 					{
 						return null;
 					}
-					endPoint = connector.Origin;
+					endPoint = pipeConnector.Origin;
 					familyInstance = doc.Create.NewFamilyInstance(endPoint, symbol, level, StructuralType.NonStructural);
 					doc.Regenerate();
-					ConnectorSetIterator enumerator = familyInstance.MEPModel.ConnectorManager.Connectors.GetConnectorSetIterator();
+					ConnectorSetIterator instanceIterator = familyInstance.MEPModel.ConnectorManager.Connectors.GetConnectorSetIterator();
 					Connector instanceConnector = null;
-					enumerator.Reset();
-					if (enumerator.MoveNext())
+					instanceIterator.Reset();
+					if (instanceIterator.MoveNext())
 					{
-						instanceConnector = (Connector)enumerator.Current;
+						instanceConnector = (Connector)instanceIterator.Current;
 					}
 					// Only the instance's first connector is joined to the pipe.
-					rotateAndConnectTerminalToTheDuct(connector, instanceConnector);
+					rotateAndConnectTerminalToTheDuct(pipeConnector, instanceConnector);
 				}
 				return familyInstance;
 			}
@@ -136,7 +136,7 @@ namespace FenroRia
 		{
 			if (doc != null && refPipe != null && symbol != null && level != null)
 			{
-				Connector connector = null;
+				Connector pipeConnector = null;
 				LocationCurve locationCurve = refPipe.Location as LocationCurve;
 				FamilyInstance familyInstance = null;
 				IntersectionResult intersectionResult = Line.CreateBound(locationCurve.Curve.GetEndPoint(0), locationCurve.Curve.GetEndPoint(1)).Project(refPoint);
@@ -151,60 +151,60 @@ namespace FenroRia
 					endPoint = locationCurve.Curve.GetEndPoint(1);
 				}
 				ConnectorSetIterator connectorIterator = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
-				ConnectorSetIterator enumerator3 = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
-				enumerator3.Reset();
-				while (enumerator3.MoveNext())
+				ConnectorSetIterator freeEndIterator = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
+				freeEndIterator.Reset();
+				while (freeEndIterator.MoveNext())
 				{
-					Connector current3 = (Connector)enumerator3.Current;
-					if (current3.ConnectorType == ConnectorType.End && current3.IsConnected == false)
+					Connector pipeEnd = (Connector)freeEndIterator.Current;
+					if (pipeEnd.ConnectorType == ConnectorType.End && pipeEnd.IsConnected == false)
 					{
-						connector = current3;
+						pipeConnector = pipeEnd;
 					}
 				}
 				int connectedEndCount = 0;
 				connectorIterator.Reset();
 				while (connectorIterator.MoveNext())
 				{
-					Connector current = (Connector)connectorIterator.Current;
-					if (current.ConnectorType == ConnectorType.End && current.Origin.IsAlmostEqualTo(endPoint, 1E-06) && current.IsConnected == false)
+					Connector pipeEnd = (Connector)connectorIterator.Current;
+					if (pipeEnd.ConnectorType == ConnectorType.End && pipeEnd.Origin.IsAlmostEqualTo(endPoint, 1E-06) && pipeEnd.IsConnected == false)
 					{
-						connector = current;
+						pipeConnector = pipeEnd;
 					}
-					if (current.IsConnected && current.ConnectorType == ConnectorType.End)
+					if (pipeEnd.IsConnected && pipeEnd.ConnectorType == ConnectorType.End)
 					{
 						connectedEndCount++;
 					}
 				}
 				if (connectedEndCount == 2)
 				{
-					ConnectorSetIterator enumerator2 = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
-					enumerator2.Reset();
-					while (enumerator2.MoveNext())
+					ConnectorSetIterator endIterator = refPipe.ConnectorManager.Connectors.GetConnectorSetIterator();
+					endIterator.Reset();
+					while (endIterator.MoveNext())
 					{
-						Connector current2 = (Connector)enumerator2.Current;
-						if (current2.ConnectorType == ConnectorType.End)
+						Connector pipeEnd = (Connector)endIterator.Current;
+						if (pipeEnd.ConnectorType == ConnectorType.End)
 						{
-							connector = current2;
+							pipeConnector = pipeEnd;
 						}
 					}
 				}
-				if (connector != null)
+				if (pipeConnector != null)
 				{
-					if (connector.IsConnected)
+					if (pipeConnector.IsConnected)
 					{
 						return null;
 					}
-					endPoint = connector.Origin;
+					endPoint = pipeConnector.Origin;
 					familyInstance = doc.Create.NewFamilyInstance(endPoint, symbol, level, StructuralType.NonStructural);
 					doc.Regenerate();
-					ConnectorSetIterator enumerator = familyInstance.MEPModel.ConnectorManager.Connectors.GetConnectorSetIterator();
+					ConnectorSetIterator instanceIterator = familyInstance.MEPModel.ConnectorManager.Connectors.GetConnectorSetIterator();
 					Connector instanceConnector = null;
-					enumerator.Reset();
-					if (enumerator.MoveNext())
+					instanceIterator.Reset();
+					if (instanceIterator.MoveNext())
 					{
-						instanceConnector = (Connector)enumerator.Current;
+						instanceConnector = (Connector)instanceIterator.Current;
 					}
-					rotateAndConnectTerminalToTheDuct(connector, instanceConnector);
+					rotateAndConnectTerminalToTheDuct(pipeConnector, instanceConnector);
 				}
 				return familyInstance;
 			}
