@@ -1,12 +1,14 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
+// BelviLix element and calculation layer (Welvidor.BelviLix): the mapping of the add-in's values onto project parameters.
 using System.Collections.Generic;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
+using System.Linq;
 
 namespace Welvidor.BelviLix
 {
     public partial class CRevParameterMapping
     {
+        public List<CRevParameterMappingItem> items { get; } = new List<CRevParameterMappingItem>();
+
+        /// <summary>The mapping of the value; null when it is not mapped.</summary>
+        public CRevParameterMappingItem itemById(ParameterMappings id) => items.FirstOrDefault(i => i.id == id);
     }
 }

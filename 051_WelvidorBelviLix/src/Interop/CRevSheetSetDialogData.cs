@@ -1,12 +1,14 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
+// BelviLix element and calculation layer (Welvidor.BelviLix): what the sheet set dialog hands the sheet manager: the sheet set to make and the project's sheets.
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
     public partial class CRevSheetSetDialogData
     {
+        public CRevSheetSetData sheetSetData { get; set; } = new CRevSheetSetData();
+
+        /// <summary>The project's sheets.</summary>
+        public List<ViewSheet> sheets { get; set; } = new List<ViewSheet>();
     }
 }

@@ -1,12 +1,22 @@
-// BelviLix element and calculation layer (Welvidor.BelviLix): managed code over the Revit API, written from its callers.
-using System;
+// BelviLix element and calculation layer (Welvidor.BelviLix): a user symbol's source: its elements, origin and connection points.
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
 
 namespace Welvidor.BelviLix
 {
     public partial class CRevUCSSymbolData
     {
+        public CRevUCSSymbolData(List<Element> elements, XYZ origin, List<CRevQmdConnectionPoint> connectionPoints)
+        {
+            this.elements = elements;
+            this.origin = origin;
+            this.connectionPoints = connectionPoints;
+        }
+
+        public List<Element> elements { get; }
+
+        public XYZ origin { get; }
+
+        public List<CRevQmdConnectionPoint> connectionPoints { get; }
     }
 }

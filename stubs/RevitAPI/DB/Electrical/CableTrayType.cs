@@ -1,7 +1,10 @@
-// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Electrical.CableTrayType, written from the add-ins' calls.
+// Stand-in for the Revit API (host program, not served): Autodesk.Revit.DB.Electrical.CableTrayType, its shape and fitting mode.
 namespace Autodesk.Revit.DB.Electrical
 {
     public partial class CableTrayType : MEPCurveType
     {
+        public CableTrayShape ShapeType { get; set; }
+
+        public bool IsWithFitting { get; set; } = true;
     }
 }
