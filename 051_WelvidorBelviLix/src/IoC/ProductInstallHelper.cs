@@ -102,8 +102,8 @@ namespace Welvidor.BelviLix.IoC
 				}
 				else
 				{
-					object obj2 = dataProperties.propertyValue("manufacturer");
-					obj = ((obj2 != null) ? obj2.ToString() : null);
+					object manufacturerValue = dataProperties.propertyValue("manufacturer");
+					obj = ((manufacturerValue != null) ? manufacturerValue.ToString() : null);
 				}
 			}
 			// Manufacturer is "N/A" when the product has no property container or no
@@ -131,35 +131,35 @@ namespace Welvidor.BelviLix.IoC
 					text = ((activeVariant != null) ? activeVariant.code : null);
 				}
 			}
-			string text2 = text;
+			string productCode = text;
 			// Without a variant code the header id is sent instead, or "N/A" if that is also
 			// missing.
-			if (string.IsNullOrEmpty(text2))
+			if (string.IsNullOrEmpty(productCode))
 			{
-				string text3;
+				string headerId;
 				if (product == null)
 				{
-					text3 = null;
+					headerId = null;
 				}
 				else
 				{
 					IRevSizeData sizeData2 = product.sizeData;
 					if (sizeData2 == null)
 					{
-						text3 = null;
+						headerId = null;
 					}
 					else
 					{
 						IRevProduct activeVariant2 = sizeData2.activeVariant;
-						text3 = ((activeVariant2 != null) ? activeVariant2.headerId : null);
+						headerId = ((activeVariant2 != null) ? activeVariant2.headerId : null);
 					}
 				}
-				object obj3 = text3;
-				if (obj3 == null)
+				object headerIdOrNA = headerId;
+				if (headerIdOrNA == null)
 				{
-					obj3 = "N/A";
+					headerIdOrNA = "N/A";
 				}
-				text2 = (string)obj3;
+				productCode = (string)headerIdOrNA;
 			}
 			else if (product != null)
 			{
@@ -168,10 +168,10 @@ namespace Welvidor.BelviLix.IoC
 				// appended, e.g. code "AB" with size 200 gives "AB/200".
 				if (sizeData3 != null && sizeData3.isDimensionDriven)
 				{
-					text2 = text2 + "/" + product.sizeData.activeSize.ToString();
+					productCode = productCode + "/" + product.sizeData.activeSize.ToString();
 				}
 			}
-			string text4 = "N/A";
+			string partClassName = "N/A";
 			CRevProductClassification revProductClassification;
 			if (product == null)
 			{
@@ -188,9 +188,9 @@ namespace Welvidor.BelviLix.IoC
 				// member name, or the number when no member matches.
 				int num = (int)product.classification.partClassId;
 				MagiQpdSrv.partClassId partClass = (MagiQpdSrv.partClassId)num;
-				text4 = partClass.ToString("G");
+				partClassName = partClass.ToString("G");
 			}
-			ProjectUsageMonitor.Instance.SendProductTelemetry(doc, manufacturer, text2, text4);
+			ProjectUsageMonitor.Instance.SendProductTelemetry(doc, manufacturer, productCode, partClassName);
 		}
 
 		private void OnOperationAreaArrangement(GenericMessage<OperationAreaArrangement> msg)

@@ -73,23 +73,23 @@ namespace Welvidor.BelviLix.Features.Common
                 StopOnFailure = bp.StopOnFail
               }.ExecuteAsync(this.Document, bp.Items, (Action<BatchStatus>) (status =>
               {
-                string str1;
+                string statusText;
                 switch (status)
                 {
                   case BatchStatus.ExecutionPartlyFailed:
-                    str1 = CRevString.localStr(45552, "Partly failed");
+                    statusText = CRevString.localStr(45552, "Partly failed");
                     break;
                   case BatchStatus.ExecutionFailed:
-                    str1 = CRevString.localStr(45550, "Failed");
+                    statusText = CRevString.localStr(45550, "Failed");
                     break;
                   default:
-                    str1 = CRevString.localStr(45548, "Success");
+                    statusText = CRevString.localStr(45548, "Success");
                     break;
                 }
                 // The status callback reports through a message box that includes the log folder;
                 // any status other than the two failure values counts as success.
-                string str4 = CRevString.localStr(45554, "Execution completed.") + " (" + str1 + ") " + CRevString.localStr(45556, "For more detailed information, please revise the logs.") + "\n\r\n\r" + CRevString.localStr(45558, "Logs folder:") + "\n\r" + BatchUtils.DefaultLogFileLocation("FooBar").DirectoryName;
-                CRevUIUtils.errMsg(0, str4);
+                string message = CRevString.localStr(45554, "Execution completed.") + " (" + statusText + ") " + CRevString.localStr(45556, "For more detailed information, please revise the logs.") + "\n\r\n\r" + CRevString.localStr(45558, "Logs folder:") + "\n\r" + BatchUtils.DefaultLogFileLocation("FooBar").DirectoryName;
+                CRevUIUtils.errMsg(0, message);
               }));
             }));
         }

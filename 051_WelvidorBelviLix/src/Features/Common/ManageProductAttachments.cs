@@ -233,7 +233,7 @@ namespace Welvidor.BelviLix.Features.Common
           return;
         revAttachedProductList.AddRange((IEnumerable<CRevAttachedProduct>) LastSelectedAttachments);
       }
-      bool flag1 = false;
+      bool anyWithoutDefaults = false;
       foreach (CRevAttachableProductItemVM targetItem in targetItems)
       {
         if (useDefault)
@@ -242,13 +242,13 @@ namespace Welvidor.BelviLix.Features.Common
           // host's active variant.
           revAttachedProductList.Clear();
           CRevAttachedProduct attachedProduct = (CRevAttachedProduct) null;
-          int num1 = 0;
+          int defaultIndex = 0;
           CRevProduct activeVariant = targetItem.Attachment.sizeData.activeVariant as CRevProduct;
           // Indexes 0, 1, 2 and so on are queried until the first null. A host with two defaults
           // makes three calls: index 0 and index 1 return products, and index 2 returns null.
           do
           {
-            attachedProduct = CRevProductUtils.findDefaultAttahment(Document, activeVariant, num1++);
+            attachedProduct = CRevProductUtils.findDefaultAttahment(Document, activeVariant, defaultIndex++);
             if (attachedProduct != null)
               revAttachedProductList.Add(attachedProduct);
           }
@@ -257,7 +257,7 @@ namespace Welvidor.BelviLix.Features.Common
           // loop, so other hosts still get their defaults.
           if (!revAttachedProductList.Any())
           {
-            flag1 = true;
+            anyWithoutDefaults = true;
             continue;
           }
         }
@@ -289,7 +289,7 @@ namespace Welvidor.BelviLix.Features.Common
           pendingDetach.Add(withOldAttachments, (Func<bool>) (() => DetachAttachment(withOldAttachments)));
         pendingAttach.Add(attachment, (Func<bool>) (() => InstallAttachment(attachment)));
       }
-      if (!flag1)
+      if (!anyWithoutDefaults)
         return;
       // The flag is set and then cleared at once, so the view sees a change that triggers the
       // message even when it was already shown.

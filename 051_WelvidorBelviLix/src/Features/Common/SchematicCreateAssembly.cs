@@ -100,9 +100,9 @@ namespace Welvidor.BelviLix.Features.Common
                         if (notAvailableNames.Count > 0)
                         {
                             string noAvailableSymbols = string.Join(", ", notAvailableNames);
-                            string str1 = CRevString.localStr(66291, "The assembly cannot be created.");
-                            string str2 = CRevString.localStr(66292, "The assembly contains symbols that cannot be found from the dataset");
-                            string str = $"{str1} {str2} ({noAvailableSymbols})";
+                            string cannotCreateText = CRevString.localStr(66291, "The assembly cannot be created.");
+                            string missingSymbolsText = CRevString.localStr(66292, "The assembly contains symbols that cannot be found from the dataset");
+                            string str = $"{cannotCreateText} {missingSymbolsText} ({noAvailableSymbols})";
                             CRevUIUtils.errMsg(CommonTxtId.CTI_NULL, str);
                             MTrace.WriteLine(MTrace.Note, str);
                             return false;

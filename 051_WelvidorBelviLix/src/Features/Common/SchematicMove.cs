@@ -75,7 +75,7 @@ namespace Welvidor.BelviLix.Features.Common
         this.updateAllowed = true;
         this.currentScreenPt = new System.Drawing.Point();
         this.pickPointFromLocationPoint = new XYZ();
-        bool flag1 = false;
+        bool moved = false;
         Element element;
         do
         {
@@ -107,9 +107,9 @@ namespace Welvidor.BelviLix.Features.Common
             // Returns false, which ends the whole command rather than just this move.
             return false;
           }
-          flag1 = this.Move();
+          moved = this.Move();
         }
-        return flag1;
+        return moved;
       }
     }
 
@@ -360,16 +360,16 @@ namespace Welvidor.BelviLix.Features.Common
     {
       // Validation runs only after a successful reconnect, and Regenerate comes first so it checks
       // updated geometry.
-      bool flag1 = this.network.Reconnect();
-      bool flag2 = flag1;
-      SchematicMoveUtils.DebugPrint("FinalizeMove reconnectOK: " + (flag1 ? "Ok" : "Failed"));
-      if (flag1)
+      bool reconnected = this.network.Reconnect();
+      bool result = reconnected;
+      SchematicMoveUtils.DebugPrint("FinalizeMove reconnectOK: " + (reconnected ? "Ok" : "Failed"));
+      if (reconnected)
       {
         this.Document.Regenerate();
-        flag2 = this.network.ValidateMovement();
-        SchematicMoveUtils.DebugPrint("FinalizeMove ValidateMovement: " + (flag2 ? "Ok" : "Failed"));
+        result = this.network.ValidateMovement();
+        SchematicMoveUtils.DebugPrint("FinalizeMove ValidateMovement: " + (result ? "Ok" : "Failed"));
       }
-      return flag2;
+      return result;
     }
 
     protected void HandleErrorMessage(Element elem, int errorMsgId, string defErrorText)

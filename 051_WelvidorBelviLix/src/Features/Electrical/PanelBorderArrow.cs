@@ -291,8 +291,8 @@ namespace Welvidor.BelviLix.Features.Electrical
         /// </summary>
         private void ReadSettings()
         {
-            string text1 = null;
-            string text2 = null;
+            string primaryPanelId = null;
+            string secondaryPanelId = null;
             string id = null;
             Family symbolFamily = null;
             int i = 0;
@@ -306,8 +306,8 @@ namespace Welvidor.BelviLix.Features.Electrical
                     PanelBorderArrowSettings settings = new PanelBorderArrowSettings(instance);
 
                     // Compare to existing settings. If does not match or null, string.Empty will be the value.
-                    text1 = this.StringCompare(text1, settings.PrimaryPanelElementId);
-                    text2 = this.StringCompare(text2, settings.SecondaryPanelElementId);
+                    primaryPanelId = this.StringCompare(primaryPanelId, settings.PrimaryPanelElementId);
+                    secondaryPanelId = this.StringCompare(secondaryPanelId, settings.SecondaryPanelElementId);
                     if (instance is FamilyInstance instanceAsFamilyInstance)
                     {
                         symbolFamily = instanceAsFamilyInstance.Symbol?.Family;
@@ -323,7 +323,7 @@ namespace Welvidor.BelviLix.Features.Electrical
 
                     // If an element is not a FamilyInstance, id may still be null here and Equals
                     // would throw.
-                    if (text1.Equals(string.Empty) && text2.Equals(string.Empty) && id.Equals(string.Empty))
+                    if (primaryPanelId.Equals(string.Empty) && secondaryPanelId.Equals(string.Empty) && id.Equals(string.Empty))
                     {
                         // No need to compare further.
                         break;
@@ -334,8 +334,8 @@ namespace Welvidor.BelviLix.Features.Electrical
             }
             while (i < this.preSelectedElements.Count);
 
-            this.panelBorderArrowVM.SelectedPrimaryPanel = this.GetElementData(text1);
-            this.panelBorderArrowVM.SelectedSecondaryPanel = this.GetElementData(text2);
+            this.panelBorderArrowVM.SelectedPrimaryPanel = this.GetElementData(primaryPanelId);
+            this.panelBorderArrowVM.SelectedSecondaryPanel = this.GetElementData(secondaryPanelId);
 
             // symbolFamily is the last one read; because all ids matched, that family is read as
             // the shared symbol.
@@ -352,20 +352,20 @@ namespace Welvidor.BelviLix.Features.Electrical
         /// The first value read, even null, is kept; after that any mismatch collapses the value to
         /// empty, and empty stays empty.
         /// </summary>
-        private string StringCompare(string text1, string text2)
+        private string StringCompare(string merged, string value)
         {
-            if (text1 == null)
+            if (merged == null)
             {
                 // Override null.
-                text1 = text2;
+                merged = value;
             }
-            else if (!text1.Equals(text2))
+            else if (!merged.Equals(value))
             {
                 // Used to validate that all instances share then same value.
-                text1 = string.Empty;
+                merged = string.Empty;
             }
 
-            return text1;
+            return merged;
         }
 
         private SimpleItemVM GetElementData(string elementUId)
