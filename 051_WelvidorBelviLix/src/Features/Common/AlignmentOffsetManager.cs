@@ -58,14 +58,14 @@ namespace Welvidor.BelviLix.Features.Common
     /// </summary>
     public double RequestAlignment(ref AlignmentTarget alignment)
     {
-      ToolWindow toolWnd = (ToolWindow) null;
-      CRevToolBarVM toolVM = (CRevToolBarVM) null;
+      ToolWindow toolWnd = null;
+      CRevToolBarVM toolVM = null;
       this.HasOffsetSelected = false;
       if (this.ShowToolbar)
         this.ShowAlignmentToolbar(out toolWnd, out toolVM, alignment);
       CRevSelection sel = new CRevSelection(this.uiDoc);
       sel.statusBarTip = CRevString.localStr(69212, "Select an alignment object or press ESC to fill the elevation you prefer.");
-      Element selElem = (Element) null;
+      Element selElem = null;
       double offs = 0.0;
       // A toolbar click sets selModeChange and sends ESC, which ends the current pick; the loop
       // then restarts the pick with the new mode. A plain ESC or the close button leaves
@@ -116,7 +116,7 @@ namespace Welvidor.BelviLix.Features.Common
         return offs;
       double levelHeigth = UnitUtils.ConvertFromInternalUnits(this.ReferenceLevel.ProjectElevation, UnitTypeId.Millimeters);
       double diff = 0.0;
-      Level elemLevel = (Level) null;
+      Level elemLevel = null;
       // Views without a generating level (3D, section, elevation) use the picked element's own
       // level; plan views use the view's level.
       if (this.uiDoc.Document.ActiveView.ViewType == ViewType.ThreeD || this.uiDoc.Document.ActiveView.ViewType == ViewType.Section || this.uiDoc.Document.ActiveView.ViewType == ViewType.Elevation)

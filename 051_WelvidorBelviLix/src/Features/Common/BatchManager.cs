@@ -109,7 +109,7 @@ namespace Welvidor.BelviLix.Features.Common
       if (string.IsNullOrEmpty(this.confPathStr))
       {
         CRevUIUtils.errMsg(45504, "No configuration file path defined. Please, check the BelviLix options.");
-        return (BatchProcessConfiguration) null;
+        return null;
       }
       BatchProcessConfiguration userCfg = SerializeXmlBase.FromXmlFile<BatchProcessConfiguration>(this.confPathStr);
       // The status check runs after the read attempt, so an unusable file still stops the load
@@ -117,7 +117,7 @@ namespace Welvidor.BelviLix.Features.Common
       FileStatus fileStatus = FileUtils.GetFileStatus(this.confPathStr);
       CRevUIUtils.GetFileStatus(fileStatus);
       if (fileStatus != FileStatus.FILE_STATUS_OK)
-        return (BatchProcessConfiguration) null;
+        return null;
       if (userCfg == null)
         userCfg = new BatchProcessConfiguration();
       BatchProcessConfiguration templates = BatchUtils.FetchReactiveProcessTemplates();

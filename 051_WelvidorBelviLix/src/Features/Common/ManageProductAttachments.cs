@@ -241,7 +241,7 @@ namespace Welvidor.BelviLix.Features.Common
           // Default attachments are looked up again for each host, because they depend on that
           // host's active variant.
           revAttachedProductList.Clear();
-          CRevAttachedProduct attachedProduct = (CRevAttachedProduct) null;
+          CRevAttachedProduct attachedProduct = null;
           int defaultIndex = 0;
           CRevProduct activeVariant = targetItem.Attachment.sizeData.activeVariant as CRevProduct;
           // Indexes 0, 1, 2 and so on are queried until the first null. A host with two defaults

@@ -35,7 +35,7 @@ namespace Welvidor.BelviLix.Features.Common
     public SchematicMove(UIApplication uiApp)
       : base(uiApp)
     {
-      this.CurrentElement = (CRevElement) null;
+      this.CurrentElement = null;
       this.AllowPreselection = false;
       this.IgnoredElemIds = new List<ElementId>();
     }
@@ -69,9 +69,9 @@ namespace Welvidor.BelviLix.Features.Common
       {
         // Per-move state is reset so a previous loop iteration cannot leak its network or offset
         // into this one.
-        this.currentModelPoint = (XYZ) null;
-        this.CurrentElement = (CRevElement) null;
-        this.network = (SchematicMoveNetwork) null;
+        this.currentModelPoint = null;
+        this.CurrentElement = null;
+        this.network = null;
         this.updateAllowed = true;
         this.currentScreenPt = new System.Drawing.Point();
         this.pickPointFromLocationPoint = new XYZ();
@@ -208,7 +208,7 @@ namespace Welvidor.BelviLix.Features.Common
 
     protected virtual bool Move()
     {
-      XYZ pickPoint = (XYZ) null;
+      XYZ pickPoint = null;
       TransactionStatus transactionStatus1 = TransactionStatus.Uninitialized;
       using (TransactionGroup transactionGroup = new TransactionGroup(this.Document, CRevString.localStr(66090, "Move & Stretch")))
       {
@@ -330,7 +330,7 @@ namespace Welvidor.BelviLix.Features.Common
         xyz = new XYZ(0.0, destination.Y, destination.Z);
         moveSymbols = true;
       }
-      SchematicPart referencePart = (SchematicPart) null;
+      SchematicPart referencePart = null;
       foreach (SchematicPart schematicPart in this.network.MovingSymbols)
       {
         if (schematicPart?.IsValid == true)
