@@ -321,38 +321,38 @@ namespace CalleRia
                             if ((builtInCategory == BuiltInCategory.OST_PipeFitting || builtInCategory == BuiltInCategory.OST_DuctFitting || builtInCategory == BuiltInCategory.OST_ConduitFitting) && list2.Count >= 2)
                             {
                                 CRevDetailedElement cRevDetailedElement = new CRevDetailedElement(current6);
-                                bool flag2 = false;
+                                bool movesInPlane = false;
                                 if (allConnectors.Count >= 3)
                                 {
-                                    flag2 = OffsetElementsGroupOp.IfMoveInPlane(allConnectors, XYZ.BasisZ);
+                                    movesInPlane = OffsetElementsGroupOp.IfMoveInPlane(allConnectors, XYZ.BasisZ);
                                 }
                                 // A round fitting with four boundary connectors, or one that moves
                                 // in the horizontal plane, is tested further.
-                                if ((allConnectors != null && cRevDetailedElement.endConnectors.size > 0 && cRevDetailedElement.endConnectors.connectorAt(0).shape == ConnectorProfileType.Round && allConnectors.Count == 4) || flag2)
+                                if ((allConnectors != null && cRevDetailedElement.endConnectors.size > 0 && cRevDetailedElement.endConnectors.connectorAt(0).shape == ConnectorProfileType.Round && allConnectors.Count == 4) || movesInPlane)
                                 {
-                                    bool flag3 = false;
+                                    bool opposite = false;
                                     CRevConnector cRevConnector = null;
-                                    int num = 0;
+                                    int selectedCount = 0;
                                     foreach (CRevConnector current7 in allConnectors)
                                     {
                                         long value4 = ElemId.GetValue(current7.owner.Id);
                                         if (list2.Contains(value4))
                                         {
-                                            num++;
+                                            selectedCount++;
                                             if (cRevConnector == null)
                                             {
                                                 cRevConnector = current7;
                                             }
                                             else
                                             {
-                                                flag3 = (cRevConnector.isOppositeDirection(current7.direction) || flag3);
+                                                opposite = (cRevConnector.isOppositeDirection(current7.direction) || opposite);
                                             }
                                         }
                                     }
                                     // Exactly two selected segments meet here in opposite
                                     // directions, so the fitting lies on a straight run that is
                                     // being moved together. It forms no group of its own.
-                                    if (flag3 && num == 2)
+                                    if (opposite && selectedCount == 2)
                                     {
                                         continue;
                                     }
@@ -389,35 +389,35 @@ namespace CalleRia
                             // The offset direction lies in the view plane and across the first
                             // selected segment.
                             XYZ offsetDir = basisZ.CrossProduct(xYZ);
-                            bool flag4 = OffsetElementsGroupOp.IfMoveInPlane(allConnectors, offsetDir);
-                            if (allConnectors != null && cRevDetailedElement2.endConnectors.size > 0 && flag4)
+                            bool movesInOffsetPlane = OffsetElementsGroupOp.IfMoveInPlane(allConnectors, offsetDir);
+                            if (allConnectors != null && cRevDetailedElement2.endConnectors.size > 0 && movesInOffsetPlane)
                             {
-                                bool flag5 = false;
+                                bool opposite = false;
                                 CRevConnector cRevConnector2 = null;
-                                int num2 = 0;
+                                int selectedCount = 0;
                                 foreach (CRevConnector current9 in allConnectors)
                                 {
                                     long value5 = ElemId.GetValue(current9.owner.Id);
                                     if (list2.Contains(value5))
                                     {
-                                        num2++;
+                                        selectedCount++;
                                         if (cRevConnector2 == null)
                                         {
                                             cRevConnector2 = current9;
                                         }
                                         else
                                         {
-                                            flag5 = (cRevConnector2.isOppositeDirection(current9.direction) || flag5);
+                                            opposite = (cRevConnector2.isOppositeDirection(current9.direction) || opposite);
                                         }
                                     }
                                 }
                                 // In vertical mode, a fitting touching only one selected segment,
                                 // or exactly two opposite ones, forms no group of its own.
-                                if (num2 == 1)
+                                if (selectedCount == 1)
                                 {
                                     continue;
                                 }
-                                if (flag5 && num2 == 2)
+                                if (opposite && selectedCount == 2)
                                 {
                                     continue;
                                 }
@@ -429,16 +429,16 @@ namespace CalleRia
                         // ends differ in height by more than 0.0001.
                         if (cRevDetailedElement3.isElbow())
                         {
-                            bool flag6 = false;
+                            bool reachesUnselectedCurve = false;
                             foreach (KeyValuePair<long, CRevElement> current10 in dictionary4)
                             {
                                 if (current10.Value.isCurve() && !list2.Contains(current10.Key))
                                 {
-                                    flag6 = true;
+                                    reachesUnselectedCurve = true;
                                     break;
                                 }
                             }
-                            if (flag6)
+                            if (reachesUnselectedCurve)
                             {
                                 if (cRevDetailedElement3.endConnectors.connectorAt(0).shape == ConnectorProfileType.Round)
                                 {
@@ -624,14 +624,14 @@ namespace CalleRia
                                 // boundary connectors reached and dictionary3 receives the
                                 // elements passed.
                                 OffsetElementsGroupOp.traverseRouteByConnector(current, dictionary3, list4);
-                                int num = 0;
+                                int matchCount = 0;
                                 List<int> list5 = new List<int>();
                                 int j = 0;
                                 while (j < list4.Count && dictionary3.Count != 0)
                                 {
                                     CRevConnector cRevConnector = list4[j];
-                                    long num2 = cRevConnector.ownerId64;
-                                    long num3 = -1L;
+                                    long ownerId = cRevConnector.ownerId64;
+                                    long farOwnerId = -1L;
                                     CRevConnector cRevConnector2 = null;
                                     // When a boundary lies on a segment, the element beyond that
                                     // segment's far end is also checked. This lets a group that
@@ -646,56 +646,56 @@ namespace CalleRia
                                                 if (cRevConnector3 != null)
                                                 {
                                                     cRevConnector2 = cRevConnector3;
-                                                    num3 = cRevConnector3.ownerId64;
+                                                    farOwnerId = cRevConnector3.ownerId64;
                                                     break;
                                                 }
                                             }
                                         }
                                     }
-                                    int num4 = i + 1;
-                                    if (num4 < list.Count)
+                                    int laterIndex = i + 1;
+                                    if (laterIndex < list.Count)
                                     {
-                                        while (num4 < list.Count)
+                                        while (laterIndex < list.Count)
                                         {
-                                            if (!list2.Contains(num4))
+                                            if (!list2.Contains(laterIndex))
                                             {
-                                                ConnectedElementGroup connectedElementGroup2 = list[num4];
-                                                if (connectedElementGroup2.m_elements.ContainsKey(num2))
+                                                ConnectedElementGroup connectedElementGroup2 = list[laterIndex];
+                                                if (connectedElementGroup2.m_elements.ContainsKey(ownerId))
                                                 {
-                                                    num++;
-                                                    if (!list5.Contains(num4))
+                                                    matchCount++;
+                                                    if (!list5.Contains(laterIndex))
                                                     {
-                                                        list5.Add(num4);
+                                                        list5.Add(laterIndex);
                                                     }
                                                     break;
                                                 }
-                                                if (connectedElementGroup2.m_elements.ContainsKey(num3))
+                                                if (connectedElementGroup2.m_elements.ContainsKey(farOwnerId))
                                                 {
-                                                    num++;
-                                                    if (!list5.Contains(num4))
+                                                    matchCount++;
+                                                    if (!list5.Contains(laterIndex))
                                                     {
-                                                        list5.Add(num4);
+                                                        list5.Add(laterIndex);
                                                     }
                                                     // The segment is matched through its far side, so it
                                                     // is removed from this route's elements and the
                                                     // boundary moves to the far neighbour.
-                                                    dictionary3.Remove(num2);
+                                                    dictionary3.Remove(ownerId);
                                                     list4[j] = cRevConnector2;
                                                     break;
                                                 }
                                             }
-                                            num4++;
+                                            laterIndex++;
                                         }
                                     }
                                     j++;
                                 }
-                                if (num != 0)
+                                if (matchCount != 0)
                                 {
                                     // A merge happens only if every boundary reached from this
                                     // connector landed in a later group. For example, with three
                                     // boundaries and two matches, nothing is merged for this
                                     // connector.
-                                    if (num == list4.Count)
+                                    if (matchCount == list4.Count)
                                     {
                                         dictionary2.Add(current, new List<CRevConnector>());
                                         Dictionary<XYZ, CRevConnector> dictionary4 = new Dictionary<XYZ, CRevConnector>();
