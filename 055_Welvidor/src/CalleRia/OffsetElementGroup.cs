@@ -128,7 +128,7 @@ namespace CalleRia {
         }
 
         public bool containElementInOneGroup(long eleId, List<long> existEleIds) {
-            List<long> longList = (List<long>)null;
+            List<long> longList = null;
             foreach (Dictionary<long, CRevElement> elements in this.m_elementsList) {
                 if (elements.ContainsKey(eleId)) {
                     longList = new List<long>((IEnumerable<long>)elements.Keys);

@@ -50,18 +50,18 @@ namespace Welvidor.BelviLix.Modify {
           XYZ pt2
         ) {
             CRevCurveElement revCurveElement1;
-            ElementId pipeSystemElemTypeId = (ElementId)null;
+            ElementId pipeSystemElemTypeId = null;
             try {
                 // Refuses segments shorter than 10 mm (10 / 304.8 feet) and returns null, the same
                 // result as a failed creation.
                 if (pt1.DistanceTo(pt2) < 10.0 / 304.8)
-                    return (CRevCurveElement)null;
+                    return null;
                 // The wrapper around the old curve is built before the new one exists, so its
                 // parameters can be copied onto the new segment afterwards.
                 CRevCurveElement revCurveElement2 = new CRevCurveElement(oldCurve);
                 Element element = doc.GetElement(oldCurve.GetTypeId());
-                pipeSystemElemTypeId = (ElementId)null;
-                string typeName = (string)null;
+                pipeSystemElemTypeId = null;
+                string typeName = null;
                 RevitModifyInteraction.GetDuctPipeSystemTypeIdAndName(doc, oldCurve, ref pipeSystemElemTypeId, ref typeName);
                 // The new segment takes the old element's type and its duct or pipe system type;
                 // the level argument is passed as null.
@@ -70,7 +70,7 @@ namespace Welvidor.BelviLix.Modify {
                     revCurveElement3.inheritParameters(revCurveElement2);
                 revCurveElement1 = revCurveElement3;
             } catch (Exception ex) {
-                return (CRevCurveElement)null;
+                return null;
             }
             return revCurveElement1;
         }
@@ -95,7 +95,7 @@ namespace Welvidor.BelviLix.Modify {
             try {
                 Autodesk.Revit.DB.Element element = ele.CurElement;
                 if (element == null)
-                    return (List<XYZ>)null;
+                    return null;
                 List<XYZ> cornerPts = new List<XYZ>();
                 // Null options make GetAllSolid use fine detail without references.
                 foreach (Solid solid in GetAllSolid(element, (Options)null)) {
@@ -110,9 +110,9 @@ namespace Welvidor.BelviLix.Modify {
                 }
                 return cornerPts;
             } catch (Autodesk.Revit.Exceptions.OperationCanceledException ex) {
-                return (List<XYZ>)null;
+                return null;
             } catch (Exception ex) {
-                return (List<XYZ>)null;
+                return null;
             }
         }
 
