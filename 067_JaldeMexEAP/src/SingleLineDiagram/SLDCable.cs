@@ -130,14 +130,14 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 string phaseconductordetais = Utils.Instance.Dwg.GetAttribute(AttributeId.Value, "Phase", db);
                 if (!string.IsNullOrEmpty(phaseconductordetais))
                 {
-                    string sq1 = phaseconductordetais.After("x");
-                    string unit1 = sq1.After(" ");
-                    string num1 = phaseconductordetais.Before("x");
+                    string areaAndUnit = phaseconductordetais.After("x");
+                    string unit = areaAndUnit.After(" ");
+                    string count = phaseconductordetais.Before("x");
                     // This replaces only the cross-section in a label shaped "count x area unit".
                     // For example, "3x25 mm2" with a new value of "35 mm2" gives "3x35 mm2". The
                     // count and the unit are kept from the existing label.
-                    string zqw = num1 + "x" + attVal.Before(" ") + " " + unit1;
-                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Phase", zqw);
+                    string label = count + "x" + attVal.Before(" ") + " " + unit;
+                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Phase", label);
                 }
             }
 
@@ -150,11 +150,11 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 string neutralconductordetils = Utils.Instance.Dwg.GetAttribute(AttributeId.Value, "Neutral", db);
                 if (!string.IsNullOrEmpty(neutralconductordetils))
                 {
-                    string sq2 = neutralconductordetils.After("x");
-                    string unit2 = sq2.After(" ");
-                    string num2 = neutralconductordetils.Before("x");
-                    string zqw = num2 + "x" + attVal.Before(" ") + " " + unit2;
-                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Neutral", zqw);
+                    string areaAndUnit = neutralconductordetils.After("x");
+                    string unit = areaAndUnit.After(" ");
+                    string count = neutralconductordetils.Before("x");
+                    string label = count + "x" + attVal.Before(" ") + " " + unit;
+                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Neutral", label);
                 }
             }
 
@@ -166,11 +166,11 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 string peconductordetils = Utils.Instance.Dwg.GetAttribute(AttributeId.Value, "PE", db);
                 if (!string.IsNullOrEmpty(peconductordetils))
                 {
-                    string sq2 = peconductordetils.After("x");
-                    string unit2 = sq2.After(" ");
-                    string num2 = peconductordetils.Before("x");
-                    string zqw = num2 + "x" + attVal.Before(" ") + " " + unit2;
-                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "PE", zqw);
+                    string areaAndUnit = peconductordetils.After("x");
+                    string unit = areaAndUnit.After(" ");
+                    string count = peconductordetils.Before("x");
+                    string label = count + "x" + attVal.Before(" ") + " " + unit;
+                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "PE", label);
                 }
             }
 
@@ -180,14 +180,14 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 string phaseconductordetais = Utils.Instance.Dwg.GetAttribute(AttributeId.Value, "Phase", db);
                 if (!string.IsNullOrEmpty(phaseconductordetais))
                 {
-                    string unit1 = phaseconductordetais.After("x");
-                    string sq = phaseconductordetais.Before("x");
-                    string one = sq.Before(":");
+                    string areaAndUnit = phaseconductordetais.After("x");
+                    string countPart = phaseconductordetais.Before("x");
+                    string prefix = countPart.Before(":");
                     // This replaces only the conductor count, which sits after ":" and before "x".
                     // For example, a label "P:3x25 mm2" with a new value "N:4" gives "P:4x25 mm2".
                     // The prefix before ":" is kept from the existing label.
-                    string zqw = one + ":" + attVal.After(":") + "x" + unit1;
-                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Phase", zqw);
+                    string label = prefix + ":" + attVal.After(":") + "x" + areaAndUnit;
+                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Phase", label);
                 }
             }
 
@@ -197,11 +197,11 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 string neutralconductordetils = Utils.Instance.Dwg.GetAttribute(AttributeId.Value, "Neutral", db);
                 if (!string.IsNullOrEmpty(neutralconductordetils))
                 {
-                    string unit1 = neutralconductordetils.After("x");
-                    string sq = neutralconductordetils.Before("x");
-                    string one = sq.Before(":");
-                    string zqw = one + ":" + attVal.After(":") + "x" + unit1;
-                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Neutral", zqw);
+                    string areaAndUnit = neutralconductordetils.After("x");
+                    string countPart = neutralconductordetils.Before("x");
+                    string prefix = countPart.Before(":");
+                    string label = prefix + ":" + attVal.After(":") + "x" + areaAndUnit;
+                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "Neutral", label);
                 }
             }
 
@@ -212,11 +212,11 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 string peconductordetils = Utils.Instance.Dwg.GetAttribute(AttributeId.Value, "PE", db);
                 if (!string.IsNullOrEmpty(peconductordetils))
                 {
-                    string unit1 = peconductordetils.After("x");
-                    string sq = peconductordetils.Before("x");
-                    string one = sq.Before(":");
-                    string zqw = one + ":" + attVal.After(":") + "x" + unit1;
-                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "PE", zqw);
+                    string areaAndUnit = peconductordetils.After("x");
+                    string countPart = peconductordetils.Before("x");
+                    string prefix = countPart.Before(":");
+                    string label = prefix + ":" + attVal.After(":") + "x" + areaAndUnit;
+                    Utils.Instance.Dwg.UpdateAttribute(db, AttributeId.Value, "PE", label);
                 }
             }
         }

@@ -70,13 +70,13 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 }
                 else
                 {
-                    var obj = Utils.Instance.Dwg.GetDynamicProperty(_db,previousComp.ComponentId,"Visibility1");
+                    var visibilityProperty = Utils.Instance.Dwg.GetDynamicProperty(_db,previousComp.ComponentId,"Visibility1");
                     var visibleStateValue = string.Empty;
-                    if (obj != null)
+                    if (visibilityProperty != null)
                     {
                         // If the property value is not a string, the "as" cast leaves the
                         // visibility state null rather than empty.
-                        visibleStateValue = obj as string;
+                        visibleStateValue = visibilityProperty as string;
                     }
 
 
@@ -99,14 +99,14 @@ namespace JaldeMex.EAP.SingleLineDiagram
                 }
                 else
                 {
-                    var obj1 = Utils.Instance.Dwg.GetDynamicProperty(_db, currentComp.ComponentId, "Visibility1");
-                    var visibleStateValue1 = string.Empty;
-                    if (obj1 != null)
+                    var visibilityProperty = Utils.Instance.Dwg.GetDynamicProperty(_db, currentComp.ComponentId, "Visibility1");
+                    var visibleStateValue = string.Empty;
+                    if (visibilityProperty != null)
                     {
-                        visibleStateValue1 = obj1 as string;
+                        visibleStateValue = visibilityProperty as string;
                     }
 
-                    currentSldComp = factory.Create(currentCompName, visibleStateValue1);
+                    currentSldComp = factory.Create(currentCompName, visibleStateValue);
 
                     currentSldComp.ComponentId = currentComp.ComponentId;
                     currentSldComp.AttributeId = currentComp.AttributeId;
