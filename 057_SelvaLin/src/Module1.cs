@@ -192,10 +192,10 @@ internal class Module1
 		if (ElemId.GetValue(levelId) > 0)
 		{
 			Element element = UIDoc.Document.GetElement(levelId);
-			double num2 = viewRange.GetOffset((PlanViewPlane)0);
+			double topOffset = viewRange.GetOffset((PlanViewPlane)0);
 			if (element is Level level)
 			{
-				*topEle = level.ProjectElevation + num2;
+				*topEle = level.ProjectElevation + topOffset;
 			}
 		}
 		ElementId levelId2 = viewRange.GetLevelId((PlanViewPlane)2);
@@ -213,17 +213,17 @@ internal class Module1
 		if (ElemId.GetValue(levelId3) > 0)
 		{
 			Element element3 = UIDoc.Document.GetElement(levelId3);
-			double num3 = viewRange.GetOffset((PlanViewPlane)3);
+			double planeOffset = viewRange.GetOffset((PlanViewPlane)3);
 			if (element3 is Level level3)
 			{
-				double num4 = level3.ProjectElevation + num3;
-				if (num4 > *topEle)
+				double planeElevation = level3.ProjectElevation + planeOffset;
+				if (planeElevation > *topEle)
 				{
-					*topEle = num4;
+					*topEle = planeElevation;
 				}
-				if (num4 < *botEle)
+				if (planeElevation < *botEle)
 				{
-					*botEle = num4;
+					*botEle = planeElevation;
 				}
 			}
 		}
