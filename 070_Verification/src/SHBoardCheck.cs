@@ -158,14 +158,14 @@ namespace Verification
             if (this.m_pNodeInfo.Bolt != null)
             {
                 this.m_checkParameters.dBoltDn = this.m_pNodeInfo.Bolt.dD;
-                double num = BlotUtil.GetD0(this.m_pNodeInfo.Bolt.dD);
+                double holeDiameter = BlotUtil.GetD0(this.m_pNodeInfo.Bolt.dD);
                 // Bolt hole area is n*pi*d0^2/4, using the hole diameter d0 rather than the bolt
                 // diameter. For example, with 4 bolts and d0 = 22, the holes take 4*380.1 =
                 // 1520.5.
-                double num2 = ((double)this.m_pNodeInfo.Bolt.BoltLayout.iBlotNum) * ((num * 3.1415926535897931) * num) * 0.25;
+                double holeArea = ((double)this.m_pNodeInfo.Bolt.BoltLayout.iBlotNum) * ((holeDiameter * 3.1415926535897931) * holeDiameter) * 0.25;
                 // When bolts are present, net area is gross area minus all hole areas, and
                 // m_NetWCoeff is ignored.
-                this.m_checkParameters.dAn = this.m_checkParameters.dA - num2;
+                this.m_checkParameters.dAn = this.m_checkParameters.dA - holeArea;
                 this.m_checkParameters.ColDisA = this.m_pNodeInfo.Bolt.BoltLayout.ColDisA;
                 this.m_checkParameters.RowDisC = this.m_pNodeInfo.Bolt.BoltLayout.RowDisC;
                 this.m_checkParameters.LeftDisB = this.m_pNodeInfo.Bolt.BoltLayout.LeftDisB;
