@@ -72,7 +72,7 @@ namespace Verification
 			// The 0.7 factor holds only for legs within 5 degrees of a right angle (pi/2 ± 0.0873
 			// rad). Outside that band the throat is hf*cos(angle/2): at 60 degrees,
 			// cos(30°)=0.866, giving 8.66 for hf=10.
-			if (Math.Abs(dAngle - 3.141592653589793 * 0.5) > 3.141592653589793 * (5.0 / 180.0))
+			if (Math.Abs(dAngle - Math.PI * 0.5) > Math.PI * (5.0 / 180.0))
 			{
 				dHe = Math.Cos(dAngle * 0.5) * dHf;
 			}
