@@ -23,10 +23,10 @@ namespace Verification
         /// </summary>
         public override bool PullStressStrength(ref XMLCheckResult retResult)
         {
-            bool flag = ElementCheckDef.CheckBoardPullStrength_STL2017_7_1_1_1
+            bool bRet = ElementCheckDef.CheckBoardPullStrength_STL2017_7_1_1_1
                 (this.m_checkManager.GetLoadComboGroupInfo(), this.m_combSectionForces, 
                 this.m_checkParameters, this.m_checkParameters.df, ref retResult, this.m_eSeismicCode);
-            if (flag)
+            if (bRet)
             {
                 this.AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
             }
@@ -39,7 +39,7 @@ namespace Verification
             {
                 this.AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
             }
-            return flag;
+            return bRet;
         }
 
         /// <summary>
@@ -48,18 +48,18 @@ namespace Verification
         /// </summary>
         public override bool MomentStressStrength_ForBoradThickness(ref XMLCheckResult retResult)
         {
-            bool flag = false;
+            bool bRet = false;
             if (this.m_pNodeInfo.Bolt != null)
             {
-                flag = ElementCheckDef.CheckBoardMomentStrength_SDL3_2004_10_52
+                bRet = ElementCheckDef.CheckBoardMomentStrength_SDL3_2004_10_52
                     (this.m_checkManager.GetLoadComboGroupInfo(), this.m_combSectionForces, 
                     this.m_checkParameters, this.m_checkParameters.df, ref retResult, this.m_eSeismicCode);
-                if (flag)
+                if (bRet)
                 {
                     this.AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
                 }
             }
-            return flag;
+            return bRet;
         }
 
         /// <summary>
@@ -72,14 +72,14 @@ namespace Verification
             {
                 return false;
             }
-            bool flag = ElementCheckDef.CheckConcretePushStrength_SDL3_2004_10_50
+            bool bRet = ElementCheckDef.CheckConcretePushStrength_SDL3_2004_10_50
                 (this.m_checkManager.GetLoadComboGroupInfo(), this.m_combSectionForces, 
                 this.m_checkParameters, ref retResult, this.m_eSeismicCode);
-            if (flag)
+            if (bRet)
             {
                 this.AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
             }
-            return flag;
+            return bRet;
         }
     }
 }

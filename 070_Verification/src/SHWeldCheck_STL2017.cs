@@ -25,12 +25,12 @@ namespace Verification
         public override bool AxisStressStrength(ref XMLCheckResult retResult)
         {
             double axialForce;
-            bool flag;
+            bool bRet;
             double fw;
             if (this.m_checkParameters.iWeldConstructType == (int)(EnWeldConstructType.WELD_FILLET))
             {
                 double fw2 = this.m_checkParameters.ffw;
-                flag = ElementCheckDef.CheckAxisStress_STL2017_11_2_2_1
+                bRet = ElementCheckDef.CheckAxisStress_STL2017_11_2_2_1
                     (this.m_checkManager.GetLoadComboGroupInfo(), this.m_combSectionForces,
                     this.m_checkParameters, fw2, ref retResult, this.m_eSeismicCode);
             }
@@ -53,15 +53,15 @@ namespace Verification
                 {
                     fw = this.m_checkParameters.ftw;
                 }
-                flag = ElementCheckDef.CheckAxisStress_STL2017_11_2_1_1
+                bRet = ElementCheckDef.CheckAxisStress_STL2017_11_2_1_1
                     (this.m_checkManager.GetLoadComboGroupInfo(), this.m_combSectionForces,
                     this.m_checkParameters, fw, ref retResult, this.m_eSeismicCode);
             }
-            if (flag)
+            if (bRet)
             {
                 this.AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
             }
-            return flag;
+            return bRet;
         }
 
         /// <summary>
@@ -69,37 +69,37 @@ namespace Verification
         /// </summary>
         public override bool ShearStressStrength(ref XMLCheckResult retResult)
         {
-            bool flag;
+            bool bRet;
             double fw;
             if (this.m_checkParameters.iWeldConstructType == (int)(EnWeldConstructType.WELD_FILLET))
             {
                 double fw2 = this.m_checkParameters.ffw;
-                flag = ElementCheckDef.CheckShearStress_STL2017_11_2_2_2
+                bRet = ElementCheckDef.CheckShearStress_STL2017_11_2_2_2
                     (this.m_checkManager.GetLoadComboGroupInfo(), this.m_combSectionForces,
                     this.m_checkParameters, fw2, ref retResult, this.m_eSeismicCode);
             }
             else
             {
                 fw = this.m_checkParameters.fvw;
-                flag = ElementCheckDef.CheckShearStress_STL2017_11_2_1_6_1_3
+                bRet = ElementCheckDef.CheckShearStress_STL2017_11_2_1_6_1_3
                     (this.m_checkManager.GetLoadComboGroupInfo(), this.m_combSectionForces,
                     this.m_checkParameters, fw, ref retResult, this.m_eSeismicCode);
             }
-            if (flag)
+            if (bRet)
             {
                 this.AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
             }
-            return flag;
+            return bRet;
         }
 
         public override bool DiscountStressStrength(ref XMLCheckResult retResult)
         {
-            bool flag;
+            bool bRet;
             double fw;
             if (this.m_checkParameters.iWeldConstructType == (int)(EnWeldConstructType.WELD_FILLET))
             {
                 double fw2 = this.m_checkParameters.ffw;
-                flag = ElementCheckDef.CheckDiscountStress_STL2017_11_2_2_3
+                bRet = ElementCheckDef.CheckDiscountStress_STL2017_11_2_2_3
                     (this.m_checkManager.GetLoadComboGroupInfo(), this.m_combSectionForces,
                     this.m_checkParameters, fw2, ref retResult, this.m_eSeismicCode);
                 
@@ -109,15 +109,15 @@ namespace Verification
                 // Butt welds under combined normal and shear stress may reach 1.1 times the
                 // tensile design strength, for example 1.1 * 185 = 203.5.
                 fw = 1.1 * this.m_checkParameters.ftw;
-                flag = ElementCheckDef.CheckDiscountStress_STL2017_11_2_1_2
+                bRet = ElementCheckDef.CheckDiscountStress_STL2017_11_2_1_2
                     (this.m_checkManager.GetLoadComboGroupInfo(), this.m_combSectionForces,
                     this.m_checkParameters, fw, ref retResult, this.m_eSeismicCode);
             }
-            if (flag)
+            if (bRet)
             {
                 this.AddToCheckResultList((verfiCheckType)retResult.iCheckType, retResult);
             }
-            return flag;
+            return bRet;
         }
 
     }
