@@ -1571,8 +1571,8 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
         {
             //jump transformer, is the component in a free path to busbar
             Component currentComponent = component;
-            bool flag = (currentComponent.Type == ComponentTypeEnum.LVTransformer || currentComponent.Type == ComponentTypeEnum.Ups);
-            while ((currentComponent != null) && (currentComponent.Type != ComponentTypeEnum.Busbar) && (currentComponent.Type != ComponentTypeEnum.BTSDistribution) && (!flag))
+            bool isTransformerOrUps = (currentComponent.Type == ComponentTypeEnum.LVTransformer || currentComponent.Type == ComponentTypeEnum.Ups);
+            while ((currentComponent != null) && (currentComponent.Type != ComponentTypeEnum.Busbar) && (currentComponent.Type != ComponentTypeEnum.BTSDistribution) && (!isTransformerOrUps))
             {
                 bool end = false;
                 foreach (Component tryingComponent in allComponents)
@@ -1583,10 +1583,10 @@ namespace JaldeMex.EAP.Plugin.Foliotage.NeutralFileReader
                         end = true;
                     }
                 }
-                flag = (currentComponent.Type == ComponentTypeEnum.LVTransformer || currentComponent.Type == ComponentTypeEnum.Ups);
+                isTransformerOrUps = (currentComponent.Type == ComponentTypeEnum.LVTransformer || currentComponent.Type == ComponentTypeEnum.Ups);
             }
 
-            return flag;
+            return isTransformerOrUps;
         }
 
         /// <summary>
