@@ -268,8 +268,7 @@ namespace JaldeMex.EAP.Plugin.Foliotage.Adapters.NeutralFile
             dictionary.Add("KRC6300", "6300");
             // The indexer is used rather than TryGetValue, so a missing key surfaces as an
             // exception instead of an empty rating.
-            var asd = dictionary[Designation];
-            return asd;
+            return dictionary[Designation];
         }
     }
 }
