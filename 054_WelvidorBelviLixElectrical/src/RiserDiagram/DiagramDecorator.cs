@@ -289,16 +289,16 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
         /// </summary>
         double MaxFloorGapByParts()
         {
-            var list = new System.Collections.Generic.Dictionary<ElementId, System.Collections.Generic.List<double>>();
+            var floorLocationsByLevel = new System.Collections.Generic.Dictionary<ElementId, System.Collections.Generic.List<double>>();
             double maxSymbolWidth = 0;
 
             // Initialize with floors
             foreach (SchematicFloor floor in FloorDiagram.Items)
             {
                 // Store the values between where the gap will appear. Will be calculated into floor gap
-                var list2 = new System.Collections.Generic.List<double>();
+                var floorLocations = new System.Collections.Generic.List<double>();
                 
-                list.Add( floor.ElemID, list2 );
+                floorLocationsByLevel.Add( floor.ElemID, floorLocations );
             }
 
             // Get Levels
@@ -310,7 +310,7 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
                     {
                         // Every panel level must be one of the floor grid's levels, otherwise the
                         // dictionary lookup throws.
-                        System.Collections.Generic.List<double> floorLocations = list[panel.InstanceLevel.Id];
+                        System.Collections.Generic.List<double> floorLocations = floorLocationsByLevel[panel.InstanceLevel.Id];
                         floorLocations.Add( panel.Orientation.LocationUp );
 
                         // A panel on a higher level than its parent is placed
@@ -344,7 +344,7 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
                                 else
                                 {
                                     // In different floor than panel
-                                    var floorLocations2 = list[circu.SortedDeviceSet[0].InstanceLevel.Id];
+                                    var floorLocations2 = floorLocationsByLevel[circu.SortedDeviceSet[0].InstanceLevel.Id];
                                     SchematicFloor sf = FloorDiagram.FloorForLevel(circu.SortedDeviceSet[0].InstanceLevel.Id);
 
                                     // Up or down direction
@@ -374,9 +374,9 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
             }
 
             double gap = 0;
-            foreach (ElementId key in list.Keys)
+            foreach (ElementId key in floorLocationsByLevel.Keys)
             {
-                System.Collections.Generic.List<double> floorLocations = list[key];
+                System.Collections.Generic.List<double> floorLocations = floorLocationsByLevel[key];
                 if (floorLocations.Count > 0)
                 {
                     floorLocations.Sort();
@@ -495,7 +495,7 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
             var crossedPanels = new System.Collections.Generic.List<IDiagramItem>();
 
             // Initialize dictionary with crossed panel ElementIds and the leftmost crossing connector RightEdge values
-            var list2 = new System.Collections.Generic.Dictionary<long, double>();
+            var crossingRightByPanel = new System.Collections.Generic.Dictionary<long, double>();
 
             foreach (IDiagramItem linkItem in linkItems)
             {
@@ -539,15 +539,15 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
                                                 // The key is the crossed panel's element id, matching
                                                 // the lookup below. The leftmost crossing is kept.
                                                 long panelId = Welvidor.RevitAPI.Element.ElemId.GetValue(panel.ElementReference.ApiElement.Id);
-                                                if (!list2.ContainsKey(panelId))
+                                                if (!crossingRightByPanel.ContainsKey(panelId))
                                                 {
-                                                    list2.Add(panelId, linkItem.Orientation.LocationRight);
+                                                    crossingRightByPanel.Add(panelId, linkItem.Orientation.LocationRight);
 
                                                     crossedPanels.Add(panel);
                                                 }
-                                                else if (linkItem.Orientation.LocationRight < list2[panelId])
+                                                else if (linkItem.Orientation.LocationRight < crossingRightByPanel[panelId])
                                                 {
-                                                    list2[panelId] = linkItem.Orientation.LocationRight;
+                                                    crossingRightByPanel[panelId] = linkItem.Orientation.LocationRight;
                                                 }
                                             }
                                         }
@@ -563,9 +563,9 @@ public class DiagramDeviceDecoratorForSubPanel : DiagramDeviceDecorator
             foreach (IDiagramItem panel in crossedPanels)
             {
                 long elemId = Welvidor.RevitAPI.Element.ElemId.GetValue(panel.ElementReference.ApiElement.Id);
-                if (list2.ContainsKey(elemId))
+                if (crossingRightByPanel.ContainsKey(elemId))
                 {
-                    double dividerRight = list2[elemId];
+                    double dividerRight = crossingRightByPanel[elemId];
 
                     foreach (IDiagramItem subItem in panel.SubItems)
                     {
