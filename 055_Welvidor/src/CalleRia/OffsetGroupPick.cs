@@ -45,10 +45,10 @@ namespace CalleRia
         /// </summary>
         public IList<long> GetGroupObjects(IList<long> objectIds)
         {
-            List<long> dictionary = new List<long>();
+            List<long> groupObjectIds = new List<long>();
             if (objectIds == null||objectIds.Count == 0)
             {
-                return dictionary;
+                return groupObjectIds;
             }
             Dictionary<long, long> linkedInsulationIdToLine = new Dictionary<long, long>();            
             Dictionary<long, Autodesk.Revit.DB.Element> elementList = new Dictionary<long, Autodesk.Revit.DB.Element>();
@@ -135,27 +135,27 @@ namespace CalleRia
                 {
                     foreach(Dictionary<long, Welvidor.BelviLix.CRevElement> elementsList in offsetElementGroup.m_elementsList)
                     {
-                        dictionary.AddRange(elementsList.Keys);
+                        groupObjectIds.AddRange(elementsList.Keys);
                     }
                 }
             }
 //insulation postion handle, begin
             int index = 0;
             // The do-while would index an empty list, so it is guarded by the count check.
-            if(0<dictionary.Count)
+            if(0<groupObjectIds.Count)
             do
             {
                 // Put the insulation id back in the host's slot so the caller gets back the kind
                 // of element it picked. Order within the result is kept.
-                long junctionOrInlineIdValue = dictionary[index];
+                long junctionOrInlineIdValue = groupObjectIds[index];
                 if (linkedInsulationIdToLine.ContainsKey(junctionOrInlineIdValue))
                 {
-                    dictionary[index] = linkedInsulationIdToLine[junctionOrInlineIdValue];
+                    groupObjectIds[index] = linkedInsulationIdToLine[junctionOrInlineIdValue];
                 }
                 index++;
-            } while (index < dictionary.Count);
+            } while (index < groupObjectIds.Count);
             //insulation postion handle, end
-            return dictionary;
+            return groupObjectIds;
         }
 
 
