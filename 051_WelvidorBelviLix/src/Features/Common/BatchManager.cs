@@ -174,7 +174,7 @@ namespace Welvidor.BelviLix.Features.Common
     private bool ShowDialog(BatchManagerVM vm)
     {
       BatchManagerWindow batchManagerWindow = new BatchManagerWindow();
-      ((Window) batchManagerWindow).Title = string.Format("{0} - {1}", (object)CRevString.localStr(45502, "Batch Manager"), (object)this.confPathStr);
+      ((Window) batchManagerWindow).Title = string.Format("{0} - {1}", CRevString.localStr(45502, "Batch Manager"), this.confPathStr);
       WindowConfiguration config = this.CreateDefaultWindowConfiguration(vm);
       return WindowManager.Instance.ShowWindow((Window) batchManagerWindow, config);
     }

@@ -289,12 +289,12 @@ namespace Welvidor.BelviLix.Features.Common
               transactionStatus1 = customTransaction.Commit();
               if (transactionStatus1 == TransactionStatus.Committed)
                 this.HandleMessage(this.CurrentElement?.element, 73614, "The element was successfully moved", CRevResultMessage.ResultType.rtNoError);
-              SchematicMoveUtils.DebugPrint(string.Format("MakeFinalMove/Commit status {0}", (object) transactionStatus1));
+              SchematicMoveUtils.DebugPrint(string.Format("MakeFinalMove/Commit status {0}", transactionStatus1));
             }
             else
             {
               transactionStatus1 = transactionAlsoRollback.RollBack();
-              SchematicMoveUtils.DebugPrint(string.Format("MakeFinalMove/Rollback status {0}", (object) transactionStatus1));
+              SchematicMoveUtils.DebugPrint(string.Format("MakeFinalMove/Rollback status {0}", transactionStatus1));
             }
           }
         }
@@ -308,7 +308,7 @@ namespace Welvidor.BelviLix.Features.Common
       // Move vector = picked point - location point + pick offset. For example, location (5,2,0),
       // offset (1,0,0) and pick (10,2,0) give (6,0,0).
       XYZ destination = pickPoint.Subtract(this.CurrentElement.locationPoint).Add(this.pickPointFromLocationPoint);
-      SchematicMoveUtils.DebugPrint("MoveElements/MoveVector " + (object) destination.X + " " + (object) destination.Y + " " + (object) destination.Z);
+      SchematicMoveUtils.DebugPrint("MoveElements/MoveVector " + destination.X + " " + destination.Y + " " + destination.Z);
       List<ElementId> movingElemIds = this.network.MovingElemIds;
       if (movingElemIds != null && movingElemIds.Count > 0)
       {
@@ -349,7 +349,7 @@ namespace Welvidor.BelviLix.Features.Common
       if (moveSymbols && elementIdList.Count > 0)
       {
         ElementTransformUtils.MoveElements(document, (ICollection<ElementId>) elementIdList, xyz);
-        SchematicMoveUtils.DebugPrint(string.Format("MoveElements/Symbol Moved: count {0}, move vector: {1}", (object) elementIdList.Count, (object) xyz));
+        SchematicMoveUtils.DebugPrint(string.Format("MoveElements/Symbol Moved: count {0}, move vector: {1}", elementIdList.Count, xyz));
       }
       if (referencePart == null)
         return;
@@ -385,7 +385,7 @@ namespace Welvidor.BelviLix.Features.Common
     {
       if (resultType != CRevResultMessage.ResultType.rtNoError)
         CRevUIUtils.errMsg(errorMsgId, defErrorText);
-      MTrace.WriteLine(MTrace.Note, string.Format("{0} ({1})", (object) defErrorText, (object) elem?.Id?.GetValueOrNull()));
+      MTrace.WriteLine(MTrace.Note, string.Format("{0} ({1})", defErrorText, elem?.Id?.GetValueOrNull()));
     }
 
     private bool MoveElementsWithMouseHook()
@@ -420,7 +420,7 @@ namespace Welvidor.BelviLix.Features.Common
       SchematicConnection schematicConnection = refSymbol.Connections.Find((Predicate<SchematicConnection>) (con => !con.ConnectedPart.IsSymbol));
       XYZ destination = this.network.MoveVectorForSymbolReference(schematicConnection, moveVector);
       ElementTransformUtils.MoveElement(refSymbol.OwnerDocument, refSymbol.ElemID, destination);
-      SchematicMoveUtils.DebugPrint(string.Format("MoveReferenceSymbol/Symbol Moved: Id {0}, move vector: {1}", (object) refSymbol.Id64, (object) destination));
+      SchematicMoveUtils.DebugPrint(string.Format("MoveReferenceSymbol/Symbol Moved: Id {0}, move vector: {1}", refSymbol.Id64, destination));
     }
 
     private void OnTimedEvent(object source, ElapsedEventArgs e)
