@@ -138,7 +138,7 @@ namespace Welvidor.BelviLix.ViewModels
                 // CreateElementLink links the new node with the curve element, which becomes the
                 // other end of the stored link.
                 bool success = creator.CreateElementLink(newElement, curveElem.element);
-                //BelviLix-88051: For some reason the parameters are stored to null after the link is first created.
+                //For some reason the parameters are stored to null after the link is first created.
                 //Storing parameters after the link has been created is a workaround for this Revit bug.
                 if(success)
                 {

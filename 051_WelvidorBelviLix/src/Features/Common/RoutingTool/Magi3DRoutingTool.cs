@@ -208,7 +208,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     }
                     // Enables changing direction with Tab plus the Left or Right arrow right after
                     // Angle to Horizontal.
-                    routingImp.IsModifyDirectionAfterAtoH = true; // Set true for #96442 - Direction change with Tab + Left or Right arrow
+                    routingImp.IsModifyDirectionAfterAtoH = true;
                 }
             }
             else

@@ -857,7 +857,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 Parameter bendRadiusMultiplier = mepCurveDialogData.selectedCurveType.curveType.get_Parameter(ReferenceValues.FittingData.FabricationPartDuctFittingBendRadiusMultiplierId);
                 // The type's multiplier is saved before it is changed, so that it can be restored
                 // after the commit.
-                originalBendRadiusMultiplier = bendRadiusMultiplier.AsDouble(); // BIMMAGIC-44475 Cancel / Undo 3D Routing Tool changes the Bend Radius Multiplier value
+                originalBendRadiusMultiplier = bendRadiusMultiplier.AsDouble();
 
                 // The multiplier is the required bend radius divided by the tray width. Example: a
                 // radius of 300 and a width of 200 give 1.5.
@@ -893,7 +893,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                         // rollback undoes it together with the group.
                         if (mepCurveDialogData.selectedCurveType.category == BuiltInCategory.OST_CableTray)
                         {
-                            // BIMMAGIC-44475 Cancel / Undo 3D Routing Tool changes the Bend Radius Multiplier value
+                            // The Bend Radius Multiplier value changed for the routing is set back to the saved value
                             using (var trans = new Transaction(document))
                             {
                                 trans.Start($"Resume Bend Radius Multiplier to default value");
@@ -906,7 +906,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                         }
 
                         var assimilateStatus = transGroup.Assimilate();
-                        //RVT-3265 - Show warning is the created element is not visible on current view. 
+                        //Show warning if the created element is not visible on current view. 
                         if (null != currentStartMEPCurve)
                         {
                             // The warning covers only the run's category and ignores filters and
@@ -1192,7 +1192,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                         return;
                     }
 
-                    // BIMMAGIC-44924 [Plan7] Default direction is wrong after converted from Pipe to Conduit.
+                    // The default direction is taken from the start curve, also after a Pipe is converted to Conduit.
                     CRevCurveElement startCurve = new CRevCurveElement(SelectedMEPCurve);
                     XYZ newStartCurveDirection = XYZ.BasisZ.CrossProduct(startCurve.normal);
                     newStartCurveDirection = newStartCurveDirection.Normalize();

@@ -761,7 +761,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             }
             if (isNormalizeLength)
             {
-                bool wasProjectedToPlane = false; //add to resolve issue2(i.e. RT-175,RT-44): mouse move to out of plane but keep fix in same Plane
+                bool wasProjectedToPlane = false; //the mouse may move out of the plane, but the point is kept in the same plane
 
                 XYZ mousePosDirection1 = newMousePos.Subtract(originPoint).Normalize();
                 if (NormalizePlanes != null && !mousePosDirection1.IsZeroLength())
@@ -1122,7 +1122,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 // The offset is computed from the snapped point. Since UpdateMousePosition is
                 // called without moving the mouse, only CurrentModelPoint is changed, not the
                 // cursor.
-                newModelPoint = NormalizePosition(CurrentModelPoint, true, true, ref angleSuffixNotUsed); //add for RT-253: only calculate offset of new position(normalized position) but not modify CurrentModelPoint(GUI position).
+                newModelPoint = NormalizePosition(CurrentModelPoint, true, true, ref angleSuffixNotUsed); //only calculate offset of new position(normalized position) but not modify CurrentModelPoint(GUI position).
                 UpdateMousePosition(newModelPoint, false);
             }
             
