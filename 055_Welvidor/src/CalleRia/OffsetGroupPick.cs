@@ -72,7 +72,7 @@ namespace CalleRia
                     continue;
                 }
 
-                //Add 20230825 #50678 test， this is test for pick for insulation operation
+                //A picked insulation stands for its host element
                 if (e.GetType() == typeof(Autodesk.Revit.DB.Plumbing.PipeInsulation) ||
                     e.GetType() == typeof(Autodesk.Revit.DB.Mechanical.DuctInsulation))
                 {
