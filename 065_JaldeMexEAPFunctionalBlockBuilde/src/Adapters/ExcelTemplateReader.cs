@@ -81,7 +81,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
       }
     }
 
-    //#78278:Changes in Optional parameters
     private LoadParameters LoadloadParameters(Dictionary<string, string> _paramsDictionary)
     {
       var _loadParameters = new LoadParameters();
@@ -93,7 +92,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
       _loadParameters.SockectsMaxDeltaU = Convert.ToDouble(_paramsDictionary["SockectsMaxDeltaU"].ToString());
       return _loadParameters;
     }
-    //#78278:Changes in Optional parameters
     private BTSParameters LoadBTSParameters(Dictionary<string, string> _paramsDictionary)
     {
       var _btsparameters = new BTSParameters();
@@ -102,7 +100,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
       return _btsparameters;
     }
     
-    //#78278:Changes in Optional parameters
     private CablesParameters LoadCablesParameters(Dictionary<string, string> _paramsDictionary)
     {
       var _cAblesParameters = new CablesParameters();
@@ -115,7 +112,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
       return _cAblesParameters;
     }
     
-    //#78278:Changes in Optional parameters
     private FuseCombinationUnitParameters LoadFuseCombUnitParameters(Dictionary<string, string> _paramsDictionary)
     {
       var _fuseParameters = new FuseCombinationUnitParameters();
@@ -134,7 +130,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
     }
     #region Individual Parameters Sheet
 
-      //#78278:Changes in Optional parameters
     private ElectricalNetworkParameters LoadElectricalNetworkParameters(Dictionary<string, string> _paramsDictionary)
     {
       var _electricalNetworkParameters = new ElectricalNetworkParameters();
@@ -146,7 +141,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
       return _electricalNetworkParameters;
     }
     
-    //#78278:Changes in Optional parameters
     private SwitchgearParameters LoadSwitchParameters(Dictionary<string, string> _paramsDictionary)
     {
       var _switchgearParameters = new SwitchgearParameters();
@@ -162,7 +156,6 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
       return _switchgearParameters;
     }
     
-    //#78278:Changes in Optional parameters
     private SurgeProtectionParameters LoadSurgeProtectionDevices(Dictionary<string, string> _paramsDictionary)
     {
       var _surgeProtectionParameters = new SurgeProtectionParameters();
@@ -288,7 +281,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
         var _circuitbreaker = new NetCircuitBreaker();
         _circuitbreaker.ComponentChoice = "CircuitBreaker";
         _circuitbreaker.HasRcd = _loadDictionary["RCD"];
-        //#79087 : "Yes" and "No" should be taken
+        //"YES" and "NO" are taken as "Yes" and "No"
         if (_circuitbreaker.HasRcd=="YES")
         {
           _circuitbreaker.HasRcd = "Yes";
@@ -306,7 +299,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
         _fuse.ComponentChoice = "FuseCombinationUnit";
         
         _fuse.HasRcd = _loadDictionary["RCD"];
-        //#79087 : "Yes" and "No" should be taken
+        //"YES" and "NO" are taken as "Yes" and "No"
         if (_fuse.HasRcd=="YES")
         {
           _fuse.HasRcd = "Yes";

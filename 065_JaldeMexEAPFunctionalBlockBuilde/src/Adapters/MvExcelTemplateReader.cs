@@ -91,7 +91,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
         _circuitbreaker.ComponentChoice = "CircuitBreaker";
         _circuitbreaker.HasRcd = _sourceDictionary["RCD"];
 
-        //#79087 : "Yes" and "No" should be taken
+        //"YES" and "NO" are taken as "Yes" and "No"
         if (_circuitbreaker.HasRcd == "YES")
         {
           _circuitbreaker.HasRcd = "Yes";
@@ -108,7 +108,7 @@ namespace JaldeMex.EAP.FunctionalBlockBuilder.Adapters
         _fuse.ComponentChoice = "FuseCombinationUnit";
         _fuse.HasRcd = _sourceDictionary["RCD"];
 
-        //#79087 : "Yes" and "No" should be taken
+        //"YES" and "NO" are taken as "Yes" and "No"
         if (_fuse.HasRcd == "YES")
         {
           _fuse.HasRcd = "Yes";
