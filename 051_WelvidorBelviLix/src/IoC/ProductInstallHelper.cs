@@ -88,50 +88,50 @@ namespace Welvidor.BelviLix.IoC
 		/// </summary>
 		private void OnProductSelectedForInstallation(Document doc, IRevProductFamily product)
 		{
-			object obj;
+			object manufacturerText;
 			if (!(product is IRevPropertyObject revPropertyObject))
 			{
-				obj = null;
+				manufacturerText = null;
 			}
 			else
 			{
 				CRevPropertyContainer dataProperties = revPropertyObject.dataProperties;
 				if (dataProperties == null)
 				{
-					obj = null;
+					manufacturerText = null;
 				}
 				else
 				{
 					object manufacturerValue = dataProperties.propertyValue("manufacturer");
-					obj = ((manufacturerValue != null) ? manufacturerValue.ToString() : null);
+					manufacturerText = ((manufacturerValue != null) ? manufacturerValue.ToString() : null);
 				}
 			}
 			// Manufacturer is "N/A" when the product has no property container or no
 			// "manufacturer" value.
-			if (obj == null)
+			if (manufacturerText == null)
 			{
-				obj = "N/A";
+				manufacturerText = "N/A";
 			}
-			string manufacturer = (string)obj;
-			string text;
+			string manufacturer = (string)manufacturerText;
+			string variantCode;
 			if (product == null)
 			{
-				text = null;
+				variantCode = null;
 			}
 			else
 			{
 				IRevSizeData sizeData = product.sizeData;
 				if (sizeData == null)
 				{
-					text = null;
+					variantCode = null;
 				}
 				else
 				{
 					IRevProduct activeVariant = sizeData.activeVariant;
-					text = ((activeVariant != null) ? activeVariant.code : null);
+					variantCode = ((activeVariant != null) ? activeVariant.code : null);
 				}
 			}
-			string productCode = text;
+			string productCode = variantCode;
 			// Without a variant code the header id is sent instead, or "N/A" if that is also
 			// missing.
 			if (string.IsNullOrEmpty(productCode))
@@ -186,8 +186,8 @@ namespace Welvidor.BelviLix.IoC
 			{
 				// The classification id is cast through int to the part class enum; "G" yields the
 				// member name, or the number when no member matches.
-				int num = (int)product.classification.partClassId;
-				MagiQpdSrv.partClassId partClass = (MagiQpdSrv.partClassId)num;
+				int partClassNumber = (int)product.classification.partClassId;
+				MagiQpdSrv.partClassId partClass = (MagiQpdSrv.partClassId)partClassNumber;
 				partClassName = partClass.ToString("G");
 			}
 			ProjectUsageMonitor.Instance.SendProductTelemetry(doc, manufacturer, productCode, partClassName);

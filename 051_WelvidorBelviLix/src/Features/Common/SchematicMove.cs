@@ -44,14 +44,14 @@ namespace Welvidor.BelviLix.Features.Common
     {
       using (new MTraceFunc(MethodBase.GetCurrentMethod()))
       {
-        bool flag = true;
+        bool keepMoving = true;
         // Repeats move operations until DoMove returns false, which happens on cancel, a failed
         // pick or a permission failure; an exception ends the command.
-        while (flag)
+        while (keepMoving)
         {
           try
           {
-            flag = this.DoMove();
+            keepMoving = this.DoMove();
           }
           catch (Exception ex)
           {
@@ -137,8 +137,8 @@ namespace Welvidor.BelviLix.Features.Common
             // again.
             if (this.MoveElementsWithMouseHook())
             {
-              bool flag = this.FinalizeMove();
-              if (flag)
+              bool finalized = this.FinalizeMove();
+              if (finalized)
               {
                 // Preview commits and rollbacks stay inside the transaction group opened by Move,
                 // so they are merged or discarded together with the final move.
@@ -209,7 +209,7 @@ namespace Welvidor.BelviLix.Features.Common
     protected virtual bool Move()
     {
       XYZ pickPoint = null;
-      TransactionStatus transactionStatus1 = TransactionStatus.Uninitialized;
+      TransactionStatus transactionStatus = TransactionStatus.Uninitialized;
       using (TransactionGroup transactionGroup = new TransactionGroup(this.Document, CRevString.localStr(66090, "Move & Stretch")))
       {
         transactionGroup.Start();
@@ -262,17 +262,17 @@ namespace Welvidor.BelviLix.Features.Common
           return true;
         }
         // Assimilate merges the preview and final transactions into a single undo step.
-        transactionStatus1 = transactionGroup.Assimilate();
+        transactionStatus = transactionGroup.Assimilate();
         MTrace.WriteLine(MTrace.Note, "Actions done");
       }
-      return transactionStatus1 == TransactionStatus.Committed;
+      return transactionStatus == TransactionStatus.Committed;
     }
 
     protected bool MakeFinalMove(XYZ point)
     {
       using (new MTraceFunc(MethodBase.GetCurrentMethod()))
       {
-        TransactionStatus transactionStatus1 = TransactionStatus.Uninitialized;
+        TransactionStatus transactionStatus = TransactionStatus.Uninitialized;
         if (point != (XYZ) null)
         {
           MTrace.WriteLine(MTrace.Note, "Starting transaction: MakeFinalMove");
@@ -283,22 +283,22 @@ namespace Welvidor.BelviLix.Features.Common
             CRevCustomTransaction customTransaction = (CRevCustomTransaction) transactionAlsoRollback;
             customTransaction.Start();
             this.MoveElements(point);
-            bool flag = this.FinalizeMove();
-            if (flag)
+            bool finalized = this.FinalizeMove();
+            if (finalized)
             {
-              transactionStatus1 = customTransaction.Commit();
-              if (transactionStatus1 == TransactionStatus.Committed)
+              transactionStatus = customTransaction.Commit();
+              if (transactionStatus == TransactionStatus.Committed)
                 this.HandleMessage(this.CurrentElement?.element, 73614, "The element was successfully moved", CRevResultMessage.ResultType.rtNoError);
-              SchematicMoveUtils.DebugPrint(string.Format("MakeFinalMove/Commit status {0}", transactionStatus1));
+              SchematicMoveUtils.DebugPrint(string.Format("MakeFinalMove/Commit status {0}", transactionStatus));
             }
             else
             {
-              transactionStatus1 = transactionAlsoRollback.RollBack();
-              SchematicMoveUtils.DebugPrint(string.Format("MakeFinalMove/Rollback status {0}", transactionStatus1));
+              transactionStatus = transactionAlsoRollback.RollBack();
+              SchematicMoveUtils.DebugPrint(string.Format("MakeFinalMove/Rollback status {0}", transactionStatus));
             }
           }
         }
-        return transactionStatus1 == TransactionStatus.Committed;
+        return transactionStatus == TransactionStatus.Committed;
       }
     }
 

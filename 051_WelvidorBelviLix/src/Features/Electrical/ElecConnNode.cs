@@ -304,16 +304,16 @@ namespace Welvidor.BelviLix.Features.Electrical
 		{
 			get
 			{
-				string text = string.Empty;
+				string levelName = string.Empty;
 				if (nodeElem != null)
 				{
-					text = ((Element)nodeElem.level).Name;
+					levelName = ((Element)nodeElem.level).Name;
 				}
 				else if (linkedElem != null)
 				{
-					text = ((Element)linkedElem.level).Name;
+					levelName = ((Element)linkedElem.level).Name;
 				}
-				return text;
+				return levelName;
 			}
 		}
 

@@ -980,8 +980,8 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             // regeneration.
             RevitDocument.Regenerate();
             string preSizeStr = string.Empty;
-            bool flag = newRevCurveElement.Parameters.tryGetValue<string>(BuiltInParameter.RBS_CALCULATED_SIZE, out preSizeStr);
-            if (flag && !string.IsNullOrEmpty(preSizeStr))
+            bool found = newRevCurveElement.Parameters.tryGetValue<string>(BuiltInParameter.RBS_CALCULATED_SIZE, out preSizeStr);
+            if (found && !string.IsNullOrEmpty(preSizeStr))
             {
                 // Only the first number in the size text is compared, so units and other text are
                 // ignored.
@@ -1015,8 +1015,8 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                         newRevCurveElement.insulate(defaultInsulationTypes[0].Name, 0.08202099737532809, newRevCurveElement.objectStatus, newRevCurveElement.objectStatusDescription);
                         RevitDocument.Delete(newRevCurveElement.insulationInstance.Id);
                         string preValue = string.Empty;
-                        flag = newRevCurveElement.Parameters.tryGetValue<string>(CSharedParamId.IsolThickness, out preValue);
-                        if (flag)
+                        found = newRevCurveElement.Parameters.tryGetValue<string>(CSharedParamId.IsolThickness, out preValue);
+                        if (found)
                         {
                             newRevCurveElement.Parameters.setValue<string>(CSharedParamId.IsolThickness, string.Empty);
                         }
