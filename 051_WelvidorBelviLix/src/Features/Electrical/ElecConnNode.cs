@@ -337,7 +337,7 @@ namespace Welvidor.BelviLix.Features.Electrical
 				string result = string.Empty;
 				if (linkedElem != null)
 				{
-					result = ((Element)(object)linkedElem.famInstance.Symbol).Name;
+					result = ((Element)linkedElem.famInstance.Symbol).Name;
 				}
 				return result;
 			}
@@ -445,13 +445,13 @@ namespace Welvidor.BelviLix.Features.Electrical
 		public ElecConnNode(FamilyInstance nodeInstance)
 		{
 			document = CRevDocument.get(((Element)nodeInstance).Document);
-			nodeElem = new CRevElement((Element)(object)nodeInstance);
+			nodeElem = new CRevElement((Element)nodeInstance);
 		}
 
 		public ElecConnNode(FamilyInstance nodeInstance, CRevConnector linkedConnector)
 		{
 			document = CRevDocument.get(((Element)nodeInstance).Document);
-			nodeElem = new CRevElement((Element)(object)nodeInstance);
+			nodeElem = new CRevElement((Element)nodeInstance);
 			this.linkedConnector = linkedConnector;
 			linkedElem = new CRevElement(linkedConnector.owner);
 		}
@@ -556,7 +556,7 @@ namespace Welvidor.BelviLix.Features.Electrical
 
 		public void CreateLink(FamilyInstance nodeInstance, Dictionary<string, Autodesk.Revit.DB.Document> linkedDocuments)
 		{
-			nodeElem = new CRevElement((Element)(object)nodeInstance);
+			nodeElem = new CRevElement((Element)nodeInstance);
 			ElecConnNodeSettings nodeSettings = new ElecConnNodeSettings(nodeInstance);
 			if (linkedElem != null)
 			{
