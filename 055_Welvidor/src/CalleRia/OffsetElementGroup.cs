@@ -140,8 +140,8 @@ namespace CalleRia {
                 return false;
             // Each id is cast to int by the loop variable, so ids beyond the int range will not
             // match.
-            foreach (int num in existEleIds) {
-                if (longList.Contains((long)num))
+            foreach (int existId in existEleIds) {
+                if (longList.Contains((long)existId))
                     return true;
             }
 

@@ -270,16 +270,16 @@ namespace CalleRia
                                 Dictionary<long, CRevElement> dictionary3 = new Dictionary<long, CRevElement>();
                                 List<CRevConnector> list3 = new List<CRevConnector>();
                                 OffsetElementsGroupOp.traverseRouteByConnector(current3, dictionary3, list3);
-                                bool flag = false;
+                                bool reachesCurve = false;
                                 foreach (KeyValuePair<long, CRevElement> current4 in dictionary3)
                                 {
                                     if (current4.Value.isCurve())
                                     {
-                                        flag = true;
+                                        reachesCurve = true;
                                         break;
                                     }
                                 }
-                                if (!flag)
+                                if (!reachesCurve)
                                 {
                                     foreach (KeyValuePair<long, CRevElement> current5 in dictionary3)
                                     {
@@ -713,17 +713,17 @@ namespace CalleRia
                                                     // each other, so neither stays an end.
                                                     if (current4.connector.Origin.DistanceTo(current.connector.Origin) >= 0.01)
                                                     {
-                                                        bool flag = false;
+                                                        bool cancelsExisting = false;
                                                         foreach (KeyValuePair<XYZ, CRevConnector> current5 in dictionary4)
                                                         {
                                                             if (current4.connector.Origin.DistanceTo(current5.Key) < 0.01)
                                                             {
                                                                 dictionary2[current].Remove(current5.Value);
-                                                                flag = true;
+                                                                cancelsExisting = true;
                                                                 break;
                                                             }
                                                         }
-                                                        if (!flag)
+                                                        if (!cancelsExisting)
                                                         {
                                                             dictionary2[current].Add(current4);
                                                             dictionary4.Add(current4.connector.Origin, current4);
@@ -881,10 +881,10 @@ namespace CalleRia
                             {
                                 while (enumerator3.MoveNext())
                                 {
-                                    int num = enumerator3.Current;
+                                    int absorbedIndex = enumerator3.Current;
                                     for (int k = 0; k < list2.Count; k++)
                                     {
-                                        if (list2[k].Value == num)
+                                        if (list2[k].Value == absorbedIndex)
                                         {
                                             KeyValuePair<CRevConnector, int> keyValuePair = list2[k];
                                             CRevConnector key = keyValuePair.Key;

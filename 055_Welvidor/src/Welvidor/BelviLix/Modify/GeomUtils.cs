@@ -83,9 +83,9 @@ namespace Welvidor.BelviLix.Modify {
             if (newCurve != null && !newCurve.isRound() && newCurve.isVertical()) {
                 // Angle between the section normal and the reference direction, measured about the
                 // run axis; only vertical non-round segments are turned.
-                double num = ((CRevElement)newCurve).normal.AngleOnPlaneTo(refDirection, newCurve.line.Direction);
-                if (num != 0.0)
-                    newCurve.locationRotate(num);
+                double angle = ((CRevElement)newCurve).normal.AngleOnPlaneTo(refDirection, newCurve.line.Direction);
+                if (angle != 0.0)
+                    newCurve.locationRotate(angle);
             }
             // Always returns true, whether or not a rotation was applied.
             return true;
@@ -126,31 +126,31 @@ namespace Welvidor.BelviLix.Modify {
                     return 0.05;
                 }
             }
-            double a = 0.0;
+            double maxSize = 0.0;
             // Starts at 5000 mm as the running minimum, so sizes above 5000 mm never lower it.
-            double num = 5000.0;
+            double minSize = 5000.0;
             foreach (CRevCurveElement curveElement in curveElementList) {
                 if (curveElement.isRound()) {
                     if (((CRevElement)curveElement).isDuct()) {
-                        if (curveElement.diameter_mm > a)
-                            a = curveElement.diameter_mm;
-                        if (curveElement.diameter_mm < num)
-                            num = curveElement.diameter_mm;
+                        if (curveElement.diameter_mm > maxSize)
+                            maxSize = curveElement.diameter_mm;
+                        if (curveElement.diameter_mm < minSize)
+                            minSize = curveElement.diameter_mm;
                     }
                 } else {
-                    if (curveElement.height_mm > a)
-                        a = curveElement.height_mm;
-                    if (curveElement.height_mm < num)
-                        num = curveElement.height_mm;
+                    if (curveElement.height_mm > maxSize)
+                        maxSize = curveElement.height_mm;
+                    if (curveElement.height_mm < minSize)
+                        minSize = curveElement.height_mm;
                 }
             }
             // Half the spread between the largest and smallest size, in feet; e.g. heights 400 and
             // 200 mm give 100 mm, about 0.328 ft.
-            double val1 = (a - num) * 0.5 / 304.8;
+            double tolerance = (maxSize - minSize) * 0.5 / 304.8;
             // Equal sizes, or a list with nothing measured, fall back to 0.05 ft.
-            if (val1 < 0.0001)
-                val1 = 0.05;
-            return val1;
+            if (tolerance < 0.0001)
+                tolerance = 0.05;
+            return tolerance;
         }
 
         /// <summary>
