@@ -341,7 +341,7 @@ namespace NorroVan.Models
                     // curve makes the whole result false.
                     foreach (var curve in curves)
                     {
-                        var flag = false;
+                        var matched = false;
                         foreach (var boundaryCurve in BoundaryCurves)
                         {
                             if (curve == null || boundaryCurve == null || curve.GetType() != boundaryCurve.GetType())
@@ -379,13 +379,13 @@ namespace NorroVan.Models
                                 var centerOfArcEquat = TransformXyz(arc1.Center, transform).IsEqualEx(TransformXyz(arc2.Center, this.Transform));
                                 var normalOfArcEquat = (transform != null ? transform.OfVector(arc1.Normal) : arc1.Normal).IsEqualEx(this.Transform != null ? this.Transform.OfVector(arc2.Normal) : arc2.Normal);
                                 if (!(centerOfArcEquat && normalOfArcEquat)) continue;
-                                flag = true;
+                                matched = true;
                                 break;
                             }
-                            flag = true;
+                            matched = true;
                             break;
                         }
-                        if (!flag)
+                        if (!matched)
                             return false;
                     }
 
@@ -448,8 +448,8 @@ namespace NorroVan.Models
             if (space == null) return false;
 
             // Spaces from IFC links are not matched by geometry and always give false.
-            var flag = IsSpaceFromIfcModel();
-            if (!flag) //Revit model
+            var fromIfcModel = IsSpaceFromIfcModel();
+            if (!fromIfcModel) //Revit model
             {
                 // The host space's curves are passed without a transform, while this model's
                 // curves go through its link transform.

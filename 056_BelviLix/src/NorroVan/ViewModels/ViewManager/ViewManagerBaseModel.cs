@@ -1188,20 +1188,20 @@ namespace NorroVan.ViewModels.ViewManager
 					continue;
 				}
 				object value = propertyInfo.GetValue(this);
-				object obj = propertyValues[propertyInfo.Name];
-				if (value == null && obj == null)
+				object storedValue = propertyValues[propertyInfo.Name];
+				if (value == null && storedValue == null)
 				{
 					continue;
 				}
 				// A value that is null on only one side counts as edited.
-				if (value == null || obj == null)
+				if (value == null || storedValue == null)
 				{
 					return true;
 				}
 				if (propertyInfo.PropertyType.IsGenericType)
 				{
 					Type type = propertyInfo.PropertyType.GenericTypeArguments.FirstOrDefault();
-					if (value != obj)
+					if (value != storedValue)
 					{
 						return true;
 					}
@@ -1219,8 +1219,8 @@ namespace NorroVan.ViewModels.ViewManager
 				MethodInfo method = propertyInfo.PropertyType.GetMethod("Equals", new Type[1] { propertyInfo.PropertyType });
 				if (method != null)
 				{
-					bool flag = (bool)method.Invoke(value, new object[1] { obj });
-					if (!flag)
+					bool isEqual = (bool)method.Invoke(value, new object[1] { storedValue });
+					if (!isEqual)
 					{
 						return true;
 					}
