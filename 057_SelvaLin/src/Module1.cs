@@ -57,9 +57,9 @@ internal class Module1
 	{
 		if (!(finishNode.Hwnd != IntPtr.Zero))
 		{
-			string text = inNode.WindowClassName.ToUpper();
+			string className = inNode.WindowClassName.ToUpper();
 			// "#32770" is the Win32 dialog window class.
-			if (inNode.Nodes.Count == 3 && text.Contains("#32770"))
+			if (inNode.Nodes.Count == 3 && className.Contains("#32770"))
 			{
 				SortedList<int, WindowTreeNode1> sortedList = new SortedList<int, WindowTreeNode1>();
 				bool allButtons = true;
@@ -76,11 +76,11 @@ internal class Module1
 				}
 				if (allButtons)
 				{
-					int num = 0;
+					int position = 0;
 					foreach (KeyValuePair<int, WindowTreeNode1> item in sortedList)
 					{
-						num++;
-						if (num == 2)
+						position++;
+						if (position == 2)
 						{
 							finishNode = item.Value;
 							break;
@@ -105,8 +105,8 @@ internal class Module1
 	{
 		if (!(cancelNode.Hwnd != IntPtr.Zero))
 		{
-			string text = inNode.WindowClassName.ToUpper();
-			if (inNode.Nodes.Count == 3 && text.Contains("#32770"))
+			string className = inNode.WindowClassName.ToUpper();
+			if (inNode.Nodes.Count == 3 && className.Contains("#32770"))
 			{
 				SortedList<int, WindowTreeNode1> sortedList = new SortedList<int, WindowTreeNode1>();
 				bool allButtons = true;
@@ -121,11 +121,11 @@ internal class Module1
 				}
 				if (allButtons)
 				{
-					int num = 0;
+					int position = 0;
 					foreach (KeyValuePair<int, WindowTreeNode1> item in sortedList)
 					{
-						num++;
-						if (num == 3)
+						position++;
+						if (position == 3)
 						{
 							cancelNode = item.Value;
 							break;
