@@ -41,8 +41,8 @@ namespace Welvidor.BelviLix.Common.Element.Providers
             IEnumerable<Autodesk.Revit.DB.Element> cirelements = elements.Where(e => e.CategoryOf64() == (Int64)BuiltInCategory.OST_GenericAnnotation)
                                  .Select(e =>
                                  {
-                                     string str = null;
-                                     return CElementParameters.tryGetValue(e, "MC_Model_circuit_link", ref str) && !string.IsNullOrEmpty(str) ? e.Document.GetElement(str) : null;
+                                     string uniqueId = null;
+                                     return CElementParameters.tryGetValue(e, "MC_Model_circuit_link", ref uniqueId) && !string.IsNullOrEmpty(uniqueId) ? e.Document.GetElement(uniqueId) : null;
                                  })
                                  .Where(e => e != null);
             return cirelements;
