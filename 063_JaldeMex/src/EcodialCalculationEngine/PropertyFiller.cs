@@ -49,63 +49,63 @@ namespace EcodialCalculationEngine
             _map.Add(typeof (StringHashtableElectricalProperty), FillStringHashTableProperty);
         }
 
-        private bool FillDoubleCollectionProperty(ElectricalComponent component, ElectricalProperty arg1, string arg2)
+        private bool FillDoubleCollectionProperty(ElectricalComponent component, ElectricalProperty property, string valueText)
         {
             // double.Parse uses the current culture and throws on text it cannot read, so a
             // decimal separator that does not match the culture fails here.
-            double value = double.Parse(arg2);
-            var result = arg1.ChangePropertyDelegateToCall(component, arg1, value);
+            double value = double.Parse(valueText);
+            var result = property.ChangePropertyDelegateToCall(component, property, value);
             return result;
         }
 
-        private bool FillCableCsaProperty(ElectricalComponent component, ElectricalProperty arg1, string arg2)
+        private bool FillCableCsaProperty(ElectricalComponent component, ElectricalProperty property, string valueText)
         {
-            double width = double.Parse(arg2);
-            var result1 = arg1.ChangePropertyDelegateToCall(component, arg1, width);
-            return result1;
-        }
-
-        private bool FillStringCollectionProperty(ElectricalComponent component, ElectricalProperty arg1, string arg2)
-        {
-            var result = arg1.ChangePropertyDelegateToCall(component, arg1, arg2);
+            double width = double.Parse(valueText);
+            var result = property.ChangePropertyDelegateToCall(component, property, width);
             return result;
         }
 
-        private bool FillBooleanProperty(ElectricalComponent component, ElectricalProperty arg1, string arg2)
+        private bool FillStringCollectionProperty(ElectricalComponent component, ElectricalProperty property, string valueText)
+        {
+            var result = property.ChangePropertyDelegateToCall(component, property, valueText);
+            return result;
+        }
+
+        private bool FillBooleanProperty(ElectricalComponent component, ElectricalProperty property, string valueText)
         {
             // Boolean.Parse accepts only "True" or "False", in any letter case, with optional
             // surrounding whitespace. "Yes" throws here; only the HasRCD path in FillProp accepts
             // it.
-            bool isOptionsParcours = Boolean.Parse(arg2);
-            var result = arg1.ChangePropertyDelegateToCall(component, arg1, isOptionsParcours);
+            bool isOptionsParcours = Boolean.Parse(valueText);
+            var result = property.ChangePropertyDelegateToCall(component, property, isOptionsParcours);
             return result;
         }
 
-        private bool FillStringProperty(ElectricalComponent component, ElectricalProperty arg1, string arg2)
+        private bool FillStringProperty(ElectricalComponent component, ElectricalProperty property, string valueText)
         {
-            string value = arg2;
-            var result = arg1.ChangePropertyDelegateToCall(component, arg1, value);
+            string value = valueText;
+            var result = property.ChangePropertyDelegateToCall(component, property, value);
             return result;
         }
 
-        private bool FillIntegerProperty(ElectricalComponent component, ElectricalProperty arg1, string arg2)
+        private bool FillIntegerProperty(ElectricalComponent component, ElectricalProperty property, string valueText)
         {
-            int value = int.Parse(arg2);
-            var result = arg1.ChangePropertyDelegateToCall(component, arg1, value);
+            int value = int.Parse(valueText);
+            var result = property.ChangePropertyDelegateToCall(component, property, value);
             return result;
         }
 
-        private bool FillDoubleProperty(ElectricalComponent component, ElectricalProperty arg1, string arg2)
+        private bool FillDoubleProperty(ElectricalComponent component, ElectricalProperty property, string valueText)
         {
-            double value = Double.Parse(arg2);
-            var result = arg1.ChangePropertyDelegateToCall(component, arg1, value);
+            double value = Double.Parse(valueText);
+            var result = property.ChangePropertyDelegateToCall(component, property, value);
             return result;
         }
 
-        private bool FillStringHashTableProperty(ElectricalComponent component, ElectricalProperty arg1, string arg2)
+        private bool FillStringHashTableProperty(ElectricalComponent component, ElectricalProperty property, string valueText)
         {
-            string value = arg2;
-            var result = arg1.ChangePropertyDelegateToCall(component, arg1, value);
+            string value = valueText;
+            var result = property.ChangePropertyDelegateToCall(component, property, value);
             return result;
         }
 
