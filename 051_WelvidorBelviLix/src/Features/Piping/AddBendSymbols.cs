@@ -458,7 +458,7 @@ namespace Welvidor.BelviLix.Features.Piping
         {
             return new List<SimpleItemVM>()
             {
-                new SimpleItemVM("Default", (int)100) { IsEditable = false },
+                new SimpleItemVM("Default", 100) { IsEditable = false },
                 new SimpleItemVM("1:1", 1),
                 new SimpleItemVM("1:2", 2),
                 new SimpleItemVM("1:5", 5),
