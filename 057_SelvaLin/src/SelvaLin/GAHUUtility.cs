@@ -118,14 +118,14 @@ namespace SelvaLin
                         }
 
                         // The pressure drop stays 0 when the parameter cannot be read.
-                        pressueDrop = (double)0.0;
+                        pressueDrop = 0.0;
                         Guid pressureDropPGuid = new Guid("2579825d-0a50-453a-ba65-5d00bd69beae");
                         if (RevitCommon.GetValue<double>(pickedDuct, pressureDropPGuid, ref pressueDrop))
                         {
                             pressueDrop = UnitUtils.ConvertFromInternalUnits(pressueDrop, UnitTypeId.Pascals);
                         }
 
-                        flow = (double)0.0;
+                        flow = 0.0;
                         Guid flowPGuid = new Guid("1f735c26-6dcb-4590-b91a-3c090ce3f60d");
                         if (RevitCommon.GetValue<double>(pickedDuct, flowPGuid, ref flow))
                         {
