@@ -165,7 +165,7 @@ namespace Welvidor.BelviLix.GeneralGraphicsExport
             Pen penB = null;
             // 0.5 is in the Graphics object's current page units, so the printed thickness depends
             // on the caller's PageUnit.
-            double lineWidth = (double)0.5;
+            double lineWidth = 0.5;
 
             pen = new Pen(Color.Black, (float)lineWidth);
             pen.DashStyle = DashStyle.Solid;
