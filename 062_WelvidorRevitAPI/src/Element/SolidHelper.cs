@@ -7,7 +7,7 @@ namespace Welvidor.RevitAPI.Element
     /// </summary>
     private static double feet_to_mm(double value)
     {
-      return value * 304.8;
+      return value * Common.Utility.knFeetToMM;
     }
 
     /// <summary>
@@ -18,7 +18,7 @@ namespace Welvidor.RevitAPI.Element
     private static double mm_to_feet(double value)
     {
       // Dividing by 304.8 converts millimetres to feet, so 1000 mm becomes about 3.2808 ft.
-      return value / 304.8;
+      return value / Common.Utility.knFeetToMM;
     }
 
     /// <summary>
