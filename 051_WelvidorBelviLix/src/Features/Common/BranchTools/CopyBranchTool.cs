@@ -1591,9 +1591,9 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                                   this.copyBranchData.IsMirror,
                                   this.copyBranchData.RotateAngle);
 
-                foreach (var item1 in placingFireDic)
+                foreach (var entry in placingFireDic)
                 {
-                    copiedElementIdList.Add(item1.Key.ElemID);
+                    copiedElementIdList.Add(entry.Key.ElemID);
                 }
                 if (copiedElementIdList.Count > 0)
                 {
@@ -1620,10 +1620,10 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                     }
                 }
                 //判断是否是水暖消防设置偏移
-                foreach (var item1 in placingFireDic)
+                foreach (var entry in placingFireDic)
                 {
-                    CRevElement item2 = item1.Key;
-                    item2.Parameters.setValue(BuiltInParameter.INSTANCE_ELEVATION_PARAM, item1.Value, UnitTypeId.Feet);
+                    CRevElement copiedElement = entry.Key;
+                    copiedElement.Parameters.setValue(BuiltInParameter.INSTANCE_ELEVATION_PARAM, entry.Value, UnitTypeId.Feet);
                 }
             }
             copyBranchTransaction.Commit();
@@ -1952,9 +1952,9 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
 
             foreach (Level level in allLevels)
             {
-                SimpleItemVM obj = new SimpleItemVM(level.Name, Welvidor.RevitAPI.Element.ElemId.GetValue(level.Id));
-                obj.Model = level;
-                levelList.Add(obj);
+                SimpleItemVM levelItem = new SimpleItemVM(level.Name, Welvidor.RevitAPI.Element.ElemId.GetValue(level.Id));
+                levelItem.Model = level;
+                levelList.Add(levelItem);
             }
             levelList.Sort(new Comparison<SimpleItemVM>(OrderByProjectElevation));
             return levelList;
@@ -2012,8 +2012,8 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                             ViewFamilyType viewFamilyType = this.Document.GetElement(parameter.AsElementId()) as ViewFamilyType;
                             if (viewFamilyType.ViewFamily == ViewFamily.FloorPlan)
                             {
-                                SimpleItemVM obj = new SimpleItemVM(viewPlan.Name, viewFamilyType.Id.IntegerValue.ToString(), Welvidor.RevitAPI.Element.ElemId.GetValue(viewPlan.Id));
-                                levelList.Add(obj);
+                                SimpleItemVM viewItem = new SimpleItemVM(viewPlan.Name, viewFamilyType.Id.IntegerValue.ToString(), Welvidor.RevitAPI.Element.ElemId.GetValue(viewPlan.Id));
+                                levelList.Add(viewItem);
                             }
                         }
                     }
@@ -2034,8 +2034,8 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                 ViewFamilyType viewFamilyType = element as ViewFamilyType;
                 if (viewFamilyType.ViewFamily == ViewFamily.FloorPlan)
                 {
-                    SimpleItemVM obj = new SimpleItemVM(viewFamilyType.Name, Welvidor.RevitAPI.Element.ElemId.GetValue(viewFamilyType.Id));
-                    levelList.Add(obj);
+                    SimpleItemVM typeItem = new SimpleItemVM(viewFamilyType.Name, Welvidor.RevitAPI.Element.ElemId.GetValue(viewFamilyType.Id));
+                    levelList.Add(typeItem);
                 }
             }
 
