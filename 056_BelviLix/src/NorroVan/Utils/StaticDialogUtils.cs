@@ -16,14 +16,14 @@ namespace NorroVan.Utils
         {
             if (strNum!=null)
             {
-                double num = 0.0;
+                double value = 0.0;
                 strNum = strNum.Replace(',', '.');
                 // Only a sign and a decimal point are allowed, so surrounding spaces, thousands
                 // separators and exponents make the parse fail.
                 NumberStyles style = NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign;
-                if (double.TryParse(strNum, style, CultureInfo.InvariantCulture, out num))
+                if (double.TryParse(strNum, style, CultureInfo.InvariantCulture, out value))
                 {
-                    return num;
+                    return value;
                 }
             }
             return null;

@@ -605,9 +605,9 @@ namespace NorroVan.ViewModels.ViewManager
 			get
 			{
 				string familyName = FloorPlanTypeSelected?.Data?.FamilyName;
-				string text = ": ";
+				string separator = ": ";
 				string name = FloorPlanTypeSelected?.Data?.Name;
-				return familyName + text + name;
+				return familyName + separator + name;
 			}
 		}
 
