@@ -61,10 +61,10 @@ namespace Welvidor.BelviLix
             FamilySymbol symbol = node.Symbol;
             nodeData.RfaName = symbol.FamilyName;
             nodeData.Name = symbol.Name;
-            string text = string.Empty;
-            nodeData.UserCode = CElementParameters.tryGetValue(symbol, CSharedParamId.UserCode, ref text) ? text : string.Empty;
-            text = string.Empty;
-            nodeData.Description = CElementParameters.tryGetValue(symbol, BuiltInParameter.ALL_MODEL_DESCRIPTION, ref text) ? text : string.Empty;
+            string value = string.Empty;
+            nodeData.UserCode = CElementParameters.tryGetValue(symbol, CSharedParamId.UserCode, ref value) ? value : string.Empty;
+            value = string.Empty;
+            nodeData.Description = CElementParameters.tryGetValue(symbol, BuiltInParameter.ALL_MODEL_DESCRIPTION, ref value) ? value : string.Empty;
             nodeData.Category = node.Category;
             nodeData.SymbolId = new CMagiProductData(symbol.Family).symbolId;
             CRevConnector connector = new CRevElement(node).electricalConnector;
