@@ -305,9 +305,9 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             List<SLDComponent> fbComp = new List<SLDComponent>();
             foreach( List<SLDComponent> fb in fbList )
             {
-                foreach( SLDComponent item2 in fb )
+                foreach( SLDComponent comp in fb )
                 {
-                    if( item2.ComponentId == objid )
+                    if( comp.ComponentId == objid )
                     {
                         // When the id appears in several lists, the last matching list wins,
                         // because break only leaves the inner loop. If there is no match, fbComp

@@ -49,12 +49,12 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
 
             RegionalDictionary dict;
             dict = config.GetRangeValues<NetBts>(x => x.Range);
-            List<string> list = new List<string>();
+            List<string> rangeValues = new List<string>();
             foreach (var i in dict.LocalValueList)
             {
-                list.Add(i);
+                rangeValues.Add(i);
             }
-            _rangeValueList = new ObservableCollection<string>(list);
+            _rangeValueList = new ObservableCollection<string>(rangeValues);
             // An empty catalogue list makes this indexing throw. The same holds for Designation
             // and Constitution below.
             if (String.IsNullOrEmpty(Range))
@@ -62,26 +62,26 @@ namespace JaldeMex.EAP.Plugin.ViewModels.EditorModels
            
 
             dict = config.GetRangeValues<NetBts>(x => x.Designation);
-            List<string> list2 = new List<string>();
+            List<string> designationValues = new List<string>();
             foreach (var i in dict.LocalValueList)
             {
-                list2.Add(i);
+                designationValues.Add(i);
             }
-            _designationValueList = new ObservableCollection<string>(list2);
+            _designationValueList = new ObservableCollection<string>(designationValues);
             if (String.IsNullOrEmpty(Designation))
                 Designation = _designationValueList[0];
        
             dict = config.GetRangeValues<NetBts>(x => x.Constitution);
-            List<string> list3 = new List<string>();
+            List<string> constitutionValues = new List<string>();
             foreach (var i in dict.LocalValueList)
             {
                 if (i.Contains("3")) // !!hardcoding :( !!
                 {
-                    list3.Add(i);
+                    constitutionValues.Add(i);
                 }
             }
 
-            _constitutionValueList = new ObservableCollection<string>(list3);
+            _constitutionValueList = new ObservableCollection<string>(constitutionValues);
             if (String.IsNullOrEmpty(Constitution))
                 Constitution = _constitutionValueList[0];
       
