@@ -208,7 +208,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     }
                     // Enables changing direction with Tab plus the Left or Right arrow right after
                     // Angle to Horizontal.
-                    routingImp.IsModifyDirectionAfterAtoH = true;
+                    routingImp.IsModifyDirectionAfterAtoH = true; // Set true for direction change with Tab + Left or Right arrow
                 }
             }
             else

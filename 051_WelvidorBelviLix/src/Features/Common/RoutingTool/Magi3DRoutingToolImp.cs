@@ -857,7 +857,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 Parameter bendRadiusMultiplier = mepCurveDialogData.selectedCurveType.curveType.get_Parameter(ReferenceValues.FittingData.FabricationPartDuctFittingBendRadiusMultiplierId);
                 // The type's multiplier is saved before it is changed, so that it can be restored
                 // after the commit.
-                originalBendRadiusMultiplier = bendRadiusMultiplier.AsDouble();
+                originalBendRadiusMultiplier = bendRadiusMultiplier.AsDouble(); // Cancel / Undo 3D Routing Tool changes the Bend Radius Multiplier value
 
                 // The multiplier is the required bend radius divided by the tray width. Example: a
                 // radius of 300 and a width of 200 give 1.5.
