@@ -57,28 +57,28 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
     private void ApplyToModel()
     {
         m_applyToModelSHList.Clear();
-        foreach (ElementGridData data1 in this.ElementGridDatas)
+        foreach (ElementGridData gridData in this.ElementGridDatas)
         {
-            if (!data1.IsSameSpec())
+            if (!gridData.IsSameSpec())
             {
-                SHInstance sh = data1.BusiEle.HostSH;
+                SHInstance sh = gridData.BusiEle.HostSH;
                 this.outParaVal = new Dictionary<string, double>();
-                if (data1.BusiEle.PartNoList != null)
+                if (gridData.BusiEle.PartNoList != null)
                 {
-                    foreach (int partNo in data1.BusiEle.PartNoList)
+                    foreach (int partNo in gridData.BusiEle.PartNoList)
                     {
                         foreach (KeyValuePair<string, string> pair in sh.GetSubPartPP(partNo).ParametersMap)
                         {
                             string sHStandardParamName = pair.Key;
                             string typeParamName = pair.Value;
-                            if (!this.outParaVal.ContainsKey(sHStandardParamName) && data1.BusiEle.SteelData.SymbolData.ParaValues.ContainsKey(typeParamName))
+                            if (!this.outParaVal.ContainsKey(sHStandardParamName) && gridData.BusiEle.SteelData.SymbolData.ParaValues.ContainsKey(typeParamName))
                             {
-                                this.outParaVal.Add(sHStandardParamName, data1.BusiEle.SteelData.SymbolData.ParaValues[typeParamName]);
+                                this.outParaVal.Add(sHStandardParamName, gridData.BusiEle.SteelData.SymbolData.ParaValues[typeParamName]);
                             }
                         }
                         if (sh.InstanceData.SubPartSpecList.ContainsKey(partNo))
                         {
-                            sh.InstanceData.SubPartSpecList[partNo].Specification = data1.BusiEle.SteelData.SymbolData.Specification;
+                            sh.InstanceData.SubPartSpecList[partNo].Specification = gridData.BusiEle.SteelData.SymbolData.Specification;
                         }
                     }
                 }
@@ -101,9 +101,9 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
     {
         // This is true as soon as any grid row's specification differs from its original.
         bool check = false;
-        foreach (ElementGridData data1 in this.ElementGridDatas)
+        foreach (ElementGridData gridData in this.ElementGridDatas)
         {
-            if (!data1.IsSameSpec())
+            if (!gridData.IsSameSpec())
             {
                 check = true;
                 break;
@@ -114,9 +114,9 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
     public void OnApplyToSHClicked(object sender, RoutedEventArgs e)
     {
         bool check = false;
-        foreach (ElementGridData data1 in this.ElementGridDatas)
+        foreach (ElementGridData gridData in this.ElementGridDatas)
         {
-            if (!data1.IsSameSpec())
+            if (!gridData.IsSameSpec())
             {
                 check = true;
                 break;
@@ -358,7 +358,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             bool bUseHisoryData = this.CanUseMepLengthHistoryData();
             foreach (KeyValuePair<int, MEPLoad> pair in this.m_CalModel.m_mepLoadList)
             {
-                bool flag = true;
+                bool unitMassAvailable = true;
                 MEPLoad load = pair.Value;
                 // Negative ranges are clamped to 0 so the width column never shows a negative
                 // value.
@@ -376,8 +376,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                         newRow[TK.MEP_TYPE] = resourceManager.GetString("MEP_Piping");
                         if (load.MepModelData.bIFCObject)
                         {
-                            object[] objArray2 = new object[] { newRow[TK.MEP_TYPE], "(IFC)" };
-                            newRow[TK.MEP_TYPE] = string.Concat(objArray2);
+                            object[] typeParts = new object[] { newRow[TK.MEP_TYPE], "(IFC)" };
+                            newRow[TK.MEP_TYPE] = string.Concat(typeParts);
                         }
                         // Math.Round rounds halves to the even number, so a Dn of 49.6 shows
                         // "DN50" and 24.5 shows "DN24".
@@ -386,10 +386,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                         // chosen. An empty UniqueID counts as no insulation.
                         if ((load.loadUnitMass.InsulationMaterial != null) && (load.loadUnitMass.InsulationMaterial.UniqueID != ""))
                         {
-                            flag = flag && (load.loadUnitMass.Parameter1 >= 0.0);
+                            unitMassAvailable = unitMassAvailable && (load.loadUnitMass.Parameter1 >= 0.0);
                         }
-                        flag = (flag && (load.loadUnitMass.MepMaterial != null)) && (load.loadUnitMass.MepMaterial.Density > 0.0);
-                        flag = (flag && (load.loadUnitMass.MediumMaterial != null)) && (load.loadUnitMass.MediumMaterial.Density > 0.0);
+                        unitMassAvailable = (unitMassAvailable && (load.loadUnitMass.MepMaterial != null)) && (load.loadUnitMass.MepMaterial.Density > 0.0);
+                        unitMassAvailable = (unitMassAvailable && (load.loadUnitMass.MediumMaterial != null)) && (load.loadUnitMass.MediumMaterial.Density > 0.0);
                     }
                     else if (load.MepModelData is DuctData)
                     {
@@ -397,8 +397,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                         newRow[TK.MEP_TYPE] = resourceManager.GetString("MEP_Ventilation");
                         if (load.MepModelData.bIFCObject)
                         {
-                            object[] objArray3 = new object[] { newRow[TK.MEP_TYPE], "(IFC)" };
-                            newRow[TK.MEP_TYPE] = string.Concat(objArray3);
+                            object[] typeParts = new object[] { newRow[TK.MEP_TYPE], "(IFC)" };
+                            newRow[TK.MEP_TYPE] = string.Concat(typeParts);
                         }
                         // Circular sections show only the width, and others show "width X height",
                         // for example "400 X 200".
@@ -412,10 +412,10 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                         }
                         if ((load.loadUnitMass.InsulationMaterial != null) && (load.loadUnitMass.InsulationMaterial.UniqueID != ""))
                         {
-                            flag = flag && (load.loadUnitMass.Parameter1 >= 0.0);
+                            unitMassAvailable = unitMassAvailable && (load.loadUnitMass.Parameter1 >= 0.0);
                         }
-                        flag = (flag && (load.loadUnitMass.MepMaterial != null)) && (load.loadUnitMass.MepMaterial.Density > 0.0);
-                        flag = flag && (load.loadUnitMass.Parameter2 > 0.0);
+                        unitMassAvailable = (unitMassAvailable && (load.loadUnitMass.MepMaterial != null)) && (load.loadUnitMass.MepMaterial.Density > 0.0);
+                        unitMassAvailable = unitMassAvailable && (load.loadUnitMass.Parameter2 > 0.0);
                     }
                     else if (load.MepModelData is CableTrayConduitBaseData)
                     {
@@ -423,14 +423,14 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                         newRow[TK.MEP_TYPE] = resourceManager.GetString("MEP_Electrical");
                         if (load.MepModelData.bIFCObject)
                         {
-                            object[] objArray4 = new object[] { newRow[TK.MEP_TYPE], "(IFC)" };
-                            newRow[TK.MEP_TYPE] = string.Concat(objArray4);
+                            object[] typeParts = new object[] { newRow[TK.MEP_TYPE], "(IFC)" };
+                            newRow[TK.MEP_TYPE] = string.Concat(typeParts);
                         }
                         newRow[TK.MEP_SPECIFICATION] = Math.Round(baseData.Width, 0).ToString() + " X " + Math.Round(baseData.Height, 0).ToString();
                         // For cable trays and conduits the earlier flag value is discarded.
                         // Availability depends only on Parameter1 and Parameter2 both being
                         // positive.
-                        flag = (load.loadUnitMass.Parameter1 > 0.0) && (load.loadUnitMass.Parameter2 > 0.0);
+                        unitMassAvailable = (load.loadUnitMass.Parameter1 > 0.0) && (load.loadUnitMass.Parameter2 > 0.0);
                     }
                     else if (load.MepModelData is GeneralRectData)
                     {
@@ -438,8 +438,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                         newRow[TK.MEP_TYPE] = resourceManager.GetString("MEP_Comprehensive");
                         if (load.MepModelData.bIFCObject)
                         {
-                            object[] objArray5 = new object[] { newRow[TK.MEP_TYPE], "(IFC)" };
-                            newRow[TK.MEP_TYPE] = string.Concat(objArray5);
+                            object[] typeParts = new object[] { newRow[TK.MEP_TYPE], "(IFC)" };
+                            newRow[TK.MEP_TYPE] = string.Concat(typeParts);
                         }
                         if (load.MepModelData.Shape == MEPSystemShape.Circle)
                         {
@@ -451,17 +451,17 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                         }
                         if ((load.loadUnitMass.InsulationMaterial != null) && (load.loadUnitMass.InsulationMaterial.UniqueID != ""))
                         {
-                            flag = flag && (load.loadUnitMass.Parameter1 >= 0.0);
+                            unitMassAvailable = unitMassAvailable && (load.loadUnitMass.Parameter1 >= 0.0);
                         }
-                        flag = (flag && (load.loadUnitMass.MepMaterial != null)) && (load.loadUnitMass.MepMaterial.Density > 0.0);
-                        flag = flag && (load.loadUnitMass.Parameter2 > 0.0);
+                        unitMassAvailable = (unitMassAvailable && (load.loadUnitMass.MepMaterial != null)) && (load.loadUnitMass.MepMaterial.Density > 0.0);
+                        unitMassAvailable = unitMassAvailable && (load.loadUnitMass.Parameter2 > 0.0);
                     }
                 }
                 // A load counts as user-editable when its unit mass is user defined, it comes from
                 // an IFC object, or it is a general rectangle. The read-only flag stored for the
                 // same key is always the inverse.
-                bool flag2 = (load.loadUnitMass.IsUserDefined() || ((load.MepModelData != null) && load.MepModelData.bIFCObject)) || (load.MepModelData is GeneralRectData);
-                SHStressCalculateVM.m_curLoadUnitMassFlag = flag;
+                bool userEditable = (load.loadUnitMass.IsUserDefined() || ((load.MepModelData != null) && load.MepModelData.bIFCObject)) || (load.MepModelData is GeneralRectData);
+                SHStressCalculateVM.m_curLoadUnitMassFlag = unitMassAvailable;
                 // A user-defined unit mass is always marked available, whatever the material
                 // checks above found.
                 if (load.loadUnitMass.IsUserDefined())
@@ -472,8 +472,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 newRow[TK.MEP_LOAD_AVAILABLE] = SHStressCalculateVM.m_curLoadUnitMassFlag;
                 double curLoadUnitMass = load.loadUnitMass.GetUnitMass();
                 newRow[TK.MEP_LOAD_UNIT_MASS] = Math.Round(curLoadUnitMass, 3);
-                newRow[TK.MEP_LOAD_USER_DEFINED] = flag2;
-                SHStressCalculateVM.m_loadUnitReadOnlyFlags.Add(pair.Key, !flag2);
+                newRow[TK.MEP_LOAD_USER_DEFINED] = userEditable;
+                SHStressCalculateVM.m_loadUnitReadOnlyFlags.Add(pair.Key, !userEditable);
                 double curLoadRange = load.LoadRange;
                 newRow[TK.MEP_LOAD_WIDTH] = Math.Round(curLoadRange, 3);
                 this.m_mepLoadData.Rows.Add(newRow);

@@ -228,13 +228,13 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     {
                         //获取需要配置的管道管段类型
                         XMLPipeLength length = null;
-                        foreach (XMLPipeLength item2 in pipeInfo.ValueList)
+                        foreach (XMLPipeLength storedLength in pipeInfo.ValueList)
                         {
-                            if (item2.Type != loadType )
+                            if (storedLength.Type != loadType )
                             {
                                 continue;
                             }
-                            length = item2;
+                            length = storedLength;
                         }
 
                         if (null == length)
@@ -316,13 +316,13 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
             //获取一下配置路段的负荷配置
             XMLPipeLength pipeLength = null;
-            foreach (XMLPipeLength item2 in pipeInfo.ValueList)
+            foreach (XMLPipeLength storedLength in pipeInfo.ValueList)
             {
-                if (item2.Type != loadType )
+                if (storedLength.Type != loadType )
                 {
                     continue;
                 }
-                pipeLength = item2;
+                pipeLength = storedLength;
             }
 
             //但是没有对应的数据，直接返回，历史记录不用管了
@@ -388,13 +388,13 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
             //获取一下配置路段的负荷配置
             XMLPipeLength pipeLength = null;
-            foreach (XMLPipeLength item2 in pipeInfo.ValueList)
+            foreach (XMLPipeLength storedLength in pipeInfo.ValueList)
             {
-                if (item2.Type != loadType)
+                if (storedLength.Type != loadType)
                 {
                     continue;
                 }
-                pipeLength = item2;
+                pipeLength = storedLength;
             }
 
             //但是没有对应的数据，直接返回，历史记录不用管了
@@ -435,12 +435,12 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             foreach (var item in m_CalModel.m_mepLoadList)
             {
                 MEPLoad mepLoad = item.Value;
-                foreach (var item2 in mepLoad.m_loadList)
+                foreach (var basicLoadPair in mepLoad.m_loadList)
                 {
                     string pipeId = mepLoad.MepModelData.UniqueIdentify();
                     double unitMass = mepLoad.loadUnitMass.UnitMass;
-                    int loadType = item2.Key;
-                    double defLength = item2.Value.LoadSpace;
+                    int loadType = basicLoadPair.Key;
+                    double defLength = basicLoadPair.Value.LoadSpace;
                     double factor, len;
                     if (false == GetMepLengthHistoryData(pipeId, unitMass, loadType, defLength, out factor, out len))
                     {
