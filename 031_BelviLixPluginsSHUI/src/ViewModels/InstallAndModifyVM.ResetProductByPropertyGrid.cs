@@ -534,8 +534,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                                 if ((property.Value as string).Contains("@"))
                                 {
                                     string changeValue = property.Value as string;
-                                    int num = changeValue.LastIndexOf('@');
-                                    changeValue = changeValue.Remove(num);
+                                    int atIndex = changeValue.LastIndexOf('@');
+                                    changeValue = changeValue.Remove(atIndex);
                                     check.Value = changeValue;
                                 }
                                 else
@@ -703,8 +703,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                             {
                                 m_hasChangedLocation = true;
                                 string changeValue = property.Value as string;
-                                int num = changeValue.LastIndexOf('@');
-                                changeValue = changeValue.Remove(num);
+                                int atIndex = changeValue.LastIndexOf('@');
+                                changeValue = changeValue.Remove(atIndex);
                                 property.Value = changeValue;
                             }
                             else
