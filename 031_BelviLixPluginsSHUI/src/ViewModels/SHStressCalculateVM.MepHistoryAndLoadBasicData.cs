@@ -546,8 +546,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             foreach (var item in mepLoad.m_loadList)
             {
                 DataRow row = m_loadBasicData.NewRow();
-                row[TK.LOAD_BASIC_PARENT_NO] = (int)rowNo;
-                row[TK.MEP_BASIC_LOAD_Type] = (int)item.Key;
+                row[TK.LOAD_BASIC_PARENT_NO] = rowNo;
+                row[TK.MEP_BASIC_LOAD_Type] = item.Key;
                 // Negative mass and span are clamped to zero in the model itself, not just in the
                 // row.
                 if(item.Value.LoadMass <= 0)
