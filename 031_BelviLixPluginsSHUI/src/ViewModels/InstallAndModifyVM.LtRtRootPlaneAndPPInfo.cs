@@ -702,7 +702,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                                         }
                                     }
                                 }
-                                ((SubPartSpecProperty)subpart).Count = tempCount;
+                                subpart.Count = tempCount;
                                 //for bulk steel plate
                                 if (isNeedToUpdateSHInBulk())
                                 {
@@ -712,7 +712,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                                         {
                                             SubPartSpecProperty subpartTemp = shInsTemp.InstanceData.SubPartSpecList[boltPartId];
                                             subpartTemp.Specification = uiInstallInfoEditor.BoltSpec;
-                                            ((SubPartSpecProperty)subpartTemp).Count = tempCount;
+                                            subpartTemp.Count = tempCount;
                                         }
                                     }
                                 }
