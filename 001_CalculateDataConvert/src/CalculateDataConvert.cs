@@ -5,13 +5,13 @@ using System.Runtime.Serialization;
 namespace CalculateDataConvert {
 [DataContractAttribute()]
 public class XmlAysDataBase {
-    private long hl;
+    private long itemNo;
     /// <summary>
     /// The data contract serializer skips this constructor on reading; a missing element leaves the
     /// field's default zero.
     /// </summary>
     public XmlAysDataBase() {
-        hl = 0;
+        itemNo = 0;
     }
     /// <summary>
     /// XML element names come from the member names, so renaming a DataMember property breaks
@@ -20,46 +20,46 @@ public class XmlAysDataBase {
     [DataMemberAttribute()]
     public long iNo {
         get {
-            return hl;
+            return itemNo;
         }
         set {
-            hl = value;
+            itemNo = value;
         }
     }
 }
 
 [DataContractAttribute()]
 public class XmlAysNodeBaseData : XmlAysDataBase {
-    private double hm;
-    private double hn;
-    private double ho;
-    private bool hp;
-    private List<long> hq;
+    private double x;
+    private double y;
+    private double z;
+    private bool isSupport;
+    private List<long> loadIndexList;
     [DataMemberAttribute()]
     public double dX {
         get {
-            return hm;
+            return x;
         }
         set {
-            hm = value;
+            x = value;
         }
     }
     [DataMemberAttribute()]
     public double dY {
         get {
-            return hn;
+            return y;
         }
         set {
-            hn = value;
+            y = value;
         }
     }
     [DataMemberAttribute()]
     public double dZ {
         get {
-            return ho;
+            return z;
         }
         set {
-            ho = value;
+            z = value;
         }
     }
     [DataMemberAttribute()]
@@ -67,11 +67,11 @@ public class XmlAysNodeBaseData : XmlAysDataBase {
         // U1 marshals the flag as a single byte for native calls; it does not change the XML form.
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         get {
-            return hp;
+            return isSupport;
         }
         [param: MarshalAsAttribute(UnmanagedType.U1)]
         set {
-            hp = value;
+            isSupport = value;
         }
     }
     /// <summary>
@@ -81,74 +81,74 @@ public class XmlAysNodeBaseData : XmlAysDataBase {
     [DataMemberAttribute()]
     public List<long> AysLoadIndexList {
         get {
-            return hq;
+            return loadIndexList;
         }
         set {
-            hq = value;
+            loadIndexList = value;
         }
     }
 }
 
 [DataContractAttribute()]
 public class XmlAysSection : XmlAysDataBase {
-    private double hr;
-    private double hs;
-    private double ht;
-    private double hu;
-    private double hv;
-    private double hw;
+    private double area;
+    private double inertiaY;
+    private double inertiaZ;
+    private double torsionConstant;
+    private double shearAreaY;
+    private double shearAreaZ;
     [DataMemberAttribute()]
     public double dArea {
         get {
-            return hr;
+            return area;
         }
         set {
-            hr = value;
+            area = value;
         }
     }
     [DataMemberAttribute()]
     public double dIy {
         get {
-            return hs;
+            return inertiaY;
         }
         set {
-            hs = value;
+            inertiaY = value;
         }
     }
     [DataMemberAttribute()]
     public double dIz {
         get {
-            return ht;
+            return inertiaZ;
         }
         set {
-            ht = value;
+            inertiaZ = value;
         }
     }
     [DataMemberAttribute()]
     public double dJ {
         get {
-            return hu;
+            return torsionConstant;
         }
         set {
-            hu = value;
+            torsionConstant = value;
         }
     }
     [DataMemberAttribute()]
     public double dASy {
         get {
-            return hv;
+            return shearAreaY;
         }
         set {
-            hv = value;
+            shearAreaY = value;
         }
     }
     [DataMemberAttribute()]
     public double dASz {
         get {
-            return hw;
+            return shearAreaZ;
         }
         set {
-            hw = value;
+            shearAreaZ = value;
         }
     }
 }
