@@ -450,18 +450,18 @@ namespace CalculateDataConvert
         public unsafe AnalysisSapData()
         {
             CImportData* ptr = (CImportData*)NativeModule.New(16UL);
-            CImportData* ptr1;
+            CImportData* importData;
             try
             {
                 // If the allocation returned null, m_pData stays null and both release paths skip
                 // it.
                 if (ptr != null)
                 {
-                    ptr1 = NativeModule.ConstructImportData(ptr);
+                    importData = NativeModule.ConstructImportData(ptr);
                 }
                 else
                 {
-                    ptr1 = null;
+                    importData = null;
                 }
             }
             catch
@@ -471,7 +471,7 @@ namespace CalculateDataConvert
                 NativeModule.Delete((void*)ptr);
                 throw;
             }
-            this.m_pData = ptr1;
+            this.m_pData = importData;
         }
         
         ~AnalysisSapData()
