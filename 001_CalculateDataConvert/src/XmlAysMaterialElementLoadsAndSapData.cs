@@ -468,7 +468,7 @@ namespace CalculateDataConvert
             {
                 // Construction failed, so only the raw block is freed. The destructor must not run
                 // on an object that was never constructed. The exception is rethrown unchanged.
-                NativeModule.Delete((void*)ptr);
+                NativeModule.Delete(ptr);
                 throw;
             }
             this.m_pData = importData;
@@ -487,7 +487,7 @@ namespace CalculateDataConvert
             {
                 CImportData* ptr = this.m_pData;
                 NativeModule.DestructImportData(ptr);
-                NativeModule.Delete((void*)ptr);
+                NativeModule.Delete(ptr);
             }
             // Clearing the pointer makes a second Dispose, or a later finalizer pass, a no-op
             // instead of a second free.
@@ -502,7 +502,7 @@ namespace CalculateDataConvert
             {
                 CImportData* ptr = this.m_pData;
                 NativeModule.DestructImportData(ptr);
-                NativeModule.Delete((void*)ptr);
+                NativeModule.Delete(ptr);
             }
             this.m_pData = null;
         }
@@ -513,7 +513,7 @@ namespace CalculateDataConvert
         /// </summary>
         public unsafe CImportData* Data()
         {
-            return (CImportData*)(this.m_pData);
+            return this.m_pData;
         }
         
         [HandleProcessCorruptedStateExceptions]
