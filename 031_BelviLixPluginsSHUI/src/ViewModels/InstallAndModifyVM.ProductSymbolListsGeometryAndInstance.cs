@@ -497,7 +497,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             // only sorted again.
             if (m_localFactoryToOriginalFamilyList.ContainsKey(m_selectedManufacturer.Description))
             {
-                ((List<SHFamily>)m_localFactoryToOriginalFamilyList[m_selectedManufacturer.Description]).Sort();
+                m_localFactoryToOriginalFamilyList[m_selectedManufacturer.Description].Sort();
             }
             else
             {

@@ -19,7 +19,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 dicCode.Add(strFH, new List<string>());
             }
             // Only the first pipe's bVertical is used, and an empty m_pipeDatas throws here.
-            SHInstallLogic.FindRelationParasAndRootPt(ref dicCode, sh, ((List<MEPModelData>)m_pipeDatas)[0].bVertical);
+            SHInstallLogic.FindRelationParasAndRootPt(ref dicCode, sh, m_pipeDatas[0].bVertical);
             List<string> lstCode = dicCode[strFH];               //存储实际安装点的约束标记
             if (lstCode == null || lstCode.Count < 1)
             {
