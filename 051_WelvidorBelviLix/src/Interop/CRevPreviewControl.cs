@@ -93,7 +93,7 @@ namespace Welvidor.BelviLix
                 return;
             if (!originalSectionBoxes.ContainsKey(view.Id))
                 originalSectionBoxes[view.Id] = view.IsSectionBoxActive ? view.GetSectionBox() : null;
-            var pad = toleranceOffset / 304.8;
+            var pad = toleranceOffset / CRevConstants.feetToMM;
             view.SetSectionBox(new BoundingBoxXYZ
             {
                 Min = new XYZ(boxes.Min(b => b.Min.X) - pad, boxes.Min(b => b.Min.Y) - pad, boxes.Min(b => b.Min.Z) - pad),

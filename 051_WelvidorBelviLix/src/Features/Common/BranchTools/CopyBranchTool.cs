@@ -2214,7 +2214,7 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
         public class XYZEqualityComparer : IEqualityComparer<XYZ>
         {
             private bool _ignoreZ;
-            private double _dEps = 5.0 / 304.8;//默认5mm精度为判断可选的主风管
+            private double _dEps = 5.0 / CRevConstants.feetToMM;//默认5mm精度为判断可选的主风管
             public XYZEqualityComparer()
             { }
 
@@ -2222,7 +2222,7 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
             {
                 // The tolerance is given in millimetres and turned into Revit internal feet (304.8
                 // mm per foot). The default 5 mm becomes about 0.0164 ft.
-                this._dEps = tolerance_mm / 304.8; _ignoreZ = ignoreZ;
+                this._dEps = tolerance_mm / CRevConstants.feetToMM; _ignoreZ = ignoreZ;
             }
 
             public bool Equals(XYZ x, XYZ y)

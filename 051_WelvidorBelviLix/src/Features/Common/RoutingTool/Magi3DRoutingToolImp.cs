@@ -96,11 +96,11 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             double targetZ = StartPoint.Z;
             Level referLevel = document.GetElement(ElemId.Create(CRevReferenceLevelData.m_referenceLevelId)) as Level;
             // selectedOffset is in mm, and 304.8 mm make one foot, the internal unit.
-            double offsetZ = referLevel.Elevation +  mepCurveDialogData.selectedOffset / 304.8;
+            double offsetZ = referLevel.Elevation +  mepCurveDialogData.selectedOffset / CRevConstants.feetToMM;
             // Offsets closer than 3 mm to the start elevation are rejected, because the resulting
             // vertical segment would be too short. Example: a start Z of 10.000 feet and a target
             // of 10.005 feet differ by 1.524 mm.
-            if (Math.Abs(offsetZ - targetZ) * 304.8 < 3)
+            if (Math.Abs(offsetZ - targetZ) * CRevConstants.feetToMM < 3)
             {
                 MessageBoxWindow.Show(
                     CRevString.localStr(66938, $"The difference between start offset and end offset is too small, and line is too short."),
@@ -352,7 +352,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     if (activeView.ViewType == ViewType.ThreeD)
                     {
                         Level referLevel = document.GetElement(ElemId.Create(CRevReferenceLevelData.m_referenceLevelId)) as Level;
-                        double elevation = referLevel.Elevation +  mepCurveDialogData.selectedOffset / 304.8;
+                        double elevation = referLevel.Elevation +  mepCurveDialogData.selectedOffset / CRevConstants.feetToMM;
                         // Moves the point along the view direction until it reaches the target
                         // elevation. The shift is (elevation - Z) / viewDir.Z times the X and Y
                         // components of viewDir. Example: elevation 10, Z 4 and viewDir (0.5, 0,
@@ -445,7 +445,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     // either the picked run or the size in use, converted from mm to feet. It also
                     // counts if it lies within 0.328 feet, which is 100 mm. The first free end
                     // that matches wins.
-                    if ((dist < maximumSize / 304.8) ||
+                    if ((dist < maximumSize / CRevConstants.feetToMM) ||
                        (dist < 0.32808398950131235))
                     {
                         selectedConnector = connector.connector;
@@ -507,7 +507,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 {
                     // Place the point at the elevation of the reference level and offset
                     Level referLevel = document.GetElement(ElemId.Create(CRevReferenceLevelData.m_referenceLevelId)) as Level;
-                    double offsetZ = referLevel.Elevation +  mepCurveDialogData.selectedOffset / 304.8;
+                    double offsetZ = referLevel.Elevation +  mepCurveDialogData.selectedOffset / CRevConstants.feetToMM;
                     freePoint = new XYZ(freePoint.X, freePoint.Y, offsetZ);
 
                 }
@@ -749,7 +749,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                             {
                                 // 应用当前的标高偏移, 画线
                                 Level referLevel = document.GetElement(ElemId.Create(CRevReferenceLevelData.m_referenceLevelId)) as Level;
-                                double offsetZ = referLevel.Elevation +  mepCurveDialogData.selectedOffset / 304.8;
+                                double offsetZ = referLevel.Elevation +  mepCurveDialogData.selectedOffset / CRevConstants.feetToMM;
                                 XYZ pickedPoint = new XYZ(StartPoint.X, StartPoint.Y, offsetZ);
                                 return CreateSegmentsAndFittings(coordinateSystem, pickedPoint, null,
                                     transGroup, transDraw, ref currentStartMEPCurve, ref currentStartConnector);

@@ -139,7 +139,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     m_InputWidgetVM = new CRevInputWidgetVM();
                     // Converts Revit internal feet to millimetres (1 ft = 304.8 mm); the digit
                     // pressed then overwrites this value, so the widget opens showing that digit.
-                    var numberValue = m_CurrentDimension.Value.Value * 304.8;
+                    var numberValue = m_CurrentDimension.Value.Value * CRevConstants.feetToMM;
                     GetValueByNumberKey(e.KeyCode, ref numberValue);
                     m_InputWidgetVM.InputValue.Value = Math.Round(numberValue, 0);
 
@@ -278,7 +278,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     m_CurrentDimension = m_DimensionListInView[0];
                 }
 
-                var value = m_CurrentDimension.Value.Value * 304.8;
+                var value = m_CurrentDimension.Value.Value * CRevConstants.feetToMM;
                 if (m_CurrentDimension is AngularDimension) {
                     // Angular dimensions are in radians; convert to degrees, e.g. π/2 becomes 90.
                     value = m_CurrentDimension.Value.Value * 180 / Math.PI;
@@ -379,7 +379,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 				if (m_IndexOfSpaceKey % 2 == 1) {
 					m_OldSizeDimension = m_ToolBarVM.activeSize();
 					if (m_CurrentStartConnector.Shape == ConnectorProfileType.Round) {
-						String diameterOfConnector = Convert.ToString(Math.Round(m_CurrentStartConnector.Radius * 2 * 304.8, 1));
+						String diameterOfConnector = Convert.ToString(Math.Round(m_CurrentStartConnector.Radius * 2 * CRevConstants.feetToMM, 1));
 						// If the size is already current, nothing is redrawn.
 						if (diameterOfConnector.Equals(m_ToolBarVM.selectedDiameter)) {
 							isScaled = true;
@@ -389,8 +389,8 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 						}
 					}
 					else {
-						String widthOfConnector = Convert.ToString(Math.Round(m_CurrentStartConnector.Width * 304.8, 1));
-						String heightOfConnector = Convert.ToString(Math.Round(m_CurrentStartConnector.Height * 304.8, 1));
+						String widthOfConnector = Convert.ToString(Math.Round(m_CurrentStartConnector.Width * CRevConstants.feetToMM, 1));
+						String heightOfConnector = Convert.ToString(Math.Round(m_CurrentStartConnector.Height * CRevConstants.feetToMM, 1));
 						if (widthOfConnector.Equals(m_ToolBarVM.selectedWidth) && heightOfConnector.Equals(m_ToolBarVM.selectedHeight)) {
 							isScaled = true;
 						}

@@ -74,7 +74,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             double angleRulerRadiusMargin = 700; //700mm
             // Dividing by 304.8 converts millimetres to feet, the internal unit; the default gives
             // (1500 + 700) / 304.8 ≈ 7.22 ft before scaling.
-            double rulerAngelRadius = (angleRulerRadius + angleRulerRadiusMargin) / 304.8;
+            double rulerAngelRadius = (angleRulerRadius + angleRulerRadiusMargin) / CRevConstants.feetToMM;
             rulerAngelRadius *= ThreeDRoutingCoordinateSystem.ScaleCoefficient;
 
             // The helper reuses the existing dimension and its DirectShape reference when given

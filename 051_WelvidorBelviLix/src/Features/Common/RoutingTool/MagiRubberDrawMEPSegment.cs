@@ -178,7 +178,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 height *= heightSign;
                 // Half the millimetre difference in feet, for example 200 mm gives 200 / 2 / 304.8
                 // ≈ 0.328 ft.
-                height = height / 2 / 304.8;
+                height = height / 2 / CRevConstants.feetToMM;
                 var translationOfZ = height * XYZ.BasisZ;
 
                 int widthSign = 0;
@@ -188,7 +188,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     widthSign = 1;
 
                 width *= widthSign;
-                width = width / 2 / 304.8;
+                width = width / 2 / CRevConstants.feetToMM;
                 XYZ translationOfX = new XYZ();
                 // For a near-vertical run, world Z cannot give a sideways axis, so the coordinate
                 // system supplies one.
@@ -334,7 +334,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 }
                 else
                 {
-                    double radius = mepCurveSize.Diameter / 304.8;
+                    double radius = mepCurveSize.Diameter / CRevConstants.feetToMM;
                     // The value named radius holds the diameter in feet, so size is the true
                     // radius.
                     var size = radius * 0.5;
@@ -382,8 +382,8 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 }
                 else
                 {
-                    double width = mepCurveSize.Width / 304.8;
-                    double height = mepCurveSize.Height / 304.8;
+                    double width = mepCurveSize.Width / CRevConstants.feetToMM;
+                    double height = mepCurveSize.Height / CRevConstants.feetToMM;
 
                     // The corners start at (-w/2, -h/2) around the centre and go counter-clockwise
                     // in the basisX/basisY frame.
@@ -418,8 +418,8 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             else if (sectionShape == ConnectorProfileType.Oval)
             {
                 // 椭圆三段绘制如下：（1）起点椭圆 （2）终点椭圆 （3）长轴平行线段，按照曲线绘制是因为各个段落跨自身视图会导致包围盒消失
-                double width = mepCurveSize.Width / 304.8;
-                double height = mepCurveSize.Height / 304.8;
+                double width = mepCurveSize.Width / CRevConstants.feetToMM;
+                double height = mepCurveSize.Height / CRevConstants.feetToMM;
                 double sizeX = width * 0.5;
                 double sizeY = height * 0.5;
 

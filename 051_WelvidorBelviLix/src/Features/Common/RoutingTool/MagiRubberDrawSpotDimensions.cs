@@ -61,7 +61,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             }
             spotPlaneIntersectWithXOY = viewDir.CrossProduct(XYZ.BasisZ).Normalize();
             // 304.8 mm per foot converts to Revit internal feet, so 1200 mm gives about 3.94 ft.
-            double spotLength = spotLineRange / 304.8;
+            double spotLength = spotLineRange / CRevConstants.feetToMM;
 
             // The markers are shifted two spans sideways from the start point. With the default
             // this is about 7.87 ft (2400 mm), which keeps them beside the drawn curve.
@@ -90,7 +90,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
         {
             // Recomputed on every update, so a value passed to SetLengthRange changes the marker
             // span here but not the spotStartPt offset, which was fixed in the constructor.
-            double refLength = spotLineRange / 304.8;
+            double refLength = spotLineRange / CRevConstants.feetToMM;
             // allLevels stays null for a horizontal sketch plane, so nothing is drawn in that
             // case.
             if (!((allLevels == null) || (allLevels.Count == 0)))

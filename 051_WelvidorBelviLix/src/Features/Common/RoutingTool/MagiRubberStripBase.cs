@@ -148,7 +148,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                             // This is a 20 mm radius in feet (20 / 304.8 ≈ 0.0656 ft), the pick
                             // tolerance around the cursor ray. The cylinder is 10,000 ft long so
                             // that it crosses the whole model.
-                            double cylinderRadius = 20 / 304.8;
+                            double cylinderRadius = 20 / CRevConstants.feetToMM;
                             Cylinder cylinder = new Cylinder(modelPoint, -curViewDirection, cylinderRadius, 10_000);
                             Outline cylinderOutline = cylinder.CreateOutline(RevitUIDoc.Document);
                             // The bounding-box filter runs before the solid filter so that the
@@ -486,7 +486,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
         {
             // This is 2000 mm in feet (≈ 6.56 ft). Off-axis, the default point sits 45 degrees
             // from the chosen direction in the new plane.
-            double defaultLength = 2.0 * 1000 / 304.8;
+            double defaultLength = 2.0 * 1000 / CRevConstants.feetToMM;
             XYZ defaultMousePoint;
             if (CoordinateSystem.IsAlongAxis)
             {
@@ -774,7 +774,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                         // A plane only catches the point when it lies within half a length step,
                         // 25 mm for the 50 mm unit. Otherwise the point would jump to a distant
                         // plane.
-                        if (absDistance * 304.8 > LENGTH_NORMALIZE_UNIT / 2.0)
+                        if (absDistance * CRevConstants.feetToMM > LENGTH_NORMALIZE_UNIT / 2.0)
                         {
                             continue;
                         }
@@ -795,9 +795,9 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 if (!wasProjectedToPlane)
                 {
                     // 304.8 converts Revit internal feet to millimetres.
-                    double lengthPatch = newMousePos.DistanceTo(originPoint) * 304.8; //unit: ft ---> mm
+                    double lengthPatch = newMousePos.DistanceTo(originPoint) * CRevConstants.feetToMM; //unit: ft ---> mm
                     double a = (int)(lengthPatch / LENGTH_NORMALIZE_UNIT);
-                    double combineLength = 1 * a * LENGTH_NORMALIZE_UNIT / 304.8; //mm --> ft
+                    double combineLength = 1 * a * LENGTH_NORMALIZE_UNIT / CRevConstants.feetToMM; //mm --> ft
                     newMousePos = originPoint + mousePosDirection1 * combineLength;
                 }
             }
@@ -877,11 +877,11 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                         // If the reference curve runs along the axis and one end is within 1 mm of
                         // the origin, the far end is used. Otherwise the nearer end on the same
                         // side as the mouse is used.
-                        if (distance1 < 1 / 304.8 && distance1 < distance2) //<1mm
+                        if (distance1 < 1 / CRevConstants.feetToMM && distance1 < distance2) //<1mm
                         {
                             projectPoint = srcPoint2;
                         }
-                        else if (distance2 < 1 / 304.8 && distance2 < distance1)
+                        else if (distance2 < 1 / CRevConstants.feetToMM && distance2 < distance1)
                         {
                             projectPoint = srcPoint1;
                         }
@@ -914,7 +914,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                         UpdateEndPointByAlignmentValue(ref projectPoint);
 
                         double newLength = originPoint.DistanceTo(projectPoint);
-                        double minLength = 3 / 304.8; //3mm
+                        double minLength = 3 / CRevConstants.feetToMM; //3mm
                         // Segments of 3 mm or less (0.00984 ft) are rejected with a message, and
                         // the caller falls back to the current axis.
                         if (newLength <= minLength)
@@ -979,7 +979,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                     projectPoint = originPoint + minValue * axisDirection;
                     UpdateEndPointByAlignmentValue(ref projectPoint);
                     double newLength = originPoint.DistanceTo(projectPoint);
-                    double minLength = 3 / 304.8; //3mm
+                    double minLength = 3 / CRevConstants.feetToMM; //3mm
                     if (newLength <= minLength)
                     {
                         CRevUIUtils.errMsg(66940, "The length of the new segment is too short.");
@@ -1005,7 +1005,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                 var axisDirection = endPoint.Subtract(CoordinateSystem.OriginPoint);
                 axisDirection = axisDirection.Normalize();
                 double lenghth = endPoint.DistanceTo(CoordinateSystem.OriginPoint);
-                endPoint = CoordinateSystem.OriginPoint + axisDirection * (lenghth + ThreeDRoutingToolBarVm.alignmentValue.Value / 304.8);
+                endPoint = CoordinateSystem.OriginPoint + axisDirection * (lenghth + ThreeDRoutingToolBarVm.alignmentValue.Value / CRevConstants.feetToMM);
             }
         }
 
@@ -1128,7 +1128,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             
             // The height above the selected level (or 0 when none is selected) is shown in mm,
             // rounded to 0.1.
-            ThreeDRoutingToolBarVm.offsetValue.ValueRelativeToOffset = Math.Round((newModelPoint.Z - refDatumLevelValue) * 304.8, 1);
+            ThreeDRoutingToolBarVm.offsetValue.ValueRelativeToOffset = Math.Round((newModelPoint.Z - refDatumLevelValue) * CRevConstants.feetToMM, 1);
         }
 
         #endregion Help Methods Executed in Pick Method (start --> end)

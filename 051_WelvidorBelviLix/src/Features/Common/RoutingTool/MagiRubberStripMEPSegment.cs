@@ -184,7 +184,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             // Typed length is converted to millimetres, then divided by 304.8 mm per foot to get
             // internal feet; e.g. 1524 mm gives a point 5 ft from the origin along the current
             // direction.
-            var newPoint = CoordinateSystem.OriginPoint + direction * length / 304.8;
+            var newPoint = CoordinateSystem.OriginPoint + direction * length / CRevConstants.feetToMM;
             UpdateMousePosition(newPoint, true);
 
             // Clearing the flag makes the next position update use the exact typed point instead

@@ -122,9 +122,9 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             // internal unit, and the scale coefficient enlarges them. For example, the default 80
             // at scale 1 gives 80 / 304.8 ≈ 0.262 ft.
             double scaleCoefficient = ThreeDRoutingCoordinateSystem.ScaleCoefficient;
-            double innerCircleRadius = scaleCoefficient * angleRulerR1 / 304.8; 
-            double measuringCircleRadius = scaleCoefficient * angleRulerR2 / 304.8;
-            double outerCircleRadius = scaleCoefficient * angleRulerR3 / 304.8;
+            double innerCircleRadius = scaleCoefficient * angleRulerR1 / CRevConstants.feetToMM; 
+            double measuringCircleRadius = scaleCoefficient * angleRulerR2 / CRevConstants.feetToMM;
+            double outerCircleRadius = scaleCoefficient * angleRulerR3 / CRevConstants.feetToMM;
 
             // The ruler has 6 major ticks per quarter, 9 labelled divisions per quarter, and 2
             // sub-steps per division.
@@ -133,8 +133,8 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             int subDivisionsPerEachDivision = 2;
             // Stop lines are 180 mm long after scaling and sub-division lines are 60 mm, both
             // before the scale coefficient is applied.
-            double textMoveDis = scaleCoefficient * 180 / 304.8;
-            double subDivisionLength = scaleCoefficient * 60 / 304.8;
+            double textMoveDis = scaleCoefficient * 180 / CRevConstants.feetToMM;
+            double subDivisionLength = scaleCoefficient * 60 / CRevConstants.feetToMM;
 
             // This style is fetched or created as a side effect; the shape below does not use it.
             GraphicsStyle gsOfCircle = GetLineGraphicsStyle(doc, LineType.LocalAxisCircleType);
@@ -395,7 +395,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                         {
                             scaleCoefficient = 413.64;
                         }
-                        param.Set(scaleCoefficient * 1 / 304.8);
+                        param.Set(scaleCoefficient * 1 / CRevConstants.feetToMM);
                     }
 
                     param = tnType.get_Parameter(BuiltInParameter.TEXT_STYLE_BOLD);
@@ -423,7 +423,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
                         {
                             scaleCoefficient = 413.64;
                         }
-                        param.Set(scaleCoefficient * 1 / 304.8);
+                        param.Set(scaleCoefficient * 1 / CRevConstants.feetToMM);
                     }
                 }
             }

@@ -177,7 +177,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 			// elbowSpace is in millimetres (hence the division by 304.8 to get feet). pointA is
 			// the corner where the run leaves the current axis along the chosen direction.
 			double elbowSpace = CalculateElbowSpace(direction, CoordinateSystemOfRouting.BasisYDirection);
-			XYZ pointA = startPoint + elbowSpace * direction / 304.8;
+			XYZ pointA = startPoint + elbowSpace * direction / CRevConstants.feetToMM;
 
 			// First leg: a short run and elbow out to pointA. The true end point is restored after
 			// the elbow has been made.
@@ -247,7 +247,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
             if (FittingAngleUsageType == FittingAngleUsage.UseAllAngles)
 			{
 				// 1. 画出第一段管道：
-				XYZ endPointFirstSegment = startPoint + dirFirstToSecond * elbowSpace / 304.8;
+				XYZ endPointFirstSegment = startPoint + dirFirstToSecond * elbowSpace / CRevConstants.feetToMM;
 				// With all angles allowed, the path uses two elbows: first toward pointSecond,
 				// then straight to P.
 				EndPointOfNewMEPCurve = endPointFirstSegment;
@@ -301,7 +301,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 				// After a shift, the first-leg direction is recomputed from the moved origin,
 				// because the earlier direction started from the old one.
 				dirFirstToSecond = (pointSecond - OriginPoint).Normalize();
-				XYZ endPointFirstSegment = OriginPoint + dirFirstToSecond * elbowSpace / 304.8;
+				XYZ endPointFirstSegment = OriginPoint + dirFirstToSecond * elbowSpace / CRevConstants.feetToMM;
 				EndPointOfNewMEPCurve = endPointFirstSegment;
 				if (!CreateMEPCurveAndElbowFittingWithRotate(ref newMEPCurve, ref newConnector))
 				{

@@ -239,7 +239,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 			double elbowSpace = CalculateElbowSpace(direction, CoordinateSystemOfRouting.BasisYDirection);
 			// Dividing by 304.8 converts the millimetre elbow spacing to feet for model
 			// coordinates.
-			XYZ pointA = startPoint + elbowSpace * direction / 304.8;
+			XYZ pointA = startPoint + elbowSpace * direction / CRevConstants.feetToMM;
 
 			EndPointOfNewMEPCurve = pointA;
 		
@@ -302,7 +302,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 			if (FittingAngleUsageType == FittingAngleUsage.UseAllAngles)
 			{
 				// 1. 画出第一段管道：
-				XYZ endPointFirstSegment = startPoint + dirFirstToSecond * elbowSpace / 304.8;
+				XYZ endPointFirstSegment = startPoint + dirFirstToSecond * elbowSpace / CRevConstants.feetToMM;
 				EndPointOfNewMEPCurve = endPointFirstSegment;
 				if (!CreateMEPCurveAndElbowFittingWithRotate(ref newMEPCurve, ref newConnector))
 				{
@@ -351,7 +351,7 @@ namespace Welvidor.BelviLix.Features.Common.RoutingTool
 				CoordinateSystemOfRouting.OriginPoint = OriginPoint;
 				// The first leg is re-aimed from the shifted origin before it is drawn.
 				dirFirstToSecond = (pointSecond - OriginPoint).Normalize();
-				XYZ endPointFirstSegment = OriginPoint + dirFirstToSecond * elbowSpace / 304.8;
+				XYZ endPointFirstSegment = OriginPoint + dirFirstToSecond * elbowSpace / CRevConstants.feetToMM;
 				EndPointOfNewMEPCurve = endPointFirstSegment;
 				if (!CreateMEPCurveAndElbowFittingWithRotate(ref newMEPCurve, ref newConnector))
 				{
