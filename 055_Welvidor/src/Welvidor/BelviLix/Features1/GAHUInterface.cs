@@ -89,9 +89,9 @@ namespace Welvidor.BelviLix.Features1
             {
                 if (transaction.Start("Create Instance") == TransactionStatus.Started)
                 {
-                    RevitCommon.SetValue<Double>(fi, GAHUPredefined.AHULengthStr, _GAHUData.Length / 304.8);
-                    RevitCommon.SetValue<Double>(fi, GAHUPredefined.AHUWidthStr, _GAHUData.Width / 304.8);
-                    RevitCommon.SetValue<Double>(fi, GAHUPredefined.AHUHeightStr, _GAHUData.Height / 304.8);
+                    RevitCommon.SetValue<Double>(fi, GAHUPredefined.AHULengthStr, _GAHUData.Length / CRevConstants.feetToMM);
+                    RevitCommon.SetValue<Double>(fi, GAHUPredefined.AHUWidthStr, _GAHUData.Width / CRevConstants.feetToMM);
+                    RevitCommon.SetValue<Double>(fi, GAHUPredefined.AHUHeightStr, _GAHUData.Height / CRevConstants.feetToMM);
                     // Regenerate before saving so the stored data follows the updated geometry.
                     fi.Document.Regenerate();
                     /* Save GenericAHUData */
@@ -191,9 +191,9 @@ namespace Welvidor.BelviLix.Features1
                         paramLength = familyDoc.FamilyManager.get_Parameter(GAHUPredefined.AHULengthStr);
                         paramWidth = familyDoc.FamilyManager.get_Parameter(GAHUPredefined.AHUWidthStr);
                         paramHeight = familyDoc.FamilyManager.get_Parameter(GAHUPredefined.AHUHeightStr);
-                        familyDoc.FamilyManager.Set(paramLength, _GAHUData.Length / 304.8);
-                        familyDoc.FamilyManager.Set(paramWidth, _GAHUData.Width / 304.8);
-                        familyDoc.FamilyManager.Set(paramHeight, _GAHUData.Height / 304.8);
+                        familyDoc.FamilyManager.Set(paramLength, _GAHUData.Length / CRevConstants.feetToMM);
+                        familyDoc.FamilyManager.Set(paramWidth, _GAHUData.Width / CRevConstants.feetToMM);
+                        familyDoc.FamilyManager.Set(paramHeight, _GAHUData.Height / CRevConstants.feetToMM);
                         transaction.Commit();
 
                         /* Overwrite orgin family document */

@@ -29,12 +29,12 @@ namespace Welvidor.BelviLix.Features1
                         continue;
                     if (data.IsRectangular && connector.Shape != ConnectorProfileType.Round)
                     {
-                        connector.Width = data.Width / 304.8;
-                        connector.Height = data.Height / 304.8;
+                        connector.Width = data.Width / CRevConstants.feetToMM;
+                        connector.Height = data.Height / CRevConstants.feetToMM;
                     }
                     else if (!data.IsRectangular && connector.Shape == ConnectorProfileType.Round)
                     {
-                        connector.Radius = data.Diameter / 304.8 / 2;
+                        connector.Radius = data.Diameter / CRevConstants.feetToMM / 2;
                     }
                     // 1 ft³ = 28.316846592 l.
                     double litersPerSecond = _GAHUData.FlowUnit == FlowUnitEnum.CubicMetersPerHour ? data.Flow / 3.6 : data.Flow;

@@ -418,14 +418,14 @@ namespace Welvidor.BelviLix.Features1
                     {
                         // Project coordinates are in feet; 304.8 converts to millimetres. Example:
                         // Z = 10 ft gives 3048 mm.
-                        eleHeight = pipeElement.startPoint.Z * 304.8;
+                        eleHeight = pipeElement.startPoint.Z * CRevConstants.feetToMM;
                     }
                     // Bottom height.
                     else if (alignmentOption == AlignmentOptionEnum.Bottom)
                     {
                         if (withInsulation)
                         {
-                            double basePointZ = pipeElement.startPoint.Z * 304.8;
+                            double basePointZ = pipeElement.startPoint.Z * CRevConstants.feetToMM;
                             // This branch adds half the outer height, so for the Bottom option the
                             // reference height is treated as the segment's centre plus half its
                             // height.
@@ -433,11 +433,11 @@ namespace Welvidor.BelviLix.Features1
                         }
                         else
                         {
-                            double basePointZ = pipeElement.startPoint.Z * 304.8;
+                            double basePointZ = pipeElement.startPoint.Z * CRevConstants.feetToMM;
                             double centerHeight =  pipeElement.outerHeightWithInsulation_mm * 0.5 + basePointZ;
                             // Without insulation, the insulation thickness, iThickness in feet, is
                             // taken off the insulated half-height.
-                            eleHeight = centerHeight - pipeElement.iThickness* 304.8;
+                            eleHeight = centerHeight - pipeElement.iThickness* CRevConstants.feetToMM;
                         }
 
                     }
@@ -446,14 +446,14 @@ namespace Welvidor.BelviLix.Features1
                     {
                         if (withInsulation)
                         {
-                            double basePointZ = pipeElement.startPoint.Z * 304.8;
+                            double basePointZ = pipeElement.startPoint.Z * CRevConstants.feetToMM;
                             eleHeight = basePointZ - pipeElement.outerHeightWithInsulation_mm * 0.5;
                         }
                         else
                         {
-                            double basePointZ = pipeElement.startPoint.Z * 304.8;
+                            double basePointZ = pipeElement.startPoint.Z * CRevConstants.feetToMM;
                             double centerHeight = basePointZ - pipeElement.outerHeightWithInsulation_mm * 0.5;
-                            eleHeight = pipeElement.iThickness * 304.8 + centerHeight;
+                            eleHeight = pipeElement.iThickness * CRevConstants.feetToMM + centerHeight;
                         }
 
                     }
@@ -480,7 +480,7 @@ namespace Welvidor.BelviLix.Features1
 
                             // Example: a target of 3500 mm and a current height of 3200 mm gives a
                             // move of 300 mm, which is about 0.984 ft upward.
-                            XYZ moveVec = new XYZ(0, 0, (tempRefHeight - eleHeight) / 304.8);
+                            XYZ moveVec = new XYZ(0, 0, (tempRefHeight - eleHeight) / CRevConstants.feetToMM);
                             (alignmentPipe as MEPCurve).Location.Move(moveVec);
 
                             if (tr.Commit() == TransactionStatus.Committed)
@@ -491,7 +491,7 @@ namespace Welvidor.BelviLix.Features1
                     }
 
 
-                    double offsetValue = (tempRefHeight - eleHeight) / 304.8;
+                    double offsetValue = (tempRefHeight - eleHeight) / CRevConstants.feetToMM;
 
                     XYZ offsetXyz = new XYZ(0d, 0d, offsetValue);
 
@@ -571,7 +571,7 @@ namespace Welvidor.BelviLix.Features1
                     startPt = revElem.TotalTransform.OfPoint(startPt);
                 }
 
-                double basePointZ = startPt.Z * 304.8;
+                double basePointZ = startPt.Z * CRevConstants.feetToMM;
 
                 // Horizontal center height
                 if (alignmentOption == AlignmentOptionEnum.CenterLine)
@@ -633,7 +633,7 @@ namespace Welvidor.BelviLix.Features1
                     tempReferEnd = revElem.TotalTransform.OfPoint(tempReferEnd);
                 }
 
-                eleHeight = tempReferEnd.Z * 304.8;
+                eleHeight = tempReferEnd.Z * CRevConstants.feetToMM;
             }
 
 
@@ -661,7 +661,7 @@ namespace Welvidor.BelviLix.Features1
             {
                 // ProjectElevation is in feet and is converted here to millimetres, the unit used
                 // by the alignment code.
-                levelHeight = refLevel.ProjectElevation * 304.8;
+                levelHeight = refLevel.ProjectElevation * CRevConstants.feetToMM;
             }
 
             return levelHeight;

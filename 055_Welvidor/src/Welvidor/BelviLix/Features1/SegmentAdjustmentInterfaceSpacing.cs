@@ -68,8 +68,8 @@ namespace Welvidor.BelviLix.Features1
                             gap = Math.Ceiling(gap / roundValue) * roundValue;
                         target = previousCentre + previousHalf + gap + half;
                     }
-                    double current = item.Key * 304.8;
-                    XYZ moveVec = unit * ((target - current) / 304.8);
+                    double current = item.Key * CRevConstants.feetToMM;
+                    XYZ moveVec = unit * ((target - current) / CRevConstants.feetToMM);
                     if (moveVec.GetLength() > 1e-9)
                     {
                         using (Transaction tr = new Transaction(_doc))
@@ -126,7 +126,7 @@ namespace Welvidor.BelviLix.Features1
         /// <summary>Half the segment's outer width (across in plan) or height (vertical), insulation included, in mm.</summary>
         private static double HalfSize(CRevCurveElement curve, bool horizontal)
         {
-            double insulation = curve.iThickness * 304.8;
+            double insulation = curve.iThickness * CRevConstants.feetToMM;
             double size = curve.isRound() ? curve.diameter_mm : horizontal ? curve.width_mm : curve.height_mm;
             return size / 2 + insulation;
         }

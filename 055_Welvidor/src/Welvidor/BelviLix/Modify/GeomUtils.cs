@@ -54,7 +54,7 @@ namespace Welvidor.BelviLix.Modify {
             try {
                 // Refuses segments shorter than 10 mm (10 / 304.8 feet) and returns null, the same
                 // result as a failed creation.
-                if (pt1.DistanceTo(pt2) < 10.0 / 304.8)
+                if (pt1.DistanceTo(pt2) < 10.0 / CRevConstants.feetToMM)
                     return null;
                 // The wrapper around the old curve is built before the new one exists, so its
                 // parameters can be copied onto the new segment afterwards.
@@ -146,7 +146,7 @@ namespace Welvidor.BelviLix.Modify {
             }
             // Half the spread between the largest and smallest size, in feet; e.g. heights 400 and
             // 200 mm give 100 mm, about 0.328 ft.
-            double tolerance = (maxSize - minSize) * 0.5 / 304.8;
+            double tolerance = (maxSize - minSize) * 0.5 / CRevConstants.feetToMM;
             // Equal sizes, or a list with nothing measured, fall back to 0.05 ft.
             if (tolerance < 0.0001)
                 tolerance = 0.05;
@@ -192,7 +192,7 @@ namespace Welvidor.BelviLix.Modify {
             double tolerance = getAlignToleranceForTwoLines(curveEle1, curveEle2);
             // Only the second element's start point is tested against the first element's line,
             // with a further 0.1 added to the margin.
-            return CRevGeomUtils.isPointInLine(curveEle1.startPoint, ((CRevElement)curveEle1).direction, curveEle2.startPoint, (tolerance + 0.1) / 304.8);
+            return CRevGeomUtils.isPointInLine(curveEle1.startPoint, ((CRevElement)curveEle1).direction, curveEle2.startPoint, (tolerance + 0.1) / CRevConstants.feetToMM);
         }
 
         public static IList<Solid> GetAllSolid(

@@ -656,10 +656,10 @@ namespace Welvidor.BelviLix.Modify
         private List<CRevConnector> splitCurveElementNearConnector(CRevConnector connInGroup)
         {
             CRevCurveElement movedele = new CRevCurveElement(connInGroup.owner);
-            double elec_min_offset = (movedele.outerDiameter_mm * 2) / 304.8;
+            double elec_min_offset = (movedele.outerDiameter_mm * 2) / CRevConstants.feetToMM;
             if (movedele.isRectangular())
             {
-                elec_min_offset = (movedele.height_mm * 2 )/ 304.8;
+                elec_min_offset = (movedele.height_mm * 2 )/ CRevConstants.feetToMM;
             }
             XYZ direction;
             double ourEndDistance, beyondEndDistance;
