@@ -378,7 +378,7 @@ internal partial class Module1
         double result = dir1.AngleTo(dir2);
         if (result > 1.5707963267948966)
         {
-            result = 3.141592653589793 - result;
+            result = Math.PI - result;
         }
         return result;
     }
