@@ -162,7 +162,7 @@ namespace Verification
                 // Bolt hole area is n*pi*d0^2/4, using the hole diameter d0 rather than the bolt
                 // diameter. For example, with 4 bolts and d0 = 22, the holes take 4*380.1 =
                 // 1520.5.
-                double holeArea = ((double)this.m_pNodeInfo.Bolt.BoltLayout.iBlotNum) * ((holeDiameter * 3.1415926535897931) * holeDiameter) * 0.25;
+                double holeArea = ((double)this.m_pNodeInfo.Bolt.BoltLayout.iBlotNum) * ((holeDiameter * System.Math.PI) * holeDiameter) * 0.25;
                 // When bolts are present, net area is gross area minus all hole areas, and
                 // m_NetWCoeff is ignored.
                 this.m_checkParameters.dAn = this.m_checkParameters.dA - holeArea;
