@@ -79,18 +79,18 @@ namespace Welvidor.BelviLix.Features.Common
           // The toolbar buttons act as a radio group, so at most one StaticState is expected to be
           // set; buttons 4 and 5 reuse top and bottom alignment but also request justification
           // matching.
-          if (toolVM.ButtonById(1).StaticState)
+          if (toolVM.ButtonById(TOPBTN).StaticState)
             alignment = AlignmentTarget.TOP_ALIGNMENT;
-          else if (toolVM.ButtonById(2).StaticState)
+          else if (toolVM.ButtonById(CENTERBTN).StaticState)
             alignment = AlignmentTarget.CENTER_ALIGNMENT;
-          else if (toolVM.ButtonById(3).StaticState)
+          else if (toolVM.ButtonById(BOTTOMBTN).StaticState)
             alignment = AlignmentTarget.BOTTOM_ALIGNMENT;
-          else if (toolVM.ButtonById(4).StaticState)
+          else if (toolVM.ButtonById(EQUALTOPBTN).StaticState)
           {
             alignment = AlignmentTarget.TOP_ALIGNMENT;
             this.MatchJustification = true;
           }
-          else if (toolVM.ButtonById(5).StaticState)
+          else if (toolVM.ButtonById(EQUALBOTTOMBTN).StaticState)
           {
             alignment = AlignmentTarget.BOTTOM_ALIGNMENT;
             this.MatchJustification = true;
@@ -146,18 +146,18 @@ namespace Welvidor.BelviLix.Features.Common
       toolVm = new CRevToolBarVM(CRevString.localStr(65934, "Alignment"), "AlignmentWithJustificationTemplate");
       RelayCommand selectionModeCommand = new RelayCommand((Action<object>) (param => this.OnSelectionModeChange()), (Func<object, bool>) null);
       RelayCommand closeButtonCommand = new RelayCommand((Action<object>) (param => this.OnUserClose()), (Func<object, bool>) null);
-      toolVm.AddButton(new CRevToolBarButtonVM(1, (ICommand) selectionModeCommand));
-      toolVm.AddButton(new CRevToolBarButtonVM(2, (ICommand) selectionModeCommand));
-      toolVm.AddButton(new CRevToolBarButtonVM(3, (ICommand) selectionModeCommand));
-      toolVm.AddButton(new CRevToolBarButtonVM(4, (ICommand) selectionModeCommand));
-      toolVm.AddButton(new CRevToolBarButtonVM(5, (ICommand) selectionModeCommand));
-      toolVm.CloseButton = new CRevToolBarButtonVM(6, (ICommand) closeButtonCommand);
+      toolVm.AddButton(new CRevToolBarButtonVM(TOPBTN, (ICommand) selectionModeCommand));
+      toolVm.AddButton(new CRevToolBarButtonVM(CENTERBTN, (ICommand) selectionModeCommand));
+      toolVm.AddButton(new CRevToolBarButtonVM(BOTTOMBTN, (ICommand) selectionModeCommand));
+      toolVm.AddButton(new CRevToolBarButtonVM(EQUALTOPBTN, (ICommand) selectionModeCommand));
+      toolVm.AddButton(new CRevToolBarButtonVM(EQUALBOTTOMBTN, (ICommand) selectionModeCommand));
+      toolVm.CloseButton = new CRevToolBarButtonVM(CLOSEBTN, (ICommand) closeButtonCommand);
       if (defAlignent == AlignmentTarget.TOP_ALIGNMENT)
-        toolVm.ButtonById(1).StaticState = true;
+        toolVm.ButtonById(TOPBTN).StaticState = true;
       else if (defAlignent == AlignmentTarget.CENTER_ALIGNMENT)
-        toolVm.ButtonById(2).StaticState = true;
+        toolVm.ButtonById(CENTERBTN).StaticState = true;
       else
-        toolVm.ButtonById(3).StaticState = true;
+        toolVm.ButtonById(BOTTOMBTN).StaticState = true;
       WindowManager.Instance.ShowModelessWindow((Window) toolWnd, (object) toolVm);
     }
 
