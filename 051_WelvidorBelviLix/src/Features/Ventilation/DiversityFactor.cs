@@ -116,7 +116,7 @@ namespace Welvidor.BelviLix.Features.Ventilation
 		/// </summary>
 		protected virtual bool SaveValue(CRevDetailedElement elem, double val)
 		{
-			return ((Welvidor.BelviLix.Common.Element.ElementBase)elem).Parameters.setValue<double>((CSharedParamId)2451, val);
+			return ((Welvidor.BelviLix.Common.Element.ElementBase)elem).Parameters.setValue<double>(CSharedParamId.DiversityFactor, val);
 		}
 	}
 }
