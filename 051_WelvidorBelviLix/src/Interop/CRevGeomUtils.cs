@@ -79,7 +79,7 @@ namespace Welvidor.BelviLix
             var p0 = line.IsBound ? line.GetEndPoint(0) : line.Origin;
             var d = line.Direction;
             var t = (point - p0).DotProduct(d);
-            onLine = !line.IsBound || (t >= -1e-9 && t <= line.Length + 1e-9);
+            onLine = !line.IsBound || (t >= -RevitTolerance && t <= line.Length + RevitTolerance);
             return p0 + d * t;
         }
 
