@@ -165,7 +165,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                     {
                         // Colour 3 marks an overlap that is still a valid connection; colour 1
                         // marks an invalid one.
-                        SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(HostApplicationServices.WorkingDatabase, ExtendedProperties.GetObjectIdCollection(bdib), (isValid) ? 3 : 1);
+                        SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(HostApplicationServices.WorkingDatabase, ExtendedProperties.GetObjectIdCollection(bdib), (isValid) ? BusbarShapeColorIndex.GREEN : 1);
                     }
                     // An overlapping, invalid placement stays drawn but is not propagated into the
                     // network or opened in the editor.

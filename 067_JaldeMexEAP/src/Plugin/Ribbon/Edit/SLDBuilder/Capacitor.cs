@@ -86,7 +86,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                     sldc = SLDBuilder.Capacitor.PlaceCapacitor(droppedPt, out pcb);
                     if (isOverlapped)
                     {   
-                        SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(HostApplicationServices.WorkingDatabase, ExtendedProperties.GetObjectIdCollection(pcb), (isValid) ? 3 : 1);
+                        SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(HostApplicationServices.WorkingDatabase, ExtendedProperties.GetObjectIdCollection(pcb), (isValid) ? Busbar.BusbarShapeColorIndex.GREEN : 1);
                     }
 
                     SLDBuilder.EditRibbon.Helper.ShowBusBarTerminals(HostApplicationServices.WorkingDatabase);

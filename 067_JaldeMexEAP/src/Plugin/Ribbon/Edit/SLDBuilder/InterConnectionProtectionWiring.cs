@@ -45,7 +45,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                 {
                     // Colour 3 marks a valid overlap and colour 1 an invalid one; the bunch is
                     // drawn in either case.
-                    SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(HostApplicationServices.WorkingDatabase, ExtendedProperties.GetObjectIdCollection(icpwb), (isValid) ? 3 : 1);
+                    SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(HostApplicationServices.WorkingDatabase, ExtendedProperties.GetObjectIdCollection(icpwb), (isValid) ? Busbar.BusbarShapeColorIndex.GREEN : 1);
                 }
 
                 // Terminals hidden by the entry point are shown again on both the confirmed and

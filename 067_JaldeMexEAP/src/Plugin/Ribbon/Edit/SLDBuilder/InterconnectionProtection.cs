@@ -44,7 +44,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
 
                 if (isOverlapped)
                 {
-                    SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(HostApplicationServices.WorkingDatabase, ExtendedProperties.GetObjectIdCollection(icpb), (isValid) ? 3 : 1);
+                    SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(HostApplicationServices.WorkingDatabase, ExtendedProperties.GetObjectIdCollection(icpb), (isValid) ? Busbar.BusbarShapeColorIndex.GREEN : 1);
                 }
 
                 // Terminals hidden by the entry point are shown again on both the confirmed and

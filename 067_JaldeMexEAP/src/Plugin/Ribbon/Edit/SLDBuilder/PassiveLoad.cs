@@ -105,7 +105,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                     {
                         // The third argument is 3 when the connection validated and 1 when it did
                         // not.
-                        SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(acDb.HostApplicationServices.WorkingDatabase, pl.GetObjectIdCollection(), topologyValidation ? 3 : 1);
+                        SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(acDb.HostApplicationServices.WorkingDatabase, pl.GetObjectIdCollection(), topologyValidation ? Busbar.BusbarShapeColorIndex.GREEN : 1);
                     }
                     SLDBuilder.EditRibbon.Helper.ShowBusBarTerminals(acDb.HostApplicationServices.WorkingDatabase);
                     

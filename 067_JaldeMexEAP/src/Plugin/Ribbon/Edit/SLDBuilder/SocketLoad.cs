@@ -98,7 +98,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                     slds = SLDBuilder.SocketLoad.PlaceSocketLoad(droppedPt, out sl);
                     if (isConnected)
                     {
-                        SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(acDb.HostApplicationServices.WorkingDatabase, sl.GetObjectIdCollection(), topologyValidation ? 3 : 1);
+                        SLDBuilder.EditRibbon.Helper.DrawVectorGraphics(acDb.HostApplicationServices.WorkingDatabase, sl.GetObjectIdCollection(), topologyValidation ? Busbar.BusbarShapeColorIndex.GREEN : 1);
                     }
                     SLDBuilder.EditRibbon.Helper.ShowBusBarTerminals(acDb.HostApplicationServices.WorkingDatabase);
                     
