@@ -30,7 +30,7 @@ namespace Welvidor.WPFAPI.ViewModels
             {
                 bool opening = !IsOpen && value;
                 if (opening)
-                    DialogResult = 0;
+                    DialogResult = ModalDlgResults.None;
                 SetPropertyValue(() => IsOpen, value);
                 InUse = value;
                 if (opening)
@@ -75,13 +75,13 @@ namespace Welvidor.WPFAPI.ViewModels
 
         protected virtual void ExecuteOKCloseCommand()
         {
-            DialogResult = 1;
+            DialogResult = ModalDlgResults.OK;
             IsOpen = false;
         }
 
         protected virtual void ExecuteCloseCommand()
         {
-            DialogResult = 2;
+            DialogResult = ModalDlgResults.Cancel;
             IsOpen = false;
         }
 
