@@ -84,7 +84,7 @@ namespace Welvidor.BelviLix.ViewModels
 
             // The result is set before IsOpen becomes false, so anything reacting to IsOpen
             // already sees the final result.
-            DialogResult = 2;
+            DialogResult = ModalDlgResults.Cancel;
             IsOpen = false;
         }
     }

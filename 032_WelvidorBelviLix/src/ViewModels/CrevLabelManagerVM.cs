@@ -185,7 +185,7 @@ namespace Welvidor.BelviLix.ViewModels
 		{
 			LabelEditDlg.IsEdit = false;
 			LabelEditDlg.IsOpen = true;
-			if (LabelEditDlg.DialogResult == 1)
+			if (LabelEditDlg.DialogResult == ModalDlgResults.OK)
 			{
 				changesDone = true;
 				// The name is trimmed and ";" is stripped, the same as in the edit command.
@@ -231,7 +231,7 @@ namespace Welvidor.BelviLix.ViewModels
 					LabelEditDlg.IsEdit = true;
 					LabelEditDlg.InputValue1 = editableItem.Text1;
 					LabelEditDlg.IsOpen = true;
-					if (LabelEditDlg.DialogResult == 1)
+					if (LabelEditDlg.DialogResult == ModalDlgResults.OK)
 					{
 						changesDone = true;
 						string newValue = LabelEditDlg.InputValue1.Trim().Replace(";", string.Empty);
