@@ -373,7 +373,7 @@ namespace Welvidor.BelviLix.ViewModels
 
       // IsOpen opens the edit dialog; DialogResult 1 is treated as acceptance, and any other value
       // leaves everything unchanged.
-      if (BatchConfEdit.DialogResult == 1)
+      if (BatchConfEdit.DialogResult == ModalDlgResults.OK)
       {
         changesDone = true;
         var bp = new BatchProcess {Name = BatchConfEdit.InputValue1.Trim(), Description = BatchConfEdit.InputValue2?.Trim() ?? string.Empty };
@@ -406,7 +406,7 @@ namespace Welvidor.BelviLix.ViewModels
       BatchConfEdit.InputValue2 = processItem.Text2;
       BatchConfEdit.IsOpen = true;
 
-      if (BatchConfEdit.DialogResult == 1)
+      if (BatchConfEdit.DialogResult == ModalDlgResults.OK)
       {
         changesDone = true;
         // The name is stored untrimmed here, while the description is trimmed.

@@ -301,7 +301,7 @@ namespace Welvidor.BelviLix.ViewModels
 			// next line. A result of 1 means accepted; cancel or no picks returns false.
 			AddByZoneDlg.IsOpen = true;
 
-			if (AddByZoneDlg.DialogResult == 1)
+			if (AddByZoneDlg.DialogResult == ModalDlgResults.OK)
 				selectedZones = AddByZoneDlg.SelectedItems;
 
 			return selectedZones.Count > 0;
@@ -410,7 +410,7 @@ namespace Welvidor.BelviLix.ViewModels
 			GroupTypes.IsOpen = true;
 			// Same blocking pattern: only an accepted dialog with a selected node changes the
 			// group type.
-			if (GroupTypes.DialogResult != 1)
+			if (GroupTypes.DialogResult != ModalDlgResults.OK)
 				return;
 
 			if (GroupTypes.TypeTree.SelectedItem == null)

@@ -228,7 +228,7 @@ namespace Welvidor.BelviLix.ViewModels
 				// right after; 1 means accepted.
 				ScheduleNameEditDlg.InputValue1 = schedule.Name;
 				ScheduleNameEditDlg.IsOpen = true;
-				if (ScheduleNameEditDlg.DialogResult == 1)
+				if (ScheduleNameEditDlg.DialogResult == ModalDlgResults.OK)
 				{
 					string newName = ScheduleNameEditDlg.InputValue1.Trim();
 					CurrentScheduleVM.Text1 = newName;
@@ -241,7 +241,7 @@ namespace Welvidor.BelviLix.ViewModels
 		{
 			ScheduleNameEditDlg.IsEdit = false;
 			ScheduleNameEditDlg.IsOpen = true;
-			if (ScheduleNameEditDlg.DialogResult == 1)
+			if (ScheduleNameEditDlg.DialogResult == ModalDlgResults.OK)
 			{
 				// AddNewSchedule may return null, in which case nothing is added to either view.
 				VAVSchedule newSchedule = vavZones.AddNewSchedule(ScheduleNameEditDlg.InputValue1);

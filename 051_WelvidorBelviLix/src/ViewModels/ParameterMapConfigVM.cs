@@ -556,7 +556,7 @@ namespace Welvidor.BelviLix.ViewModels
             }
 
             // A DialogResult of 1 marks OK and 2 marks cancel.
-            DialogResult = 1;
+            DialogResult = ModalDlgResults.OK;
 
             IsOpen = false;
         }
@@ -568,7 +568,7 @@ namespace Welvidor.BelviLix.ViewModels
             {
                 return;
             }
-            DialogResult = 2;
+            DialogResult = ModalDlgResults.Cancel;
             IsOpen = false;
         }
 

@@ -895,7 +895,7 @@ namespace Welvidor.BelviLix.ViewModels.ElectricalCalculation
       // DialogResult is read right after opening, so this relies on IsOpen returning only once the
       // dialog has closed.
       SelectProduct.IsOpen = true;
-      if (SelectProduct.DialogResult == 1)
+      if (SelectProduct.DialogResult == ModalDlgResults.OK)
       {
         List<ECalcPropertyItemVM> propItemvms =
           currentSource.Properties.SourceCollection.Cast<ECalcPropertyItemVM>().ToList();
