@@ -73,7 +73,7 @@ namespace CalleRia
             SelvaLin.User32.SetForegroundWindow(SelvaLin.User32._revit_window_handle);
             // 0x1B is the Escape virtual-key code. It is passed in wParam's slot, and lParam is
             // left at zero.
-            IntPtr lpLParam = new IntPtr(0x1b);
+            IntPtr lpLParam = new IntPtr(DrareRex.SHRevitCommon.ESCKEY);
             SelvaLin.User32.PostMessage(SelvaLin.User32._revit_window_handle, WM_KEYDOWN, lpLParam, IntPtr.Zero);
         }
 

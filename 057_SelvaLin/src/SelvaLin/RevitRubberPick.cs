@@ -15,7 +15,7 @@ namespace SelvaLin
         public static void SendESC(ESCPurpose flag)
         {
             ESCFlag = flag;
-            User32.PostMessage(System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle, User32.WM_KEYDOWN, new IntPtr(27), IntPtr.Zero);
+            User32.PostMessage(System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle, User32.WM_KEYDOWN, new IntPtr(DrareRex.SHRevitCommon.ESCKEY), IntPtr.Zero);
         }
     }
 }
