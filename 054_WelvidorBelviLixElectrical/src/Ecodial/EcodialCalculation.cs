@@ -68,9 +68,9 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
                 BasicHttpBinding binding = new BasicHttpBinding();
                 // The message size limits are set to the largest Int32 so that large project or
                 // report payloads are not refused.
-                binding.MaxReceivedMessageSize = 2147483647;
-                binding.MaxBufferSize = 2147483647;
-                binding.MaxBufferPoolSize = 2147483647;
+                binding.MaxReceivedMessageSize = int.MaxValue;
+                binding.MaxBufferSize = int.MaxValue;
+                binding.MaxBufferPoolSize = int.MaxValue;
                 // Calculations and exports can run for a long time, so both the send and receive
                 // timeouts are set to ten minutes.
                 binding.SendTimeout = new TimeSpan(0, 10, 0);
