@@ -73,7 +73,7 @@ namespace Welvidor.BelviLix.Common.Geometry.OperationArea
 				double length = 0;
 				ce_parameters.tryGetValue(pName, out length, UnitTypeId.Millimeters);
 
-				if (length <= 0.000001) { return; }
+				if (length <= ComparisonTreshold.DECIMAL_COMPARISON_TRESHOLD) { return; }
 
 				if (operationType == 1)
 				{
