@@ -693,12 +693,12 @@ namespace RenriRix
             if (ownerAtt != null)
             {
                 if (ownerAtt.Type.IsPrimitive)
-                    group = Qbase.GetGroup(4673584, (uint)ownerAtt.GetValue<int>());
+                    group = Qbase.GetGroup(ecid.Group, (uint)ownerAtt.GetValue<int>());
                 else if (ownerAtt.Type.IsArray)
                 {
                     var ownerIds = ownerAtt.GetValue<int[]>();
                     if (ownerIds != null && ownerIds.Length > 0)
-                        for (int i = 0; group == null && i < ownerIds.Length; group = Qbase.GetGroup(4673584, (uint)ownerIds[i]), i++) ;
+                        for (int i = 0; group == null && i < ownerIds.Length; group = Qbase.GetGroup(ecid.Group, (uint)ownerIds[i]), i++) ;
                 }
             }
 
