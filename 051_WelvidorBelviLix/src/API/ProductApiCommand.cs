@@ -624,7 +624,7 @@ namespace Welvidor.BelviLix.API
                                         return false;
                                     }
                                 }
-                                else if (productClass != 309)
+                                else if (productClass != CRevDatasetUtils.SymbolPartClass)
                                 {
                                     try
                                     {
@@ -653,7 +653,7 @@ namespace Welvidor.BelviLix.API
                                     }
                                 }
                             }
-                            else if (productClass != 309)
+                            else if (productClass != CRevDatasetUtils.SymbolPartClass)
                             {
                                 status = V4.ApiStatusCode.InvalidXMLProductData;
                                 return false;
