@@ -70,7 +70,7 @@ namespace Welvidor.BelviLix.Features1
                     }
                     double current = item.Key * CRevConstants.feetToMM;
                     XYZ moveVec = unit * ((target - current) / CRevConstants.feetToMM);
-                    if (moveVec.GetLength() > 1e-9)
+                    if (moveVec.GetLength() > Geometry.Tolerance)
                     {
                         using (Transaction tr = new Transaction(_doc))
                         {
@@ -113,14 +113,14 @@ namespace Welvidor.BelviLix.Features1
                 start = refEle.TotalTransform.OfPoint(start);
                 end = refEle.TotalTransform.OfPoint(end);
             }
-            return start.DistanceTo(end) < 1e-9 ? null : Line.CreateUnbound(start, (end - start).Normalize());
+            return start.DistanceTo(end) < Geometry.Tolerance ? null : Line.CreateUnbound(start, (end - start).Normalize());
         }
 
         /// <summary>The plan direction to the left of the reference's run.</summary>
         private static XYZ SideDirection(Line refLine)
         {
             XYZ side = XYZ.BasisZ.CrossProduct(refLine.Direction);
-            return side.GetLength() < 1e-9 ? XYZ.BasisX : side.Normalize();
+            return side.GetLength() < Geometry.Tolerance ? XYZ.BasisX : side.Normalize();
         }
 
         /// <summary>Half the segment's outer width (across in plan) or height (vertical), insulation included, in mm.</summary>
