@@ -94,7 +94,7 @@ namespace Welvidor.BelviLix.ViewModels
                 // Add the available labels that are not yet included, and the removed ones.
                 AvailableLabels.Items.SourceCollection.Cast<SimpleItemVM>().ToList().ForEach(item => {
                     // Role 200 marks a removed label that already existed.
-                    if (!labels.Contains<SimpleItemVM>(item) || item.Role == 200)
+                    if (!labels.Contains<SimpleItemVM>(item) || item.Role == (int)LabelStatus.Deleted)
                     {
                         labels.Add(item as CRevLabelSimpleItemVM);
                     }
@@ -164,7 +164,7 @@ namespace Welvidor.BelviLix.ViewModels
 						}
 						else
 						{
-							removedItem.Role = 200;
+							removedItem.Role = (int)LabelStatus.Deleted;
 						}
 					});
 					AvailableLabels.Items.Refresh();
@@ -202,7 +202,7 @@ namespace Welvidor.BelviLix.ViewModels
 				// Otherwise it won't be possible to check the label notation
 				var newItemClone = itemToAdd.Clone() as CRevLabelSimpleItemVM;
 				// Role 100 marks the clone that is added to the selected-label candidates.
-				newItemClone.Role = 100;
+				newItemClone.Role = (int)LabelStatus.All;
 				AvailableLabels.AddToTargetList<CRevLabelSimpleItemVM>(newItemClone);
 			}
 		}
@@ -281,7 +281,7 @@ namespace Welvidor.BelviLix.ViewModels
 			AvailableLabels = new CRevLabelQuickSelectionListVM(targetListTitle);
 			// Filter that hides removed items. It is cleared in "GetLabels", so that a label
 			// just created in the label manager is also available to the caller.
-			AvailableLabels.SourceFilter = item => !(item.Role == 200);
+			AvailableLabels.SourceFilter = item => !(item.Role == (int)LabelStatus.Deleted);
 			AvailableLabels.SetDataSource(currentLabels);
 			AvailableLabels.Items.SortDescriptions.Add(new SortDescription("Text1", ListSortDirection.Ascending));
 			AvailableLabels.CopyFunc = vmItem => vmItem.Clone() as SimpleItemVM;
@@ -327,7 +327,7 @@ namespace Welvidor.BelviLix.ViewModels
 				// Check that the new item is not duplicate
 				var itemWithSameName = AvailableLabels.Items.Cast<SimpleItemVM>().ToList().Find(item =>
 				{
-					if (item.Role != 200 && item.Text1.Equals(labelTrimmed))
+					if (item.Role != (int)LabelStatus.Deleted && item.Text1.Equals(labelTrimmed))
 					{
 						return true;
 					}
