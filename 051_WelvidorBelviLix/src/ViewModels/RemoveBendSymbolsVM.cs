@@ -14,7 +14,7 @@ namespace Welvidor.BelviLix.ViewModels
         {
             // Range 1 is the starting choice. The setter also updates ViewListEnabled, which is
             // set again on the next line.
-            RangeInt = 1;
+            RangeInt = (int)RemovingRange.AllFloorPlans;
             ViewListEnabled = false;
             ViewList = new BendSymbolGridVM(false, views);
             OkButtonClickedCmd = new RelayCommand(this.OkClicked, this.CanOkClickedExecute);

@@ -146,16 +146,16 @@ namespace Welvidor.BelviLix.Features.Piping
             // RangeInt values: 1 means all floor plans with symbols, 2 means the active view, and
             // 512 means the views ticked in the list; any other value gives an empty list, so
             // nothing is deleted.
-            if(vm.RangeInt == 1)
+            if(vm.RangeInt == (int)RemovingRange.AllFloorPlans)
             {
                 // FloorPlans
                 list = FetchFloors().ToList();
-            }else if(vm.RangeInt == 2)
+            }else if(vm.RangeInt == (int)RemovingRange.ActiveView)
             {
                 // Current
                 list = new List<Autodesk.Revit.DB.View>() { Document.ActiveView };
 
-            }else if (vm.RangeInt == 512)
+            }else if (vm.RangeInt == (int)RemovingRange.SelectedViews)
             {
                 // Selected
 
