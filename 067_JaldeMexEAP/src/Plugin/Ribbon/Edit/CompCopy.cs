@@ -110,7 +110,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
 
                 // Set as required
                 EditRibbon.NewVars.Osmode = 8;
-                EditRibbon.NewVars.Snapmode = 1;  // Turn on snap
+                EditRibbon.NewVars.Snapmode = (int)SnapMode.TurnOnSnapper;  // Turn on snap
                 EditRibbon.NewVars.Aperture = 50;    // Set aperature size to 50 pixels
                 EditRibbon.NewVars.SetSystemVariablesToAcad();
 

@@ -145,7 +145,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             // terminals can be picked easily. Every path after the jig resets them through
             // OldVars.
             EditRibbon.NewVars.Osmode = 0x008;
-            EditRibbon.NewVars.Snapmode = 1;
+            EditRibbon.NewVars.Snapmode = (int)SnapMode.TurnOnSnapper;
             EditRibbon.NewVars.Aperture = 50;
             EditRibbon.NewVars.SetSystemVariablesToAcad();
 
@@ -356,7 +356,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
             //Assign New variables for Jig
             EditRibbon.NewVars.ReadSystemVariablesFromAcad();
             EditRibbon.NewVars.Osmode = 0x008;
-            EditRibbon.NewVars.Snapmode = 1;
+            EditRibbon.NewVars.Snapmode = (int)SnapMode.TurnOnSnapper;
             EditRibbon.NewVars.Aperture = 50;
             EditRibbon.NewVars.SetSystemVariablesToAcad();
             bool m_isMove = CallBusbarJig(mIdsToBeHighlighted, mSelectbusbarmidPt, out basePt);

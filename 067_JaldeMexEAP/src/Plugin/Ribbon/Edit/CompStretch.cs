@@ -521,7 +521,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit
                 // These values make the jig snap to nearby points with a wide pick aperture, so
                 // the device lands on a terminal.
                 EditRibbon.NewVars.Osmode = 8;
-                EditRibbon.NewVars.Snapmode = 1;
+                EditRibbon.NewVars.Snapmode = (int)SnapMode.TurnOnSnapper;
                 EditRibbon.NewVars.Aperture = 50;
                 EditRibbon.NewVars.SetSystemVariablesToAcad();
                 // In the busbar-move case the starting busbar terminals stay visible so the user

@@ -285,7 +285,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                 // differ from the user's.
                 this.SLDBuilder.EditRibbon.NewVars.ReadSystemVariablesFromAcad();
                 this.SLDBuilder.EditRibbon.NewVars.Osmode = 8;
-                this.SLDBuilder.EditRibbon.NewVars.Snapmode = 1;
+                this.SLDBuilder.EditRibbon.NewVars.Snapmode = (int)SnapMode.TurnOnSnapper;
                 this.SLDBuilder.EditRibbon.NewVars.Aperture = 50;
                 this.SLDBuilder.EditRibbon.NewVars.SetSystemVariablesToAcad();
                 try

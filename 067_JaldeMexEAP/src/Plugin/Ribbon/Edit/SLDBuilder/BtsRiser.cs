@@ -270,7 +270,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
                 // Copies the current settings so only the three overrides below change.
                 this.SLDBuilder.EditRibbon.NewVars.ReadSystemVariablesFromAcad();
                 this.SLDBuilder.EditRibbon.NewVars.Osmode = 8;
-                this.SLDBuilder.EditRibbon.NewVars.Snapmode = 1;
+                this.SLDBuilder.EditRibbon.NewVars.Snapmode = (int)SnapMode.TurnOnSnapper;
                 this.SLDBuilder.EditRibbon.NewVars.Aperture = 50;
                 this.SLDBuilder.EditRibbon.NewVars.SetSystemVariablesToAcad();
                 try

@@ -94,7 +94,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
             SLDBuilder.EditRibbon.OldVars.ReadSystemVariablesFromAcad();
             SLDBuilder.EditRibbon.NewVars.ReadSystemVariablesFromAcad();
             SLDBuilder.EditRibbon.NewVars.Osmode = 8;
-            SLDBuilder.EditRibbon.NewVars.Snapmode = 1;
+            SLDBuilder.EditRibbon.NewVars.Snapmode = (int)SnapMode.TurnOnSnapper;
             SLDBuilder.EditRibbon.NewVars.Aperture = 50;
             SLDBuilder.EditRibbon.NewVars.SetSystemVariablesToAcad();
 

@@ -117,7 +117,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
             // OSMODE 8 keeps only the Node object snap, SNAPMODE 1 turns grid snap on, and
             // APERTURE 50 widens the snap target box in pixels.
             SLDBuilder.EditRibbon.NewVars.Osmode = 8;
-            SLDBuilder.EditRibbon.NewVars.Snapmode = 1;
+            SLDBuilder.EditRibbon.NewVars.Snapmode = (int)SnapMode.TurnOnSnapper;
             SLDBuilder.EditRibbon.NewVars.Aperture = 50;
             SLDBuilder.EditRibbon.NewVars.SetSystemVariablesToAcad();
 

@@ -64,7 +64,7 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Edit.SLDBuilder
             SLDBuilder.EditRibbon.OldVars.ReadSystemVariablesFromAcad();
             SLDBuilder.EditRibbon.NewVars.ReadSystemVariablesFromAcad();
             SLDBuilder.EditRibbon.NewVars.Osmode = 8;
-            SLDBuilder.EditRibbon.NewVars.Snapmode = 1; //set enable
+            SLDBuilder.EditRibbon.NewVars.Snapmode = (int)SnapMode.TurnOnSnapper; //set enable
             SLDBuilder.EditRibbon.NewVars.Aperture = 50; //aperture pix(6 mid)
             SLDBuilder.EditRibbon.NewVars.SetSystemVariablesToAcad();
             SLDBuilder.EditRibbon.Helper.HideBusbarTerminals(acDb.HostApplicationServices.WorkingDatabase, false);
