@@ -53,7 +53,7 @@ namespace Welvidor.BelviLix.ViewModels
 		{
 			// Ends this dialog with interrupt id 3 so the caller can open the schedules dialog.
 			Interrupted = true;
-			InterruptId = 3; // OPEN_SCHEDULES_PRESSED
+			InterruptId = (int)WaterDeviceGroupManageInterupt.OpenSchedules;
 		}
 
 		private bool CanOpenSchedulesExec(object p)

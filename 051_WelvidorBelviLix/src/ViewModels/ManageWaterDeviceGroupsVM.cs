@@ -148,13 +148,13 @@ namespace Welvidor.BelviLix.ViewModels
       // Ids 1 (edit) and 2 (add) tell the interrupt reasons apart. They must match whatever the
       // caller checks.
       this.Interrupted = true;
-      this.InterruptId = 1;
+      this.InterruptId = (int)WaterDeviceGroupManageInterupt.Edit;
     }
 
     private void AddGroupExec(object p)
     {
       this.Interrupted = true;
-      this.InterruptId = 2;
+      this.InterruptId = (int)WaterDeviceGroupManageInterupt.Add;
     }
 
     private void ZoomGroupExec(object p)
