@@ -75,7 +75,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             {
                 // Shape 0 is the round case and shape 1 the rectangular one, matching the two
                 // resource labels used below.
-                if (defaultData.Shape == 0)
+                if (defaultData.Shape == (int)SH_ENUM_SHAPE.SH_CIRCLE)
                 {
                     if (defaultData.SpecificationPropertys != null && defaultData.SpecificationPropertys.Count() > 0)
                     {
@@ -88,7 +88,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     insulationThicknesses.Sort();
                 }
                 //矩风管保温
-                else if (defaultData.Shape == 1 && defaultData.SpecificationPropertys != null && defaultData.SpecificationPropertys.Count() > 0)
+                else if (defaultData.Shape == (int)SH_ENUM_SHAPE.SH_RECTANGLE && defaultData.SpecificationPropertys != null && defaultData.SpecificationPropertys.Count() > 0)
                 {
                     isExistRectangleInsulation = true;
                     foreach (var pro in defaultData.SpecificationPropertys)
