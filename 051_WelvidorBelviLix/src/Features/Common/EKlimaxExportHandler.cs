@@ -37,7 +37,7 @@ namespace Welvidor.BelviLix.Features.Common
         {
             // These defaults apply until the dialog is confirmed. Operation 2 clears the marks and
             // any other value exports; Range 2 selects on screen.
-            Operation = 1;
+            Operation = (int)EKlimaxOperation.ExportEklimax;
             Range = 2;
             itemParameters = InitParameterList();
             operationFailed = false;
@@ -227,7 +227,7 @@ namespace Welvidor.BelviLix.Features.Common
                     return false;
                 }
 
-                if (Operation == 2) //Clear export data
+                if (Operation == (int)EKlimaxOperation.ClearExportedMarks) //Clear export data
                 {
                     MTrace.WriteLine(MTrace.Note, "Starting operation: ClearExportedMarks");
                     using (Transaction transaction = new Transaction(UiApplication.ActiveUIDocument.Document,
