@@ -14,7 +14,7 @@ namespace Welvidor.BelviLix.ViewModels
          IsValid = bp.Validate();
          Role = (int)bp.Type;
          // Only role 3 counts as reactive, and only a reactive process can be Revit reactive.
-         IsReactive = Role == 3;
+         IsReactive = Role == (int)BatchProcessType.Reactive;
          IsRevitReactive = IsReactive && (bp.TriggerBinding?.Trigger?.IsRevitNativeTrigger == true); // Revit trigger
          // A Revit-triggered reaction counts as canceling unless its event is print, PDF or DWG
          // export.
