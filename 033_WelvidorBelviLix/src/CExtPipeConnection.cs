@@ -28,8 +28,8 @@ namespace Welvidor.BelviLix
 	[ARevDatasetDemand(false)]
 	[Journaling(JournalingMode.NoCommandData)]
 	[Transaction(TransactionMode.Manual)]
-	[CommandId((CommandId)3019)]
-	[ARevVirtualDbContentId((VirtualDataContentId)3)]
+	[CommandId(CommandId.PipeCon)]
+	[ARevVirtualDbContentId(VirtualDataContentId.Core)]
 	public partial class CExtPipeConnection : CExtConnectionBase
 	{
 		protected int m_connPartElbowCount;

@@ -12,7 +12,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Needs the dataset and limits the data to pipes, flex pipes and pipe fittings.
     /// </summary>
-    [CommandId(0xbbd), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(true), ARevVirtualDbCategories(BuiltInCategory.OST_PipeCurves, BuiltInCategory.OST_FlexPipeCurves, BuiltInCategory.OST_PipeFitting)]
+    [CommandId(CommandId.PipeSeriesUpdater), Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(true), ARevVirtualDbCategories(BuiltInCategory.OST_PipeCurves, BuiltInCategory.OST_FlexPipeCurves, BuiltInCategory.OST_PipeFitting)]
     public partial class CExtPipeSeriesDataInjection : CExtDataInjection
     {
         /// <summary>

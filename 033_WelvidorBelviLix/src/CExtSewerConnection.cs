@@ -28,7 +28,7 @@ namespace Welvidor.BelviLix
 	[Regeneration(RegenerationOption.Manual)]
 	[Transaction(TransactionMode.Manual)]
 	[Journaling(JournalingMode.NoCommandData)]
-	[CommandId((CommandId)3020)]
+	[CommandId(CommandId.SewerDeviceCon)]
 	public partial class CExtSewerConnection : CExtConnectionBase
 	{
 		private unsafe global::CStandardRouteWizard* m_scWizard;

@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Mirrors the show command, with its own command id.
     /// </summary>
-    [Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), CommandId(0x4ce)]
+    [Journaling(JournalingMode.NoCommandData), ARevDatasetDemand(false), Transaction(TransactionMode.Manual), CommandId(CommandId.HideOperationAreas)]
     public partial class CExtHideOperationArea : CExtShowHideOperationArea
     {
     }

@@ -29,7 +29,7 @@ namespace Welvidor.BelviLix
         protected abstract string transactionName();
     }
 
-    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(0x47c)]
+    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(CommandId.ShowNodeNumbers)]
     public partial class CExtShowNodeNumber : CExtShowHideNodeNumber
     {
         /// <summary>
@@ -39,7 +39,7 @@ namespace Welvidor.BelviLix
             CRevString.localStr(0x9d1c, "Show node numbers");
     }
 
-    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(0x47d)]
+    [Transaction(TransactionMode.Manual), ARevDatasetDemand(false), Journaling(JournalingMode.NoCommandData), CommandId(CommandId.HideNodeNumbers)]
     public partial class CExtHideNodeNumber : CExtShowHideNodeNumber
     {
         /// <summary>

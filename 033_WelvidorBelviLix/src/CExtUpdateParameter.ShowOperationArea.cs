@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
     /// <summary>
     /// Takes its view rules from the abstract base; only the command id is set here.
     /// </summary>
-    [Journaling(JournalingMode.NoCommandData), CommandId(0x4cd), Transaction(TransactionMode.Manual), ARevDatasetDemand(false)]
+    [Journaling(JournalingMode.NoCommandData), CommandId(CommandId.ShowOperationAreas), Transaction(TransactionMode.Manual), ARevDatasetDemand(false)]
     public partial class CExtShowOperationArea : CExtShowHideOperationArea
     {
     }
