@@ -85,7 +85,7 @@ namespace Welvidor.BelviLix
 				mepSystemClassificationList.Add((MEPSystemClassification)19);
 				mepSystemClassificationList.Add((MEPSystemClassification)23);
 			}
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 			return mepSystemClassificationList;
 		}
 
@@ -96,7 +96,7 @@ namespace Welvidor.BelviLix
 			{
 				if (((CRevElement)elem).endConnectors.hasSystemClassification((MEPSystemClassification)7) && ((CRevElement)elem).endConnectors.hasSystemClassification((MEPSystemClassification)8) || ((CRevElement)elem).endConnectors.hasSystemClassification((MEPSystemClassification)8) && ((CRevElement)elem).endConnectors.hasSystemClassification((MEPSystemClassification)19))
 				{
-					GC.KeepAlive((object)this);
+					GC.KeepAlive(this);
 					return true;
 				}
 			}
@@ -110,12 +110,12 @@ namespace Welvidor.BelviLix
 				// still pass.
 				if (connectorsBySystemClassification3.size == 1 && connectorsBySystemClassification2.size == 0 && connectorsBySystemClassification1.size == 0)
 				{
-					GC.KeepAlive((object)this);
+					GC.KeepAlive(this);
 					return true;
 				}
 				else if (connectorsBySystemClassification3.size == 0 && (connectorsBySystemClassification1.size == 1 || connectorsBySystemClassification2.size == 1))
 				{
-					GC.KeepAlive((object)this);
+					GC.KeepAlive(this);
 					return true;
 				}
 			}
@@ -128,14 +128,14 @@ namespace Welvidor.BelviLix
 			this.m_selModeChange = true;
 			CRevUtil.sendEscToRevit();
 			CRevUtil.setFocusToRevit();
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 		}
 
 		protected void onUserClose(object param)
 		{
 			this.m_selModeChange = false;
 			CRevUtil.sendEscToRevit();
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 		}
 
 		/// <summary>
@@ -147,7 +147,7 @@ namespace Welvidor.BelviLix
 			if (this.m_toolWnd == null)
 				return;
 			((Window)this.m_toolWnd).Close();
-			this.m_toolWnd = (ToolWindow)null;
+			this.m_toolWnd = null;
 		}
 
 		private void showToolbar()
@@ -161,17 +161,17 @@ namespace Welvidor.BelviLix
 			RelayCommand relayCommand = new RelayCommand(action);
 			action = new Action<object>(this.onUserClose);
 			RelayCommand cmd = new RelayCommand(action);
-			((CRevToolBarVM)this.m_toolVm).AddButton(new CRevToolBarButtonVM(1, (ICommand)relayCommand));
-			((CRevToolBarVM)this.m_toolVm).AddButton(new CRevToolBarButtonVM(2, (ICommand)relayCommand));
-			((CRevToolBarVM)this.m_toolVm).CloseButton = new CRevToolBarButtonVM(-1, (ICommand)cmd);
+			this.m_toolVm.AddButton(new CRevToolBarButtonVM(1, (ICommand)relayCommand));
+			this.m_toolVm.AddButton(new CRevToolBarButtonVM(2, (ICommand)relayCommand));
+			this.m_toolVm.CloseButton = new CRevToolBarButtonVM(-1, (ICommand)cmd);
 			// The remembered mode chooses which button starts pressed: button 2 when the last mode
 			// was rectangle selection, otherwise button 1.
 			if (!CExtPipeConnection.sm_isRectSelectedLast)
-				((CRevToolBarVM)this.m_toolVm).ButtonById(1).StaticState = true;
+				this.m_toolVm.ButtonById(1).StaticState = true;
 			else
-				((CRevToolBarVM)this.m_toolVm).ButtonById(2).StaticState = true;
+				this.m_toolVm.ButtonById(2).StaticState = true;
 			WindowManager.Instance.ShowModelessWindow((Window)this.m_toolWnd, (Welvidor.WPFAPI.ViewModels.VMBase)this.m_toolVm);
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 		}
 	}
 }

@@ -46,8 +46,8 @@ namespace Welvidor.BelviLix
 
 		protected override void init()
 		{
-			Transaction transaction = (Transaction) null;
-			ViewFamilyType viewFamilyType = (ViewFamilyType) null;
+			Transaction transaction = null;
+			ViewFamilyType viewFamilyType = null;
 			List<View> views = ElementIter.ViewInstances(this.m_document, BuiltInCategory.OST_Views, ViewType.ThreeD);
 			bool hasEditableView = false;
 			// A view counts only if it is a View3D that is neither perspective nor locked and the
@@ -77,29 +77,29 @@ namespace Welvidor.BelviLix
 				}
 
 				Transaction transaction1 = new Transaction(this.m_document, "Create 3D View");
-				bool flag1 = false;
+				bool committed = false;
 				try
 				{
 					transaction = transaction1;
 					transaction.Start();
 					View3D view3D2 = View3D.CreateIsometric(this.m_document, viewFamilyType.Id);
-					int local = 61011;
-					string localStr = CRevString.localStr(local, "Temporary 3D View");
+					int viewNameId = 61011;
+					string localStr = CRevString.localStr(viewNameId, "Temporary 3D View");
 					((Element)view3D2).Name = localStr;
 					transaction.Commit();
 					// The wrapper is kept only after a successful commit, so finishCommand never
 					// deletes a view whose creation was rolled back.
 					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement((Element)view3D2);
-					flag1 = true;
+					committed = true;
 				}
 				finally
 				{
-					if (!flag1)
+					if (!committed)
 						transaction.Dispose();
 				}
 				transaction.Dispose();
 			}
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 		}
 
 		/// <summary>
@@ -108,8 +108,8 @@ namespace Welvidor.BelviLix
 		/// </summary>
 		private protected override void finishCommand()
 		{
-			Element element = (Element) null;
-			Transaction transaction1 = (Transaction) null;
+			Element element = null;
+			Transaction transaction1 = null;
 			if (m_sewerConnImp != null)
 			{
 				CRevSewerConnImp sewerConnImp = this.m_sewerConnImp;
@@ -119,32 +119,32 @@ namespace Welvidor.BelviLix
 			if ((bool)this.m_temporary3DView)
 			{
 				Transaction transaction2 = new Transaction(this.m_document, "Delete temporary 3D View");
-				bool flag = false;
+				bool committed = false;
 				try
 				{
 					transaction1 = transaction2;
 					transaction1.Start();
-					element = (Element)null;
-					Element element1;
+					element = null;
+					Element viewElement;
 					// The cached Revit element can become invalid during the command, so it is
 					// fetched again by its stored id before deleting.
 					if (!this.m_temporary3DView.element.IsValidObject)
-						element1 = this.m_document.GetElement(ElemId.Create(this.m_temporary3DView.Id64));
+						viewElement = this.m_document.GetElement(ElemId.Create(this.m_temporary3DView.Id64));
 					else
-						element1 = this.m_temporary3DView.element;
-					element = element1;
+						viewElement = this.m_temporary3DView.element;
+					element = viewElement;
 					// The view may already be gone, in which case the transaction commits without
 					// deleting anything.
 					if (element != null)
 						this.m_document.Delete(element.Id);
 					transaction1.Commit();
 					// Cleared so a second call does not try to delete the view again.
-					this.m_temporary3DView = (CRevElement)null;
-					flag = true;
+					this.m_temporary3DView = null;
+					committed = true;
 				}
 				finally
 				{
-					if (!flag)
+					if (!committed)
 						transaction1.Dispose();
 				}
 				transaction1.Dispose();
@@ -161,7 +161,7 @@ namespace Welvidor.BelviLix
 			this.m_selModeChange = true;
 			CRevUtil.sendEscToRevit();
 			CRevUtil.setFocusToRevit();
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 		}
 
 		/// <summary>
@@ -171,7 +171,7 @@ namespace Welvidor.BelviLix
 		{
 			this.m_selModeChange = false;
 			CRevUtil.sendEscToRevit();
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 		}
 
 		/// <summary>
@@ -181,14 +181,14 @@ namespace Welvidor.BelviLix
 		/// </summary>
 		protected void showSelectionToolbar(ref ToolWindow toolWnd, ref CRevConnectionToolBarVM toolVm)
 		{
-			Rectangle windowRectangle = (Rectangle)null;
-			Action<object> action = (Action<object>)null;
-			RelayCommand relayCommand1 = (RelayCommand)null;
-			RelayCommand relayCommand2 = (RelayCommand)null;
+			Rectangle windowRectangle = null;
+			Action<object> action = null;
+			RelayCommand relayCommand1 = null;
+			RelayCommand relayCommand2 = null;
 			toolWnd = new ToolWindow();
 			windowRectangle = CRevView.activeView(this.m_document).uiView(this.m_uiDocument).GetWindowRectangle();
-			((Window)toolWnd).Top = (double)((Rectangle)windowRectangle).Top;
-			((Window)toolWnd).Left = (double)((Rectangle)windowRectangle).Left;
+			((Window)toolWnd).Top = (double)windowRectangle.Top;
+			((Window)toolWnd).Left = (double)windowRectangle.Left;
 			toolVm = new CRevConnectionToolBarVM(CRevString.localStr(30870, "Selection mode"), "DuctConnectionTemplate");
 			action = new Action<object>(this.onSelectionModeChange);
 			relayCommand1 = new RelayCommand(action);
@@ -207,7 +207,7 @@ namespace Welvidor.BelviLix
 			((CRevToolBarVM)toolVm).CloseButton = new CRevToolBarButtonVM(-1, (ICommand)relayCommand2);
 			((CRevToolBarVM)toolVm).ButtonById(0).StaticState = true;
 			WindowManager.Instance.ShowModelessWindow((Window)toolWnd, (Welvidor.WPFAPI.ViewModels.VMBase)toolVm);
-			GC.KeepAlive((object)this);
+			GC.KeepAlive(this);
 		}
 
 		/// <summary>
@@ -218,15 +218,14 @@ namespace Welvidor.BelviLix
 		{
 			get
 			{
-				List<double> local1 = new List<double>();
-				local1.Add(15.0);
-				local1.Add(30.0);
-				local1.Add(45.0);
-				local1.Add(60.0);
-				local1.Add(90.0);
-				List<double> local2 = local1;
-				GC.KeepAlive((object)this);
-				return local2;
+				List<double> angles = new List<double>();
+				angles.Add(15.0);
+				angles.Add(30.0);
+				angles.Add(45.0);
+				angles.Add(60.0);
+				angles.Add(90.0);
+				GC.KeepAlive(this);
+				return angles;
 			}
 		}
 
@@ -237,13 +236,12 @@ namespace Welvidor.BelviLix
 		{
 			get
 			{
-				List<double> local1 = new List<double>();
-				local1.Add(45.0);
-				local1.Add(67.3);
-				local1.Add(88.0);
-				List<double> local2 = local1;
-				GC.KeepAlive((object)this);
-				return local2;
+				List<double> angles = new List<double>();
+				angles.Add(45.0);
+				angles.Add(67.3);
+				angles.Add(88.0);
+				GC.KeepAlive(this);
+				return angles;
 			}
 		}
 
@@ -256,7 +254,7 @@ namespace Welvidor.BelviLix
 		{
 			get
 			{
-				ConnectionToolSettings connectionToolSettings = (ConnectionToolSettings)null;
+				ConnectionToolSettings connectionToolSettings = null;
 				if (this.m_connectionSettings != null)
 					return this.m_connectionSettings;
 				connectionToolSettings = CRevConnectionUtils.readConnectionToolSettings(this.m_document, DataStorageNames.DrainageConnectionSettings);
@@ -266,7 +264,7 @@ namespace Welvidor.BelviLix
 					connectionToolSettings.ElbowAnglesDoubleList = this.defaultStandardAngles;
 					connectionToolSettings.BranchAnglesDoubleList = this.defaultBranchAngles;
 				}
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 				return connectionToolSettings;
 			}
 			set
@@ -280,7 +278,7 @@ namespace Welvidor.BelviLix
 					this.m_connectionSettings.Clear();
 				this.m_connectionSettings.ElbowAngles.AddRange((IEnumerable<Angle>)value.ElbowAngles);
 				this.m_connectionSettings.BranchAngles.AddRange((IEnumerable<Angle>)value.BranchAngles);
-				GC.KeepAlive((object)this);
+				GC.KeepAlive(this);
 			}
 		}
 	}
