@@ -38,8 +38,7 @@ public abstract partial class CExtAddProduct : CExtBaseCommand
 	{
 		get
 		{
-			int num = m_tgTextId;
-			return num;
+			return m_tgTextId;
 		}
 		set
 		{
@@ -81,15 +80,13 @@ public abstract partial class CExtAddProduct : CExtBaseCommand
 	[return: MarshalAs(UnmanagedType.U1)]
 	private protected virtual bool isInstallationPossible()
 	{
-		bool result = true;
-		return result;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	private protected virtual bool installationDataNeeded()
 	{
-		bool result = true;
-		return result;
+		return true;
 	}
 
 	/// <summary>

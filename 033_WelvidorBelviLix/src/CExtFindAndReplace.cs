@@ -221,9 +221,9 @@ namespace Welvidor.BelviLix
         var p = new CRevProductInstaller(m_uiDocument, product);
         r.append(p.replaceProduct(er, repType));
 
-        int val = r.totalOperationCount;
-        val = val + 1;
-        r.totalOperationCount = val;
+        int operationCount = r.totalOperationCount;
+        operationCount = operationCount + 1;
+        r.totalOperationCount = operationCount;
       }
 
       // The assembly type cache is cleared because replacements may have changed assembly

@@ -22,10 +22,9 @@ namespace Welvidor.BelviLix
         {
             get
             {
-                string str = CRevString.localStr(0xc096, "Pipe Series Updater");
+                string name = CRevString.localStr(0xc096, "Pipe Series Updater");
                 System.GC.KeepAlive(this);
-                string result = str;
-                return result;
+                return name;
             }
         }
     }

@@ -52,15 +52,15 @@ namespace Welvidor.BelviLix
 		/// </summary>
 		private List<CRevProjectItem> datasetProductsCreation(object data)
 		{
-			List<int> list = null;
-			list = data as List<int>;
-			if (list == null)
+			List<int> productIds = null;
+			productIds = data as List<int>;
+			if (productIds == null)
 			{
 				throw new ArgumentException("data must be type of List<int>");
 			}
-			List<CRevProjectItem> list2 = m_itemFactory.createProductTree(list);
+			List<CRevProjectItem> productTree = m_itemFactory.createProductTree(productIds);
 			GC.KeepAlive(this);
-			return list2;
+			return productTree;
 		}
 
 		/// <summary>

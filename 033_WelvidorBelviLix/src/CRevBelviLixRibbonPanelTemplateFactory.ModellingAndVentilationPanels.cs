@@ -68,8 +68,7 @@ namespace Welvidor.BelviLix
 				// Keeps this factory reachable until the panel is fully built, even though it is
 				// not used after the last getCmdType call.
 				System.GC.KeepAlive(this);
-				CRevRibbonPanelTemplate result = panel;
-				return result;
+				return panel;
 			}
 		}
 		/// <summary>
@@ -193,8 +192,7 @@ namespace Welvidor.BelviLix
 				// Keeps this factory reachable until the panel is fully built, as in the other
 				// templates.
 				System.GC.KeepAlive(this);
-				CRevRibbonPanelTemplate result = panel;
-				return result;
+				return panel;
 			}
 		}
 
@@ -214,8 +212,7 @@ namespace Welvidor.BelviLix
 				panel.addItem(new CRevRibbonButtonModel(1263, buttonData, RibbonImages.system_type_manager_16x16_dark, RibbonImages.system_type_manager_16x16_light, RibbonImages.system_type_manager_32x32_dark, RibbonImages.system_type_manager_32x32_light));
 				// Keeps this factory reachable until both getCmdType calls above have finished.
 				System.GC.KeepAlive(this);
-				CRevRibbonPanelTemplate result = panel;
-				return result;
+				return panel;
 			}
 		}
 	}

@@ -1225,9 +1225,9 @@ namespace Welvidor.BelviLix
                 if (cat.tag != null)
                     cdoc.tagConfig.addTag(Welvidor.RevitAPI.Element.ElemId.GetValue(cat.id), NullPartClassId, new CTagInfo(Welvidor.RevitAPI.Element.ElemId.GetValue(cat.id), NullPartClassId, cat.tag.familyName, cat.tag.name));
 
-                foreach (CTaggableItem item2 in item.children)
+                foreach (CTaggableItem child in item.children)
                 {
-                    CPartClass partClass = item2 as CPartClass;
+                    CPartClass partClass = child as CPartClass;
                     if (partClass == null)
                         throw new ArgumentException("Invalid item in data collection");
 
@@ -1258,9 +1258,9 @@ namespace Welvidor.BelviLix
                 List<CTagType> tagsAvailable = getAvailableTags(rdoc, Welvidor.RevitAPI.Element.ElemId.GetValue(cat.id));
                 cat.tagsAvailable = tagsAvailable;
 
-                foreach (CTaggableItem item2 in cat.children)
+                foreach (CTaggableItem child in cat.children)
                 {
-                    CPartClass partClass = item2 as CPartClass;
+                    CPartClass partClass = child as CPartClass;
                     if (partClass == null)
                         continue;
 
