@@ -76,20 +76,20 @@ namespace Welvidor.BelviLix
 						break;
 				}
 
-				Transaction transaction1 = new Transaction(this.m_document, "Create 3D View");
+				Transaction createTransaction = new Transaction(this.m_document, "Create 3D View");
 				bool committed = false;
 				try
 				{
-					transaction = transaction1;
+					transaction = createTransaction;
 					transaction.Start();
-					View3D view3D2 = View3D.CreateIsometric(this.m_document, viewFamilyType.Id);
+					View3D isometricView = View3D.CreateIsometric(this.m_document, viewFamilyType.Id);
 					int viewNameId = 61011;
 					string localStr = CRevString.localStr(viewNameId, "Temporary 3D View");
-					((Element)view3D2).Name = localStr;
+					((Element)isometricView).Name = localStr;
 					transaction.Commit();
 					// The wrapper is kept only after a successful commit, so finishCommand never
 					// deletes a view whose creation was rolled back.
-					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement((Element)view3D2);
+					this.m_temporary3DView = CRevElementFactory.instance.createDetailedElement((Element)isometricView);
 					committed = true;
 				}
 				finally
@@ -109,7 +109,7 @@ namespace Welvidor.BelviLix
 		private protected override void finishCommand()
 		{
 			Element element = null;
-			Transaction transaction1 = null;
+			Transaction transaction = null;
 			if (m_sewerConnImp != null)
 			{
 				CRevSewerConnImp sewerConnImp = this.m_sewerConnImp;
@@ -118,12 +118,12 @@ namespace Welvidor.BelviLix
 			}
 			if ((bool)this.m_temporary3DView)
 			{
-				Transaction transaction2 = new Transaction(this.m_document, "Delete temporary 3D View");
+				Transaction deleteTransaction = new Transaction(this.m_document, "Delete temporary 3D View");
 				bool committed = false;
 				try
 				{
-					transaction1 = transaction2;
-					transaction1.Start();
+					transaction = deleteTransaction;
+					transaction.Start();
 					element = null;
 					Element viewElement;
 					// The cached Revit element can become invalid during the command, so it is
@@ -137,7 +137,7 @@ namespace Welvidor.BelviLix
 					// deleting anything.
 					if (element != null)
 						this.m_document.Delete(element.Id);
-					transaction1.Commit();
+					transaction.Commit();
 					// Cleared so a second call does not try to delete the view again.
 					this.m_temporary3DView = null;
 					committed = true;
@@ -145,9 +145,9 @@ namespace Welvidor.BelviLix
 				finally
 				{
 					if (!committed)
-						transaction1.Dispose();
+						transaction.Dispose();
 				}
-				transaction1.Dispose();
+				transaction.Dispose();
 			}
 			base.finishCommand();
 		}
@@ -183,28 +183,28 @@ namespace Welvidor.BelviLix
 		{
 			Rectangle windowRectangle = null;
 			Action<object> action = null;
-			RelayCommand relayCommand1 = null;
-			RelayCommand relayCommand2 = null;
+			RelayCommand selectionModeCommand = null;
+			RelayCommand closeCommand = null;
 			toolWnd = new ToolWindow();
 			windowRectangle = CRevView.activeView(this.m_document).uiView(this.m_uiDocument).GetWindowRectangle();
 			((Window)toolWnd).Top = (double)windowRectangle.Top;
 			((Window)toolWnd).Left = (double)windowRectangle.Left;
 			toolVm = new CRevConnectionToolBarVM(CRevString.localStr(30870, "Selection mode"), "DuctConnectionTemplate");
 			action = new Action<object>(this.onSelectionModeChange);
-			relayCommand1 = new RelayCommand(action);
+			selectionModeCommand = new RelayCommand(action);
 			action = new Action<object>(this.onToolbarUserClose);
-			relayCommand2 = new RelayCommand(action);
-			((CRevToolBarVM)toolVm).AddButton(new CRevToolBarButtonVM(0, (ICommand)relayCommand1, CRevString.localStr(61024, "Drainage connection")));
-			CRevToolBarButtonVM button1 = new CRevToolBarButtonVM(1, (ICommand)relayCommand1, CRevString.localStr(global::Module1.flz, "Continous"));
+			closeCommand = new RelayCommand(action);
+			((CRevToolBarVM)toolVm).AddButton(new CRevToolBarButtonVM(0, (ICommand)selectionModeCommand, CRevString.localStr(61024, "Drainage connection")));
+			CRevToolBarButtonVM button1 = new CRevToolBarButtonVM(1, (ICommand)selectionModeCommand, CRevString.localStr(global::Module1.flz, "Continous"));
 			// Buttons 1 and 2 are added but kept hidden, so their ids stay reserved while only
 			// buttons 0 and 3 show.
 			button1.IsVisible = false;
 			((CRevToolBarVM)toolVm).AddButton(button1);
-			CRevToolBarButtonVM button2 = new CRevToolBarButtonVM(2, (ICommand)relayCommand1, CRevString.localStr(global::Module1.flz, "rectangle selection"));
+			CRevToolBarButtonVM button2 = new CRevToolBarButtonVM(2, (ICommand)selectionModeCommand, CRevString.localStr(global::Module1.flz, "rectangle selection"));
 			button2.IsVisible = false;
 			((CRevToolBarVM)toolVm).AddButton(button2);
-			((CRevToolBarVM)toolVm).AddButton(new CRevToolBarButtonVM(3, (ICommand)relayCommand1, CRevString.localStr(61026, "Settings")));
-			((CRevToolBarVM)toolVm).CloseButton = new CRevToolBarButtonVM(-1, (ICommand)relayCommand2);
+			((CRevToolBarVM)toolVm).AddButton(new CRevToolBarButtonVM(3, (ICommand)selectionModeCommand, CRevString.localStr(61026, "Settings")));
+			((CRevToolBarVM)toolVm).CloseButton = new CRevToolBarButtonVM(-1, (ICommand)closeCommand);
 			((CRevToolBarVM)toolVm).ButtonById(0).StaticState = true;
 			WindowManager.Instance.ShowModelessWindow((Window)toolWnd, (Welvidor.WPFAPI.ViewModels.VMBase)toolVm);
 			GC.KeepAlive(this);
