@@ -122,7 +122,7 @@ namespace Welvidor.BelviLix
                                                                 "Manage circuits",
                                                                 getCmdType("Welvidor.BelviLix.CExtManageCircuits"));
                 ////Add pushbutton model to composite model
-                aCompositeModel.addSubItem(new CRevRibbonButtonModel(4014, 
+                aCompositeModel.addSubItem(new CRevRibbonButtonModel(CommandId.ManageCircuits, 
                                                                 aPushBtnData, 
                                                                 QuateZo.RibbonImages.manageCircuits_16x16, 
                                                                 QuateZo.RibbonImages.manageCircuits_32x32));
@@ -151,7 +151,7 @@ namespace Welvidor.BelviLix
                                                               "Set circuit properties",
                                                               getCmdType("Welvidor.BelviLix.CExtSetCircuitProperties"));
                 // Add pushbutton model to panel
-                aRet.addItem(new CRevRibbonButtonModel(4009,
+                aRet.addItem(new CRevRibbonButtonModel(CommandId.SetCircuitProperties,
                                                        aPushBtnData,
                                                        QuateZo.RibbonImages.setcircuitproperties16x16_dark,
                                                        QuateZo.RibbonImages.setcircuitproperties16x16_light,
@@ -195,7 +195,7 @@ namespace Welvidor.BelviLix
                                                                 "Move single circuit",
                                                                 getCmdType("Welvidor.BelviLix.CExtMoveSingleCircuit"));
                 ////Add pushbutton model to composite model
-                aCompositeModel.addSubItem(new CRevRibbonButtonModel(4044,
+                aCompositeModel.addSubItem(new CRevRibbonButtonModel(CommandId.MoveSingleCircuit,
                                                                 aPushBtnData,
                                                                 QuateZo.RibbonImages.move_single_16x16,
                                                                 QuateZo.RibbonImages.move_single_32x32));                
@@ -207,7 +207,7 @@ namespace Welvidor.BelviLix
                                                                 "Move multiple circuits",
                                                                 getCmdType("Welvidor.BelviLix.CExtMoveMultipleCircuits"));
                 ////Add pushbutton model to composite model
-                aCompositeModel.addSubItem(new CRevRibbonButtonModel(4045,
+                aCompositeModel.addSubItem(new CRevRibbonButtonModel(CommandId.MoveMultipleCircuits,
                                                                 aPushBtnData, 
                                                                 QuateZo.RibbonImages.move_multi_16x16,
                                                                 QuateZo.RibbonImages.move_multi_32x32));

@@ -64,7 +64,7 @@ namespace Welvidor.BelviLix
 
                 //Create similar
                 tmpBtn = CommandUtils.CreatePushBtnData(21353, "Create Similar", 21353, "Create Similar", this.getCmdType("Welvidor.BelviLix.Install.CExtCreateSimilar"));
-                btnModel = new CRevRibbonButtonModel(1105, (ButtonData)tmpBtn, RibbonImages.create_similar_16x16_dark, RibbonImages.create_similar_16x16_light, RibbonImages.create_similar_32x32_dark, RibbonImages.create_similar_32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.CreateSimilar, (ButtonData)tmpBtn, RibbonImages.create_similar_16x16_dark, RibbonImages.create_similar_16x16_light, RibbonImages.create_similar_32x32_dark, RibbonImages.create_similar_32x32_light);
 
                 selConditions = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsMCProduct);
                 btnModel.visibilityConditions.addCondition(selConditions);
@@ -131,14 +131,14 @@ namespace Welvidor.BelviLix
 
                 //3d section box
                 tmpBtn = CommandUtils.CreatePushBtnData(21430, "3D Section Box", 21430, "3D Section Box", this.getCmdType("Welvidor.BelviLix.CExt3DSectionBox"));
-                btnModel = new CRevRibbonButtonModel(1029, (ButtonData)tmpBtn, RibbonImages._3dSectionBox16x16, RibbonImages._3dSectionBox32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.ThreeDBox, (ButtonData)tmpBtn, RibbonImages._3dSectionBox16x16, RibbonImages._3dSectionBox32x32);
                 // 3D Section Box needs a selection of one or more elements, with no category test.
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle));
                 panel.addItem(btnModel);
 
                 //IDA ICE space view
                 tmpBtn = CommandUtils.CreatePushBtnData(25180, "IDA ICE - Space Information", 25180, "IDA-ICE, Space information", this.getCmdType("Welvidor.BelviLix.CExtSpaceIdaView"));
-                btnModel = new CRevRibbonButtonModel(1241, (ButtonData)tmpBtn, RibbonImages.spaceIdaView16x16, RibbonImages.spaceIdaView32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.SpaceIdaView, (ButtonData)tmpBtn, RibbonImages.spaceIdaView16x16, RibbonImages.spaceIdaView32x32);
 
                 CRevSelectionCondition categoryCriterion2 = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria |
                                                          CRevSelectionCriteria.ContainsCategory);
@@ -165,7 +165,7 @@ namespace Welvidor.BelviLix
 
                 //Find and replace
                 tmpBtn = CommandUtils.CreatePushBtnData(21436, "Find and Replace", 21438, "Find and Replace", this.getCmdType("Welvidor.BelviLix.CExtFindAndReplace"));
-                btnModel = new CRevRibbonButtonModel(1104, (ButtonData)tmpBtn, RibbonImages.find_replace_16, RibbonImages.find_replace_32);
+                btnModel = new CRevRibbonButtonModel(CommandId.FindAndReplace, (ButtonData)tmpBtn, RibbonImages.find_replace_16, RibbonImages.find_replace_32);
 
                 CRevSelectionCondition categoryCriterion4 = new CRevSelectionCondition(CRevSelectionCriteria.ContainsCategory);
                 // This is a copy of mepParts, so adding the extra category affects only Find and
@@ -198,7 +198,7 @@ namespace Welvidor.BelviLix
 
                 //POV automatic
                 tmpBtn = CommandUtils.CreatePushBtnData(49001, "Provision for Voids", 49001, "Provision for Voids", this.getCmdType("Welvidor.BelviLix.CExtAutoPOV"));
-                btnModel = new CRevRibbonButtonModel(1058, (ButtonData)tmpBtn, RibbonImages.provision_for_voids_automatic_16_dark, RibbonImages.provision_for_voids_automatic_16_light, RibbonImages.provision_for_voids_automatic_32x32_dark, RibbonImages.provision_for_voids_automatic_32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.PovAutomatic, (ButtonData)tmpBtn, RibbonImages.provision_for_voids_automatic_16_dark, RibbonImages.provision_for_voids_automatic_16_light, RibbonImages.provision_for_voids_automatic_32x32_dark, RibbonImages.provision_for_voids_automatic_32x32_light);
 
                 CRevSelectionCondition categoryCriterion5 = new CRevSelectionCondition(CRevSelectionCriteria.ContainsCategory);
                 // Uses the provision-for-voids category group directly instead of a copy, and does
@@ -211,7 +211,7 @@ namespace Welvidor.BelviLix
 
                 //POV edit provision
                 tmpBtn = CommandUtils.CreatePushBtnData(51216, "Edit Provision", 51218, "Modify provision parameters", this.getCmdType("Welvidor.BelviLix.CExtEditPOV"));
-                btnModel = new CRevRibbonButtonModel(1067, (ButtonData)tmpBtn, RibbonImages.edit_provisions_for_void_16x16_dark, RibbonImages.edit_provisions_for_void_16x16_light, RibbonImages.edit_provisions_for_void_32x32_dark, RibbonImages.edit_provisions_for_void_32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.EditProvision, (ButtonData)tmpBtn, RibbonImages.edit_provisions_for_void_16x16_dark, RibbonImages.edit_provisions_for_void_16x16_light, RibbonImages.edit_provisions_for_void_32x32_dark, RibbonImages.edit_provisions_for_void_32x32_light);
                 // Visibility depends only on the provision filter supplied by CRevPOVExt, passed
                 // with false as in the other createCustomCondition calls.
                 btnModel.visibilityConditions.addCondition(CRevSelectionCondition.createCustomCondition(CRevPOVExt.getProvisionFilter(), false));
@@ -220,7 +220,7 @@ namespace Welvidor.BelviLix
 
                 //Split Segments
                 tmpBtn = CommandUtils.CreatePushBtnData(21426, "Split\nSegments", 21426, "Split Segments", this.getCmdType("Welvidor.BelviLix.CExtSplitSegments"));
-                btnModel = new CRevRibbonButtonModel(1056, (ButtonData)tmpBtn, RibbonImages.splitSegment16x16, RibbonImages.splitSegment32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.SplitSegments, (ButtonData)tmpBtn, RibbonImages.splitSegment16x16, RibbonImages.splitSegment32x32);
 
                 CRevSelectionCondition categoryCriterion6 = new CRevSelectionCondition(CRevSelectionCriteria.ContainsCategory);
                 // The Split Segments button shows for any selection containing one of the curve
@@ -250,7 +250,7 @@ namespace Welvidor.BelviLix
 
                 //Horizontal Crossing
                 tmpBtn = CommandUtils.CreatePushBtnData(65920, "Horizontal\nCrossing", 65921, "Horizontal Crossing", this.getCmdType("Welvidor.BelviLix.CExtMultiHorizontalCrossing"));
-                btnModel = new CRevRibbonButtonModel(1061, (ButtonData)tmpBtn, RibbonImages.multi_horizontal_crossing_16x16_dark, RibbonImages.multi_horizontal_crossing_16x16_light,
+                btnModel = new CRevRibbonButtonModel(CommandId.MultiHorizontalCrossing, (ButtonData)tmpBtn, RibbonImages.multi_horizontal_crossing_16x16_dark, RibbonImages.multi_horizontal_crossing_16x16_light,
                     RibbonImages.multi_horizontal_crossing_32x32_dark, RibbonImages.multi_horizontal_crossing_32x32_light);
                 {//scope
                     CRevSelectionCondition categoryCriterion8 = new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle | CRevSelectionCriteria.ContainsCategory);
@@ -294,7 +294,7 @@ namespace Welvidor.BelviLix
                 // models are built and given their conditions. btnModel must not be reassigned
                 // before the addItem call further down, or this button is lost and another one is
                 // added twice.
-                btnModel = new CRevRibbonButtonModel(4014, (ButtonData)tmpBtn, RibbonImages.manageCircuits_16x16, RibbonImages.manageCircuits_32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.ManageCircuits, (ButtonData)tmpBtn, RibbonImages.manageCircuits_16x16, RibbonImages.manageCircuits_32x32);
 
                 //Manage links
                 tmpBtn = CommandUtils.CreatePushBtnData(74750, "Manage Links", 74752, "Manage links", this.getCmdType("Welvidor.BelviLix.CExtManageLinks"));
@@ -306,7 +306,7 @@ namespace Welvidor.BelviLix
                 //Set circuit properties
                 tmpBtn = CommandUtils.CreatePushBtnData(21288, "Set Circuit Properties", 21289,
                          "Set circuit properties", this.getCmdType("Welvidor.BelviLix.CExtSetCircuitProperties"));
-                CRevRibbonButtonModel btnModel4 = new CRevRibbonButtonModel(4009, (ButtonData)tmpBtn, RibbonImages.setcircuitproperties16x16_dark,
+                CRevRibbonButtonModel btnModel4 = new CRevRibbonButtonModel(CommandId.SetCircuitProperties, (ButtonData)tmpBtn, RibbonImages.setcircuitproperties16x16_dark,
                     RibbonImages.setcircuitproperties16x16_light, RibbonImages.setcircuitproperties32x32_dark,
                     RibbonImages.setcircuitproperties32x32_light);
 
@@ -382,19 +382,19 @@ namespace Welvidor.BelviLix
                 tmpBtn = CommandUtils.CreatePushBtnData(33504, "Spread Sheet Export", 33504, "Spread Sheet Export", this.getCmdType("Welvidor.BelviLix.CExtExcelExport"));
                 // The last image argument repeats the dark 32x32 icon, so the light theme gets the
                 // same large icon as the dark one.
-                btnModel = new CRevRibbonButtonModel(1131, (ButtonData)tmpBtn, RibbonImages.spreadsheet_export_16x16_dark, RibbonImages.spreadsheet_export_16x16_light, RibbonImages.spreadsheet_export_32x32_dark, RibbonImages.spreadsheet_export_32x32_dark);
+                btnModel = new CRevRibbonButtonModel(CommandId.SpreadSheetExport, (ButtonData)tmpBtn, RibbonImages.spreadsheet_export_16x16_dark, RibbonImages.spreadsheet_export_16x16_light, RibbonImages.spreadsheet_export_32x32_dark, RibbonImages.spreadsheet_export_32x32_dark);
 
                 panel.addItem(btnModel);
 
                 //LegendTool
                 tmpBtn = CommandUtils.CreatePushBtnData(21428, "Legend\nTool", 21428, "Legend Tool", this.getCmdType("Welvidor.BelviLix.CExtLegendTool"));
-                btnModel = new CRevRibbonButtonModel(1143, (ButtonData)tmpBtn, RibbonImages.legend16x16, RibbonImages.legend32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.LegendTool, (ButtonData)tmpBtn, RibbonImages.legend16x16, RibbonImages.legend32x32);
 
                 panel.addItem(btnModel);
 
                 //Running index
                 tmpBtn = CommandUtils.CreatePushBtnData(11001, "Running\nIndex", 11018, "Running Index", this.getCmdType("Welvidor.BelviLix.CExtInstallRunningIndex"));
-                btnModel = new CRevRibbonButtonModel(1144, (ButtonData)tmpBtn, RibbonImages.running_index_add_16_dark, RibbonImages.running_index_add_16_light, RibbonImages.running_index_add_32_dark, RibbonImages.running_index_add_32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexInsert, (ButtonData)tmpBtn, RibbonImages.running_index_add_16_dark, RibbonImages.running_index_add_16_light, RibbonImages.running_index_add_32_dark, RibbonImages.running_index_add_32_light);
                 // This is a copy of mepParts, so the running index buttons do not share a list
                 // object with other buttons.
                 bics = new List<BuiltInCategory>(CRevCategoryGroupUtils.mepParts);
@@ -420,7 +420,7 @@ namespace Welvidor.BelviLix
 
                 //Remove Running Index
                 tmpBtn = CommandUtils.CreatePushBtnData(11086, "Remove\nRunning Index", 11088, "Remove Running Index", this.getCmdType("Welvidor.BelviLix.CExtRemoveRunningIndex"));
-                btnModel = new CRevRibbonButtonModel(1145, (ButtonData)tmpBtn, RibbonImages.running_index_remove_16_dark, RibbonImages.running_index_remove_16_light, RibbonImages.running_index_remove_32_dark, RibbonImages.running_index_remove_32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexRemove, (ButtonData)tmpBtn, RibbonImages.running_index_remove_16_dark, RibbonImages.running_index_remove_16_light, RibbonImages.running_index_remove_32_dark, RibbonImages.running_index_remove_32_light);
                 //reuse conditions in "Add Running Index" button
                 btnModel.visibilityConditions.addCondition(rindexCriterion);
                 btnModel.visibilityConditions.addCondition(rindexCustomCriterion);
@@ -429,7 +429,7 @@ namespace Welvidor.BelviLix
 
                 //Show Running Index
                 tmpBtn = CommandUtils.CreatePushBtnData(11090, "Show\nRunning Index", 11092, "Show Running Index", this.getCmdType("Welvidor.BelviLix.CExtShowRunningIndex"));
-                btnModel = new CRevRibbonButtonModel(1146, (ButtonData)tmpBtn, RibbonImages.runningindex16x16_dark, RibbonImages.runningindex16x16_light, RibbonImages.runningindex32x32_dark, RibbonImages.runningindex32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexShow, (ButtonData)tmpBtn, RibbonImages.runningindex16x16_dark, RibbonImages.runningindex16x16_light, RibbonImages.runningindex32x32_dark, RibbonImages.runningindex32x32_light);
                 //reuse conditions in "Add Running Index" button
                 btnModel.visibilityConditions.addCondition(rindexCriterion);
                 btnModel.visibilityConditions.addCondition(rindexCustomCriterion);
@@ -438,7 +438,7 @@ namespace Welvidor.BelviLix
 
                 //Hide Running Index
                 tmpBtn = CommandUtils.CreatePushBtnData(11094, "Hide\nRunning Index", 11096, "Hide Running Index", this.getCmdType("Welvidor.BelviLix.CExtHideRunningIndex"));
-                btnModel = new CRevRibbonButtonModel(1147, (ButtonData)tmpBtn, RibbonImages.running_index_hide_16_dark, RibbonImages.running_index_hide_16_light, RibbonImages.running_index_hide_32_dark, RibbonImages.running_index_hide_32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexHide, (ButtonData)tmpBtn, RibbonImages.running_index_hide_16_dark, RibbonImages.running_index_hide_16_light, RibbonImages.running_index_hide_32_dark, RibbonImages.running_index_hide_32_light);
 
                 // Despite the variable name, this condition tests only for text notes, and Hide
                 // Running Index has no other condition.
@@ -449,7 +449,7 @@ namespace Welvidor.BelviLix
 
                 //tag tool
                 tmpBtn = CommandUtils.CreatePushBtnData(21374, "Tag\nTool", 21376, "Tag Tool", this.getCmdType("Welvidor.BelviLix.CExtTagTool"));
-                btnModel = new CRevRibbonButtonModel(1057, (ButtonData)tmpBtn, RibbonImages.tagtool16x16_dark, RibbonImages.tagtool16x16_light, RibbonImages.tagtool32x32_dark, RibbonImages.tagtool32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.TagTool, (ButtonData)tmpBtn, RibbonImages.tagtool16x16_dark, RibbonImages.tagtool16x16_light, RibbonImages.tagtool32x32_dark, RibbonImages.tagtool32x32_light);
                 // Tag Tool has no visibility condition.
                 panel.addItem(btnModel);
 
@@ -485,7 +485,7 @@ namespace Welvidor.BelviLix
                 }
                 //Pipe connection
                 tmpBtn = CommandUtils.CreatePushBtnData(21202, "Pipe Connection", 21204, "Pipe connection wizard for radiators", this.getCmdType("Welvidor.BelviLix.CExtPipeConnection"));
-                btnModel = new CRevRibbonButtonModel(3019, (ButtonData)tmpBtn, RibbonImages.pipe_connection_16x16, RibbonImages.pipe_connection_32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.PipeCon, (ButtonData)tmpBtn, RibbonImages.pipe_connection_16x16, RibbonImages.pipe_connection_32x32);
                 {//scope
                     CRevSelectionCondition filterCriterion = new CRevSelectionCondition(CRevSelectionCriteria.ContainsOnlyCategory);
                     bics = new List<BuiltInCategory>(){BuiltInCategory.OST_PlumbingFixtures, BuiltInCategory.OST_MechanicalEquipment};
@@ -519,7 +519,7 @@ namespace Welvidor.BelviLix
 
                 //Sewer Connection
                 tmpBtn = CommandUtils.CreatePushBtnData(21244, "Sewer Connection", 21246, "Connection wizard for sewer and sewer pipes", this.getCmdType("Welvidor.BelviLix.CExtSewerConnection"));
-                btnModel = new CRevRibbonButtonModel(3020, (ButtonData)tmpBtn, RibbonImages.drain_connection_16x16, RibbonImages.drain_connection_32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.SewerDeviceCon, (ButtonData)tmpBtn, RibbonImages.drain_connection_16x16, RibbonImages.drain_connection_32x32);
                 {//scope
                     CRevSelectionCondition filterCriterion = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsCategory);
                     filterCriterion.setCategoryFilter(BuiltInCategory.OST_PlumbingFixtures);
@@ -541,7 +541,7 @@ namespace Welvidor.BelviLix
 
                 //Sprinkler connection
                 tmpBtn = CommandUtils.CreatePushBtnData(21496, "Sprinkler Connection", 21498, "Connection wizard for Sprinklers", this.getCmdType("Welvidor.BelviLix.CExtSmartConnection"));
-                btnModel = new CRevRibbonButtonModel(3021, (ButtonData)tmpBtn, RibbonImages.sprinkler_connect_16_dark, RibbonImages.sprinkler_connect_16_light, RibbonImages.sprinkler_connect_32_dark, RibbonImages.sprinkler_connect_32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.SprinklerCon, (ButtonData)tmpBtn, RibbonImages.sprinkler_connect_16_dark, RibbonImages.sprinkler_connect_16_light, RibbonImages.sprinkler_connect_32_dark, RibbonImages.sprinkler_connect_32_light);
                 {//scope
                     CRevElementFilter combinedFilter = new CRevElementFilter();
 
@@ -566,7 +566,7 @@ namespace Welvidor.BelviLix
 
                 //Convert to flex pipe
                 tmpBtn = CommandUtils.CreatePushBtnData(74401, "Convert To Flex", 74402, "Convert To Flex", this.getCmdType("Welvidor.BelviLix.CExtRigidToFlexPipe"));
-                btnModel = new CRevRibbonButtonModel(3034, (ButtonData)tmpBtn, RibbonImages.rigid_to_flex_pipe_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.RigidToFlexPipe, (ButtonData)tmpBtn, RibbonImages.rigid_to_flex_pipe_16x16_dark,
                          RibbonImages.rigid_to_flex_pipe_16x16_light, RibbonImages.rigid_to_flex_pipe_32x32_dark,
                          RibbonImages.rigid_to_flex_pipe_32x32_light);
                 {//scope
@@ -731,7 +731,7 @@ namespace Welvidor.BelviLix
                 //Remove link
                 tmpBtn = CommandUtils.CreatePushBtnData(21610, "Unlink", 21610, "Unlink",
                     this.getCmdType("Welvidor.BelviLix.CExtSchematicUnlinker"));
-                btnModel = new CRevRibbonButtonModel(1223, (ButtonData)tmpBtn, RibbonImages.unlink_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.SchematicUnlink, (ButtonData)tmpBtn, RibbonImages.unlink_16x16_dark,
                     RibbonImages.unlink_16x16_light, RibbonImages.unlink_32x32_dark, RibbonImages.unlink_32x32_light);
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle));
                 btnModel.visibilityConditions.addCondition(CRevSelectionCondition.createCustomCondition(CRevElementFilter.backBoxFilter, false));
@@ -765,7 +765,7 @@ namespace Welvidor.BelviLix
                 //Repair links
                 tmpBtn = CommandUtils.CreatePushBtnData(21622, "Repair Links", 21622, "Repair Links",
                     this.getCmdType("Welvidor.BelviLix.CExtSchematicRepairLinks"));
-                btnModel = new CRevRibbonButtonModel(1251, (ButtonData)tmpBtn, RibbonImages.repair_links_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.RepairSchematicLinks, (ButtonData)tmpBtn, RibbonImages.repair_links_16x16_dark,
                     RibbonImages.repair_links_16x16_light, RibbonImages.repair_links_32x32_dark,
                     RibbonImages.repair_links_32x32_light);
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle));
@@ -776,7 +776,7 @@ namespace Welvidor.BelviLix
                 //Match properties
                 tmpBtn = CommandUtils.CreatePushBtnData(66180, "Match Properties", 66180, "Match Properties",
                     this.getCmdType("Welvidor.BelviLix.CExtSchematicMatchProperties"));
-                btnModel = new CRevRibbonButtonModel(1255, (ButtonData)tmpBtn, RibbonImages.match_properties_16x16,
+                btnModel = new CRevRibbonButtonModel(CommandId.SchematicMatchProperties, (ButtonData)tmpBtn, RibbonImages.match_properties_16x16,
                     RibbonImages.match_properties_32x32);
                 {
                     CRevSelectionCondition scrit = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsCategory);
@@ -862,7 +862,7 @@ namespace Welvidor.BelviLix
                 //Show operation area
                 tmpBtn = CommandUtils.CreatePushBtnData(40298, "Show Operation Area", 40298, "Show Operation Area",
                     this.getCmdType("Welvidor.BelviLix.CExtShowOperationArea"));
-                btnModel = new CRevRibbonButtonModel(1229, (ButtonData)tmpBtn, RibbonImages.show_operation_area_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.ShowOperationAreas, (ButtonData)tmpBtn, RibbonImages.show_operation_area_16x16_dark,
                     RibbonImages.show_operation_area_16x16_light, RibbonImages.show_operation_area_32x32_dark,
                     RibbonImages.show_operation_area_32x32_light);
                 CRevSelectionCondition operationAreaCriterion = new CRevSelectionCondition(CRevSelectionCriteria.ContainsCategory);
@@ -879,7 +879,7 @@ namespace Welvidor.BelviLix
                 //Hide operation area
                 tmpBtn = CommandUtils.CreatePushBtnData(40299, "Hide Operation Area", 40299, "Hide Operation Area",
                     this.getCmdType("Welvidor.BelviLix.CExtHideOperationArea"));
-                btnModel = new CRevRibbonButtonModel(1230, (ButtonData)tmpBtn, RibbonImages.hide_operation_area_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.HideOperationAreas, (ButtonData)tmpBtn, RibbonImages.hide_operation_area_16x16_dark,
                     RibbonImages.hide_operation_area_16x16_light, RibbonImages.hide_operation_area_32x32_dark,
                     RibbonImages.hide_operation_area_32x32_light);
                 // This is the same condition instance as Show Operation Area.
@@ -943,7 +943,7 @@ namespace Welvidor.BelviLix
 
                 //Split Segments
                 tmpBtn = CommandUtils.CreatePushBtnData(66098, "Split", 66098, "Split", this.getCmdType("Welvidor.BelviLix.CExtSchematicSplit"));
-                btnModel = new CRevRibbonButtonModel(1247, (ButtonData)tmpBtn, RibbonImages.split_line_16, RibbonImages.split_line_32);
+                btnModel = new CRevRibbonButtonModel(CommandId.SchematicSplitObject, (ButtonData)tmpBtn, RibbonImages.split_line_16, RibbonImages.split_line_32);
                 {//scope
                     CRevSelectionCondition scrit = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsCategory);
                     bics = new List<BuiltInCategory>();
@@ -1066,7 +1066,7 @@ namespace Welvidor.BelviLix
 
                 //Move single circuit
                 tmpBtn = CommandUtils.CreatePushBtnData(74802, "Move Single", 74803, "Move single circuit", this.getCmdType("Welvidor.BelviLix.CExtMoveSingleCircuit"));
-                btnModel = new CRevRibbonButtonModel(4044, (ButtonData)tmpBtn, RibbonImages.move_single_16x16, RibbonImages.move_single_32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.MoveSingleCircuit, (ButtonData)tmpBtn, RibbonImages.move_single_16x16, RibbonImages.move_single_32x32);
 
                 
                 // familyNameRule and scnaricrit are reassigned. The Border Arrow button keeps the
@@ -1097,7 +1097,7 @@ namespace Welvidor.BelviLix
                 tmpBtn = CommandUtils.CreatePushBtnData(74804, "Move Multiple", 74805, "Move multiple circuits", this.getCmdType("Welvidor.BelviLix.CExtMoveMultipleCircuits"));
                 // A separate variable keeps the Move Single model intact until both models are
                 // added.
-                CRevRibbonButtonModel btnModel2 = new CRevRibbonButtonModel(4045, (ButtonData)tmpBtn, RibbonImages.move_multi_16x16, RibbonImages.move_multi_32x32);
+                CRevRibbonButtonModel btnModel2 = new CRevRibbonButtonModel(CommandId.MoveMultipleCircuits, (ButtonData)tmpBtn, RibbonImages.move_multi_16x16, RibbonImages.move_multi_32x32);
 
 
                 // Move Multiple reuses the same custom condition instance as Move Single, and

@@ -50,9 +50,9 @@ namespace Welvidor.BelviLix
 				buttonData = CommandUtils.CreatePushBtnData(21520, "Multi Vertical\nCrossing", 21521, "Multi Vertical Crossing", this.getCmdType("Welvidor.BelviLix.CExtMultiVerticalCrossing"));
 				crossingButton.addSubItem(new CRevRibbonButtonModel(1055, buttonData, RibbonImages.multicrossing_16x16_dark, RibbonImages.multicrossing_16x16_light, RibbonImages.multicrossing_32x32_dark, RibbonImages.multicrossing_32x32_light));
 				buttonData = CommandUtils.CreatePushBtnData(65920, "Horizontal\nCrossing", 65921, "Horizontal Crossing", this.getCmdType("Welvidor.BelviLix.CExtHorizontalCrossing"));
-				crossingButton.addSubItem(new CRevRibbonButtonModel(1060, buttonData, RibbonImages.HorizontalCrossing_16x16_dark, RibbonImages.HorizontalCrossing_16x16_light, RibbonImages.HorizontalCrossing_32x32_dark, RibbonImages.HorizontalCrossing_32x32_light));
+				crossingButton.addSubItem(new CRevRibbonButtonModel(CommandId.HorizontalCrossing, buttonData, RibbonImages.HorizontalCrossing_16x16_dark, RibbonImages.HorizontalCrossing_16x16_light, RibbonImages.HorizontalCrossing_32x32_dark, RibbonImages.HorizontalCrossing_32x32_light));
 				buttonData = CommandUtils.CreatePushBtnData(21522, "Multi Horizontal\nCrossing", 21523, "Multi Horizontal Crossing", this.getCmdType("Welvidor.BelviLix.CExtMultiHorizontalCrossing"));
-				crossingButton.addSubItem(new CRevRibbonButtonModel(1061, buttonData, RibbonImages.multi_horizontal_crossing_16x16_dark, RibbonImages.multi_horizontal_crossing_16x16_light, RibbonImages.multi_horizontal_crossing_32x32_dark, RibbonImages.multi_horizontal_crossing_32x32_light));
+				crossingButton.addSubItem(new CRevRibbonButtonModel(CommandId.MultiHorizontalCrossing, buttonData, RibbonImages.multi_horizontal_crossing_16x16_dark, RibbonImages.multi_horizontal_crossing_16x16_light, RibbonImages.multi_horizontal_crossing_32x32_dark, RibbonImages.multi_horizontal_crossing_32x32_light));
 				// Same pattern as the crossing split: the first sub item (Copy Branch) shares ids
 				// 21992/21993 with the split face.
 				splitButtonData = CommandUtils.CreateSplitBtnData(CommandGroupId.CmdgMoveCopyBranch, 21992, "Move/Copy\nBranch", 21993, "Move/Copy Branch");
@@ -64,7 +64,7 @@ namespace Welvidor.BelviLix
 				// The two composite buttons share one stacked column, crossing on top.
 				panel.addItem(new CRevRibbonStackedItemModel(crossingButton, branchButton));
 				buttonData = CommandUtils.CreatePushBtnData(21532, "Segment\nAdjustment", 21534, "Segment Adjustment", this.getCmdType("Welvidor.BelviLix.CExtSegmentAdjustment"));
-				panel.addItem(new CRevRibbonButtonModel(3043, buttonData, RibbonImages.SegmentAdjustment_16x16, RibbonImages.SegmentAdjustment_32x32));
+				panel.addItem(new CRevRibbonButtonModel(CommandId.SegmentAdjustment, buttonData, RibbonImages.SegmentAdjustment_16x16, RibbonImages.SegmentAdjustment_32x32));
 				// Keeps this factory reachable until the panel is fully built, even though it is
 				// not used after the last getCmdType call.
 				System.GC.KeepAlive(this);
@@ -95,7 +95,7 @@ namespace Welvidor.BelviLix
 				buttonData = CommandUtils.CreatePushBtnData(21112, "Duct", 21114, "Draw duct network", this.getCmdType("Welvidor.BelviLix.CExtDuctDrawing"));
 				compositeButton.addSubItem(new CRevRibbonButtonModel(2001, buttonData, RibbonImages.duct_16x16, RibbonImages.duct_32x32));
 				buttonData = CommandUtils.CreatePushBtnData(67478, "3D Duct", 67478, "3D Duct", this.getCmdType("Welvidor.BelviLix.CExtDuctRoutingTool"));
-				compositeButton.addSubItem(new CRevRibbonButtonModel(1235, buttonData, RibbonImages.routing_duct_16x16, RibbonImages.routing_duct_32x32));
+				compositeButton.addSubItem(new CRevRibbonButtonModel(CommandId.DuctRoutingTool, buttonData, RibbonImages.routing_duct_16x16, RibbonImages.routing_duct_32x32));
 				buttonData = CommandUtils.CreatePushBtnData(49551, "Options", 49552, "Draw duct network with options dialog", this.getCmdType("Welvidor.BelviLix.CExtDuctDrawingOptions"));
 				compositeButton.addSubItem(new CRevRibbonButtonModel(2028, buttonData, RibbonImages.channel_settings_16x16, RibbonImages.channel_settings_32x32));
 				panel.addItem(compositeButton);
@@ -121,7 +121,7 @@ namespace Welvidor.BelviLix
 				buttonData = CommandUtils.CreatePushBtnData(21090, "Sound Source", 21092, "Add sound source to air system", this.getCmdType("Welvidor.BelviLix.CExtAddSoundSource"));
 				compositeButton.addSubItem(new CRevRibbonButtonModel(2005, buttonData, RibbonImages.soundsource16x16_dark, RibbonImages.soundsource16x16_light, RibbonImages.soundsource32x32_dark, RibbonImages.soundsource32x32_light));
 				buttonData = CommandUtils.CreatePushBtnData(67502, "Diversity", 67506, "Add diversity factor to a duct or ducts", this.getCmdType("Welvidor.BelviLix.CExtDiversityFactors"));
-				compositeButton.addSubItem(new CRevRibbonButtonModel(2017, buttonData, RibbonImages.diversity_factor_16x16_dark, RibbonImages.diversity_factor_16x16_light, RibbonImages.diversity_factor_32x32_dark, RibbonImages.diversity_factor_32x32_light));
+				compositeButton.addSubItem(new CRevRibbonButtonModel(CommandId.DiversityFactors, buttonData, RibbonImages.diversity_factor_16x16_dark, RibbonImages.diversity_factor_16x16_light, RibbonImages.diversity_factor_32x32_dark, RibbonImages.diversity_factor_32x32_light));
 				buttonData = CommandUtils.CreatePushBtnData(62886, "VAV Zones", 62887, "Edit VAV Zones", this.getCmdType("Welvidor.BelviLix.CExtVAVZones"));
 				compositeButton.addSubItem(new CRevRibbonButtonModel(2029, buttonData, RibbonImages.add_zone_16x16, RibbonImages.add_zone_32x32));
 				buttonData = CommandUtils.CreatePushBtnData(62002, "Connection Node", 62004, "Add connection node to air system", this.getCmdType("Welvidor.BelviLix.CExtAddVentilationConnectionNode"));
@@ -175,17 +175,17 @@ namespace Welvidor.BelviLix
 				buttonData = CommandUtils.CreatePushBtnData(71002, "Duct to\n Union", 71004, "Replace short round duct with union", this.getCmdType("Welvidor.BelviLix.CExtDuctToUnion"));
 				CRevRibbonButtonModel ductToUnionButton = new CRevRibbonButtonModel(2020, buttonData, RibbonImages.duct_to_union_16x16_dark, RibbonImages.duct_to_union_16x16_light, RibbonImages.duct_to_union_32x32_dark, RibbonImages.duct_to_union_32x32_light);
 				buttonData = CommandUtils.CreatePushBtnData(71402, "Swap\n Connectors", 71404, "Swap fitting connectors", this.getCmdType("Welvidor.BelviLix.CExtSwapConnectors"));
-				CRevRibbonButtonModel swapConnectorsButton = new CRevRibbonButtonModel(2021, buttonData, RibbonImages.swap_connectors_16x16_dark, RibbonImages.swap_connectors_16x16_light, RibbonImages.swap_connectors_32x32_dark, RibbonImages.swap_connectors_32x32_light);
+				CRevRibbonButtonModel swapConnectorsButton = new CRevRibbonButtonModel(CommandId.SwapConnectors, buttonData, RibbonImages.swap_connectors_16x16_dark, RibbonImages.swap_connectors_16x16_light, RibbonImages.swap_connectors_32x32_dark, RibbonImages.swap_connectors_32x32_light);
 				buttonData = CommandUtils.CreatePushBtnData(71406, "Smart\n Product Lock", 71408, "Select suitable fitting, rotate it according to gender type and lock it.", this.getCmdType("Welvidor.BelviLix.CExtSmartProductLock"));
-				CRevRibbonButtonModel smartProductLockButton = new CRevRibbonButtonModel(2022, buttonData, RibbonImages.smart_product_lock_16x16_dark, RibbonImages.smart_product_lock_16x16_light, RibbonImages.smart_product_lock_32x32_dark, RibbonImages.smart_product_lock_32x32_light);
+				CRevRibbonButtonModel smartProductLockButton = new CRevRibbonButtonModel(CommandId.SmartProductLock, buttonData, RibbonImages.smart_product_lock_16x16_dark, RibbonImages.smart_product_lock_16x16_light, RibbonImages.smart_product_lock_32x32_dark, RibbonImages.smart_product_lock_32x32_light);
 				panel.addItem(new CRevRibbonStackedItemModel(ductToUnionButton, swapConnectorsButton, smartProductLockButton));
 				// The last group (export, numbering and production model) is stacked into one
 				// column.
 				panel.addSeparator();
 				buttonData = CommandUtils.CreatePushBtnData(66402, "eKlimax", 66402, "eKlimax", this.getCmdType("Welvidor.BelviLix.CExtEKlimaxExport"));
-				CRevRibbonButtonModel eKlimaxButton = new CRevRibbonButtonModel(1231, buttonData, RibbonImages.eklimax_16x16, RibbonImages.eklimax_32x32);
+				CRevRibbonButtonModel eKlimaxButton = new CRevRibbonButtonModel(CommandId.Eklimax, buttonData, RibbonImages.eklimax_16x16, RibbonImages.eklimax_32x32);
 				buttonData = CommandUtils.CreatePushBtnData(70602, "Part Numbering", 70604, "Part Numbering", this.getCmdType("Welvidor.BelviLix.CExtPartNumbering"));
-				CRevRibbonButtonModel partNumberingButton = new CRevRibbonButtonModel(2019, buttonData, RibbonImages.component_numbering_16x16_dark, RibbonImages.component_numbering_16x16_light, RibbonImages.component_numbering_32x32_dark, RibbonImages.component_numbering_32x32_light);
+				CRevRibbonButtonModel partNumberingButton = new CRevRibbonButtonModel(CommandId.PartNumbering, buttonData, RibbonImages.component_numbering_16x16_dark, RibbonImages.component_numbering_16x16_light, RibbonImages.component_numbering_32x32_dark, RibbonImages.component_numbering_32x32_light);
 				buttonData = CommandUtils.CreatePushBtnData(40110, "Production model updater", 40112, "Change product dimensions to real product dimensions", this.getCmdType("Welvidor.BelviLix.CExtDuctProductionModelUpdaterNew"));
 				CRevRibbonButtonModel productionModelButton = new CRevRibbonButtonModel(2011, buttonData, RibbonImages.productionModel16x16_dark, RibbonImages.productionModel16x16_light, RibbonImages.productionModel32x32_dark, RibbonImages.productionModel32x32_light);
 				panel.addItem(new CRevRibbonStackedItemModel(eKlimaxButton, partNumberingButton, productionModelButton));
@@ -209,7 +209,7 @@ namespace Welvidor.BelviLix
 				buttonData = CommandUtils.CreatePushBtnData(21108, "Change System", 21110, "Change system", this.getCmdType("Welvidor.BelviLix.CExtVentChangeSystem"));
 				panel.addItem(new CRevRibbonButtonModel(1106, buttonData, RibbonImages.changesystemvent16x16_dark, RibbonImages.changesystemvent16x16_light, RibbonImages.changesystemvent32x32_dark, RibbonImages.changesystemvent32x32_light));
 				buttonData = CommandUtils.CreatePushBtnData(72604, "System Type\nManager", 72606, "System type manager", this.getCmdType("Welvidor.BelviLix.CExtVentSystemTypeManager"));
-				panel.addItem(new CRevRibbonButtonModel(1263, buttonData, RibbonImages.system_type_manager_16x16_dark, RibbonImages.system_type_manager_16x16_light, RibbonImages.system_type_manager_32x32_dark, RibbonImages.system_type_manager_32x32_light));
+				panel.addItem(new CRevRibbonButtonModel(CommandId.SystemTypeManager, buttonData, RibbonImages.system_type_manager_16x16_dark, RibbonImages.system_type_manager_16x16_light, RibbonImages.system_type_manager_32x32_dark, RibbonImages.system_type_manager_32x32_light));
 				// Keeps this factory reachable until both getCmdType calls above have finished.
 				System.GC.KeepAlive(this);
 				return panel;

@@ -22,11 +22,11 @@ namespace Welvidor.BelviLix
 				data = CommandUtils.CreatePushBtnData(21020, "Modify\nDataset", 21022, "Modify BelviLix Dataset settings", getCmdType("Welvidor.BelviLix.CExtModifyDataset"));
 				// The first constructor argument is the button's numeric id, which looks distinct
 				// within this factory, so a new button needs an unused one.
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1003, data, QuateZo.RibbonImages.modifydataset16x16, QuateZo.RibbonImages.modifydataset32x32));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.ModifyDataset, data, QuateZo.RibbonImages.modifydataset16x16, QuateZo.RibbonImages.modifydataset32x32));
 				data = CommandUtils.CreatePushBtnData(21618, "Settings", 21620, "Modify Schematic Settings", getCmdType("Welvidor.BelviLix.CExtSchematicSettings"));
 				// This overload takes dark and light variants per size, in the order 16 dark, 16
 				// light, 32 dark, 32 light; swapping them shows the wrong icon for the theme.
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1234, data, QuateZo.RibbonImages.settings16x16_dark, QuateZo.RibbonImages.settings16x16_light, QuateZo.RibbonImages.settings_32x32_dark, QuateZo.RibbonImages.settings_32x32_light));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.SchematicSettings, data, QuateZo.RibbonImages.settings16x16_dark, QuateZo.RibbonImages.settings16x16_light, QuateZo.RibbonImages.settings_32x32_dark, QuateZo.RibbonImages.settings_32x32_light));
 				// Keeps this instance reachable until the template is fully built, because
 				// getCmdType is an instance member used throughout the getter.
 				GC.KeepAlive(this);
@@ -44,11 +44,11 @@ namespace Welvidor.BelviLix
 				data = CommandUtils.CreatePushBtnData(21488, "Schematic Symbol", 21489, "Add Schematic Symbol", getCmdType("Welvidor.BelviLix.CExtSchematicInstallation"));
 				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1225, data, QuateZo.RibbonImages.device_16, QuateZo.RibbonImages.device_32));
 				data = CommandUtils.CreatePushBtnData(21490, "Duct Line", 21491, "Duct Line Drawing", getCmdType("Welvidor.BelviLix.CExtSchematicDuctDrawing"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1226, data, QuateZo.RibbonImages.duct_16x16, QuateZo.RibbonImages.duct_32x32));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.SchematicDuctDrawing, data, QuateZo.RibbonImages.duct_16x16, QuateZo.RibbonImages.duct_32x32));
 				data = CommandUtils.CreatePushBtnData(21492, "Pipe Line", 21493, "Pipe Line Drawing", getCmdType("Welvidor.BelviLix.CExtSchematicPipeDrawing"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1227, data, QuateZo.RibbonImages.pipe_16x16, QuateZo.RibbonImages.pipe_32x32));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.SchematicPipeDrawing, data, QuateZo.RibbonImages.pipe_16x16, QuateZo.RibbonImages.pipe_32x32));
 				data = CommandUtils.CreatePushBtnData(21494, "Wire Line", 21495, "Wire Line Drawing", getCmdType("Welvidor.BelviLix.CExtSchematicWireDrawing"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1228, data, QuateZo.RibbonImages.cable_electric_16, QuateZo.RibbonImages.cable_electric_32));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.SchematicWireDrawing, data, QuateZo.RibbonImages.cable_electric_16, QuateZo.RibbonImages.cable_electric_32));
 				GC.KeepAlive(this);
 				return cRevRibbonPanelTemplate;
 			}
@@ -62,9 +62,9 @@ namespace Welvidor.BelviLix
 				// Here the label id and the tooltip id are the same resource, so both show the
 				// same localized text.
 				data = CommandUtils.CreatePushBtnData(66284, "Create Assembly", 66284, "Create Assembly", getCmdType("Welvidor.BelviLix.CExtSchematicCreateAssembly"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1253, data, QuateZo.RibbonImages.Create_schematic_assembly_16, QuateZo.RibbonImages.Create_schematic_assembly_32));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.SchematicCreateAssembly, data, QuateZo.RibbonImages.Create_schematic_assembly_16, QuateZo.RibbonImages.Create_schematic_assembly_32));
 				data = CommandUtils.CreatePushBtnData(66180, "Match Properties", 66180, "Match Properties", getCmdType("Welvidor.BelviLix.CExtSchematicMatchProperties"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1255, data, QuateZo.RibbonImages.match_properties_16x16, QuateZo.RibbonImages.match_properties_32x32));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.SchematicMatchProperties, data, QuateZo.RibbonImages.match_properties_16x16, QuateZo.RibbonImages.match_properties_32x32));
 				// This button reuses id 1028 and a generic command type, so the same selection
 				// filter can appear on other panels.
 				data = CommandUtils.CreatePushBtnData(21366, "Selection Filter", 21368, "Selection Filter", getCmdType("Welvidor.BelviLix.CExtGenericSelectionFilter"));
@@ -84,7 +84,7 @@ namespace Welvidor.BelviLix
 				data = CommandUtils.CreatePushBtnData(73602, "Align", 73602, "Align", getCmdType("Welvidor.BelviLix.CExtSchematicAlign"));
 				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1264, data, QuateZo.RibbonImages.align_16x16, QuateZo.RibbonImages.align_32x32));
 				data = CommandUtils.CreatePushBtnData(66098, "Split", 66098, "Split", getCmdType("Welvidor.BelviLix.CExtSchematicSplit"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1247, data, QuateZo.RibbonImages.split_line_16, QuateZo.RibbonImages.split_line_32));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.SchematicSplitObject, data, QuateZo.RibbonImages.split_line_16, QuateZo.RibbonImages.split_line_32));
 				GC.KeepAlive(this);
 				return cRevRibbonPanelTemplate;
 			}
@@ -100,7 +100,7 @@ namespace Welvidor.BelviLix
 				data = CommandUtils.CreatePushBtnData(21627, "ELV System Diagram", 21627, "ELV System Diagram", getCmdType("Welvidor.BelviLix.CExtELVSystemDiagram"));
 				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1257, data, QuateZo.RibbonImages.ELV_riser_diagram_16_dark, QuateZo.RibbonImages.ELV_riser_diagram_16_light, QuateZo.RibbonImages.ELV_riser_diagram_32_dark, QuateZo.RibbonImages.ELV_riser_diagram_32_light));
 				data = CommandUtils.CreatePushBtnData(75900, "Update Diagram", 75900, "Update Diagram", getCmdType("Welvidor.BelviLix.CExtUpdateSchematicDiagram"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1272, data, QuateZo.RibbonImages.update_riser_16x16_dark, QuateZo.RibbonImages.update_riser_16x16_light, QuateZo.RibbonImages.update_riser_32x32_dark, QuateZo.RibbonImages.update_riser_32x32_light));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.UpdateSchematicDiagram, data, QuateZo.RibbonImages.update_riser_16x16_dark, QuateZo.RibbonImages.update_riser_16x16_light, QuateZo.RibbonImages.update_riser_32x32_dark, QuateZo.RibbonImages.update_riser_32x32_light));
 				GC.KeepAlive(this);
 				return cRevRibbonPanelTemplate;
 			}
@@ -118,13 +118,13 @@ namespace Welvidor.BelviLix
 				data = CommandUtils.CreatePushBtnData(21608, "Create Link", 21608, "Create Link", getCmdType("Welvidor.BelviLix.CExtCreateSchematicLink"));
 				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1220, data, QuateZo.RibbonImages.link_objects_16x16_dark, QuateZo.RibbonImages.link_objects_16x16_light, QuateZo.RibbonImages.link_objects_32x32_dark, QuateZo.RibbonImages.link_objects_32x32_light));
 				data = CommandUtils.CreatePushBtnData(21610, "Unlink", 21610, "Unlink", getCmdType("Welvidor.BelviLix.CExtSchematicUnlinker"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1223, data, QuateZo.RibbonImages.unlink_16x16_dark, QuateZo.RibbonImages.unlink_16x16_light, QuateZo.RibbonImages.unlink_32x32_dark, QuateZo.RibbonImages.unlink_32x32_light));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.SchematicUnlink, data, QuateZo.RibbonImages.unlink_16x16_dark, QuateZo.RibbonImages.unlink_16x16_light, QuateZo.RibbonImages.unlink_32x32_dark, QuateZo.RibbonImages.unlink_32x32_light));
 				data = CommandUtils.CreatePushBtnData(66074, "Remove Objects", 66074, "Remove Objects", getCmdType("Welvidor.BelviLix.CExtSchematicDeleteObject"));
 				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1245, data, QuateZo.RibbonImages.Remove_linked_object_16_dark, QuateZo.RibbonImages.Remove_linked_object_16_light, QuateZo.RibbonImages.Remove_linked_object_32_dark, QuateZo.RibbonImages.Remove_linked_object_32_light));
 				data = CommandUtils.CreatePushBtnData(21616, "Zoom to Linked Object", 21616, "Zoom to Linked Object", getCmdType("Welvidor.BelviLix.CExtZoomToLinkedObject"));
 				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1224, data, QuateZo.RibbonImages.zoom_to_linked_object_16x16_dark, QuateZo.RibbonImages.zoom_to_linked_object_16x16_light, QuateZo.RibbonImages.zoom_to_linked_object_32x32_dark, QuateZo.RibbonImages.zoom_to_linked_object_32x32_light));
 				data = CommandUtils.CreatePushBtnData(21622, "Repair Links", 21622, "Repair Links", getCmdType("Welvidor.BelviLix.CExtSchematicRepairLinks"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1251, data, QuateZo.RibbonImages.repair_links_16x16_dark, QuateZo.RibbonImages.repair_links_16x16_light, QuateZo.RibbonImages.repair_links_32x32_dark, QuateZo.RibbonImages.repair_links_32x32_light));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.RepairSchematicLinks, data, QuateZo.RibbonImages.repair_links_16x16_dark, QuateZo.RibbonImages.repair_links_16x16_light, QuateZo.RibbonImages.repair_links_32x32_dark, QuateZo.RibbonImages.repair_links_32x32_light));
 				// Pulldown data is tied to a command group id; its subitems only show as one menu
 				// when they are added through addSubItem on the composite.
 				puBData = CommandUtils.CreatePullDownBtnData(CommandGroupId.markGroupId, 72200, "Mark Link\nStatus", 72203, "Mark Link Status");
@@ -141,7 +141,7 @@ namespace Welvidor.BelviLix
 				// complete and the pulldown sits between Repair Links and Map Parameters.
 				cRevRibbonPanelTemplate.addItem(cRevRibbonCompositeButtonModel);
 				data = CommandUtils.CreatePushBtnData(21612, "Map Parameters", 21612, "Map Parameters", getCmdType("Welvidor.BelviLix.CExtMapParameters"));
-				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1221, data, QuateZo.RibbonImages.map_properties_16x16_dark, QuateZo.RibbonImages.map_properties_16x16_light, QuateZo.RibbonImages.map_properties_32x32_dark, QuateZo.RibbonImages.map_properties_32x32_light));
+				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(CommandId.MapParameters, data, QuateZo.RibbonImages.map_properties_16x16_dark, QuateZo.RibbonImages.map_properties_16x16_light, QuateZo.RibbonImages.map_properties_32x32_dark, QuateZo.RibbonImages.map_properties_32x32_light));
 				data = CommandUtils.CreatePushBtnData(21614, "Synchronize Parameters", 21614, "Synchronize Parameters", getCmdType("Welvidor.BelviLix.CExtSynchParameters"));
 				cRevRibbonPanelTemplate.addItem(new CRevRibbonButtonModel(1222, data, QuateZo.RibbonImages.updateParams16x16_dark, QuateZo.RibbonImages.updateParams16x16_light, QuateZo.RibbonImages.updateParams32x32_dark, QuateZo.RibbonImages.updateParams32x32_light));
 				// A split button, unlike the pulldown above, also runs its current subitem when

@@ -36,20 +36,20 @@ namespace Welvidor.BelviLix
                 // The first argument of each button model (1144, 1145, …) is a separate numbering
                 // from the command id. Every item in this file uses a different value, so a new
                 // button needs a value not used above.
-                model.addSubItem(new CRevRibbonButtonModel(1144, data, RibbonImages.running_index_add_16_dark, RibbonImages.running_index_add_16_light, RibbonImages.running_index_add_32_dark, RibbonImages.running_index_add_32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.RunningIndexInsert, data, RibbonImages.running_index_add_16_dark, RibbonImages.running_index_add_16_light, RibbonImages.running_index_add_32_dark, RibbonImages.running_index_add_32_light));
                 // getCmdType resolves the command class from its full name as a string. Renaming
                 // or moving a command class is not caught at compile time and only fails when the
                 // ribbon is built or the button is used.
                 data = CommandUtils.CreatePushBtnData(11086, "Remove\nRunning Index", 0x2B50, "Remove Running Index", getCmdType("Welvidor.BelviLix.CExtRemoveRunningIndex"));
-                model.addSubItem(new CRevRibbonButtonModel(1145, data, RibbonImages.running_index_remove_16_dark, RibbonImages.running_index_remove_16_light, RibbonImages.running_index_remove_32_dark, RibbonImages.running_index_remove_32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.RunningIndexRemove, data, RibbonImages.running_index_remove_16_dark, RibbonImages.running_index_remove_16_light, RibbonImages.running_index_remove_32_dark, RibbonImages.running_index_remove_32_light));
                 data = CommandUtils.CreatePushBtnData(11090, "Show\nRunning Index", 0x2B54, "Show Running Index", getCmdType("Welvidor.BelviLix.CExtShowRunningIndex"));
-                model.addSubItem(new CRevRibbonButtonModel(1146, data, RibbonImages.runningindex16x16_dark, RibbonImages.runningindex16x16_light, RibbonImages.runningindex32x32_dark, RibbonImages.runningindex32x32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.RunningIndexShow, data, RibbonImages.runningindex16x16_dark, RibbonImages.runningindex16x16_light, RibbonImages.runningindex32x32_dark, RibbonImages.runningindex32x32_light));
                 data = CommandUtils.CreatePushBtnData(11094, "Hide\nRunning Index", 0x2B58, "Hide Running Index", getCmdType("Welvidor.BelviLix.CExtHideRunningIndex"));
-                model.addSubItem(new CRevRibbonButtonModel(1147, data, RibbonImages.running_index_hide_16_dark, RibbonImages.running_index_hide_16_light, RibbonImages.running_index_hide_32_dark, RibbonImages.running_index_hide_32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.RunningIndexHide, data, RibbonImages.running_index_hide_16_dark, RibbonImages.running_index_hide_16_light, RibbonImages.running_index_hide_32_dark, RibbonImages.running_index_hide_32_light));
                 data = CommandUtils.CreatePushBtnData(11098, "Manage\nRunning Indexes", 0x2B5C, "Manage Running Indexes", getCmdType("Welvidor.BelviLix.CExtManageRunningIndex"));
-                model.addSubItem(new CRevRibbonButtonModel(1139, data, RibbonImages.running_index_edit_16_dark, RibbonImages.running_index_edit_16_light, RibbonImages.running_index_edit_32_dark, RibbonImages.running_index_edit_32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.RunningIndexManage, data, RibbonImages.running_index_edit_16_dark, RibbonImages.running_index_edit_16_light, RibbonImages.running_index_edit_32_dark, RibbonImages.running_index_edit_32_light));
                 data = CommandUtils.CreatePushBtnData(11132, "Predefined\nIndex Area", 0x2B7E, "Predefined Index Area", getCmdType("Welvidor.BelviLix.CExtInstallRunningIndexGuide"));
-                model.addSubItem(new CRevRibbonButtonModel(1256, data, RibbonImages.running_index_order_16x16_dark, RibbonImages.running_index_order_16x16_light, RibbonImages.running_index_order_32x32_dark, RibbonImages.running_index_order_32x32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.InstallRunningIndexGuide, data, RibbonImages.running_index_order_16x16_dark, RibbonImages.running_index_order_16x16_light, RibbonImages.running_index_order_32x32_dark, RibbonImages.running_index_order_32x32_light));
                 // The composite is added only after all six running index entries are attached.
                 // Entries added to the model after this line are not guaranteed to appear.
                 template.addItem(model);
@@ -69,40 +69,40 @@ namespace Welvidor.BelviLix
                 data2 = CommandUtils.CreatePullDownBtnData(CommandGroupId.GroupNodes, 21448, "Nodes", 0x53C9, "Nodes");
                 model = new CRevRibbonCompositeButtonModel(21448, data2, RibbonImages.node_numbers_show_16_dark, RibbonImages.node_numbers_show_16_light, RibbonImages.node_numbers_show_32_dark, RibbonImages.node_numbers_show_32_light);
                 data = CommandUtils.CreatePushBtnData(21440, "Show Node Numbers", 0x53C2, "Show node numbers", getCmdType("Welvidor.BelviLix.CExtShowNodeNumber"));
-                model.addSubItem(new CRevRibbonButtonModel(1148, data, RibbonImages.node_numbers_show_16_dark, RibbonImages.node_numbers_show_16_light, RibbonImages.node_numbers_show_32_dark, RibbonImages.node_numbers_show_32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.ShowNodeNumbers, data, RibbonImages.node_numbers_show_16_dark, RibbonImages.node_numbers_show_16_light, RibbonImages.node_numbers_show_32_dark, RibbonImages.node_numbers_show_32_light));
                 data = CommandUtils.CreatePushBtnData(21444, "Hide Node Numbers", 0x53C6, "Hide node numbers", getCmdType("Welvidor.BelviLix.CExtHideNodeNumber"));
-                model.addSubItem(new CRevRibbonButtonModel(1149, data, RibbonImages.node_numbers_remove_16_dark, RibbonImages.node_numbers_remove_16_light, RibbonImages.node_numbers_remove_32_dark, RibbonImages.node_numbers_remove_32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.HideNodeNumbers, data, RibbonImages.node_numbers_remove_16_dark, RibbonImages.node_numbers_remove_16_light, RibbonImages.node_numbers_remove_32_dark, RibbonImages.node_numbers_remove_32_light));
                 data = CommandUtils.CreatePushBtnData(21404, "Reset Node Numbers", 0x539E, "Reset node number parameter.", getCmdType("Welvidor.BelviLix.CExtResetNodeNumber"));
-                model.addSubItem(new CRevRibbonButtonModel(1150, data, RibbonImages.sprinkler_reset_node_nos_16_dark, RibbonImages.sprinkler_reset_node_nos_16_light, RibbonImages.sprinkler_reset_node_nos_32_dark, RibbonImages.sprinkler_reset_node_nos_32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.ResetNodeNumbers, data, RibbonImages.sprinkler_reset_node_nos_16_dark, RibbonImages.sprinkler_reset_node_nos_16_light, RibbonImages.sprinkler_reset_node_nos_32_dark, RibbonImages.sprinkler_reset_node_nos_32_light));
                 template.addItem(model);
                 data2 = CommandUtils.CreatePullDownBtnData(CommandGroupId.GroupOperationArea, 40292, "Operation Area", 0x9D64, "Operation Area");
                 model = new CRevRibbonCompositeButtonModel(40292, data2, RibbonImages.show_operation_area_16x16_dark, RibbonImages.show_operation_area_16x16_light, RibbonImages.show_operation_area_32x32_dark, RibbonImages.show_operation_area_32x32_light);
                 data = CommandUtils.CreatePushBtnData(40294, "Show Operation Area", 0x9D66, "Show Operation Area", getCmdType("Welvidor.BelviLix.CExtShowOperationArea"));
-                model.addSubItem(new CRevRibbonButtonModel(1229, data, RibbonImages.show_operation_area_16x16_dark, RibbonImages.show_operation_area_16x16_light, RibbonImages.show_operation_area_32x32_dark, RibbonImages.show_operation_area_32x32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.ShowOperationAreas, data, RibbonImages.show_operation_area_16x16_dark, RibbonImages.show_operation_area_16x16_light, RibbonImages.show_operation_area_32x32_dark, RibbonImages.show_operation_area_32x32_light));
                 data = CommandUtils.CreatePushBtnData(40296, "Hide Operation Area", 0x9D68, "Hide Operation Area", getCmdType("Welvidor.BelviLix.CExtHideOperationArea"));
-                model.addSubItem(new CRevRibbonButtonModel(1230, data, RibbonImages.hide_operation_area_16x16_dark, RibbonImages.hide_operation_area_16x16_light, RibbonImages.hide_operation_area_32x32_dark, RibbonImages.hide_operation_area_32x32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.HideOperationAreas, data, RibbonImages.hide_operation_area_16x16_dark, RibbonImages.hide_operation_area_16x16_light, RibbonImages.hide_operation_area_32x32_dark, RibbonImages.hide_operation_area_32x32_light));
                 template.addItem(model);
                 data = CommandUtils.CreatePushBtnData(73000, "Selection Area", 0x11D28, "Selection Area", getCmdType("Welvidor.BelviLix.CExtSelectionArea"));
-                template.addItem(new CRevRibbonButtonModel(1266, data, RibbonImages.selection_area_16x16, RibbonImages.selection_area_32x32));
+                template.addItem(new CRevRibbonButtonModel(CommandId.SelectionArea, data, RibbonImages.selection_area_16x16, RibbonImages.selection_area_32x32));
                 data = CommandUtils.CreatePushBtnData(70710, "LOD Selection", 0x11436, "LOD Selection", getCmdType("Welvidor.BelviLix.CExtLodSelection"));
                 template.addItem(new CRevRibbonButtonModel(1179, data, RibbonImages.a_level_of_detail_16x16_dark, RibbonImages.a_level_of_detail_16x16_light, RibbonImages.a_level_of_detail_32x32_dark, RibbonImages.a_level_of_detail_32x32_light));
                 // Splits the selection and level of detail buttons from the annotation and
                 // management tools that follow.
                 template.addSeparator();
                 data = CommandUtils.CreatePushBtnData(21436, "Find and Replace", 0x53BE, "Find and Replace", getCmdType("Welvidor.BelviLix.CExtFindAndReplace"));
-                template.addItem(new CRevRibbonButtonModel(1104, data, RibbonImages.find_replace_16, RibbonImages.find_replace_32));
+                template.addItem(new CRevRibbonButtonModel(CommandId.FindAndReplace, data, RibbonImages.find_replace_16, RibbonImages.find_replace_32));
                 data = CommandUtils.CreatePushBtnData(21374, "Tag\nTool", 0x5380, "Tag Tool", getCmdType("Welvidor.BelviLix.CExtTagTool"));
-                template.addItem(new CRevRibbonButtonModel(1057, data, RibbonImages.tagtool16x16_dark, RibbonImages.tagtool16x16_light, RibbonImages.tagtool32x32_dark, RibbonImages.tagtool32x32_light));
+                template.addItem(new CRevRibbonButtonModel(CommandId.TagTool, data, RibbonImages.tagtool16x16_dark, RibbonImages.tagtool16x16_light, RibbonImages.tagtool32x32_dark, RibbonImages.tagtool32x32_light));
                 data = CommandUtils.CreatePushBtnData(21428, "Legend\nTool", 0x53B4, "Legend Tool", getCmdType("Welvidor.BelviLix.CExtLegendTool"));
-                template.addItem(new CRevRibbonButtonModel(1143, data, RibbonImages.legend16x16, RibbonImages.legend32x32));
+                template.addItem(new CRevRibbonButtonModel(CommandId.LegendTool, data, RibbonImages.legend16x16, RibbonImages.legend32x32));
                 data2 = CommandUtils.CreatePullDownBtnData(CommandGroupId.GroupConvert, 21467, "Symbol\nManagement", 0x53DD, "Symbol Management");
                 model = new CRevRibbonCompositeButtonModel(21467, data2, RibbonImages.symbolConversion16x16_dark, RibbonImages.symbolConversion16x16_light, RibbonImages.symbolConversion32x32_dark, RibbonImages.symbolConversion32x32_light);
                 data = CommandUtils.CreatePushBtnData(60110, "Symbol\nUserConverter", 0xEAD0, "Create User Symbol", getCmdType("Welvidor.BelviLix.CExtCreateUserSymbol"));
                 model.addSubItem(new CRevRibbonButtonModel(1142, data, RibbonImages.symbolCreate16x16_dark, RibbonImages.symbolCreate16x16_light, RibbonImages.symbolCreate32x32_dark, RibbonImages.symbolCreate32x32_light));
                 data = CommandUtils.CreatePushBtnData(21466, "Symbol\nConverter", 0x53DC, "MCS Symbol File Conversion", getCmdType("Welvidor.BelviLix.CExtMcsConverter"));
-                model.addSubItem(new CRevRibbonButtonModel(1171, data, RibbonImages.symbolConversion16x16_dark, RibbonImages.symbolConversion16x16_light, RibbonImages.symbolConversion32x32_dark, RibbonImages.symbolConversion32x32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.SymbolConv, data, RibbonImages.symbolConversion16x16_dark, RibbonImages.symbolConversion16x16_light, RibbonImages.symbolConversion32x32_dark, RibbonImages.symbolConversion32x32_light));
                 data = CommandUtils.CreatePushBtnData(21478, "Manage Symbols", 0x53E8, "Manage symbol database", getCmdType("Welvidor.BelviLix.CExtManageUserSymbol"));
-                model.addSubItem(new CRevRibbonButtonModel(1172, data, RibbonImages.symbolModify16x16_dark, RibbonImages.symbolModify16x16_light, RibbonImages.symbolModify32x32_dark, RibbonImages.symbolModify32x32_light));
+                model.addSubItem(new CRevRibbonButtonModel(CommandId.ManageSymbols, data, RibbonImages.symbolModify16x16_dark, RibbonImages.symbolModify16x16_light, RibbonImages.symbolModify32x32_dark, RibbonImages.symbolModify32x32_light));
                 template.addItem(model);
                 // A split button rather than a pulldown. The visible part of the button runs a sub
                 // item directly instead of only opening the list.
@@ -116,7 +116,7 @@ namespace Welvidor.BelviLix
                 data = CommandUtils.CreatePushBtnData(45502, "Batch manager", 0xB1BE, "Batch manager", getCmdType("Welvidor.BelviLix.CExtBatchManager"));
                 template.addItem(new CRevRibbonButtonModel(1064, data, RibbonImages.timed_process_16x16, RibbonImages.timed_process_32x32));
                 data = CommandUtils.CreatePushBtnData(21420, "Sheet\nManager", 0x53AC, "Sheet Manager", getCmdType("Welvidor.BelviLix.CExtSheetManager"));
-                template.addItem(new CRevRibbonButtonModel(1170, data, RibbonImages.storey_sheets_16, RibbonImages.storey_sheets_32));
+                template.addItem(new CRevRibbonButtonModel(CommandId.SheetManager, data, RibbonImages.storey_sheets_16, RibbonImages.storey_sheets_32));
                 data = CommandUtils.CreatePushBtnData(74644, "View\nManager", 0x12394, "View Manager", getCmdType("Welvidor.BelviLix.CExtViewManager"));
                 template.addItem(new CRevRibbonButtonModel(1180, data, RibbonImages.view_manager_16x16, RibbonImages.view_manager_32x32));
                 // Keeps this factory instance reachable until the template is fully built, so
@@ -142,7 +142,7 @@ namespace Welvidor.BelviLix
                 // text passed here.
                 template = new CRevRibbonPanelTemplate(CRevString.localStr(0x5368, "General Tools"));
                 data = CommandUtils.CreatePushBtnData(21020, "Modify\nDataset", 0x521E, "Modify BelviLix Dataset settings", getCmdType("Welvidor.BelviLix.CExtModifyDataset"));
-                template.addItem(new CRevRibbonButtonModel(1003, data, RibbonImages.modifydataset16x16, RibbonImages.modifydataset32x32));
+                template.addItem(new CRevRibbonButtonModel(CommandId.ModifyDataset, data, RibbonImages.modifydataset16x16, RibbonImages.modifydataset32x32));
                 // The product search button is added only when the cloud connect assembly was
                 // located. When it is missing, the panel has one item fewer, and every later
                 // button moves one place to the left.
@@ -176,9 +176,9 @@ namespace Welvidor.BelviLix
                 // This command class is in the Install namespace, unlike the others in this file,
                 // so the full name string must keep that segment.
                 data = CommandUtils.CreatePushBtnData(21353, "Create Similar", 0x5369, "Create Similar", getCmdType("Welvidor.BelviLix.Install.CExtCreateSimilar"));
-                template.addItem(new CRevRibbonButtonModel(1105, data, RibbonImages.create_similar_16x16_dark, RibbonImages.create_similar_16x16_light, RibbonImages.create_similar_32x32_dark, RibbonImages.create_similar_32x32_light));
+                template.addItem(new CRevRibbonButtonModel(CommandId.CreateSimilar, data, RibbonImages.create_similar_16x16_dark, RibbonImages.create_similar_16x16_light, RibbonImages.create_similar_32x32_dark, RibbonImages.create_similar_32x32_light));
                 data = CommandUtils.CreatePushBtnData(21430, "3D Section Box", 0x53B6, "3D Section Box", getCmdType("Welvidor.BelviLix.CExt3DSectionBox"));
-                template.addItem(new CRevRibbonButtonModel(1029, data, RibbonImages._3dSectionBox16x16, RibbonImages._3dSectionBox32x32));
+                template.addItem(new CRevRibbonButtonModel(CommandId.ThreeDBox, data, RibbonImages._3dSectionBox16x16, RibbonImages._3dSectionBox32x32));
                 // Keeps this factory instance reachable until the template is complete, as in the
                 // tools panel getter.
                 System.GC.KeepAlive(this);
