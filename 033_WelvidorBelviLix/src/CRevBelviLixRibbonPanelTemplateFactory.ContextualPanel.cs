@@ -51,20 +51,20 @@ namespace Welvidor.BelviLix
                 tmpBtn = CommandUtils.CreatePushBtnData(21359, "Properties", 21356, "Show product properties", this.getCmdType("Welvidor.BelviLix.CExtShowProductProperties"));
 
                 // new custom button for CExtShowProductProperties
-                btnModel = new CRevRibbonButtonModel(1026, (ButtonData)tmpBtn, RibbonImages.productproperties16x16_dark, RibbonImages.productproperties16x16_light, RibbonImages.productproperties32x32_dark, RibbonImages.productproperties32x32_light);
+                btnModel = new CRevRibbonButtonModel(1026, tmpBtn, RibbonImages.productproperties16x16_dark, RibbonImages.productproperties16x16_light, RibbonImages.productproperties32x32_dark, RibbonImages.productproperties32x32_light);
                 // The same FirstCriteria and ContainsMCProduct condition is used for both property
                 // buttons, but each gets its own instance.
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsMCProduct));
                 panel.addItem(btnModel);
 
                 tmpBtn = CommandUtils.CreatePushBtnData(21361, "Linked\nProperties", 21363, "Show linked properties", this.getCmdType("Welvidor.BelviLix.CExtShowCloudProperties"));
-                btnModel = new CRevRibbonButtonModel(1265, (ButtonData)tmpBtn, RibbonImages.Search_16x16, RibbonImages.Search_32x32);
+                btnModel = new CRevRibbonButtonModel(1265, tmpBtn, RibbonImages.Search_16x16, RibbonImages.Search_32x32);
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsMCProduct));
                 panel.addItem(btnModel);
 
                 //Create similar
                 tmpBtn = CommandUtils.CreatePushBtnData(21353, "Create Similar", 21353, "Create Similar", this.getCmdType("Welvidor.BelviLix.Install.CExtCreateSimilar"));
-                btnModel = new CRevRibbonButtonModel(CommandId.CreateSimilar, (ButtonData)tmpBtn, RibbonImages.create_similar_16x16_dark, RibbonImages.create_similar_16x16_light, RibbonImages.create_similar_32x32_dark, RibbonImages.create_similar_32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.CreateSimilar, tmpBtn, RibbonImages.create_similar_16x16_dark, RibbonImages.create_similar_16x16_light, RibbonImages.create_similar_32x32_dark, RibbonImages.create_similar_32x32_light);
 
                 selConditions = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsMCProduct);
                 btnModel.visibilityConditions.addCondition(selConditions);
@@ -93,7 +93,7 @@ namespace Welvidor.BelviLix
 
                 //Create User Symbol
                 tmpBtn = CommandUtils.CreatePushBtnData(60110, "Symbol\nUserConverter", 60112, "Create User Symbol", this.getCmdType("Welvidor.BelviLix.CExtCreateUserSymbol"));
-                btnModel = new CRevRibbonButtonModel(1142, (ButtonData)tmpBtn, RibbonImages.symbolCreate16x16_dark, RibbonImages.symbolCreate16x16_light, RibbonImages.symbolCreate32x32_dark, RibbonImages.symbolCreate32x32_light);
+                btnModel = new CRevRibbonButtonModel(1142, tmpBtn, RibbonImages.symbolCreate16x16_dark, RibbonImages.symbolCreate16x16_light, RibbonImages.symbolCreate32x32_dark, RibbonImages.symbolCreate32x32_light);
 
                 CRevSelectionCondition categoryCriterion1 = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria |
                                                                  CRevSelectionCriteria.ContainsCategory);
@@ -124,21 +124,21 @@ namespace Welvidor.BelviLix
 
                 //Selection filter
                 tmpBtn = CommandUtils.CreatePushBtnData(21366, "Selection Filter", 21368, "Selection Filter", this.getCmdType("Welvidor.BelviLix.CExtGenericSelectionFilter"));
-                btnModel = new CRevRibbonButtonModel(1028, (ButtonData)tmpBtn, RibbonImages.selectionfilter16x16, RibbonImages.selectionfilter32x32);
+                btnModel = new CRevRibbonButtonModel(1028, tmpBtn, RibbonImages.selectionfilter16x16, RibbonImages.selectionfilter32x32);
                 // Selection Filter is offered only for multi-element selections.
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.IsMulti));
                 panel.addItem(btnModel);
 
                 //3d section box
                 tmpBtn = CommandUtils.CreatePushBtnData(21430, "3D Section Box", 21430, "3D Section Box", this.getCmdType("Welvidor.BelviLix.CExt3DSectionBox"));
-                btnModel = new CRevRibbonButtonModel(CommandId.ThreeDBox, (ButtonData)tmpBtn, RibbonImages._3dSectionBox16x16, RibbonImages._3dSectionBox32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.ThreeDBox, tmpBtn, RibbonImages._3dSectionBox16x16, RibbonImages._3dSectionBox32x32);
                 // 3D Section Box needs a selection of one or more elements, with no category test.
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle));
                 panel.addItem(btnModel);
 
                 //IDA ICE space view
                 tmpBtn = CommandUtils.CreatePushBtnData(25180, "IDA ICE - Space Information", 25180, "IDA-ICE, Space information", this.getCmdType("Welvidor.BelviLix.CExtSpaceIdaView"));
-                btnModel = new CRevRibbonButtonModel(CommandId.SpaceIdaView, (ButtonData)tmpBtn, RibbonImages.spaceIdaView16x16, RibbonImages.spaceIdaView32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.SpaceIdaView, tmpBtn, RibbonImages.spaceIdaView16x16, RibbonImages.spaceIdaView32x32);
 
                 CRevSelectionCondition categoryCriterion2 = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria |
                                                          CRevSelectionCriteria.ContainsCategory);
@@ -150,7 +150,7 @@ namespace Welvidor.BelviLix
 
                 //Change properties
                 tmpBtn = CommandUtils.CreatePushBtnData(21358, "Change Properties", 21360, "Change Properties", this.getCmdType("Welvidor.BelviLix.CExtChangeProperty"));
-                btnModel = new CRevRibbonButtonModel(1027, (ButtonData)tmpBtn, RibbonImages.setpropertytool16x16, RibbonImages.setpropertytool32x32);
+                btnModel = new CRevRibbonButtonModel(1027, tmpBtn, RibbonImages.setpropertytool16x16, RibbonImages.setpropertytool32x32);
 
                 // Unlike the first buttons, this condition has no FirstCriteria flag, so only the
                 // category test applies.
@@ -165,7 +165,7 @@ namespace Welvidor.BelviLix
 
                 //Find and replace
                 tmpBtn = CommandUtils.CreatePushBtnData(21436, "Find and Replace", 21438, "Find and Replace", this.getCmdType("Welvidor.BelviLix.CExtFindAndReplace"));
-                btnModel = new CRevRibbonButtonModel(CommandId.FindAndReplace, (ButtonData)tmpBtn, RibbonImages.find_replace_16, RibbonImages.find_replace_32);
+                btnModel = new CRevRibbonButtonModel(CommandId.FindAndReplace, tmpBtn, RibbonImages.find_replace_16, RibbonImages.find_replace_32);
 
                 CRevSelectionCondition categoryCriterion4 = new CRevSelectionCondition(CRevSelectionCriteria.ContainsCategory);
                 // This is a copy of mepParts, so adding the extra category affects only Find and
@@ -182,7 +182,7 @@ namespace Welvidor.BelviLix
 
                 //Merge parameters
                 tmpBtn = CommandUtils.CreatePushBtnData(34002, "Merge\nParameters", 34004, "Merge Parameters", this.getCmdType("Welvidor.BelviLix.CExtMergeParameters"));
-                btnModel = new CRevRibbonButtonModel(1141, (ButtonData)tmpBtn, RibbonImages.merge_parameters_16, RibbonImages.merge_parameters_32);
+                btnModel = new CRevRibbonButtonModel(1141, tmpBtn, RibbonImages.merge_parameters_16, RibbonImages.merge_parameters_32);
 
                 // No visibility condition is added, so Merge Parameters is shown for any selection
                 // state the panel itself allows.
@@ -190,7 +190,7 @@ namespace Welvidor.BelviLix
 
                 //Update parameters
                 tmpBtn = CommandUtils.CreatePushBtnData(21386, "Update\nparameters", 21388, "Update\nparameters", this.getCmdType("Welvidor.BelviLix.CExtUpdateParameters"));
-                btnModel = new CRevRibbonButtonModel(1138, (ButtonData)tmpBtn, RibbonImages.updateParams16x16_dark, RibbonImages.updateParams16x16_light, RibbonImages.updateParams32x32_dark, RibbonImages.updateParams32x32_light);
+                btnModel = new CRevRibbonButtonModel(1138, tmpBtn, RibbonImages.updateParams16x16_dark, RibbonImages.updateParams16x16_light, RibbonImages.updateParams32x32_dark, RibbonImages.updateParams32x32_light);
 
                 // No visibility condition is added, so Update parameters is not tied to the
                 // selection.
@@ -198,7 +198,7 @@ namespace Welvidor.BelviLix
 
                 //POV automatic
                 tmpBtn = CommandUtils.CreatePushBtnData(49001, "Provision for Voids", 49001, "Provision for Voids", this.getCmdType("Welvidor.BelviLix.CExtAutoPOV"));
-                btnModel = new CRevRibbonButtonModel(CommandId.PovAutomatic, (ButtonData)tmpBtn, RibbonImages.provision_for_voids_automatic_16_dark, RibbonImages.provision_for_voids_automatic_16_light, RibbonImages.provision_for_voids_automatic_32x32_dark, RibbonImages.provision_for_voids_automatic_32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.PovAutomatic, tmpBtn, RibbonImages.provision_for_voids_automatic_16_dark, RibbonImages.provision_for_voids_automatic_16_light, RibbonImages.provision_for_voids_automatic_32x32_dark, RibbonImages.provision_for_voids_automatic_32x32_light);
 
                 CRevSelectionCondition categoryCriterion5 = new CRevSelectionCondition(CRevSelectionCriteria.ContainsCategory);
                 // Uses the provision-for-voids category group directly instead of a copy, and does
@@ -211,7 +211,7 @@ namespace Welvidor.BelviLix
 
                 //POV edit provision
                 tmpBtn = CommandUtils.CreatePushBtnData(51216, "Edit Provision", 51218, "Modify provision parameters", this.getCmdType("Welvidor.BelviLix.CExtEditPOV"));
-                btnModel = new CRevRibbonButtonModel(CommandId.EditProvision, (ButtonData)tmpBtn, RibbonImages.edit_provisions_for_void_16x16_dark, RibbonImages.edit_provisions_for_void_16x16_light, RibbonImages.edit_provisions_for_void_32x32_dark, RibbonImages.edit_provisions_for_void_32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.EditProvision, tmpBtn, RibbonImages.edit_provisions_for_void_16x16_dark, RibbonImages.edit_provisions_for_void_16x16_light, RibbonImages.edit_provisions_for_void_32x32_dark, RibbonImages.edit_provisions_for_void_32x32_light);
                 // Visibility depends only on the provision filter supplied by CRevPOVExt, passed
                 // with false as in the other createCustomCondition calls.
                 btnModel.visibilityConditions.addCondition(CRevSelectionCondition.createCustomCondition(CRevPOVExt.getProvisionFilter(), false));
@@ -220,7 +220,7 @@ namespace Welvidor.BelviLix
 
                 //Split Segments
                 tmpBtn = CommandUtils.CreatePushBtnData(21426, "Split\nSegments", 21426, "Split Segments", this.getCmdType("Welvidor.BelviLix.CExtSplitSegments"));
-                btnModel = new CRevRibbonButtonModel(CommandId.SplitSegments, (ButtonData)tmpBtn, RibbonImages.splitSegment16x16, RibbonImages.splitSegment32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.SplitSegments, tmpBtn, RibbonImages.splitSegment16x16, RibbonImages.splitSegment32x32);
 
                 CRevSelectionCondition categoryCriterion6 = new CRevSelectionCondition(CRevSelectionCriteria.ContainsCategory);
                 // The Split Segments button shows for any selection containing one of the curve
@@ -232,7 +232,7 @@ namespace Welvidor.BelviLix
 
                 //Vertical Crossing
                 tmpBtn = CommandUtils.CreatePushBtnData(29216, "Vertical\nCrossing", 29217, "Vertical Crossing", this.getCmdType("Welvidor.BelviLix.CExtMultiVerticalCrossing"));
-                btnModel = new CRevRibbonButtonModel(1055, (ButtonData)tmpBtn, RibbonImages.multicrossing_16x16_dark, RibbonImages.multicrossing_16x16_light, RibbonImages.multicrossing_32x32_dark, RibbonImages.multicrossing_32x32_light);
+                btnModel = new CRevRibbonButtonModel(1055, tmpBtn, RibbonImages.multicrossing_16x16_dark, RibbonImages.multicrossing_16x16_light, RibbonImages.multicrossing_32x32_dark, RibbonImages.multicrossing_32x32_light);
 
                 // IsMultiOrSingle is combined with ContainsCategory in one condition, so this
                 // single condition carries both the selection-size test and the category test.
@@ -250,7 +250,7 @@ namespace Welvidor.BelviLix
 
                 //Horizontal Crossing
                 tmpBtn = CommandUtils.CreatePushBtnData(65920, "Horizontal\nCrossing", 65921, "Horizontal Crossing", this.getCmdType("Welvidor.BelviLix.CExtMultiHorizontalCrossing"));
-                btnModel = new CRevRibbonButtonModel(CommandId.MultiHorizontalCrossing, (ButtonData)tmpBtn, RibbonImages.multi_horizontal_crossing_16x16_dark, RibbonImages.multi_horizontal_crossing_16x16_light,
+                btnModel = new CRevRibbonButtonModel(CommandId.MultiHorizontalCrossing, tmpBtn, RibbonImages.multi_horizontal_crossing_16x16_dark, RibbonImages.multi_horizontal_crossing_16x16_light,
                     RibbonImages.multi_horizontal_crossing_32x32_dark, RibbonImages.multi_horizontal_crossing_32x32_light);
                 {//scope
                     CRevSelectionCondition categoryCriterion8 = new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle | CRevSelectionCriteria.ContainsCategory);
@@ -264,7 +264,7 @@ namespace Welvidor.BelviLix
 
                 //Power symbol organizer
                 tmpBtn = CommandUtils.CreatePushBtnData(60901, "Symbol\nOrganizer", 60902, "Symbol Organizer", this.getCmdType("Welvidor.BelviLix.CExtSymbolOrganizer"));
-                btnModel = new CRevRibbonButtonModel(1137, (ButtonData)tmpBtn, RibbonImages.symbol_organizer_16_dark, RibbonImages.symbol_organizer_16_light, RibbonImages.symbol_organizer_32_dark, RibbonImages.symbol_organizer_32_light);
+                btnModel = new CRevRibbonButtonModel(1137, tmpBtn, RibbonImages.symbol_organizer_16_dark, RibbonImages.symbol_organizer_16_light, RibbonImages.symbol_organizer_32_dark, RibbonImages.symbol_organizer_32_light);
 
                 // ContainsOnlyCategory is used here instead of ContainsCategory, so a selection
                 // that mixes electrical devices with other categories does not qualify.
@@ -275,7 +275,7 @@ namespace Welvidor.BelviLix
 
                 //Manage back boxes
                 tmpBtn = CommandUtils.CreatePushBtnData(70314, "Manage Back Boxes", 70314, "Manage Back Boxes", this.getCmdType("Welvidor.BelviLix.CExtManageBackBoxes"));
-                btnModel = new CRevRibbonButtonModel(4029, (ButtonData)tmpBtn, RibbonImages.Manage_back_boxes_16x16, RibbonImages.Manage_back_boxes_32x32);
+                btnModel = new CRevRibbonButtonModel(4029, tmpBtn, RibbonImages.Manage_back_boxes_16x16, RibbonImages.Manage_back_boxes_32x32);
 
                 // Manage Back Boxes requires an MC product, electrical-only categories, and the
                 // back box filter in its true sense, all joined by BoolAnd.
@@ -294,19 +294,19 @@ namespace Welvidor.BelviLix
                 // models are built and given their conditions. btnModel must not be reassigned
                 // before the addItem call further down, or this button is lost and another one is
                 // added twice.
-                btnModel = new CRevRibbonButtonModel(CommandId.ManageCircuits, (ButtonData)tmpBtn, RibbonImages.manageCircuits_16x16, RibbonImages.manageCircuits_32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.ManageCircuits, tmpBtn, RibbonImages.manageCircuits_16x16, RibbonImages.manageCircuits_32x32);
 
                 //Manage links
                 tmpBtn = CommandUtils.CreatePushBtnData(74750, "Manage Links", 74752, "Manage links", this.getCmdType("Welvidor.BelviLix.CExtManageLinks"));
                 // Separate variables (btnModel3, btnModel4) are used because Manage circuits,
                 // Manage links and Set circuit properties are configured together. They share the
                 // same two condition objects and the same combination rule.
-                CRevRibbonButtonModel btnModel3 = new CRevRibbonButtonModel(4043, (ButtonData)tmpBtn, RibbonImages.manage_links_16x16, RibbonImages.manage_links_32x32);
+                CRevRibbonButtonModel btnModel3 = new CRevRibbonButtonModel(4043, tmpBtn, RibbonImages.manage_links_16x16, RibbonImages.manage_links_32x32);
 
                 //Set circuit properties
                 tmpBtn = CommandUtils.CreatePushBtnData(21288, "Set Circuit Properties", 21289,
                          "Set circuit properties", this.getCmdType("Welvidor.BelviLix.CExtSetCircuitProperties"));
-                CRevRibbonButtonModel btnModel4 = new CRevRibbonButtonModel(CommandId.SetCircuitProperties, (ButtonData)tmpBtn, RibbonImages.setcircuitproperties16x16_dark,
+                CRevRibbonButtonModel btnModel4 = new CRevRibbonButtonModel(CommandId.SetCircuitProperties, tmpBtn, RibbonImages.setcircuitproperties16x16_dark,
                     RibbonImages.setcircuitproperties16x16_light, RibbonImages.setcircuitproperties32x32_dark,
                     RibbonImages.setcircuitproperties32x32_light);
 
@@ -360,7 +360,7 @@ namespace Welvidor.BelviLix
 
                 //DIALux export
                 tmpBtn = CommandUtils.CreatePushBtnData(28428, "Export to DIALux", 28430, "Export spaces to STF file", this.getCmdType("Welvidor.BelviLix.CExtDialuxExport"));
-                btnModel = new CRevRibbonButtonModel(4004, (ButtonData)tmpBtn, RibbonImages.dialuxExport16x16_dark,
+                btnModel = new CRevRibbonButtonModel(4004, tmpBtn, RibbonImages.dialuxExport16x16_dark,
                     RibbonImages.dialuxExport16x16_light,
                     RibbonImages.dialuxExport32x32_dark, RibbonImages.dialuxExport32x32_light);
                 CRevSelectionCondition categoryCriterion12 = new CRevSelectionCondition(CRevSelectionCriteria.ContainsCategory);
@@ -372,7 +372,7 @@ namespace Welvidor.BelviLix
 
                 //Bill of Materials
                 tmpBtn = CommandUtils.CreatePushBtnData(46684, "Bill of\nMaterials", 46684, "Bill of Materials", this.getCmdType("Welvidor.BelviLix.CExtBillOfMaterial"));
-                btnModel = new CRevRibbonButtonModel(1051, (ButtonData)tmpBtn, RibbonImages.billofmaterials16x16_dark, RibbonImages.billofmaterials16x16_light, RibbonImages.billofmaterials32x32_dark, RibbonImages.billofmaterials32x32_light);
+                btnModel = new CRevRibbonButtonModel(1051, tmpBtn, RibbonImages.billofmaterials16x16_dark, RibbonImages.billofmaterials16x16_light, RibbonImages.billofmaterials32x32_dark, RibbonImages.billofmaterials32x32_light);
 
                 // Bill of Materials, Spreadsheet Export and Legend Tool have no visibility
                 // conditions.
@@ -382,19 +382,19 @@ namespace Welvidor.BelviLix
                 tmpBtn = CommandUtils.CreatePushBtnData(33504, "Spread Sheet Export", 33504, "Spread Sheet Export", this.getCmdType("Welvidor.BelviLix.CExtExcelExport"));
                 // The last image argument repeats the dark 32x32 icon, so the light theme gets the
                 // same large icon as the dark one.
-                btnModel = new CRevRibbonButtonModel(CommandId.SpreadSheetExport, (ButtonData)tmpBtn, RibbonImages.spreadsheet_export_16x16_dark, RibbonImages.spreadsheet_export_16x16_light, RibbonImages.spreadsheet_export_32x32_dark, RibbonImages.spreadsheet_export_32x32_dark);
+                btnModel = new CRevRibbonButtonModel(CommandId.SpreadSheetExport, tmpBtn, RibbonImages.spreadsheet_export_16x16_dark, RibbonImages.spreadsheet_export_16x16_light, RibbonImages.spreadsheet_export_32x32_dark, RibbonImages.spreadsheet_export_32x32_dark);
 
                 panel.addItem(btnModel);
 
                 //LegendTool
                 tmpBtn = CommandUtils.CreatePushBtnData(21428, "Legend\nTool", 21428, "Legend Tool", this.getCmdType("Welvidor.BelviLix.CExtLegendTool"));
-                btnModel = new CRevRibbonButtonModel(CommandId.LegendTool, (ButtonData)tmpBtn, RibbonImages.legend16x16, RibbonImages.legend32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.LegendTool, tmpBtn, RibbonImages.legend16x16, RibbonImages.legend32x32);
 
                 panel.addItem(btnModel);
 
                 //Running index
                 tmpBtn = CommandUtils.CreatePushBtnData(11001, "Running\nIndex", 11018, "Running Index", this.getCmdType("Welvidor.BelviLix.CExtInstallRunningIndex"));
-                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexInsert, (ButtonData)tmpBtn, RibbonImages.running_index_add_16_dark, RibbonImages.running_index_add_16_light, RibbonImages.running_index_add_32_dark, RibbonImages.running_index_add_32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexInsert, tmpBtn, RibbonImages.running_index_add_16_dark, RibbonImages.running_index_add_16_light, RibbonImages.running_index_add_32_dark, RibbonImages.running_index_add_32_light);
                 // This is a copy of mepParts, so the running index buttons do not share a list
                 // object with other buttons.
                 bics = new List<BuiltInCategory>(CRevCategoryGroupUtils.mepParts);
@@ -420,7 +420,7 @@ namespace Welvidor.BelviLix
 
                 //Remove Running Index
                 tmpBtn = CommandUtils.CreatePushBtnData(11086, "Remove\nRunning Index", 11088, "Remove Running Index", this.getCmdType("Welvidor.BelviLix.CExtRemoveRunningIndex"));
-                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexRemove, (ButtonData)tmpBtn, RibbonImages.running_index_remove_16_dark, RibbonImages.running_index_remove_16_light, RibbonImages.running_index_remove_32_dark, RibbonImages.running_index_remove_32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexRemove, tmpBtn, RibbonImages.running_index_remove_16_dark, RibbonImages.running_index_remove_16_light, RibbonImages.running_index_remove_32_dark, RibbonImages.running_index_remove_32_light);
                 //reuse conditions in "Add Running Index" button
                 btnModel.visibilityConditions.addCondition(rindexCriterion);
                 btnModel.visibilityConditions.addCondition(rindexCustomCriterion);
@@ -429,7 +429,7 @@ namespace Welvidor.BelviLix
 
                 //Show Running Index
                 tmpBtn = CommandUtils.CreatePushBtnData(11090, "Show\nRunning Index", 11092, "Show Running Index", this.getCmdType("Welvidor.BelviLix.CExtShowRunningIndex"));
-                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexShow, (ButtonData)tmpBtn, RibbonImages.runningindex16x16_dark, RibbonImages.runningindex16x16_light, RibbonImages.runningindex32x32_dark, RibbonImages.runningindex32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexShow, tmpBtn, RibbonImages.runningindex16x16_dark, RibbonImages.runningindex16x16_light, RibbonImages.runningindex32x32_dark, RibbonImages.runningindex32x32_light);
                 //reuse conditions in "Add Running Index" button
                 btnModel.visibilityConditions.addCondition(rindexCriterion);
                 btnModel.visibilityConditions.addCondition(rindexCustomCriterion);
@@ -438,7 +438,7 @@ namespace Welvidor.BelviLix
 
                 //Hide Running Index
                 tmpBtn = CommandUtils.CreatePushBtnData(11094, "Hide\nRunning Index", 11096, "Hide Running Index", this.getCmdType("Welvidor.BelviLix.CExtHideRunningIndex"));
-                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexHide, (ButtonData)tmpBtn, RibbonImages.running_index_hide_16_dark, RibbonImages.running_index_hide_16_light, RibbonImages.running_index_hide_32_dark, RibbonImages.running_index_hide_32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.RunningIndexHide, tmpBtn, RibbonImages.running_index_hide_16_dark, RibbonImages.running_index_hide_16_light, RibbonImages.running_index_hide_32_dark, RibbonImages.running_index_hide_32_light);
 
                 // Despite the variable name, this condition tests only for text notes, and Hide
                 // Running Index has no other condition.
@@ -449,13 +449,13 @@ namespace Welvidor.BelviLix
 
                 //tag tool
                 tmpBtn = CommandUtils.CreatePushBtnData(21374, "Tag\nTool", 21376, "Tag Tool", this.getCmdType("Welvidor.BelviLix.CExtTagTool"));
-                btnModel = new CRevRibbonButtonModel(CommandId.TagTool, (ButtonData)tmpBtn, RibbonImages.tagtool16x16_dark, RibbonImages.tagtool16x16_light, RibbonImages.tagtool32x32_dark, RibbonImages.tagtool32x32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.TagTool, tmpBtn, RibbonImages.tagtool16x16_dark, RibbonImages.tagtool16x16_light, RibbonImages.tagtool32x32_dark, RibbonImages.tagtool32x32_light);
                 // Tag Tool has no visibility condition.
                 panel.addItem(btnModel);
 
                 //Device connection
                 tmpBtn = CommandUtils.CreatePushBtnData(21104, "Device connection", 21106, "Connection wizard for air terminals, cooling beams, fans and AHUs", this.getCmdType("Welvidor.BelviLix.CExtDuctConnection"));
-                btnModel = new CRevRibbonButtonModel(2014, (ButtonData)tmpBtn, RibbonImages.terminals_connect_16, RibbonImages.terminals_connect_32);
+                btnModel = new CRevRibbonButtonModel(2014, tmpBtn, RibbonImages.terminals_connect_16, RibbonImages.terminals_connect_32);
                 {//scope
                     CRevSelectionCondition filterCriterion = new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle | CRevSelectionCriteria.ContainsCategory);
                     bics = new List<BuiltInCategory>(){
@@ -485,7 +485,7 @@ namespace Welvidor.BelviLix
                 }
                 //Pipe connection
                 tmpBtn = CommandUtils.CreatePushBtnData(21202, "Pipe Connection", 21204, "Pipe connection wizard for radiators", this.getCmdType("Welvidor.BelviLix.CExtPipeConnection"));
-                btnModel = new CRevRibbonButtonModel(CommandId.PipeCon, (ButtonData)tmpBtn, RibbonImages.pipe_connection_16x16, RibbonImages.pipe_connection_32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.PipeCon, tmpBtn, RibbonImages.pipe_connection_16x16, RibbonImages.pipe_connection_32x32);
                 {//scope
                     CRevSelectionCondition filterCriterion = new CRevSelectionCondition(CRevSelectionCriteria.ContainsOnlyCategory);
                     bics = new List<BuiltInCategory>(){BuiltInCategory.OST_PlumbingFixtures, BuiltInCategory.OST_MechanicalEquipment};
@@ -519,7 +519,7 @@ namespace Welvidor.BelviLix
 
                 //Sewer Connection
                 tmpBtn = CommandUtils.CreatePushBtnData(21244, "Sewer Connection", 21246, "Connection wizard for sewer and sewer pipes", this.getCmdType("Welvidor.BelviLix.CExtSewerConnection"));
-                btnModel = new CRevRibbonButtonModel(CommandId.SewerDeviceCon, (ButtonData)tmpBtn, RibbonImages.drain_connection_16x16, RibbonImages.drain_connection_32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.SewerDeviceCon, tmpBtn, RibbonImages.drain_connection_16x16, RibbonImages.drain_connection_32x32);
                 {//scope
                     CRevSelectionCondition filterCriterion = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsCategory);
                     filterCriterion.setCategoryFilter(BuiltInCategory.OST_PlumbingFixtures);
@@ -541,7 +541,7 @@ namespace Welvidor.BelviLix
 
                 //Sprinkler connection
                 tmpBtn = CommandUtils.CreatePushBtnData(21496, "Sprinkler Connection", 21498, "Connection wizard for Sprinklers", this.getCmdType("Welvidor.BelviLix.CExtSmartConnection"));
-                btnModel = new CRevRibbonButtonModel(CommandId.SprinklerCon, (ButtonData)tmpBtn, RibbonImages.sprinkler_connect_16_dark, RibbonImages.sprinkler_connect_16_light, RibbonImages.sprinkler_connect_32_dark, RibbonImages.sprinkler_connect_32_light);
+                btnModel = new CRevRibbonButtonModel(CommandId.SprinklerCon, tmpBtn, RibbonImages.sprinkler_connect_16_dark, RibbonImages.sprinkler_connect_16_light, RibbonImages.sprinkler_connect_32_dark, RibbonImages.sprinkler_connect_32_light);
                 {//scope
                     CRevElementFilter combinedFilter = new CRevElementFilter();
 
@@ -566,7 +566,7 @@ namespace Welvidor.BelviLix
 
                 //Convert to flex pipe
                 tmpBtn = CommandUtils.CreatePushBtnData(74401, "Convert To Flex", 74402, "Convert To Flex", this.getCmdType("Welvidor.BelviLix.CExtRigidToFlexPipe"));
-                btnModel = new CRevRibbonButtonModel(CommandId.RigidToFlexPipe, (ButtonData)tmpBtn, RibbonImages.rigid_to_flex_pipe_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.RigidToFlexPipe, tmpBtn, RibbonImages.rigid_to_flex_pipe_16x16_dark,
                          RibbonImages.rigid_to_flex_pipe_16x16_light, RibbonImages.rigid_to_flex_pipe_32x32_dark,
                          RibbonImages.rigid_to_flex_pipe_32x32_light);
                 {//scope
@@ -595,7 +595,7 @@ namespace Welvidor.BelviLix
                 //Standard connections
 
                 tmpBtn = CommandUtils.CreatePushBtnData(21378, "Standard Connection", 21380, "Standard Connection", this.getCmdType("Welvidor.BelviLix.CExtSpecialConnections"));
-                btnModel = new CRevRibbonButtonModel(1054, (ButtonData)tmpBtn, RibbonImages.specialCon16x16, RibbonImages.specialCon32x32);
+                btnModel = new CRevRibbonButtonModel(1054, tmpBtn, RibbonImages.specialCon16x16, RibbonImages.specialCon32x32);
 
                 // IsMulti combined with ContainsOnlyCategory in one condition requires a
                 // multi-element selection made only of conduits, ducts and pipes.
@@ -613,7 +613,7 @@ namespace Welvidor.BelviLix
 
                 //radiator valve tool
                 tmpBtn = CommandUtils.CreatePushBtnData(21178, "Valve Tool", 21180, "Add valves to radiators automatically", this.getCmdType("Welvidor.BelviLix.CExtAddValveToRadiator"));
-                btnModel = new CRevRibbonButtonModel(3018, (ButtonData)tmpBtn, RibbonImages.radiator_valve_16x16, RibbonImages.radiator_valve_32x32);
+                btnModel = new CRevRibbonButtonModel(3018, tmpBtn, RibbonImages.radiator_valve_16x16, RibbonImages.radiator_valve_32x32);
 
                 CRevSelectionCondition valveCategoryCriterion = new CRevSelectionCondition(CRevSelectionCriteria.ContainsOnlyCategory);
                 valveCategoryCriterion.setCategoryFilter(BuiltInCategory.OST_MechanicalEquipment);
@@ -640,7 +640,7 @@ namespace Welvidor.BelviLix
 
                 //Cable tray filling
                 tmpBtn = CommandUtils.CreatePushBtnData(68018, "Edit\nCable Layout", 68020, "Edit Cable Layout", this.getCmdType("Welvidor.BelviLix.CExtEditCableTrayFilling"));
-                btnModel = new CRevRibbonButtonModel(4036, (ButtonData)tmpBtn, RibbonImages.cable_layout_edit_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(4036, tmpBtn, RibbonImages.cable_layout_edit_16x16_dark,
                           RibbonImages.cable_layout_edit_16x16_light, RibbonImages.cable_layout_edit_32x32_dark,
                           RibbonImages.cable_layout_edit_32x32_light);
                 // FirstCriteria is attached as its own condition, then the custom casework and
@@ -669,7 +669,7 @@ namespace Welvidor.BelviLix
 
                 //Update cable tray filling
                 tmpBtn = CommandUtils.CreatePushBtnData(68022, "Update\nCable Layout", 68024, "Update Cable Layout", this.getCmdType("Welvidor.BelviLix.CExtUpdateCableTrayFilling"));
-                btnModel = new CRevRibbonButtonModel(4037, (ButtonData)tmpBtn, RibbonImages.cable_layout_update_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(4037, tmpBtn, RibbonImages.cable_layout_update_16x16_dark,
                           RibbonImages.cable_layout_update_16x16_light, RibbonImages.cable_layout_update_32x32_dark,
                           RibbonImages.cable_layout_update_32x32_light);
 
@@ -696,7 +696,7 @@ namespace Welvidor.BelviLix
 
                 //Unhide conduit
                 tmpBtn = CommandUtils.CreatePushBtnData(73714, "Unhide Conduit", 73714, "Unhide Conduit", this.getCmdType("Welvidor.BelviLix.CExtUnhideConduit"));
-                btnModel = new CRevRibbonButtonModel(4041, (ButtonData)tmpBtn, RibbonImages.unhide_line_16x16,
+                btnModel = new CRevRibbonButtonModel(4041, tmpBtn, RibbonImages.unhide_line_16x16,
                         RibbonImages.unhide_line_32x32);
                 CRevSelectionCondition unhideConduitCriterion = new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle);
                 btnModel.visibilityConditions.addCondition(unhideConduitCriterion);
@@ -717,7 +717,7 @@ namespace Welvidor.BelviLix
                 //Link objects
                 tmpBtn = CommandUtils.CreatePushBtnData(21608, "Create link", 21608, "Create link",
                     this.getCmdType("Welvidor.BelviLix.CExtCreateSchematicLink"));
-                btnModel = new CRevRibbonButtonModel(1220, (ButtonData)tmpBtn, RibbonImages.link_objects_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(1220, tmpBtn, RibbonImages.link_objects_16x16_dark,
                     RibbonImages.link_objects_16x16_light, RibbonImages.link_objects_32x32_dark,
                     RibbonImages.link_objects_32x32_light);
                 // The schematic link buttons from here on share the pattern "selection present and
@@ -731,7 +731,7 @@ namespace Welvidor.BelviLix
                 //Remove link
                 tmpBtn = CommandUtils.CreatePushBtnData(21610, "Unlink", 21610, "Unlink",
                     this.getCmdType("Welvidor.BelviLix.CExtSchematicUnlinker"));
-                btnModel = new CRevRibbonButtonModel(CommandId.SchematicUnlink, (ButtonData)tmpBtn, RibbonImages.unlink_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.SchematicUnlink, tmpBtn, RibbonImages.unlink_16x16_dark,
                     RibbonImages.unlink_16x16_light, RibbonImages.unlink_32x32_dark, RibbonImages.unlink_32x32_light);
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle));
                 btnModel.visibilityConditions.addCondition(CRevSelectionCondition.createCustomCondition(CRevElementFilter.backBoxFilter, false));
@@ -741,7 +741,7 @@ namespace Welvidor.BelviLix
                 //Remove linked object
                 tmpBtn = CommandUtils.CreatePushBtnData(66074, "Remove Objects", 66074, "Remove Objects",
                     this.getCmdType("Welvidor.BelviLix.CExtSchematicDeleteObject"));
-                btnModel = new CRevRibbonButtonModel(1245, (ButtonData)tmpBtn, RibbonImages.Remove_linked_object_16_dark,
+                btnModel = new CRevRibbonButtonModel(1245, tmpBtn, RibbonImages.Remove_linked_object_16_dark,
                     RibbonImages.Remove_linked_object_16_light, RibbonImages.Remove_linked_object_32_dark,
                     RibbonImages.Remove_linked_object_32_light);
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle));
@@ -752,7 +752,7 @@ namespace Welvidor.BelviLix
                 //Zoom to linked object
                 tmpBtn = CommandUtils.CreatePushBtnData(21616, "Zoom to Linked Object", 21616, "Zoom to Linked Object",
                     this.getCmdType("Welvidor.BelviLix.CExtZoomToLinkedObject"));
-                btnModel = new CRevRibbonButtonModel(1224, (ButtonData)tmpBtn, RibbonImages.zoom_to_linked_object_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(1224, tmpBtn, RibbonImages.zoom_to_linked_object_16x16_dark,
                     RibbonImages.zoom_to_linked_object_16x16_light, RibbonImages.zoom_to_linked_object_32x32_dark,
                     RibbonImages.zoom_to_linked_object_32x32_light);
                 // Zoom to Linked Object uses FirstCriteria where the neighbouring link buttons use
@@ -765,7 +765,7 @@ namespace Welvidor.BelviLix
                 //Repair links
                 tmpBtn = CommandUtils.CreatePushBtnData(21622, "Repair Links", 21622, "Repair Links",
                     this.getCmdType("Welvidor.BelviLix.CExtSchematicRepairLinks"));
-                btnModel = new CRevRibbonButtonModel(CommandId.RepairSchematicLinks, (ButtonData)tmpBtn, RibbonImages.repair_links_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.RepairSchematicLinks, tmpBtn, RibbonImages.repair_links_16x16_dark,
                     RibbonImages.repair_links_16x16_light, RibbonImages.repair_links_32x32_dark,
                     RibbonImages.repair_links_32x32_light);
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle));
@@ -776,7 +776,7 @@ namespace Welvidor.BelviLix
                 //Match properties
                 tmpBtn = CommandUtils.CreatePushBtnData(66180, "Match Properties", 66180, "Match Properties",
                     this.getCmdType("Welvidor.BelviLix.CExtSchematicMatchProperties"));
-                btnModel = new CRevRibbonButtonModel(CommandId.SchematicMatchProperties, (ButtonData)tmpBtn, RibbonImages.match_properties_16x16,
+                btnModel = new CRevRibbonButtonModel(CommandId.SchematicMatchProperties, tmpBtn, RibbonImages.match_properties_16x16,
                     RibbonImages.match_properties_32x32);
                 {
                     CRevSelectionCondition scrit = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsCategory);
@@ -794,7 +794,7 @@ namespace Welvidor.BelviLix
                     this.getCmdType("Welvidor.BelviLix.CExtSynchParameters"));
                 // This uses the same images as Update parameters but a different model id and
                 // command.
-                btnModel = new CRevRibbonButtonModel(1222, (ButtonData)tmpBtn, RibbonImages.updateParams16x16_dark, RibbonImages.updateParams16x16_light, RibbonImages.updateParams32x32_dark, RibbonImages.updateParams32x32_light);
+                btnModel = new CRevRibbonButtonModel(1222, tmpBtn, RibbonImages.updateParams16x16_dark, RibbonImages.updateParams16x16_light, RibbonImages.updateParams32x32_dark, RibbonImages.updateParams32x32_light);
                 btnModel.visibilityConditions.addCondition(new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle));
                 btnModel.visibilityConditions.addCondition(CRevSelectionCondition.createCustomCondition(CRevElementFilter.backBoxFilter, false));
                 btnModel.visibilityConditions.multiConditionRule = MultiConditionRule.BoolAnd;
@@ -803,7 +803,7 @@ namespace Welvidor.BelviLix
                 //Move & stretch
                 tmpBtn = CommandUtils.CreatePushBtnData(66090, "Move & Stretch", 66090, "Move & Stretch",
                     this.getCmdType("Welvidor.BelviLix.CExtSchematicMove"));
-                btnModel = new CRevRibbonButtonModel(1246, (ButtonData)tmpBtn, RibbonImages.move_part_16_dark,
+                btnModel = new CRevRibbonButtonModel(1246, tmpBtn, RibbonImages.move_part_16_dark,
                     RibbonImages.move_part_16_light, RibbonImages.move_part_32_dark, RibbonImages.move_part_32_light);
                 {
                     CRevSelectionCondition scrit = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsCategory);
@@ -819,7 +819,7 @@ namespace Welvidor.BelviLix
                 //Align
                 tmpBtn = CommandUtils.CreatePushBtnData(73602, "Align", 73602, "Align",
                     this.getCmdType("Welvidor.BelviLix.CExtSchematicAlign"));
-                btnModel = new CRevRibbonButtonModel(1264, (ButtonData)tmpBtn, RibbonImages.align_16x16,
+                btnModel = new CRevRibbonButtonModel(1264, tmpBtn, RibbonImages.align_16x16,
                     RibbonImages.align_32x32);
                 {
                     CRevSelectionCondition scrit = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsCategory);
@@ -834,7 +834,7 @@ namespace Welvidor.BelviLix
                 //Link spaces to switchboard
                 tmpBtn = CommandUtils.CreatePushBtnData(67202, "Link Spaces" + "\nto Switchboard", 67214, "Link Spaces to Switchboard",
                     this.getCmdType("Welvidor.BelviLix.CExtLinkSpacesToSwitchboards"));
-                btnModel = new CRevRibbonButtonModel(4020, (ButtonData)tmpBtn, RibbonImages.link_spaces_switchboard_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(4020, tmpBtn, RibbonImages.link_spaces_switchboard_16x16_dark,
                     RibbonImages.link_spaces_switchboard_16x16_light, RibbonImages.link_spaces_switchboard_32x32_dark,
                     RibbonImages.link_spaces_switchboard_32x32_light);
                 {
@@ -849,7 +849,7 @@ namespace Welvidor.BelviLix
                 //Unlink spaces from switchboard
                 tmpBtn = CommandUtils.CreatePushBtnData(67210, "Unlink Spaces" + "\nfrom Switchboards", 67216, "Unlink Spaces from Switchboards",
                     this.getCmdType("Welvidor.BelviLix.CExtUnlinkSpacesToSwitchboards"));
-                btnModel = new CRevRibbonButtonModel(4022, (ButtonData)tmpBtn, RibbonImages.unlink_spaces_switchboard_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(4022, tmpBtn, RibbonImages.unlink_spaces_switchboard_16x16_dark,
                     RibbonImages.unlink_spaces_switchboard_16x16_light, RibbonImages.unlink_spaces_switchboard_32x32_dark,
                     RibbonImages.unlink_spaces_switchboard_32x32_light);
                 {
@@ -862,7 +862,7 @@ namespace Welvidor.BelviLix
                 //Show operation area
                 tmpBtn = CommandUtils.CreatePushBtnData(40298, "Show Operation Area", 40298, "Show Operation Area",
                     this.getCmdType("Welvidor.BelviLix.CExtShowOperationArea"));
-                btnModel = new CRevRibbonButtonModel(CommandId.ShowOperationAreas, (ButtonData)tmpBtn, RibbonImages.show_operation_area_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.ShowOperationAreas, tmpBtn, RibbonImages.show_operation_area_16x16_dark,
                     RibbonImages.show_operation_area_16x16_light, RibbonImages.show_operation_area_32x32_dark,
                     RibbonImages.show_operation_area_32x32_light);
                 CRevSelectionCondition operationAreaCriterion = new CRevSelectionCondition(CRevSelectionCriteria.ContainsCategory);
@@ -879,7 +879,7 @@ namespace Welvidor.BelviLix
                 //Hide operation area
                 tmpBtn = CommandUtils.CreatePushBtnData(40299, "Hide Operation Area", 40299, "Hide Operation Area",
                     this.getCmdType("Welvidor.BelviLix.CExtHideOperationArea"));
-                btnModel = new CRevRibbonButtonModel(CommandId.HideOperationAreas, (ButtonData)tmpBtn, RibbonImages.hide_operation_area_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(CommandId.HideOperationAreas, tmpBtn, RibbonImages.hide_operation_area_16x16_dark,
                     RibbonImages.hide_operation_area_16x16_light, RibbonImages.hide_operation_area_32x32_dark,
                     RibbonImages.hide_operation_area_32x32_light);
                 // This is the same condition instance as Show Operation Area.
@@ -891,7 +891,7 @@ namespace Welvidor.BelviLix
                 //Rise arrows
                 tmpBtn = CommandUtils.CreatePushBtnData(68006, "Show Rise Arrows", 68008, "Show cable tray rise arrows",
                     this.getCmdType("Welvidor.BelviLix.CExtShowRiseArrows"));
-                btnModel = new CRevRibbonButtonModel(4024, (ButtonData)tmpBtn, RibbonImages.show_rise_arrow_16x16,
+                btnModel = new CRevRibbonButtonModel(4024, tmpBtn, RibbonImages.show_rise_arrow_16x16,
                     RibbonImages.show_rise_arrow_32x32);
                 CRevSelectionCondition riseArrowCriterion = new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle | CRevSelectionCriteria.ContainsCategory);
                 bics = new List<BuiltInCategory>();
@@ -902,7 +902,7 @@ namespace Welvidor.BelviLix
 
                 tmpBtn = CommandUtils.CreatePushBtnData(68010, "Hide Rise Arrows", 68012, "Hide cable tray rise arrows",
                     this.getCmdType("Welvidor.BelviLix.CExtHideRiseArrows"));
-                btnModel = new CRevRibbonButtonModel(4025, (ButtonData)tmpBtn, RibbonImages.hide_rise_arrow_16x16,
+                btnModel = new CRevRibbonButtonModel(4025, tmpBtn, RibbonImages.hide_rise_arrow_16x16,
                     RibbonImages.hide_rise_arrow_32x32);
                 // Hide Rise Arrows reuses the Show Rise Arrows condition instance.
                 btnModel.visibilityConditions.addCondition(riseArrowCriterion);
@@ -911,7 +911,7 @@ namespace Welvidor.BelviLix
                 //Offset
                 tmpBtn = CommandUtils.CreatePushBtnData(69208, "Smart Move", 69210, "Smart Move",
                     this.getCmdType("Welvidor.BelviLix.CExtChangeSegmentOffset"));
-                btnModel = new CRevRibbonButtonModel(1062, (ButtonData)tmpBtn, RibbonImages.Offset_16,
+                btnModel = new CRevRibbonButtonModel(1062, tmpBtn, RibbonImages.Offset_16,
                     RibbonImages.Offset_32);
                 {//scope
                     CRevSelectionCondition offsetCriterion = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsCategory);
@@ -943,7 +943,7 @@ namespace Welvidor.BelviLix
 
                 //Split Segments
                 tmpBtn = CommandUtils.CreatePushBtnData(66098, "Split", 66098, "Split", this.getCmdType("Welvidor.BelviLix.CExtSchematicSplit"));
-                btnModel = new CRevRibbonButtonModel(CommandId.SchematicSplitObject, (ButtonData)tmpBtn, RibbonImages.split_line_16, RibbonImages.split_line_32);
+                btnModel = new CRevRibbonButtonModel(CommandId.SchematicSplitObject, tmpBtn, RibbonImages.split_line_16, RibbonImages.split_line_32);
                 {//scope
                     CRevSelectionCondition scrit = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria | CRevSelectionCriteria.ContainsCategory);
                     bics = new List<BuiltInCategory>();
@@ -958,7 +958,7 @@ namespace Welvidor.BelviLix
                 tmpBtn = CommandUtils.CreatePushBtnData(40110, "Production model updater", 40112,
                     "Change product dimensions to real product dimensions",
                     this.getCmdType("Welvidor.BelviLix.CExtDuctProductionModelUpdaterNew"));
-                btnModel = new CRevRibbonButtonModel(2011, (ButtonData)tmpBtn, RibbonImages.productionModel16x16_dark,
+                btnModel = new CRevRibbonButtonModel(2011, tmpBtn, RibbonImages.productionModel16x16_dark,
                     RibbonImages.productionModel16x16_light, RibbonImages.productionModel32x32_dark,
                     RibbonImages.productionModel32x32_light);
                 {//scope
@@ -978,7 +978,7 @@ namespace Welvidor.BelviLix
                 //Duct component sizing
                 tmpBtn = CommandUtils.CreatePushBtnData(75603, "Duct component sizing", 75603, "Duct component sizing",
                         this.getCmdType("Welvidor.BelviLix.CExtComponentSizingVen"));
-                btnModel = new CRevRibbonButtonModel(2031, (ButtonData)tmpBtn, RibbonImages.fd_sizing_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(2031, tmpBtn, RibbonImages.fd_sizing_16x16_dark,
                     RibbonImages.fd_sizing_16x16_light, RibbonImages.fd_sizing_32x32_dark, RibbonImages.fd_sizing_32x32_light);
                 {//scope
                     CRevSelectionCondition filterCriterion = new CRevSelectionCondition(CRevSelectionCriteria.IsMultiOrSingle | CRevSelectionCriteria.ContainsCategory);
@@ -994,7 +994,7 @@ namespace Welvidor.BelviLix
                     75604,
                     "Pipe component sizing",
                     this.getCmdType("Welvidor.BelviLix.CExtComponentSizingPiping"));
-                btnModel = new CRevRibbonButtonModel(3040, (ButtonData)tmpBtn, RibbonImages.pipe_component_sizing_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(3040, tmpBtn, RibbonImages.pipe_component_sizing_16x16_dark,
                                                               RibbonImages.pipe_component_sizing_16x16_light, RibbonImages.pipe_component_sizing_32x32_dark,
                                                               RibbonImages.pipe_component_sizing_32x32_light);
                 {//scope
@@ -1024,7 +1024,7 @@ namespace Welvidor.BelviLix
                 //Panel border arrow
                 tmpBtn = CommandUtils.CreatePushBtnData(74151, "Border\n Arrow", 74152, "Panel border arrow",
                        this.getCmdType("Welvidor.BelviLix.CExtPanelBorderArrows"));
-                btnModel = new CRevRibbonButtonModel(4042, (ButtonData)tmpBtn, RibbonImages.panel_border_arrow_16x16_dark,
+                btnModel = new CRevRibbonButtonModel(4042, tmpBtn, RibbonImages.panel_border_arrow_16x16_dark,
                     RibbonImages.panel_border_arrow_16x16_light, RibbonImages.panel_border_arrow_32x32_dark,
                     RibbonImages.panel_border_arrow_32x32_light);
 
@@ -1049,7 +1049,7 @@ namespace Welvidor.BelviLix
                 //Create & Update Device Group
                 tmpBtn = CommandUtils.CreatePushBtnData(74735, "Create & Update\nDevice Group", 74736,
                             "Create & Update Device Group", this.getCmdType("Welvidor.BelviLix.CExtCreateAndUpdateDeviceGroups"));
-                btnModel = new CRevRibbonButtonModel(1270, (ButtonData)tmpBtn,
+                btnModel = new CRevRibbonButtonModel(1270, tmpBtn,
                     RibbonImages.schematics_regen_device_groups_16x16,
                     RibbonImages.schematics_regen_device_groups_32x32);
 
@@ -1066,7 +1066,7 @@ namespace Welvidor.BelviLix
 
                 //Move single circuit
                 tmpBtn = CommandUtils.CreatePushBtnData(74802, "Move Single", 74803, "Move single circuit", this.getCmdType("Welvidor.BelviLix.CExtMoveSingleCircuit"));
-                btnModel = new CRevRibbonButtonModel(CommandId.MoveSingleCircuit, (ButtonData)tmpBtn, RibbonImages.move_single_16x16, RibbonImages.move_single_32x32);
+                btnModel = new CRevRibbonButtonModel(CommandId.MoveSingleCircuit, tmpBtn, RibbonImages.move_single_16x16, RibbonImages.move_single_32x32);
 
                 
                 // familyNameRule and scnaricrit are reassigned. The Border Arrow button keeps the
@@ -1097,7 +1097,7 @@ namespace Welvidor.BelviLix
                 tmpBtn = CommandUtils.CreatePushBtnData(74804, "Move Multiple", 74805, "Move multiple circuits", this.getCmdType("Welvidor.BelviLix.CExtMoveMultipleCircuits"));
                 // A separate variable keeps the Move Single model intact until both models are
                 // added.
-                CRevRibbonButtonModel btnModel2 = new CRevRibbonButtonModel(CommandId.MoveMultipleCircuits, (ButtonData)tmpBtn, RibbonImages.move_multi_16x16, RibbonImages.move_multi_32x32);
+                CRevRibbonButtonModel btnModel2 = new CRevRibbonButtonModel(CommandId.MoveMultipleCircuits, tmpBtn, RibbonImages.move_multi_16x16, RibbonImages.move_multi_32x32);
 
 
                 // Move Multiple reuses the same custom condition instance as Move Single, and
