@@ -11,7 +11,7 @@ namespace CheckForUpdatesLib
         public const string CheckForUpdatesRegKey = @"SOFTWARE\Welvidor Oy\CheckForUpdates";
 
         public const string LocationListURLRegValue = "LocationListURL";
-        public const string LocationListURLDefault = "http://www.welvidor.example/product/updatelocations/updatelocations.xml";
+        public const string LocationListURLDefault = "https://www.welvidor.example/product/updatelocations/updatelocations.xml";
 
         public static bool Is64BitProcess
         {
