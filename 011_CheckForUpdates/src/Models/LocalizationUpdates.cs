@@ -63,14 +63,12 @@ namespace CheckForUpdates.Models
             // Only disciplines switched on in the registry are checked; with no entries stored,
             // every discipline counts as on.
             installPackCompareLocalizations.Disciplines = settingsStorage.UsedDisciplines();
+            localizationUpdateDisplayList = new List<LocalizationDisplayModel>();
             try
             {
                 //  checking available Localizations
                 installPackCompareLocalizations.CheckLocalizations();
                 localizationUpdateList = installPackCompareLocalizations.AvailableLocalizations;
-                // The display list is only created inside the try, so if a SecurityException is
-                // raised before this line the sort below finds it null and throws.
-                localizationUpdateDisplayList = new List<LocalizationDisplayModel>();
 
                 //  if Localization file exists on server 
                 foreach (CheckForUpdatesLib.InstallPack localizationUpdate in localizationUpdateList)
