@@ -328,8 +328,6 @@ namespace ZenvaTo
         /// </summary>
         public static void ResetClashResultDisplayStyleInTransaction(Document doc, ConfigureData globalConfig)
         {
-            // Commit runs even when Start fails; in that case the Revit API throws, because no
-            // transaction is active.
             Transaction trans = new Transaction(doc);
 
             if (trans.Start("Draw Clash") == TransactionStatus.Started)
@@ -339,9 +337,8 @@ namespace ZenvaTo
                 // A null globalConfig reaches this call and throws there if any server accepts a
                 // configuration.
                 ResetClashResultConfiguration(doc, globalConfig);
+                trans.Commit();
             }
-
-            trans.Commit();
         }
         /// <summary>
         /// Init the clash result drawing style, if it is needed.
@@ -361,11 +358,8 @@ namespace ZenvaTo
                     // Both creates run; the one whose style already exists just returns its id.
                     CreateHardClashResultDisplayStyle(doc, globalConfig);
                     CreateSoftClashResultDisplayStyle(doc, globalConfig);
+                    trans.Commit();
                 }
-
-                // Commit runs even when Start did not succeed, so an open outer transaction or a
-                // read-only document causes an exception here.
-                trans.Commit();
             }
         }
 

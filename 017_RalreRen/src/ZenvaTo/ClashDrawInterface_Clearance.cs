@@ -142,11 +142,8 @@ namespace ZenvaTo
                 if (trans.Start("Draw Clearance") == TransactionStatus.Started)
                 {
                     CreateClearanceResultDisplayStyle(doc, globalConfig);
+                    trans.Commit();
                 }
-
-                // Commit runs even when Start failed, and then throws because no transaction is
-                // active.
-                trans.Commit();
             }
         }
 
