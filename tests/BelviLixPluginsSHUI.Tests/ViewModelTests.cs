@@ -67,6 +67,40 @@ namespace BelviLixPluginsSHUI.Tests
         }
 
         [Fact]
+        public void AManufacturerImportedInTheDrawingTemplateEditorIsOfferedByTheNextEditor()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            Directory.CreateDirectory(dir);
+            SHCommonSettings.SHConfigurationsPath = dir;
+            SHCommonSettings.SHAppDataPath = dir;
+            AlveVia.SHInteractionManager.GetInstance().SHInteraction = new Moq.Mock<AlveVia.ISHInteraction>().Object;
+            XMLTemplate PartList(string manufacturer) => new XMLTemplate { Name = "Parts", ReportType = XMLTemplate.DetailedType, ManufacturerCode = manufacturer,
+                Headers = { new XMLHeader { Name = "Part", Value = "[PartName]", Description = "Part" } } };
+            Assert.True(SHBOMConfig.SaveBomTemplates(new List<XMLTemplate> { PartList("M1") }, SHCommonSettings.SHPListConfigFileName()));
+            string imported = dir + "imported.plistcfg";
+            Assert.True(SHBOMConfig.SaveBomTemplates(new List<XMLTemplate> { PartList("M1"), PartList("M2") }, imported));
+            var vm = new ExportDXFVM(SHBOMConfig.GetCurLangBomConfigList(SHCommonSettings.SHPListConfigFileName()), new Dictionary<string, string>(), new List<string>(), false);
+            var user = (Queue<System.Action<System.Windows.Window>>)typeof(System.Windows.Window).GetField("UserActions").GetValue(null);
+
+            // the user imports a template file with a second manufacturer and presses OK, then opens the editor again
+            user.Enqueue(w =>
+            {
+                var editor = (ReportTemplateVM)w.DataContext;
+                editor.Window_Loaded(w, null);
+                editor.Reset(imported);
+                editor.OnOkClicked(null, null);
+            });
+            vm.TemplateModifyCommandExecute();
+            string[] offered = null;
+            user.Enqueue(w => offered = ((ReportTemplateVM)w.DataContext).TemplateManuList.Select(m => m.Value).ToArray());
+            vm.TemplateModifyCommandExecute();
+
+            Assert.Equal(new[] { "M1", "M2" }, offered);
+            AlveVia.SHInteractionManager.GetInstance().SHInteraction = null;
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void SettingsConfirmedInTheDialogAreSavedAndReadBackByTheNextOne()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";

@@ -153,30 +153,30 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
 
                 var templateType = tempcfg.Key;
                 // Keys already mapped are skipped, so repeated calls after a template edit add no
-                // duplicates.
+                // duplicates; manufacturers are still looked at on every call, so those added by
+                // the edit get their local names.
                 if (!m_templateTypeNameLocalMaps.ContainsKey(templateType))
                 {
                     //Add Local Map
                     if (templateType == SytaRa.XMLTemplate.GeneralType) m_templateTypeNameLocalMaps.Add(templateType, appResMgr.GetString("UI_GeneralReport"));
                     else if (templateType == SytaRa.XMLTemplate.DetailedType) m_templateTypeNameLocalMaps.Add(templateType, appResMgr.GetString("UI_DetailedPartList"));
                     else if (templateType == SytaRa.XMLTemplate.SummaryType) m_templateTypeNameLocalMaps.Add(templateType, appResMgr.GetString("UI_SummaryReport"));
+                }
 
-                    foreach (var bomCfgInfo in tempcfg.Value)
+                foreach (var bomCfgInfo in tempcfg.Value)
+                {
+                    var manufacture = bomCfgInfo.Key;
+                    if (!m_templateManufactureNameLocalMaps.ContainsKey(manufacture))
                     {
-                        var manufacture = bomCfgInfo.Key;
-                        if (!m_templateManufactureNameLocalMaps.ContainsKey(manufacture))
+                        //Add Local Map
+                        var local_manufacture_name = ZalveZo.SHCommonLogic.getSHCurLocalFactoryName(manufacture);
+                        // Falls back to the raw manufacturer key when no local name exists.
+                        if (local_manufacture_name == null)
                         {
-                            //Add Local Map
-                            var local_manufacture_name = ZalveZo.SHCommonLogic.getSHCurLocalFactoryName(manufacture);
-                            // Falls back to the raw manufacturer key when no local name exists.
-                            if (local_manufacture_name == null)
-                            {
-                                local_manufacture_name = manufacture;
-                            }
-                            m_templateManufactureNameLocalMaps.Add(manufacture, local_manufacture_name);
+                            local_manufacture_name = manufacture;
                         }
+                        m_templateManufactureNameLocalMaps.Add(manufacture, local_manufacture_name);
                     }
-
                 }
             }
             // The display list mirrors the whole type map, not just the types seen in this call.

@@ -130,8 +130,8 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
             foreach (var cfg in m_templatecfgs)
             {
                 string templateName = cfg.Key;
-                // Manufacturer names are collected only the first time a template type is seen.
-                // The local name maps are never cleared, so this also applies after a reload.
+                // The local name maps are never cleared: a type or manufacturer already mapped
+                // keeps its name after a reload, and one added by a template edit is mapped then.
                 if (!m_templateTypeNameLocalMaps.ContainsKey(templateName))
                 {
                     if (templateName == XMLTemplate.GeneralType)
@@ -146,19 +146,19 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     {
                         m_templateTypeNameLocalMaps.Add(templateName, rm.GetString("UI_SummaryReport"));
                     }
+                }
 
-                    foreach (var item in cfg.Value)
+                foreach (var item in cfg.Value)
+                {
+                    string factoryName = item.Key;
+                    if (!m_templateManufactureNameLocalMaps.ContainsKey(factoryName))
                     {
-                        string factoryName = item.Key;
-                        if (!m_templateManufactureNameLocalMaps.ContainsKey(factoryName))
-                        {
-                            string localFactoryName = SHCommonLogic.getSHCurLocalFactoryName(factoryName);
-                            // If a manufacturer has no localized name, its raw name is shown
-                            // instead.
-                            if (localFactoryName == null)
-                                localFactoryName = factoryName;
-                            m_templateManufactureNameLocalMaps.Add(factoryName, localFactoryName);
-                        }
+                        string localFactoryName = SHCommonLogic.getSHCurLocalFactoryName(factoryName);
+                        // If a manufacturer has no localized name, its raw name is shown
+                        // instead.
+                        if (localFactoryName == null)
+                            localFactoryName = factoryName;
+                        m_templateManufactureNameLocalMaps.Add(factoryName, localFactoryName);
                     }
                 }
             }
