@@ -101,6 +101,31 @@ namespace BelviLixPluginsSHUI.Tests
         }
 
         [Fact]
+        public void TheManufacturerSectionDialogShowsTheSectionsDimensionColumns()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            Directory.CreateDirectory(dir);
+            SHCommonSettings.SHDataProductPath = dir;
+            SHCommonSettings.SteelManuCodeToQSTLName = new Dictionary<string, string> { ["S1"] = "steel" };
+            var channel = new SHSteelFamily { FamilyData = new SHSteelFamilyProperty { Code = "C", ManufacturerCode = "S1" } };
+            channel.SymbolDataList["C10"] = new SHSteelSymbolProperty { ID = "C10", Specification = "C10", ParaValues = { ["H"] = 100, ["B"] = 48 } };
+            using (var stream = File.Create(SHCommonSettings.SHQSTLFullName("steel")))
+                new System.Runtime.Serialization.DataContractSerializer(typeof(List<SHSteelFamily>)).WriteObject(stream, new List<SHSteelFamily> { channel });
+            var sh = new SHInstance { InstanceID = "SH-1" };
+            var part = new SHSubPartProperty(1, "Channel", null, "pcs", false, true, null, null, null, null, 0, false, new Dictionary<string, string>(), 0, null, 0, null);
+            part.PartFamily = "C";
+            part.PartManufacturerCode = "S1";
+            sh.FamilyData.SubPartList[1] = part;
+
+            var vm = new SelectManuSteelVM(sh, 1, "C10");
+
+            Assert.Equal(new[] { "H", "B" }, vm.HeaderList.Select(h => h.Name));
+            Assert.Equal(new[] { "H", "B" }, vm.TitleList);
+            Assert.Equal("C10", vm.SelectedSpec.Specification);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void SettingsConfirmedInTheDialogAreSavedAndReadBackByTheNextOne()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";

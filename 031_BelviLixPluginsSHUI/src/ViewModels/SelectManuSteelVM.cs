@@ -104,6 +104,12 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 steelSpec.symbolID = pair.Value.ID;
                 steelSpec.Specification = pair.Value.Specification;
                 steelSpec.ParaValues = pair.Value.ParaValues;
+                // One column per named dimension, titled by its name, in the order first met.
+                foreach (string paraName in steelSpec.ParaValues.Keys)
+                {
+                    if (!titleList.ContainsKey(paraName))
+                        titleList.Add(paraName, paraName);
+                }
 
                 this.m_PartSpecList.Add(steelSpec);
             }
