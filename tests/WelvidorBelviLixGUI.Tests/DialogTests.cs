@@ -91,5 +91,39 @@ namespace WelvidorBelviLixGUI.Tests
             vm.InterruptCommand.Execute(null);
             Assert.True(vm.Interrupted);
         }
+
+        /// <summary>The UI thread's queue: what is posted to it runs when the thread gets to it.</summary>
+        private sealed class UiQueue : System.Threading.SynchronizationContext
+        {
+            public readonly System.Collections.Generic.Queue<System.Action> Posted = new System.Collections.Generic.Queue<System.Action>();
+            public override void Post(System.Threading.SendOrPostCallback d, object state) => Posted.Enqueue(() => d(state));
+        }
+
+        /// <summary>Runs a task at once where it is queued, as a free thread pool thread may.</summary>
+        private sealed class AtOnce : System.Threading.Tasks.TaskScheduler
+        {
+            protected override void QueueTask(System.Threading.Tasks.Task task) => TryExecuteTask(task);
+            protected override bool TryExecuteTaskInline(System.Threading.Tasks.Task task, bool queued) => TryExecuteTask(task);
+            protected override System.Collections.Generic.IEnumerable<System.Threading.Tasks.Task> GetScheduledTasks() => new System.Threading.Tasks.Task[0];
+        }
+
+        [Fact]
+        public void ProgressDialogOfATaskThatHasAlreadyEndedClosesOnceOpen()
+        {
+            var dlg = new Welvidor.BelviLix.GUI.ViewModels.CRevProgressMsgBoxVM();
+            var ui = new UiQueue();
+            var previous = System.Threading.SynchronizationContext.Current;
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(ui);
+                dlg.Show(System.Threading.Tasks.Task.CompletedTask, null);
+            }, System.Threading.CancellationToken.None, System.Threading.Tasks.TaskCreationOptions.None, new AtOnce()).Wait();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
+
+            // the open dialog's UI thread runs its queue
+            while (ui.Posted.Count > 0)
+                ui.Posted.Dequeue()();
+            Assert.False(dlg.IsOpen);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Threading.Tasks;
 using Welvidor.BelviLix.GUI.Interfaces.Markers;
 using Welvidor.WPFAPI.ViewModels;
@@ -41,12 +42,14 @@ namespace Welvidor.BelviLix.GUI.ViewModels
 
     /// <summary>
     /// Opens after the continuation is attached; the dialog closes when the task ends, whether it
-    /// completes, faults or is cancelled.
+    /// completes, faults or is cancelled. The close runs on the calling (UI) thread's queue, so a
+    /// task that has already ended closes the dialog once it is open.
     /// </summary>
     public void Show( Task task , System.Action onCancel )
     {
       cancelAction = onCancel;
-      task.ContinueWith( t => { IsOpen = false; } );
+      TaskScheduler scheduler = SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Default;
+      task.ContinueWith( t => { IsOpen = false; }, scheduler );
       IsOpen = true;
     }
 
