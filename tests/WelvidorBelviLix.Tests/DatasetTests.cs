@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Welvidor.BelviLix;
+using Welvidor.BelviLix.API;
 using Welvidor.BelviLix.Common.Project;
 using Xunit;
 
@@ -34,6 +36,33 @@ namespace WelvidorBelviLix.Tests
             Assert.True(exists);
             Assert.True(CRevDatasetUtils.productFoundFromDataset(document, "AB", 202, ref exists));
             Assert.False(exists);
+        }
+
+        /// <summary>A project family added to the dataset through the API (its id confirmed in the dialog) is reported added, with its id.</summary>
+        [Fact]
+        public void FamilyAddedThroughTheApiIsReportedWithItsId()
+        {
+            StartedSession.Start();
+            var (document, _) = StartedSession.LoadInFolder("family-to-dataset.txt");
+            EventHandler confirm = null;
+            confirm = (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Text == "Dataset" && f.Visible);
+                if (dialog == null) return;
+                System.Windows.Forms.Application.Idle -= confirm;
+                ((System.Windows.Forms.Button)dialog.AcceptButton).PerformClick();
+            };
+            System.Windows.Forms.Application.Idle += confirm;
+
+            string id = "ST";
+            var status = ((Welvidor.BelviLix.API.V2.IProductApi)new ProductApi()).AddFamilyToDataset("Supply terminal", 201, "", ref id);
+            System.Windows.Forms.Application.Idle -= confirm;
+
+            Assert.Equal(Welvidor.BelviLix.API.V2.ApiStatusCode.Succeed, status);
+            Assert.Equal("ST", id);
+            bool exists = false;
+            Assert.True(CRevDatasetUtils.productFoundFromDataset(document, "ST", 201, ref exists));
+            Assert.True(exists);
         }
     }
 }

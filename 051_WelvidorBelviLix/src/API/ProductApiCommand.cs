@@ -356,10 +356,8 @@ namespace Welvidor.BelviLix.API
                     status = statusTmpl;
                     return false;
                 }
-                // status is still Canceled at this point, because nothing set it to Succeed. The command
-                // body therefore returns false, ExecuteCommand reports failure, and newId is never
-                // written back on this path.
-                return status == V2.ApiStatusCode.Succeed;
+                status = V2.ApiStatusCode.Succeed;
+                return true;
 
             }, CommandId.API_AddExistingProductToDataset);
             if (CommandExecuter.Instance.ExecuteCommand(cmd, cmd.Document))
