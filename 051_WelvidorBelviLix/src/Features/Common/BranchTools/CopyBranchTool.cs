@@ -1056,7 +1056,7 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                 List<ElementId> firstElementInBranches = new List<ElementId>();
                 foreach (List<ElementId> branch in elementIdsInBranches)
                 {
-                    allElementInAllBranches.AddRange(branch);
+                    allElementInAllBranches.AddRange(branch.Except(allElementInAllBranches).ToList());
                     firstElementInBranches.Add(branch[0]);
                 }
 
@@ -1534,9 +1534,8 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
             copyBranchTransaction.Start();
             CRevDocument revDoc = CRevDocument.get(this.Document);
             List<List<ElementId>> elementIdsInBranchList = new List<List<ElementId>>(elementIdsInBranches);
-            // When branches share elements, they are merged into one list so each shared element
-            // is copied only once. AddRange extends the first inner list of elementIdsInBranches
-            // itself, because only the outer list was copied.
+            // When branches share elements, they are merged into one new list so each shared
+            // element is copied only once; the branches themselves stay as they were selected.
             if (hasDuplicatedElementBetweenBranches)
             {
                 elementIdsInBranchList.Clear();
@@ -1544,11 +1543,11 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                 {
                     if (elementIdsInBranchList.Count == 0)
                     {
-                        elementIdsInBranchList.Add(item);
+                        elementIdsInBranchList.Add(new List<ElementId>(item));
                     }
                     else
                     {
-                        elementIdsInBranchList[0].AddRange(item);
+                        elementIdsInBranchList[0].AddRange(item.Except(elementIdsInBranchList[0]).ToList());
                     }
                 }
             }
