@@ -655,8 +655,8 @@ namespace BelviLix.Plugins.Revit
 
         public static double GetGivenTemperatureDifference(this Element element, out bool status, ForgeTypeId unit = null)
         {
-            // The default unit is Celsius.
-            unit = unit == null ? UnitTypeId.Celsius : unit;
+            // The default unit is a Celsius interval: a difference takes no 273.15 offset.
+            unit = unit == null ? UnitTypeId.CelsiusInterval : unit;
             return GetParameterValue<CSharedParamId>(element, CSharedParamId.MC_GIVEN_TEMPERATURE_DIFFERENCEe, out status, unit);
         }
 

@@ -6,6 +6,7 @@ using BelviLix.Plugins.Models;
 using BelviLix.Plugins.Models.CustomerData;
 using BelviLix.Plugins.Models.Spaces;
 using BelviLix.Plugins.Models.Ventilation;
+using BelviLix.Plugins.Revit;
 using BelviLix.Plugins.Revit.Ventilation;
 using Xunit;
 
@@ -195,6 +196,14 @@ namespace BelviLixPluginsRevit.Tests
             Assert.Equal((0.3, 0.5), (System.Math.Round(shunt.PrimCircuit.Flow_ls, 3), System.Math.Round(shunt.SecCircuit.Flow_ls, 3)));
             Assert.Equal(((int)MagiDefines.VALVE_TYPE.INDEPENDENT_CONTROL_AND_BALANCING_VALVE, 2.5), (shunt.CValve.Type, shunt.CValve.KVS));
             Assert.Equal(1.6, shunt.BValve.KV);
+        }
+
+        [Fact]
+        public void AShuntsGivenTemperatureDifferenceReadsAsADifferenceInDegrees()
+        {
+            var document = Model.Load("20 FamilyInstance name=\"Shunt 1\" category=OST_MechanicalEquipment p:MC_GIVEN_TEMPERATURE_DIFFERENCEe=10");
+
+            Assert.Equal(10, document.GetElement(new ElementId(20L)).GetGivenTemperatureDifference(out _), 6);
         }
     }
 }

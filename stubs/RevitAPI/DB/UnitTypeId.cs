@@ -36,6 +36,7 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId Milliamperes => U("milliamperes");
         public static ForgeTypeId Volts => U("volts");
         public static ForgeTypeId Celsius => U("celsius");
+        public static ForgeTypeId CelsiusInterval => U("celsiusInterval");
         public static ForgeTypeId Degrees => U("degrees");
         public static ForgeTypeId Radians => U("radians");
         public static ForgeTypeId Percentage => U("percentage");

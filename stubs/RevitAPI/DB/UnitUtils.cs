@@ -30,7 +30,7 @@ namespace Autodesk.Revit.DB
             ["volts"] = (1 / (Ft * Ft), 0),
             ["pascals"] = (Ft, 0), ["kilopascals"] = (1000 * Ft, 0), ["bars"] = (1e5 * Ft, 0),
             ["amperes"] = (1, 0), ["kiloamperes"] = (1000, 0), ["milliamperes"] = (0.001, 0),
-            ["celsius"] = (1, 273.15),
+            ["celsius"] = (1, 273.15), ["celsiusInterval"] = (1, 0),
             ["degrees"] = (Math.PI / 180, 0), ["radians"] = (1, 0),
             ["percentage"] = (0.01, 0), ["general"] = (1, 0),
             ["kilogramsPerMeter"] = (Ft, 0), ["kilogramsPerCubicMeter"] = (Ft * Ft * Ft, 0),
