@@ -143,8 +143,8 @@ namespace BelviLix.Plugins.Revit
           else
           {
             // The progress form runs its own modal loop on a separate thread, so the Revit thread
-            // stays free to build the family. It is closed and the thread aborted once creation
-            // succeeds.
+            // stays free to build the family. Once creation succeeds it is closed on its own
+            // thread, as soon as it has a window, and the thread aborted.
             progressBarThread = new Thread(() =>
             {
               progressBar = new PluginProgressBarForm(String.Empty, String.Empty);
@@ -158,7 +158,8 @@ namespace BelviLix.Plugins.Revit
             {
               if (progressBarThread.IsAlive)
               {
-                progressBar?.Close();
+                while (progressBarThread.IsAlive && (progressBar == null || !progressBar.IsHandleCreated)) Thread.Sleep(10);
+                if (progressBarThread.IsAlive) progressBar.Invoke(new Action(progressBar.Close));
                 progressBarThread.Abort();
               }
             }
