@@ -78,6 +78,44 @@ namespace DalneNexConnectApp.Tests
         }
 
         [Fact]
+        public void InsertForVoidAsksForTheDocumentSourceAgainAfterTheFirstAskIsCancelled()
+        {
+            var model = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "void-provision.txt");
+            int port = RenriRix.Tests.LocalServer.FreePort();
+            var temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "InsertForVoidTests-" + Guid.NewGuid().ToString("N"))).FullName;
+            var config = new RenriRix.Tests.LocalServer($"http://127.0.0.1:{port}/", @"{ ""Settings"": {}, ""Endpoints"": {},
+                ""Features"": [ { ""Key"": ""HILTIMCSTInsertForVoid"", ""ModuleKey"": ""ELTEZA"", ""IsEnabled"": true, ""IsVisible"": true } ] }");
+            try
+            {
+                // A new Revit session (BelviLix starts once a process): the user cancels the document source form, show-again
+                // left unticked, then clicks the button again.
+                using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Welvidor Oy\RenriRix"))
+                {
+                    key.SetValue("ConfigApiUrl", $"http://127.0.0.1:{port}/config");
+                    key.Flush();
+                }
+                string Built(string part, string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Replace(Path.Combine("tests", "DalneNexConnectApp.Tests"), part), file);
+                string command = typeof(InsertForVoid).FullName;
+                var start = new System.Diagnostics.ProcessStartInfo("mono", string.Join(" ", new[] { Built(Path.Combine("stubs", "RevitHost"), "RevitHost.exe"),
+                    Built("033_WelvidorBelviLix", "WelvidorBelviLix.addin"), Built("034_DalneNexConnectApp", "DalneNexConnectApp.addin"), "--model", model,
+                    "--command", command, "--select", "20", "--dialog", "cancel", "--command", command, "--select", "20", "--dialog", "ok" }.Select(a => "\"" + a + "\""))) { UseShellExecute = false, RedirectStandardOutput = true };
+                // the session's own temporary folder, where Connect keeps the configuration it was served
+                start.EnvironmentVariables["TMPDIR"] = temp;
+                var runner = System.Diagnostics.Process.Start(start);
+                var output = runner.StandardOutput.ReadToEnd();
+                runner.WaitForExit();
+                Assert.Contains("Document source selection: cancel", output);
+                Assert.Contains("Document source selection: ok", output);
+            }
+            finally
+            {
+                config.Dispose();
+                Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Welvidor Oy\RenriRix", true)?.DeleteValue("ConfigApiUrl", false);
+                Directory.Delete(temp, true);
+            }
+        }
+
+        [Fact]
         public void InsertForVoidIsRefusedWithoutBelviLixAndWithBothAddInsLoadedPlacesAProvisionProductOnTheProvision()
         {
             var model = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "void-provision.txt");

@@ -106,17 +106,17 @@ namespace DalneNex.Connect.Revit.ELTEZA.Commands
                 {
                     ProvisionForVoids = provisionReader.ReadProvisionData(provisionForVoidInstances);
 
-                    // The dialog always shows on the first run, and later only if the user asked
-                    // to see it again.
+                    // The dialog shows until the user first confirms a document, and later only if
+                    // the user asked to see it again.
                     if (initialShowDocumentSelection || showDocumentSelection)
                     {
-                        initialShowDocumentSelection = false;
                         DocumentSelectionForm documentSelectionForm = new DocumentSelectionForm(AppName, showDocumentSelection);
 
                         // If the dialog is cancelled, objectType keeps its previous value, which
-                        // is Nothing on the very first run, so the command stops.
+                        // is Nothing until a document is first confirmed, so the command stops.
                         if (documentSelectionForm.ShowDialog() == DialogResult.OK)
                         {
+                            initialShowDocumentSelection = false;
                             switch (documentSelectionForm.DocumentSelection)
                             {
                                 case DocumentSelection.Current:
