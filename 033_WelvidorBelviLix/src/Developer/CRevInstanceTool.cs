@@ -100,24 +100,24 @@ namespace Welvidor.BelviLix.Developer
     }
     
     /// <summary>
-    /// Clears the stored box before reading it, so this always returns null.
+    /// Returns the stored box and clears it, so a second call returns null.
     /// </summary>
     public static BoundingBoxXYZ previousBoundingBox()
     {
       BoundingBoxXYZ box;
-      m_previousBoundingBox= null;
       box= m_previousBoundingBox;
+      m_previousBoundingBox= null;
       return box;
     }
 
     /// <summary>
-    /// Clears the stored point before reading it, so this always returns null.
+    /// Returns the stored point and clears it, so a second call returns null.
     /// </summary>
     public static XYZ previousSelectionPoint()
     {
       XYZ point;
-      m_previousSelectionPoint= null;
       point= m_previousSelectionPoint;
+      m_previousSelectionPoint= null;
       return point;
     }
    
