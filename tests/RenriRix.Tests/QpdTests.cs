@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using RenriRix.Data;
+using RenriRix.Extensions;
 using Xunit;
 
 namespace RenriRix.Tests
@@ -46,6 +47,17 @@ namespace RenriRix.Tests
             Assert.Equal(new[] { "V-1X", "V-2" }, entries["FAM-1"].VariantIds);
             Assert.Equal("Acme", entries["V-1X"].ManufacturerName);
             Assert.DoesNotContain("1554", Encoding.UTF8.GetString(data.QpdStream.ToArray()));
+        }
+
+        [Fact]
+        public void CloudDataOfTheVariantFillsTheVariantCode()
+        {
+            var data = new ProductData { ProductReference = "aa-11", VariantReference = "bb-22" };
+
+            data.FillCloudData(new RenriRix.Data.PartnerApi.GetProductDataProduct { ReferenceGuid = "BB22", DalneNexProductCode = "V-CODE" });
+
+            Assert.Equal("V-CODE", data.VariantCode);
+            Assert.Null(data.ProductCode);
         }
     }
 }

@@ -288,10 +288,9 @@ namespace RenriRix.Extensions
 			}
 
 			// References are compared with dashes removed and upper-cased, e.g. "ab-12" and "AB12"
-			// match. productRef and variantRef are both built from ProductReference, so the first
-			// branch below is the one taken on a match.
+			// match. A product without a variant reference matches on its product reference alone.
 			string productRef = productData.ProductReference.Replace("-", "").ToUpper();
-			string variantRef = productData.ProductReference.Replace("-", "").ToUpper();
+			string variantRef = productData.VariantReference?.Replace("-", "").ToUpper();
 			string covRef = cloudData.ReferenceGuid.Replace("-", "").ToUpper();
 
 			if (productRef != covRef && variantRef != covRef)
