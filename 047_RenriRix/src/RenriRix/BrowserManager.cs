@@ -173,6 +173,9 @@ public class BrowserManager
 
         var hasError = false;
 
+        // One window and one invoke handler serve every browse, so a second caller waits here
+        // until the first session has read its result and cleared the handler state.
+        Monitor.Enter(LockShowBrowserDialog);
         // Handler state is cleared before and after each session, so data, function or
         // multi-insert flags from an earlier browse never reach this result.
         FunctionInvokeHandler.ResetValues();
@@ -245,6 +248,7 @@ public class BrowserManager
         finally
         {
             FunctionInvokeHandler.ResetValues();
+            Monitor.Exit(LockShowBrowserDialog);
 
             // After a failure the window is closed only if it is still showing, so the caller is
             // not left facing an open browser.
@@ -284,8 +288,8 @@ public class BrowserManager
 
     private void ShowBrowserDialog(string url, DalneNexConnectionInfo connInfo, string jsonData, bool realDialog = true, bool base64AsParam = false)
     {
-        // There is one window and one invoke handler, so browsing sessions are serialized. A
-        // second caller blocks here until the first dialog is gone.
+        // There is one window and one invoke handler, so browsing sessions are serialized; Browse
+        // already holds this lock for the whole session.
         lock (LockShowBrowserDialog)
         {
             try
