@@ -154,5 +154,20 @@ namespace BelviLix.Tests
             Assert.Equal(304.8, read.ExtractAirConnection.Diameter, 6);
             Assert.Equal(0, read.ExhaustAirConnection.Diameter);
         }
+
+        [Fact]
+        public void Unit_data_bytes_holding_another_type_are_refused()
+        {
+            var doc = Model.Load("10 FamilyInstance name=AHU category=OST_MechanicalEquipment");
+            var unit = (FamilyInstance)doc.GetElement(new ElementId(10));
+            var stream = new MemoryStream();
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new List<string> { "AHU-1" });
+            var schema = GAHUSchemaUtility.getInstanceSchema();
+            var entity = new Autodesk.Revit.DB.ExtensibleStorage.Entity(schema);
+            entity.Set<IList<byte>>(schema.GetField("Data"), new List<byte>(stream.ToArray()));
+            Model.InTransaction(doc, () => { unit.SetEntity(entity); return true; });
+
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => GAHUDataUtility.GetGenericAHUData(unit));
+        }
     }
 }

@@ -69,6 +69,7 @@ namespace SelvaLin
             MemoryStream memstr = new MemoryStream(bytes.ToArray());
             memstr.Position = 0;
             var binFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binFormatter.Binder = new AHUDataBinder();
             obj = binFormatter.Deserialize(memstr);
             memstr.Close(); // 关闭内存流
 
@@ -81,6 +82,28 @@ namespace SelvaLin
             Entity entity = ele.GetEntity(schema);
             IList<byte> ahuData = entity.Get<IList<byte>>(schema.GetField("Data"));
             return deserializeObject(ahuData as List<byte>);
+        }
+
+        /// <summary>
+        /// The stored bytes may name only the unit data's own types; any other type throws
+        /// SerializationException. The assembly name is not compared, so data saved by another
+        /// build still reads.
+        /// </summary>
+        private sealed class AHUDataBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private static readonly Type[] allowedTypes = { typeof(GenericAHUData), typeof(GenericAHUConnectionData), typeof(GenericAHUCommonData), typeof(AHUSystemEnum), typeof(AHUSideEnum), typeof(FlowUnitEnum) };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in allowedTypes)
+                {
+                    if (type.FullName == typeName)
+                    {
+                        return type;
+                    }
+                }
+                throw new System.Runtime.Serialization.SerializationException("Unexpected type in unit data: " + typeName);
+            }
         }
     }
 }
