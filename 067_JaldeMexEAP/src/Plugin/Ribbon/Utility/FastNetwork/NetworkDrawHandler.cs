@@ -55,7 +55,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Utility.FastNetwork
             var settings = new JsonSerializerSettings
             {
                 Formatting = Formatting.Indented,
-                TypeNameHandling = TypeNameHandling.All
+                TypeNameHandling = TypeNameHandling.All,
+                SerializationBinder = new NetworkTypeBinder()
             };
            
             string json = JsonConvert.SerializeObject(mainBusbar, settings);
@@ -70,7 +71,8 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Utility.FastNetwork
             var settings = new JsonSerializerSettings
             {
                 Formatting = Formatting.Indented,
-                TypeNameHandling = TypeNameHandling.All
+                TypeNameHandling = TypeNameHandling.All,
+                SerializationBinder = new NetworkTypeBinder()
             };
             if (!File.Exists(fileName))
                 throw new FileNotFoundException(Resources.CompositeApplicationResource.resFileDoesNotExist, fileName);
@@ -81,6 +83,28 @@ namespace JaldeMex.EAP.Plugin.Ribbon.Utility.FastNetwork
             if (activeBusbar == null)
                 activeBusbar = mainBusbar;
             mainBusbar.TransPosition2Entity();
+        }
+
+        /// <summary>
+        /// A network file may name only the network's own parts, their lists and points; any other
+        /// type throws JsonSerializationException.
+        /// </summary>
+        private sealed class NetworkTypeBinder : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+        {
+            public override System.Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                if (!IsNetworkType(type))
+                    throw new JsonSerializationException("Type is not allowed: " + typeName);
+                return type;
+            }
+
+            private static bool IsNetworkType(System.Type type)
+            {
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                    return IsNetworkType(type.GetGenericArguments()[0]);
+                return type == typeof(Point3d) || (typeof(BasicGenie).IsAssignableFrom(type) && type.Assembly == typeof(BasicGenie).Assembly);
+            }
         }
         #endregion
 
