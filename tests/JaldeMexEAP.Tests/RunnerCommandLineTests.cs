@@ -34,6 +34,17 @@ namespace JaldeMexEAP.Tests
         }
 
         [Fact]
+        public void TheExperimentersTracerRunsAndEndsWhenThePickIsCancelled()
+        {
+            string drawing = NewDrawing();
+            var (exit, output) = Run("--command", "SEEAPTRACER", "--drawing", drawing, "--answers", Answers());
+
+            Assert.DoesNotContain("Command SEEAPTRACER failed", output);
+            Assert.Equal(0, exit);
+            Assert.Empty(ModelSpaceBlocks(drawing));
+        }
+
+        [Fact]
         public void ASwitchboardCancelledAfterItsPointPlacesNothing()
         {
             string drawing = NewDrawing();

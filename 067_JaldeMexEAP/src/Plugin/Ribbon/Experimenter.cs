@@ -32,13 +32,18 @@ namespace JaldeMex.EAP.Plugin.Ribbon
 {
     /// <summary>
     /// This holds developer commands registered through the CommandClass attribute. Its instance
-    /// commands rely on the ribbon and its export panel being set.
+    /// commands rely on the ribbon and its export panel being set; the host makes it with a
+    /// ribbon of its own.
     /// </summary>
     class Experimenter
     {
         internal SERibbon ribbon { get; set; }
 
         internal ExportPanel ExportPanel { get; private set; }
+
+        public Experimenter() : this(new SERibbon())
+        {
+        }
 
         public Experimenter(SERibbon ribbon)
         {
