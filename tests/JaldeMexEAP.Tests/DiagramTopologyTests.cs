@@ -81,6 +81,20 @@ namespace JaldeMexEAP.Tests
             Assert.Empty(defects);
         }
 
+        [Fact]
+        public void ASourceWhoseBreakerFeedsALoadWithNoSwitchboardBetweenHasThatLoad()
+        {
+            var source = new SLDLvNetworkFeeder(new NetLvNetworkFeeder());
+            var breaker = new SLDCircuitBreaker(new NetCircuitBreaker());
+            var load = new SLDLoad(new NetLoad());
+            Link(source, 1, breaker, 1);
+            Link(breaker, 2, load, 1);
+
+            var loads = ((SLDCurrentPropagator)source).GetLoadList(new List<SLDComponent> { source }, null);
+
+            Assert.Equal(new SLDComponent[] { load }, loads[source]);
+        }
+
         private static void Link(SLDComponent a, int aTerminal, SLDComponent b, int bTerminal)
         {
             a.Terminals.Add(aTerminal, b);

@@ -547,14 +547,14 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
 
             foreach (SLDComponent sourceComponent in sourceList)
             {
-                /// Parent is the first of the distribution component to trace
+                /// Parent is the first of the distribution component to trace; a source with none downstream feeds its loads itself
                 SldComponentTracer compTrace = (SldComponentTracer)sourceComponent;
                 List<SLDComponent> sldParent = compTrace.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream, false, false, typeof(DistributionComponent), true));
                 SLDComponent sldParentcomp = sldParent.FirstOrDefault(x => x is ISLDDistributionComponent);
 
                 if (!sourceLoadMap.ContainsKey(sourceComponent))
                 {
-                    compTrace = (SldComponentTracer)sldParentcomp;
+                    compTrace = (SldComponentTracer)(sldParentcomp ?? sourceComponent);
                     List<SLDComponent> sldDistribution = compTrace.TraceStream(new TraceParam(StreamTypeEnumeration.Downstream, false, false, null, true));
                     List<SLDComponent> sldLoad = sldDistribution.Where(x => x.NetComponent is LoadComponent).ToList();
                     List<SLDComponent> sldLoadComps = new List<SLDComponent>();
