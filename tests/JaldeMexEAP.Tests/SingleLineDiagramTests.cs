@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using JaldeMex.EAP.FunctionalBlockBuilder;
+using JaldeMex.EAP.Plugin.Helpers;
 using JaldeMex.EAP.Plugin.Ribbon.Project;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.SingleLineDiagram.Model.Composites;
@@ -100,6 +102,45 @@ namespace JaldeMexEAP.Tests
             ((ISLDEarthingVisibilityUpdator)breaker).UpdateVisibilityBasedOnEarthingSystem(db, SystemEarthingArrangementEnumeration.TNS);
 
             AppDomain.CurrentDomain.SetData("result", ((NetCircuitBreaker)breaker.NetComponent).ISizePhaseUser);
+        }
+
+        /// <summary>
+        /// A single-phase load goes on the phase least loaded by the single-phase loads beside it; the loads keep their
+        /// polarity and connection in the local form the editor writes (here "3Ph+N" for ThreePhasesNeutral, "L1-N" for
+        /// L1N), and the three-phase-with-neutral one loads every phase, so it leaves L2 the least loaded.
+        /// </summary>
+        [Fact]
+        public void ASinglePhaseLoadGoesOnThePhaseLeastLoadedBySinglePhaseLoads()
+        {
+            Assert.Equal("L2-N", InDomain(PhaseConnectionInDomain));
+        }
+
+        private static void PhaseConnectionInDomain()
+        {
+            var polarity = new RegionalDictionary();
+            polarity.Add("ThreePhasesNeutral", "3Ph+N", true);
+            polarity.Add("OnePhase", "1Ph+N", true);
+            var connection = new RegionalDictionary();
+            connection.Add("L1N", "L1-N", true);
+            connection.Add("L2N", "L2-N", true);
+            connection.Add("L3N", "L3-N", true);
+            connection.Add("L1L2L3N", "L1-L2-L3-N", true);
+            // The load's configuration as the calculation service gives it, for this session.
+            var configs = (Dictionary<Type, PropertyContainer>)typeof(ComponentPropertyManager).GetField("configs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ComponentPropertyManager.Instance);
+            configs[typeof(NetLoad)] = new PropertyContainer
+            {
+                PropertyList = new List<ElectricalPropertyAttribute>
+                {
+                    new ElectricalPropertyAttribute { Id = "EC.CMP.ATT.Polarity", RangeValues = new RangeValues { Value = polarity } },
+                    new ElectricalPropertyAttribute { Id = "CON.ATT.PhasesConnection", RangeValues = new RangeValues { Value = connection } }
+                }
+            };
+            var switchboard = new BusbarDistributionBunch();
+            foreach (var load in new[] { new NetLoad { Polarity = "3Ph+N", Connection = "L2-N", Sr = "50" }, new NetLoad { Polarity = "1Ph+N", Connection = "L1-N", Sr = "10" }, new NetLoad { Polarity = "1Ph+N", Connection = "L3-N", Sr = "20" } })
+                switchboard.Downstream.Add(new PassiveLoadBunch { Load = load });
+            var edited = new SLDLoad(new NetLoad { Polarity = "1Ph+N" });
+
+            AppDomain.CurrentDomain.SetData("result", ((SLDPolarityPropogator)edited).UpdatePhaseConnection(switchboard));
         }
 
         /// <summary>Runs the step in a domain of its own and gives back its result, or what it threw.</summary>

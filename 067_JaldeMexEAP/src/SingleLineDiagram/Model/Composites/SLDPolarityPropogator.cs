@@ -38,6 +38,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
         public string UpdatePhaseConnection(FunctionalBunch funcbunch)
         {
             List<NetLoad> lstLoadDownstream = new List<NetLoad>();
+            var typSchemaDef = new PropertyDecorationImplementor(typeof(NetLoad));
             foreach (var item in funcbunch.Downstream)
             {
                 if (item is LoadBunch)
@@ -52,7 +53,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                             var net = (NetLoad)comp;
                             // Three-phase-with-neutral loads are left out because they take load
                             // on every phase and do not favour one connection.
-                            if (net.Polarity != threephaseneutral)
+                            if (typSchemaDef.Migrate<NetLoad>(t => t.Polarity, net.Polarity, RegionalTypeEnumeration.Engine) != threephaseneutral)
                             {
                                 lstLoadDownstream.Add(net);
                             }
@@ -84,7 +85,7 @@ namespace JaldeMex.EAP.SingleLineDiagram.Model.Composites
                 double sum = 0.0;
                 foreach (var net in lstLoadDownstream)
                 {
-                    if (net.Connection == con)
+                    if (typSchemaDef.Migrate<NetLoad>(t => t.Connection, net.Connection, RegionalTypeEnumeration.Engine) == con)
                     {
                         // Sr is summed per connection, e.g. loads of 2 and 3 on one connection and
                         // 4 on another give 5 and 4.
