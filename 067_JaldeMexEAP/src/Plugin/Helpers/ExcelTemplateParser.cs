@@ -312,9 +312,11 @@ namespace JaldeMex.EAP.Plugin.Helpers
             // without loading anything.
             var strem = File.Open(pathToExcelFile, FileMode.Open, FileAccess.Read, FileShare.None);
             IExcelDataReader excelReader = null;
-            // Select reader based on the file extension.
-            switch (Path.GetExtension(pathToExcelFile))
+            try
             {
+                // Select reader based on the file extension.
+                switch (Path.GetExtension(pathToExcelFile))
+                {
                     case ".xls":
                         excelReader = ExcelReaderFactory.CreateBinaryReader(strem);
                         break;
@@ -325,7 +327,16 @@ namespace JaldeMex.EAP.Plugin.Helpers
                         excelReader = ExcelReaderFactory.CreateOpenXmlReader(strem);
                         break;
                 }
-                return excelReader;
+            }
+            catch
+            {
+                strem.Dispose();
+                throw;
+            }
+
+            // With no reader the stream is closed here; a reader closes it once the workbook is read.
+            if (excelReader == null) strem.Dispose();
+            return excelReader;
         }
         /// <summary>
         /// An empty cell counts as 0. Other text is parsed with the current thread culture and
