@@ -169,5 +169,28 @@ namespace BelviLix.Tests
 
             Assert.Throws<System.Runtime.Serialization.SerializationException>(() => GAHUDataUtility.GetGenericAHUData(unit));
         }
+
+        [Fact]
+        public void A_property_backed_by_its_own_field_is_validated_at_its_current_value()
+        {
+            var vm = new CountVM { Count = 0 };
+            var errors = (System.ComponentModel.IDataErrorInfo)vm;
+            Assert.NotEqual(string.Empty, errors[nameof(CountVM.Count)]);
+
+            vm.Count = 5;
+            Assert.Equal(string.Empty, errors[nameof(CountVM.Count)]);
+        }
+
+        private class CountVM : NorroVan.Models.VMBase
+        {
+            private int count;
+
+            [System.ComponentModel.DataAnnotations.Range(1, 10)]
+            public int Count
+            {
+                get { return count; }
+                set { count = value; NotifyPropertyChanged(nameof(Count)); }
+            }
+        }
     }
 }

@@ -104,7 +104,7 @@ namespace NorroVan.Models
                 throw new ArgumentException("Invalid property name", propertyName);
 
             string msg = string.Empty;
-            // A missing entry is read through the property descriptor and cached. Only the first
+            // A missing entry is read through the property descriptor on each call. Only the first
             // error message is returned, and empty means valid.
             var value = this.PropertyValue(propertyName);
             var results = new List<ValidationResult>(1);
@@ -213,7 +213,6 @@ namespace NorroVan.Models
                 if (property == null)
                     throw new ArgumentException("Invalid property name", propertyName);
                 val = property.GetValue(this);
-                this.propertyValues.Add(propertyName, val);
             }
             return val;
         }
