@@ -95,5 +95,28 @@ namespace CheckForUpdates.Tests
                 Assert.Equal(new[] { "German" }, localizations.AvailableLocalizations.Select(l => l.PluginName));
             }
         }
+
+        [Fact]
+        public void APropertyBackedByItsOwnFieldIsValidatedAtItsCurrentValue()
+        {
+            var vm = new CountVM { Count = 0 };
+            var errors = (System.ComponentModel.IDataErrorInfo)vm;
+            Assert.NotEqual(string.Empty, errors[nameof(CountVM.Count)]);
+
+            vm.Count = 5;
+            Assert.Equal(string.Empty, errors[nameof(CountVM.Count)]);
+        }
+
+        private class CountVM : CheckForUpdates.ViewModels.VMBase
+        {
+            private int count;
+
+            [System.ComponentModel.DataAnnotations.Range(1, 10)]
+            public int Count
+            {
+                get { return count; }
+                set { count = value; NotifyPropertyChanged(nameof(Count)); }
+            }
+        }
     }
 }

@@ -206,9 +206,8 @@ namespace CheckForUpdates.ViewModels
             object propertyValue;
             if (!this.propertyValues.TryGetValue(propertyName, out propertyValue))
             {
-                // A value read through the descriptor is cached in the same dictionary. The getter
-                // therefore runs at most once per name until SetPropertyValue overwrites the
-                // entry.
+                // A property not held in the dictionary is read through the descriptor on each
+                // call, so a property backed by its own field is validated at its current value.
                 var propertyDescriptor = TypeDescriptor.GetProperties(this.GetType()).Find(propertyName, false);
 
                 if (propertyDescriptor == null)
@@ -218,7 +217,6 @@ namespace CheckForUpdates.ViewModels
                 }
 
                 propertyValue = propertyDescriptor.GetValue(this);
-                this.propertyValues[propertyName] = propertyValue;
             }
 
             return propertyValue;
