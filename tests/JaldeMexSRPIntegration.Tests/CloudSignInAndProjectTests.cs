@@ -125,6 +125,20 @@ namespace JaldeMexSRPIntegration.Tests
             Assert.EndsWith("&currentLanguage=en", new ImplicitSignIn(noLanguage).Address().ToString());
         }
 
+        [Fact]
+        public void ATokenGotWithNoOneListeningIsHeldByTheManagerReturned()
+        {
+            var authentication = new BLMAuthentication(context, persistenceStore);
+            // Its sign-in runs over HTTP in place of the WPF sign-in window it makes for itself.
+            typeof(BLMAuthentication).GetField("_authenticationBase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(authentication, new BrowserSignIn(context, "alice", "secret"));
+
+            var tokenManager = authentication.GetToken();
+            Assert.IsType<MemTokenManager>(tokenManager);
+            Assert.NotNull(tokenManager.GetToken());
+            Assert.False(string.IsNullOrEmpty(tokenManager.GetToken().AccessToken.UnWrap()));
+        }
+
         /// <summary>The implicit flow's sign-in address, which its WPF window would open.</summary>
         private class ImplicitSignIn : ImplicitCodeAuthentication
         {

@@ -107,8 +107,7 @@ namespace JaldeMex.SRP.Integration.oAuth
             {
                 throw new Exception(AppResources.Ex_Msg_Unable_To_Authenticate);
             }
-            // With no subscriber, SaveToken is never called, and the returned manager has not been
-            // given the token just obtained.
+            // With no subscriber, the token just obtained is given to the in-memory manager.
             if (OnBLMAuthenticationCompleted != null)
             {
                 var eventArgs = new BLMAuthenticationEventArgs();
@@ -117,8 +116,8 @@ namespace JaldeMex.SRP.Integration.oAuth
                 // the persisted manager, which writes the encrypted token file. Otherwise the
                 // in-memory manager from CreateTokenManager is kept.
                 tokenManager = eventArgs.SaveToken ? new PersistentTokenManager(_authenticationService, _authenticationBase.ApplicationContext.ClientCredentials, _persistenceStore) : tokenManager;
-                tokenManager.SaveToken(strToken.UnWrap());
             }
+            tokenManager.SaveToken(strToken.UnWrap());
             return tokenManager;
         }
 
