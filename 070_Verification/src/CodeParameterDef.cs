@@ -2141,8 +2141,8 @@ namespace Verification
                 case verfiSectionType.Sec_L:
                 case verfiSectionType.Sec_EL:
                     {
-                        effectTemp.enFlagWTRClass = AxisElemWTRClass(sectionWrapper.SecType, EnBoardType.BOARD_TYPE_FLAG, dEpsilonk,
-                            fLamda, sectionWrapper.b0, sectionWrapper.SectionData.Tf, ref effectTemp.dFlagWTR, ref effectTemp.dFlagWTRLimit, fAlpha);
+                        effectTemp.enWebWTRClass = AxisElemWTRClass(sectionWrapper.SecType, EnBoardType.BOARD_TYPE_WEB, dEpsilonk,
+                            fLamda, sectionWrapper.h0, sectionWrapper.SectionData.Tw, ref effectTemp.dWebWTR, ref effectTemp.dWebWTRLimit, fAlpha);
                         break;
                     }
                 case verfiSectionType.Sec_O:
@@ -2231,6 +2231,8 @@ namespace Verification
                         #endregion
                         break;
                     }
+                case verfiSectionType.Sec_L:
+                case verfiSectionType.Sec_EL:
                 case verfiSectionType.Sec_Box:
                 // Sec_O never reaches this point, because the grading switch above has already
                 // returned for it.
@@ -2239,9 +2241,9 @@ namespace Verification
                         #region 箱型截面
                         double dwk = 1;
                         double dwkTemp2 = sectionWrapper.h0 / sectionWrapper.SectionData.Tw;
-                        // Box web factor. When λ > 80εk, ρ = (0.13λ + 5εk)/(h0/tw). Otherwise,
-                        // when h0/tw > 15εk, λn = (h0/tw)/(16.8εk) and ρ = (1 - 0.1/λn)/λn. The
-                        // result is capped at 1.
+                        // Angle leg and box web factor. When λ > 80εk, ρ = (0.13λ + 5εk)/(h0/tw).
+                        // Otherwise, when h0/tw > 15εk, λn = (h0/tw)/(16.8εk) and ρ = (1 -
+                        // 0.1/λn)/λn. The result is capped at 1.
                         if (fLamda > (dEpsilonk * 80) + 0.0000001)
                         {
                             dwk = (fLamda * 0.13 + dEpsilonk * 5) / dwkTemp2;

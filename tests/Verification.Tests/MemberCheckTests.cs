@@ -44,5 +44,25 @@ namespace Verification.Tests
             Assert.InRange(model.m_calElements[0].ux, 2.0, 2.1);
             Assert.InRange(model.m_calElements[0].uy, 2.0, 2.1);
         }
+
+        [Fact]
+        public void CompressedAngleWithASlenderLegGetsItsEffectiveArea()
+        {
+            // L160x10 of Q345: the leg's w/t = (160 - 10 - 16) / 10 = 13.4 > 15εk ≈ 12.4 (λ = 50 ≤ 80εk), so
+            // ρ = (1 - 0.1/λn)/λn with λn = 13.4 / (16.8εk) ≈ 0.967, ρ ≈ 0.928, and
+            // Ae = 10 · 150 · ρ + 160 · 10 ≈ 2991 mm² of the gross 3150.
+            var steel = new XMLCalSteel
+            {
+                Code = "L",
+                Specification = "L160x10",
+                SectionData = new XmlSectionProperty { Area = 3150, SH = 160, SW = 160, Tw = 10, Tf = 10, R = 16 },
+            };
+            EffectiveSectionInfo info = CodeParameterDef.GetAxisElemEffectiveSectionInfo(VerificationCode.Check_GB50017_2017,
+                new verfiSectionWrapper(steel, 1.0), true, CodeParameterDef.GetEpstionK(345), 50, 1.0);
+
+            Assert.Equal(EnWTRClass.WTRCLASS_S5, info.enSectWTRClass);
+            Assert.True(info.bEffect);
+            Assert.InRange(info.dAe, 2985, 2997);
+        }
     }
 }
