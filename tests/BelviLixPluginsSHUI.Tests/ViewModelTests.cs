@@ -126,6 +126,16 @@ namespace BelviLixPluginsSHUI.Tests
         }
 
         [Fact]
+        public void TheTestSettingDialogWithNoProjectsChecksAllWithoutFailing()
+        {
+            var vm = new AutoTestSettingVM(null);
+
+            vm.CheckAllProjectBtn_Click(null, null);
+
+            Assert.Empty(vm.ProjectList);
+        }
+
+        [Fact]
         public void SettingsConfirmedInTheDialogAreSavedAndReadBackByTheNextOne()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";

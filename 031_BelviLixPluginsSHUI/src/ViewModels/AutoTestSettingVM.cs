@@ -70,14 +70,13 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
         }
 
         /// <summary>
-        /// Every project starts ticked. With a null dictionary, ProjectList stays null, and the
-        /// button handlers iterate it.
+        /// Every project starts ticked. With a null dictionary, ProjectList starts empty.
         /// </summary>
         public AutoTestSettingVM(Dictionary<string,string>dicNameToPath)
         {
+            m_ProjectList = new ObservableCollection<ProjectItem>();
             if (dicNameToPath != null)
             {
-                m_ProjectList = new ObservableCollection<ProjectItem>();
                 foreach (var key in dicNameToPath)
                 { 
                     ProjectItem item = new ProjectItem(key.Key, key.Value, true);
