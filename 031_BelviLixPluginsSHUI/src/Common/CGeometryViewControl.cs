@@ -32,9 +32,9 @@ namespace BelviLix.Plugins.SH.UI.Common
         /// </summary>
         public void display(CProductGeometry geom)
         {
-            this.m_pGeom = geom;
             if (geom != null)
             {
+                this.m_pGeom = geom;
                 this.m_control.temporary3DImageVisible = false;
                 if (this.IsGeometry3D)
                 {

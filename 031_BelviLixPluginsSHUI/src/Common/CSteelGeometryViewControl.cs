@@ -50,11 +50,11 @@ namespace BelviLix.Plugins.SH.UI.Common
 
         public void display(CSteelGeometry geom)
         {
-            m_pGeom = geom;
-
             // Null clears the view through reset, which disposes the geometry shown before.
             if (geom != null)
             {
+                m_pGeom = geom;
+
                 m_control.temporary3DImageVisible = false;
 
                 if (IsGeometry3D)
