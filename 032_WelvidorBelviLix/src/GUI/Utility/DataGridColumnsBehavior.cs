@@ -147,14 +147,14 @@ namespace Welvidor.BelviLix.GUI.Utility
            typeof(DataGridColumnsBehavior),
            new UIPropertyMetadata(null, ColumnDefsSpaceNotePropertyChanged));
 
-        public static void SetColumnDefsSpaceNote(DependencyObject obj, ObservableCollection<CRevGridColumnVM> value)
+        public static void SetColumnDefsSpaceNote(DependencyObject obj, ObservableCollection<SpaceGridColumnVM> value)
         {
             obj.SetValue(ColumnDefsSpaceNoteProperty, value);
         }
 
-        public static ObservableCollection<CRevGridColumnVM> GetColumnDefsSpaceNote(DependencyObject obj)
+        public static ObservableCollection<SpaceGridColumnVM> GetColumnDefsSpaceNote(DependencyObject obj)
         {
-            return (ObservableCollection<CRevGridColumnVM>)obj.GetValue(ColumnDefsSpaceNoteProperty);
+            return (ObservableCollection<SpaceGridColumnVM>)obj.GetValue(ColumnDefsSpaceNoteProperty);
         }
 
         /// <summary>
@@ -220,14 +220,14 @@ namespace Welvidor.BelviLix.GUI.Utility
            typeof(DataGridColumnsBehavior),
            new UIPropertyMetadata(null, ColumnDefsSpacePropertyChanged));
 
-        public static void SetColumnDefsSpace(DependencyObject obj, ObservableCollection<CRevGridColumnVM> value)
+        public static void SetColumnDefsSpace(DependencyObject obj, ObservableCollection<SpaceGridColumnVM> value)
         {
             obj.SetValue(ColumnDefsSpaceProperty, value);
         }
 
-        public static ObservableCollection<CRevGridColumnVM> GetColumnDefsSpace(DependencyObject obj)
+        public static ObservableCollection<SpaceGridColumnVM> GetColumnDefsSpace(DependencyObject obj)
         {
-            return (ObservableCollection<CRevGridColumnVM>)obj.GetValue(ColumnDefsSpaceProperty);
+            return (ObservableCollection<SpaceGridColumnVM>)obj.GetValue(ColumnDefsSpaceProperty);
         }
 
         /// <summary>
@@ -276,14 +276,14 @@ namespace Welvidor.BelviLix.GUI.Utility
            typeof(DataGridColumnsBehavior),
            new UIPropertyMetadata(null, ColumnDefsErrorPropertyChanged));
 
-        public static void SetColumnDefsError(DependencyObject obj, ObservableCollection<CRevGridColumnVM> value)
+        public static void SetColumnDefsError(DependencyObject obj, ObservableCollection<SpaceGridColumnVM> value)
         {
             obj.SetValue(ColumnDefsErrorProperty, value);
         }
 
-        public static ObservableCollection<CRevGridColumnVM> GetColumnDefsError(DependencyObject obj)
+        public static ObservableCollection<SpaceGridColumnVM> GetColumnDefsError(DependencyObject obj)
         {
-            return (ObservableCollection<CRevGridColumnVM>)obj.GetValue(ColumnDefsErrorProperty);
+            return (ObservableCollection<SpaceGridColumnVM>)obj.GetValue(ColumnDefsErrorProperty);
         }
 
         /// <summary>
