@@ -86,6 +86,18 @@ namespace WelvidorBelviLixGUI.Tests
         }
 
         [Fact]
+        public void QuickSelectionShowsHiddenItemsWhenItemVisibilityIsIgnored()
+        {
+            var source = new ObservableCollection<SimpleItemVM> { new SimpleItemVM("Supply"), new SimpleItemVM("Return") { IsVisible = false } };
+            foreach (var item in source)
+                item.IsActive = false;
+            var list = new CRevQuickSelectionListVM("Systems") { IgnoreItemVisibility = true };
+            list.SetDataSource(source);
+
+            Assert.Equal(new[] { "Supply", "Return" }, list.Items.Cast<SimpleItemVM>().Select(i => i.Text1));
+        }
+
+        [Fact]
         public void CommandSelectionAppliesTheCheckedCommandsOnly()
         {
             var commands = new List<SimpleItemVM> { new SimpleItemVM("Route") { IsActive = true }, new SimpleItemVM("Size") { IsActive = false } };

@@ -463,8 +463,8 @@ namespace Welvidor.BelviLix.ViewModels
         /// <returns>Whether the item shpuld be visible in this collection.</returns>
         private Boolean SourceListItemVisible(object obj)
         {
-            // The visibility flag is checked even when IgnoreItemVisibility is set.
-            if (!SimpleItemVM.IsItemVisible(obj))
+            // The visibility flag is checked unless IgnoreItemVisibility is set.
+            if (!IgnoreItemVisibility && !SimpleItemVM.IsItemVisible(obj))
                 return false;
             // Hides items already shown in the target, unless FilterActiveItemsInSource is false.
             if (FilterActiveItemsInSource && SimpleItemVM.IsItemActive(obj))
