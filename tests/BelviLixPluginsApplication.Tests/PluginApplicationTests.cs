@@ -111,5 +111,13 @@ namespace BelviLixPluginsApplication.Tests
             viewModel.SelectedCoolingReturnSystem = coolReturn;
             Assert.True(viewModel.IsCoolingSystemSelected());
         }
+
+        [Fact]
+        public void PostRequestFieldWithAnEmptyValueKeepsTheOtherPairs()
+        {
+            var namesAndValues = BelviLix.Plugins.Application.ConnectionModule.ExtensionView.GetNamesAndValuesForPostRequest("code=HX-200&note=&qty=2");
+
+            Assert.Equal(new Dictionary<string, string> { { "code", "HX-200" }, { "note", "" }, { "qty", "2" } }, namesAndValues);
+        }
     }
 }

@@ -72,9 +72,8 @@ namespace BelviLix.Plugins.Application.ConnectionModule
 
         public static Dictionary<string, string> GetNamesAndValuesForPostRequest(string requestData)
         {
-            string[] splitters = { "&", "=" };
             string[] requestDataStrings =
-                requestData.Split(splitters, StringSplitOptions.None).Where(str => !string.IsNullOrEmpty(str)).ToArray();
+                requestData.Split(new[] { "&" }, StringSplitOptions.RemoveEmptyEntries).SelectMany(str => str.Split('=')).ToArray();
             Dictionary<string, string> namesAndValues = new Dictionary<string, string>();
             for (int i = 0; i < requestDataStrings.Length; i += 2) namesAndValues.Add(requestDataStrings[i], requestDataStrings[i + 1]);
             return namesAndValues;
