@@ -32,12 +32,12 @@ namespace BelviLix.Plugins.Revit
             {
                 case StorageType.Double:
                     double paramValue;
-                    // The TryParse result is ignored, so text that does not parse sets the
-                    // parameter to 0 instead of leaving it alone. NumberStyles.AllowDecimalPoint
-                    // alone rejects a leading sign, thousands separators and exponents, so "-5" or
-                    // "1e3" also become 0. The invariant culture means "2.5" parses and "2,5" does
-                    // not.
-                    double.TryParse(value, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out paramValue);
+                    // Like the integer case, text that does not parse leaves the parameter
+                    // unchanged. A leading sign and a decimal point are taken; thousands separators
+                    // and exponents are not, so "1e3" leaves it unchanged too. The invariant culture
+                    // means "2.5" parses and "2,5" does not.
+                    if (!double.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out paramValue))
+                        break;
                     // The text is taken to be in the parameter's display unit and converted to
                     // Revit internal units before it is stored. For example, "300" on a millimetre
                     // parameter is stored as 300 / 304.8 ≈ 0.984 feet.
@@ -45,7 +45,7 @@ namespace BelviLix.Plugins.Revit
                     paramValue = UnitUtils.ConvertToInternalUnits(paramValue, paramUnitId);
                     familyDocument.FamilyManager.Set(parameter, paramValue);
                     break;
-                // Unlike the double case, an integer that does not parse leaves the parameter
+                // As in the double case, an integer that does not parse leaves the parameter
                 // unchanged. Here int.TryParse uses the current culture.
                 case StorageType.Integer:
                     if (int.TryParse(value, out int intValue))

@@ -205,5 +205,19 @@ namespace BelviLixPluginsRevit.Tests
 
             Assert.Equal(10, document.GetElement(new ElementId(20L)).GetGivenTemperatureDifference(out _), 6);
         }
+
+        [Fact]
+        public void AFamilyLengthTakesANegativeTextValueAndKeepsItsValueForTextThatIsNoNumber()
+        {
+            var application = (Autodesk.Revit.ApplicationServices.Application)System.Activator.CreateInstance(typeof(Autodesk.Revit.ApplicationServices.Application), true);
+            var family = application.NewFamilyDocument("Damper.rft");
+            // a length the family shows in millimetres
+            var offset = family.FamilyManager.AddParameter("Offset", new ForgeTypeId(), UnitTypeId.Millimeters, true);
+
+            ParameterExtensions.SetFamilyParameterValue(offset, "-50", family);
+            ParameterExtensions.SetFamilyParameterValue(offset, "n/a", family);
+
+            Assert.Equal(-50 / 304.8, family.FamilyManager.CurrentType.AsDouble(offset).Value, 9);
+        }
     }
 }
