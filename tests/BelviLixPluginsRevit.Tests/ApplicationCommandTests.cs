@@ -199,6 +199,29 @@ namespace BelviLixPluginsRevit.Tests
         }
 
         [Fact]
+        public void AShuntWhosePrimarySupplyIsNotYetPipedIsPickedForRecalculation()
+        {
+            var shuntClass = BelviLix.Plugins.QPD.QPDManager.MagiQpdSrvClassId("hShuntStationType");
+            var document = Model.Load(
+                "1 Level name=\"Level 1\" category=OST_Levels elevation=0",
+                "2 ViewPlan name=\"Level 1 plan\" level=1 active",
+                "10 Family name=\"Shunt\" category=OST_MechanicalEquipment",
+                "11 FamilySymbol name=\"SH-20\" family=10 category=OST_MechanicalEquipment p:PCMCQpdPartTypesCommon_PCMCQpdPartType_KeyInDescriptor_Int=i:" + shuntClass,
+                "20 FamilyInstance name=\"Shunt 1\" category=OST_MechanicalEquipment type=11 level=1 point=3,3,0 connector=DomainPiping p:MC_VALVE_PRIMARY_FLOW=0.0105944");
+            // the family's primary supply connector, hydronic supply, joined to no pipe yet
+            var connector = ((FamilyInstance)document.GetElement(new ElementId(20L))).MEPModel.ConnectorManager.Connectors.Cast<Connector>().Single();
+            typeof(Connector).GetProperty(nameof(Connector.Description)).SetValue(connector, "Primary supply");
+            typeof(Connector).GetProperty(nameof(Connector.PipeSystemType)).SetValue(connector, Autodesk.Revit.DB.Plumbing.PipeSystemType.SupplyHydronic);
+            var application = new ShuntApplication();
+            Assert.Equal(0, application.InitCommand(Model.Start(document, application.OnStartup)));
+            Model.Pick(20);
+
+            var shunt = Assert.Single(application.Picked());
+            Assert.Null(shunt.PrimCircuit.SystemId1);
+            Assert.Equal(0.3, System.Math.Round(shunt.PrimCircuit.Flow_ls, 3));
+        }
+
+        [Fact]
         public void AShuntsGivenTemperatureDifferenceReadsAsADifferenceInDegrees()
         {
             var document = Model.Load("20 FamilyInstance name=\"Shunt 1\" category=OST_MechanicalEquipment p:MC_GIVEN_TEMPERATURE_DIFFERENCEe=10");

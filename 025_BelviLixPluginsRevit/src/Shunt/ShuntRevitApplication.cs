@@ -262,8 +262,8 @@ namespace BelviLix.Plugins.Revit.Shunt
         /// <summary>
         /// Fills the system UniqueIds from piping connectors: SystemId1 comes from supply hydronic
         /// and SystemId2 from return hydronic, and primary versus secondary follows ConnectorInfo.
-        /// If several connectors match, the last one wins, and connectors of other system types are
-        /// ignored.
+        /// If several connectors match, the last one wins, and connectors of other system types or
+        /// in no system are ignored.
         /// </summary>
         private void GetSystemIdsForShunt(ref Models.Shunt.Shunt product, Element element)
         {
@@ -282,10 +282,11 @@ namespace BelviLix.Plugins.Revit.Shunt
                             if (connector.Domain == Domain.DomainPiping)
                             {
                                 var connInfo = ConnectorInfo.Get(connector);
-                                if (connInfo == null)
+                                if (connInfo == null || connector.MEPSystem == null)
                                 {
                                     // Connectors without ConnectorInfo cannot be assigned to a
-                                    // circuit, so they are skipped.
+                                    // circuit, and connectors not yet in a pipe system have no
+                                    // system id, so they are skipped.
                                     continue;
                                 }
 

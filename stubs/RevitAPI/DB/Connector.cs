@@ -51,8 +51,9 @@ namespace Autodesk.Revit.DB
         public double PressureDrop { get; set; }
         public string Description { get; internal set; } = "";
         public FlowDirectionType Direction { get; internal set; } = FlowDirectionType.Bidirectional;
-        /// <summary>Its piping system's classification; undefined while it is in none.</summary>
-        public PipeSystemType PipeSystemType => (MEPSystem as PipingSystem)?.SystemType ?? PipeSystemType.UndefinedSystemType;
+        /// <summary>Its piping system's classification; while it is in none, the family connector's own (undefined unless given).</summary>
+        public PipeSystemType PipeSystemType { get => (MEPSystem as PipingSystem)?.SystemType ?? pipeSystemType; internal set => pipeSystemType = value; }
+        private PipeSystemType pipeSystemType = PipeSystemType.UndefinedSystemType;
         public DuctSystemType DuctSystemType { get; internal set; }
         public ElectricalSystemType ElectricalSystemType { get; internal set; }
         public MEPSystem MEPSystem { get; internal set; }
