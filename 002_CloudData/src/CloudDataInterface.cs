@@ -258,11 +258,13 @@ namespace CloudData
             }
 
             Relationships = new List<SHRelationship>();
-            // Only the list is new. The relationship objects are shared with the source, so
-            // replaceMEPRelation also changes the source's objects.
+            // The list and its pipe links are new, so replaceMEPRelation leaves the source's links
+            // alone. The other relationship objects are shared with the source.
             foreach (SHRelationship relationship in sourceInstance.Relationships)
             {
-                Relationships.Add(relationship);
+                SHRelationShipWithMEP mepRelationship = relationship as SHRelationShipWithMEP;
+                Relationships.Add(mepRelationship == null ? relationship : new SHRelationShipWithMEP(mepRelationship.SHId,
+                    mepRelationship.MEPModelId, mepRelationship.LinkInstanceID, mepRelationship.IgnoreInsulation));
             }
 
             RootPlanes = new Dictionary<string, PlaneReference>();

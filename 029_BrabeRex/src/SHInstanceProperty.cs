@@ -11,8 +11,8 @@ namespace BrabeRex
     public class SHInstanceProperty
     {
         /// <summary>
-        /// Copy constructor. Specs, parameters, planes and mounting points are rebuilt, but the
-        /// relationship objects are shared.
+        /// Copy constructor. Specs, parameters, planes, mounting points and pipe links are rebuilt,
+        /// but the other relationship objects are shared.
         /// </summary>
         public SHInstanceProperty(SHInstanceProperty sourceInstance)
         {
@@ -33,9 +33,11 @@ namespace BrabeRex
             this.Relationships = new List<SHRelationship>();
             foreach (var curSHRelationship in sourceInstance.Relationships)
             {
-                // The same SHRelationship object is added to both instances. Editing it through
-                // one, for example with replaceMEPRelation, also changes the other.
-                this.Relationships.Add(curSHRelationship);
+                // A pipe link is a new object, so replaceMEPRelation on the copy leaves the
+                // source's link alone. Any other SHRelationship object is added to both instances.
+                SHRelationShipWithMEP mepRelationship = curSHRelationship as SHRelationShipWithMEP;
+                this.Relationships.Add(mepRelationship == null ? curSHRelationship : new SHRelationShipWithMEP(mepRelationship.SHId,
+                    mepRelationship.MEPModelId, mepRelationship.LinkInstanceID, mepRelationship.IgnoreInsulation));
             }
 
             this.RootPlanes = new Dictionary<string, PlaneReference>();

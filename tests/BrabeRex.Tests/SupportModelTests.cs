@@ -116,6 +116,19 @@ namespace BrabeRex.Tests
         }
 
         [Fact]
+        public void ACopysPipeLinkMovesToItsNewPipeAndTheSourceKeepsItsOwn()
+        {
+            SHInstanceProperty source = new SHInstanceProperty();
+            source.Relationships.Add(new SHRelationShipWithMEP("S1", "pipe-1", null, false));
+
+            SHInstanceProperty copy = new SHInstanceProperty(source);
+            copy.replaceMEPRelation("pipe-1", "pipe-2");
+
+            Assert.Equal("pipe-2", Assert.Single(copy.getRelationshipWithMep()).MEPModelId);
+            Assert.Equal("pipe-1", Assert.Single(source.getRelationshipWithMep()).MEPModelId);
+        }
+
+        [Fact]
         public void ALanguageWithoutTextsOfItsOwnShowsTheEnglishOnes()
         {
             Language language = SHCommonSettings.CurrentLanguage;
