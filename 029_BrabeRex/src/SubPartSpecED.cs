@@ -22,9 +22,9 @@ namespace BrabeRex
             this.ID = partSpecED.ID;
             this.avPartSpecList = new Dictionary<String, List<String>>();
             // Each list is copied so later edits on either object do not reach the other; null
-            // lists stay null to keep the all-available meaning. The source's map must be
-            // non-null.
-            foreach (KeyValuePair<String, List<String>> kvp in partSpecED.avPartSpecList)
+            // lists stay null to keep the all-available meaning. A null source map, which the
+            // queries treat as empty, gives an empty map.
+            foreach (KeyValuePair<String, List<String>> kvp in partSpecED.avPartSpecList ?? new Dictionary<String, List<String>>())
             {
                 if (kvp.Value != null)
                 {

@@ -129,6 +129,18 @@ namespace BrabeRex.Tests
         }
 
         [Fact]
+        public void ASymbolCopiesAPartSpecListMadeFromItsIdAlone()
+        {
+            SHSymbolProperty symbol = new SHSymbolProperty { ID = "DN50" };
+            symbol.SubPartSpecEDList.Add(1, new SubPartSpecED(7));
+
+            SHSymbolProperty copy = new SHSymbolProperty(symbol);
+
+            Assert.Equal(7, copy.SubPartSpecEDList[1].ID);
+            Assert.True(copy.SubPartSpecEDList[1].IsAvailableSpec("F1", "S1"));
+        }
+
+        [Fact]
         public void ALanguageWithoutTextsOfItsOwnShowsTheEnglishOnes()
         {
             Language language = SHCommonSettings.CurrentLanguage;
