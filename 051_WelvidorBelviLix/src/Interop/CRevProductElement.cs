@@ -64,13 +64,13 @@ namespace Welvidor.BelviLix
 
         public CRevConnector primaryConnector(bool electrical) => electrical ? electricalConnector : endConnectorsNonElectrical.connectorAt(0);
 
-        /// <summary>The angle between the main run's two ends, in radians (an elbow's bend).</summary>
+        /// <summary>The angle between the main run's two ends, in degrees (an elbow's bend).</summary>
         public double angle
         {
             get
             {
                 var m = mainConnectors();
-                return m.Count < 2 ? 0 : Math.PI - m[0].direction.AngleTo(m[1].direction);
+                return m.Count < 2 ? 0 : (Math.PI - m[0].direction.AngleTo(m[1].direction)) * 180.0 / Math.PI;
             }
         }
 

@@ -23,7 +23,7 @@ namespace Welvidor.BelviLix
             {
                 return false;
             }
-            double degrees = new CRevProductElement(revElem.element).angle * 180.0 / Math.PI;
+            double degrees = new CRevProductElement(revElem.element).angle;
             return m_conditions.Any(c => Math.Abs(degrees - c.Item1) <= c.Item2);
         }
 
