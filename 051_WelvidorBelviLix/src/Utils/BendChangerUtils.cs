@@ -569,17 +569,17 @@ namespace Welvidor.BelviLix.Utils
             if (scenario == ReplacementScenario.none || scenario == ReplacementScenario.replace90To2x45AndPipe || scenario == ReplacementScenario.replace90To2x45
                 || scenario == ReplacementScenario.replace90To3x30)
             {
-                angleFilter.addCondition(90, tolerance90, AngleToleranceDirection.both);
+                angleFilter.addCondition(90, tolerance90, AngleToleranceDirection.below);
             }
 
             if (scenario == ReplacementScenario.none || scenario == ReplacementScenario.replace2x45To90)
             {
-                angleFilter.addCondition(45, tolerance45, AngleToleranceDirection.both);
+                angleFilter.addCondition(45, tolerance45, AngleToleranceDirection.below);
             }
 
             if (scenario == ReplacementScenario.none || scenario == ReplacementScenario.replace3x30To90)
             {
-                angleFilter.addCondition(30, tolerance30, AngleToleranceDirection.both);
+                angleFilter.addCondition(30, tolerance30, AngleToleranceDirection.below);
             }
 
 

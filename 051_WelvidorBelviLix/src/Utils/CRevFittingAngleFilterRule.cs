@@ -6,7 +6,7 @@ namespace Welvidor.BelviLix
 {
     /// <summary>
     /// Lets through fittings whose bend angle (in degrees) matches one of the conditions: a nominal
-    /// angle with a tolerance in degrees.
+    /// angle with a tolerance in degrees, on both sides of it or only below it.
     /// </summary>
     public class CRevFittingAngleFilterRule : CRevElementFilterRuleBase
     {
@@ -24,7 +24,7 @@ namespace Welvidor.BelviLix
                 return false;
             }
             double degrees = new CRevProductElement(revElem.element).angle;
-            return m_conditions.Any(c => Math.Abs(degrees - c.Item1) <= c.Item2);
+            return m_conditions.Any(c => Math.Abs(degrees - c.Item1) <= c.Item2 && (c.Item3 == AngleToleranceDirection.both || degrees - c.Item1 < 0.00001));
         }
 
         protected override bool checkConnectorMatch(CRevConnector con) => checkElementMatch(new CRevElement(con.owner));
