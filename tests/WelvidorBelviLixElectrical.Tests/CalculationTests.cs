@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using JaldeMex.EAP.FunctionalBlockBuilder;
 using Welvidor.BelviLix.Electrical.Ecodial;
 using Xunit;
 
@@ -78,6 +79,26 @@ namespace WelvidorBelviLixElectrical.Tests
             var result = new EcodialCalculation(doc).Calculate(panels);
 
             Assert.Equal(QuateZo.ElectricalLocalizations.Error_ConnectionFailure, result.Messages.Single().Message);
+        }
+
+        /// <summary>An engine defect on one of two main panels' networks is reported once, linked to its component.</summary>
+        [Fact]
+        public void A_defect_is_reported_once_when_there_are_two_main_panel_networks()
+        {
+            var project = new ElectricalProject();
+            foreach (var busbar in new[] { "WC MP", "WC MP2" })
+            {
+                var network = new BusbarDistributionBunch();
+                network.Distribution.Name = busbar;
+                project.Networks.Add(network);
+            }
+            var engine = new EngineResult();
+            engine.DefectList.Add(new NetworkDefect { Criticality = CriticalityEnumeration.Warning, Type = TypeEnumeration.Sizing, Component = "WC MP", Message = "Voltage drop too high" });
+            var result = new EcodialResult();
+
+            new EcodialNetworkManager(null).GetCalculationDefects(project, engine, result);
+
+            Assert.Equal("WC MP", Assert.Single(result.Messages).ComponentName);
         }
 
         [Fact]

@@ -135,59 +135,61 @@ namespace Welvidor.BelviLix.Electrical.Ecodial
       {
          using var _ = new MTraceFunc(MethodBase.GetCurrentMethod());
 
+         // A name found in two bunches keeps the last one, as ComponentsData does for neighbouring bunches.
+         var netCompsTmp = new Dictionary<string, EcodialNetworkComponent>();
          foreach (var bunch in ecodialProject.Networks)
          {
-            var netCompsTmp = bunch.ComponentsData();
+            bunch.ComponentsData().ToList().ForEach(x => netCompsTmp[x.Key] = x.Value);
+         }
 
-            // The same defect list is checked against the component map of every bunch.
-            if (result?.DefectList?.Count > 0)
-            {
-               result.DefectList.ForEach(OperateOnDefectList);
-            }
+         // The defect list is checked once against the components of all bunches.
+         if (result?.DefectList?.Count > 0)
+         {
+            result.DefectList.ForEach(OperateOnDefectList);
+         }
 
-            void OperateOnDefectList(NetworkDefect d)
+         void OperateOnDefectList(NetworkDefect d)
+         {
+            // Defects whose component name is in no bunch, or that have no component, are
+            // reported without a link to a model element.
+            if (!string.IsNullOrEmpty(d.Component) && netCompsTmp.TryGetValue(d.Component, out var comp))
             {
-               // Defects whose component name is not in this bunch, or that have no component, are
-               // reported without a link to a model element.
-               if (!string.IsNullOrEmpty(d.Component) && netCompsTmp.TryGetValue(d.Component, out var comp))
+               //This is due to the fact that empty panels have their load name changed to Load_<panelName>(002). Eodial may report a critical error
+               //because the calculated load would be 0 A, which in reality is a fictional load that has no current passing into it...
+               if (EcodialParameterManager.Instance.CalculationMethod == CalculationMethod.EstimatedLoads &&
+               comp.OwnerBunch?.GetType() == typeof(PassiveLoadBunch) && d.Type == TypeEnumeration.ModelingRuleValidation)
                {
-                  //This is due to the fact that empty panels have their load name changed to Load_<panelName>(002). Eodial may report a critical error
-                  //because the calculated load would be 0 A, which in reality is a fictional load that has no current passing into it...
-                  if (EcodialParameterManager.Instance.CalculationMethod == CalculationMethod.EstimatedLoads &&
-                  comp.OwnerBunch?.GetType() == typeof(PassiveLoadBunch) && d.Type == TypeEnumeration.ModelingRuleValidation)
-                  {
-                     MTrace.WriteLine(
-                        MTrace.Note,
-                        "Message (hidden): criticality: {0}, component: {1}, message: {2}",
-                        d.Criticality.ToString(),
-                        comp.Name,
-                        d.Message);
-                  }
-                  else
-                  {
-                     EcodialResultMessage m = new EcodialResultMessage(
-                        document, comp, d);
-
-                     ecodialResults.AddMessage(m);
-
-                     MTrace.WriteLine(
-                        MTrace.Note,
-                        "Message: criticality: {0}, component: {1}, message: {2}",
-                        d.Criticality.ToString(),
-                        comp.Name,
-                        d.Message);
-                  }
+                  MTrace.WriteLine(
+                     MTrace.Note,
+                     "Message (hidden): criticality: {0}, component: {1}, message: {2}",
+                     d.Criticality.ToString(),
+                     comp.Name,
+                     d.Message);
                }
                else
                {
-                  ecodialResults.AddMessage((EcodialResultCriticality)d.Criticality, (EcodialResultType)d.Type, d.Message);
+                  EcodialResultMessage m = new EcodialResultMessage(
+                     document, comp, d);
+
+                  ecodialResults.AddMessage(m);
 
                   MTrace.WriteLine(
                      MTrace.Note,
-                     "Message: criticality: {0}, message: {1}",
+                     "Message: criticality: {0}, component: {1}, message: {2}",
                      d.Criticality.ToString(),
+                     comp.Name,
                      d.Message);
                }
+            }
+            else
+            {
+               ecodialResults.AddMessage((EcodialResultCriticality)d.Criticality, (EcodialResultType)d.Type, d.Message);
+
+               MTrace.WriteLine(
+                  MTrace.Note,
+                  "Message: criticality: {0}, message: {1}",
+                  d.Criticality.ToString(),
+                  d.Message);
             }
          }
       }
