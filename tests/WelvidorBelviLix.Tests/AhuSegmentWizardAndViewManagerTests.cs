@@ -112,6 +112,28 @@ namespace WelvidorBelviLix.Tests
         }
 
         /// <summary>
+        /// Segment adjustment, alignment at the bottom: a 500 mm duct picked after a 250 mm reference duct is moved so
+        /// that its bottom meets the reference's bottom (its centre 0.41 ft above the reference's).
+        /// </summary>
+        [Fact]
+        public void BottomAlignmentMeetsTheBottomsOfSegmentsOfDifferentSizes()
+        {
+            SerializationUtil.Instance.Folder = Path.Combine(Path.GetTempPath(), "segment-adjustment-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(SerializationUtil.Instance.Folder);
+            File.WriteAllText(Path.Combine(SerializationUtil.Instance.Folder, "SegmentAdjustmentData.xml"), "<SegmentAdjustmentData><IsCheckedAlignment>true</IsCheckedAlignment>"
+                + "<AlignmentOption>BottomAlignment</AlignmentOption><IsCheckedSpacing>false</IsCheckedSpacing></SegmentAdjustmentData>");
+            SegmentAdjustmentDirector.segmentAdjustmentData = null;
+            var document = Open("segment-alignment.txt");
+
+            Answer(null, 10, 11);
+            var (result, message) = AddIn.Run(new CExtSegmentAdjustment(), document);
+
+            Assert.Equal(Result.Succeeded, result);
+            Line aligned = (Line)((LocationCurve)document.GetElement(new ElementId(11L)).Location).Curve;
+            Assert.Equal(9 - 0.41 + 0.82, aligned.GetEndPoint(0).Z, 6);
+        }
+
+        /// <summary>
         /// Project wizard: the command opens the wizard on the model at its first page; the project page's tab clicked,
         /// the page reads the base points in millimetres; the base point moved and the survey point pinned there, then
         /// applied, change the model when the host next goes idle (the page's external event), and the page reads them back.

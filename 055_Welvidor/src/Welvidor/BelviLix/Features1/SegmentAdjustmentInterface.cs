@@ -420,13 +420,13 @@ namespace Welvidor.BelviLix.Features1
                         // Z = 10 ft gives 3048 mm.
                         eleHeight = pipeElement.startPoint.Z * CRevConstants.feetToMM;
                     }
-                    // Bottom height.
-                    else if (alignmentOption == AlignmentOptionEnum.Bottom)
+                    // Top height.
+                    else if (alignmentOption == AlignmentOptionEnum.Top)
                     {
                         if (withInsulation)
                         {
                             double basePointZ = pipeElement.startPoint.Z * CRevConstants.feetToMM;
-                            // This branch adds half the outer height, so for the Bottom option the
+                            // This branch adds half the outer height, so for the Top option the
                             // reference height is treated as the segment's centre plus half its
                             // height.
                             eleHeight = pipeElement.outerHeightWithInsulation_mm * 0.5 + basePointZ;
@@ -441,8 +441,8 @@ namespace Welvidor.BelviLix.Features1
                         }
 
                     }
-                    // Top height.
-                    else if (alignmentOption == AlignmentOptionEnum.Top)
+                    // Bottom height.
+                    else if (alignmentOption == AlignmentOptionEnum.Bottom)
                     {
                         if (withInsulation)
                         {
@@ -578,8 +578,8 @@ namespace Welvidor.BelviLix.Features1
                 {
                     eleHeight = basePointZ;
                 }
-                // Bottom height.
-                else if (alignmentOption == AlignmentOptionEnum.Bottom)
+                // Top height.
+                else if (alignmentOption == AlignmentOptionEnum.Top)
                 {
                     if (withInsulation)
                     {
@@ -600,8 +600,8 @@ namespace Welvidor.BelviLix.Features1
                     }
 
                 }
-                // Top height.
-                else if (alignmentOption == AlignmentOptionEnum.Top)
+                // Bottom height.
+                else if (alignmentOption == AlignmentOptionEnum.Bottom)
                 {
                     if (withInsulation)
                     {
