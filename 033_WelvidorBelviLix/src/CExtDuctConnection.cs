@@ -490,10 +490,10 @@ namespace Welvidor.BelviLix
         //
         //   systemTypeId:
         //     System type ID
-        private void getDeviceSystemType(List<CRevConnector> deviceConnectors, ElementId systemTypeId)
+        private void getDeviceSystemType(List<CRevConnector> deviceConnectors, ref ElementId systemTypeId)
         {
             CRevConnector cRevConnector = null;
-            // systemTypeId is passed by value, so these assignments are not seen by the caller.
+            // The caller gets null when no connector belongs to a system.
             systemTypeId = null;
             foreach (CRevConnector deviceConnector in deviceConnectors)
             {

@@ -81,6 +81,19 @@ namespace WelvidorBelviLix.Tests
             Assert.False(End(document, 10, new XYZ(10, 0, 9)).IsConnected);
         }
 
+        /// <summary>The device connection's system type look-up hands back the type of the system that the device's connector belongs to.</summary>
+        [Fact]
+        public void DeviceSystemTypeIsHandedBackFromTheConnectorsSystem()
+        {
+            var document = AddIn.Load("damper-sizing.txt");
+            var connectors = ((FamilyInstance)document.GetElement(new ElementId(20L))).MEPModel.ConnectorManager.Connectors.Cast<Connector>().Select(c => new CRevConnector(c)).ToList();
+            var arguments = new object[] { connectors, null };
+
+            typeof(CExtDuctConnection).GetMethod("getDeviceSystemType", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new CExtDuctConnection(), arguments);
+
+            Assert.Equal(7L, ((ElementId)arguments[1])?.Value);
+        }
+
         /// <summary>A parameter that the stand-in's model format (no blanks in a name) or its new instances lack.</summary>
         private static void Give(Element element, string name, StorageType type, object value)
             => typeof(Element).GetMethod("AddParameter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(element, new[] { name, BuiltInParameter.INVALID, type, value });
