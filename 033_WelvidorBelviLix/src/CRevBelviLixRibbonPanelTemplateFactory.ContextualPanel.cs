@@ -70,7 +70,7 @@ namespace Welvidor.BelviLix
                 btnModel.visibilityConditions.addCondition(selConditions);
 
                 // Categories for which Create Similar is offered even without a product match.
-                // This list is combined with the product condition through the XOR rule below.
+                // This list is combined with the product condition through the OR rule below.
                 CRevSelectionCondition categoryCriterion = new CRevSelectionCondition(CRevSelectionCriteria.FirstCriteria |
                                                                                                  CRevSelectionCriteria.ContainsCategory);
                 bics = new List<BuiltInCategory>() {
@@ -85,10 +85,9 @@ namespace Welvidor.BelviLix
                     };
                 categoryCriterion.setCategoryFilter(bics);
                 btnModel.visibilityConditions.addCondition(categoryCriterion);
-                // BoolXor is needed because both conditions here include FirstCriteria and
-                // ContainsMCProduct-style checks. The button shows when either the product
-                // condition or the listed-category condition holds, but not both together.
-                btnModel.visibilityConditions.multiConditionRule = MultiConditionRule.BoolXor;
+                // The button shows when either the product condition or the listed-category
+                // condition holds, and when both do (a product pipe).
+                btnModel.visibilityConditions.multiConditionRule = MultiConditionRule.BoolOr;
                 panel.addItem(btnModel);
 
                 //Create User Symbol
