@@ -95,12 +95,11 @@ namespace JaldeMex.EAP.SingleLineDiagram
                     blockReferences.Add(reference);
                 }
 
+                // The drag runs before the transaction commits, so the references are still open
+                // while they are drawn.
+                pr = this.Drag(blockReferences, out point);
                 trans.Commit();
             }
-
-            // The drag runs after the transaction has committed, so the objects are used outside
-            // it until they are disposed.
-            pr = this.Drag(blockReferences, out point);
 
             blockReferences.ForEach(x => x.Dispose());
             return pr;
