@@ -7,6 +7,10 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.Plugin.Helpers;
+using JaldeMex.EAP.Plugin.PluginProjectMigrator;
+using JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology;
+using JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.Base;
+using JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.Current;
 using JaldeMex.EAP.Plugin.Ribbon.Project;
 using JaldeMex.EAP.SingleLineDiagram;
 using JaldeMex.EAP.SingleLineDiagram.Model.Composites;
@@ -170,6 +174,36 @@ namespace JaldeMexEAP.Tests
             File.WriteAllText(Path.Combine(folder, "PSLD.dwg"), RunnerCommandLineTests.BlankDrawing);
             ProjectHelper.Instance.New(folder, new PluginProject { ProjectName = "P", ProjectParameters = new ProjectParameters { CablesParameters = new CablesParameters(), LoadParameters = new LoadParameters() } }, false);
             return Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
+        }
+
+        /// <summary>Migrating the second of two loads of a bunch takes that load's visibility (the motor symbol), not the first's.</summary>
+        [Fact]
+        public void AMigratedLoadTakesTheVisibilityOfItsOwnSourceLoad()
+        {
+            Assert.Equal("MOTORLOAD", InDomain(MigrateLoadInDomain));
+        }
+
+        private static void MigrateLoadInDomain()
+        {
+            Database db = OpenProject();
+            SLDLoad Place(double x)
+            {
+                var bunch = new PassiveLoadBunch();
+                bunch.SetOrigin(new Point3d(x, 200, 0));
+                return new SLDGenerator(db).Generate(bunch, true).OfType<SLDLoad>().Single();
+            }
+            SLDLoad first = Place(100), second = Place(200), dest = Place(300);
+            Utils.Instance.Dwg.UpdateDynamicProperty(db, second.ComponentId.Value, "Visibility1", "MOTORLOAD");
+            var sources = new List<PPMComponentBase>
+            {
+                new PPMLoadCurrent { ComponentId = first.ComponentId, AttributeId = first.AttributeId },
+                new PPMLoadCurrent { ComponentId = second.ComponentId, AttributeId = second.AttributeId },
+            };
+            var param = new PPMMigrateParams { SourceDatabase = db, DestDatabase = db, SourceBunch = new PPMPassiveLoadBunch(sources), DestSldComp = dest, SourceSldCompObjectId = second.ComponentId.Value };
+
+            new PPMLoadCurrent().Migrate(param);
+
+            AppDomain.CurrentDomain.SetData("result", Utils.Instance.Dwg.GetDynamicProperty(db, dest.ComponentId.Value, "Visibility1").ToString());
         }
 
         /// <summary>A busbar trunking's defaults on a project with BTS parameters: their maximum voltage drop and air temperature.</summary>

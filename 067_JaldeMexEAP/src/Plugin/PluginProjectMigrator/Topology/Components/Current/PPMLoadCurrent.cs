@@ -35,8 +35,9 @@ namespace JaldeMex.EAP.Plugin.PluginProjectMigrator.Topology.Components.Current
             // The base call copies attributes and positions first.
             base.Migrate(param);
             //update the Visibility each parameter in DynamicBlockReferenceProperty (i.e from previous version)
-            PPMComponentBase load = param.SourceBunch.Components.Find(x => x.Key == this.Key);
-            // Visibility is taken from the first load in the source bunch.
+            PPMComponentBase load = param.SourceBunch.Components.Find(x => x.ComponentId == param.SourceSldCompObjectId);
+            // Visibility is taken from the source load paired with this one, the one base.Migrate
+            // found by SourceSldCompObjectId.
             object visibilityValue = Utils.Instance.Dwg.GetDynamicProperty(param.SourceDatabase, load.ComponentId.Value, "Visibility1");
             Utils.Instance.Dwg.UpdateDynamicProperty(param.DestDatabase, param.DestSldComp.ComponentId.Value, "Visibility1", visibilityValue);
         }
