@@ -44,7 +44,7 @@ namespace JaldeMex.EAP.Plugin.Helpers
 
         /// <summary>
         /// Any exception while loading, such as a missing sheet or a locked file, means the
-        /// template is invalid.
+        /// template is invalid, and so does a file that loads nothing (missing, or not a workbook).
         /// </summary>
         public bool ValidateTemplate(string pathToTemplateFile)
         {
@@ -56,7 +56,7 @@ namespace JaldeMex.EAP.Plugin.Helpers
             {
                return false;
             }
-            return true;
+            return _loadDataTable != null;
         }
 
         public CalculationRequest ReadTemplateFile(string pathToTemplateFile)
@@ -308,14 +308,14 @@ namespace JaldeMex.EAP.Plugin.Helpers
 
         private static IExcelDataReader GetExcelReader( string pathToExcelFile)
         {
-            // The extension match is case-sensitive, so ".XLSX" gives null and LoadDataset returns
-            // without loading anything.
+            // The extension match ignores case; any other extension gives null and LoadDataset
+            // returns without loading anything.
             var strem = File.Open(pathToExcelFile, FileMode.Open, FileAccess.Read, FileShare.None);
             IExcelDataReader excelReader = null;
             try
             {
                 // Select reader based on the file extension.
-                switch (Path.GetExtension(pathToExcelFile))
+                switch (Path.GetExtension(pathToExcelFile).ToLowerInvariant())
                 {
                     case ".xls":
                         excelReader = ExcelReaderFactory.CreateBinaryReader(strem);
