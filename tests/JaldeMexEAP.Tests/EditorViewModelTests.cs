@@ -4,6 +4,7 @@ using System.Linq;
 using JaldeMex.EAP.FunctionalBlockBuilder;
 using JaldeMex.EAP.Plugin.Helpers;
 using JaldeMex.EAP.Plugin.Ribbon.Edit;
+using JaldeMex.EAP.Plugin.SingleLineDiagram.Model.Property.RegionMigrator;
 using JaldeMex.EAP.Plugin.ViewModels;
 using JaldeMex.EAP.Plugin.ViewModels.EditorModels;
 using JaldeMex.EAP.SingleLineDiagram;
@@ -90,6 +91,16 @@ namespace JaldeMexEAP.Tests
         /// The component's config as the edit command makes it (CompEdit.GetNetCompConfig), from the calculation
         /// service's property list, or from the given one where the service's list does not hold the component's ids.
         /// </summary>
+        /// <summary>A value of a property with no Power10Ratio keeps its size both ways: 1000 stays 1000.</summary>
+        [Fact]
+        public void AValueWithoutAPowerOfTenRatioIsConvertedUnchanged()
+        {
+            var prop = new ElectricalPropertyAttribute();
+
+            Assert.Equal(1000.0, new LocalRegionMigrator().ConvertUnit(1000, prop));
+            Assert.Equal(1000.0, new EngineRegionMigrator().ConvertUnit(1000, prop));
+        }
+
         private static NetComponentConfig Config(NetComponent component, params ElectricalPropertyAttribute[] properties)
         {
             if (properties.Length == 0)

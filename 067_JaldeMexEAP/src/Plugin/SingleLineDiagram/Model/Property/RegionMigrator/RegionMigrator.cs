@@ -61,9 +61,8 @@ namespace JaldeMex.EAP.Plugin.SingleLineDiagram.Model.Property.RegionMigrator
         /// <returns> raised value</returns>
         protected double GetPowerRaisedValue(string power10RatioValue)
         {
-            // A null ratio gives 0, making ConvertToHigherUnit divide by zero and
-            // ConvertToLowerUnit return 0.
-            double powerRaisedValue = 0.0;
+            // A null ratio gives 1 (10^0), so both conversions leave the value unchanged.
+            double powerRaisedValue = 1.0;
             if (power10RatioValue != null)
             {
                 //// Below string to int conversion is cult convert the extracted property value
