@@ -221,5 +221,24 @@ namespace BelviLixPluginsSHUI.Tests
             Assert.True(vm.CanExportFlag);
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void ClearedSpacingCellsAreSavedAsZero()
+        {
+            var spacings = new Dictionary<int, Dictionary<int, List<SHSupportSpacing>>>
+            {
+                [1] = new Dictionary<int, List<SHSupportSpacing>> { [2] = new List<SHSupportSpacing> {
+                    new SHSupportSpacing { Diameter = "50", Material = "Steel", System = "Rod", HorSpacing = 3, HorInsSpacing = 2.5, VerSpacing = 4, VerInsSpacing = 3.5 } } },
+            };
+            var vm = new SHSpacingSettingsVM(null, spacings, 1, 1, 2);
+            var row = vm.SupportSpacingDataView[0].Row;
+            row[SpacingTableKey.SupportSpacing_HorInsSpacing] = System.DBNull.Value;
+            row[SpacingTableKey.SupportSpacing_VerInsSpacing] = System.DBNull.Value;
+
+            Assert.True(vm.SetSupportSpacingInfo());
+
+            var saved = vm.m_supportSpacingDict[1][2].Single();
+            Assert.Equal(new[] { 3.0, 0, 4, 0 }, new[] { saved.HorSpacing, saved.HorInsSpacing, saved.VerSpacing, saved.VerInsSpacing });
+        }
     }
 }

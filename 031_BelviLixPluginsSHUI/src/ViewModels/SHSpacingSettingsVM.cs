@@ -772,8 +772,7 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                 }
 
                 spacing.Diameter = dataRow[SpacingTableKey.SupportSpacing_HorDiameter] as string;
-                // Only HorSpacing falls back to 0.0 for an empty cell. HorInsSpacing, VerSpacing
-                // and VerInsSpacing must hold values, or their casts throw.
+                // An empty spacing cell reads as 0.0.
                 if (dataRow[SpacingTableKey.SupportSpacing_HorSpacing] is DBNull || (dataRow[SpacingTableKey.SupportSpacing_HorSpacing] as string) == "")
                 {
                     spacing.HorSpacing = 0.0;
@@ -783,9 +782,9 @@ namespace BelviLix.Plugins.SH.UI.ViewModels
                     spacing.HorSpacing = (double)dataRow[SpacingTableKey.SupportSpacing_HorSpacing];
                 }
 
-                spacing.HorInsSpacing = (double)dataRow[SpacingTableKey.SupportSpacing_HorInsSpacing];
-                spacing.VerSpacing = (double)dataRow[SpacingTableKey.SupportSpacing_VerSpacing];
-                spacing.VerInsSpacing = (double)dataRow[SpacingTableKey.SupportSpacing_VerInsSpacing];
+                spacing.HorInsSpacing = dataRow[SpacingTableKey.SupportSpacing_HorInsSpacing] is DBNull ? 0.0 : (double)dataRow[SpacingTableKey.SupportSpacing_HorInsSpacing];
+                spacing.VerSpacing = dataRow[SpacingTableKey.SupportSpacing_VerSpacing] is DBNull ? 0.0 : (double)dataRow[SpacingTableKey.SupportSpacing_VerSpacing];
+                spacing.VerInsSpacing = dataRow[SpacingTableKey.SupportSpacing_VerInsSpacing] is DBNull ? 0.0 : (double)dataRow[SpacingTableKey.SupportSpacing_VerInsSpacing];
 
 
                 if (retSupportSpacing.ContainsKey(systemId))
