@@ -50,6 +50,23 @@ namespace RenriRix.Tests
         }
 
         [Fact]
+        public void ANumericAttributeFromTextThatDoesNotParseFailsAndKeepsTheStream()
+        {
+            var data = new ProductData
+            {
+                ProductID = "FAM-1",
+                QpdStream = new MemoryStream(Encoding.UTF8.GetBytes(Qpd)),
+                Modifications = new List<EntryModification>
+                {
+                    new EntryModification { OriginalID = "FAM-1", ProductAttributes = new List<ModifiedQpdAttribute> { new ModifiedQpdAttribute { Name = "SizingMode", Value = "three" } } },
+                },
+            };
+
+            Assert.Throws<System.FormatException>(() => QpdUtils.ApplyModifications(data));
+            Assert.Equal(Qpd, Encoding.UTF8.GetString(data.QpdStream.ToArray()));
+        }
+
+        [Fact]
         public void CloudDataOfTheVariantFillsTheVariantCode()
         {
             var data = new ProductData { ProductReference = "aa-11", VariantReference = "bb-22" };

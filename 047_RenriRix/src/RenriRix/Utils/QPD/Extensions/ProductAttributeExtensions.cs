@@ -15,16 +15,19 @@ namespace RenriRix.Utils.QPD.Extensions
             if (type != typeof(string))
             {
                 object parsed;
+                bool isParsed;
                 if (type.IsPrimitive)
                 {
-                    // The parse result is not checked, so on failure whatever is left in parsed is
-                    // stored as the value.
-                    ParseUtils.TryParsePrimitive(value, type, out parsed, null);
+                    isParsed = ParseUtils.TryParsePrimitive(value, type, out parsed, null);
                 }
                 else
                 {
-                    ParseUtils.TryParse(value, type, out parsed, null);
+                    isParsed = ParseUtils.TryParse(value, type, out parsed, null);
                 }
+
+                // Text that does not parse leaves the attribute as it was and is reported.
+                if (!isParsed)
+                    throw new FormatException($"'{value}' is not a valid {type.Name} value for attribute '{productAttribute.AttributeName}'.");
 
                 // This uses the untyped overload, which leaves an already fixed Type unchanged.
                 productAttribute.SetValue(parsed);
