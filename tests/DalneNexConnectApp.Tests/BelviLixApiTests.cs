@@ -56,6 +56,15 @@ namespace DalneNexConnectApp.Tests
         }
 
         [Fact]
+        public void ANotFoundAbortedOrFailedStatusIsReportedAsSuch()
+        {
+            Assert.Equal(RenriRix.Enums.BelviLixApiResultType.NotFound, MCREVApiStatusCode.NotFound.ToBelviLixApiResultType());
+            Assert.Equal(RenriRix.Enums.BelviLixApiResultType.Aborted, MCREVApiStatusCode.OperationAborted.ToBelviLixApiResultType());
+            Assert.Equal(RenriRix.Enums.BelviLixApiResultType.Failed, MCREVApiStatusCode.OperationFailed.ToBelviLixApiResultType());
+            Assert.Equal(RenriRix.Enums.BelviLixApiResultType.NotFound, Welvidor.BelviLix.API.V4.ApiStatusCode.NotFound.ToBelviLixApiResultType());
+        }
+
+        [Fact]
         public void TheAttributesHandedToBelviLixKeepAnAmpersandAndAPointDecimal()
         {
             var culture = System.Threading.Thread.CurrentThread.CurrentCulture;

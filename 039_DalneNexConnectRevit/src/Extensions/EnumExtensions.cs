@@ -33,8 +33,8 @@ namespace DalneNex.Connect.Revit.Extensions
                 Welvidor.BelviLix.API.V2.ApiStatusCode.Succeed => RenriRix.Enums.BelviLixApiResultType.Succeeded,
                 Welvidor.BelviLix.API.V2.ApiStatusCode.Canceled => RenriRix.Enums.BelviLixApiResultType.Cancelled,
                 Welvidor.BelviLix.API.V2.ApiStatusCode.ProductClassNotSupported => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
-                Welvidor.BelviLix.API.V2.ApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
-                Welvidor.BelviLix.API.V2.ApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
+                Welvidor.BelviLix.API.V2.ApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.NotFound,
+                Welvidor.BelviLix.API.V2.ApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.Aborted,
                 _ => RenriRix.Enums.BelviLixApiResultType.Failed
             };
         }
@@ -46,9 +46,9 @@ namespace DalneNex.Connect.Revit.Extensions
                 Welvidor.BelviLix.API.V3.ApiStatusCode.Succeed => RenriRix.Enums.BelviLixApiResultType.Succeeded,
                 Welvidor.BelviLix.API.V3.ApiStatusCode.Canceled => RenriRix.Enums.BelviLixApiResultType.Cancelled,
                 Welvidor.BelviLix.API.V3.ApiStatusCode.ProductClassNotSupported => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
-                Welvidor.BelviLix.API.V3.ApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
-                Welvidor.BelviLix.API.V3.ApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
-                Welvidor.BelviLix.API.V3.ApiStatusCode.OperationFailed => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
+                Welvidor.BelviLix.API.V3.ApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.NotFound,
+                Welvidor.BelviLix.API.V3.ApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.Aborted,
+                Welvidor.BelviLix.API.V3.ApiStatusCode.OperationFailed => RenriRix.Enums.BelviLixApiResultType.Failed,
                 _ => RenriRix.Enums.BelviLixApiResultType.Failed
             };
         }
@@ -64,9 +64,9 @@ namespace DalneNex.Connect.Revit.Extensions
                 Welvidor.BelviLix.API.V4.ApiStatusCode.Succeed => RenriRix.Enums.BelviLixApiResultType.Succeeded,
                 Welvidor.BelviLix.API.V4.ApiStatusCode.Canceled => RenriRix.Enums.BelviLixApiResultType.Cancelled,
                 Welvidor.BelviLix.API.V4.ApiStatusCode.ProductClassNotSupported => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
-                Welvidor.BelviLix.API.V4.ApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
-                Welvidor.BelviLix.API.V4.ApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
-                Welvidor.BelviLix.API.V4.ApiStatusCode.OperationFailed => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
+                Welvidor.BelviLix.API.V4.ApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.NotFound,
+                Welvidor.BelviLix.API.V4.ApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.Aborted,
+                Welvidor.BelviLix.API.V4.ApiStatusCode.OperationFailed => RenriRix.Enums.BelviLixApiResultType.Failed,
                 Welvidor.BelviLix.API.V4.ApiStatusCode.ApiLicenseLimit => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
                 Welvidor.BelviLix.API.V4.ApiStatusCode.ApiProductLimit => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
                 _ => RenriRix.Enums.BelviLixApiResultType.Failed
@@ -74,9 +74,7 @@ namespace DalneNex.Connect.Revit.Extensions
         }
 
         /// <summary>
-        /// The mapping here is by position, not meaning: NotFound reports as BIMParametersNotSet,
-        /// OperationAborted as SuitablePlacingAreaNotSelected, and OperationFailed as
-        /// HasNoAPIAccess. Callers receive those results for these codes.
+        /// NotFound, OperationAborted and OperationFailed report as NotFound, Aborted and Failed.
         /// </summary>
         public static RenriRix.Enums.BelviLixApiResultType ToBelviLixApiResultType(this Enums.MCREVApiStatusCode statusCode)
             => statusCode switch
@@ -84,9 +82,9 @@ namespace DalneNex.Connect.Revit.Extensions
                 Enums.MCREVApiStatusCode.Succeed => RenriRix.Enums.BelviLixApiResultType.Succeeded,
                 Enums.MCREVApiStatusCode.Canceled => RenriRix.Enums.BelviLixApiResultType.Cancelled,
                 Enums.MCREVApiStatusCode.ProductClassNotSupported => RenriRix.Enums.BelviLixApiResultType.ProductClassNotSupported,
-                Enums.MCREVApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.BIMParametersNotSet,
-                Enums.MCREVApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.SuitablePlacingAreaNotSelected,
-                Enums.MCREVApiStatusCode.OperationFailed => RenriRix.Enums.BelviLixApiResultType.HasNoAPIAccess,
+                Enums.MCREVApiStatusCode.NotFound => RenriRix.Enums.BelviLixApiResultType.NotFound,
+                Enums.MCREVApiStatusCode.OperationAborted => RenriRix.Enums.BelviLixApiResultType.Aborted,
+                Enums.MCREVApiStatusCode.OperationFailed => RenriRix.Enums.BelviLixApiResultType.Failed,
                 _ => RenriRix.Enums.BelviLixApiResultType.Failed,
             };
 
