@@ -105,5 +105,19 @@ namespace RalreRen.Tests
             Assert.True(Assert.Single(manager.GetClashDataBySelectedObjects(doc, null)).m_bHardClash);
             Assert.Equal(new[] { doc.GetElement(new ElementId(20)).UniqueId }, changed[RevitCommon.CurrentProjectId]);
         }
+
+        [Fact]
+        public void RemovingTheClashDrawingsOfADocumentUnregistersItsViewsRenderServer()
+        {
+            var doc = Model.Load();
+            var server = (Dc3dRender.DirectContext3DServerBase)ZenvaTo.ClashDrawInterface.GetClashResultRenderMgr(doc.ActiveView);
+            var service = (Autodesk.Revit.DB.ExternalService.MultiServerService)Autodesk.Revit.DB.ExternalService.ExternalServiceRegistry.GetService(
+                Autodesk.Revit.DB.ExternalService.ExternalServices.BuiltInExternalServices.DirectContext3DService);
+            Assert.Contains(server.Uid, service.GetRegisteredServerIds());
+
+            Dc3dRender.DirectContext3DServerManager.Instance.RemoveAllRenderBusiness(doc);
+
+            Assert.DoesNotContain(server.Uid, service.GetRegisteredServerIds());
+        }
     }
 }

@@ -129,9 +129,11 @@ namespace RalreRen.Dc3dRender {
                     if (item.Uid != id) {
                         continue;
                     }
-                    // A Uid is held at most once a document, so only that business's server is
-                    // unregistered.
-                    result = DirectContext3DServerService.Instance.UnregisterServer(item.Uid) & result;
+                    // A Uid is held at most once a document. Its render servers were registered
+                    // under their own Uids, so each of them is unregistered.
+                    foreach (var server in item.RenderServers) {
+                        result = DirectContext3DServerService.Instance.UnregisterServer(server.Uid) & result;
+                    }
                     found = item;
                 }
                 if (found == null) {
