@@ -62,7 +62,8 @@ internal static class Module1
 
     /// <summary>
     /// Adds the type symbolName to the family (or edits it when it is there), with the given text
-    /// and number parameters, and loads the family back; null when the family can't be edited.
+    /// and number parameters, loads the family back and closes the family document; null when the
+    /// family can't be edited.
     /// </summary>
     internal static Family RevitAddEditType(Document doc, Family family, string symbolName, Dictionary<string, string> textParams, Dictionary<string, double> symbolParams)
     {
@@ -96,6 +97,8 @@ internal static class Module1
             }
             trans.Commit();
         }
-        return famDoc.LoadFamily(doc, new FamilyLoadOpts());
+        Family loaded = famDoc.LoadFamily(doc, new FamilyLoadOpts());
+        famDoc.Close(false);
+        return loaded;
     }
 }

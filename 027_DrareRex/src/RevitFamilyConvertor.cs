@@ -310,7 +310,8 @@ namespace DrareRex
         /// <returns></returns>
         bool SaveFamilyToRFA(Family shFamily, string RfaPath)
         {
-            // Opens a separate family document; the project document is not saved.
+            // Opens a separate family document, closed again without saving once it is written or
+            // has failed; the project document is not saved.
             Document shDoc = m_doc.EditFamily(shFamily);//编辑族
 
             if (shDoc == null)
@@ -335,6 +336,10 @@ namespace DrareRex
             catch (Exception)
             {
                 return false;
+            }
+            finally
+            {
+                shDoc.Close(false);
             }
         }
 

@@ -85,6 +85,28 @@ namespace DrareRex.Tests
         }
 
         [Fact]
+        public void AGeneratedFamilySavedToItsFileLeavesNoFamilyDocumentOpen()
+        {
+            var doc = Host.Load();
+            var ui = new Autodesk.Revit.UI.UIDocument(doc).Application;
+            var data = (Autodesk.Revit.UI.ExternalCommandData)System.Activator.CreateInstance(typeof(Autodesk.Revit.UI.ExternalCommandData),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { ui }, null);
+            var host = new RevitSHInteration(null, data);
+            SHCommonSettings.SHFamilyRFAPath = System.IO.Path.GetTempPath() + "DrareRexRfa/";
+            var sh = new SHInstance();
+            sh.FamilyData.Code = "hg2";
+            sh.FamilyData.ID = "HG2";
+            sh.SymbolData.Name = "DN50";
+            bool existed = false;
+
+            Assert.True(host.convertFamily(sh, "", "", "", null, false, ref existed));
+
+            // The family builder's own new family document is all that stays open besides the project.
+            var familyDocuments = doc.Application.Documents.Cast<Document>().Where(d => d.IsFamilyDocument).Select(d => d.PathName);
+            Assert.Equal(new[] { System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MCSH-HG2.rfa") }, familyDocuments);
+        }
+
+        [Fact]
         public void PipingSystemsAreListedWhenOneHasNoFluid()
         {
             var doc = Host.Load("systems-model.txt");
