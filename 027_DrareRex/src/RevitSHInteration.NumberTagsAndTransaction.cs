@@ -202,14 +202,13 @@ namespace DrareRex
         /// <summary>
         /// Fills box3d with an oriented box in millimetres, placed in host coordinates when linkId
         /// names a link instance. Returns false if the element cannot be found or no box can be
-        /// computed. If linkId is set but its link is not loaded, the host lookup from above is
-        /// kept while the link transform is still applied.
+        /// computed, also when linkId is set but names no link or one that is not loaded.
         /// </summary>
         public virtual bool GetElementTiltBox(String id,String linkId, ref IFCExchangerData.Box3D box3d) {
 
             Document curDoc = getCurDoc();
             var transform = Autodesk.Revit.DB.Transform.Identity;
-            Element element = curDoc.GetElement(id);
+            Element element = null;
     
             if (!string.IsNullOrEmpty(linkId)) {
                 // A direct cast, so a linkId that resolves to some other kind of element throws

@@ -85,6 +85,19 @@ namespace DrareRex.Tests
         }
 
         [Fact]
+        public void NoBoxIsGivenForAnElementOfALinkThatIsNotLoaded()
+        {
+            var doc = Host.Load();
+            var host = new RevitSHInteration(null, doc);
+            var box = new IFCExchangerData.Box3D();
+
+            string wall = doc.GetElement(new ElementId(42)).UniqueId;
+
+            Assert.True(host.GetElementTiltBox(wall, "", ref box));
+            Assert.False(host.GetElementTiltBox(wall, doc.GetElement(new ElementId(40)).UniqueId, ref box));
+        }
+
+        [Fact]
         public void AGeneratedFamilySavedToItsFileLeavesNoFamilyDocumentOpen()
         {
             var doc = Host.Load();
