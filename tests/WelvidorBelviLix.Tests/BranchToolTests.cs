@@ -62,5 +62,38 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal(9, new FilteredElementCollector(document).OfClass(typeof(Duct)).Count());
             Assert.Equal(2, branches[0].Count);
         }
+
+        /// <summary>
+        /// A branch with an air terminal copied onto a duct that belongs to no system fails; the failure reaches the
+        /// tool's run, which then reports no success and keeps nothing, instead of ending as if the copy were made.
+        /// </summary>
+        [Fact]
+        public void AFailedBranchCopyIsPassedOnToTheToolsRun()
+        {
+            var document = AddIn.Load("terminal-branch.txt");
+            var tool = TerminalBranchCopy(document, new List<ElementId> { new ElementId(11L), new ElementId(13L) });
+            var copy = typeof(CopyBranchTool).GetMethod("CopyBranchAndCreateConnection", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            Assert.Throws<TargetInvocationException>(() => copy.Invoke(tool, new object[] { XYZ.BasisZ, XYZ.BasisX, null }));
+            Assert.Equal(4, new FilteredElementCollector(document).OfClass(typeof(Duct)).Count());
+        }
+
+        /// <summary>The copy tool with the given branches picked at the duct Branch's end (5,0,9) and the loose duct picked as their new main at X 5.</summary>
+        private static CopyBranchTool TerminalBranchCopy(Document document, params List<ElementId>[] branches)
+        {
+            var tool = new CopyBranchTool(new UIDocument(document).Application);
+            var mainDuct = (Duct)document.GetElement(new ElementId(20L));
+            var start = ((Duct)document.GetElement(new ElementId(11L))).ConnectorManager.Connectors.Cast<Connector>().Single(c => c.Origin.IsAlmostEqualTo(new XYZ(5, 0, 9)));
+            void set(string field, object value) => typeof(CopyBranchTool).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tool, value);
+            set("elementIdsInBranches", branches.ToList());
+            set("elementIdsFromBranchesToTrunks", branches.Select(b => new List<ElementId>()).ToList());
+            set("oldMainSegmentIds", branches.Select(b => new List<ElementId> { new ElementId(10L), new ElementId(12L) }).ToList());
+            set("groupBranchIndexes", new List<List<int>> { Enumerable.Range(0, branches.Length).ToList() });
+            set("pointsOnMainSegments", branches.Select(b => new XYZ(5, 0, 9)).ToList());
+            set("startConnectorsOfBranches", branches.Select(b => start).ToList());
+            set("newMainSegmentReferences", new List<KeyValuePair<ElementId, XYZ>> { new KeyValuePair<ElementId, XYZ>(mainDuct.Id, ((LocationCurve)mainDuct.Location).Curve.Evaluate(0.5, true)) });
+            set("copyBranchData", new Welvidor.BelviLix.ViewModels.CopyBranchData(0, false, true, false, false, false, false));
+            return tool;
+        }
     }
 }

@@ -1022,6 +1022,7 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
             catch(Exception ex)
             {
                 MTrace.WriteLine(MTrace.Error,"Copy branch and set level failed, exception: " + ex.Message);
+                throw;
             }
             finally
             {
