@@ -64,6 +64,22 @@ namespace WelvidorBelviLix.Tests
         }
 
         /// <summary>
+        /// A branch of ducts alone, copied onto a duct that belongs to no system as branches sharing elements are
+        /// copied: it is copied there, as where branches share nothing; only a branch with a terminal takes the main's system.
+        /// </summary>
+        [Fact]
+        public void SharedBranchWithoutTerminalsIsCopiedOntoADuctInNoSystem()
+        {
+            var document = AddIn.Load("terminal-branch.txt");
+            var tool = TerminalBranchCopy(document, new List<ElementId> { new ElementId(11L) });
+            typeof(CopyBranchTool).GetMethod("CopyBranchAndCreateConnection_HasDuplicatedElementBetweenBranches", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tool, new object[] { XYZ.BasisZ, XYZ.BasisX, null });
+
+            var copied = new FilteredElementCollector(document).OfClass(typeof(Duct)).Cast<Duct>().Single(d => d.Id.Value > 20 && d.Name == "Branch");
+            Assert.True(((LocationCurve)copied.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(5, 20, 9)));
+        }
+
+        /// <summary>
         /// A branch with an air terminal copied onto a duct that belongs to no system fails; the failure reaches the
         /// tool's run, which then reports no success and keeps nothing, instead of ending as if the copy were made.
         /// </summary>

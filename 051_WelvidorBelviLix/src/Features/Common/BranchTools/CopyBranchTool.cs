@@ -1172,7 +1172,7 @@ namespace Welvidor.BelviLix.Features.Common.BranchTools
                         }
 
                         if ((BuiltInCategory)this.category == BuiltInCategory.OST_DuctCurves &&
-                            !BranchToolUtils.ContainDevicesOrTerminalsInBranch(Document, elementIdsInBranches[firstIndex]))
+                            BranchToolUtils.ContainDevicesOrTerminalsInBranch(Document, elementIdsInBranches[firstIndex]))
                         {
                             //对复制的风管分支图元设置相同的系统
                             BranchToolUtils.SetSystemTypeForElements(Document, copiedFirstElements, revNewMainSegment.mepCurve.MEPSystem.GetTypeId(), this.category);
