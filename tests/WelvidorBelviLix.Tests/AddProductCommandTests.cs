@@ -43,5 +43,22 @@ namespace WelvidorBelviLix.Tests
             Assert.NotEqual(Result.Succeeded, result);
             Assert.Single(new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)));
         }
+
+        /// <summary>
+        /// A product added through the API with its dialog hidden and attribute XML that reads as no attribute array
+        /// (a null array serialised) is refused as invalid product XML.
+        /// </summary>
+        [Fact]
+        public void ApiProductWithoutAnAttributeArrayIsRefusedAsInvalidXml()
+        {
+            var (document, _) = StartedSession.LoadInFolder("bill-of-materials.txt");
+            string id = "P1";
+            string xml = Welvidor.RevitCommonUtils.CXmlSerializeUtils.SerializeObject<Welvidor.RevitCommonUtils.CRevDatasetAttributeItemArray>(null);
+
+            var status = ((Welvidor.BelviLix.API.V4.IProductApi)new Welvidor.BelviLix.API.ProductApi())
+                .AddProductToDataset(new System.IO.MemoryStream(), 201, "device", ref id, xml, true);
+
+            Assert.Equal(Welvidor.BelviLix.API.V4.ApiStatusCode.InvalidXMLProductData, status);
+        }
     }
 }

@@ -600,8 +600,12 @@ namespace Welvidor.BelviLix.API
 
                                         bool foundAttribute = false;
                                         // If deserialisation yields null, or the item set is null,
-                                        // dereferencing it here throws an exception that the
-                                        // InvalidOperationException handler does not catch.
+                                        // the XML is as invalid as XML that does not deserialise.
+                                        if (attArray?.datasetAttributeItemSet == null)
+                                        {
+                                            status = V4.ApiStatusCode.InvalidXMLProductData;
+                                            return false;
+                                        }
                                         foreach (CRevDatasetAttributeItem i in attArray.datasetAttributeItemSet)
                                         {
                                             if (i.name == "AID_ADDITIONALSYMBOL" && !string.IsNullOrEmpty(i.attributeValueString))
@@ -630,6 +634,11 @@ namespace Welvidor.BelviLix.API
                                         attArray = CXmlSerializeUtils.DeserializeObject<CRevDatasetAttributeItemArray>(xmlAttributes, null);
 
                                         bool foundAttribute = false;
+                                        if (attArray?.datasetAttributeItemSet == null)
+                                        {
+                                            status = V4.ApiStatusCode.InvalidXMLProductData;
+                                            return false;
+                                        }
                                         foreach (CRevDatasetAttributeItem i in attArray.datasetAttributeItemSet)
                                         {
                                             if (i.name == "AID_REF2DSYMBOL_" && !string.IsNullOrEmpty(i.attributeValueString))
