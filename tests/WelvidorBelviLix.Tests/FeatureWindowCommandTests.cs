@@ -306,6 +306,16 @@ namespace WelvidorBelviLix.Tests
 
             Assert.Equal(new[] { "2", "4" }, rows.Select(r => r.FirstLinkItem.ParameterLinkId).OrderBy(id => id));
         }
+
+        /// <summary>A link row whose element has no connectors (an air terminal placed without any) has an undefined discipline.</summary>
+        [Fact]
+        public void LinkRowOfAnElementWithoutConnectorsHasAnUndefinedDiscipline()
+        {
+            var (document, _) = StartedSession.LoadInFolder("bill-of-materials.txt");
+            var row = new LinkedElementPairItemVM { FirstLinkItem = new LinkedElementItemVM(document.GetElement(new ElementId(30L))) };
+
+            Assert.Equal(Domain.Undefined, row.Discipline);
+        }
     
         /// <summary>
         /// Managing the electrical connection nodes lists a mechanical object's power connector that has no node,

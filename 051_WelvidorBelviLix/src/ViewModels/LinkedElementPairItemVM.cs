@@ -22,12 +22,12 @@ namespace Welvidor.BelviLix.ViewModels
             get
             {
                 // Takes the domain from the first end connector of whichever element is present,
-                // first item preferred; an element with no end connectors is not guarded here.
+                // first item preferred; an element with no end connectors has an undefined domain.
                 Element elem = this?.FirstLinkItem?.Element ?? this?.SecondLinkItem?.Element;
                 if (elem != null)
                 {
                     CRevElement el = new CRevElement(elem);
-                    return el.endConnectors.connectorAt(0).connector.Domain;
+                    return el.endConnectors.connectorAt(0)?.connector.Domain ?? Domain.Undefined;
                 }
 
                 return Domain.Undefined;
