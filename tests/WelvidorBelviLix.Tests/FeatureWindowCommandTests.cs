@@ -316,6 +316,31 @@ namespace WelvidorBelviLix.Tests
 
             Assert.Equal(Domain.Undefined, row.Discipline);
         }
+
+        /// <summary>
+        /// An edited selection area's bottom offset, kept in the dialog as the edit reads it (12.5 mm, with a point),
+        /// places the area 12.5 mm above its bottom level also for a user whose decimal separator is a comma.
+        /// </summary>
+        [Fact]
+        public void SelectionAreaBottomOffsetIsReadAsWrittenInACommaCulture()
+        {
+            var document = StartedSession.Load("tee.txt");
+            var area = new Welvidor.BelviLix.Features.Common.SelectionArea(new UIDocument(document).Application);
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var dialog = (SelectionAreaVM)area.GetType().GetField("viewModel", flags).GetValue(area);
+            dialog.BottomLevel = (Level)document.GetElement(new ElementId(1L));
+            dialog.BottomOffset = 12.5.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(12.5 / 304.8, (double)area.GetType().GetMethod("GetHeightPosition", flags).Invoke(area, null), 9);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     
         /// <summary>
         /// Managing the electrical connection nodes lists a mechanical object's power connector that has no node,

@@ -503,7 +503,7 @@ namespace Welvidor.BelviLix.Features.Common
             double bottomOffset;
             // If BottomOffset does not parse, TryParse leaves 0, so the area sits on the bottom
             // level. The value is in millimetres and is converted to Revit internal units.
-            double.TryParse(viewModel.BottomOffset, out bottomOffset);
+            double.TryParse(viewModel.BottomOffset, NumberStyles.Float, CultureInfo.InvariantCulture, out bottomOffset);
             bottomOffset = UnitUtils.ConvertToInternalUnits(bottomOffset, UnitTypeId.Millimeters);
 
             double heightPosition = viewModel.BottomLevel.Elevation + bottomOffset;
@@ -571,7 +571,7 @@ namespace Welvidor.BelviLix.Features.Common
                         // point's X and Y, and at the bottom level elevation plus the offset in
                         // millimetres.
                         double bottomOffset;
-                        double.TryParse(viewModel.BottomOffset, out bottomOffset);
+                        double.TryParse(viewModel.BottomOffset, NumberStyles.Float, CultureInfo.InvariantCulture, out bottomOffset);
                         bottomOffset = UnitUtils.ConvertToInternalUnits(bottomOffset, UnitTypeId.Millimeters);
                         XYZ newStart = Application.Create.NewXYZ(startingPoint.X, startingPoint.Y, viewModel.BottomLevel.Elevation + bottomOffset);
 
@@ -846,7 +846,7 @@ namespace Welvidor.BelviLix.Features.Common
             if (EditableArea.Location is LocationPoint location)
             {
                 double bottomOffset;
-                double.TryParse(viewModel.BottomOffset, out bottomOffset);
+                double.TryParse(viewModel.BottomOffset, NumberStyles.Float, CultureInfo.InvariantCulture, out bottomOffset);
                 bottomOffset = UnitUtils.ConvertToInternalUnits(bottomOffset, UnitTypeId.Millimeters);
                 var newLocationFactor = Math.Abs(location.Point.Z - (viewModel.BottomLevel.Elevation + bottomOffset)) > 0.00001;
                 return ValidAreaAndNewElements || newExtrusionHeight || newLocationFactor;
