@@ -105,5 +105,18 @@ namespace WelvidorBelviLix.Tests
             Assert.Equal("SIL-250", damper.Symbol.LookupParameter("magiProductId").AsString());
             Assert.All(damper.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.Equal(0.8202099738 / 2, c.Radius, 6));
         }
+
+        /// <summary>A picked pipe of a sanitary system gives its network the sanitary calculation discipline, not fire protection's.</summary>
+        [Fact]
+        public void PickedSanitaryPipeIsOfTheSanitaryDiscipline()
+        {
+            var document = StartedSession.Load("sanitary-pipe.txt");
+            var selector = new Welvidor.BelviLix.Features.Common.ElementSelector(new UIDocument(document).Application,
+                new System.Collections.Generic.List<BuiltInCategory> { BuiltInCategory.OST_PipeCurves }, RangeType.Network, MagiQpdSrv.disciplineId.DTPIPE);
+            var discipline = typeof(Welvidor.BelviLix.Features.Common.ElementSelector).GetMethod("GetCalcDiscipline", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(selector, new object[] { new CRevElement(document.GetElement(new ElementId(10L))) });
+
+            Assert.Equal(Welvidor.BelviLix.Interop.Calculation.CalculationDiscipline.SANITARY, discipline);
+        }
     }
 }

@@ -354,7 +354,7 @@ namespace Welvidor.BelviLix.Features.Common
 
                 if (HasClassification(endConns, list))
                 {
-                    return CalculationDiscipline.FIRE;
+                    return CalculationDiscipline.SANITARY;
                 }
 
                 list.Clear();
