@@ -206,6 +206,8 @@ namespace Welvidor.RevitCommonUtils
                     return p.Set(Convert.ToInt32(value, CultureInfo.InvariantCulture));
                 case StorageType.String:
                     return p.Set(Convert.ToString(value, CultureInfo.InvariantCulture));
+                case StorageType.ElementId:
+                    return value is ElementId id && p.Set(id);
                 default:
                     return false;
             }

@@ -71,12 +71,25 @@ namespace WelvidorBelviLix.Tests
         public void SharedBranchWithoutTerminalsIsCopiedOntoADuctInNoSystem()
         {
             var document = AddIn.Load("terminal-branch.txt");
-            var tool = TerminalBranchCopy(document, new List<ElementId> { new ElementId(11L) });
+            var tool = TerminalBranchCopy(document, 20L, new List<ElementId> { new ElementId(11L) });
             typeof(CopyBranchTool).GetMethod("CopyBranchAndCreateConnection_HasDuplicatedElementBetweenBranches", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(tool, new object[] { XYZ.BasisZ, XYZ.BasisX, null });
 
             var copied = new FilteredElementCollector(document).OfClass(typeof(Duct)).Cast<Duct>().Single(d => d.Id.Value > 20 && d.Name == "Branch");
             Assert.True(((LocationCurve)copied.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(5, 20, 9)));
+        }
+
+        /// <summary>A branch with an air terminal, copied as branches sharing elements are, takes the system type of its new main.</summary>
+        [Fact]
+        public void SharedBranchWithATerminalTakesTheSystemTypeOfItsNewMain()
+        {
+            var document = AddIn.Load("terminal-branch.txt");
+            var tool = TerminalBranchCopy(document, 21L, new List<ElementId> { new ElementId(11L), new ElementId(13L) });
+            typeof(CopyBranchTool).GetMethod("CopyBranchAndCreateConnection_HasDuplicatedElementBetweenBranches", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tool, new object[] { XYZ.BasisZ, XYZ.BasisX, null });
+
+            var copied = new FilteredElementCollector(document).OfClass(typeof(Duct)).Cast<Duct>().Single(d => d.Id.Value > 30 && d.Name == "Branch");
+            Assert.Equal(7L, copied.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM).AsElementId().Value);
         }
 
         /// <summary>
@@ -87,18 +100,18 @@ namespace WelvidorBelviLix.Tests
         public void AFailedBranchCopyIsPassedOnToTheToolsRun()
         {
             var document = AddIn.Load("terminal-branch.txt");
-            var tool = TerminalBranchCopy(document, new List<ElementId> { new ElementId(11L), new ElementId(13L) });
+            var tool = TerminalBranchCopy(document, 20L, new List<ElementId> { new ElementId(11L), new ElementId(13L) });
             var copy = typeof(CopyBranchTool).GetMethod("CopyBranchAndCreateConnection", BindingFlags.NonPublic | BindingFlags.Instance);
 
             Assert.Throws<TargetInvocationException>(() => copy.Invoke(tool, new object[] { XYZ.BasisZ, XYZ.BasisX, null }));
-            Assert.Equal(4, new FilteredElementCollector(document).OfClass(typeof(Duct)).Count());
+            Assert.Equal(5, new FilteredElementCollector(document).OfClass(typeof(Duct)).Count());
         }
 
-        /// <summary>The copy tool with the given branches picked at the duct Branch's end (5,0,9) and the loose duct picked as their new main at X 5.</summary>
-        private static CopyBranchTool TerminalBranchCopy(Document document, params List<ElementId>[] branches)
+        /// <summary>The copy tool with the given branches picked at the duct Branch's end (5,0,9) and the duct mainId picked as their new main at X 5.</summary>
+        private static CopyBranchTool TerminalBranchCopy(Document document, long mainId, params List<ElementId>[] branches)
         {
             var tool = new CopyBranchTool(new UIDocument(document).Application);
-            var mainDuct = (Duct)document.GetElement(new ElementId(20L));
+            var mainDuct = (Duct)document.GetElement(new ElementId(mainId));
             var start = ((Duct)document.GetElement(new ElementId(11L))).ConnectorManager.Connectors.Cast<Connector>().Single(c => c.Origin.IsAlmostEqualTo(new XYZ(5, 0, 9)));
             void set(string field, object value) => typeof(CopyBranchTool).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tool, value);
             set("elementIdsInBranches", branches.ToList());
