@@ -440,6 +440,7 @@ namespace BelviLix.Plugins.Revit.Ventilation
             {
                 if (Transaction != null && Transaction.IsValidObject && Transaction.HasStarted())
                     Transaction.RollBack();
+                throw;
             }
         }
 
